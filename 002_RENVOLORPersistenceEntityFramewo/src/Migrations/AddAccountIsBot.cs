@@ -1,0 +1,15 @@
+#nullable disable
+
+namespace RENVOLOR.Persistence.EntityFramework.Migrations;
+
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+
+/// <summary>
+/// Adds the bot flag to accounts.
+/// </summary>
+[DbContext(typeof(EntityDataContext))]
+[Migration("20260627120000_AddAccountIsBot")]
+public partial class AddAccountIsBot : Migration
+{
+}

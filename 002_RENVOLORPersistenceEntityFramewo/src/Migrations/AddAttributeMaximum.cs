@@ -1,0 +1,16 @@
+using RENVOLOR.Persistence.EntityFramework;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
+
+#nullable disable
+
+namespace RENVOLOR.Persistence.EntityFramework.Migrations
+{
+    [DbContext(typeof(EntityDataContext))]
+    [Migration("20241018200704_AddAttributeMaximum")]
+    public partial class AddAttributeMaximum : Migration
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using RENVOLOR.Persistence.EntityFramework;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace RENVOLOR.Persistence.EntityFramework.Migrations
+{
+    [DbContext(typeof(EntityDataContext))]
+    [Migration("20261014145507_AddAttributeRequirementMinimumItemLevel")]
+    public partial class AddAttributeRequirementMinimumItemLevel : Migration
+    {
+    }
+}

@@ -1,0 +1,10 @@
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace RENVOLOR.Persistence.EntityFramework.Migrations
+{
+    public partial class AddConfigurationUpdateVersioning : Migration
+    {
+    }
+}

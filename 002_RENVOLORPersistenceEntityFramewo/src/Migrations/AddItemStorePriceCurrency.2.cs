@@ -1,0 +1,16 @@
+#pragma warning disable CA1814
+namespace RENVOLOR.Persistence.EntityFramework.Migrations {
+    using Microsoft.EntityFrameworkCore.Infrastructure;
+    using Microsoft.EntityFrameworkCore.Migrations;
+
+    /// <inheritdoc />
+    [DbContext(typeof(EntityDataContext))]
+    [Migration("20261014104431_AddItemStorePriceCurrency")]
+    public partial class AddItemStorePriceCurrency : Migration {
+        /// <inheritdoc />
+        public AddItemStorePriceCurrency()
+            : base() {
+        }
+    }
+}
+#pragma warning restore CA1814

@@ -1,0 +1,15 @@
+using RENVOLOR.Persistence.EntityFramework;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+
+#nullable disable
+
+namespace RENVOLOR.Persistence.EntityFramework.Migrations
+{
+    [DbContext(typeof(EntityDataContext))]
+    [Migration("20240902181002_AddPvpOptionToGameServer")]
+    public partial class AddPvpOptionToGameServer : Migration
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using RENVOLOR.Persistence.EntityFramework;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Infrastructure;
+using Microsoft.EntityFrameworkCore.Migrations;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
+
+#nullable disable
+
+namespace RENVOLOR.Persistence.EntityFramework.Migrations
+{
+    public partial class MuHelper : Migration
+    {
+    }
+}

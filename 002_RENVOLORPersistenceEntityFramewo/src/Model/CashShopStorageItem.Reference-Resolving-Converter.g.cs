@@ -1,0 +1,116 @@
+namespace RENVOLOR.Persistence.EntityFramework.Model;
+
+using System;
+using System.Text.Json;
+using RENVOLOR.Persistence.Json;
+
+[System.CodeDom.Compiler.GeneratedCode("RENVOLOR.Persistence.Generators", "1.0")]
+internal sealed class CashShopStorageItemReferenceResolvingConverter : ReferenceResolvingConverterBase<CashShopStorageItem>
+{
+    private static readonly ReferenceResolvingProperty[] PropertyDescriptions =
+        [
+            new ReferenceResolvingProperty("Id", typeof(System.Guid), false),
+            new ReferenceResolvingProperty("AccountId", typeof(System.Guid), false),
+            new ReferenceResolvingProperty("ProductSequence", typeof(int), false),
+            new ReferenceResolvingProperty("PriceSequence", typeof(int), false),
+            new ReferenceResolvingProperty("IsGift", typeof(bool), false),
+            new ReferenceResolvingProperty("GiftSenderName", typeof(string), false),
+            new ReferenceResolvingProperty("GiftMessage", typeof(string), false),
+            new ReferenceResolvingProperty("AddedAt", typeof(System.DateTime), false),
+        ];
+
+    public CashShopStorageItemReferenceResolvingConverter(System.Type[] ignoredTypes)
+        : base(PropertyDescriptions, ignoredTypes)
+    {
+    }
+
+    protected override void ReadPropertyValue(
+        int index,
+        ref Utf8JsonReader reader,
+        CashShopStorageItem target,
+        JsonSerializerOptions options)
+    {
+        switch (index)
+        {
+            case 0:
+                {
+                    var value = ReadValue<System.Guid>(ref reader, options);
+                    target.Id = value;
+                    break;
+                }
+
+            case 1:
+                {
+                    var value = ReadValue<System.Guid>(ref reader, options);
+                    target.AccountId = value;
+                    break;
+                }
+
+            case 2:
+                {
+                    var value = ReadValue<int>(ref reader, options);
+                    target.ProductSequence = value;
+                    break;
+                }
+
+            case 3:
+                {
+                    var value = ReadValue<int>(ref reader, options);
+                    target.PriceSequence = value;
+                    break;
+                }
+
+            case 4:
+                {
+                    var value = ReadValue<bool>(ref reader, options);
+                    target.IsGift = value;
+                    break;
+                }
+
+            case 5:
+                {
+                    var value = ReadValue<string?>(ref reader, options);
+                    if (value is not null)
+                    {
+                        target.GiftSenderName = value;
+                    }
+
+                    break;
+                }
+
+            case 6:
+                {
+                    var value = ReadValue<string?>(ref reader, options);
+                    if (value is not null)
+                    {
+                        target.GiftMessage = value;
+                    }
+
+                    break;
+                }
+
+            case 7:
+                {
+                    var value = ReadValue<System.DateTime>(ref reader, options);
+                    target.AddedAt = value;
+                    break;
+                }
+
+            default:
+                throw new System.ArgumentOutOfRangeException(nameof(index), index, null);
+        }
+    }
+
+    protected override void ReadCollectionItem(
+        int index,
+        ref Utf8JsonReader reader,
+        CashShopStorageItem target,
+        JsonSerializerOptions options)
+    {
+        switch (index)
+        {
+            default:
+                throw new System.ArgumentOutOfRangeException(nameof(index), index, null);
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace RENVOLOR.GameLogic.PlugIns.ActivityLog;
+
+/// <summary>Names what happened to an item, a negative count names the losing side.</summary>
+public enum ActivityKind
+{
+    /// <summary>
+    /// Values follow declaration order, so inserting a kind shifts all later numbers.
+    /// </summary>
+    Trade,
+    Drop,
+    Pickup,
+    ChaosMix,
+    NpcBuy,
+    NpcSell,
+    PersonalStore,
+    ItemMarket,
+    Administration,
+    Loot,
+    Upgrade,
+    Consume,
+    Grant,
+    PvpKill
+}

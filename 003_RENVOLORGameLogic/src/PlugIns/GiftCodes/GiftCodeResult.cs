@@ -1,0 +1,29 @@
+namespace RENVOLOR.GameLogic.PlugIns.GiftCodes;
+
+/// <summary>
+/// Returns the validation status of a gift code try.
+/// </summary>
+public enum GiftCodeResult
+{
+    /// <summary>
+    /// Ok is 0, so a default result passes. Inserting a reason shifts all later numbers.
+    /// </summary>
+    Ok,
+    Invalid,
+    TooManyTries,
+    Disabled,
+    NotStarted,
+    Ended,
+    UsedUp,
+    AlreadyUsedAccount,
+    AlreadyUsedCharacter,
+    BatchCodeUsed,
+    LevelTooLow,
+    LevelTooHigh,
+    ResetsTooLow,
+    ResetsTooHigh,
+    WrongClass,
+    AlreadyUsedNetwork,
+    AlreadyUsedDevice,
+    NetworkAddressUnknown
+}

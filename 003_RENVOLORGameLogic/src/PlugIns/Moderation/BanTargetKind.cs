@@ -1,0 +1,17 @@
+namespace RENVOLOR.GameLogic.PlugIns.Moderation;
+
+/// <summary>
+/// Names whose access a ban removes.
+/// </summary>
+public enum BanTargetKind
+{
+    /// <summary>
+    /// Values follow declaration order, from AccountBan at 0 to DeviceBan at 5.
+    /// </summary>
+    AccountBan,
+    CharacterBan,
+    AccountMute,
+    CharacterMute,
+    NetworkBan,
+    DeviceBan
+}

@@ -1,0 +1,10 @@
+namespace RENVOLOR.Web.AdminPanel.API
+{
+    /// <summary>
+    /// The generated ToString lists every property, Password included.
+    /// </summary>
+    public sealed record JewelBankClearMasterRequest(
+        string LoginName,
+        string Password,
+        string Character);
+}

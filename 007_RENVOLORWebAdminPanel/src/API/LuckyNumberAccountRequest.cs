@@ -1,0 +1,6 @@
+namespace RENVOLOR.Web.AdminPanel.API
+{
+    public sealed record LuckyNumberAccountRequest(
+        string LoginName,
+        string Password);
+}

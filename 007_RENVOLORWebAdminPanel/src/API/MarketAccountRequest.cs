@@ -1,0 +1,6 @@
+namespace RENVOLOR.Web.AdminPanel.API
+{
+    public sealed record MarketAccountRequest(
+        string LoginName,
+        string Password);
+}

@@ -1,0 +1,54 @@
+#nullable enable
+using RENVOLOR.DataModel.BasicModel;
+using RENVOLOR.Persistence.Json;
+using System;
+using System.CodeDom.Compiler;
+using System.Text.Json;
+
+namespace RENVOLOR.Persistence.BasicModel;
+
+[GeneratedCode("RENVOLOR.Persistence.Generators", "1.0")]
+internal sealed class ItemOptionOfLevelReferenceResolvingConverter : ReferenceResolvingConverterBase<ItemOptionOfLevel> {
+
+    public ItemOptionOfLevelReferenceResolvingConverter(Type[] ignoredTypes) : base(PropertyDescriptions, ignoredTypes) {}
+
+    protected override void ReadPropertyValue(int index, ref Utf8JsonReader reader, ItemOptionOfLevel target, JsonSerializerOptions options) {
+        switch(index) {
+            case 0:
+                var value_0 = ReadValue<Guid>(ref reader, options);;
+                target.Id = value_0;
+                break;
+            case 1:
+                var value_1 = ReadValue<PowerUpDefinition>(ref reader, options);;
+                if (value_1 != null) {
+                    target.RawPowerUpDefinition = value_1;
+                }
+
+                break;
+            case 2:
+                var value_2 = ReadValue<System.Int32>(ref reader, options);;
+                target.Level = value_2;
+                break;
+            case 3:
+                var value_3 = ReadValue<System.Int32>(ref reader, options);;
+                target.RequiredItemLevel = value_3;
+                break;
+            default:
+                throw new ArgumentOutOfRangeException(nameof(index), index, null);
+        }
+    }
+
+    protected override void ReadCollectionItem(int index, ref Utf8JsonReader reader, ItemOptionOfLevel target, JsonSerializerOptions options) {
+        switch(index) {
+            default:
+                throw new ArgumentOutOfRangeException(nameof(index), index, null);
+        }
+    }
+
+     private static readonly ReferenceResolvingProperty[] PropertyDescriptions = [
+         new ReferenceResolvingProperty("Id", typeof(System.Guid), false),
+         new ReferenceResolvingProperty("powerUpDefinition", typeof(PowerUpDefinition), false),
+         new ReferenceResolvingProperty("Level", typeof(System.Int32), false),
+         new ReferenceResolvingProperty("RequiredItemLevel", typeof(System.Int32), false),
+     ];
+}

@@ -1,0 +1,67 @@
+#nullable enable
+namespace RENVOLOR.Persistence.BasicModel
+{
+    [global::System.CodeDom.Compiler.GeneratedCode(@"RENVOLOR.Persistence.Generators", @"1.0")]
+    internal sealed class JewelBankBalanceReferenceResolvingConverter : global::RENVOLOR.Persistence.Json.ReferenceResolvingConverterBase<global::RENVOLOR.Persistence.BasicModel.JewelBankBalance>
+    { 
+        private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions = new[] {
+            new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty(@"Id", typeof(global::System.Guid), false),
+            new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty(@"AccountId", typeof(global::System.Guid), false),
+            new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty(@"JewelKey", typeof(string), false),
+            new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty(@"Count", typeof(int), false)};
+    
+        public JewelBankBalanceReferenceResolvingConverter(global::System.Type[] ignoredTypes)
+            : base(PropertyDescriptions, ignoredTypes)
+        {
+        }
+
+        protected override void ReadPropertyValue(
+            int index,
+            ref global::System.Text.Json.Utf8JsonReader reader,
+            global::RENVOLOR.Persistence.BasicModel.JewelBankBalance target,
+            global::System.Text.Json.JsonSerializerOptions options)
+        {
+            switch (index)
+            {
+                case 0:
+                {
+                    global::System.Guid value = ReadValue<global::System.Guid>(ref reader, options);
+                    target.Id = value;
+                    return;
+                }
+                case 1:
+                {
+                    global::System.Guid value = ReadValue<global::System.Guid>(ref reader, options);
+                    target.AccountId = value;
+                    return;
+                }
+                case 2:
+                {
+                    global::System.String? value = ReadValue<global::System.String?>(ref reader, options);
+                    if (value is not null) {
+                        target.JewelKey = value;
+                        return;
+                    }
+                    break;
+                }
+                case 3:
+                {
+                    global::System.Int32 value = ReadValue<global::System.Int32>(ref reader, options);
+                    target.Count = value;
+                    return;
+                }
+                default:
+                    throw new global::System.ArgumentOutOfRangeException(nameof(index), index, null);
+            }
+        }
+
+        protected override void ReadCollectionItem(
+            int index,
+            ref global::System.Text.Json.Utf8JsonReader reader,
+            global::RENVOLOR.Persistence.BasicModel.JewelBankBalance target,
+            global::System.Text.Json.JsonSerializerOptions options)
+        {
+            throw new global::System.ArgumentOutOfRangeException(nameof(index), index, null);
+        }
+    }
+}

@@ -1,0 +1,57 @@
+#nullable enable
+namespace RENVOLOR.Persistence.BasicModel
+{
+    [global::System.CodeDom.Compiler.GeneratedCode(@"RENVOLOR.Persistence.Generators", @"1.0")]
+    internal sealed class LevelBonusReferenceResolvingConverter : global::RENVOLOR.Persistence.Json.ReferenceResolvingConverterBase<global::RENVOLOR.Persistence.BasicModel.LevelBonus>
+    { 
+        private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions = new[] {
+            new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty(@"Id", typeof(global::System.Guid), false),
+            new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty(@"Level", typeof(int), false),
+            new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty(@"AdditionalValue", typeof(float), false)};
+    
+        public LevelBonusReferenceResolvingConverter(global::System.Type[] ignoredTypes)
+            : base(PropertyDescriptions, ignoredTypes)
+        {
+        }
+
+        protected override void ReadPropertyValue(
+            int index,
+            ref global::System.Text.Json.Utf8JsonReader reader,
+            global::RENVOLOR.Persistence.BasicModel.LevelBonus target,
+            global::System.Text.Json.JsonSerializerOptions options)
+        {
+            switch (index)
+            {
+                case 0:
+                {
+                    global::System.Guid value = ReadValue<global::System.Guid>(ref reader, options);
+                    target.Id = value;
+                    return;
+                }
+                case 1:
+                {
+                    global::System.Int32 value = ReadValue<global::System.Int32>(ref reader, options);
+                    target.Level = value;
+                    return;
+                }
+                case 2:
+                {
+                    global::System.Single value = ReadValue<global::System.Single>(ref reader, options);
+                    target.AdditionalValue = value;
+                    return;
+                }
+                default:
+                    throw new global::System.ArgumentOutOfRangeException(nameof(index), index, null);
+            }
+        }
+
+        protected override void ReadCollectionItem(
+            int index,
+            ref global::System.Text.Json.Utf8JsonReader reader,
+            global::RENVOLOR.Persistence.BasicModel.LevelBonus target,
+            global::System.Text.Json.JsonSerializerOptions options)
+        {
+            throw new global::System.ArgumentOutOfRangeException(nameof(index), index, null);
+        }
+    }
+}
