@@ -1,5 +1,6 @@
 using System.Buffers.Binary;
 using System.Text;
+using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 
 namespace RENVOLOR.Network.Packets.ServerToClient;
 
