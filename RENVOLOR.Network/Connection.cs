@@ -114,8 +114,8 @@ public sealed class Connection : IConnection
         }
         finally
         {
-            await _input.CompleteAsync().ConfigureAwait(false);
             await this.DisconnectAsync().ConfigureAwait(false);
+            await _input.CompleteAsync().ConfigureAwait(false);
         }
     }
 

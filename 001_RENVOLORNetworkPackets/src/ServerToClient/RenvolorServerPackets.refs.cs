@@ -43,7 +43,7 @@ public readonly ref struct RenvolorVipStateRef
         set => BinaryPrimitives.WriteUInt32LittleEndian(_data[5..], value);
     }
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(9, _data.Length - 9, Encoding.UTF8);
         set => _data[9..].WriteString(value, Encoding.UTF8);
@@ -101,7 +101,7 @@ public readonly ref struct RenvolorGiftBoxStateRef
         set => BinaryPrimitives.WriteUInt32LittleEndian(_data[5..], value);
     }
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(9, _data.Length - 9, Encoding.UTF8);
         set => _data[9..].WriteString(value, Encoding.UTF8);
@@ -150,7 +150,7 @@ public readonly ref struct RenvolorBanNoticeRef
 
     public C2HeaderWithSubCodeRef Header => new(_data);
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(5, _data.Length - 5, Encoding.UTF8);
         set => _data[5..].WriteString(value, Encoding.UTF8);
@@ -199,7 +199,7 @@ public readonly ref struct RenvolorNewsNoticeRef
 
     public C2HeaderWithSubCodeRef Header => new(_data);
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(5, _data.Length - 5, Encoding.UTF8);
         set => _data[5..].WriteString(value, Encoding.UTF8);
@@ -248,7 +248,7 @@ public readonly ref struct RenvolorEscrowStateRef
 
     public C2HeaderWithSubCodeRef Header => new(_data);
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(5, _data.Length - 5, Encoding.UTF8);
         set => _data[5..].WriteString(value, Encoding.UTF8);
@@ -297,7 +297,7 @@ public readonly ref struct RenvolorVaultPageStateRef
 
     public C2HeaderWithSubCodeRef Header => new(_data);
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(5, _data.Length - 5, Encoding.UTF8);
         set => _data[5..].WriteString(value, Encoding.UTF8);
@@ -346,7 +346,7 @@ public readonly ref struct RenvolorItemStackStateRef
 
     public C2HeaderWithSubCodeRef Header => new(_data);
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(5, _data.Length - 5, Encoding.UTF8);
         set => _data[5..].WriteString(value, Encoding.UTF8);
@@ -395,7 +395,7 @@ public readonly ref struct RenvolorArenaTravelStateRef
 
     public C2HeaderWithSubCodeRef Header => new(_data);
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(5, _data.Length - 5, Encoding.UTF8);
         set => _data[5..].WriteString(value, Encoding.UTF8);
@@ -444,7 +444,7 @@ public readonly ref struct RenvolorBugReportStateRef
 
     public C2HeaderWithSubCodeRef Header => new(_data);
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(5, _data.Length - 5, Encoding.UTF8);
         set => _data[5..].WriteString(value, Encoding.UTF8);
@@ -493,7 +493,7 @@ public readonly ref struct RenvolorUltimateAutoPlayPolicyRef
 
     public C2HeaderWithSubCodeRef Header => new(_data);
 
-    public string Json
+    public string? Json
     {
         get => _data.ExtractString(5, _data.Length - 5, Encoding.UTF8);
         set => _data[5..].WriteString(value, Encoding.UTF8);
