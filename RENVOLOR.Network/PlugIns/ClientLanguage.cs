@@ -10,5 +10,13 @@ public enum ClientLanguage
 
     English,
 
+    Korean,
+
+    Japanese,
+
+    Chinese,
+
+    Thai,
+
     Vietnamese,
 }
