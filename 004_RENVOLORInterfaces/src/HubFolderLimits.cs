@@ -20,7 +20,7 @@ public sealed class HubFolderLimits
     /// The key under which the setting sits in the shared state file, next to whatever else the
     /// file holds.
     /// </summary>
-    public const string StatePropertyName = nameof(FolderLimits);
+    public const string StatePropertyName = "FolderLimits";
 
     /// <summary>
     /// Whether the folder limits are to be enforced.

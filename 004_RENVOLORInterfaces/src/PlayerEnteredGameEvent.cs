@@ -1,4 +1,3 @@
-using RENVOLOR.Patterns;
 using System;
 
 namespace RENVOLOR.Interfaces
