@@ -28,7 +28,7 @@ namespace RENVOLOR.GameLogic.PlugIns
             }
 
             // A master gives 2 points. Any other rank, and a player with no guild status, gives 1.
-            byte points = deadPlayer.GuildStatus?.Position == Interfaces.GuildPosition.Master
+            byte points = deadPlayer.GuildStatus?.Position == Interfaces.GuildPosition.GuildMaster
                 ? (byte)2
                 : (byte)1;
 

@@ -364,7 +364,7 @@ public static partial class LegacyServerImportEngine
                 guildMember.GuildId = entity.Id;
                 // Status 0x40 maps to master, 0x20 to assistant and 0x80 to battle master. Any
                 // other value becomes a plain member.
-                guildMember.Status = member.Status == 0x40 ? RENVOLOR.Interfaces.GuildPosition.GuildMaster : member.Status == 0x20 ? RENVOLOR.Interfaces.GuildPosition.GuildAssistant : member.Status == 0x80 ? RENVOLOR.Interfaces.GuildPosition.GuildBattleMaster : RENVOLOR.Interfaces.GuildPosition.Member;
+                guildMember.Status = member.Status == 0x40 ? RENVOLOR.Interfaces.GuildPosition.GuildMaster : member.Status == 0x20 ? RENVOLOR.Interfaces.GuildPosition.AssistantMaster : member.Status == 0x80 ? RENVOLOR.Interfaces.GuildPosition.BattleMaster : RENVOLOR.Interfaces.GuildPosition.NormalMember;
                 entity.Members.Add(guildMember);
             }
 

@@ -5,8 +5,6 @@ using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.Interfaces;
-using RENVOLOR.Interfaces.Events;
-using RENVOLOR.Interfaces.Throughput;
 using RENVOLOR.Persistence.Entities.Accounts;
 using RENVOLOR.PlugIns;
 
