@@ -1,0 +1,12 @@
+namespace RENVOLOR.AttributeSystem;
+
+/// <summary>
+/// An attribute: an element with a definition.
+/// </summary>
+public interface IAttribute : IElement
+{
+    /// <summary>
+    /// Gets the definition of the attribute.
+    /// </summary>
+    AttributeDefinition Definition { get; }
+}

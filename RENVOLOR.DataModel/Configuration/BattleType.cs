@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The BattleType values.
+/// </summary>
+public enum BattleType
+{
+
+}

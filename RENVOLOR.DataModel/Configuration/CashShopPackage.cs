@@ -1,0 +1,57 @@
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted CashShopPackage.
+/// </summary>
+public partial class CashShopPackage
+{
+    /// <summary>Gets or sets the CoinType.</summary>
+    public RENVOLOR.DataModel.Configuration.CashShopCoinType CoinType { get; set; }
+
+    /// <summary>Gets or sets the IsBundle.</summary>
+    public bool IsBundle { get; set; }
+
+    /// <summary>Gets or sets the IsForSale.</summary>
+    public bool IsForSale { get; set; }
+
+    /// <summary>Gets or sets the IsGiftable.</summary>
+    public bool IsGiftable { get; set; }
+
+    /// <summary>Gets or sets the Name.</summary>
+    public LocalizedString Name { get; set; }
+
+    /// <summary>Gets or sets the PackageSequence.</summary>
+    public int PackageSequence { get; set; }
+
+    /// <summary>Gets or sets the Price.</summary>
+    public int Price { get; set; }
+
+    /// <summary>Gets or sets the Products.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CashShopProduct> Products { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual CashShopPackage Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new CashShopPackage();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(CashShopPackage other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.CoinType = other.CoinType;
+        this.IsBundle = other.IsBundle;
+        this.IsForSale = other.IsForSale;
+        this.IsGiftable = other.IsGiftable;
+        this.Name = other.Name;
+        this.PackageSequence = other.PackageSequence;
+        this.Price = other.Price;
+    }
+}

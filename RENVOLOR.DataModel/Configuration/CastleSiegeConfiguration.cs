@@ -1,0 +1,131 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted CastleSiegeConfiguration.
+/// </summary>
+public partial class CastleSiegeConfiguration
+{
+    /// <summary>Gets or sets the AttackRespawnArea.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.CastleSiegeZoneDefinition? AttackRespawnArea { get; set; }
+
+    /// <summary>Gets or sets the CastleSiegeMapDefinition.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? CastleSiegeMapDefinition { get; set; }
+
+    /// <summary>Gets or sets the CrownHoldTimeSeconds.</summary>
+    public int CrownHoldTimeSeconds { get; set; }
+
+    /// <summary>Gets or sets the DefenseRespawnArea.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.CastleSiegeZoneDefinition? DefenseRespawnArea { get; set; }
+
+    /// <summary>Gets or sets the Enabled.</summary>
+    public bool Enabled { get; set; }
+
+    /// <summary>Gets or sets the GateBuyPrice.</summary>
+    public int GateBuyPrice { get; set; }
+
+    /// <summary>Gets or sets the GateRepairCostPerHealthPoint.</summary>
+    public int GateRepairCostPerHealthPoint { get; set; }
+
+    /// <summary>Gets or sets the GuildScoreCastleSiege.</summary>
+    public int GuildScoreCastleSiege { get; set; }
+
+    /// <summary>Gets or sets the GuildScoreCastleSiegeMembers.</summary>
+    public int GuildScoreCastleSiegeMembers { get; set; }
+
+    /// <summary>Gets or sets the LandOfTrialsMapDefinition.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? LandOfTrialsMapDefinition { get; set; }
+
+    /// <summary>Gets or sets the MaxAttackingGuilds.</summary>
+    public int MaxAttackingGuilds { get; set; }
+
+    /// <summary>Gets or sets the ParticipantRewardMinSeconds.</summary>
+    public int ParticipantRewardMinSeconds { get; set; }
+
+    /// <summary>Gets or sets the RegisterMinLevel.</summary>
+    public int RegisterMinLevel { get; set; }
+
+    /// <summary>Gets or sets the RegisterMinMembers.</summary>
+    public int RegisterMinMembers { get; set; }
+
+    /// <summary>Gets or sets the RepairCostPerUpgradeLevel.</summary>
+    public int RepairCostPerUpgradeLevel { get; set; }
+
+    /// <summary>Gets or sets the RewardItemDefinition.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? RewardItemDefinition { get; set; }
+
+    /// <summary>Gets or sets the SignOfLordItemDefinition.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? SignOfLordItemDefinition { get; set; }
+
+    /// <summary>Gets or sets the SignOfLordItemLevel.</summary>
+    public byte SignOfLordItemLevel { get; set; }
+
+    /// <summary>Gets or sets the StatueBuyPrice.</summary>
+    public int StatueBuyPrice { get; set; }
+
+    /// <summary>Gets or sets the StatueRepairCostPerHealthPoint.</summary>
+    public int StatueRepairCostPerHealthPoint { get; set; }
+
+    /// <summary>Gets or sets the AttackMachineZones.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeZoneDefinition> AttackMachineZones { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the DefenseMachineZones.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeZoneDefinition> DefenseMachineZones { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the GateDefenseUpgrades.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> GateDefenseUpgrades { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the GateLifeUpgrades.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> GateLifeUpgrades { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the NpcDefinitions.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeNpcDefinition> NpcDefinitions { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the StateSchedule.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeStateScheduleEntry> StateSchedule { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the StatueDefenseUpgrades.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> StatueDefenseUpgrades { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the StatueLifeUpgrades.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> StatueLifeUpgrades { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the StatueRegenUpgrades.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> StatueRegenUpgrades { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual CastleSiegeConfiguration Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new CastleSiegeConfiguration();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(CastleSiegeConfiguration other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.AttackRespawnArea = other.AttackRespawnArea;
+        this.CastleSiegeMapDefinition = other.CastleSiegeMapDefinition;
+        this.CrownHoldTimeSeconds = other.CrownHoldTimeSeconds;
+        this.DefenseRespawnArea = other.DefenseRespawnArea;
+        this.Enabled = other.Enabled;
+        this.GateBuyPrice = other.GateBuyPrice;
+        this.GateRepairCostPerHealthPoint = other.GateRepairCostPerHealthPoint;
+        this.GuildScoreCastleSiege = other.GuildScoreCastleSiege;
+        this.GuildScoreCastleSiegeMembers = other.GuildScoreCastleSiegeMembers;
+        this.LandOfTrialsMapDefinition = other.LandOfTrialsMapDefinition;
+        this.MaxAttackingGuilds = other.MaxAttackingGuilds;
+        this.ParticipantRewardMinSeconds = other.ParticipantRewardMinSeconds;
+        this.RegisterMinLevel = other.RegisterMinLevel;
+        this.RegisterMinMembers = other.RegisterMinMembers;
+        this.RepairCostPerUpgradeLevel = other.RepairCostPerUpgradeLevel;
+        this.RewardItemDefinition = other.RewardItemDefinition;
+        this.SignOfLordItemDefinition = other.SignOfLordItemDefinition;
+        this.SignOfLordItemLevel = other.SignOfLordItemLevel;
+        this.StatueBuyPrice = other.StatueBuyPrice;
+        this.StatueRepairCostPerHealthPoint = other.StatueRepairCostPerHealthPoint;
+    }
+}

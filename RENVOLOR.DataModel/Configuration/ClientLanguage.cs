@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The ClientLanguage values.
+/// </summary>
+public enum ClientLanguage
+{
+
+}

@@ -1,0 +1,65 @@
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted DropItemGroup.
+/// </summary>
+public partial class DropItemGroup
+{
+    /// <summary>Gets or sets the Chance.</summary>
+    public double Chance { get; set; }
+
+    /// <summary>Gets or sets the Description.</summary>
+    public LocalizedString Description { get; set; }
+
+    /// <summary>Gets or sets the ExcellentOptionsAddChance.</summary>
+    public float? ExcellentOptionsAddChance { get; set; }
+
+    /// <summary>Gets or sets the ExcellentOptionsMaximumOptionsPerItem.</summary>
+    public int? ExcellentOptionsMaximumOptionsPerItem { get; set; }
+
+    /// <summary>Gets or sets the ItemLevel.</summary>
+    public byte? ItemLevel { get; set; }
+
+    /// <summary>Gets or sets the ItemType.</summary>
+    public RENVOLOR.DataModel.Configuration.SpecialItemType ItemType { get; set; }
+
+    /// <summary>Gets or sets the MaximumMonsterLevel.</summary>
+    public byte? MaximumMonsterLevel { get; set; }
+
+    /// <summary>Gets or sets the MinimumMonsterLevel.</summary>
+    public byte? MinimumMonsterLevel { get; set; }
+
+    /// <summary>Gets or sets the Monster.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? Monster { get; set; }
+
+    /// <summary>Gets or sets the PossibleItems.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemDefinition> PossibleItems { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual DropItemGroup Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new DropItemGroup();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(DropItemGroup other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.Chance = other.Chance;
+        this.Description = other.Description;
+        this.ExcellentOptionsAddChance = other.ExcellentOptionsAddChance;
+        this.ExcellentOptionsMaximumOptionsPerItem = other.ExcellentOptionsMaximumOptionsPerItem;
+        this.ItemLevel = other.ItemLevel;
+        this.ItemType = other.ItemType;
+        this.MaximumMonsterLevel = other.MaximumMonsterLevel;
+        this.MinimumMonsterLevel = other.MinimumMonsterLevel;
+        this.Monster = other.Monster;
+    }
+}

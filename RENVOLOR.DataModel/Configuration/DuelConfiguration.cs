@@ -1,0 +1,47 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted DuelConfiguration.
+/// </summary>
+public partial class DuelConfiguration
+{
+    /// <summary>Gets or sets the EntranceFee.</summary>
+    public int EntranceFee { get; set; }
+
+    /// <summary>Gets or sets the Exit.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.ExitGate? Exit { get; set; }
+
+    /// <summary>Gets or sets the MaximumScore.</summary>
+    public int MaximumScore { get; set; }
+
+    /// <summary>Gets or sets the MaximumSpectatorsPerDuelRoom.</summary>
+    public int MaximumSpectatorsPerDuelRoom { get; set; }
+
+    /// <summary>Gets or sets the MinimumCharacterLevel.</summary>
+    public int MinimumCharacterLevel { get; set; }
+
+    /// <summary>Gets or sets the DuelAreas.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.DuelArea> DuelAreas { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual DuelConfiguration Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new DuelConfiguration();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(DuelConfiguration other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.EntranceFee = other.EntranceFee;
+        this.Exit = other.Exit;
+        this.MaximumScore = other.MaximumScore;
+        this.MaximumSpectatorsPerDuelRoom = other.MaximumSpectatorsPerDuelRoom;
+        this.MinimumCharacterLevel = other.MinimumCharacterLevel;
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The FruitCalculationStrategy values.
+/// </summary>
+public enum FruitCalculationStrategy
+{
+
+}

@@ -1,0 +1,54 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted GameServerDefinition.
+/// </summary>
+public partial class GameServerDefinition
+{
+    /// <summary>Gets or sets the Description.</summary>
+    public string Description { get; set; } = string.Empty;
+
+    /// <summary>Gets or sets the ExperienceRate.</summary>
+    public float ExperienceRate { get; set; }
+
+    /// <summary>Gets or sets the GameConfiguration.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.GameConfiguration? GameConfiguration { get; set; }
+
+    /// <summary>Gets or sets the PvpEnabled.</summary>
+    public bool PvpEnabled { get; set; }
+
+    /// <summary>Gets or sets the ServerConfiguration.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.GameServerConfiguration? ServerConfiguration { get; set; }
+
+    /// <summary>Gets or sets the ServerID.</summary>
+    public byte ServerID { get; set; }
+
+    /// <summary>Gets or sets the Endpoints.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.GameServerEndpoint> Endpoints { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the JoinRequirements.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.AttributeRequirement> JoinRequirements { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual GameServerDefinition Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new GameServerDefinition();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(GameServerDefinition other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.Description = other.Description;
+        this.ExperienceRate = other.ExperienceRate;
+        this.GameConfiguration = other.GameConfiguration;
+        this.PvpEnabled = other.PvpEnabled;
+        this.ServerConfiguration = other.ServerConfiguration;
+        this.ServerID = other.ServerID;
+    }
+}

@@ -1,0 +1,36 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted GameServerEndpoint.
+/// </summary>
+public partial class GameServerEndpoint
+{
+    /// <summary>Gets or sets the AlternativePublishedPort.</summary>
+    public int AlternativePublishedPort { get; set; }
+
+    /// <summary>Gets or sets the Client.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.GameClientDefinition? Client { get; set; }
+
+    /// <summary>Gets or sets the NetworkPort.</summary>
+    public int NetworkPort { get; set; }
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual GameServerEndpoint Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new GameServerEndpoint();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(GameServerEndpoint other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.AlternativePublishedPort = other.AlternativePublishedPort;
+        this.Client = other.Client;
+        this.NetworkPort = other.NetworkPort;
+    }
+}

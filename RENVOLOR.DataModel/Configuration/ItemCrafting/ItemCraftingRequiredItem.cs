@@ -1,0 +1,66 @@
+namespace RENVOLOR.DataModel.Configuration.ItemCrafting;
+
+/// <summary>
+/// The persisted ItemCraftingRequiredItem.
+/// </summary>
+public partial class ItemCraftingRequiredItem
+{
+    /// <summary>Gets or sets the AddPercentage.</summary>
+    public byte AddPercentage { get; set; }
+
+    /// <summary>Gets or sets the FailResult.</summary>
+    public RENVOLOR.DataModel.Configuration.ItemCrafting.MixResult FailResult { get; set; }
+
+    /// <summary>Gets or sets the MaximumAmount.</summary>
+    public byte MaximumAmount { get; set; }
+
+    /// <summary>Gets or sets the MaximumItemLevel.</summary>
+    public byte MaximumItemLevel { get; set; }
+
+    /// <summary>Gets or sets the MinimumAmount.</summary>
+    public byte MinimumAmount { get; set; }
+
+    /// <summary>Gets or sets the MinimumItemLevel.</summary>
+    public byte MinimumItemLevel { get; set; }
+
+    /// <summary>Gets or sets the NpcPriceDivisor.</summary>
+    public int NpcPriceDivisor { get; set; }
+
+    /// <summary>Gets or sets the Reference.</summary>
+    public byte Reference { get; set; }
+
+    /// <summary>Gets or sets the SuccessResult.</summary>
+    public RENVOLOR.DataModel.Configuration.ItemCrafting.MixResult SuccessResult { get; set; }
+
+    /// <summary>Gets or sets the PossibleItems.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemDefinition> PossibleItems { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the RequiredItemOptions.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemOptionType> RequiredItemOptions { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual ItemCraftingRequiredItem Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new ItemCraftingRequiredItem();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(ItemCraftingRequiredItem other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.AddPercentage = other.AddPercentage;
+        this.FailResult = other.FailResult;
+        this.MaximumAmount = other.MaximumAmount;
+        this.MaximumItemLevel = other.MaximumItemLevel;
+        this.MinimumAmount = other.MinimumAmount;
+        this.MinimumItemLevel = other.MinimumItemLevel;
+        this.NpcPriceDivisor = other.NpcPriceDivisor;
+        this.Reference = other.Reference;
+        this.SuccessResult = other.SuccessResult;
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration.ItemCrafting;
+
+/// <summary>
+/// The ResultItemSelection values.
+/// </summary>
+public enum ResultItemSelection
+{
+
+}

@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The ItemDropEffect values.
+/// </summary>
+public enum ItemDropEffect
+{
+    RandomItemDrop,
+}

@@ -1,0 +1,37 @@
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.DataModel.Configuration.Items;
+
+/// <summary>
+/// The persisted ItemLevelBonusTable.
+/// </summary>
+public partial class ItemLevelBonusTable
+{
+    /// <summary>Gets or sets the Description.</summary>
+    public LocalizedString Description { get; set; }
+
+    /// <summary>Gets or sets the Name.</summary>
+    public LocalizedString Name { get; set; }
+
+    /// <summary>Gets or sets the BonusPerLevel.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.LevelBonus> BonusPerLevel { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual ItemLevelBonusTable Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new ItemLevelBonusTable();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(ItemLevelBonusTable other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.Description = other.Description;
+        this.Name = other.Name;
+    }
+}

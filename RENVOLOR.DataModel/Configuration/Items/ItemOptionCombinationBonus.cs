@@ -1,0 +1,45 @@
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.DataModel.Configuration.Items;
+
+/// <summary>
+/// The persisted ItemOptionCombinationBonus.
+/// </summary>
+public partial class ItemOptionCombinationBonus
+{
+    /// <summary>Gets or sets the AppliesMultipleTimes.</summary>
+    public bool AppliesMultipleTimes { get; set; }
+
+    /// <summary>Gets or sets the Bonus.</summary>
+    public virtual RENVOLOR.DataModel.Attributes.PowerUpDefinition? Bonus { get; set; }
+
+    /// <summary>Gets or sets the Description.</summary>
+    public LocalizedString Description { get; set; }
+
+    /// <summary>Gets or sets the Number.</summary>
+    public int Number { get; set; }
+
+    /// <summary>Gets or sets the Requirements.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.CombinationBonusRequirement> Requirements { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual ItemOptionCombinationBonus Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new ItemOptionCombinationBonus();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(ItemOptionCombinationBonus other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.AppliesMultipleTimes = other.AppliesMultipleTimes;
+        this.Bonus = other.Bonus;
+        this.Description = other.Description;
+        this.Number = other.Number;
+    }
+}

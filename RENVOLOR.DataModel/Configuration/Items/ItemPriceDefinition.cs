@@ -1,0 +1,53 @@
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.DataModel.Configuration.Items;
+
+/// <summary>
+/// The persisted ItemPriceDefinition.
+/// </summary>
+public partial class ItemPriceDefinition
+{
+    /// <summary>Gets or sets the BasePriceFormula.</summary>
+    public string BasePriceFormula { get; set; } = string.Empty;
+
+    /// <summary>Gets or sets the CraftingReferencePrice.</summary>
+    public long? CraftingReferencePrice { get; set; }
+
+    /// <summary>Gets or sets the Modifiers.</summary>
+    public RENVOLOR.DataModel.Configuration.Items.ItemPriceModifiers Modifiers { get; set; }
+
+    /// <summary>Gets or sets the Name.</summary>
+    public LocalizedString Name { get; set; }
+
+    /// <summary>Gets or sets the QuantityScaling.</summary>
+    public RENVOLOR.DataModel.Configuration.Items.ItemPriceQuantityScaling QuantityScaling { get; set; }
+
+    /// <summary>Gets or sets the SellingPriceRounding.</summary>
+    public RENVOLOR.DataModel.Configuration.Items.ItemPriceRounding SellingPriceRounding { get; set; }
+
+    /// <summary>Gets or sets the PricePerLevel.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemLevelPrice> PricePerLevel { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual ItemPriceDefinition Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new ItemPriceDefinition();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(ItemPriceDefinition other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.BasePriceFormula = other.BasePriceFormula;
+        this.CraftingReferencePrice = other.CraftingReferencePrice;
+        this.Modifiers = other.Modifiers;
+        this.Name = other.Name;
+        this.QuantityScaling = other.QuantityScaling;
+        this.SellingPriceRounding = other.SellingPriceRounding;
+    }
+}

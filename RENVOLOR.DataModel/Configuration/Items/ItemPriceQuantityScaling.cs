@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration.Items;
+
+/// <summary>
+/// The ItemPriceQuantityScaling values.
+/// </summary>
+public enum ItemPriceQuantityScaling
+{
+
+}

@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration.Items;
+
+/// <summary>
+/// The ItemPriceRounding values.
+/// </summary>
+public enum ItemPriceRounding
+{
+
+}

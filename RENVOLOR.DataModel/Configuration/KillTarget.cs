@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The KillTarget values.
+/// </summary>
+public enum KillTarget
+{
+
+}

@@ -1,0 +1,65 @@
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted MiniGameChangeEvent.
+/// </summary>
+public partial class MiniGameChangeEvent
+{
+    /// <summary>Gets or sets the Description.</summary>
+    public LocalizedString Description { get; set; }
+
+    /// <summary>Gets or sets the Index.</summary>
+    public int Index { get; set; }
+
+    /// <summary>Gets or sets the Message.</summary>
+    public LocalizedString Message { get; set; }
+
+    /// <summary>Gets or sets the MinimumTargetLevel.</summary>
+    public short? MinimumTargetLevel { get; set; }
+
+    /// <summary>Gets or sets the MultiplyKillsByPlayers.</summary>
+    public bool MultiplyKillsByPlayers { get; set; }
+
+    /// <summary>Gets or sets the NumberOfKills.</summary>
+    public short NumberOfKills { get; set; }
+
+    /// <summary>Gets or sets the SpawnArea.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.MonsterSpawnArea? SpawnArea { get; set; }
+
+    /// <summary>Gets or sets the Target.</summary>
+    public RENVOLOR.DataModel.Configuration.KillTarget Target { get; set; }
+
+    /// <summary>Gets or sets the TargetDefinition.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? TargetDefinition { get; set; }
+
+    /// <summary>Gets or sets the TerrainChanges.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.MiniGameTerrainChange> TerrainChanges { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual MiniGameChangeEvent Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new MiniGameChangeEvent();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(MiniGameChangeEvent other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.Description = other.Description;
+        this.Index = other.Index;
+        this.Message = other.Message;
+        this.MinimumTargetLevel = other.MinimumTargetLevel;
+        this.MultiplyKillsByPlayers = other.MultiplyKillsByPlayers;
+        this.NumberOfKills = other.NumberOfKills;
+        this.SpawnArea = other.SpawnArea;
+        this.Target = other.Target;
+        this.TargetDefinition = other.TargetDefinition;
+    }
+}

@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The MiniGameMapCreationPolicy values.
+/// </summary>
+public enum MiniGameMapCreationPolicy
+{
+
+}

@@ -1,0 +1,109 @@
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted MonsterDefinition.
+/// </summary>
+public partial class MonsterDefinition
+{
+    /// <summary>Gets or sets the AttackDelay.</summary>
+    public TimeSpan AttackDelay { get; set; }
+
+    /// <summary>Gets or sets the AttackRange.</summary>
+    public byte AttackRange { get; set; }
+
+    /// <summary>Gets or sets the AttackSkill.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.Skill? AttackSkill { get; set; }
+
+    /// <summary>Gets or sets the Attribute.</summary>
+    public byte Attribute { get; set; }
+
+    /// <summary>Gets or sets the Designation.</summary>
+    public LocalizedString Designation { get; set; }
+
+    /// <summary>Gets or sets the IntelligenceTypeName.</summary>
+    public string? IntelligenceTypeName { get; set; }
+
+    /// <summary>Gets or sets the IntroducedIn.</summary>
+    public RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
+
+    /// <summary>Gets or sets the IsActive.</summary>
+    public bool IsActive { get; set; }
+
+    /// <summary>Gets or sets the MerchantStore.</summary>
+    public virtual RENVOLOR.DataModel.Entities.ItemStorage? MerchantStore { get; set; }
+
+    /// <summary>Gets or sets the MoveDelay.</summary>
+    public TimeSpan MoveDelay { get; set; }
+
+    /// <summary>Gets or sets the MoveRange.</summary>
+    public byte MoveRange { get; set; }
+
+    /// <summary>Gets or sets the NpcWindow.</summary>
+    public RENVOLOR.DataModel.Configuration.NpcWindow NpcWindow { get; set; }
+
+    /// <summary>Gets or sets the Number.</summary>
+    public short Number { get; set; }
+
+    /// <summary>Gets or sets the NumberOfMaximumItemDrops.</summary>
+    public int NumberOfMaximumItemDrops { get; set; }
+
+    /// <summary>Gets or sets the ObjectKind.</summary>
+    public RENVOLOR.DataModel.Configuration.NpcObjectKind ObjectKind { get; set; }
+
+    /// <summary>Gets or sets the RespawnDelay.</summary>
+    public TimeSpan RespawnDelay { get; set; }
+
+    /// <summary>Gets or sets the ViewRange.</summary>
+    public short ViewRange { get; set; }
+
+    /// <summary>Gets or sets the Attributes.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.MonsterAttribute> Attributes { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the Buffs.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Buff> Buffs { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the DropItemGroups.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.DropItemGroup> DropItemGroups { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ItemCraftings.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.ItemCrafting.ItemCrafting> ItemCraftings { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the Quests.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Quests.QuestDefinition> Quests { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual MonsterDefinition Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new MonsterDefinition();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(MonsterDefinition other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.AttackDelay = other.AttackDelay;
+        this.AttackRange = other.AttackRange;
+        this.AttackSkill = other.AttackSkill;
+        this.Attribute = other.Attribute;
+        this.Designation = other.Designation;
+        this.IntelligenceTypeName = other.IntelligenceTypeName;
+        this.IntroducedIn = other.IntroducedIn;
+        this.IsActive = other.IsActive;
+        this.MerchantStore = other.MerchantStore;
+        this.MoveDelay = other.MoveDelay;
+        this.MoveRange = other.MoveRange;
+        this.NpcWindow = other.NpcWindow;
+        this.Number = other.Number;
+        this.NumberOfMaximumItemDrops = other.NumberOfMaximumItemDrops;
+        this.ObjectKind = other.ObjectKind;
+        this.RespawnDelay = other.RespawnDelay;
+        this.ViewRange = other.ViewRange;
+    }
+}

@@ -1,0 +1,83 @@
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.DataModel.Configuration.Quests;
+
+/// <summary>
+/// The persisted QuestDefinition.
+/// </summary>
+public partial class QuestDefinition
+{
+    /// <summary>Gets or sets the Group.</summary>
+    public short Group { get; set; }
+
+    /// <summary>Gets or sets the MaximumCharacterLevel.</summary>
+    public int MaximumCharacterLevel { get; set; }
+
+    /// <summary>Gets or sets the MinimumCharacterLevel.</summary>
+    public int MinimumCharacterLevel { get; set; }
+
+    /// <summary>Gets or sets the Name.</summary>
+    public LocalizedString Name { get; set; }
+
+    /// <summary>Gets or sets the Number.</summary>
+    public short Number { get; set; }
+
+    /// <summary>Gets or sets the QualifiedCharacter.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.CharacterClass? QualifiedCharacter { get; set; }
+
+    /// <summary>Gets or sets the QuestGiver.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? QuestGiver { get; set; }
+
+    /// <summary>Gets or sets the RefuseNumber.</summary>
+    public short RefuseNumber { get; set; }
+
+    /// <summary>Gets or sets the Repeatable.</summary>
+    public bool Repeatable { get; set; }
+
+    /// <summary>Gets or sets the RequiredStartMoney.</summary>
+    public int RequiredStartMoney { get; set; }
+
+    /// <summary>Gets or sets the RequiresClientAction.</summary>
+    public bool RequiresClientAction { get; set; }
+
+    /// <summary>Gets or sets the StartingNumber.</summary>
+    public short StartingNumber { get; set; }
+
+    /// <summary>Gets or sets the RequiredItems.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Quests.QuestItemRequirement> RequiredItems { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the RequiredMonsterKills.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Quests.QuestMonsterKillRequirement> RequiredMonsterKills { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the Rewards.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Quests.QuestReward> Rewards { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual QuestDefinition Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new QuestDefinition();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(QuestDefinition other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.Group = other.Group;
+        this.MaximumCharacterLevel = other.MaximumCharacterLevel;
+        this.MinimumCharacterLevel = other.MinimumCharacterLevel;
+        this.Name = other.Name;
+        this.Number = other.Number;
+        this.QualifiedCharacter = other.QualifiedCharacter;
+        this.QuestGiver = other.QuestGiver;
+        this.RefuseNumber = other.RefuseNumber;
+        this.Repeatable = other.Repeatable;
+        this.RequiredStartMoney = other.RequiredStartMoney;
+        this.RequiresClientAction = other.RequiresClientAction;
+        this.StartingNumber = other.StartingNumber;
+    }
+}

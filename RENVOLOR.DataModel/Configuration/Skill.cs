@@ -1,0 +1,106 @@
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted Skill.
+/// </summary>
+public partial class Skill
+{
+    /// <summary>Gets or sets the AreaSkillSettings.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.AreaSkillSettings? AreaSkillSettings { get; set; }
+
+    /// <summary>Gets or sets the AttackDamage.</summary>
+    public int AttackDamage { get; set; }
+
+    /// <summary>Gets or sets the DamageType.</summary>
+    public RENVOLOR.DataModel.Configuration.DamageType DamageType { get; set; }
+
+    /// <summary>Gets or sets the ElementalModifierTarget.</summary>
+    public virtual RENVOLOR.AttributeSystem.AttributeDefinition? ElementalModifierTarget { get; set; }
+
+    /// <summary>Gets or sets the ImplicitTargetRange.</summary>
+    public short ImplicitTargetRange { get; set; }
+
+    /// <summary>Gets or sets the MagicEffectDef.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.MagicEffectDefinition? MagicEffectDef { get; set; }
+
+    /// <summary>Gets or sets the MasterDefinition.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.MasterSkillDefinition? MasterDefinition { get; set; }
+
+    /// <summary>Gets or sets the MovesTarget.</summary>
+    public bool MovesTarget { get; set; }
+
+    /// <summary>Gets or sets the MovesToTarget.</summary>
+    public bool MovesToTarget { get; set; }
+
+    /// <summary>Gets or sets the Name.</summary>
+    public LocalizedString Name { get; set; }
+
+    /// <summary>Gets or sets the Number.</summary>
+    public short Number { get; set; }
+
+    /// <summary>Gets or sets the NumberOfHitsPerAttack.</summary>
+    public short NumberOfHitsPerAttack { get; set; }
+
+    /// <summary>Gets or sets the Range.</summary>
+    public short Range { get; set; }
+
+    /// <summary>Gets or sets the SkillType.</summary>
+    public RENVOLOR.DataModel.Configuration.SkillType SkillType { get; set; }
+
+    /// <summary>Gets or sets the SkipElementalModifier.</summary>
+    public bool SkipElementalModifier { get; set; }
+
+    /// <summary>Gets or sets the Target.</summary>
+    public RENVOLOR.DataModel.Configuration.SkillTarget Target { get; set; }
+
+    /// <summary>Gets or sets the TargetRestriction.</summary>
+    public RENVOLOR.DataModel.Configuration.SkillTargetRestriction TargetRestriction { get; set; }
+
+    /// <summary>Gets or sets the AttributeRelationships.</summary>
+    public virtual ICollection<RENVOLOR.AttributeSystem.AttributeRelationship> AttributeRelationships { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ConsumeRequirements.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.AttributeRequirement> ConsumeRequirements { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the QualifiedCharacters.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CharacterClass> QualifiedCharacters { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the Requirements.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.AttributeRequirement> Requirements { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual Skill Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new Skill();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(Skill other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.AreaSkillSettings = other.AreaSkillSettings;
+        this.AttackDamage = other.AttackDamage;
+        this.DamageType = other.DamageType;
+        this.ElementalModifierTarget = other.ElementalModifierTarget;
+        this.ImplicitTargetRange = other.ImplicitTargetRange;
+        this.MagicEffectDef = other.MagicEffectDef;
+        this.MasterDefinition = other.MasterDefinition;
+        this.MovesTarget = other.MovesTarget;
+        this.MovesToTarget = other.MovesToTarget;
+        this.Name = other.Name;
+        this.Number = other.Number;
+        this.NumberOfHitsPerAttack = other.NumberOfHitsPerAttack;
+        this.Range = other.Range;
+        this.SkillType = other.SkillType;
+        this.SkipElementalModifier = other.SkipElementalModifier;
+        this.Target = other.Target;
+        this.TargetRestriction = other.TargetRestriction;
+    }
+}

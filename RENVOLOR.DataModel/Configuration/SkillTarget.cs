@@ -1,0 +1,11 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The SkillTarget values.
+/// </summary>
+public enum SkillTarget
+{
+    MonstersOnly,
+    OtherParty,
+    Self,
+}

@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The TerrainAttributeType values.
+/// </summary>
+public enum TerrainAttributeType
+{
+
+}

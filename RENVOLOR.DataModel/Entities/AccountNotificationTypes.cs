@@ -1,0 +1,10 @@
+namespace RENVOLOR.DataModel.Entities;
+
+/// <summary>
+/// The AccountNotificationTypes values.
+/// </summary>
+[Flags]
+public enum AccountNotificationTypes
+{
+
+}

@@ -1,0 +1,62 @@
+namespace RENVOLOR.DataModel.Entities;
+
+/// <summary>
+/// The persisted CastleSiegeData.
+/// </summary>
+public partial class CastleSiegeData
+{
+    /// <summary>Gets or sets the Id.</summary>
+    public Guid Id { get; set; }
+
+    /// <summary>Gets or sets the IsHuntZoneEnabled.</summary>
+    public bool IsHuntZoneEnabled { get; set; }
+
+    /// <summary>Gets or sets the IsOccupied.</summary>
+    public bool IsOccupied { get; set; }
+
+    /// <summary>Gets or sets the OwnerGuildId.</summary>
+    public Guid? OwnerGuildId { get; set; }
+
+    /// <summary>Gets or sets the TaxChaos.</summary>
+    public byte TaxChaos { get; set; }
+
+    /// <summary>Gets or sets the TaxHunt.</summary>
+    public int TaxHunt { get; set; }
+
+    /// <summary>Gets or sets the TaxStore.</summary>
+    public byte TaxStore { get; set; }
+
+    /// <summary>Gets or sets the TributeMoney.</summary>
+    public long TributeMoney { get; set; }
+
+    /// <summary>Gets or sets the Guilds.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Entities.CastleSiegeGuild> Guilds { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the NpcStates.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Entities.CastleSiegeNpcState> NpcStates { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual CastleSiegeData Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new CastleSiegeData();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(CastleSiegeData other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.Id = other.Id;
+        this.IsHuntZoneEnabled = other.IsHuntZoneEnabled;
+        this.IsOccupied = other.IsOccupied;
+        this.OwnerGuildId = other.OwnerGuildId;
+        this.TaxChaos = other.TaxChaos;
+        this.TaxHunt = other.TaxHunt;
+        this.TaxStore = other.TaxStore;
+        this.TributeMoney = other.TributeMoney;
+    }
+}

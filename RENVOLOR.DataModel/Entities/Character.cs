@@ -1,0 +1,139 @@
+namespace RENVOLOR.DataModel.Entities;
+
+/// <summary>
+/// The persisted Character.
+/// </summary>
+public partial class Character
+{
+    /// <summary>Gets or sets the CharacterClass.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.CharacterClass? CharacterClass { get; set; }
+
+    /// <summary>Gets or sets the CharacterSlot.</summary>
+    public byte CharacterSlot { get; set; }
+
+    /// <summary>Gets or sets the CharacterStatus.</summary>
+    public RENVOLOR.DataModel.Entities.CharacterStatus CharacterStatus { get; set; }
+
+    /// <summary>Gets or sets the CreateDate.</summary>
+    public DateTime CreateDate { get; set; }
+
+    /// <summary>Gets or sets the CurrentMap.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? CurrentMap { get; set; }
+
+    /// <summary>Gets or sets the Experience.</summary>
+    public long Experience { get; set; }
+
+    /// <summary>Gets or sets the Id.</summary>
+    public Guid Id { get; set; }
+
+    /// <summary>Gets or sets the Inventory.</summary>
+    public virtual RENVOLOR.DataModel.Entities.ItemStorage? Inventory { get; set; }
+
+    /// <summary>Gets or sets the InventoryExtensions.</summary>
+    public int InventoryExtensions { get; set; }
+
+    /// <summary>Gets or sets the IsStoreOpened.</summary>
+    public bool IsStoreOpened { get; set; }
+
+    /// <summary>Gets or sets the KeyConfiguration.</summary>
+    public byte[]? KeyConfiguration { get; set; }
+
+    /// <summary>Gets or sets the LevelUpPoints.</summary>
+    public int LevelUpPoints { get; set; }
+
+    /// <summary>Gets or sets the MasterExperience.</summary>
+    public long MasterExperience { get; set; }
+
+    /// <summary>Gets or sets the MasterLevelUpPoints.</summary>
+    public int MasterLevelUpPoints { get; set; }
+
+    /// <summary>Gets or sets the MuHelperConfiguration.</summary>
+    public byte[]? MuHelperConfiguration { get; set; }
+
+    /// <summary>Gets or sets the Name.</summary>
+    public string Name { get; set; } = string.Empty;
+
+    /// <summary>Gets or sets the PlayerKillCount.</summary>
+    public int PlayerKillCount { get; set; }
+
+    /// <summary>Gets or sets the Pose.</summary>
+    public RENVOLOR.DataModel.Entities.CharacterPose Pose { get; set; }
+
+    /// <summary>Gets or sets the PositionX.</summary>
+    public byte PositionX { get; set; }
+
+    /// <summary>Gets or sets the PositionY.</summary>
+    public byte PositionY { get; set; }
+
+    /// <summary>Gets or sets the State.</summary>
+    public RENVOLOR.DataModel.Entities.HeroState State { get; set; }
+
+    /// <summary>Gets or sets the StateRemainingSeconds.</summary>
+    public int StateRemainingSeconds { get; set; }
+
+    /// <summary>Gets or sets the StoreName.</summary>
+    public string? StoreName { get; set; }
+
+    /// <summary>Gets or sets the UsedFruitPoints.</summary>
+    public int UsedFruitPoints { get; set; }
+
+    /// <summary>Gets or sets the UsedNegFruitPoints.</summary>
+    public int UsedNegFruitPoints { get; set; }
+
+    /// <summary>Gets or sets the Attributes.</summary>
+    public virtual ICollection<RENVOLOR.AttributeSystem.StatAttribute> Attributes { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the DropItemGroups.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.DropItemGroup> DropItemGroups { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the LearnedSkills.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Entities.SkillEntry> LearnedSkills { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the Letters.</summary>
+    public virtual ICollection<RENVOLOR.Interfaces.LetterHeader> Letters { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the QuestStates.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Entities.CharacterQuestState> QuestStates { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual Character Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new Character();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(Character other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.CharacterClass = other.CharacterClass;
+        this.CharacterSlot = other.CharacterSlot;
+        this.CharacterStatus = other.CharacterStatus;
+        this.CreateDate = other.CreateDate;
+        this.CurrentMap = other.CurrentMap;
+        this.Experience = other.Experience;
+        this.Id = other.Id;
+        this.Inventory = other.Inventory;
+        this.InventoryExtensions = other.InventoryExtensions;
+        this.IsStoreOpened = other.IsStoreOpened;
+        this.KeyConfiguration = other.KeyConfiguration;
+        this.LevelUpPoints = other.LevelUpPoints;
+        this.MasterExperience = other.MasterExperience;
+        this.MasterLevelUpPoints = other.MasterLevelUpPoints;
+        this.MuHelperConfiguration = other.MuHelperConfiguration;
+        this.Name = other.Name;
+        this.PlayerKillCount = other.PlayerKillCount;
+        this.Pose = other.Pose;
+        this.PositionX = other.PositionX;
+        this.PositionY = other.PositionY;
+        this.State = other.State;
+        this.StateRemainingSeconds = other.StateRemainingSeconds;
+        this.StoreName = other.StoreName;
+        this.UsedFruitPoints = other.UsedFruitPoints;
+        this.UsedNegFruitPoints = other.UsedNegFruitPoints;
+    }
+}

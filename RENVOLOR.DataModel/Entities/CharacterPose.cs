@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Entities;
+
+/// <summary>
+/// The CharacterPose values.
+/// </summary>
+public enum CharacterPose
+{
+
+}

@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Entities;
+
+/// <summary>
+/// The GensType values.
+/// </summary>
+public enum GensType
+{
+
+}

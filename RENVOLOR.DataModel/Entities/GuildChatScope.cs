@@ -1,0 +1,9 @@
+namespace RENVOLOR.DataModel.Entities;
+
+/// <summary>
+/// The GuildChatScope values.
+/// </summary>
+public enum GuildChatScope
+{
+
+}

@@ -1,0 +1,31 @@
+namespace RENVOLOR.DataModel.Entities;
+
+/// <summary>
+/// The persisted ItemStorage.
+/// </summary>
+public partial class ItemStorage
+{
+    /// <summary>Gets or sets the Money.</summary>
+    public int Money { get; set; }
+
+    /// <summary>Gets or sets the Items.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Entities.Item> Items { get; protected set; } = null!;
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual ItemStorage Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new ItemStorage();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(ItemStorage other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.Money = other.Money;
+    }
+}
