@@ -5,5 +5,6 @@ namespace RENVOLOR.DataModel.Configuration;
 /// </summary>
 public enum BattleType
 {
-
+    Normal,
+    Soccer,
 }

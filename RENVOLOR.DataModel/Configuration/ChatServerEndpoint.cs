@@ -3,18 +3,15 @@ namespace RENVOLOR.DataModel.Configuration;
 /// <summary>
 /// The persisted ChatServerEndpoint.
 /// </summary>
-public partial class ChatServerEndpoint
+public partial class ChatServerEndpoint : ServerEndpoint
 {
     /// <summary>Gets or sets the Client.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameClientDefinition? Client { get; set; }
 
-    /// <summary>Gets or sets the NetworkPort.</summary>
-    public int NetworkPort { get; set; }
-
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
     /// </summary>
-    public virtual ChatServerEndpoint Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    public override ChatServerEndpoint Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         var clone = new ChatServerEndpoint();
         clone.AssignValuesOf(this, gameConfiguration);
@@ -26,7 +23,7 @@ public partial class ChatServerEndpoint
     /// </summary>
     public virtual void AssignValuesOf(ChatServerEndpoint other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
+        base.AssignValuesOf(other, gameConfiguration);
         this.Client = other.Client;
-        this.NetworkPort = other.NetworkPort;
     }
 }

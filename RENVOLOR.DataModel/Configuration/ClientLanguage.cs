@@ -5,5 +5,11 @@ namespace RENVOLOR.DataModel.Configuration;
 /// </summary>
 public enum ClientLanguage
 {
-
+    Invariant,
+    English,
+    Korean,
+    Japanese,
+    Chinese,
+    Thai,
+    Vietnamese,
 }

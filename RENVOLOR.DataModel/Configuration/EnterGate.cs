@@ -3,7 +3,7 @@ namespace RENVOLOR.DataModel.Configuration;
 /// <summary>
 /// The persisted EnterGate.
 /// </summary>
-public partial class EnterGate
+public partial class EnterGate : Gate
 {
     /// <summary>Gets or sets the LevelRequirement.</summary>
     public short LevelRequirement { get; set; }
@@ -14,22 +14,10 @@ public partial class EnterGate
     /// <summary>Gets or sets the TargetGate.</summary>
     public virtual RENVOLOR.DataModel.Configuration.ExitGate? TargetGate { get; set; }
 
-    /// <summary>Gets or sets the X1.</summary>
-    public byte X1 { get; set; }
-
-    /// <summary>Gets or sets the X2.</summary>
-    public byte X2 { get; set; }
-
-    /// <summary>Gets or sets the Y1.</summary>
-    public byte Y1 { get; set; }
-
-    /// <summary>Gets or sets the Y2.</summary>
-    public byte Y2 { get; set; }
-
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
     /// </summary>
-    public virtual EnterGate Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    public override EnterGate Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         var clone = new EnterGate();
         clone.AssignValuesOf(this, gameConfiguration);
@@ -41,12 +29,9 @@ public partial class EnterGate
     /// </summary>
     public virtual void AssignValuesOf(EnterGate other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
+        base.AssignValuesOf(other, gameConfiguration);
         this.LevelRequirement = other.LevelRequirement;
         this.Number = other.Number;
         this.TargetGate = other.TargetGate;
-        this.X1 = other.X1;
-        this.X2 = other.X2;
-        this.Y1 = other.Y1;
-        this.Y2 = other.Y2;
     }
 }

@@ -5,5 +5,7 @@ namespace RENVOLOR.DataModel.Configuration;
 /// </summary>
 public enum FruitCalculationStrategy
 {
-
+    Default,
+    MagicGladiator,
+    DarkLord,
 }

@@ -18,10 +18,10 @@ public partial class GameClientDefinition
     public byte Season { get; set; }
 
     /// <summary>Gets or sets the Serial.</summary>
-    public byte[] Serial { get; set; } = [];
+    public byte[]? Serial { get; set; }
 
     /// <summary>Gets or sets the Version.</summary>
-    public byte[] Version { get; set; } = [];
+    public byte[]? Version { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

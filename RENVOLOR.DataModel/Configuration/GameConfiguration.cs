@@ -11,6 +11,12 @@ public partial class GameConfiguration
     /// <summary>Gets or sets the AreaSkillHitsPlayer.</summary>
     public bool AreaSkillHitsPlayer { get; set; }
 
+    /// <summary>Gets or sets the CashShopConfiguration.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.CashShopConfiguration? CashShopConfiguration { get; set; }
+
+    /// <summary>Gets or sets the CastleSiegeConfiguration.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.CastleSiegeConfiguration? CastleSiegeConfiguration { get; set; }
+
     /// <summary>Gets or sets the CharacterNameRegex.</summary>
     public string CharacterNameRegex { get; set; } = string.Empty;
 
@@ -22,6 +28,9 @@ public partial class GameConfiguration
 
     /// <summary>Gets or sets the DamagePerOnePetDurability.</summary>
     public double DamagePerOnePetDurability { get; set; }
+
+    /// <summary>Gets or sets the DuelConfiguration.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.DuelConfiguration? DuelConfiguration { get; set; }
 
     /// <summary>Gets or sets the ExcellentDropLevelBonus.</summary>
     public byte ExcellentDropLevelBonus { get; set; }
@@ -95,6 +104,75 @@ public partial class GameConfiguration
     /// <summary>Gets or sets the ShouldDropMoney.</summary>
     public bool ShouldDropMoney { get; set; }
 
+    /// <summary>Gets or sets the Attributes.</summary>
+    public virtual ICollection<RENVOLOR.AttributeSystem.AttributeDefinition> Attributes { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the CharacterClasses.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.CharacterClass> CharacterClasses { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the DropItemGroups.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.DropItemGroup> DropItemGroups { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the GlobalAttributeCombinations.</summary>
+    public virtual ICollection<RENVOLOR.AttributeSystem.AttributeRelationship> GlobalAttributeCombinations { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the GlobalBaseAttributeValues.</summary>
+    public virtual ICollection<RENVOLOR.AttributeSystem.ConstValueAttribute> GlobalBaseAttributeValues { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ItemLevelBonusTables.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemLevelBonusTable> ItemLevelBonusTables { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ItemOptionCombinationBonuses.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemOptionCombinationBonus> ItemOptionCombinationBonuses { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ItemOptionTypes.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemOptionType> ItemOptionTypes { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ItemOptions.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemOptionDefinition> ItemOptions { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ItemPriceDefinitions.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemPriceDefinition> ItemPriceDefinitions { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ItemSetGroups.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemSetGroup> ItemSetGroups { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ItemSlotTypes.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemSlotType> ItemSlotTypes { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the ItemStatProfiles.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemStatProfile> ItemStatProfiles { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the Items.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemDefinition> Items { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the JewelMixes.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.JewelMix> JewelMixes { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the MagicEffects.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.MagicEffectDefinition> MagicEffects { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the Maps.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.GameMapDefinition> Maps { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the MasterSkillRoots.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.MasterSkillRoot> MasterSkillRoots { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the MiniGameDefinitions.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.MiniGameDefinition> MiniGameDefinitions { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the Monsters.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.MonsterDefinition> Monsters { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the PlugInConfigurations.</summary>
+    public virtual ICollection<RENVOLOR.PlugIns.PlugInConfiguration> PlugInConfigurations { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the Skills.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.Skill> Skills { get; protected set; } = null!;
+
+    /// <summary>Gets or sets the WarpList.</summary>
+    public virtual ICollection<RENVOLOR.DataModel.Configuration.WarpInfo> WarpList { get; protected set; } = null!;
+
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
     /// </summary>
@@ -112,10 +190,13 @@ public partial class GameConfiguration
     {
         this.AncientDropLevelBonus = other.AncientDropLevelBonus;
         this.AreaSkillHitsPlayer = other.AreaSkillHitsPlayer;
+        this.CashShopConfiguration = other.CashShopConfiguration;
+        this.CastleSiegeConfiguration = other.CastleSiegeConfiguration;
         this.CharacterNameRegex = other.CharacterNameRegex;
         this.ClampMoneyOnPickup = other.ClampMoneyOnPickup;
         this.DamagePerOneItemDurability = other.DamagePerOneItemDurability;
         this.DamagePerOnePetDurability = other.DamagePerOnePetDurability;
+        this.DuelConfiguration = other.DuelConfiguration;
         this.ExcellentDropLevelBonus = other.ExcellentDropLevelBonus;
         this.ExcellentItemDropLevelDelta = other.ExcellentItemDropLevelDelta;
         this.ExperienceFormula = other.ExperienceFormula;

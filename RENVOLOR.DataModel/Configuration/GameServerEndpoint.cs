@@ -3,7 +3,7 @@ namespace RENVOLOR.DataModel.Configuration;
 /// <summary>
 /// The persisted GameServerEndpoint.
 /// </summary>
-public partial class GameServerEndpoint
+public partial class GameServerEndpoint : ServerEndpoint
 {
     /// <summary>Gets or sets the AlternativePublishedPort.</summary>
     public int AlternativePublishedPort { get; set; }
@@ -11,13 +11,10 @@ public partial class GameServerEndpoint
     /// <summary>Gets or sets the Client.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameClientDefinition? Client { get; set; }
 
-    /// <summary>Gets or sets the NetworkPort.</summary>
-    public int NetworkPort { get; set; }
-
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
     /// </summary>
-    public virtual GameServerEndpoint Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    public override GameServerEndpoint Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         var clone = new GameServerEndpoint();
         clone.AssignValuesOf(this, gameConfiguration);
@@ -29,8 +26,8 @@ public partial class GameServerEndpoint
     /// </summary>
     public virtual void AssignValuesOf(GameServerEndpoint other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
+        base.AssignValuesOf(other, gameConfiguration);
         this.AlternativePublishedPort = other.AlternativePublishedPort;
         this.Client = other.Client;
-        this.NetworkPort = other.NetworkPort;
     }
 }

@@ -7,6 +7,9 @@ namespace RENVOLOR.DataModel.Configuration;
 /// </summary>
 public partial class MasterSkillRoot
 {
+    /// <summary>Gets or sets the Id.</summary>
+    public Guid Id { get; set; }
+
     /// <summary>Gets or sets the Name.</summary>
     public LocalizedString Name { get; set; }
 
@@ -25,6 +28,7 @@ public partial class MasterSkillRoot
     /// </summary>
     public virtual void AssignValuesOf(MasterSkillRoot other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
+        this.Id = other.Id;
         this.Name = other.Name;
     }
 }

@@ -5,5 +5,10 @@ namespace RENVOLOR.DataModel.Configuration;
 /// </summary>
 public enum TerrainAttributeType
 {
-
+    None,
+    Safezone,
+    Character,
+    Blocked,
+    NoGround,
+    Water,
 }

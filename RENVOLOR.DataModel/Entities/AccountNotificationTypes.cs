@@ -6,5 +6,8 @@ namespace RENVOLOR.DataModel.Entities;
 [Flags]
 public enum AccountNotificationTypes
 {
-
+    None = 0,
+    Login = 1 << 0,
+    Purchase = 1 << 1,
+    GuildChat = 1 << 2,
 }

@@ -5,8 +5,14 @@ namespace RENVOLOR.DataModel.Entities;
 /// </summary>
 public partial class CastleSiegeGuildRegistration
 {
+    /// <summary>Gets or sets the GuildId.</summary>
+    public Guid GuildId { get; set; }
+
     /// <summary>Gets or sets the GuildName.</summary>
     public string GuildName { get; set; } = string.Empty;
+
+    /// <summary>Gets or sets the Id.</summary>
+    public Guid Id { get; set; }
 
     /// <summary>Gets or sets the Marks.</summary>
     public int Marks { get; set; }
@@ -29,7 +35,9 @@ public partial class CastleSiegeGuildRegistration
     /// </summary>
     public virtual void AssignValuesOf(CastleSiegeGuildRegistration other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
+        this.GuildId = other.GuildId;
         this.GuildName = other.GuildName;
+        this.Id = other.Id;
         this.Marks = other.Marks;
         this.RegistrationOrder = other.RegistrationOrder;
     }

@@ -5,5 +5,8 @@ namespace RENVOLOR.DataModel.Entities;
 /// </summary>
 public enum CharacterPose
 {
-
+    Standing,
+    Sitting,
+    Leaning,
+    Hanging,
 }

@@ -5,11 +5,20 @@ namespace RENVOLOR.DataModel.Entities;
 /// </summary>
 public partial class GensAbuse
 {
+    /// <summary>Gets or sets the Id.</summary>
+    public Guid Id { get; set; }
+
     /// <summary>Gets or sets the KillCount.</summary>
     public int KillCount { get; set; }
 
+    /// <summary>Gets or sets the KillerId.</summary>
+    public Guid KillerId { get; set; }
+
     /// <summary>Gets or sets the LastKillAt.</summary>
     public DateTime LastKillAt { get; set; }
+
+    /// <summary>Gets or sets the VictimId.</summary>
+    public Guid VictimId { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
@@ -26,7 +35,10 @@ public partial class GensAbuse
     /// </summary>
     public virtual void AssignValuesOf(GensAbuse other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
+        this.Id = other.Id;
         this.KillCount = other.KillCount;
+        this.KillerId = other.KillerId;
         this.LastKillAt = other.LastKillAt;
+        this.VictimId = other.VictimId;
     }
 }

@@ -5,5 +5,7 @@ namespace RENVOLOR.DataModel.Entities;
 /// </summary>
 public enum GensType
 {
-
+    None,
+    Duprian,
+    Vanert,
 }

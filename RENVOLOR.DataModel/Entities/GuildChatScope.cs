@@ -5,5 +5,6 @@ namespace RENVOLOR.DataModel.Entities;
 /// </summary>
 public enum GuildChatScope
 {
-
+    Guild,
+    Alliance,
 }

@@ -5,8 +5,14 @@ namespace RENVOLOR.DataModel.Entities;
 /// </summary>
 public partial class JewelBankBalance
 {
+    /// <summary>Gets or sets the AccountId.</summary>
+    public Guid AccountId { get; set; }
+
     /// <summary>Gets or sets the Count.</summary>
     public int Count { get; set; }
+
+    /// <summary>Gets or sets the Id.</summary>
+    public Guid Id { get; set; }
 
     /// <summary>Gets or sets the JewelKey.</summary>
     public string JewelKey { get; set; } = string.Empty;
@@ -26,7 +32,9 @@ public partial class JewelBankBalance
     /// </summary>
     public virtual void AssignValuesOf(JewelBankBalance other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
+        this.AccountId = other.AccountId;
         this.Count = other.Count;
+        this.Id = other.Id;
         this.JewelKey = other.JewelKey;
     }
 }

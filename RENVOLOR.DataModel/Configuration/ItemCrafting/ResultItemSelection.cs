@@ -5,5 +5,6 @@ namespace RENVOLOR.DataModel.Configuration.ItemCrafting;
 /// </summary>
 public enum ResultItemSelection
 {
-
+    All,
+    Any,
 }

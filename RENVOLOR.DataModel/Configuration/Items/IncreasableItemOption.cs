@@ -3,22 +3,10 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 /// <summary>
 /// The persisted IncreasableItemOption.
 /// </summary>
-public partial class IncreasableItemOption
+public partial class IncreasableItemOption : ItemOption
 {
     /// <summary>Gets or sets the LevelType.</summary>
     public RENVOLOR.DataModel.Configuration.Items.LevelType LevelType { get; set; }
-
-    /// <summary>Gets or sets the Number.</summary>
-    public int Number { get; set; }
-
-    /// <summary>Gets or sets the OptionType.</summary>
-    public virtual RENVOLOR.DataModel.Configuration.Items.ItemOptionType? OptionType { get; set; }
-
-    /// <summary>Gets or sets the PowerUpDefinition.</summary>
-    public virtual RENVOLOR.DataModel.Attributes.PowerUpDefinition? PowerUpDefinition { get; set; }
-
-    /// <summary>Gets or sets the SubOptionType.</summary>
-    public int SubOptionType { get; set; }
 
     /// <summary>Gets or sets the Weight.</summary>
     public byte Weight { get; set; }
@@ -29,7 +17,7 @@ public partial class IncreasableItemOption
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
     /// </summary>
-    public virtual IncreasableItemOption Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    public override IncreasableItemOption Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         var clone = new IncreasableItemOption();
         clone.AssignValuesOf(this, gameConfiguration);
@@ -41,11 +29,8 @@ public partial class IncreasableItemOption
     /// </summary>
     public virtual void AssignValuesOf(IncreasableItemOption other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
+        base.AssignValuesOf(other, gameConfiguration);
         this.LevelType = other.LevelType;
-        this.Number = other.Number;
-        this.OptionType = other.OptionType;
-        this.PowerUpDefinition = other.PowerUpDefinition;
-        this.SubOptionType = other.SubOptionType;
         this.Weight = other.Weight;
     }
 }

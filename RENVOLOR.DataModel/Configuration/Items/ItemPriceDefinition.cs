@@ -8,7 +8,7 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemPriceDefinition
 {
     /// <summary>Gets or sets the BasePriceFormula.</summary>
-    public string BasePriceFormula { get; set; } = string.Empty;
+    public string? BasePriceFormula { get; set; }
 
     /// <summary>Gets or sets the CraftingReferencePrice.</summary>
     public long? CraftingReferencePrice { get; set; }

@@ -6,5 +6,8 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 [Flags]
 public enum ItemPriceModifiers
 {
-
+    None = 0,
+    Level = 1 << 0,
+    Options = 1 << 1,
+    Durability = 1 << 2,
 }

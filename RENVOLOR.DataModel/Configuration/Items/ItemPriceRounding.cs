@@ -5,5 +5,7 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 /// </summary>
 public enum ItemPriceRounding
 {
-
+    None,
+    Tens,
+    Hundreds,
 }

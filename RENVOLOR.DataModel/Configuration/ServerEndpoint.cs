@@ -1,0 +1,28 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The persisted ServerEndpoint.
+/// </summary>
+public partial class ServerEndpoint
+{
+    /// <summary>Gets or sets the NetworkPort.</summary>
+    public int NetworkPort { get; set; }
+
+    /// <summary>
+    /// Creates a copy of this object for the given game configuration.
+    /// </summary>
+    public virtual ServerEndpoint Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new ServerEndpoint();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <summary>
+    /// Assigns the values of another object to this one.
+    /// </summary>
+    public virtual void AssignValuesOf(ServerEndpoint other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        this.NetworkPort = other.NetworkPort;
+    }
+}
