@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Attributes;
 
 /// <summary>
@@ -18,6 +20,7 @@ public partial class PowerUpDefinitionValue
     public float Value { get; set; }
 
     /// <summary>Gets or sets the RelatedValues.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.AttributeSystem.AttributeRelationship> RelatedValues { get; protected set; } = null!;
 
     /// <summary>
@@ -39,5 +42,13 @@ public partial class PowerUpDefinitionValue
         this.ConstantValue = other.ConstantValue;
         this.MaximumValue = other.MaximumValue;
         this.Value = other.Value;
+        if (this.RelatedValues is not null && other.RelatedValues is not null)
+        {
+            this.RelatedValues.Clear();
+            foreach (var item in other.RelatedValues)
+            {
+                this.RelatedValues.Add(item);
+            }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Configuration;
 
 /// <summary>
@@ -24,6 +26,7 @@ public partial class CashShopConfiguration
     public short ScriptYearId { get; set; }
 
     /// <summary>Gets or sets the Packages.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CashShopPackage> Packages { get; protected set; } = null!;
 
     /// <summary>
@@ -47,5 +50,13 @@ public partial class CashShopConfiguration
         this.ScriptSaleZone = other.ScriptSaleZone;
         this.ScriptYear = other.ScriptYear;
         this.ScriptYearId = other.ScriptYearId;
+        if (this.Packages is not null && other.Packages is not null)
+        {
+            this.Packages.Clear();
+            foreach (var item in other.Packages)
+            {
+                this.Packages.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

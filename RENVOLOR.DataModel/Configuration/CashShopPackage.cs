@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration;
@@ -29,6 +30,7 @@ public partial class CashShopPackage
     public int Price { get; set; }
 
     /// <summary>Gets or sets the Products.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CashShopProduct> Products { get; protected set; } = null!;
 
     /// <summary>
@@ -53,5 +55,13 @@ public partial class CashShopPackage
         this.Name = other.Name;
         this.PackageSequence = other.PackageSequence;
         this.Price = other.Price;
+        if (this.Products is not null && other.Products is not null)
+        {
+            this.Products.Clear();
+            foreach (var item in other.Products)
+            {
+                this.Products.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Configuration;
 
 /// <summary>
@@ -66,30 +68,39 @@ public partial class CastleSiegeConfiguration
     public int StatueRepairCostPerHealthPoint { get; set; }
 
     /// <summary>Gets or sets the AttackMachineZones.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeZoneDefinition> AttackMachineZones { get; protected set; } = null!;
 
     /// <summary>Gets or sets the DefenseMachineZones.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeZoneDefinition> DefenseMachineZones { get; protected set; } = null!;
 
     /// <summary>Gets or sets the GateDefenseUpgrades.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> GateDefenseUpgrades { get; protected set; } = null!;
 
     /// <summary>Gets or sets the GateLifeUpgrades.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> GateLifeUpgrades { get; protected set; } = null!;
 
     /// <summary>Gets or sets the NpcDefinitions.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeNpcDefinition> NpcDefinitions { get; protected set; } = null!;
 
     /// <summary>Gets or sets the StateSchedule.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeStateScheduleEntry> StateSchedule { get; protected set; } = null!;
 
     /// <summary>Gets or sets the StatueDefenseUpgrades.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> StatueDefenseUpgrades { get; protected set; } = null!;
 
     /// <summary>Gets or sets the StatueLifeUpgrades.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> StatueLifeUpgrades { get; protected set; } = null!;
 
     /// <summary>Gets or sets the StatueRegenUpgrades.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CastleSiegeUpgradeDefinition> StatueRegenUpgrades { get; protected set; } = null!;
 
     /// <summary>
@@ -127,5 +138,85 @@ public partial class CastleSiegeConfiguration
         this.SignOfLordItemLevel = other.SignOfLordItemLevel;
         this.StatueBuyPrice = other.StatueBuyPrice;
         this.StatueRepairCostPerHealthPoint = other.StatueRepairCostPerHealthPoint;
+        if (this.AttackMachineZones is not null && other.AttackMachineZones is not null)
+        {
+            this.AttackMachineZones.Clear();
+            foreach (var item in other.AttackMachineZones)
+            {
+                this.AttackMachineZones.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.DefenseMachineZones is not null && other.DefenseMachineZones is not null)
+        {
+            this.DefenseMachineZones.Clear();
+            foreach (var item in other.DefenseMachineZones)
+            {
+                this.DefenseMachineZones.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.GateDefenseUpgrades is not null && other.GateDefenseUpgrades is not null)
+        {
+            this.GateDefenseUpgrades.Clear();
+            foreach (var item in other.GateDefenseUpgrades)
+            {
+                this.GateDefenseUpgrades.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.GateLifeUpgrades is not null && other.GateLifeUpgrades is not null)
+        {
+            this.GateLifeUpgrades.Clear();
+            foreach (var item in other.GateLifeUpgrades)
+            {
+                this.GateLifeUpgrades.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.NpcDefinitions is not null && other.NpcDefinitions is not null)
+        {
+            this.NpcDefinitions.Clear();
+            foreach (var item in other.NpcDefinitions)
+            {
+                this.NpcDefinitions.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.StateSchedule is not null && other.StateSchedule is not null)
+        {
+            this.StateSchedule.Clear();
+            foreach (var item in other.StateSchedule)
+            {
+                this.StateSchedule.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.StatueDefenseUpgrades is not null && other.StatueDefenseUpgrades is not null)
+        {
+            this.StatueDefenseUpgrades.Clear();
+            foreach (var item in other.StatueDefenseUpgrades)
+            {
+                this.StatueDefenseUpgrades.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.StatueLifeUpgrades is not null && other.StatueLifeUpgrades is not null)
+        {
+            this.StatueLifeUpgrades.Clear();
+            foreach (var item in other.StatueLifeUpgrades)
+            {
+                this.StatueLifeUpgrades.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.StatueRegenUpgrades is not null && other.StatueRegenUpgrades is not null)
+        {
+            this.StatueRegenUpgrades.Clear();
+            foreach (var item in other.StatueRegenUpgrades)
+            {
+                this.StatueRegenUpgrades.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration;
@@ -47,12 +48,15 @@ public partial class CharacterClass
     public byte Number { get; set; }
 
     /// <summary>Gets or sets the AttributeCombinations.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.AttributeSystem.AttributeRelationship> AttributeCombinations { get; protected set; } = null!;
 
     /// <summary>Gets or sets the BaseAttributeValues.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.AttributeSystem.ConstValueAttribute> BaseAttributeValues { get; protected set; } = null!;
 
     /// <summary>Gets or sets the StatAttributes.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.StatAttributeDefinition> StatAttributes { get; protected set; } = null!;
 
     /// <summary>
@@ -83,5 +87,31 @@ public partial class CharacterClass
         this.Name = other.Name;
         this.NextGenerationClass = other.NextGenerationClass;
         this.Number = other.Number;
+        if (this.AttributeCombinations is not null && other.AttributeCombinations is not null)
+        {
+            this.AttributeCombinations.Clear();
+            foreach (var item in other.AttributeCombinations)
+            {
+                this.AttributeCombinations.Add(item);
+            }
+        }
+
+        if (this.BaseAttributeValues is not null && other.BaseAttributeValues is not null)
+        {
+            this.BaseAttributeValues.Clear();
+            foreach (var item in other.BaseAttributeValues)
+            {
+                this.BaseAttributeValues.Add(item);
+            }
+        }
+
+        if (this.StatAttributes is not null && other.StatAttributes is not null)
+        {
+            this.StatAttributes.Clear();
+            foreach (var item in other.StatAttributes)
+            {
+                this.StatAttributes.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -47,5 +47,13 @@ public partial class ChatServerDefinition
         this.MaximumConnections = other.MaximumConnections;
         this.RoomCleanUpInterval = other.RoomCleanUpInterval;
         this.ServerId = other.ServerId;
+        if (this.Endpoints is not null && other.Endpoints is not null)
+        {
+            this.Endpoints.Clear();
+            foreach (var item in other.Endpoints)
+            {
+                this.Endpoints.Add(item);
+            }
+        }
     }
 }

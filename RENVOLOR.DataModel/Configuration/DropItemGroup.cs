@@ -61,5 +61,13 @@ public partial class DropItemGroup
         this.MaximumMonsterLevel = other.MaximumMonsterLevel;
         this.MinimumMonsterLevel = other.MinimumMonsterLevel;
         this.Monster = other.Monster;
+        if (this.PossibleItems is not null && other.PossibleItems is not null)
+        {
+            this.PossibleItems.Clear();
+            foreach (var item in other.PossibleItems)
+            {
+                this.PossibleItems.Add(item);
+            }
+        }
     }
 }

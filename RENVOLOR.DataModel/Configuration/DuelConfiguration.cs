@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Configuration;
 
 /// <summary>
@@ -21,6 +23,7 @@ public partial class DuelConfiguration
     public int MinimumCharacterLevel { get; set; }
 
     /// <summary>Gets or sets the DuelAreas.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.DuelArea> DuelAreas { get; protected set; } = null!;
 
     /// <summary>
@@ -43,5 +46,13 @@ public partial class DuelConfiguration
         this.MaximumScore = other.MaximumScore;
         this.MaximumSpectatorsPerDuelRoom = other.MaximumSpectatorsPerDuelRoom;
         this.MinimumCharacterLevel = other.MinimumCharacterLevel;
+        if (this.DuelAreas is not null && other.DuelAreas is not null)
+        {
+            this.DuelAreas.Clear();
+            foreach (var item in other.DuelAreas)
+            {
+                this.DuelAreas.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

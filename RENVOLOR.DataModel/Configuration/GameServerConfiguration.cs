@@ -27,5 +27,13 @@ public partial class GameServerConfiguration
     public virtual void AssignValuesOf(GameServerConfiguration other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         this.MaximumPlayers = other.MaximumPlayers;
+        if (this.Maps is not null && other.Maps is not null)
+        {
+            this.Maps.Clear();
+            foreach (var item in other.Maps)
+            {
+                this.Maps.Add(item);
+            }
+        }
     }
 }

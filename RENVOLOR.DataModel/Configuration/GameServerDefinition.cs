@@ -50,5 +50,22 @@ public partial class GameServerDefinition
         this.PvpEnabled = other.PvpEnabled;
         this.ServerConfiguration = other.ServerConfiguration;
         this.ServerID = other.ServerID;
+        if (this.Endpoints is not null && other.Endpoints is not null)
+        {
+            this.Endpoints.Clear();
+            foreach (var item in other.Endpoints)
+            {
+                this.Endpoints.Add(item);
+            }
+        }
+
+        if (this.JoinRequirements is not null && other.JoinRequirements is not null)
+        {
+            this.JoinRequirements.Clear();
+            foreach (var item in other.JoinRequirements)
+            {
+                this.JoinRequirements.Add(item);
+            }
+        }
     }
 }

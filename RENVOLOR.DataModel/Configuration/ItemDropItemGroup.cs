@@ -85,5 +85,13 @@ public partial class ItemDropItemGroup
         this.Monster = other.Monster;
         this.RequiredCharacterLevel = other.RequiredCharacterLevel;
         this.SourceItemLevel = other.SourceItemLevel;
+        if (this.PossibleItems is not null && other.PossibleItems is not null)
+        {
+            this.PossibleItems.Clear();
+            foreach (var item in other.PossibleItems)
+            {
+                this.PossibleItems.Add(item);
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration;
@@ -47,9 +48,11 @@ public partial class MagicEffectDefinition
     public byte SubType { get; set; }
 
     /// <summary>Gets or sets the PowerUpDefinitions.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Attributes.PowerUpDefinition> PowerUpDefinitions { get; protected set; } = null!;
 
     /// <summary>Gets or sets the PowerUpDefinitionsPvp.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Attributes.PowerUpDefinition> PowerUpDefinitionsPvp { get; protected set; } = null!;
 
     /// <summary>
@@ -80,5 +83,22 @@ public partial class MagicEffectDefinition
         this.SendDuration = other.SendDuration;
         this.StopByDeath = other.StopByDeath;
         this.SubType = other.SubType;
+        if (this.PowerUpDefinitions is not null && other.PowerUpDefinitions is not null)
+        {
+            this.PowerUpDefinitions.Clear();
+            foreach (var item in other.PowerUpDefinitions)
+            {
+                this.PowerUpDefinitions.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.PowerUpDefinitionsPvp is not null && other.PowerUpDefinitionsPvp is not null)
+        {
+            this.PowerUpDefinitionsPvp.Clear();
+            foreach (var item in other.PowerUpDefinitionsPvp)
+            {
+                this.PowerUpDefinitionsPvp.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

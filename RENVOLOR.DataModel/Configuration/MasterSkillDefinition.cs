@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Configuration;
 
 /// <summary>
@@ -36,6 +38,7 @@ public partial class MasterSkillDefinition
     public string ValueFormula { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the PassivePowerUps.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Attributes.PowerUpDefinition> PassivePowerUps { get; protected set; } = null!;
 
     /// <summary>Gets or sets the RequiredMasterSkills.</summary>
@@ -66,5 +69,22 @@ public partial class MasterSkillDefinition
         this.Root = other.Root;
         this.TargetAttribute = other.TargetAttribute;
         this.ValueFormula = other.ValueFormula;
+        if (this.PassivePowerUps is not null && other.PassivePowerUps is not null)
+        {
+            this.PassivePowerUps.Clear();
+            foreach (var item in other.PassivePowerUps)
+            {
+                this.PassivePowerUps.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.RequiredMasterSkills is not null && other.RequiredMasterSkills is not null)
+        {
+            this.RequiredMasterSkills.Clear();
+            foreach (var item in other.RequiredMasterSkills)
+            {
+                this.RequiredMasterSkills.Add(item);
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration;
@@ -35,6 +36,7 @@ public partial class MiniGameChangeEvent
     public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? TargetDefinition { get; set; }
 
     /// <summary>Gets or sets the TerrainChanges.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.MiniGameTerrainChange> TerrainChanges { get; protected set; } = null!;
 
     /// <summary>
@@ -61,5 +63,13 @@ public partial class MiniGameChangeEvent
         this.SpawnArea = other.SpawnArea;
         this.Target = other.Target;
         this.TargetDefinition = other.TargetDefinition;
+        if (this.TerrainChanges is not null && other.TerrainChanges is not null)
+        {
+            this.TerrainChanges.Clear();
+            foreach (var item in other.TerrainChanges)
+            {
+                this.TerrainChanges.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

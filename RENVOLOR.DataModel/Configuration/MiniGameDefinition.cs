@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration;
@@ -83,12 +84,15 @@ public partial class MiniGameDefinition
     public RENVOLOR.DataModel.Configuration.MiniGameType Type { get; set; }
 
     /// <summary>Gets or sets the ChangeEvents.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.MiniGameChangeEvent> ChangeEvents { get; protected set; } = null!;
 
     /// <summary>Gets or sets the Rewards.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.MiniGameReward> Rewards { get; protected set; } = null!;
 
     /// <summary>Gets or sets the SpawnWaves.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.MiniGameSpawnWave> SpawnWaves { get; protected set; } = null!;
 
     /// <summary>
@@ -131,5 +135,31 @@ public partial class MiniGameDefinition
         this.TicketItem = other.TicketItem;
         this.TicketItemLevel = other.TicketItemLevel;
         this.Type = other.Type;
+        if (this.ChangeEvents is not null && other.ChangeEvents is not null)
+        {
+            this.ChangeEvents.Clear();
+            foreach (var item in other.ChangeEvents)
+            {
+                this.ChangeEvents.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.Rewards is not null && other.Rewards is not null)
+        {
+            this.Rewards.Clear();
+            foreach (var item in other.Rewards)
+            {
+                this.Rewards.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.SpawnWaves is not null && other.SpawnWaves is not null)
+        {
+            this.SpawnWaves.Clear();
+            foreach (var item in other.SpawnWaves)
+            {
+                this.SpawnWaves.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration;
@@ -59,18 +60,22 @@ public partial class MonsterDefinition
     public short ViewRange { get; set; }
 
     /// <summary>Gets or sets the Attributes.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.MonsterAttribute> Attributes { get; protected set; } = null!;
 
     /// <summary>Gets or sets the Buffs.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Buff> Buffs { get; protected set; } = null!;
 
     /// <summary>Gets or sets the DropItemGroups.</summary>
     public virtual ICollection<RENVOLOR.DataModel.Configuration.DropItemGroup> DropItemGroups { get; protected set; } = null!;
 
     /// <summary>Gets or sets the ItemCraftings.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.ItemCrafting.ItemCrafting> ItemCraftings { get; protected set; } = null!;
 
     /// <summary>Gets or sets the Quests.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Quests.QuestDefinition> Quests { get; protected set; } = null!;
 
     /// <summary>
@@ -105,5 +110,49 @@ public partial class MonsterDefinition
         this.ObjectKind = other.ObjectKind;
         this.RespawnDelay = other.RespawnDelay;
         this.ViewRange = other.ViewRange;
+        if (this.Attributes is not null && other.Attributes is not null)
+        {
+            this.Attributes.Clear();
+            foreach (var item in other.Attributes)
+            {
+                this.Attributes.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.Buffs is not null && other.Buffs is not null)
+        {
+            this.Buffs.Clear();
+            foreach (var item in other.Buffs)
+            {
+                this.Buffs.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.DropItemGroups is not null && other.DropItemGroups is not null)
+        {
+            this.DropItemGroups.Clear();
+            foreach (var item in other.DropItemGroups)
+            {
+                this.DropItemGroups.Add(item);
+            }
+        }
+
+        if (this.ItemCraftings is not null && other.ItemCraftings is not null)
+        {
+            this.ItemCraftings.Clear();
+            foreach (var item in other.ItemCraftings)
+            {
+                this.ItemCraftings.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.Quests is not null && other.Quests is not null)
+        {
+            this.Quests.Clear();
+            foreach (var item in other.Quests)
+            {
+                this.Quests.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration;
@@ -59,15 +60,18 @@ public partial class Skill
     public RENVOLOR.DataModel.Configuration.SkillTargetRestriction TargetRestriction { get; set; }
 
     /// <summary>Gets or sets the AttributeRelationships.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.AttributeSystem.AttributeRelationship> AttributeRelationships { get; protected set; } = null!;
 
     /// <summary>Gets or sets the ConsumeRequirements.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.AttributeRequirement> ConsumeRequirements { get; protected set; } = null!;
 
     /// <summary>Gets or sets the QualifiedCharacters.</summary>
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CharacterClass> QualifiedCharacters { get; protected set; } = null!;
 
     /// <summary>Gets or sets the Requirements.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.AttributeRequirement> Requirements { get; protected set; } = null!;
 
     /// <summary>
@@ -102,5 +106,40 @@ public partial class Skill
         this.SkipElementalModifier = other.SkipElementalModifier;
         this.Target = other.Target;
         this.TargetRestriction = other.TargetRestriction;
+        if (this.AttributeRelationships is not null && other.AttributeRelationships is not null)
+        {
+            this.AttributeRelationships.Clear();
+            foreach (var item in other.AttributeRelationships)
+            {
+                this.AttributeRelationships.Add(item);
+            }
+        }
+
+        if (this.ConsumeRequirements is not null && other.ConsumeRequirements is not null)
+        {
+            this.ConsumeRequirements.Clear();
+            foreach (var item in other.ConsumeRequirements)
+            {
+                this.ConsumeRequirements.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.QualifiedCharacters is not null && other.QualifiedCharacters is not null)
+        {
+            this.QualifiedCharacters.Clear();
+            foreach (var item in other.QualifiedCharacters)
+            {
+                this.QualifiedCharacters.Add(item);
+            }
+        }
+
+        if (this.Requirements is not null && other.Requirements is not null)
+        {
+            this.Requirements.Clear();
+            foreach (var item in other.Requirements)
+            {
+                this.Requirements.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

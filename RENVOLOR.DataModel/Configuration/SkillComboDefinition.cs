@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration;
@@ -14,6 +15,7 @@ public partial class SkillComboDefinition
     public LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the Steps.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.SkillComboStep> Steps { get; protected set; } = null!;
 
     /// <summary>
@@ -33,5 +35,13 @@ public partial class SkillComboDefinition
     {
         this.MaximumCompletionTime = other.MaximumCompletionTime;
         this.Name = other.Name;
+        if (this.Steps is not null && other.Steps is not null)
+        {
+            this.Steps.Clear();
+            foreach (var item in other.Steps)
+            {
+                this.Steps.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

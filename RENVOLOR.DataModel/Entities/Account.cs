@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Entities;
 
 /// <summary>
@@ -60,12 +62,15 @@ public partial class Account
     public int WCoinP { get; set; }
 
     /// <summary>Gets or sets the AttributeGrants.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.AccountAttributeGrant> AttributeGrants { get; protected set; } = null!;
 
     /// <summary>Gets or sets the Attributes.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.AttributeSystem.StatAttribute> Attributes { get; protected set; } = null!;
 
     /// <summary>Gets or sets the Characters.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.Character> Characters { get; protected set; } = null!;
 
     /// <summary>Gets or sets the UnlockedCharacterClasses.</summary>
@@ -104,5 +109,40 @@ public partial class Account
         this.VaultPassword = other.VaultPassword;
         this.WCoinC = other.WCoinC;
         this.WCoinP = other.WCoinP;
+        if (this.AttributeGrants is not null && other.AttributeGrants is not null)
+        {
+            this.AttributeGrants.Clear();
+            foreach (var item in other.AttributeGrants)
+            {
+                this.AttributeGrants.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.Attributes is not null && other.Attributes is not null)
+        {
+            this.Attributes.Clear();
+            foreach (var item in other.Attributes)
+            {
+                this.Attributes.Add(item);
+            }
+        }
+
+        if (this.Characters is not null && other.Characters is not null)
+        {
+            this.Characters.Clear();
+            foreach (var item in other.Characters)
+            {
+                this.Characters.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.UnlockedCharacterClasses is not null && other.UnlockedCharacterClasses is not null)
+        {
+            this.UnlockedCharacterClasses.Clear();
+            foreach (var item in other.UnlockedCharacterClasses)
+            {
+                this.UnlockedCharacterClasses.Add(item);
+            }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Entities;
 
 /// <summary>
@@ -18,6 +20,7 @@ public partial class AppearanceData
     public RENVOLOR.DataModel.Entities.CharacterPose Pose { get; set; }
 
     /// <summary>Gets or sets the EquippedItems.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.ItemAppearance> EquippedItems { get; protected set; } = null!;
 
     /// <summary>
@@ -39,5 +42,13 @@ public partial class AppearanceData
         this.CharacterStatus = other.CharacterStatus;
         this.FullAncientSetEquipped = other.FullAncientSetEquipped;
         this.Pose = other.Pose;
+        if (this.EquippedItems is not null && other.EquippedItems is not null)
+        {
+            this.EquippedItems.Clear();
+            foreach (var item in other.EquippedItems)
+            {
+                this.EquippedItems.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Entities;
 
 /// <summary>
@@ -30,9 +32,11 @@ public partial class CastleSiegeData
     public long TributeMoney { get; set; }
 
     /// <summary>Gets or sets the Guilds.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.CastleSiegeGuild> Guilds { get; protected set; } = null!;
 
     /// <summary>Gets or sets the NpcStates.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.CastleSiegeNpcState> NpcStates { get; protected set; } = null!;
 
     /// <summary>
@@ -58,5 +62,22 @@ public partial class CastleSiegeData
         this.TaxHunt = other.TaxHunt;
         this.TaxStore = other.TaxStore;
         this.TributeMoney = other.TributeMoney;
+        if (this.Guilds is not null && other.Guilds is not null)
+        {
+            this.Guilds.Clear();
+            foreach (var item in other.Guilds)
+            {
+                this.Guilds.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.NpcStates is not null && other.NpcStates is not null)
+        {
+            this.NpcStates.Clear();
+            foreach (var item in other.NpcStates)
+            {
+                this.NpcStates.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Entities;
 
 /// <summary>
@@ -81,18 +83,21 @@ public partial class Character
     public int UsedNegFruitPoints { get; set; }
 
     /// <summary>Gets or sets the Attributes.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.AttributeSystem.StatAttribute> Attributes { get; protected set; } = null!;
 
     /// <summary>Gets or sets the DropItemGroups.</summary>
     public virtual ICollection<RENVOLOR.DataModel.Configuration.DropItemGroup> DropItemGroups { get; protected set; } = null!;
 
     /// <summary>Gets or sets the LearnedSkills.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.SkillEntry> LearnedSkills { get; protected set; } = null!;
 
     /// <summary>Gets or sets the Letters.</summary>
     public virtual ICollection<RENVOLOR.Interfaces.LetterHeader> Letters { get; protected set; } = null!;
 
     /// <summary>Gets or sets the QuestStates.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.CharacterQuestState> QuestStates { get; protected set; } = null!;
 
     /// <summary>
@@ -135,5 +140,49 @@ public partial class Character
         this.StoreName = other.StoreName;
         this.UsedFruitPoints = other.UsedFruitPoints;
         this.UsedNegFruitPoints = other.UsedNegFruitPoints;
+        if (this.Attributes is not null && other.Attributes is not null)
+        {
+            this.Attributes.Clear();
+            foreach (var item in other.Attributes)
+            {
+                this.Attributes.Add(item);
+            }
+        }
+
+        if (this.DropItemGroups is not null && other.DropItemGroups is not null)
+        {
+            this.DropItemGroups.Clear();
+            foreach (var item in other.DropItemGroups)
+            {
+                this.DropItemGroups.Add(item);
+            }
+        }
+
+        if (this.LearnedSkills is not null && other.LearnedSkills is not null)
+        {
+            this.LearnedSkills.Clear();
+            foreach (var item in other.LearnedSkills)
+            {
+                this.LearnedSkills.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.Letters is not null && other.Letters is not null)
+        {
+            this.Letters.Clear();
+            foreach (var item in other.Letters)
+            {
+                this.Letters.Add(item);
+            }
+        }
+
+        if (this.QuestStates is not null && other.QuestStates is not null)
+        {
+            this.QuestStates.Clear();
+            foreach (var item in other.QuestStates)
+            {
+                this.QuestStates.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Entities;
 
 /// <summary>
@@ -18,6 +20,7 @@ public partial class CharacterQuestState
     public virtual RENVOLOR.DataModel.Configuration.Quests.QuestDefinition? LastFinishedQuest { get; set; }
 
     /// <summary>Gets or sets the RequirementStates.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.QuestMonsterKillRequirementState> RequirementStates { get; protected set; } = null!;
 
     /// <summary>
@@ -39,5 +42,13 @@ public partial class CharacterQuestState
         this.ClientActionPerformed = other.ClientActionPerformed;
         this.Group = other.Group;
         this.LastFinishedQuest = other.LastFinishedQuest;
+        if (this.RequirementStates is not null && other.RequirementStates is not null)
+        {
+            this.RequirementStates.Clear();
+            foreach (var item in other.RequirementStates)
+            {
+                this.RequirementStates.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Entities;
 
 /// <summary>
@@ -45,6 +47,7 @@ public partial class Item
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? StorePriceItemDefinition { get; set; }
 
     /// <summary>Gets or sets the ItemOptions.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.ItemOptionLink> ItemOptions { get; protected set; } = null!;
 
     /// <summary>Gets or sets the ItemSetGroups.</summary>
@@ -78,5 +81,22 @@ public partial class Item
         this.StorePrice = other.StorePrice;
         this.StorePriceCoinType = other.StorePriceCoinType;
         this.StorePriceItemDefinition = other.StorePriceItemDefinition;
+        if (this.ItemOptions is not null && other.ItemOptions is not null)
+        {
+            this.ItemOptions.Clear();
+            foreach (var item in other.ItemOptions)
+            {
+                this.ItemOptions.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.ItemSetGroups is not null && other.ItemSetGroups is not null)
+        {
+            this.ItemSetGroups.Clear();
+            foreach (var item in other.ItemSetGroups)
+            {
+                this.ItemSetGroups.Add(item);
+            }
+        }
     }
 }

@@ -35,5 +35,13 @@ public partial class ItemAppearance
         this.Definition = other.Definition;
         this.ItemSlot = other.ItemSlot;
         this.Level = other.Level;
+        if (this.VisibleOptions is not null && other.VisibleOptions is not null)
+        {
+            this.VisibleOptions.Clear();
+            foreach (var item in other.VisibleOptions)
+            {
+                this.VisibleOptions.Add(item);
+            }
+        }
     }
 }

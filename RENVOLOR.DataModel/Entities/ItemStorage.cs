@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Entities;
 
 /// <summary>
@@ -9,6 +11,7 @@ public partial class ItemStorage
     public int Money { get; set; }
 
     /// <summary>Gets or sets the Items.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Entities.Item> Items { get; protected set; } = null!;
 
     /// <summary>
@@ -27,5 +30,13 @@ public partial class ItemStorage
     public virtual void AssignValuesOf(ItemStorage other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         this.Money = other.Money;
+        if (this.Items is not null && other.Items is not null)
+        {
+            this.Items.Clear();
+            foreach (var item in other.Items)
+            {
+                this.Items.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

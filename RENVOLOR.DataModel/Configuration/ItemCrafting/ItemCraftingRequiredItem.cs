@@ -62,5 +62,22 @@ public partial class ItemCraftingRequiredItem
         this.NpcPriceDivisor = other.NpcPriceDivisor;
         this.Reference = other.Reference;
         this.SuccessResult = other.SuccessResult;
+        if (this.PossibleItems is not null && other.PossibleItems is not null)
+        {
+            this.PossibleItems.Clear();
+            foreach (var item in other.PossibleItems)
+            {
+                this.PossibleItems.Add(item);
+            }
+        }
+
+        if (this.RequiredItemOptions is not null && other.RequiredItemOptions is not null)
+        {
+            this.RequiredItemOptions.Clear();
+            foreach (var item in other.RequiredItemOptions)
+            {
+                this.RequiredItemOptions.Add(item);
+            }
+        }
     }
 }

@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Configuration.ItemCrafting;
 
 /// <summary>
@@ -54,9 +56,11 @@ public partial class SimpleCraftingSettings
     public int SuccessPercentageAdditionForSocketItem { get; set; }
 
     /// <summary>Gets or sets the RequiredItems.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.ItemCrafting.ItemCraftingRequiredItem> RequiredItems { get; protected set; } = null!;
 
     /// <summary>Gets or sets the ResultItems.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.ItemCrafting.ItemCraftingResultItem> ResultItems { get; protected set; } = null!;
 
     /// <summary>
@@ -90,5 +94,22 @@ public partial class SimpleCraftingSettings
         this.SuccessPercentageAdditionForGuardianItem = other.SuccessPercentageAdditionForGuardianItem;
         this.SuccessPercentageAdditionForLuck = other.SuccessPercentageAdditionForLuck;
         this.SuccessPercentageAdditionForSocketItem = other.SuccessPercentageAdditionForSocketItem;
+        if (this.RequiredItems is not null && other.RequiredItems is not null)
+        {
+            this.RequiredItems.Clear();
+            foreach (var item in other.RequiredItems)
+            {
+                this.RequiredItems.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.ResultItems is not null && other.ResultItems is not null)
+        {
+            this.ResultItems.Clear();
+            foreach (var item in other.ResultItems)
+            {
+                this.ResultItems.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

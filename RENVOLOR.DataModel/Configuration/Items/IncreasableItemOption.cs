@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Configuration.Items;
 
 /// <summary>
@@ -12,6 +14,7 @@ public partial class IncreasableItemOption : ItemOption
     public byte Weight { get; set; }
 
     /// <summary>Gets or sets the LevelDependentOptions.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemOptionOfLevel> LevelDependentOptions { get; protected set; } = null!;
 
     /// <summary>
@@ -32,5 +35,13 @@ public partial class IncreasableItemOption : ItemOption
         base.AssignValuesOf(other, gameConfiguration);
         this.LevelType = other.LevelType;
         this.Weight = other.Weight;
+        if (this.LevelDependentOptions is not null && other.LevelDependentOptions is not null)
+        {
+            this.LevelDependentOptions.Clear();
+            foreach (var item in other.LevelDependentOptions)
+            {
+                this.LevelDependentOptions.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration.Items;
@@ -104,9 +105,11 @@ public partial class ItemDefinition
     public byte Width { get; set; }
 
     /// <summary>Gets or sets the BasePowerUpAttributes.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemBasePowerUpDefinition> BasePowerUpAttributes { get; protected set; } = null!;
 
     /// <summary>Gets or sets the DropItems.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.ItemDropItemGroup> DropItems { get; protected set; } = null!;
 
     /// <summary>Gets or sets the PossibleItemOptions.</summary>
@@ -119,6 +122,7 @@ public partial class ItemDefinition
     public virtual ICollection<RENVOLOR.DataModel.Configuration.CharacterClass> QualifiedCharacters { get; protected set; } = null!;
 
     /// <summary>Gets or sets the Requirements.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.AttributeRequirement> Requirements { get; protected set; } = null!;
 
     /// <summary>
@@ -168,5 +172,58 @@ public partial class ItemDefinition
         this.StorageLimitPerCharacter = other.StorageLimitPerCharacter;
         this.Value = other.Value;
         this.Width = other.Width;
+        if (this.BasePowerUpAttributes is not null && other.BasePowerUpAttributes is not null)
+        {
+            this.BasePowerUpAttributes.Clear();
+            foreach (var item in other.BasePowerUpAttributes)
+            {
+                this.BasePowerUpAttributes.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.DropItems is not null && other.DropItems is not null)
+        {
+            this.DropItems.Clear();
+            foreach (var item in other.DropItems)
+            {
+                this.DropItems.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.PossibleItemOptions is not null && other.PossibleItemOptions is not null)
+        {
+            this.PossibleItemOptions.Clear();
+            foreach (var item in other.PossibleItemOptions)
+            {
+                this.PossibleItemOptions.Add(item);
+            }
+        }
+
+        if (this.PossibleItemSetGroups is not null && other.PossibleItemSetGroups is not null)
+        {
+            this.PossibleItemSetGroups.Clear();
+            foreach (var item in other.PossibleItemSetGroups)
+            {
+                this.PossibleItemSetGroups.Add(item);
+            }
+        }
+
+        if (this.QualifiedCharacters is not null && other.QualifiedCharacters is not null)
+        {
+            this.QualifiedCharacters.Clear();
+            foreach (var item in other.QualifiedCharacters)
+            {
+                this.QualifiedCharacters.Add(item);
+            }
+        }
+
+        if (this.Requirements is not null && other.Requirements is not null)
+        {
+            this.Requirements.Clear();
+            foreach (var item in other.Requirements)
+            {
+                this.Requirements.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration.Items;
@@ -14,6 +15,7 @@ public partial class ItemLevelBonusTable
     public LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the BonusPerLevel.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.LevelBonus> BonusPerLevel { get; protected set; } = null!;
 
     /// <summary>
@@ -33,5 +35,13 @@ public partial class ItemLevelBonusTable
     {
         this.Description = other.Description;
         this.Name = other.Name;
+        if (this.BonusPerLevel is not null && other.BonusPerLevel is not null)
+        {
+            this.BonusPerLevel.Clear();
+            foreach (var item in other.BonusPerLevel)
+            {
+                this.BonusPerLevel.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration.Items;
@@ -20,6 +21,7 @@ public partial class ItemOptionCombinationBonus
     public int Number { get; set; }
 
     /// <summary>Gets or sets the Requirements.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.CombinationBonusRequirement> Requirements { get; protected set; } = null!;
 
     /// <summary>
@@ -41,5 +43,13 @@ public partial class ItemOptionCombinationBonus
         this.Bonus = other.Bonus;
         this.Description = other.Description;
         this.Number = other.Number;
+        if (this.Requirements is not null && other.Requirements is not null)
+        {
+            this.Requirements.Clear();
+            foreach (var item in other.Requirements)
+            {
+                this.Requirements.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

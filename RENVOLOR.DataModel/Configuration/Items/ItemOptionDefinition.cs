@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration.Items;
@@ -20,6 +21,7 @@ public partial class ItemOptionDefinition
     public LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the PossibleOptions.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.IncreasableItemOption> PossibleOptions { get; protected set; } = null!;
 
     /// <summary>
@@ -41,5 +43,13 @@ public partial class ItemOptionDefinition
         this.AddsRandomly = other.AddsRandomly;
         this.MaximumOptionsPerItem = other.MaximumOptionsPerItem;
         this.Name = other.Name;
+        if (this.PossibleOptions is not null && other.PossibleOptions is not null)
+        {
+            this.PossibleOptions.Clear();
+            foreach (var item in other.PossibleOptions)
+            {
+                this.PossibleOptions.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration.Items;
@@ -26,6 +27,7 @@ public partial class ItemPriceDefinition
     public RENVOLOR.DataModel.Configuration.Items.ItemPriceRounding SellingPriceRounding { get; set; }
 
     /// <summary>Gets or sets the PricePerLevel.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemLevelPrice> PricePerLevel { get; protected set; } = null!;
 
     /// <summary>
@@ -49,5 +51,13 @@ public partial class ItemPriceDefinition
         this.Name = other.Name;
         this.QuantityScaling = other.QuantityScaling;
         this.SellingPriceRounding = other.SellingPriceRounding;
+        if (this.PricePerLevel is not null && other.PricePerLevel is not null)
+        {
+            this.PricePerLevel.Clear();
+            foreach (var item in other.PricePerLevel)
+            {
+                this.PricePerLevel.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration.Items;
@@ -26,6 +27,7 @@ public partial class ItemSetGroup
     public int SetLevel { get; set; }
 
     /// <summary>Gets or sets the Items.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemOfItemSet> Items { get; protected set; } = null!;
 
     /// <summary>
@@ -49,5 +51,13 @@ public partial class ItemSetGroup
         this.Name = other.Name;
         this.Options = other.Options;
         this.SetLevel = other.SetLevel;
+        if (this.Items is not null && other.Items is not null)
+        {
+            this.Items.Clear();
+            foreach (var item in other.Items)
+            {
+                this.Items.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

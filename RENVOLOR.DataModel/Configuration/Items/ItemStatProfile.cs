@@ -1,3 +1,5 @@
+using RENVOLOR.DataModel.Composition;
+
 namespace RENVOLOR.DataModel.Configuration.Items;
 
 /// <summary>
@@ -18,9 +20,11 @@ public partial class ItemStatProfile
     public int? StrengthPerOptionLevel { get; set; }
 
     /// <summary>Gets or sets the RequirementFormulas.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemRequirementFormula> RequirementFormulas { get; protected set; } = null!;
 
     /// <summary>Gets or sets the StatTerms.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemStatTerms> StatTerms { get; protected set; } = null!;
 
     /// <summary>
@@ -42,5 +46,22 @@ public partial class ItemStatProfile
         this.LevelPerItemLevel = other.LevelPerItemLevel;
         this.Name = other.Name;
         this.StrengthPerOptionLevel = other.StrengthPerOptionLevel;
+        if (this.RequirementFormulas is not null && other.RequirementFormulas is not null)
+        {
+            this.RequirementFormulas.Clear();
+            foreach (var item in other.RequirementFormulas)
+            {
+                this.RequirementFormulas.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.StatTerms is not null && other.StatTerms is not null)
+        {
+            this.StatTerms.Clear();
+            foreach (var item in other.StatTerms)
+            {
+                this.StatTerms.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }

@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration.Quests;
@@ -44,12 +45,15 @@ public partial class QuestDefinition
     public short StartingNumber { get; set; }
 
     /// <summary>Gets or sets the RequiredItems.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Quests.QuestItemRequirement> RequiredItems { get; protected set; } = null!;
 
     /// <summary>Gets or sets the RequiredMonsterKills.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Quests.QuestMonsterKillRequirement> RequiredMonsterKills { get; protected set; } = null!;
 
     /// <summary>Gets or sets the Rewards.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Quests.QuestReward> Rewards { get; protected set; } = null!;
 
     /// <summary>
@@ -79,5 +83,31 @@ public partial class QuestDefinition
         this.RequiredStartMoney = other.RequiredStartMoney;
         this.RequiresClientAction = other.RequiresClientAction;
         this.StartingNumber = other.StartingNumber;
+        if (this.RequiredItems is not null && other.RequiredItems is not null)
+        {
+            this.RequiredItems.Clear();
+            foreach (var item in other.RequiredItems)
+            {
+                this.RequiredItems.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.RequiredMonsterKills is not null && other.RequiredMonsterKills is not null)
+        {
+            this.RequiredMonsterKills.Clear();
+            foreach (var item in other.RequiredMonsterKills)
+            {
+                this.RequiredMonsterKills.Add(item.Clone(gameConfiguration));
+            }
+        }
+
+        if (this.Rewards is not null && other.Rewards is not null)
+        {
+            this.Rewards.Clear();
+            foreach (var item in other.Rewards)
+            {
+                this.Rewards.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }
