@@ -298,7 +298,12 @@ public class PlugInManager
 
     private static IEnumerable<Assembly> LoadAssemblies()
     {
-        var assemblies = AppDomain.CurrentDomain.GetAssemblies().ToDictionary(a => a.GetName().Name ?? a.FullName!);
+        var assemblies = new Dictionary<string, Assembly>();
+        foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+        {
+            assemblies.TryAdd(assembly.GetName().Name ?? assembly.FullName!, assembly);
+        }
+
         var pending = new Queue<Assembly>(assemblies.Values);
         while (pending.TryDequeue(out var assembly))
         {
