@@ -12,7 +12,7 @@ public partial class GameClientDefinition
     public byte Episode { get; set; }
 
     /// <summary>Gets or sets the Language.</summary>
-    public RENVOLOR.DataModel.Configuration.ClientLanguage Language { get; set; }
+    public RENVOLOR.Network.PlugIns.ClientLanguage Language { get; set; }
 
     /// <summary>Gets or sets the Season.</summary>
     public byte Season { get; set; }

@@ -11,6 +11,9 @@ public partial class SystemConfiguration
     /// <summary>Gets or sets the AutoUpdateSchema.</summary>
     public bool AutoUpdateSchema { get; set; }
 
+    /// <summary>Gets or sets the IpResolver.</summary>
+    public RENVOLOR.Network.IpResolverType IpResolver { get; set; }
+
     /// <summary>Gets or sets the IpResolverParameter.</summary>
     public string? IpResolverParameter { get; set; }
 
@@ -52,6 +55,7 @@ public partial class SystemConfiguration
     {
         this.AutoStart = other.AutoStart;
         this.AutoUpdateSchema = other.AutoUpdateSchema;
+        this.IpResolver = other.IpResolver;
         this.IpResolverParameter = other.IpResolverParameter;
         this.NetworkAnalyzerLiveBufferSize = other.NetworkAnalyzerLiveBufferSize;
         this.NetworkObservationArchivePath = other.NetworkObservationArchivePath;

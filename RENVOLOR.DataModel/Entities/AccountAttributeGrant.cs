@@ -5,6 +5,13 @@ namespace RENVOLOR.DataModel.Entities;
 /// </summary>
 public partial class AccountAttributeGrant
 {
+    /// <summary>
+    /// Determines whether the grant is valid at the given time: it has no end or ends later.
+    /// </summary>
+    /// <param name="utcNow">The time, in UTC.</param>
+    /// <returns><c>true</c> when the grant is valid at that time.</returns>
+    public bool IsValidAt(DateTime utcNow) => this.ValidUntil is not { } validUntil || validUntil > utcNow;
+
     /// <summary>Gets or sets the Attribute.</summary>
     public virtual RENVOLOR.AttributeSystem.AttributeDefinition? Attribute { get; set; }
 

@@ -5,7 +5,8 @@ namespace RENVOLOR.DataModel.Entities;
 /// </summary>
 public partial class GuildMember
 {
-
+    /// <summary>Gets or sets the Status.</summary>
+    public RENVOLOR.Interfaces.GuildPosition Status { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
@@ -22,6 +23,6 @@ public partial class GuildMember
     /// </summary>
     public virtual void AssignValuesOf(GuildMember other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
-
+        this.Status = other.Status;
     }
 }

@@ -7,6 +7,11 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 /// </summary>
 public partial class ItemStatProfile
 {
+    /// <summary>
+    /// The name of the profile which applies to items without a profile of their own.
+    /// </summary>
+    public const string DefaultName = "default";
+
     /// <summary>Gets or sets the ExcellentLevelAdd.</summary>
     public int? ExcellentLevelAdd { get; set; }
 
