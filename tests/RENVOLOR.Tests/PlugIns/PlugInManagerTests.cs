@@ -42,6 +42,15 @@ public class PlugInManagerTests
         Assert.Equal(["Dear player"], manager.GetActivePlugInsOf<GreetingPlugIn>().Single().Greetings);
     }
 
+    [Fact]
+    public void DisabledByDefaultPlugInIsActiveOnlyWhenConfiguredActive()
+    {
+        var configured = CreateManager(new PlugInConfiguration { TypeId = typeof(QuietGreetingPlugIn).GUID, IsActive = true });
+
+        Assert.False(CreateManager().IsPlugInActive(typeof(QuietGreetingPlugIn)));
+        Assert.True(configured.IsPlugInActive(typeof(QuietGreetingPlugIn)));
+    }
+
     private static PlugInManager CreateManager(params PlugInConfiguration[] configurations)
     {
         var manager = new PlugInManager(configurations, NullLoggerFactory.Instance, null);
@@ -76,11 +85,18 @@ public class PlugInManagerTests
         public void Greet(string name) => this.Greetings.Add(this.Configuration?.Prefix + name);
     }
 
+    [PlugIn]
+    [Guid("9A1F4C2E-7B3D-4E5A-8C6F-2D1E0B9A7C54")]
+    public class QuietGreetingPlugIn : GreetingPlugIn, IDisabledByDefault
+    {
+    }
+
     private sealed class GreetingPlugInRegistry : IPlugInRegistry
     {
         public IReadOnlyList<PlugInRegistration> PlugIns { get; } =
         [
             new PlugInRegistration(typeof(GreetingPlugIn), static manager => manager.RegisterPlugIn<IGreetingPlugIn, GreetingPlugIn>()),
+            new PlugInRegistration(typeof(QuietGreetingPlugIn), static manager => manager.RegisterPlugIn<IGreetingPlugIn, QuietGreetingPlugIn>()),
         ];
     }
 
