@@ -15,7 +15,7 @@ public interface IArenaShared
 
     int? GetRating(string login);
 
-    (Guid, string)? GuildOf(string login) => null;
+    (Guid GuildId, string GuildName)? GuildOf(string login) => null;
 
     void PublishSchedule(string kind, string days, string times, DateTime? nextStartUtc)
     {
@@ -31,10 +31,10 @@ public interface IArenaShared
     /// With the default OweGuildXp, owed XP is never recorded, so this default returning nothing is
     /// consistent.
     /// </summary>
-    IReadOnlyList<(string, Guid, string, int, string)> ClaimGuildXp(int max) =>
+    IReadOnlyList<(string Reference, Guid GuildId, string GuildName, int Xp, string Reason)> ClaimGuildXp(int max) =>
         Array.Empty<(string, Guid, string, int, string)>();
 
-    void PublishOnline(string season, int serverId, IReadOnlyList<(string, string)> online)
+    void PublishOnline(string season, int serverId, IReadOnlyList<(string Login, string Character)> online)
     {
     }
 

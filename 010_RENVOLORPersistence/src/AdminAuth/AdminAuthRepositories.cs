@@ -1,5 +1,3 @@
-using RENVOLOR.DataModel.Admin;
-using RENVOLOR.PlugIns.Community;
 
 namespace RENVOLOR.Persistence.AdminAuth;
 
@@ -27,17 +25,26 @@ public enum AdminRole
 {
     Viewer = 0,
     Operator = 1,
-    Administrator = 2
+    Administrator = 2,
+    Reader = 3,
+    AdminRead = 4,
+    None = 5
 }
 
 /// <summary>
-/// Values ascend None, View, Change, so numeric comparison orders the levels.
+/// Values ascend None, View, Change, so numeric comparison orders the levels. Read is another
+/// name of View; Write, Create, Operate and Execute are other names of Change.
 /// </summary>
 public enum AdminPermissionLevel
 {
     None = 0,
     View = 1,
-    Change = 2
+    Change = 2,
+    Read = View,
+    Write = Change,
+    Create = Change,
+    Operate = Change,
+    Execute = Change
 }
 
 public enum AdminUserMutationResult
