@@ -173,7 +173,7 @@ public abstract class ReferenceResolvingConverterBase<T> : JsonConverter<T>
             var properties = type.GetProperties(flags).Where(p => p.GetIndexParameters().Length == 0 && p.CanRead).ToList();
             return (MemberInfo?)properties.FirstOrDefault(p => p.GetCustomAttribute<JsonPropertyNameAttribute>()?.Name == name)
                    ?? properties.FirstOrDefault(p => p.Name == name)
-                   ?? properties.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase))
+                   ?? (MemberInfo?)properties.FirstOrDefault(p => string.Equals(p.Name, name, StringComparison.OrdinalIgnoreCase))
                    ?? type.GetField(name, flags);
         });
     }
