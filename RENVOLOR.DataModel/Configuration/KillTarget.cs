@@ -1,0 +1,10 @@
+namespace RENVOLOR.DataModel.Configuration;
+
+/// <summary>
+/// The KillTarget values.
+/// </summary>
+public enum KillTarget
+{
+    Monster,
+    Player,
+}
