@@ -35,7 +35,7 @@ public interface IGuildServerContext : IContext
     public ValueTask<IReadOnlyDictionary<Guid, string>> GetGuildMasterNamesAsync(CancellationToken cancellationToken = default);
 
     /// <summary>Returns the guild and rank for the named member.</summary>
-    public ValueTask<GuildMembership> GetGuildMembershipAsync(string characterName);
+    public ValueTask<GuildMembership?> GetGuildMembershipAsync(string characterName);
 
     /// <summary>Returns the guilds allied with the given guild, if any.</summary>
     public ValueTask<IReadOnlyList<Guild>> GetAlliancesAsync(Guid guildId);

@@ -1,6 +1,4 @@
-using RENVOLOR.DataModel.Admin;
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.DataModel.Database;
 
 namespace RENVOLOR.Persistence;
 
