@@ -27,14 +27,14 @@ public class AttributeRequirement : RENVOLOR.DataModel.Configuration.Items.Attri
         set => base.Attribute = value;
     }
 
-    public override RENVOLOR.DataModel.Configuration.Items.AttributeRequirement Clone(GameConfiguration gameConfiguration)
+    public override RENVOLOR.DataModel.Configuration.Items.AttributeRequirement Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         AttributeRequirement o = new AttributeRequirement();
         o.AssignValuesOf(this, gameConfiguration);
         return o;
     }
 
-    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.Items.AttributeRequirement other, GameConfiguration gameConfiguration)
+    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.Items.AttributeRequirement other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         base.AssignValuesOf(other, gameConfiguration);
         // Copying the identifier makes the clone equal to its source.

@@ -56,14 +56,14 @@ public class BattleZoneDefinition : RENVOLOR.DataModel.Configuration.BattleZoneD
         set => base.RightGoal = value;
     }
 
-    public override RENVOLOR.DataModel.Configuration.BattleZoneDefinition Clone(GameConfiguration gameConfiguration)
+    public override RENVOLOR.DataModel.Configuration.BattleZoneDefinition Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         BattleZoneDefinition o = new BattleZoneDefinition();
         o.AssignValuesOf(this, gameConfiguration);
         return o;
     }
 
-    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.BattleZoneDefinition other, GameConfiguration gameConfiguration)
+    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.BattleZoneDefinition other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         base.AssignValuesOf(other, gameConfiguration);
         // Set after the base copy, so the clone shares the source identifier and compares equal to

@@ -23,14 +23,14 @@ public class Buff : RENVOLOR.DataModel.Configuration.Buff, IIdentifiable, IConve
         set => base.MagicEffectDefinition = value;
     }
 
-    public override RENVOLOR.DataModel.Configuration.Buff Clone(GameConfiguration gameConfiguration)
+    public override RENVOLOR.DataModel.Configuration.Buff Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         Buff o = new Buff();
         o.AssignValuesOf(this, gameConfiguration);
         return o;
     }
 
-    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.Buff other, GameConfiguration gameConfiguration)
+    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.Buff other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         base.AssignValuesOf(other, gameConfiguration);
         this.Id = other.GetId();

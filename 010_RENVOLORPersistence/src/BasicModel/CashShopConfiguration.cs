@@ -31,14 +31,14 @@ public class CashShopConfiguration : RENVOLOR.DataModel.Configuration.CashShopCo
         }
     }
 
-    public override RENVOLOR.DataModel.Configuration.CashShopConfiguration Clone(GameConfiguration gameConfiguration)
+    public override RENVOLOR.DataModel.Configuration.CashShopConfiguration Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         CashShopConfiguration o = new CashShopConfiguration();
         o.AssignValuesOf(this, gameConfiguration);
         return o;
     }
 
-    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.CashShopConfiguration other, GameConfiguration gameConfiguration)
+    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.CashShopConfiguration other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         base.AssignValuesOf(other, gameConfiguration);
         // Id is copied last, so the clone equals its source.

@@ -30,14 +30,14 @@ public class CashShopPackage : RENVOLOR.DataModel.Configuration.CashShopPackage,
         }
     }
 
-    public override RENVOLOR.DataModel.Configuration.CashShopPackage Clone(GameConfiguration gameConfiguration)
+    public override RENVOLOR.DataModel.Configuration.CashShopPackage Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         CashShopPackage o = new CashShopPackage();
         o.AssignValuesOf(this, gameConfiguration);
         return o;
     }
 
-    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.CashShopPackage other, GameConfiguration gameConfiguration)
+    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.CashShopPackage other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         base.AssignValuesOf(other, gameConfiguration);
         this.Id = other.GetId();

@@ -27,14 +27,14 @@ public class CashShopProduct : RENVOLOR.DataModel.Configuration.CashShopProduct,
         set => base.ItemDefinition = value;
     }
 
-    public override RENVOLOR.DataModel.Configuration.CashShopProduct Clone(GameConfiguration gameConfiguration)
+    public override RENVOLOR.DataModel.Configuration.CashShopProduct Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         CashShopProduct o = new CashShopProduct();
         o.AssignValuesOf(this, gameConfiguration);
         return o;
     }
 
-    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.CashShopProduct other, GameConfiguration gameConfiguration)
+    public override void AssignValuesOf(RENVOLOR.DataModel.Configuration.CashShopProduct other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         base.AssignValuesOf(other, gameConfiguration);
         this.Id = other.GetId();

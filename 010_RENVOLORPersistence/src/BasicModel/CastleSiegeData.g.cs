@@ -1,7 +1,6 @@
 #nullable enable
 using System;
 using System.Text.Json;
-using RENVOLOR.DataModel.Persistence;
 using RENVOLOR.Persistence.Json;
 
 namespace RENVOLOR.Persistence.BasicModel

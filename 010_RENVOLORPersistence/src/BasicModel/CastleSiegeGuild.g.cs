@@ -2,7 +2,6 @@
 using System;
 using System.Text.Json;
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.DataModel.Persistence;
 using RENVOLOR.Persistence.Json;
 
 namespace RENVOLOR.Persistence.BasicModel

@@ -1,5 +1,4 @@
 #nullable enable
-using RENVOLOR.DataModel.BasicModel;
 using RENVOLOR.Persistence.Json;
 using System;
 using System.CodeDom.Compiler;

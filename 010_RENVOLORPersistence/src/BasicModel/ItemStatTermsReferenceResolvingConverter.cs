@@ -14,8 +14,6 @@ using System.Runtime.CompilerServices;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Network;
 using RENVOLOR.Persistence.Json;
-using RENVOLOR.PlugIns.JsonModel;
-
 namespace RENVOLOR.Persistence.BasicModel; 
 [GeneratedCodeAttribute("RENVOLOR.Persistence.Generators", "1.0")]
 internal sealed class ItemStatTermsReferenceResolvingConverter : ReferenceResolvingConverterBase<ItemStatTerms> {

@@ -1,0 +1,43 @@
+namespace RENVOLOR.Persistence.BasicModel;
+
+using System.Text.Json.Serialization;
+using RENVOLOR.Persistence.Json;
+
+/// <summary>
+/// The basic model of <see cref="RENVOLOR.DataModel.Entities.AccountExternalLink"/> which is serialized as JSON with resolved references.
+/// </summary>
+public class AccountExternalLink : global::RENVOLOR.DataModel.Entities.AccountExternalLink, IIdentifiable, IConvertibleTo<AccountExternalLink>
+{
+    /// <inheritdoc />
+    public override global::RENVOLOR.DataModel.Entities.AccountExternalLink Clone(global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new AccountExternalLink();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <inheritdoc />
+    public override void AssignValuesOf(global::RENVOLOR.DataModel.Entities.AccountExternalLink other, global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        base.AssignValuesOf(other, gameConfiguration);
+        this.Id = other.GetId();
+    }
+
+    /// <inheritdoc />
+    public override bool Equals(object? obj)
+    {
+        return obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);
+    }
+
+    /// <inheritdoc />
+    public override int GetHashCode()
+    {
+        return this.Id.GetHashCode();
+    }
+
+    /// <summary>Returns the same instance.</summary>
+    public AccountExternalLink Convert()
+    {
+        return this;
+    }
+}

@@ -1,0 +1,28 @@
+namespace RENVOLOR.Persistence.BasicModel;
+
+using System.Text.Json.Serialization;
+using RENVOLOR.Persistence.Json;
+
+/// <summary>
+/// The basic model of <see cref="RENVOLOR.Interfaces.Friend"/> which is serialized as JSON with resolved references.
+/// </summary>
+public class Friend : global::RENVOLOR.Interfaces.Friend, IIdentifiable, IConvertibleTo<Friend>
+{
+    /// <inheritdoc />
+    public override bool Equals(object? obj)
+    {
+        return obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);
+    }
+
+    /// <inheritdoc />
+    public override int GetHashCode()
+    {
+        return this.Id.GetHashCode();
+    }
+
+    /// <summary>Returns the same instance.</summary>
+    public Friend Convert()
+    {
+        return this;
+    }
+}

@@ -1,0 +1,81 @@
+namespace RENVOLOR.Persistence.BasicModel;
+
+using System.Text.Json.Serialization;
+using RENVOLOR.Persistence.Json;
+
+/// <summary>
+/// The basic model of <see cref="RENVOLOR.DataModel.Configuration.ItemDropItemGroup"/> which is serialized as JSON with resolved references.
+/// </summary>
+public class ItemDropItemGroup : global::RENVOLOR.DataModel.Configuration.ItemDropItemGroup, IIdentifiable, IConvertibleTo<ItemDropItemGroup>
+{
+    /// <inheritdoc />
+    public Guid Id { get; set; }
+
+    /// <summary>Gets or sets <see cref="Monster"/> as its basic model.</summary>
+    [JsonPropertyName("monster")]
+    public MonsterDefinition? RawMonster
+    {
+        get => this.Monster as MonsterDefinition;
+        set => this.Monster = value!;
+    }
+
+    /// <inheritdoc />
+    [JsonIgnore]
+    public override global::RENVOLOR.DataModel.Configuration.MonsterDefinition? Monster
+    {
+        get => base.Monster;
+        set => base.Monster = value;
+    }
+
+    /// <summary>Gets the serialized items of <see cref="PossibleItems"/>.</summary>
+    [JsonPropertyName("possibleItems")]
+    public ICollection<ItemDefinition> RawPossibleItems { get; } = new List<ItemDefinition>();
+
+    /// <inheritdoc />
+    [JsonIgnore]
+    public override ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemDefinition> PossibleItems
+    {
+        get => base.PossibleItems ?? (base.PossibleItems = new CollectionAdapter<global::RENVOLOR.DataModel.Configuration.Items.ItemDefinition, ItemDefinition>(this.RawPossibleItems));
+        protected set
+        {
+            this.PossibleItems.Clear();
+            foreach (var item in value)
+            {
+                this.PossibleItems.Add(item);
+            }
+        }
+    }
+
+    /// <inheritdoc />
+    public override global::RENVOLOR.DataModel.Configuration.ItemDropItemGroup Clone(global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new ItemDropItemGroup();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <inheritdoc />
+    public override void AssignValuesOf(global::RENVOLOR.DataModel.Configuration.ItemDropItemGroup other, global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        base.AssignValuesOf(other, gameConfiguration);
+        this.Id = other.GetId();
+    }
+
+    /// <inheritdoc />
+    public override bool Equals(object? obj)
+    {
+        return obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);
+    }
+
+    /// <inheritdoc />
+    public override int GetHashCode()
+    {
+        return this.Id.GetHashCode();
+    }
+
+    /// <summary>Returns the same instance.</summary>
+    public ItemDropItemGroup Convert()
+    {
+        return this;
+    }
+}

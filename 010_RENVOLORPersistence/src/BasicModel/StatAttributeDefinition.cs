@@ -1,0 +1,62 @@
+namespace RENVOLOR.Persistence.BasicModel;
+
+using System.Text.Json.Serialization;
+using RENVOLOR.Persistence.Json;
+
+/// <summary>
+/// The basic model of <see cref="RENVOLOR.DataModel.Configuration.StatAttributeDefinition"/> which is serialized as JSON with resolved references.
+/// </summary>
+public class StatAttributeDefinition : global::RENVOLOR.DataModel.Configuration.StatAttributeDefinition, IIdentifiable, IConvertibleTo<StatAttributeDefinition>
+{
+    /// <inheritdoc />
+    public Guid Id { get; set; }
+
+    /// <summary>Gets or sets <see cref="Attribute"/> as its basic model.</summary>
+    [JsonPropertyName("attribute")]
+    public AttributeDefinition? RawAttribute
+    {
+        get => this.Attribute as AttributeDefinition;
+        set => this.Attribute = value!;
+    }
+
+    /// <inheritdoc />
+    [JsonIgnore]
+    public override global::RENVOLOR.AttributeSystem.AttributeDefinition? Attribute
+    {
+        get => base.Attribute;
+        set => base.Attribute = value;
+    }
+
+    /// <inheritdoc />
+    public override global::RENVOLOR.DataModel.Configuration.StatAttributeDefinition Clone(global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new StatAttributeDefinition();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <inheritdoc />
+    public override void AssignValuesOf(global::RENVOLOR.DataModel.Configuration.StatAttributeDefinition other, global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        base.AssignValuesOf(other, gameConfiguration);
+        this.Id = other.GetId();
+    }
+
+    /// <inheritdoc />
+    public override bool Equals(object? obj)
+    {
+        return obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);
+    }
+
+    /// <inheritdoc />
+    public override int GetHashCode()
+    {
+        return this.Id.GetHashCode();
+    }
+
+    /// <summary>Returns the same instance.</summary>
+    public StatAttributeDefinition Convert()
+    {
+        return this;
+    }
+}
