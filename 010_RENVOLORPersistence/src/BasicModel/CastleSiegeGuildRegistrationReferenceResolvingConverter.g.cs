@@ -15,11 +15,11 @@ internal sealed class CastleSiegeGuildRegistrationReferenceResolvingConverter : 
 {
     private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions = new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[]
     {
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("GuildId", typeof(global::System.Guid), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("GuildName", typeof(string), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Marks", typeof(int), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RegistrationOrder", typeof(int), isReferenceEntity: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("GuildId", typeof(global::System.Guid), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("GuildName", typeof(string), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Marks", typeof(int), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RegistrationOrder", typeof(int), isCollection: false),
     };
 
     /// <summary>

@@ -15,14 +15,14 @@ internal sealed class CastleSiegeNpcDefinitionReferenceResolvingConverter : glob
 {
     private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions = new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[]
     {
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("monsterDefinition", typeof(global::RENVOLOR.Persistence.BasicModel.MonsterDefinition), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("InstanceId", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("IsPersistedToDatabase", typeof(bool), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("DefaultSide", typeof(global::RENVOLOR.DataModel.Configuration.CastleSiegeJoinSide), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("SpawnX", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("SpawnY", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Direction", typeof(global::RENVOLOR.DataModel.Configuration.Direction), isReferenceEntity: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("monsterDefinition", typeof(global::RENVOLOR.Persistence.BasicModel.MonsterDefinition), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("InstanceId", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("IsPersistedToDatabase", typeof(bool), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("DefaultSide", typeof(global::RENVOLOR.DataModel.Configuration.CastleSiegeJoinSide), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("SpawnX", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("SpawnY", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Direction", typeof(global::RENVOLOR.DataModel.Configuration.Direction), isCollection: false),
     };
 
     /// <summary>

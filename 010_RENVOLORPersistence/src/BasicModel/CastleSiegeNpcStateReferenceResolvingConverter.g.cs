@@ -15,13 +15,13 @@ internal sealed class CastleSiegeNpcStateReferenceResolvingConverter : global::R
 {
     private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions = new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[]
     {
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("MonsterNumber", typeof(short), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("InstanceId", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("DefenseLevel", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RegenLevel", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("LifeLevel", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("CurrentHp", typeof(int), isReferenceEntity: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("MonsterNumber", typeof(short), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("InstanceId", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("DefenseLevel", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RegenLevel", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("LifeLevel", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("CurrentHp", typeof(int), isCollection: false),
     };
 
     /// <summary>

@@ -15,9 +15,9 @@ internal sealed class CastleSiegePendingRewardReferenceResolvingConverter : glob
 {
     private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions = new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[]
     {
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("CharacterId", typeof(global::System.Guid), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ItemDefinitionId", typeof(global::System.Guid), isReferenceEntity: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("CharacterId", typeof(global::System.Guid), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ItemDefinitionId", typeof(global::System.Guid), isCollection: false),
     };
 
     /// <summary>

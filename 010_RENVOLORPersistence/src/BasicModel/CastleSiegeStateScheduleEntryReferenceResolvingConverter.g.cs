@@ -15,11 +15,11 @@ internal sealed class CastleSiegeStateScheduleEntryReferenceResolvingConverter :
 {
     private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions = new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[]
     {
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("State", typeof(global::RENVOLOR.DataModel.Configuration.CastleSiegeState), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("DayOfWeek", typeof(global::System.DayOfWeek), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Hour", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Minute", typeof(byte), isReferenceEntity: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("State", typeof(global::RENVOLOR.DataModel.Configuration.CastleSiegeState), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("DayOfWeek", typeof(global::System.DayOfWeek), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Hour", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Minute", typeof(byte), isCollection: false),
     };
 
     /// <summary>

@@ -15,11 +15,11 @@ internal sealed class CastleSiegeUpgradeDefinitionReferenceResolvingConverter : 
 {
     private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions = new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[]
     {
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Level", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RequiredJewelOfGuardianCount", typeof(int), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RequiredZen", typeof(int), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Value", typeof(int), isReferenceEntity: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Level", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RequiredJewelOfGuardianCount", typeof(int), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RequiredZen", typeof(int), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Value", typeof(int), isCollection: false),
     };
 
     /// <summary>

@@ -15,11 +15,11 @@ internal sealed class CastleSiegeZoneDefinitionReferenceResolvingConverter : glo
 {
     private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions = new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[]
     {
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("X1", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Y1", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("X2", typeof(byte), isReferenceEntity: false),
-        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Y2", typeof(byte), isReferenceEntity: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("X1", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Y1", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("X2", typeof(byte), isCollection: false),
+        new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Y2", typeof(byte), isCollection: false),
     };
 
     /// <summary>

@@ -28,6 +28,21 @@ public class ChatServerEndpoint : global::RENVOLOR.DataModel.Configuration.ChatS
     }
 
     /// <inheritdoc />
+    public override global::RENVOLOR.DataModel.Configuration.ChatServerEndpoint Clone(global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new ChatServerEndpoint();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <inheritdoc />
+    public override void AssignValuesOf(global::RENVOLOR.DataModel.Configuration.ChatServerEndpoint other, global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        base.AssignValuesOf(other, gameConfiguration);
+        this.Id = other.GetId();
+    }
+
+    /// <inheritdoc />
     public override bool Equals(object? obj)
     {
         return obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);

@@ -19,6 +19,13 @@ public class ConstValueAttribute : global::RENVOLOR.AttributeSystem.ConstValueAt
         set => this.Definition = value!;
     }
 
+    /// <summary>Gets or sets the value, as it is serialized.</summary>
+    public float RawValue
+    {
+        get => this.Value;
+        set => this.Value = value;
+    }
+
     /// <inheritdoc />
     public override bool Equals(object? obj)
     {

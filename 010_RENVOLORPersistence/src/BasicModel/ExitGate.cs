@@ -28,6 +28,21 @@ public class ExitGate : global::RENVOLOR.DataModel.Configuration.ExitGate, IIden
     }
 
     /// <inheritdoc />
+    public override global::RENVOLOR.DataModel.Configuration.ExitGate Clone(global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new ExitGate();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <inheritdoc />
+    public override void AssignValuesOf(global::RENVOLOR.DataModel.Configuration.ExitGate other, global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        base.AssignValuesOf(other, gameConfiguration);
+        this.Id = other.GetId();
+    }
+
+    /// <inheritdoc />
     public override bool Equals(object? obj)
     {
         return obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);

@@ -28,6 +28,21 @@ public class GameServerEndpoint : global::RENVOLOR.DataModel.Configuration.GameS
     }
 
     /// <inheritdoc />
+    public override global::RENVOLOR.DataModel.Configuration.GameServerEndpoint Clone(global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new GameServerEndpoint();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <inheritdoc />
+    public override void AssignValuesOf(global::RENVOLOR.DataModel.Configuration.GameServerEndpoint other, global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        base.AssignValuesOf(other, gameConfiguration);
+        this.Id = other.GetId();
+    }
+
+    /// <inheritdoc />
     public override bool Equals(object? obj)
     {
         return obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);

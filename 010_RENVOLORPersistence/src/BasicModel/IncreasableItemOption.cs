@@ -30,6 +30,53 @@ public class IncreasableItemOption : global::RENVOLOR.DataModel.Configuration.It
         }
     }
 
+    /// <summary>Gets or sets <see cref="OptionType"/> as its basic model.</summary>
+    [JsonPropertyName("optionType")]
+    public ItemOptionType? RawOptionType
+    {
+        get => this.OptionType as ItemOptionType;
+        set => this.OptionType = value!;
+    }
+
+    /// <inheritdoc />
+    [JsonIgnore]
+    public override global::RENVOLOR.DataModel.Configuration.Items.ItemOptionType? OptionType
+    {
+        get => base.OptionType;
+        set => base.OptionType = value;
+    }
+
+    /// <summary>Gets or sets <see cref="PowerUpDefinition"/> as its basic model.</summary>
+    [JsonPropertyName("powerUpDefinition")]
+    public PowerUpDefinition? RawPowerUpDefinition
+    {
+        get => this.PowerUpDefinition as PowerUpDefinition;
+        set => this.PowerUpDefinition = value!;
+    }
+
+    /// <inheritdoc />
+    [JsonIgnore]
+    public override global::RENVOLOR.DataModel.Attributes.PowerUpDefinition? PowerUpDefinition
+    {
+        get => base.PowerUpDefinition;
+        set => base.PowerUpDefinition = value;
+    }
+
+    /// <inheritdoc />
+    public override global::RENVOLOR.DataModel.Configuration.Items.IncreasableItemOption Clone(global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new IncreasableItemOption();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <inheritdoc />
+    public override void AssignValuesOf(global::RENVOLOR.DataModel.Configuration.Items.IncreasableItemOption other, global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        base.AssignValuesOf(other, gameConfiguration);
+        this.Id = other.GetId();
+    }
+
     /// <inheritdoc />
     public override bool Equals(object? obj)
     {

@@ -150,7 +150,7 @@ public abstract class ReferenceResolvingConverterBase<T> : JsonConverter<T>
     /// <summary>
     /// Reads the value at the current position of the reader with the contract of <typeparamref name="TValue"/>.
     /// </summary>
-    protected TValue? ReadValue<TValue>(ref Utf8JsonReader reader, JsonSerializerOptions options)
+    protected static TValue? ReadValue<TValue>(ref Utf8JsonReader reader, JsonSerializerOptions options)
     {
         return JsonSerializer.Deserialize<TValue>(ref reader, options);
     }
