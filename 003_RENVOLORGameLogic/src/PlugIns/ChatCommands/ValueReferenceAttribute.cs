@@ -19,4 +19,10 @@ public sealed class ValueReferenceAttribute : Attribute
     /// Gets the referenced value.
     /// </summary>
     public ChatCommandValueReference Reference { get; }
+
+    /// <summary>
+    /// Gets or sets the name of the argument property whose value belongs together with this one,
+    /// e.g. the item group of an item number.
+    /// </summary>
+    public string? GroupWith { get; set; }
 }

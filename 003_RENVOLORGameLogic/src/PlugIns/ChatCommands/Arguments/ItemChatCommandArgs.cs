@@ -16,7 +16,7 @@ public class ItemChatCommandArgs : ArgumentsBase
     /// Gets or sets the number.
     /// </summary>
     [Argument("number")]
-    [ValueReference(ChatCommandValueReference.ItemNumber) { GroupWith = @"Group" }]
+    [ValueReference(ChatCommandValueReference.ItemNumber, GroupWith = "Group")]
     public short Number { get; set; }
 
     /// <summary>
