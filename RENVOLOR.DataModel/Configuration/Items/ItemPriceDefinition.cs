@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration.Items;
@@ -8,7 +9,7 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemPriceDefinition
 {
     /// <summary>Gets or sets the BasePriceFormula.</summary>
-    public string BasePriceFormula { get; set; } = string.Empty;
+    public string? BasePriceFormula { get; set; }
 
     /// <summary>Gets or sets the CraftingReferencePrice.</summary>
     public long? CraftingReferencePrice { get; set; }
@@ -26,6 +27,7 @@ public partial class ItemPriceDefinition
     public RENVOLOR.DataModel.Configuration.Items.ItemPriceRounding SellingPriceRounding { get; set; }
 
     /// <summary>Gets or sets the PricePerLevel.</summary>
+    [MemberOfAggregate]
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemLevelPrice> PricePerLevel { get; protected set; } = null!;
 
     /// <summary>
@@ -49,5 +51,13 @@ public partial class ItemPriceDefinition
         this.Name = other.Name;
         this.QuantityScaling = other.QuantityScaling;
         this.SellingPriceRounding = other.SellingPriceRounding;
+        if (this.PricePerLevel is not null && other.PricePerLevel is not null)
+        {
+            this.PricePerLevel.Clear();
+            foreach (var item in other.PricePerLevel)
+            {
+                this.PricePerLevel.Add(item.Clone(gameConfiguration));
+            }
+        }
     }
 }
