@@ -8,16 +8,16 @@ namespace RENVOLOR.DataModel.Attributes;
 public partial class PowerUpDefinitionValue
 {
     /// <summary>Gets or sets the AggregateType.</summary>
-    public RENVOLOR.AttributeSystem.AggregateType AggregateType { get; set; }
+    public virtual RENVOLOR.AttributeSystem.AggregateType AggregateType { get; set; }
 
     /// <summary>Gets or sets the ConstantValue.</summary>
     public virtual RENVOLOR.AttributeSystem.SimpleElement? ConstantValue { get; set; }
 
     /// <summary>Gets or sets the MaximumValue.</summary>
-    public float? MaximumValue { get; set; }
+    public virtual float? MaximumValue { get; set; }
 
     /// <summary>Gets or sets the Value.</summary>
-    public float Value { get; set; }
+    public virtual float Value { get; set; }
 
     /// <summary>Gets or sets the RelatedValues.</summary>
     [MemberOfAggregate]

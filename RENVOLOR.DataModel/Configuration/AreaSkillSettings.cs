@@ -6,52 +6,52 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class AreaSkillSettings
 {
     /// <summary>Gets or sets the DelayBetweenHits.</summary>
-    public TimeSpan DelayBetweenHits { get; set; }
+    public virtual TimeSpan DelayBetweenHits { get; set; }
 
     /// <summary>Gets or sets the DelayPerOneDistance.</summary>
-    public TimeSpan DelayPerOneDistance { get; set; }
+    public virtual TimeSpan DelayPerOneDistance { get; set; }
 
     /// <summary>Gets or sets the EffectRange.</summary>
-    public int EffectRange { get; set; }
+    public virtual int EffectRange { get; set; }
 
     /// <summary>Gets or sets the FrustumDistance.</summary>
-    public float FrustumDistance { get; set; }
+    public virtual float FrustumDistance { get; set; }
 
     /// <summary>Gets or sets the FrustumEndWidth.</summary>
-    public float FrustumEndWidth { get; set; }
+    public virtual float FrustumEndWidth { get; set; }
 
     /// <summary>Gets or sets the FrustumStartWidth.</summary>
-    public float FrustumStartWidth { get; set; }
+    public virtual float FrustumStartWidth { get; set; }
 
     /// <summary>Gets or sets the HitChancePerDistanceMultiplier.</summary>
-    public float HitChancePerDistanceMultiplier { get; set; }
+    public virtual float HitChancePerDistanceMultiplier { get; set; }
 
     /// <summary>Gets or sets the MaximumNumberOfHitsPerAttack.</summary>
-    public int MaximumNumberOfHitsPerAttack { get; set; }
+    public virtual int MaximumNumberOfHitsPerAttack { get; set; }
 
     /// <summary>Gets or sets the MaximumNumberOfHitsPerTarget.</summary>
-    public int MaximumNumberOfHitsPerTarget { get; set; }
+    public virtual int MaximumNumberOfHitsPerTarget { get; set; }
 
     /// <summary>Gets or sets the MinimumNumberOfHitsPerAttack.</summary>
-    public int MinimumNumberOfHitsPerAttack { get; set; }
+    public virtual int MinimumNumberOfHitsPerAttack { get; set; }
 
     /// <summary>Gets or sets the MinimumNumberOfHitsPerTarget.</summary>
-    public int MinimumNumberOfHitsPerTarget { get; set; }
+    public virtual int MinimumNumberOfHitsPerTarget { get; set; }
 
     /// <summary>Gets or sets the ProjectileCount.</summary>
-    public int ProjectileCount { get; set; }
+    public virtual int ProjectileCount { get; set; }
 
     /// <summary>Gets or sets the TargetAreaDiameter.</summary>
-    public float TargetAreaDiameter { get; set; }
+    public virtual float TargetAreaDiameter { get; set; }
 
     /// <summary>Gets or sets the UseDeferredHits.</summary>
-    public bool UseDeferredHits { get; set; }
+    public virtual bool UseDeferredHits { get; set; }
 
     /// <summary>Gets or sets the UseFrustumFilter.</summary>
-    public bool UseFrustumFilter { get; set; }
+    public virtual bool UseFrustumFilter { get; set; }
 
     /// <summary>Gets or sets the UseTargetAreaFilter.</summary>
-    public bool UseTargetAreaFilter { get; set; }
+    public virtual bool UseTargetAreaFilter { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

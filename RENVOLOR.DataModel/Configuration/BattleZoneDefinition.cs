@@ -12,22 +12,22 @@ public partial class BattleZoneDefinition
     public virtual RENVOLOR.DataModel.Configuration.Rectangle? LeftGoal { get; set; }
 
     /// <summary>Gets or sets the LeftTeamSpawnPointX.</summary>
-    public byte? LeftTeamSpawnPointX { get; set; }
+    public virtual byte? LeftTeamSpawnPointX { get; set; }
 
     /// <summary>Gets or sets the LeftTeamSpawnPointY.</summary>
-    public byte LeftTeamSpawnPointY { get; set; }
+    public virtual byte LeftTeamSpawnPointY { get; set; }
 
     /// <summary>Gets or sets the RightGoal.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Rectangle? RightGoal { get; set; }
 
     /// <summary>Gets or sets the RightTeamSpawnPointX.</summary>
-    public byte? RightTeamSpawnPointX { get; set; }
+    public virtual byte? RightTeamSpawnPointX { get; set; }
 
     /// <summary>Gets or sets the RightTeamSpawnPointY.</summary>
-    public byte RightTeamSpawnPointY { get; set; }
+    public virtual byte RightTeamSpawnPointY { get; set; }
 
     /// <summary>Gets or sets the Type.</summary>
-    public RENVOLOR.DataModel.Configuration.BattleType Type { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.BattleType Type { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

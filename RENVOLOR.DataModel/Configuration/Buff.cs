@@ -9,10 +9,10 @@ public partial class Buff
     public virtual RENVOLOR.DataModel.Configuration.MagicEffectDefinition? MagicEffectDefinition { get; set; }
 
     /// <summary>Gets or sets the MaximumLevel.</summary>
-    public int? MaximumLevel { get; set; }
+    public virtual int? MaximumLevel { get; set; }
 
     /// <summary>Gets or sets the MinimumLevel.</summary>
-    public int? MinimumLevel { get; set; }
+    public virtual int? MinimumLevel { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

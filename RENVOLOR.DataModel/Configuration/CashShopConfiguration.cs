@@ -8,22 +8,22 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class CashShopConfiguration
 {
     /// <summary>Gets or sets the BannerSaleZone.</summary>
-    public short BannerSaleZone { get; set; }
+    public virtual short BannerSaleZone { get; set; }
 
     /// <summary>Gets or sets the BannerYear.</summary>
-    public short BannerYear { get; set; }
+    public virtual short BannerYear { get; set; }
 
     /// <summary>Gets or sets the BannerYearId.</summary>
-    public short BannerYearId { get; set; }
+    public virtual short BannerYearId { get; set; }
 
     /// <summary>Gets or sets the ScriptSaleZone.</summary>
-    public short ScriptSaleZone { get; set; }
+    public virtual short ScriptSaleZone { get; set; }
 
     /// <summary>Gets or sets the ScriptYear.</summary>
-    public short ScriptYear { get; set; }
+    public virtual short ScriptYear { get; set; }
 
     /// <summary>Gets or sets the ScriptYearId.</summary>
-    public short ScriptYearId { get; set; }
+    public virtual short ScriptYearId { get; set; }
 
     /// <summary>Gets or sets the Packages.</summary>
     [MemberOfAggregate]

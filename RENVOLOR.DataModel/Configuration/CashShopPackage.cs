@@ -9,25 +9,25 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class CashShopPackage
 {
     /// <summary>Gets or sets the CoinType.</summary>
-    public RENVOLOR.DataModel.Configuration.CashShopCoinType CoinType { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.CashShopCoinType CoinType { get; set; }
 
     /// <summary>Gets or sets the IsBundle.</summary>
-    public bool IsBundle { get; set; }
+    public virtual bool IsBundle { get; set; }
 
     /// <summary>Gets or sets the IsForSale.</summary>
-    public bool IsForSale { get; set; }
+    public virtual bool IsForSale { get; set; }
 
     /// <summary>Gets or sets the IsGiftable.</summary>
-    public bool IsGiftable { get; set; }
+    public virtual bool IsGiftable { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the PackageSequence.</summary>
-    public int PackageSequence { get; set; }
+    public virtual int PackageSequence { get; set; }
 
     /// <summary>Gets or sets the Price.</summary>
-    public int Price { get; set; }
+    public virtual int Price { get; set; }
 
     /// <summary>Gets or sets the Products.</summary>
     [MemberOfAggregate]

@@ -6,25 +6,25 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class CashShopProduct
 {
     /// <summary>Gets or sets the Duration.</summary>
-    public TimeSpan Duration { get; set; }
+    public virtual TimeSpan Duration { get; set; }
 
     /// <summary>Gets or sets the ItemDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? ItemDefinition { get; set; }
 
     /// <summary>Gets or sets the ItemLevel.</summary>
-    public byte ItemLevel { get; set; }
+    public virtual byte ItemLevel { get; set; }
 
     /// <summary>Gets or sets the Price.</summary>
-    public int Price { get; set; }
+    public virtual int Price { get; set; }
 
     /// <summary>Gets or sets the PriceSequence.</summary>
-    public int PriceSequence { get; set; }
+    public virtual int PriceSequence { get; set; }
 
     /// <summary>Gets or sets the ProductSequence.</summary>
-    public int ProductSequence { get; set; }
+    public virtual int ProductSequence { get; set; }
 
     /// <summary>Gets or sets the Quantity.</summary>
-    public int Quantity { get; set; }
+    public virtual int Quantity { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -14,43 +14,43 @@ public partial class CastleSiegeConfiguration
     public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? CastleSiegeMapDefinition { get; set; }
 
     /// <summary>Gets or sets the CrownHoldTimeSeconds.</summary>
-    public int CrownHoldTimeSeconds { get; set; }
+    public virtual int CrownHoldTimeSeconds { get; set; }
 
     /// <summary>Gets or sets the DefenseRespawnArea.</summary>
     public virtual RENVOLOR.DataModel.Configuration.CastleSiegeZoneDefinition? DefenseRespawnArea { get; set; }
 
     /// <summary>Gets or sets the Enabled.</summary>
-    public bool Enabled { get; set; }
+    public virtual bool Enabled { get; set; }
 
     /// <summary>Gets or sets the GateBuyPrice.</summary>
-    public int GateBuyPrice { get; set; }
+    public virtual int GateBuyPrice { get; set; }
 
     /// <summary>Gets or sets the GateRepairCostPerHealthPoint.</summary>
-    public int GateRepairCostPerHealthPoint { get; set; }
+    public virtual int GateRepairCostPerHealthPoint { get; set; }
 
     /// <summary>Gets or sets the GuildScoreCastleSiege.</summary>
-    public int GuildScoreCastleSiege { get; set; }
+    public virtual int GuildScoreCastleSiege { get; set; }
 
     /// <summary>Gets or sets the GuildScoreCastleSiegeMembers.</summary>
-    public int GuildScoreCastleSiegeMembers { get; set; }
+    public virtual int GuildScoreCastleSiegeMembers { get; set; }
 
     /// <summary>Gets or sets the LandOfTrialsMapDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? LandOfTrialsMapDefinition { get; set; }
 
     /// <summary>Gets or sets the MaxAttackingGuilds.</summary>
-    public int MaxAttackingGuilds { get; set; }
+    public virtual int MaxAttackingGuilds { get; set; }
 
     /// <summary>Gets or sets the ParticipantRewardMinSeconds.</summary>
-    public int ParticipantRewardMinSeconds { get; set; }
+    public virtual int ParticipantRewardMinSeconds { get; set; }
 
     /// <summary>Gets or sets the RegisterMinLevel.</summary>
-    public int RegisterMinLevel { get; set; }
+    public virtual int RegisterMinLevel { get; set; }
 
     /// <summary>Gets or sets the RegisterMinMembers.</summary>
-    public int RegisterMinMembers { get; set; }
+    public virtual int RegisterMinMembers { get; set; }
 
     /// <summary>Gets or sets the RepairCostPerUpgradeLevel.</summary>
-    public int RepairCostPerUpgradeLevel { get; set; }
+    public virtual int RepairCostPerUpgradeLevel { get; set; }
 
     /// <summary>Gets or sets the RewardItemDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? RewardItemDefinition { get; set; }
@@ -59,13 +59,13 @@ public partial class CastleSiegeConfiguration
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? SignOfLordItemDefinition { get; set; }
 
     /// <summary>Gets or sets the SignOfLordItemLevel.</summary>
-    public byte SignOfLordItemLevel { get; set; }
+    public virtual byte SignOfLordItemLevel { get; set; }
 
     /// <summary>Gets or sets the StatueBuyPrice.</summary>
-    public int StatueBuyPrice { get; set; }
+    public virtual int StatueBuyPrice { get; set; }
 
     /// <summary>Gets or sets the StatueRepairCostPerHealthPoint.</summary>
-    public int StatueRepairCostPerHealthPoint { get; set; }
+    public virtual int StatueRepairCostPerHealthPoint { get; set; }
 
     /// <summary>Gets or sets the AttackMachineZones.</summary>
     [MemberOfAggregate]

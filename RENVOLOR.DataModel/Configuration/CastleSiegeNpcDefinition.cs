@@ -6,25 +6,25 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class CastleSiegeNpcDefinition
 {
     /// <summary>Gets or sets the DefaultSide.</summary>
-    public RENVOLOR.DataModel.Configuration.CastleSiegeJoinSide DefaultSide { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.CastleSiegeJoinSide DefaultSide { get; set; }
 
     /// <summary>Gets or sets the Direction.</summary>
-    public RENVOLOR.DataModel.Configuration.Direction Direction { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Direction Direction { get; set; }
 
     /// <summary>Gets or sets the InstanceId.</summary>
-    public byte InstanceId { get; set; }
+    public virtual byte InstanceId { get; set; }
 
     /// <summary>Gets or sets the IsPersistedToDatabase.</summary>
-    public bool IsPersistedToDatabase { get; set; }
+    public virtual bool IsPersistedToDatabase { get; set; }
 
     /// <summary>Gets or sets the MonsterDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? MonsterDefinition { get; set; }
 
     /// <summary>Gets or sets the SpawnX.</summary>
-    public byte SpawnX { get; set; }
+    public virtual byte SpawnX { get; set; }
 
     /// <summary>Gets or sets the SpawnY.</summary>
-    public byte SpawnY { get; set; }
+    public virtual byte SpawnY { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,16 +6,16 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class CastleSiegeStateScheduleEntry
 {
     /// <summary>Gets or sets the DayOfWeek.</summary>
-    public DayOfWeek DayOfWeek { get; set; }
+    public virtual DayOfWeek DayOfWeek { get; set; }
 
     /// <summary>Gets or sets the Hour.</summary>
-    public byte Hour { get; set; }
+    public virtual byte Hour { get; set; }
 
     /// <summary>Gets or sets the Minute.</summary>
-    public byte Minute { get; set; }
+    public virtual byte Minute { get; set; }
 
     /// <summary>Gets or sets the State.</summary>
-    public RENVOLOR.DataModel.Configuration.CastleSiegeState State { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.CastleSiegeState State { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

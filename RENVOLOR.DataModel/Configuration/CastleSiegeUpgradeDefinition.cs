@@ -6,16 +6,16 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class CastleSiegeUpgradeDefinition
 {
     /// <summary>Gets or sets the Level.</summary>
-    public byte Level { get; set; }
+    public virtual byte Level { get; set; }
 
     /// <summary>Gets or sets the RequiredJewelOfGuardianCount.</summary>
-    public int RequiredJewelOfGuardianCount { get; set; }
+    public virtual int RequiredJewelOfGuardianCount { get; set; }
 
     /// <summary>Gets or sets the RequiredZen.</summary>
-    public int RequiredZen { get; set; }
+    public virtual int RequiredZen { get; set; }
 
     /// <summary>Gets or sets the Value.</summary>
-    public int Value { get; set; }
+    public virtual int Value { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

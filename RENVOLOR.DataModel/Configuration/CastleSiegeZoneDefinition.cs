@@ -6,16 +6,16 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class CastleSiegeZoneDefinition
 {
     /// <summary>Gets or sets the X1.</summary>
-    public byte X1 { get; set; }
+    public virtual byte X1 { get; set; }
 
     /// <summary>Gets or sets the X2.</summary>
-    public byte X2 { get; set; }
+    public virtual byte X2 { get; set; }
 
     /// <summary>Gets or sets the Y1.</summary>
-    public byte Y1 { get; set; }
+    public virtual byte Y1 { get; set; }
 
     /// <summary>Gets or sets the Y2.</summary>
-    public byte Y2 { get; set; }
+    public virtual byte Y2 { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

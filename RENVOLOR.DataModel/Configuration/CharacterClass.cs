@@ -9,43 +9,43 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class CharacterClass
 {
     /// <summary>Gets or sets the CanGetCreated.</summary>
-    public bool CanGetCreated { get; set; }
+    public virtual bool CanGetCreated { get; set; }
 
     /// <summary>Gets or sets the ComboDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.SkillComboDefinition? ComboDefinition { get; set; }
 
     /// <summary>Gets or sets the CreationAllowedFlag.</summary>
-    public byte CreationAllowedFlag { get; set; }
+    public virtual byte CreationAllowedFlag { get; set; }
 
     /// <summary>Gets or sets the FruitCalculation.</summary>
-    public RENVOLOR.DataModel.Configuration.FruitCalculationStrategy FruitCalculation { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.FruitCalculationStrategy FruitCalculation { get; set; }
 
     /// <summary>Gets or sets the HomeMap.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? HomeMap { get; set; }
 
     /// <summary>Gets or sets the IntroducedIn.</summary>
-    public RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
 
     /// <summary>Gets or sets the IsActive.</summary>
-    public bool IsActive { get; set; }
+    public virtual bool IsActive { get; set; }
 
     /// <summary>Gets or sets the IsMasterClass.</summary>
-    public bool IsMasterClass { get; set; }
+    public virtual bool IsMasterClass { get; set; }
 
     /// <summary>Gets or sets the LevelRequirementByCreation.</summary>
-    public short LevelRequirementByCreation { get; set; }
+    public virtual short LevelRequirementByCreation { get; set; }
 
     /// <summary>Gets or sets the LevelWarpRequirementReductionPercent.</summary>
-    public int LevelWarpRequirementReductionPercent { get; set; }
+    public virtual int LevelWarpRequirementReductionPercent { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the NextGenerationClass.</summary>
     public virtual RENVOLOR.DataModel.Configuration.CharacterClass? NextGenerationClass { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public byte Number { get; set; }
+    public virtual byte Number { get; set; }
 
     /// <summary>Gets or sets the AttributeCombinations.</summary>
     [MemberOfAggregate]

@@ -6,22 +6,22 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class ChatServerDefinition
 {
     /// <summary>Gets or sets the ClientCleanUpInterval.</summary>
-    public TimeSpan ClientCleanUpInterval { get; set; }
+    public virtual TimeSpan ClientCleanUpInterval { get; set; }
 
     /// <summary>Gets or sets the ClientTimeout.</summary>
-    public TimeSpan ClientTimeout { get; set; }
+    public virtual TimeSpan ClientTimeout { get; set; }
 
     /// <summary>Gets or sets the Description.</summary>
-    public string Description { get; set; } = string.Empty;
+    public virtual string Description { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the MaximumConnections.</summary>
-    public int MaximumConnections { get; set; }
+    public virtual int MaximumConnections { get; set; }
 
     /// <summary>Gets or sets the RoomCleanUpInterval.</summary>
-    public TimeSpan RoomCleanUpInterval { get; set; }
+    public virtual TimeSpan RoomCleanUpInterval { get; set; }
 
     /// <summary>Gets or sets the ServerId.</summary>
-    public byte ServerId { get; set; }
+    public virtual byte ServerId { get; set; }
 
     /// <summary>Gets or sets the Endpoints.</summary>
     public virtual ICollection<RENVOLOR.DataModel.Configuration.ChatServerEndpoint> Endpoints { get; protected set; } = null!;

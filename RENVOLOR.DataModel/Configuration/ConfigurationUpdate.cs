@@ -8,25 +8,25 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class ConfigurationUpdate
 {
     /// <summary>Gets or sets the CreatedAt.</summary>
-    public DateTime? CreatedAt { get; set; }
+    public virtual DateTime? CreatedAt { get; set; }
 
     /// <summary>Gets or sets the Description.</summary>
-    public LocalizedString Description { get; set; }
+    public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the InstalledAt.</summary>
-    public DateTime? InstalledAt { get; set; }
+    public virtual DateTime? InstalledAt { get; set; }
 
     /// <summary>Gets or sets the Key.</summary>
-    public Guid Key { get; set; }
+    public virtual Guid Key { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the UpdatedAt.</summary>
-    public DateTime? UpdatedAt { get; set; }
+    public virtual DateTime? UpdatedAt { get; set; }
 
     /// <summary>Gets or sets the Version.</summary>
-    public int Version { get; set; }
+    public virtual int Version { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

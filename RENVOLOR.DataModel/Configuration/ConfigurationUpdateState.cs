@@ -6,7 +6,7 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class ConfigurationUpdateState
 {
     /// <summary>Gets or sets the InitializationKey.</summary>
-    public string? InitializationKey { get; set; }
+    public virtual string? InitializationKey { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

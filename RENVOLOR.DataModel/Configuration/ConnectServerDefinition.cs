@@ -6,55 +6,55 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class ConnectServerDefinition
 {
     /// <summary>Gets or sets the CheckMaxConnectionsPerAddress.</summary>
-    public bool CheckMaxConnectionsPerAddress { get; set; }
+    public virtual bool CheckMaxConnectionsPerAddress { get; set; }
 
     /// <summary>Gets or sets the Client.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameClientDefinition? Client { get; set; }
 
     /// <summary>Gets or sets the ClientListenerPort.</summary>
-    public int ClientListenerPort { get; set; }
+    public virtual int ClientListenerPort { get; set; }
 
     /// <summary>Gets or sets the CurrentPatchVersion.</summary>
-    public byte[]? CurrentPatchVersion { get; set; }
+    public virtual byte[]? CurrentPatchVersion { get; set; }
 
     /// <summary>Gets or sets the Description.</summary>
-    public string Description { get; set; } = string.Empty;
+    public virtual string Description { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the DisconnectOnUnknownPacket.</summary>
-    public bool DisconnectOnUnknownPacket { get; set; }
+    public virtual bool DisconnectOnUnknownPacket { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the ListenerBacklog.</summary>
-    public int ListenerBacklog { get; set; }
+    public virtual int ListenerBacklog { get; set; }
 
     /// <summary>Gets or sets the MaxConnections.</summary>
-    public int MaxConnections { get; set; }
+    public virtual int MaxConnections { get; set; }
 
     /// <summary>Gets or sets the MaxConnectionsPerAddress.</summary>
-    public int MaxConnectionsPerAddress { get; set; }
+    public virtual int MaxConnectionsPerAddress { get; set; }
 
     /// <summary>Gets or sets the MaxFtpRequests.</summary>
-    public int MaxFtpRequests { get; set; }
+    public virtual int MaxFtpRequests { get; set; }
 
     /// <summary>Gets or sets the MaxIpRequests.</summary>
-    public int MaxIpRequests { get; set; }
+    public virtual int MaxIpRequests { get; set; }
 
     /// <summary>Gets or sets the MaxServerListRequests.</summary>
-    public int MaxServerListRequests { get; set; }
+    public virtual int MaxServerListRequests { get; set; }
 
     /// <summary>Gets or sets the MaximumReceiveSize.</summary>
-    public byte MaximumReceiveSize { get; set; }
+    public virtual byte MaximumReceiveSize { get; set; }
 
     /// <summary>Gets or sets the PatchAddress.</summary>
-    public string PatchAddress { get; set; } = string.Empty;
+    public virtual string PatchAddress { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the ServerId.</summary>
-    public byte ServerId { get; set; }
+    public virtual byte ServerId { get; set; }
 
     /// <summary>Gets or sets the Timeout.</summary>
-    public TimeSpan Timeout { get; set; }
+    public virtual TimeSpan Timeout { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -9,7 +9,7 @@ public partial class DuelArea
     public virtual RENVOLOR.DataModel.Configuration.ExitGate? FirstPlayerGate { get; set; }
 
     /// <summary>Gets or sets the Index.</summary>
-    public short Index { get; set; }
+    public virtual short Index { get; set; }
 
     /// <summary>Gets or sets the SecondPlayerGate.</summary>
     public virtual RENVOLOR.DataModel.Configuration.ExitGate? SecondPlayerGate { get; set; }

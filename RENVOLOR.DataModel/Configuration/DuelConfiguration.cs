@@ -8,19 +8,19 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class DuelConfiguration
 {
     /// <summary>Gets or sets the EntranceFee.</summary>
-    public int EntranceFee { get; set; }
+    public virtual int EntranceFee { get; set; }
 
     /// <summary>Gets or sets the Exit.</summary>
     public virtual RENVOLOR.DataModel.Configuration.ExitGate? Exit { get; set; }
 
     /// <summary>Gets or sets the MaximumScore.</summary>
-    public int MaximumScore { get; set; }
+    public virtual int MaximumScore { get; set; }
 
     /// <summary>Gets or sets the MaximumSpectatorsPerDuelRoom.</summary>
-    public int MaximumSpectatorsPerDuelRoom { get; set; }
+    public virtual int MaximumSpectatorsPerDuelRoom { get; set; }
 
     /// <summary>Gets or sets the MinimumCharacterLevel.</summary>
-    public int MinimumCharacterLevel { get; set; }
+    public virtual int MinimumCharacterLevel { get; set; }
 
     /// <summary>Gets or sets the DuelAreas.</summary>
     [MemberOfAggregate]

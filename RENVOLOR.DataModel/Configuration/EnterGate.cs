@@ -6,10 +6,10 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class EnterGate : Gate
 {
     /// <summary>Gets or sets the LevelRequirement.</summary>
-    public short LevelRequirement { get; set; }
+    public virtual short LevelRequirement { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public short Number { get; set; }
+    public virtual short Number { get; set; }
 
     /// <summary>Gets or sets the TargetGate.</summary>
     public virtual RENVOLOR.DataModel.Configuration.ExitGate? TargetGate { get; set; }

@@ -6,10 +6,10 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class ExitGate : Gate
 {
     /// <summary>Gets or sets the Direction.</summary>
-    public RENVOLOR.DataModel.Configuration.Direction Direction { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Direction Direction { get; set; }
 
     /// <summary>Gets or sets the IsSpawnGate.</summary>
-    public bool IsSpawnGate { get; set; }
+    public virtual bool IsSpawnGate { get; set; }
 
     /// <summary>Gets or sets the Map.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? Map { get; set; }

@@ -6,22 +6,22 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class GameClientDefinition
 {
     /// <summary>Gets or sets the Description.</summary>
-    public string Description { get; set; } = string.Empty;
+    public virtual string Description { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the Episode.</summary>
-    public byte Episode { get; set; }
+    public virtual byte Episode { get; set; }
 
     /// <summary>Gets or sets the Language.</summary>
-    public RENVOLOR.Network.PlugIns.ClientLanguage Language { get; set; }
+    public virtual RENVOLOR.Network.PlugIns.ClientLanguage Language { get; set; }
 
     /// <summary>Gets or sets the Season.</summary>
-    public byte Season { get; set; }
+    public virtual byte Season { get; set; }
 
     /// <summary>Gets or sets the Serial.</summary>
-    public byte[]? Serial { get; set; }
+    public virtual byte[]? Serial { get; set; }
 
     /// <summary>Gets or sets the Version.</summary>
-    public byte[]? Version { get; set; }
+    public virtual byte[]? Version { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -8,10 +8,10 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class GameConfiguration
 {
     /// <summary>Gets or sets the AncientDropLevelBonus.</summary>
-    public byte AncientDropLevelBonus { get; set; }
+    public virtual byte AncientDropLevelBonus { get; set; }
 
     /// <summary>Gets or sets the AreaSkillHitsPlayer.</summary>
-    public bool AreaSkillHitsPlayer { get; set; }
+    public virtual bool AreaSkillHitsPlayer { get; set; }
 
     /// <summary>Gets or sets the CashShopConfiguration.</summary>
     public virtual RENVOLOR.DataModel.Configuration.CashShopConfiguration? CashShopConfiguration { get; set; }
@@ -20,91 +20,91 @@ public partial class GameConfiguration
     public virtual RENVOLOR.DataModel.Configuration.CastleSiegeConfiguration? CastleSiegeConfiguration { get; set; }
 
     /// <summary>Gets or sets the CharacterNameRegex.</summary>
-    public string CharacterNameRegex { get; set; } = string.Empty;
+    public virtual string CharacterNameRegex { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the ClampMoneyOnPickup.</summary>
-    public bool ClampMoneyOnPickup { get; set; }
+    public virtual bool ClampMoneyOnPickup { get; set; }
 
     /// <summary>Gets or sets the DamagePerOneItemDurability.</summary>
-    public double DamagePerOneItemDurability { get; set; }
+    public virtual double DamagePerOneItemDurability { get; set; }
 
     /// <summary>Gets or sets the DamagePerOnePetDurability.</summary>
-    public double DamagePerOnePetDurability { get; set; }
+    public virtual double DamagePerOnePetDurability { get; set; }
 
     /// <summary>Gets or sets the DuelConfiguration.</summary>
     public virtual RENVOLOR.DataModel.Configuration.DuelConfiguration? DuelConfiguration { get; set; }
 
     /// <summary>Gets or sets the ExcellentDropLevelBonus.</summary>
-    public byte ExcellentDropLevelBonus { get; set; }
+    public virtual byte ExcellentDropLevelBonus { get; set; }
 
     /// <summary>Gets or sets the ExcellentItemDropLevelDelta.</summary>
-    public byte ExcellentItemDropLevelDelta { get; set; }
+    public virtual byte ExcellentItemDropLevelDelta { get; set; }
 
     /// <summary>Gets or sets the ExperienceFormula.</summary>
-    public string ExperienceFormula { get; set; } = string.Empty;
+    public virtual string ExperienceFormula { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the ExperienceRate.</summary>
-    public float ExperienceRate { get; set; }
+    public virtual float ExperienceRate { get; set; }
 
     /// <summary>Gets or sets the HitsPerOneItemDurability.</summary>
-    public double HitsPerOneItemDurability { get; set; }
+    public virtual double HitsPerOneItemDurability { get; set; }
 
     /// <summary>Gets or sets the InfoRange.</summary>
-    public byte InfoRange { get; set; }
+    public virtual byte InfoRange { get; set; }
 
     /// <summary>Gets or sets the ItemDropDuration.</summary>
-    public TimeSpan ItemDropDuration { get; set; }
+    public virtual TimeSpan ItemDropDuration { get; set; }
 
     /// <summary>Gets or sets the LetterSendPrice.</summary>
-    public int LetterSendPrice { get; set; }
+    public virtual int LetterSendPrice { get; set; }
 
     /// <summary>Gets or sets the MasterExperienceFormula.</summary>
-    public string MasterExperienceFormula { get; set; } = string.Empty;
+    public virtual string MasterExperienceFormula { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the MasterExperienceRate.</summary>
-    public float MasterExperienceRate { get; set; }
+    public virtual float MasterExperienceRate { get; set; }
 
     /// <summary>Gets or sets the MaximumCharactersPerAccount.</summary>
-    public byte MaximumCharactersPerAccount { get; set; }
+    public virtual byte MaximumCharactersPerAccount { get; set; }
 
     /// <summary>Gets or sets the MaximumInventoryMoney.</summary>
-    public int MaximumInventoryMoney { get; set; }
+    public virtual int MaximumInventoryMoney { get; set; }
 
     /// <summary>Gets or sets the MaximumItemOptionLevelDrop.</summary>
-    public byte MaximumItemOptionLevelDrop { get; set; }
+    public virtual byte MaximumItemOptionLevelDrop { get; set; }
 
     /// <summary>Gets or sets the MaximumLetters.</summary>
-    public int MaximumLetters { get; set; }
+    public virtual int MaximumLetters { get; set; }
 
     /// <summary>Gets or sets the MaximumLevel.</summary>
-    public short MaximumLevel { get; set; }
+    public virtual short MaximumLevel { get; set; }
 
     /// <summary>Gets or sets the MaximumMasterLevel.</summary>
-    public short MaximumMasterLevel { get; set; }
+    public virtual short MaximumMasterLevel { get; set; }
 
     /// <summary>Gets or sets the MaximumPartySize.</summary>
-    public byte MaximumPartySize { get; set; }
+    public virtual byte MaximumPartySize { get; set; }
 
     /// <summary>Gets or sets the MaximumPasswordLength.</summary>
-    public int MaximumPasswordLength { get; set; }
+    public virtual int MaximumPasswordLength { get; set; }
 
     /// <summary>Gets or sets the MaximumVaultMoney.</summary>
-    public int MaximumVaultMoney { get; set; }
+    public virtual int MaximumVaultMoney { get; set; }
 
     /// <summary>Gets or sets the MinimumMonsterLevelForMasterExperience.</summary>
-    public byte MinimumMonsterLevelForMasterExperience { get; set; }
+    public virtual byte MinimumMonsterLevelForMasterExperience { get; set; }
 
     /// <summary>Gets or sets the MoneyDropDuration.</summary>
-    public TimeSpan MoneyDropDuration { get; set; }
+    public virtual TimeSpan MoneyDropDuration { get; set; }
 
     /// <summary>Gets or sets the PreventExperienceOverflow.</summary>
-    public bool PreventExperienceOverflow { get; set; }
+    public virtual bool PreventExperienceOverflow { get; set; }
 
     /// <summary>Gets or sets the RecoveryInterval.</summary>
-    public int RecoveryInterval { get; set; }
+    public virtual int RecoveryInterval { get; set; }
 
     /// <summary>Gets or sets the ShouldDropMoney.</summary>
-    public bool ShouldDropMoney { get; set; }
+    public virtual bool ShouldDropMoney { get; set; }
 
     /// <summary>Gets or sets the Attributes.</summary>
     [MemberOfAggregate]

@@ -12,28 +12,28 @@ public partial class GameMapDefinition
     public virtual RENVOLOR.DataModel.Configuration.BattleZoneDefinition? BattleZone { get; set; }
 
     /// <summary>Gets or sets the Discriminator.</summary>
-    public int Discriminator { get; set; }
+    public virtual int Discriminator { get; set; }
 
     /// <summary>Gets or sets the ExpMultiplier.</summary>
-    public double ExpMultiplier { get; set; }
+    public virtual double ExpMultiplier { get; set; }
 
     /// <summary>Gets or sets the IntroducedIn.</summary>
-    public RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
 
     /// <summary>Gets or sets the IsActive.</summary>
-    public bool IsActive { get; set; }
+    public virtual bool IsActive { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public short Number { get; set; }
+    public virtual short Number { get; set; }
 
     /// <summary>Gets or sets the SafezoneMap.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? SafezoneMap { get; set; }
 
     /// <summary>Gets or sets the TerrainData.</summary>
-    public byte[]? TerrainData { get; set; }
+    public virtual byte[]? TerrainData { get; set; }
 
     /// <summary>Gets or sets the CharacterPowerUpDefinitions.</summary>
     [MemberOfAggregate]

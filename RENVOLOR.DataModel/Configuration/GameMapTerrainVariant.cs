@@ -6,13 +6,13 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class GameMapTerrainVariant
 {
     /// <summary>Gets or sets the Description.</summary>
-    public string Description { get; set; } = string.Empty;
+    public virtual string Description { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the Number.</summary>
-    public short Number { get; set; }
+    public virtual short Number { get; set; }
 
     /// <summary>Gets or sets the TerrainData.</summary>
-    public byte[] TerrainData { get; set; } = [];
+    public virtual byte[] TerrainData { get; set; } = [];
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,7 +6,7 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class GameServerConfiguration
 {
     /// <summary>Gets or sets the MaximumPlayers.</summary>
-    public short MaximumPlayers { get; set; }
+    public virtual short MaximumPlayers { get; set; }
 
     /// <summary>Gets or sets the Maps.</summary>
     public virtual ICollection<RENVOLOR.DataModel.Configuration.GameMapDefinition> Maps { get; protected set; } = null!;

@@ -6,22 +6,22 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class GameServerDefinition
 {
     /// <summary>Gets or sets the Description.</summary>
-    public string Description { get; set; } = string.Empty;
+    public virtual string Description { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the ExperienceRate.</summary>
-    public float ExperienceRate { get; set; }
+    public virtual float ExperienceRate { get; set; }
 
     /// <summary>Gets or sets the GameConfiguration.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameConfiguration? GameConfiguration { get; set; }
 
     /// <summary>Gets or sets the PvpEnabled.</summary>
-    public bool PvpEnabled { get; set; }
+    public virtual bool PvpEnabled { get; set; }
 
     /// <summary>Gets or sets the ServerConfiguration.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameServerConfiguration? ServerConfiguration { get; set; }
 
     /// <summary>Gets or sets the ServerID.</summary>
-    public byte ServerID { get; set; }
+    public virtual byte ServerID { get; set; }
 
     /// <summary>Gets or sets the Endpoints.</summary>
     public virtual ICollection<RENVOLOR.DataModel.Configuration.GameServerEndpoint> Endpoints { get; protected set; } = null!;

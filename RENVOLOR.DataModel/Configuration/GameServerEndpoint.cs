@@ -6,7 +6,7 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class GameServerEndpoint : ServerEndpoint
 {
     /// <summary>Gets or sets the AlternativePublishedPort.</summary>
-    public int AlternativePublishedPort { get; set; }
+    public virtual int AlternativePublishedPort { get; set; }
 
     /// <summary>Gets or sets the Client.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameClientDefinition? Client { get; set; }

@@ -8,49 +8,49 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class ItemDropItemGroup
 {
     /// <summary>Gets or sets the Chance.</summary>
-    public double Chance { get; set; }
+    public virtual double Chance { get; set; }
 
     /// <summary>Gets or sets the Description.</summary>
-    public LocalizedString Description { get; set; }
+    public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the DropEffect.</summary>
-    public RENVOLOR.DataModel.Configuration.ItemDropEffect DropEffect { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.ItemDropEffect DropEffect { get; set; }
 
     /// <summary>Gets or sets the ExcellentOptionsAddChance.</summary>
-    public float? ExcellentOptionsAddChance { get; set; }
+    public virtual float? ExcellentOptionsAddChance { get; set; }
 
     /// <summary>Gets or sets the ExcellentOptionsMaximumOptionsPerItem.</summary>
-    public int? ExcellentOptionsMaximumOptionsPerItem { get; set; }
+    public virtual int? ExcellentOptionsMaximumOptionsPerItem { get; set; }
 
     /// <summary>Gets or sets the ItemLevel.</summary>
-    public byte? ItemLevel { get; set; }
+    public virtual byte? ItemLevel { get; set; }
 
     /// <summary>Gets or sets the ItemType.</summary>
-    public RENVOLOR.DataModel.Configuration.SpecialItemType ItemType { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.SpecialItemType ItemType { get; set; }
 
     /// <summary>Gets or sets the MaximumLevel.</summary>
-    public byte MaximumLevel { get; set; }
+    public virtual byte MaximumLevel { get; set; }
 
     /// <summary>Gets or sets the MaximumMonsterLevel.</summary>
-    public byte? MaximumMonsterLevel { get; set; }
+    public virtual byte? MaximumMonsterLevel { get; set; }
 
     /// <summary>Gets or sets the MinimumLevel.</summary>
-    public byte MinimumLevel { get; set; }
+    public virtual byte MinimumLevel { get; set; }
 
     /// <summary>Gets or sets the MinimumMonsterLevel.</summary>
-    public byte? MinimumMonsterLevel { get; set; }
+    public virtual byte? MinimumMonsterLevel { get; set; }
 
     /// <summary>Gets or sets the MoneyAmount.</summary>
-    public int MoneyAmount { get; set; }
+    public virtual int MoneyAmount { get; set; }
 
     /// <summary>Gets or sets the Monster.</summary>
     public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? Monster { get; set; }
 
     /// <summary>Gets or sets the RequiredCharacterLevel.</summary>
-    public short RequiredCharacterLevel { get; set; }
+    public virtual short RequiredCharacterLevel { get; set; }
 
     /// <summary>Gets or sets the SourceItemLevel.</summary>
-    public byte SourceItemLevel { get; set; }
+    public virtual byte SourceItemLevel { get; set; }
 
     /// <summary>Gets or sets the PossibleItems.</summary>
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemDefinition> PossibleItems { get; protected set; } = null!;

@@ -9,7 +9,7 @@ public partial class JewelMix
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? MixedJewel { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public byte Number { get; set; }
+    public virtual byte Number { get; set; }
 
     /// <summary>Gets or sets the SingleJewel.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? SingleJewel { get; set; }

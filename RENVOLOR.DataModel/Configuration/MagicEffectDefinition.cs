@@ -18,34 +18,34 @@ public partial class MagicEffectDefinition
     public virtual RENVOLOR.DataModel.Attributes.PowerUpDefinitionValue? Duration { get; set; }
 
     /// <summary>Gets or sets the DurationDependsOnTargetLevel.</summary>
-    public bool DurationDependsOnTargetLevel { get; set; }
+    public virtual bool DurationDependsOnTargetLevel { get; set; }
 
     /// <summary>Gets or sets the DurationPvp.</summary>
     public virtual RENVOLOR.DataModel.Attributes.PowerUpDefinitionValue? DurationPvp { get; set; }
 
     /// <summary>Gets or sets the InformObservers.</summary>
-    public bool InformObservers { get; set; }
+    public virtual bool InformObservers { get; set; }
 
     /// <summary>Gets or sets the MonsterTargetLevelDivisor.</summary>
-    public float MonsterTargetLevelDivisor { get; set; }
+    public virtual float MonsterTargetLevelDivisor { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public short Number { get; set; }
+    public virtual short Number { get; set; }
 
     /// <summary>Gets or sets the PlayerTargetLevelDivisor.</summary>
-    public float PlayerTargetLevelDivisor { get; set; }
+    public virtual float PlayerTargetLevelDivisor { get; set; }
 
     /// <summary>Gets or sets the SendDuration.</summary>
-    public bool SendDuration { get; set; }
+    public virtual bool SendDuration { get; set; }
 
     /// <summary>Gets or sets the StopByDeath.</summary>
-    public bool StopByDeath { get; set; }
+    public virtual bool StopByDeath { get; set; }
 
     /// <summary>Gets or sets the SubType.</summary>
-    public byte SubType { get; set; }
+    public virtual byte SubType { get; set; }
 
     /// <summary>Gets or sets the PowerUpDefinitions.</summary>
     [MemberOfAggregate]

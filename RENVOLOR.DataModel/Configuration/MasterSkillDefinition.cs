@@ -8,22 +8,22 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class MasterSkillDefinition
 {
     /// <summary>Gets or sets the Aggregation.</summary>
-    public RENVOLOR.AttributeSystem.AggregateType Aggregation { get; set; }
+    public virtual RENVOLOR.AttributeSystem.AggregateType Aggregation { get; set; }
 
     /// <summary>Gets or sets the DisplayValueFormula.</summary>
-    public string DisplayValueFormula { get; set; } = string.Empty;
+    public virtual string DisplayValueFormula { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the ExtendsDuration.</summary>
-    public bool ExtendsDuration { get; set; }
+    public virtual bool ExtendsDuration { get; set; }
 
     /// <summary>Gets or sets the MaximumLevel.</summary>
-    public byte MaximumLevel { get; set; }
+    public virtual byte MaximumLevel { get; set; }
 
     /// <summary>Gets or sets the MinimumLevel.</summary>
-    public byte MinimumLevel { get; set; }
+    public virtual byte MinimumLevel { get; set; }
 
     /// <summary>Gets or sets the Rank.</summary>
-    public byte Rank { get; set; }
+    public virtual byte Rank { get; set; }
 
     /// <summary>Gets or sets the ReplacedSkill.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Skill? ReplacedSkill { get; set; }
@@ -35,7 +35,7 @@ public partial class MasterSkillDefinition
     public virtual RENVOLOR.AttributeSystem.AttributeDefinition? TargetAttribute { get; set; }
 
     /// <summary>Gets or sets the ValueFormula.</summary>
-    public string ValueFormula { get; set; } = string.Empty;
+    public virtual string ValueFormula { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the PassivePowerUps.</summary>
     [MemberOfAggregate]

@@ -8,10 +8,10 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class MasterSkillRoot
 {
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -9,28 +9,28 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class MiniGameChangeEvent
 {
     /// <summary>Gets or sets the Description.</summary>
-    public LocalizedString Description { get; set; }
+    public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the Index.</summary>
-    public int Index { get; set; }
+    public virtual int Index { get; set; }
 
     /// <summary>Gets or sets the Message.</summary>
-    public LocalizedString Message { get; set; }
+    public virtual LocalizedString Message { get; set; }
 
     /// <summary>Gets or sets the MinimumTargetLevel.</summary>
-    public short? MinimumTargetLevel { get; set; }
+    public virtual short? MinimumTargetLevel { get; set; }
 
     /// <summary>Gets or sets the MultiplyKillsByPlayers.</summary>
-    public bool MultiplyKillsByPlayers { get; set; }
+    public virtual bool MultiplyKillsByPlayers { get; set; }
 
     /// <summary>Gets or sets the NumberOfKills.</summary>
-    public short NumberOfKills { get; set; }
+    public virtual short NumberOfKills { get; set; }
 
     /// <summary>Gets or sets the SpawnArea.</summary>
     public virtual RENVOLOR.DataModel.Configuration.MonsterSpawnArea? SpawnArea { get; set; }
 
     /// <summary>Gets or sets the Target.</summary>
-    public RENVOLOR.DataModel.Configuration.KillTarget Target { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.KillTarget Target { get; set; }
 
     /// <summary>Gets or sets the TargetDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? TargetDefinition { get; set; }

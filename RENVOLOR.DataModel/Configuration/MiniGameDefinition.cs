@@ -9,79 +9,79 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class MiniGameDefinition
 {
     /// <summary>Gets or sets the AllowParty.</summary>
-    public bool AllowParty { get; set; }
+    public virtual bool AllowParty { get; set; }
 
     /// <summary>Gets or sets the ArePlayerKillersAllowedToEnter.</summary>
-    public bool ArePlayerKillersAllowedToEnter { get; set; }
+    public virtual bool ArePlayerKillersAllowedToEnter { get; set; }
 
     /// <summary>Gets or sets the Description.</summary>
-    public LocalizedString Description { get; set; }
+    public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the EnterDuration.</summary>
-    public TimeSpan EnterDuration { get; set; }
+    public virtual TimeSpan EnterDuration { get; set; }
 
     /// <summary>Gets or sets the Entrance.</summary>
     public virtual RENVOLOR.DataModel.Configuration.ExitGate? Entrance { get; set; }
 
     /// <summary>Gets or sets the EntranceFee.</summary>
-    public int EntranceFee { get; set; }
+    public virtual int EntranceFee { get; set; }
 
     /// <summary>Gets or sets the ExitDuration.</summary>
-    public TimeSpan ExitDuration { get; set; }
+    public virtual TimeSpan ExitDuration { get; set; }
 
     /// <summary>Gets or sets the FreeTicketItem.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? FreeTicketItem { get; set; }
 
     /// <summary>Gets or sets the GameDuration.</summary>
-    public TimeSpan GameDuration { get; set; }
+    public virtual TimeSpan GameDuration { get; set; }
 
     /// <summary>Gets or sets the GameLevel.</summary>
-    public byte GameLevel { get; set; }
+    public virtual byte GameLevel { get; set; }
 
     /// <summary>Gets or sets the IntroducedIn.</summary>
-    public RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
 
     /// <summary>Gets or sets the IsActive.</summary>
-    public bool IsActive { get; set; }
+    public virtual bool IsActive { get; set; }
 
     /// <summary>Gets or sets the MapCreationPolicy.</summary>
-    public RENVOLOR.DataModel.Configuration.MiniGameMapCreationPolicy MapCreationPolicy { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.MiniGameMapCreationPolicy MapCreationPolicy { get; set; }
 
     /// <summary>Gets or sets the MaximumCharacterLevel.</summary>
-    public int MaximumCharacterLevel { get; set; }
+    public virtual int MaximumCharacterLevel { get; set; }
 
     /// <summary>Gets or sets the MaximumPlayerCount.</summary>
-    public int MaximumPlayerCount { get; set; }
+    public virtual int MaximumPlayerCount { get; set; }
 
     /// <summary>Gets or sets the MaximumSpecialCharacterLevel.</summary>
-    public int MaximumSpecialCharacterLevel { get; set; }
+    public virtual int MaximumSpecialCharacterLevel { get; set; }
 
     /// <summary>Gets or sets the MinimumCharacterLevel.</summary>
-    public int MinimumCharacterLevel { get; set; }
+    public virtual int MinimumCharacterLevel { get; set; }
 
     /// <summary>Gets or sets the MinimumPlayerCount.</summary>
-    public int MinimumPlayerCount { get; set; }
+    public virtual int MinimumPlayerCount { get; set; }
 
     /// <summary>Gets or sets the MinimumSpecialCharacterLevel.</summary>
-    public int MinimumSpecialCharacterLevel { get; set; }
+    public virtual int MinimumSpecialCharacterLevel { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the RequiresMasterClass.</summary>
-    public bool RequiresMasterClass { get; set; }
+    public virtual bool RequiresMasterClass { get; set; }
 
     /// <summary>Gets or sets the SaveRankingStatistics.</summary>
-    public bool SaveRankingStatistics { get; set; }
+    public virtual bool SaveRankingStatistics { get; set; }
 
     /// <summary>Gets or sets the TicketItem.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? TicketItem { get; set; }
 
     /// <summary>Gets or sets the TicketItemLevel.</summary>
-    public int TicketItemLevel { get; set; }
+    public virtual int TicketItemLevel { get; set; }
 
     /// <summary>Gets or sets the Type.</summary>
-    public RENVOLOR.DataModel.Configuration.MiniGameType Type { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.MiniGameType Type { get; set; }
 
     /// <summary>Gets or sets the ChangeEvents.</summary>
     [MemberOfAggregate]

@@ -9,19 +9,19 @@ public partial class MiniGameReward
     public virtual RENVOLOR.DataModel.Configuration.DropItemGroup? ItemReward { get; set; }
 
     /// <summary>Gets or sets the Rank.</summary>
-    public int? Rank { get; set; }
+    public virtual int? Rank { get; set; }
 
     /// <summary>Gets or sets the RequiredKill.</summary>
     public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? RequiredKill { get; set; }
 
     /// <summary>Gets or sets the RequiredSuccess.</summary>
-    public RENVOLOR.DataModel.Configuration.MiniGameSuccessFlags RequiredSuccess { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.MiniGameSuccessFlags RequiredSuccess { get; set; }
 
     /// <summary>Gets or sets the RewardAmount.</summary>
-    public int RewardAmount { get; set; }
+    public virtual int RewardAmount { get; set; }
 
     /// <summary>Gets or sets the RewardType.</summary>
-    public RENVOLOR.DataModel.Configuration.MiniGameRewardType RewardType { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.MiniGameRewardType RewardType { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

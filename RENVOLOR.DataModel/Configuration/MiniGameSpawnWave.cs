@@ -8,19 +8,19 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class MiniGameSpawnWave
 {
     /// <summary>Gets or sets the Description.</summary>
-    public LocalizedString Description { get; set; }
+    public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the EndTime.</summary>
-    public TimeSpan EndTime { get; set; }
+    public virtual TimeSpan EndTime { get; set; }
 
     /// <summary>Gets or sets the Message.</summary>
-    public LocalizedString Message { get; set; }
+    public virtual LocalizedString Message { get; set; }
 
     /// <summary>Gets or sets the StartTime.</summary>
-    public TimeSpan StartTime { get; set; }
+    public virtual TimeSpan StartTime { get; set; }
 
     /// <summary>Gets or sets the WaveNumber.</summary>
-    public byte WaveNumber { get; set; }
+    public virtual byte WaveNumber { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

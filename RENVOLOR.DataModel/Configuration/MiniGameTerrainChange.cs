@@ -6,25 +6,25 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class MiniGameTerrainChange
 {
     /// <summary>Gets or sets the EndX.</summary>
-    public byte EndX { get; set; }
+    public virtual byte EndX { get; set; }
 
     /// <summary>Gets or sets the EndY.</summary>
-    public byte EndY { get; set; }
+    public virtual byte EndY { get; set; }
 
     /// <summary>Gets or sets the IsClientUpdateRequired.</summary>
-    public bool IsClientUpdateRequired { get; set; }
+    public virtual bool IsClientUpdateRequired { get; set; }
 
     /// <summary>Gets or sets the SetTerrainAttribute.</summary>
-    public bool SetTerrainAttribute { get; set; }
+    public virtual bool SetTerrainAttribute { get; set; }
 
     /// <summary>Gets or sets the StartX.</summary>
-    public byte StartX { get; set; }
+    public virtual byte StartX { get; set; }
 
     /// <summary>Gets or sets the StartY.</summary>
-    public byte StartY { get; set; }
+    public virtual byte StartY { get; set; }
 
     /// <summary>Gets or sets the TerrainAttribute.</summary>
-    public RENVOLOR.DataModel.Configuration.TerrainAttributeType TerrainAttribute { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.TerrainAttributeType TerrainAttribute { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

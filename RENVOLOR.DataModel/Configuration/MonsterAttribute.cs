@@ -9,7 +9,7 @@ public partial class MonsterAttribute
     public virtual RENVOLOR.AttributeSystem.AttributeDefinition? AttributeDefinition { get; set; }
 
     /// <summary>Gets or sets the Value.</summary>
-    public float Value { get; set; }
+    public virtual float Value { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

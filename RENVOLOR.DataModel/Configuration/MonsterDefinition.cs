@@ -9,55 +9,55 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class MonsterDefinition
 {
     /// <summary>Gets or sets the AttackDelay.</summary>
-    public TimeSpan AttackDelay { get; set; }
+    public virtual TimeSpan AttackDelay { get; set; }
 
     /// <summary>Gets or sets the AttackRange.</summary>
-    public byte AttackRange { get; set; }
+    public virtual byte AttackRange { get; set; }
 
     /// <summary>Gets or sets the AttackSkill.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Skill? AttackSkill { get; set; }
 
     /// <summary>Gets or sets the Attribute.</summary>
-    public byte Attribute { get; set; }
+    public virtual byte Attribute { get; set; }
 
     /// <summary>Gets or sets the Designation.</summary>
-    public LocalizedString Designation { get; set; }
+    public virtual LocalizedString Designation { get; set; }
 
     /// <summary>Gets or sets the IntelligenceTypeName.</summary>
-    public string? IntelligenceTypeName { get; set; }
+    public virtual string? IntelligenceTypeName { get; set; }
 
     /// <summary>Gets or sets the IntroducedIn.</summary>
-    public RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
 
     /// <summary>Gets or sets the IsActive.</summary>
-    public bool IsActive { get; set; }
+    public virtual bool IsActive { get; set; }
 
     /// <summary>Gets or sets the MerchantStore.</summary>
     public virtual RENVOLOR.DataModel.Entities.ItemStorage? MerchantStore { get; set; }
 
     /// <summary>Gets or sets the MoveDelay.</summary>
-    public TimeSpan MoveDelay { get; set; }
+    public virtual TimeSpan MoveDelay { get; set; }
 
     /// <summary>Gets or sets the MoveRange.</summary>
-    public byte MoveRange { get; set; }
+    public virtual byte MoveRange { get; set; }
 
     /// <summary>Gets or sets the NpcWindow.</summary>
-    public RENVOLOR.DataModel.Configuration.NpcWindow NpcWindow { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.NpcWindow NpcWindow { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public short Number { get; set; }
+    public virtual short Number { get; set; }
 
     /// <summary>Gets or sets the NumberOfMaximumItemDrops.</summary>
-    public int NumberOfMaximumItemDrops { get; set; }
+    public virtual int NumberOfMaximumItemDrops { get; set; }
 
     /// <summary>Gets or sets the ObjectKind.</summary>
-    public RENVOLOR.DataModel.Configuration.NpcObjectKind ObjectKind { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.NpcObjectKind ObjectKind { get; set; }
 
     /// <summary>Gets or sets the RespawnDelay.</summary>
-    public TimeSpan RespawnDelay { get; set; }
+    public virtual TimeSpan RespawnDelay { get; set; }
 
     /// <summary>Gets or sets the ViewRange.</summary>
-    public short ViewRange { get; set; }
+    public virtual short ViewRange { get; set; }
 
     /// <summary>Gets or sets the Attributes.</summary>
     [MemberOfAggregate]

@@ -6,37 +6,37 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class MonsterSpawnArea
 {
     /// <summary>Gets or sets the Direction.</summary>
-    public RENVOLOR.DataModel.Configuration.Direction Direction { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Direction Direction { get; set; }
 
     /// <summary>Gets or sets the GameMap.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? GameMap { get; set; }
 
     /// <summary>Gets or sets the MaximumHealthOverride.</summary>
-    public int? MaximumHealthOverride { get; set; }
+    public virtual int? MaximumHealthOverride { get; set; }
 
     /// <summary>Gets or sets the MonsterDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? MonsterDefinition { get; set; }
 
     /// <summary>Gets or sets the Quantity.</summary>
-    public short Quantity { get; set; }
+    public virtual short Quantity { get; set; }
 
     /// <summary>Gets or sets the SpawnTrigger.</summary>
-    public RENVOLOR.DataModel.Configuration.SpawnTrigger SpawnTrigger { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.SpawnTrigger SpawnTrigger { get; set; }
 
     /// <summary>Gets or sets the WaveNumber.</summary>
-    public byte WaveNumber { get; set; }
+    public virtual byte WaveNumber { get; set; }
 
     /// <summary>Gets or sets the X1.</summary>
-    public byte X1 { get; set; }
+    public virtual byte X1 { get; set; }
 
     /// <summary>Gets or sets the X2.</summary>
-    public byte X2 { get; set; }
+    public virtual byte X2 { get; set; }
 
     /// <summary>Gets or sets the Y1.</summary>
-    public byte Y1 { get; set; }
+    public virtual byte Y1 { get; set; }
 
     /// <summary>Gets or sets the Y2.</summary>
-    public byte Y2 { get; set; }
+    public virtual byte Y2 { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,7 +6,7 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class ServerEndpoint
 {
     /// <summary>Gets or sets the NetworkPort.</summary>
-    public int NetworkPort { get; set; }
+    public virtual int NetworkPort { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

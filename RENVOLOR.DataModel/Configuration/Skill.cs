@@ -12,16 +12,16 @@ public partial class Skill
     public virtual RENVOLOR.DataModel.Configuration.AreaSkillSettings? AreaSkillSettings { get; set; }
 
     /// <summary>Gets or sets the AttackDamage.</summary>
-    public int AttackDamage { get; set; }
+    public virtual int AttackDamage { get; set; }
 
     /// <summary>Gets or sets the DamageType.</summary>
-    public RENVOLOR.DataModel.Configuration.DamageType DamageType { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.DamageType DamageType { get; set; }
 
     /// <summary>Gets or sets the ElementalModifierTarget.</summary>
     public virtual RENVOLOR.AttributeSystem.AttributeDefinition? ElementalModifierTarget { get; set; }
 
     /// <summary>Gets or sets the ImplicitTargetRange.</summary>
-    public short ImplicitTargetRange { get; set; }
+    public virtual short ImplicitTargetRange { get; set; }
 
     /// <summary>Gets or sets the MagicEffectDef.</summary>
     public virtual RENVOLOR.DataModel.Configuration.MagicEffectDefinition? MagicEffectDef { get; set; }
@@ -30,34 +30,34 @@ public partial class Skill
     public virtual RENVOLOR.DataModel.Configuration.MasterSkillDefinition? MasterDefinition { get; set; }
 
     /// <summary>Gets or sets the MovesTarget.</summary>
-    public bool MovesTarget { get; set; }
+    public virtual bool MovesTarget { get; set; }
 
     /// <summary>Gets or sets the MovesToTarget.</summary>
-    public bool MovesToTarget { get; set; }
+    public virtual bool MovesToTarget { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public short Number { get; set; }
+    public virtual short Number { get; set; }
 
     /// <summary>Gets or sets the NumberOfHitsPerAttack.</summary>
-    public short NumberOfHitsPerAttack { get; set; }
+    public virtual short NumberOfHitsPerAttack { get; set; }
 
     /// <summary>Gets or sets the Range.</summary>
-    public short Range { get; set; }
+    public virtual short Range { get; set; }
 
     /// <summary>Gets or sets the SkillType.</summary>
-    public RENVOLOR.DataModel.Configuration.SkillType SkillType { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.SkillType SkillType { get; set; }
 
     /// <summary>Gets or sets the SkipElementalModifier.</summary>
-    public bool SkipElementalModifier { get; set; }
+    public virtual bool SkipElementalModifier { get; set; }
 
     /// <summary>Gets or sets the Target.</summary>
-    public RENVOLOR.DataModel.Configuration.SkillTarget Target { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.SkillTarget Target { get; set; }
 
     /// <summary>Gets or sets the TargetRestriction.</summary>
-    public RENVOLOR.DataModel.Configuration.SkillTargetRestriction TargetRestriction { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.SkillTargetRestriction TargetRestriction { get; set; }
 
     /// <summary>Gets or sets the AttributeRelationships.</summary>
     [MemberOfAggregate]

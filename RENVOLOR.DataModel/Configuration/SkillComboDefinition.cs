@@ -9,10 +9,10 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class SkillComboDefinition
 {
     /// <summary>Gets or sets the MaximumCompletionTime.</summary>
-    public TimeSpan MaximumCompletionTime { get; set; }
+    public virtual TimeSpan MaximumCompletionTime { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the Steps.</summary>
     [MemberOfAggregate]

@@ -6,10 +6,10 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class SkillComboStep
 {
     /// <summary>Gets or sets the IsFinalStep.</summary>
-    public bool IsFinalStep { get; set; }
+    public virtual bool IsFinalStep { get; set; }
 
     /// <summary>Gets or sets the Order.</summary>
-    public int Order { get; set; }
+    public virtual int Order { get; set; }
 
     /// <summary>Gets or sets the Skill.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Skill? Skill { get; set; }

@@ -9,10 +9,10 @@ public partial class StatAttributeDefinition
     public virtual RENVOLOR.AttributeSystem.AttributeDefinition? Attribute { get; set; }
 
     /// <summary>Gets or sets the BaseValue.</summary>
-    public float BaseValue { get; set; }
+    public virtual float BaseValue { get; set; }
 
     /// <summary>Gets or sets the IncreasableByPlayer.</summary>
-    public bool IncreasableByPlayer { get; set; }
+    public virtual bool IncreasableByPlayer { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,37 +6,37 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class SystemConfiguration
 {
     /// <summary>Gets or sets the AutoStart.</summary>
-    public bool AutoStart { get; set; }
+    public virtual bool AutoStart { get; set; }
 
     /// <summary>Gets or sets the AutoUpdateSchema.</summary>
-    public bool AutoUpdateSchema { get; set; }
+    public virtual bool AutoUpdateSchema { get; set; }
 
     /// <summary>Gets or sets the IpResolver.</summary>
-    public RENVOLOR.Network.IpResolverType IpResolver { get; set; }
+    public virtual RENVOLOR.Network.IpResolverType IpResolver { get; set; }
 
     /// <summary>Gets or sets the IpResolverParameter.</summary>
-    public string? IpResolverParameter { get; set; }
+    public virtual string? IpResolverParameter { get; set; }
 
     /// <summary>Gets or sets the NetworkAnalyzerLiveBufferSize.</summary>
-    public int NetworkAnalyzerLiveBufferSize { get; set; }
+    public virtual int NetworkAnalyzerLiveBufferSize { get; set; }
 
     /// <summary>Gets or sets the NetworkObservationArchivePath.</summary>
-    public string? NetworkObservationArchivePath { get; set; }
+    public virtual string? NetworkObservationArchivePath { get; set; }
 
     /// <summary>Gets or sets the NetworkObservationMaxSessionSizeMb.</summary>
-    public int NetworkObservationMaxSessionSizeMb { get; set; }
+    public virtual int NetworkObservationMaxSessionSizeMb { get; set; }
 
     /// <summary>Gets or sets the NetworkObservationMaxTotalSizeMb.</summary>
-    public int NetworkObservationMaxTotalSizeMb { get; set; }
+    public virtual int NetworkObservationMaxTotalSizeMb { get; set; }
 
     /// <summary>Gets or sets the NetworkObservationRetentionDays.</summary>
-    public int NetworkObservationRetentionDays { get; set; }
+    public virtual int NetworkObservationRetentionDays { get; set; }
 
     /// <summary>Gets or sets the ReadConsoleInput.</summary>
-    public bool ReadConsoleInput { get; set; }
+    public virtual bool ReadConsoleInput { get; set; }
 
     /// <summary>Gets or sets the TimeZoneId.</summary>
-    public string? TimeZoneId { get; set; }
+    public virtual string? TimeZoneId { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -8,19 +8,19 @@ namespace RENVOLOR.DataModel.Configuration;
 public partial class WarpInfo
 {
     /// <summary>Gets or sets the Costs.</summary>
-    public int Costs { get; set; }
+    public virtual int Costs { get; set; }
 
     /// <summary>Gets or sets the Gate.</summary>
     public virtual RENVOLOR.DataModel.Configuration.ExitGate? Gate { get; set; }
 
     /// <summary>Gets or sets the Index.</summary>
-    public int Index { get; set; }
+    public virtual int Index { get; set; }
 
     /// <summary>Gets or sets the LevelRequirement.</summary>
-    public int LevelRequirement { get; set; }
+    public virtual int LevelRequirement { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

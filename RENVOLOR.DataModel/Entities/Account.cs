@@ -8,58 +8,58 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class Account
 {
     /// <summary>Gets or sets the ChatBanUntil.</summary>
-    public DateTime? ChatBanUntil { get; set; }
+    public virtual DateTime? ChatBanUntil { get; set; }
 
     /// <summary>Gets or sets the EMail.</summary>
-    public string EMail { get; set; } = string.Empty;
+    public virtual string EMail { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the GoblinPoints.</summary>
-    public int GoblinPoints { get; set; }
+    public virtual int GoblinPoints { get; set; }
 
     /// <summary>Gets or sets the IsBot.</summary>
-    public bool IsBot { get; set; }
+    public virtual bool IsBot { get; set; }
 
     /// <summary>Gets or sets the IsNetworkObservationActive.</summary>
-    public bool IsNetworkObservationActive { get; set; }
+    public virtual bool IsNetworkObservationActive { get; set; }
 
     /// <summary>Gets or sets the IsTemplate.</summary>
-    public bool IsTemplate { get; set; }
+    public virtual bool IsTemplate { get; set; }
 
     /// <summary>Gets or sets the IsVaultExtended.</summary>
-    public bool IsVaultExtended { get; set; }
+    public virtual bool IsVaultExtended { get; set; }
 
     /// <summary>Gets or sets the LanguageIsoCode.</summary>
-    public string LanguageIsoCode { get; set; } = string.Empty;
+    public virtual string LanguageIsoCode { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the LoginName.</summary>
-    public string LoginName { get; set; } = string.Empty;
+    public virtual string LoginName { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the PasswordHash.</summary>
-    public string PasswordHash { get; set; } = string.Empty;
+    public virtual string PasswordHash { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the RegistrationDate.</summary>
-    public DateTime RegistrationDate { get; set; }
+    public virtual DateTime RegistrationDate { get; set; }
 
     /// <summary>Gets or sets the SecurityCode.</summary>
-    public string SecurityCode { get; set; } = string.Empty;
+    public virtual string SecurityCode { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the State.</summary>
-    public RENVOLOR.DataModel.Entities.AccountState State { get; set; }
+    public virtual RENVOLOR.DataModel.Entities.AccountState State { get; set; }
 
     /// <summary>Gets or sets the TimeZone.</summary>
-    public short TimeZone { get; set; }
+    public virtual short TimeZone { get; set; }
 
     /// <summary>Gets or sets the Vault.</summary>
     public virtual RENVOLOR.DataModel.Entities.ItemStorage? Vault { get; set; }
 
     /// <summary>Gets or sets the VaultPassword.</summary>
-    public string VaultPassword { get; set; } = string.Empty;
+    public virtual string VaultPassword { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the WCoinC.</summary>
-    public int WCoinC { get; set; }
+    public virtual int WCoinC { get; set; }
 
     /// <summary>Gets or sets the WCoinP.</summary>
-    public int WCoinP { get; set; }
+    public virtual int WCoinP { get; set; }
 
     /// <summary>Gets or sets the AttributeGrants.</summary>
     [MemberOfAggregate]

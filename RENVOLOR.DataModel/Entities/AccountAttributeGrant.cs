@@ -16,10 +16,10 @@ public partial class AccountAttributeGrant
     public virtual RENVOLOR.AttributeSystem.AttributeDefinition? Attribute { get; set; }
 
     /// <summary>Gets or sets the ValidUntil.</summary>
-    public DateTime? ValidUntil { get; set; }
+    public virtual DateTime? ValidUntil { get; set; }
 
     /// <summary>Gets or sets the Value.</summary>
-    public float Value { get; set; }
+    public virtual float Value { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

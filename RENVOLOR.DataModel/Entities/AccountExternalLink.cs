@@ -6,34 +6,34 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class AccountExternalLink
 {
     /// <summary>Gets or sets the AccountId.</summary>
-    public Guid AccountId { get; set; }
+    public virtual Guid AccountId { get; set; }
 
     /// <summary>Gets or sets the CharacterName.</summary>
-    public string? CharacterName { get; set; }
+    public virtual string? CharacterName { get; set; }
 
     /// <summary>Gets or sets the CodeExpiresAt.</summary>
-    public DateTime? CodeExpiresAt { get; set; }
+    public virtual DateTime? CodeExpiresAt { get; set; }
 
     /// <summary>Gets or sets the CodeHash.</summary>
-    public string? CodeHash { get; set; }
+    public virtual string? CodeHash { get; set; }
 
     /// <summary>Gets or sets the ExternalUserId.</summary>
-    public string? ExternalUserId { get; set; }
+    public virtual string? ExternalUserId { get; set; }
 
     /// <summary>Gets or sets the ExternalUserName.</summary>
-    public string? ExternalUserName { get; set; }
+    public virtual string? ExternalUserName { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the LinkedAt.</summary>
-    public DateTime? LinkedAt { get; set; }
+    public virtual DateTime? LinkedAt { get; set; }
 
     /// <summary>Gets or sets the Notifications.</summary>
-    public RENVOLOR.DataModel.Entities.AccountNotificationTypes Notifications { get; set; }
+    public virtual RENVOLOR.DataModel.Entities.AccountNotificationTypes Notifications { get; set; }
 
     /// <summary>Gets or sets the Provider.</summary>
-    public string Provider { get; set; } = string.Empty;
+    public virtual string Provider { get; set; } = string.Empty;
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

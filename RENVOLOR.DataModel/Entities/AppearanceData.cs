@@ -11,13 +11,13 @@ public partial class AppearanceData
     public virtual RENVOLOR.DataModel.Configuration.CharacterClass? CharacterClass { get; set; }
 
     /// <summary>Gets or sets the CharacterStatus.</summary>
-    public RENVOLOR.DataModel.Entities.CharacterStatus CharacterStatus { get; set; }
+    public virtual RENVOLOR.DataModel.Entities.CharacterStatus CharacterStatus { get; set; }
 
     /// <summary>Gets or sets the FullAncientSetEquipped.</summary>
-    public bool FullAncientSetEquipped { get; set; }
+    public virtual bool FullAncientSetEquipped { get; set; }
 
     /// <summary>Gets or sets the Pose.</summary>
-    public RENVOLOR.DataModel.Entities.CharacterPose Pose { get; set; }
+    public virtual RENVOLOR.DataModel.Entities.CharacterPose Pose { get; set; }
 
     /// <summary>Gets or sets the EquippedItems.</summary>
     [MemberOfAggregate]

@@ -6,31 +6,31 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class AssetOperation
 {
     /// <summary>Gets or sets the AccountId.</summary>
-    public Guid AccountId { get; set; }
+    public virtual Guid AccountId { get; set; }
 
     /// <summary>Gets or sets the CreatedAt.</summary>
-    public DateTime CreatedAt { get; set; }
+    public virtual DateTime CreatedAt { get; set; }
 
     /// <summary>Gets or sets the Detail.</summary>
-    public string? Detail { get; set; }
+    public virtual string? Detail { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the Kind.</summary>
-    public string Kind { get; set; } = string.Empty;
+    public virtual string Kind { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the PayloadHash.</summary>
-    public string PayloadHash { get; set; } = string.Empty;
+    public virtual string PayloadHash { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the PendingCount.</summary>
-    public int PendingCount { get; set; }
+    public virtual int PendingCount { get; set; }
 
     /// <summary>Gets or sets the PendingKey.</summary>
-    public string? PendingKey { get; set; }
+    public virtual string? PendingKey { get; set; }
 
     /// <summary>Gets or sets the Source.</summary>
-    public string Source { get; set; } = string.Empty;
+    public virtual string Source { get; set; } = string.Empty;
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

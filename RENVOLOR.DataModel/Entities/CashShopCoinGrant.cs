@@ -6,31 +6,31 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class CashShopCoinGrant
 {
     /// <summary>Gets or sets the AccountId.</summary>
-    public Guid AccountId { get; set; }
+    public virtual Guid AccountId { get; set; }
 
     /// <summary>Gets or sets the Amount.</summary>
-    public int Amount { get; set; }
+    public virtual int Amount { get; set; }
 
     /// <summary>Gets or sets the AppliedAt.</summary>
-    public DateTime? AppliedAt { get; set; }
+    public virtual DateTime? AppliedAt { get; set; }
 
     /// <summary>Gets or sets the CoinType.</summary>
-    public RENVOLOR.DataModel.Configuration.CashShopCoinType CoinType { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.CashShopCoinType CoinType { get; set; }
 
     /// <summary>Gets or sets the CreatedAt.</summary>
-    public DateTime CreatedAt { get; set; }
+    public virtual DateTime CreatedAt { get; set; }
 
     /// <summary>Gets or sets the GrantedBy.</summary>
-    public string? GrantedBy { get; set; }
+    public virtual string? GrantedBy { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the Reason.</summary>
-    public string? Reason { get; set; }
+    public virtual string? Reason { get; set; }
 
     /// <summary>Gets or sets the Reference.</summary>
-    public string? Reference { get; set; }
+    public virtual string? Reference { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,28 +6,28 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class CashShopStorageItem
 {
     /// <summary>Gets or sets the AccountId.</summary>
-    public Guid AccountId { get; set; }
+    public virtual Guid AccountId { get; set; }
 
     /// <summary>Gets or sets the AddedAt.</summary>
-    public DateTime AddedAt { get; set; }
+    public virtual DateTime AddedAt { get; set; }
 
     /// <summary>Gets or sets the GiftMessage.</summary>
-    public string? GiftMessage { get; set; }
+    public virtual string? GiftMessage { get; set; }
 
     /// <summary>Gets or sets the GiftSenderName.</summary>
-    public string? GiftSenderName { get; set; }
+    public virtual string? GiftSenderName { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the IsGift.</summary>
-    public bool IsGift { get; set; }
+    public virtual bool IsGift { get; set; }
 
     /// <summary>Gets or sets the PriceSequence.</summary>
-    public int PriceSequence { get; set; }
+    public virtual int PriceSequence { get; set; }
 
     /// <summary>Gets or sets the ProductSequence.</summary>
-    public int ProductSequence { get; set; }
+    public virtual int ProductSequence { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -8,28 +8,28 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class CastleSiegeData
 {
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the IsHuntZoneEnabled.</summary>
-    public bool IsHuntZoneEnabled { get; set; }
+    public virtual bool IsHuntZoneEnabled { get; set; }
 
     /// <summary>Gets or sets the IsOccupied.</summary>
-    public bool IsOccupied { get; set; }
+    public virtual bool IsOccupied { get; set; }
 
     /// <summary>Gets or sets the OwnerGuildId.</summary>
-    public Guid? OwnerGuildId { get; set; }
+    public virtual Guid? OwnerGuildId { get; set; }
 
     /// <summary>Gets or sets the TaxChaos.</summary>
-    public byte TaxChaos { get; set; }
+    public virtual byte TaxChaos { get; set; }
 
     /// <summary>Gets or sets the TaxHunt.</summary>
-    public int TaxHunt { get; set; }
+    public virtual int TaxHunt { get; set; }
 
     /// <summary>Gets or sets the TaxStore.</summary>
-    public byte TaxStore { get; set; }
+    public virtual byte TaxStore { get; set; }
 
     /// <summary>Gets or sets the TributeMoney.</summary>
-    public long TributeMoney { get; set; }
+    public virtual long TributeMoney { get; set; }
 
     /// <summary>Gets or sets the Guilds.</summary>
     [MemberOfAggregate]

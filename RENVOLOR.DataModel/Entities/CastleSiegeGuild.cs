@@ -6,22 +6,22 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class CastleSiegeGuild
 {
     /// <summary>Gets or sets the GuildId.</summary>
-    public Guid GuildId { get; set; }
+    public virtual Guid GuildId { get; set; }
 
     /// <summary>Gets or sets the GuildName.</summary>
-    public string GuildName { get; set; } = string.Empty;
+    public virtual string GuildName { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the IsAllianceMaster.</summary>
-    public bool IsAllianceMaster { get; set; }
+    public virtual bool IsAllianceMaster { get; set; }
 
     /// <summary>Gets or sets the Score.</summary>
-    public int Score { get; set; }
+    public virtual int Score { get; set; }
 
     /// <summary>Gets or sets the Side.</summary>
-    public RENVOLOR.DataModel.Configuration.CastleSiegeJoinSide Side { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.CastleSiegeJoinSide Side { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,19 +6,19 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class CastleSiegeGuildRegistration
 {
     /// <summary>Gets or sets the GuildId.</summary>
-    public Guid GuildId { get; set; }
+    public virtual Guid GuildId { get; set; }
 
     /// <summary>Gets or sets the GuildName.</summary>
-    public string GuildName { get; set; } = string.Empty;
+    public virtual string GuildName { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the Marks.</summary>
-    public int Marks { get; set; }
+    public virtual int Marks { get; set; }
 
     /// <summary>Gets or sets the RegistrationOrder.</summary>
-    public int RegistrationOrder { get; set; }
+    public virtual int RegistrationOrder { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,25 +6,25 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class CastleSiegeNpcState
 {
     /// <summary>Gets or sets the CurrentHp.</summary>
-    public int CurrentHp { get; set; }
+    public virtual int CurrentHp { get; set; }
 
     /// <summary>Gets or sets the DefenseLevel.</summary>
-    public byte DefenseLevel { get; set; }
+    public virtual byte DefenseLevel { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the InstanceId.</summary>
-    public byte InstanceId { get; set; }
+    public virtual byte InstanceId { get; set; }
 
     /// <summary>Gets or sets the LifeLevel.</summary>
-    public byte LifeLevel { get; set; }
+    public virtual byte LifeLevel { get; set; }
 
     /// <summary>Gets or sets the MonsterNumber.</summary>
-    public short MonsterNumber { get; set; }
+    public virtual short MonsterNumber { get; set; }
 
     /// <summary>Gets or sets the RegenLevel.</summary>
-    public byte RegenLevel { get; set; }
+    public virtual byte RegenLevel { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

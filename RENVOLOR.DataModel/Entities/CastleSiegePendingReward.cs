@@ -6,13 +6,13 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class CastleSiegePendingReward
 {
     /// <summary>Gets or sets the CharacterId.</summary>
-    public Guid CharacterId { get; set; }
+    public virtual Guid CharacterId { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the ItemDefinitionId.</summary>
-    public Guid ItemDefinitionId { get; set; }
+    public virtual Guid ItemDefinitionId { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -11,76 +11,76 @@ public partial class Character
     public virtual RENVOLOR.DataModel.Configuration.CharacterClass? CharacterClass { get; set; }
 
     /// <summary>Gets or sets the CharacterSlot.</summary>
-    public byte CharacterSlot { get; set; }
+    public virtual byte CharacterSlot { get; set; }
 
     /// <summary>Gets or sets the CharacterStatus.</summary>
-    public RENVOLOR.DataModel.Entities.CharacterStatus CharacterStatus { get; set; }
+    public virtual RENVOLOR.DataModel.Entities.CharacterStatus CharacterStatus { get; set; }
 
     /// <summary>Gets or sets the CreateDate.</summary>
-    public DateTime CreateDate { get; set; }
+    public virtual DateTime CreateDate { get; set; }
 
     /// <summary>Gets or sets the CurrentMap.</summary>
     public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? CurrentMap { get; set; }
 
     /// <summary>Gets or sets the Experience.</summary>
-    public long Experience { get; set; }
+    public virtual long Experience { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the Inventory.</summary>
     public virtual RENVOLOR.DataModel.Entities.ItemStorage? Inventory { get; set; }
 
     /// <summary>Gets or sets the InventoryExtensions.</summary>
-    public int InventoryExtensions { get; set; }
+    public virtual int InventoryExtensions { get; set; }
 
     /// <summary>Gets or sets the IsStoreOpened.</summary>
-    public bool IsStoreOpened { get; set; }
+    public virtual bool IsStoreOpened { get; set; }
 
     /// <summary>Gets or sets the KeyConfiguration.</summary>
-    public byte[]? KeyConfiguration { get; set; }
+    public virtual byte[]? KeyConfiguration { get; set; }
 
     /// <summary>Gets or sets the LevelUpPoints.</summary>
-    public int LevelUpPoints { get; set; }
+    public virtual int LevelUpPoints { get; set; }
 
     /// <summary>Gets or sets the MasterExperience.</summary>
-    public long MasterExperience { get; set; }
+    public virtual long MasterExperience { get; set; }
 
     /// <summary>Gets or sets the MasterLevelUpPoints.</summary>
-    public int MasterLevelUpPoints { get; set; }
+    public virtual int MasterLevelUpPoints { get; set; }
 
     /// <summary>Gets or sets the MuHelperConfiguration.</summary>
-    public byte[]? MuHelperConfiguration { get; set; }
+    public virtual byte[]? MuHelperConfiguration { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public string Name { get; set; } = string.Empty;
+    public virtual string Name { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the PlayerKillCount.</summary>
-    public int PlayerKillCount { get; set; }
+    public virtual int PlayerKillCount { get; set; }
 
     /// <summary>Gets or sets the Pose.</summary>
-    public RENVOLOR.DataModel.Entities.CharacterPose Pose { get; set; }
+    public virtual RENVOLOR.DataModel.Entities.CharacterPose Pose { get; set; }
 
     /// <summary>Gets or sets the PositionX.</summary>
-    public byte PositionX { get; set; }
+    public virtual byte PositionX { get; set; }
 
     /// <summary>Gets or sets the PositionY.</summary>
-    public byte PositionY { get; set; }
+    public virtual byte PositionY { get; set; }
 
     /// <summary>Gets or sets the State.</summary>
-    public RENVOLOR.DataModel.Entities.HeroState State { get; set; }
+    public virtual RENVOLOR.DataModel.Entities.HeroState State { get; set; }
 
     /// <summary>Gets or sets the StateRemainingSeconds.</summary>
-    public int StateRemainingSeconds { get; set; }
+    public virtual int StateRemainingSeconds { get; set; }
 
     /// <summary>Gets or sets the StoreName.</summary>
-    public string? StoreName { get; set; }
+    public virtual string? StoreName { get; set; }
 
     /// <summary>Gets or sets the UsedFruitPoints.</summary>
-    public int UsedFruitPoints { get; set; }
+    public virtual int UsedFruitPoints { get; set; }
 
     /// <summary>Gets or sets the UsedNegFruitPoints.</summary>
-    public int UsedNegFruitPoints { get; set; }
+    public virtual int UsedNegFruitPoints { get; set; }
 
     /// <summary>Gets or sets the Attributes.</summary>
     [MemberOfAggregate]

@@ -11,10 +11,10 @@ public partial class CharacterQuestState
     public virtual RENVOLOR.DataModel.Configuration.Quests.QuestDefinition? ActiveQuest { get; set; }
 
     /// <summary>Gets or sets the ClientActionPerformed.</summary>
-    public bool ClientActionPerformed { get; set; }
+    public virtual bool ClientActionPerformed { get; set; }
 
     /// <summary>Gets or sets the Group.</summary>
-    public short Group { get; set; }
+    public virtual short Group { get; set; }
 
     /// <summary>Gets or sets the LastFinishedQuest.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Quests.QuestDefinition? LastFinishedQuest { get; set; }

@@ -6,19 +6,19 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class CrywolfData
 {
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the IsOccupied.</summary>
-    public bool IsOccupied { get; set; }
+    public virtual bool IsOccupied { get; set; }
 
     /// <summary>Gets or sets the IsWarRunning.</summary>
-    public bool IsWarRunning { get; set; }
+    public virtual bool IsWarRunning { get; set; }
 
     /// <summary>Gets or sets the LastBattleEnd.</summary>
-    public DateTime? LastBattleEnd { get; set; }
+    public virtual DateTime? LastBattleEnd { get; set; }
 
     /// <summary>Gets or sets the WarStart.</summary>
-    public DateTime? WarStart { get; set; }
+    public virtual DateTime? WarStart { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,19 +6,19 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class GensAbuse
 {
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the KillCount.</summary>
-    public int KillCount { get; set; }
+    public virtual int KillCount { get; set; }
 
     /// <summary>Gets or sets the KillerId.</summary>
-    public Guid KillerId { get; set; }
+    public virtual Guid KillerId { get; set; }
 
     /// <summary>Gets or sets the LastKillAt.</summary>
-    public DateTime LastKillAt { get; set; }
+    public virtual DateTime LastKillAt { get; set; }
 
     /// <summary>Gets or sets the VictimId.</summary>
-    public Guid VictimId { get; set; }
+    public virtual Guid VictimId { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

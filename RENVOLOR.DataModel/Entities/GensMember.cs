@@ -6,31 +6,31 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class GensMember
 {
     /// <summary>Gets or sets the CharacterId.</summary>
-    public Guid CharacterId { get; set; }
+    public virtual Guid CharacterId { get; set; }
 
     /// <summary>Gets or sets the Contribution.</summary>
-    public int Contribution { get; set; }
+    public virtual int Contribution { get; set; }
 
     /// <summary>Gets or sets the Gens.</summary>
-    public RENVOLOR.DataModel.Entities.GensType Gens { get; set; }
+    public virtual RENVOLOR.DataModel.Entities.GensType Gens { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the JoinedAt.</summary>
-    public DateTime? JoinedAt { get; set; }
+    public virtual DateTime? JoinedAt { get; set; }
 
     /// <summary>Gets or sets the LeftAt.</summary>
-    public DateTime? LeftAt { get; set; }
+    public virtual DateTime? LeftAt { get; set; }
 
     /// <summary>Gets or sets the Rank.</summary>
-    public byte Rank { get; set; }
+    public virtual byte Rank { get; set; }
 
     /// <summary>Gets or sets the RankingPosition.</summary>
-    public int RankingPosition { get; set; }
+    public virtual int RankingPosition { get; set; }
 
     /// <summary>Gets or sets the RewardClaimedAt.</summary>
-    public DateTime? RewardClaimedAt { get; set; }
+    public virtual DateTime? RewardClaimedAt { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -8,7 +8,7 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class Guild : RENVOLOR.Interfaces.Guild
 {
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the Members.</summary>
     [MemberOfAggregate]

@@ -6,31 +6,31 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class GuildChatBinding
 {
     /// <summary>Gets or sets the BoundAt.</summary>
-    public DateTime BoundAt { get; set; }
+    public virtual DateTime BoundAt { get; set; }
 
     /// <summary>Gets or sets the BoundBy.</summary>
-    public string? BoundBy { get; set; }
+    public virtual string? BoundBy { get; set; }
 
     /// <summary>Gets or sets the ExternalChannelId.</summary>
-    public string ExternalChannelId { get; set; } = string.Empty;
+    public virtual string ExternalChannelId { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the ExternalServerId.</summary>
-    public string ExternalServerId { get; set; } = string.Empty;
+    public virtual string ExternalServerId { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the GuildId.</summary>
-    public Guid GuildId { get; set; }
+    public virtual Guid GuildId { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the IsHosted.</summary>
-    public bool IsHosted { get; set; }
+    public virtual bool IsHosted { get; set; }
 
     /// <summary>Gets or sets the Provider.</summary>
-    public string Provider { get; set; } = string.Empty;
+    public virtual string Provider { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the Scope.</summary>
-    public RENVOLOR.DataModel.Entities.GuildChatScope Scope { get; set; }
+    public virtual RENVOLOR.DataModel.Entities.GuildChatScope Scope { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

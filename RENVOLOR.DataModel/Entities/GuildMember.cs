@@ -6,7 +6,7 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class GuildMember
 {
     /// <summary>Gets or sets the Status.</summary>
-    public RENVOLOR.Interfaces.GuildPosition Status { get; set; }
+    public virtual RENVOLOR.Interfaces.GuildPosition Status { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

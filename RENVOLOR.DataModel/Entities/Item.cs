@@ -11,37 +11,37 @@ public partial class Item
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? Definition { get; set; }
 
     /// <summary>Gets or sets the Durability.</summary>
-    public double Durability { get; set; }
+    public virtual double Durability { get; set; }
 
     /// <summary>Gets or sets the HasSkill.</summary>
-    public bool HasSkill { get; set; }
+    public virtual bool HasSkill { get; set; }
 
     /// <summary>Gets or sets the ItemSlot.</summary>
-    public byte ItemSlot { get; set; }
+    public virtual byte ItemSlot { get; set; }
 
     /// <summary>Gets or sets the Level.</summary>
-    public byte Level { get; set; }
+    public virtual byte Level { get; set; }
 
     /// <summary>Gets or sets the PentagramElement.</summary>
-    public byte PentagramElement { get; set; }
+    public virtual byte PentagramElement { get; set; }
 
     /// <summary>Gets or sets the PentagramErrtels.</summary>
-    public string? PentagramErrtels { get; set; }
+    public virtual string? PentagramErrtels { get; set; }
 
     /// <summary>Gets or sets the PetExperience.</summary>
-    public int PetExperience { get; set; }
+    public virtual int PetExperience { get; set; }
 
     /// <summary>Gets or sets the Serial.</summary>
-    public Guid? Serial { get; set; }
+    public virtual Guid? Serial { get; set; }
 
     /// <summary>Gets or sets the SocketCount.</summary>
-    public int SocketCount { get; set; }
+    public virtual int SocketCount { get; set; }
 
     /// <summary>Gets or sets the StorePrice.</summary>
-    public int? StorePrice { get; set; }
+    public virtual int? StorePrice { get; set; }
 
     /// <summary>Gets or sets the StorePriceCoinType.</summary>
-    public RENVOLOR.DataModel.Configuration.CashShopCoinType? StorePriceCoinType { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.CashShopCoinType? StorePriceCoinType { get; set; }
 
     /// <summary>Gets or sets the StorePriceItemDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? StorePriceItemDefinition { get; set; }

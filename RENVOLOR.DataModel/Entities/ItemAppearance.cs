@@ -9,10 +9,10 @@ public partial class ItemAppearance
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? Definition { get; set; }
 
     /// <summary>Gets or sets the ItemSlot.</summary>
-    public byte ItemSlot { get; set; }
+    public virtual byte ItemSlot { get; set; }
 
     /// <summary>Gets or sets the Level.</summary>
-    public byte Level { get; set; }
+    public virtual byte Level { get; set; }
 
     /// <summary>Gets or sets the VisibleOptions.</summary>
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemOptionType> VisibleOptions { get; protected set; } = null!;

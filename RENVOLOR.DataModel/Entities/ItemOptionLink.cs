@@ -6,13 +6,13 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class ItemOptionLink
 {
     /// <summary>Gets or sets the Index.</summary>
-    public int Index { get; set; }
+    public virtual int Index { get; set; }
 
     /// <summary>Gets or sets the ItemOption.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.IncreasableItemOption? ItemOption { get; set; }
 
     /// <summary>Gets or sets the Level.</summary>
-    public int Level { get; set; }
+    public virtual int Level { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -8,7 +8,7 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class ItemStorage
 {
     /// <summary>Gets or sets the Money.</summary>
-    public int Money { get; set; }
+    public virtual int Money { get; set; }
 
     /// <summary>Gets or sets the Items.</summary>
     [MemberOfAggregate]

@@ -6,16 +6,16 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class JewelBankBalance
 {
     /// <summary>Gets or sets the AccountId.</summary>
-    public Guid AccountId { get; set; }
+    public virtual Guid AccountId { get; set; }
 
     /// <summary>Gets or sets the Count.</summary>
-    public int Count { get; set; }
+    public virtual int Count { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the JewelKey.</summary>
-    public string JewelKey { get; set; } = string.Empty;
+    public virtual string JewelKey { get; set; } = string.Empty;
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,19 +6,19 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class LetterBody
 {
     /// <summary>Gets or sets the Animation.</summary>
-    public byte Animation { get; set; }
+    public virtual byte Animation { get; set; }
 
     /// <summary>Gets or sets the Header.</summary>
     public virtual RENVOLOR.Interfaces.LetterHeader? Header { get; set; }
 
     /// <summary>Gets or sets the Id.</summary>
-    public Guid Id { get; set; }
+    public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the Message.</summary>
-    public string Message { get; set; } = string.Empty;
+    public virtual string Message { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the Rotation.</summary>
-    public byte Rotation { get; set; }
+    public virtual byte Rotation { get; set; }
 
     /// <summary>Gets or sets the SenderAppearance.</summary>
     public virtual RENVOLOR.DataModel.Entities.AppearanceData? SenderAppearance { get; set; }

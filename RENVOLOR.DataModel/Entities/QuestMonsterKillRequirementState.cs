@@ -6,7 +6,7 @@ namespace RENVOLOR.DataModel.Entities;
 public partial class QuestMonsterKillRequirementState
 {
     /// <summary>Gets or sets the KillCount.</summary>
-    public int KillCount { get; set; }
+    public virtual int KillCount { get; set; }
 
     /// <summary>Gets or sets the Requirement.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Quests.QuestMonsterKillRequirement? Requirement { get; set; }

@@ -9,7 +9,7 @@ public partial class SkillEntry
     public virtual RENVOLOR.AttributeSystem.IAttributeSystem? Attributes { get; set; }
 
     /// <summary>Gets or sets the Level.</summary>
-    public int Level { get; set; }
+    public virtual int Level { get; set; }
 
     /// <summary>Gets or sets the PowerUpChance.</summary>
     public virtual RENVOLOR.AttributeSystem.IElement? PowerUpChance { get; set; }
@@ -24,10 +24,10 @@ public partial class SkillEntry
     public virtual RENVOLOR.AttributeSystem.IElement? PowerUpDurationPvp { get; set; }
 
     /// <summary>Gets or sets the PowerUps.</summary>
-    public IEnumerable<(RENVOLOR.AttributeSystem.AttributeDefinition, RENVOLOR.AttributeSystem.IElement)>? PowerUps { get; set; }
+    public virtual IEnumerable<(RENVOLOR.AttributeSystem.AttributeDefinition, RENVOLOR.AttributeSystem.IElement)>? PowerUps { get; set; }
 
     /// <summary>Gets or sets the PowerUpsPvp.</summary>
-    public IEnumerable<(RENVOLOR.AttributeSystem.AttributeDefinition, RENVOLOR.AttributeSystem.IElement)>? PowerUpsPvp { get; set; }
+    public virtual IEnumerable<(RENVOLOR.AttributeSystem.AttributeDefinition, RENVOLOR.AttributeSystem.IElement)>? PowerUpsPvp { get; set; }
 
     /// <summary>Gets or sets the Skill.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Skill? Skill { get; set; }

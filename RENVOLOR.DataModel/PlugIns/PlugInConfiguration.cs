@@ -6,19 +6,19 @@ namespace RENVOLOR.PlugIns;
 public partial class PlugInConfiguration
 {
     /// <summary>Gets or sets the CustomConfiguration.</summary>
-    public string? CustomConfiguration { get; set; }
+    public virtual string? CustomConfiguration { get; set; }
 
     /// <summary>Gets or sets the CustomPlugInSource.</summary>
-    public string? CustomPlugInSource { get; set; }
+    public virtual string? CustomPlugInSource { get; set; }
 
     /// <summary>Gets or sets the ExternalAssemblyName.</summary>
-    public string? ExternalAssemblyName { get; set; }
+    public virtual string? ExternalAssemblyName { get; set; }
 
     /// <summary>Gets or sets the IsActive.</summary>
-    public bool IsActive { get; set; }
+    public virtual bool IsActive { get; set; }
 
     /// <summary>Gets or sets the TypeId.</summary>
-    public Guid TypeId { get; set; }
+    public virtual Guid TypeId { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -9,19 +9,19 @@ public partial class MiniGameRankingEntry
     public virtual RENVOLOR.DataModel.Entities.Character? Character { get; set; }
 
     /// <summary>Gets or sets the GameInstanceId.</summary>
-    public Guid GameInstanceId { get; set; }
+    public virtual Guid GameInstanceId { get; set; }
 
     /// <summary>Gets or sets the MiniGame.</summary>
     public virtual RENVOLOR.DataModel.Configuration.MiniGameDefinition? MiniGame { get; set; }
 
     /// <summary>Gets or sets the Rank.</summary>
-    public int Rank { get; set; }
+    public virtual int Rank { get; set; }
 
     /// <summary>Gets or sets the Score.</summary>
-    public int Score { get; set; }
+    public virtual int Score { get; set; }
 
     /// <summary>Gets or sets the Timestamp.</summary>
-    public DateTime? Timestamp { get; set; }
+    public virtual DateTime? Timestamp { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

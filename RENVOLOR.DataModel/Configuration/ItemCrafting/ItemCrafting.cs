@@ -8,13 +8,13 @@ namespace RENVOLOR.DataModel.Configuration.ItemCrafting;
 public partial class ItemCrafting
 {
     /// <summary>Gets or sets the ItemCraftingHandlerClassName.</summary>
-    public string ItemCraftingHandlerClassName { get; set; } = string.Empty;
+    public virtual string ItemCraftingHandlerClassName { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public byte Number { get; set; }
+    public virtual byte Number { get; set; }
 
     /// <summary>Gets or sets the SimpleCraftingSettings.</summary>
     public virtual RENVOLOR.DataModel.Configuration.ItemCrafting.SimpleCraftingSettings? SimpleCraftingSettings { get; set; }

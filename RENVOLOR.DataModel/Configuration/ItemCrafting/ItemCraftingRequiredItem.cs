@@ -6,31 +6,31 @@ namespace RENVOLOR.DataModel.Configuration.ItemCrafting;
 public partial class ItemCraftingRequiredItem
 {
     /// <summary>Gets or sets the AddPercentage.</summary>
-    public byte AddPercentage { get; set; }
+    public virtual byte AddPercentage { get; set; }
 
     /// <summary>Gets or sets the FailResult.</summary>
-    public RENVOLOR.DataModel.Configuration.ItemCrafting.MixResult FailResult { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.ItemCrafting.MixResult FailResult { get; set; }
 
     /// <summary>Gets or sets the MaximumAmount.</summary>
-    public byte MaximumAmount { get; set; }
+    public virtual byte MaximumAmount { get; set; }
 
     /// <summary>Gets or sets the MaximumItemLevel.</summary>
-    public byte MaximumItemLevel { get; set; }
+    public virtual byte MaximumItemLevel { get; set; }
 
     /// <summary>Gets or sets the MinimumAmount.</summary>
-    public byte MinimumAmount { get; set; }
+    public virtual byte MinimumAmount { get; set; }
 
     /// <summary>Gets or sets the MinimumItemLevel.</summary>
-    public byte MinimumItemLevel { get; set; }
+    public virtual byte MinimumItemLevel { get; set; }
 
     /// <summary>Gets or sets the NpcPriceDivisor.</summary>
-    public int NpcPriceDivisor { get; set; }
+    public virtual int NpcPriceDivisor { get; set; }
 
     /// <summary>Gets or sets the Reference.</summary>
-    public byte Reference { get; set; }
+    public virtual byte Reference { get; set; }
 
     /// <summary>Gets or sets the SuccessResult.</summary>
-    public RENVOLOR.DataModel.Configuration.ItemCrafting.MixResult SuccessResult { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.ItemCrafting.MixResult SuccessResult { get; set; }
 
     /// <summary>Gets or sets the PossibleItems.</summary>
     public virtual ICollection<RENVOLOR.DataModel.Configuration.Items.ItemDefinition> PossibleItems { get; protected set; } = null!;

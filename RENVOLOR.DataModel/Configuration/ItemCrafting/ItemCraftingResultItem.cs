@@ -6,22 +6,22 @@ namespace RENVOLOR.DataModel.Configuration.ItemCrafting;
 public partial class ItemCraftingResultItem
 {
     /// <summary>Gets or sets the AddLevel.</summary>
-    public byte AddLevel { get; set; }
+    public virtual byte AddLevel { get; set; }
 
     /// <summary>Gets or sets the Durability.</summary>
-    public byte? Durability { get; set; }
+    public virtual byte? Durability { get; set; }
 
     /// <summary>Gets or sets the ItemDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? ItemDefinition { get; set; }
 
     /// <summary>Gets or sets the RandomMaximumLevel.</summary>
-    public byte RandomMaximumLevel { get; set; }
+    public virtual byte RandomMaximumLevel { get; set; }
 
     /// <summary>Gets or sets the RandomMinimumLevel.</summary>
-    public byte RandomMinimumLevel { get; set; }
+    public virtual byte RandomMinimumLevel { get; set; }
 
     /// <summary>Gets or sets the Reference.</summary>
-    public byte Reference { get; set; }
+    public virtual byte Reference { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -8,52 +8,52 @@ namespace RENVOLOR.DataModel.Configuration.ItemCrafting;
 public partial class SimpleCraftingSettings
 {
     /// <summary>Gets or sets the MaximumSuccessPercent.</summary>
-    public byte MaximumSuccessPercent { get; set; }
+    public virtual byte MaximumSuccessPercent { get; set; }
 
     /// <summary>Gets or sets the Money.</summary>
-    public int Money { get; set; }
+    public virtual int Money { get; set; }
 
     /// <summary>Gets or sets the MoneyPerFinalSuccessPercentage.</summary>
-    public int MoneyPerFinalSuccessPercentage { get; set; }
+    public virtual int MoneyPerFinalSuccessPercentage { get; set; }
 
     /// <summary>Gets or sets the MultipleAllowed.</summary>
-    public bool MultipleAllowed { get; set; }
+    public virtual bool MultipleAllowed { get; set; }
 
     /// <summary>Gets or sets the NpcPriceDivisor.</summary>
-    public int NpcPriceDivisor { get; set; }
+    public virtual int NpcPriceDivisor { get; set; }
 
     /// <summary>Gets or sets the ResultItemExcellentOptionChance.</summary>
-    public byte ResultItemExcellentOptionChance { get; set; }
+    public virtual byte ResultItemExcellentOptionChance { get; set; }
 
     /// <summary>Gets or sets the ResultItemLuckOptionChance.</summary>
-    public byte ResultItemLuckOptionChance { get; set; }
+    public virtual byte ResultItemLuckOptionChance { get; set; }
 
     /// <summary>Gets or sets the ResultItemMaxExcOptionCount.</summary>
-    public byte ResultItemMaxExcOptionCount { get; set; }
+    public virtual byte ResultItemMaxExcOptionCount { get; set; }
 
     /// <summary>Gets or sets the ResultItemSelect.</summary>
-    public RENVOLOR.DataModel.Configuration.ItemCrafting.ResultItemSelection ResultItemSelect { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.ItemCrafting.ResultItemSelection ResultItemSelect { get; set; }
 
     /// <summary>Gets or sets the ResultItemSkillChance.</summary>
-    public byte ResultItemSkillChance { get; set; }
+    public virtual byte ResultItemSkillChance { get; set; }
 
     /// <summary>Gets or sets the SuccessPercent.</summary>
-    public byte SuccessPercent { get; set; }
+    public virtual byte SuccessPercent { get; set; }
 
     /// <summary>Gets or sets the SuccessPercentageAdditionForAncientItem.</summary>
-    public int SuccessPercentageAdditionForAncientItem { get; set; }
+    public virtual int SuccessPercentageAdditionForAncientItem { get; set; }
 
     /// <summary>Gets or sets the SuccessPercentageAdditionForExcellentItem.</summary>
-    public int SuccessPercentageAdditionForExcellentItem { get; set; }
+    public virtual int SuccessPercentageAdditionForExcellentItem { get; set; }
 
     /// <summary>Gets or sets the SuccessPercentageAdditionForGuardianItem.</summary>
-    public int SuccessPercentageAdditionForGuardianItem { get; set; }
+    public virtual int SuccessPercentageAdditionForGuardianItem { get; set; }
 
     /// <summary>Gets or sets the SuccessPercentageAdditionForLuck.</summary>
-    public int SuccessPercentageAdditionForLuck { get; set; }
+    public virtual int SuccessPercentageAdditionForLuck { get; set; }
 
     /// <summary>Gets or sets the SuccessPercentageAdditionForSocketItem.</summary>
-    public int SuccessPercentageAdditionForSocketItem { get; set; }
+    public virtual int SuccessPercentageAdditionForSocketItem { get; set; }
 
     /// <summary>Gets or sets the RequiredItems.</summary>
     [MemberOfAggregate]

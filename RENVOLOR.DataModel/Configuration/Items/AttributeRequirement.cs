@@ -9,10 +9,10 @@ public partial class AttributeRequirement
     public virtual RENVOLOR.AttributeSystem.AttributeDefinition? Attribute { get; set; }
 
     /// <summary>Gets or sets the MinimumItemLevel.</summary>
-    public byte? MinimumItemLevel { get; set; }
+    public virtual byte? MinimumItemLevel { get; set; }
 
     /// <summary>Gets or sets the MinimumValue.</summary>
-    public int MinimumValue { get; set; }
+    public virtual int MinimumValue { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,13 +6,13 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class CombinationBonusRequirement
 {
     /// <summary>Gets or sets the MinimumCount.</summary>
-    public int MinimumCount { get; set; }
+    public virtual int MinimumCount { get; set; }
 
     /// <summary>Gets or sets the OptionType.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemOptionType? OptionType { get; set; }
 
     /// <summary>Gets or sets the SubOptionType.</summary>
-    public int SubOptionType { get; set; }
+    public virtual int SubOptionType { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -8,10 +8,10 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class IncreasableItemOption : ItemOption
 {
     /// <summary>Gets or sets the LevelType.</summary>
-    public RENVOLOR.DataModel.Configuration.Items.LevelType LevelType { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Items.LevelType LevelType { get; set; }
 
     /// <summary>Gets or sets the Weight.</summary>
-    public byte Weight { get; set; }
+    public virtual byte Weight { get; set; }
 
     /// <summary>Gets or sets the LevelDependentOptions.</summary>
     [MemberOfAggregate]

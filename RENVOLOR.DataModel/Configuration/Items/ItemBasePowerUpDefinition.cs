@@ -6,10 +6,10 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemBasePowerUpDefinition
 {
     /// <summary>Gets or sets the AggregateType.</summary>
-    public RENVOLOR.AttributeSystem.AggregateType AggregateType { get; set; }
+    public virtual RENVOLOR.AttributeSystem.AggregateType AggregateType { get; set; }
 
     /// <summary>Gets or sets the BaseValue.</summary>
-    public float BaseValue { get; set; }
+    public virtual float BaseValue { get; set; }
 
     /// <summary>Gets or sets the BonusPerLevelTable.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemLevelBonusTable? BonusPerLevelTable { get; set; }

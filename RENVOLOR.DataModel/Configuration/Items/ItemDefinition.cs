@@ -12,79 +12,79 @@ public partial class ItemDefinition
     public virtual RENVOLOR.DataModel.Configuration.MagicEffectDefinition? ConsumeEffect { get; set; }
 
     /// <summary>Gets or sets the DropLevel.</summary>
-    public byte DropLevel { get; set; }
+    public virtual byte DropLevel { get; set; }
 
     /// <summary>Gets or sets the DropsFromMonsters.</summary>
-    public bool DropsFromMonsters { get; set; }
+    public virtual bool DropsFromMonsters { get; set; }
 
     /// <summary>Gets or sets the Durability.</summary>
-    public byte Durability { get; set; }
+    public virtual byte Durability { get; set; }
 
     /// <summary>Gets or sets the ExcellentBonus.</summary>
-    public byte ExcellentBonus { get; set; }
+    public virtual byte ExcellentBonus { get; set; }
 
     /// <summary>Gets or sets the ExcellentRaisesLevel.</summary>
-    public bool ExcellentRaisesLevel { get; set; }
+    public virtual bool ExcellentRaisesLevel { get; set; }
 
     /// <summary>Gets or sets the Group.</summary>
-    public byte Group { get; set; }
+    public virtual byte Group { get; set; }
 
     /// <summary>Gets or sets the Height.</summary>
-    public byte Height { get; set; }
+    public virtual byte Height { get; set; }
 
     /// <summary>Gets or sets the IntroducedIn.</summary>
-    public RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.GameVersion IntroducedIn { get; set; }
 
     /// <summary>Gets or sets the IsActive.</summary>
-    public bool IsActive { get; set; }
+    public virtual bool IsActive { get; set; }
 
     /// <summary>Gets or sets the IsAmmunition.</summary>
-    public bool IsAmmunition { get; set; }
+    public virtual bool IsAmmunition { get; set; }
 
     /// <summary>Gets or sets the IsBoundToCharacter.</summary>
-    public bool IsBoundToCharacter { get; set; }
+    public virtual bool IsBoundToCharacter { get; set; }
 
     /// <summary>Gets or sets the IsDroppable.</summary>
-    public bool IsDroppable { get; set; }
+    public virtual bool IsDroppable { get; set; }
 
     /// <summary>Gets or sets the IsPersonalStoreSellable.</summary>
-    public bool IsPersonalStoreSellable { get; set; }
+    public virtual bool IsPersonalStoreSellable { get; set; }
 
     /// <summary>Gets or sets the IsQuestItem.</summary>
-    public bool IsQuestItem { get; set; }
+    public virtual bool IsQuestItem { get; set; }
 
     /// <summary>Gets or sets the IsRepairable.</summary>
-    public bool IsRepairable { get; set; }
+    public virtual bool IsRepairable { get; set; }
 
     /// <summary>Gets or sets the IsSellableToNpc.</summary>
-    public bool IsSellableToNpc { get; set; }
+    public virtual bool IsSellableToNpc { get; set; }
 
     /// <summary>Gets or sets the IsStorable.</summary>
-    public bool IsStorable { get; set; }
+    public virtual bool IsStorable { get; set; }
 
     /// <summary>Gets or sets the IsTradable.</summary>
-    public bool IsTradable { get; set; }
+    public virtual bool IsTradable { get; set; }
 
     /// <summary>Gets or sets the ItemSlot.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemSlotType? ItemSlot { get; set; }
 
     /// <summary>Gets or sets the MaximumDropLevel.</summary>
-    public byte? MaximumDropLevel { get; set; }
+    public virtual byte? MaximumDropLevel { get; set; }
 
     /// <summary>Gets or sets the MaximumItemLevel.</summary>
-    public byte MaximumItemLevel { get; set; }
+    public virtual byte MaximumItemLevel { get; set; }
 
     /// <summary>Gets or sets the MaximumSockets.</summary>
-    public int MaximumSockets { get; set; }
+    public virtual int MaximumSockets { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public short Number { get; set; }
+    public virtual short Number { get; set; }
 
     /// <summary>Gets or sets the PetExperienceFormula.</summary>
-    public string PetExperienceFormula { get; set; } = string.Empty;
+    public virtual string PetExperienceFormula { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the PriceDefinition.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemPriceDefinition? PriceDefinition { get; set; }
@@ -96,13 +96,13 @@ public partial class ItemDefinition
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemStatProfile? StatProfile { get; set; }
 
     /// <summary>Gets or sets the StorageLimitPerCharacter.</summary>
-    public int StorageLimitPerCharacter { get; set; }
+    public virtual int StorageLimitPerCharacter { get; set; }
 
     /// <summary>Gets or sets the Value.</summary>
-    public int Value { get; set; }
+    public virtual int Value { get; set; }
 
     /// <summary>Gets or sets the Width.</summary>
-    public byte Width { get; set; }
+    public virtual byte Width { get; set; }
 
     /// <summary>Gets or sets the BasePowerUpAttributes.</summary>
     [MemberOfAggregate]

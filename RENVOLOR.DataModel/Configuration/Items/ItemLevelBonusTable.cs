@@ -9,10 +9,10 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemLevelBonusTable
 {
     /// <summary>Gets or sets the Description.</summary>
-    public LocalizedString Description { get; set; }
+    public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the BonusPerLevel.</summary>
     [MemberOfAggregate]

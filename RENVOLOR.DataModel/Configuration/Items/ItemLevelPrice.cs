@@ -6,10 +6,10 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemLevelPrice
 {
     /// <summary>Gets or sets the Level.</summary>
-    public int Level { get; set; }
+    public virtual int Level { get; set; }
 
     /// <summary>Gets or sets the Price.</summary>
-    public long Price { get; set; }
+    public virtual long Price { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -6,7 +6,7 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemOfItemSet
 {
     /// <summary>Gets or sets the AncientSetDiscriminator.</summary>
-    public int AncientSetDiscriminator { get; set; }
+    public virtual int AncientSetDiscriminator { get; set; }
 
     /// <summary>Gets or sets the BonusOption.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.IncreasableItemOption? BonusOption { get; set; }

@@ -6,7 +6,7 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemOption
 {
     /// <summary>Gets or sets the Number.</summary>
-    public int Number { get; set; }
+    public virtual int Number { get; set; }
 
     /// <summary>Gets or sets the OptionType.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemOptionType? OptionType { get; set; }
@@ -15,7 +15,7 @@ public partial class ItemOption
     public virtual RENVOLOR.DataModel.Attributes.PowerUpDefinition? PowerUpDefinition { get; set; }
 
     /// <summary>Gets or sets the SubOptionType.</summary>
-    public int SubOptionType { get; set; }
+    public virtual int SubOptionType { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

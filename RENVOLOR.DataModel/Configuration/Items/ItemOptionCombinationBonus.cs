@@ -9,16 +9,16 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemOptionCombinationBonus
 {
     /// <summary>Gets or sets the AppliesMultipleTimes.</summary>
-    public bool AppliesMultipleTimes { get; set; }
+    public virtual bool AppliesMultipleTimes { get; set; }
 
     /// <summary>Gets or sets the Bonus.</summary>
     public virtual RENVOLOR.DataModel.Attributes.PowerUpDefinition? Bonus { get; set; }
 
     /// <summary>Gets or sets the Description.</summary>
-    public LocalizedString Description { get; set; }
+    public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public int Number { get; set; }
+    public virtual int Number { get; set; }
 
     /// <summary>Gets or sets the Requirements.</summary>
     [MemberOfAggregate]

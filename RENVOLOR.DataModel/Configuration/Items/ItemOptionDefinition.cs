@@ -9,16 +9,16 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemOptionDefinition
 {
     /// <summary>Gets or sets the AddChance.</summary>
-    public float AddChance { get; set; }
+    public virtual float AddChance { get; set; }
 
     /// <summary>Gets or sets the AddsRandomly.</summary>
-    public bool AddsRandomly { get; set; }
+    public virtual bool AddsRandomly { get; set; }
 
     /// <summary>Gets or sets the MaximumOptionsPerItem.</summary>
-    public int MaximumOptionsPerItem { get; set; }
+    public virtual int MaximumOptionsPerItem { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the PossibleOptions.</summary>
     [MemberOfAggregate]

@@ -6,13 +6,13 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemOptionOfLevel
 {
     /// <summary>Gets or sets the Level.</summary>
-    public int Level { get; set; }
+    public virtual int Level { get; set; }
 
     /// <summary>Gets or sets the PowerUpDefinition.</summary>
     public virtual RENVOLOR.DataModel.Attributes.PowerUpDefinition? PowerUpDefinition { get; set; }
 
     /// <summary>Gets or sets the RequiredItemLevel.</summary>
-    public int RequiredItemLevel { get; set; }
+    public virtual int RequiredItemLevel { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

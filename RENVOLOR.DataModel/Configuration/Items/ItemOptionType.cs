@@ -8,13 +8,13 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemOptionType
 {
     /// <summary>Gets or sets the Description.</summary>
-    public LocalizedString Description { get; set; }
+    public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the IsVisible.</summary>
-    public bool IsVisible { get; set; }
+    public virtual bool IsVisible { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -9,22 +9,22 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemPriceDefinition
 {
     /// <summary>Gets or sets the BasePriceFormula.</summary>
-    public string? BasePriceFormula { get; set; }
+    public virtual string? BasePriceFormula { get; set; }
 
     /// <summary>Gets or sets the CraftingReferencePrice.</summary>
-    public long? CraftingReferencePrice { get; set; }
+    public virtual long? CraftingReferencePrice { get; set; }
 
     /// <summary>Gets or sets the Modifiers.</summary>
-    public RENVOLOR.DataModel.Configuration.Items.ItemPriceModifiers Modifiers { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Items.ItemPriceModifiers Modifiers { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the QuantityScaling.</summary>
-    public RENVOLOR.DataModel.Configuration.Items.ItemPriceQuantityScaling QuantityScaling { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Items.ItemPriceQuantityScaling QuantityScaling { get; set; }
 
     /// <summary>Gets or sets the SellingPriceRounding.</summary>
-    public RENVOLOR.DataModel.Configuration.Items.ItemPriceRounding SellingPriceRounding { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Items.ItemPriceRounding SellingPriceRounding { get; set; }
 
     /// <summary>Gets or sets the PricePerLevel.</summary>
     [MemberOfAggregate]

@@ -6,22 +6,22 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemRequirementFormula
 {
     /// <summary>Gets or sets the Add.</summary>
-    public int Add { get; set; }
+    public virtual int Add { get; set; }
 
     /// <summary>Gets or sets the Attribute.</summary>
     public virtual RENVOLOR.AttributeSystem.AttributeDefinition? Attribute { get; set; }
 
     /// <summary>Gets or sets the KeepBase.</summary>
-    public bool KeepBase { get; set; }
+    public virtual bool KeepBase { get; set; }
 
     /// <summary>Gets or sets the LevelRequirementBasis.</summary>
-    public bool LevelRequirementBasis { get; set; }
+    public virtual bool LevelRequirementBasis { get; set; }
 
     /// <summary>Gets or sets the LevelWeight.</summary>
-    public int LevelWeight { get; set; }
+    public virtual int LevelWeight { get; set; }
 
     /// <summary>Gets or sets the Percent.</summary>
-    public int Percent { get; set; }
+    public virtual int Percent { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -9,22 +9,22 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemSetGroup
 {
     /// <summary>Gets or sets the AlwaysApplies.</summary>
-    public bool AlwaysApplies { get; set; }
+    public virtual bool AlwaysApplies { get; set; }
 
     /// <summary>Gets or sets the CountDistinct.</summary>
-    public bool CountDistinct { get; set; }
+    public virtual bool CountDistinct { get; set; }
 
     /// <summary>Gets or sets the MinimumItemCount.</summary>
-    public int MinimumItemCount { get; set; }
+    public virtual int MinimumItemCount { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the Options.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemOptionDefinition? Options { get; set; }
 
     /// <summary>Gets or sets the SetLevel.</summary>
-    public int SetLevel { get; set; }
+    public virtual int SetLevel { get; set; }
 
     /// <summary>Gets or sets the Items.</summary>
     [MemberOfAggregate]

@@ -8,10 +8,10 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemSlotType
 {
     /// <summary>Gets or sets the Description.</summary>
-    public LocalizedString Description { get; set; }
+    public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the ItemSlots.</summary>
-    public string ItemSlots { get; set; } = string.Empty;
+    public virtual string ItemSlots { get; set; } = string.Empty;
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

@@ -13,16 +13,16 @@ public partial class ItemStatProfile
     public const string DefaultName = "default";
 
     /// <summary>Gets or sets the ExcellentLevelAdd.</summary>
-    public int? ExcellentLevelAdd { get; set; }
+    public virtual int? ExcellentLevelAdd { get; set; }
 
     /// <summary>Gets or sets the LevelPerItemLevel.</summary>
-    public int? LevelPerItemLevel { get; set; }
+    public virtual int? LevelPerItemLevel { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public string Name { get; set; } = string.Empty;
+    public virtual string Name { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the StrengthPerOptionLevel.</summary>
-    public int? StrengthPerOptionLevel { get; set; }
+    public virtual int? StrengthPerOptionLevel { get; set; }
 
     /// <summary>Gets or sets the RequirementFormulas.</summary>
     [MemberOfAggregate]

@@ -6,43 +6,43 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class ItemStatTerms
 {
     /// <summary>Gets or sets the AncientAdd.</summary>
-    public int AncientAdd { get; set; }
+    public virtual int AncientAdd { get; set; }
 
     /// <summary>Gets or sets the AncientAfterLevelBonus.</summary>
-    public bool AncientAfterLevelBonus { get; set; }
+    public virtual bool AncientAfterLevelBonus { get; set; }
 
     /// <summary>Gets or sets the AncientDropLevelDivisor.</summary>
-    public int AncientDropLevelDivisor { get; set; }
+    public virtual int AncientDropLevelDivisor { get; set; }
 
     /// <summary>Gets or sets the AncientState.</summary>
-    public RENVOLOR.DataModel.Configuration.Items.ItemStatTermState AncientState { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Items.ItemStatTermState AncientState { get; set; }
 
     /// <summary>Gets or sets the AncientTimes.</summary>
-    public int AncientTimes { get; set; }
+    public virtual int AncientTimes { get; set; }
 
     /// <summary>Gets or sets the Attribute.</summary>
     public virtual RENVOLOR.AttributeSystem.AttributeDefinition? Attribute { get; set; }
 
     /// <summary>Gets or sets the ExcellentAdd.</summary>
-    public int ExcellentAdd { get; set; }
+    public virtual int ExcellentAdd { get; set; }
 
     /// <summary>Gets or sets the ExcellentDropLevelDivisor.</summary>
-    public int ExcellentDropLevelDivisor { get; set; }
+    public virtual int ExcellentDropLevelDivisor { get; set; }
 
     /// <summary>Gets or sets the ExcellentState.</summary>
-    public RENVOLOR.DataModel.Configuration.Items.ItemStatTermState ExcellentState { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Items.ItemStatTermState ExcellentState { get; set; }
 
     /// <summary>Gets or sets the ExcellentTimes.</summary>
-    public int ExcellentTimes { get; set; }
+    public virtual int ExcellentTimes { get; set; }
 
     /// <summary>Gets or sets the PerLevelAfterHalving.</summary>
-    public int? PerLevelAfterHalving { get; set; }
+    public virtual int? PerLevelAfterHalving { get; set; }
 
     /// <summary>Gets or sets the Table.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemLevelBonusTable? Table { get; set; }
 
     /// <summary>Gets or sets the TableState.</summary>
-    public RENVOLOR.DataModel.Configuration.Items.ItemStatTermState TableState { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Items.ItemStatTermState TableState { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

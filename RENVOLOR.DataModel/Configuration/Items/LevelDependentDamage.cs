@@ -6,10 +6,10 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 public partial class LevelDependentDamage
 {
     /// <summary>Gets or sets the Damage.</summary>
-    public int Damage { get; set; }
+    public virtual int Damage { get; set; }
 
     /// <summary>Gets or sets the Level.</summary>
-    public int Level { get; set; }
+    public virtual int Level { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

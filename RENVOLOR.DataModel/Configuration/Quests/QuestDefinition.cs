@@ -9,19 +9,19 @@ namespace RENVOLOR.DataModel.Configuration.Quests;
 public partial class QuestDefinition
 {
     /// <summary>Gets or sets the Group.</summary>
-    public short Group { get; set; }
+    public virtual short Group { get; set; }
 
     /// <summary>Gets or sets the MaximumCharacterLevel.</summary>
-    public int MaximumCharacterLevel { get; set; }
+    public virtual int MaximumCharacterLevel { get; set; }
 
     /// <summary>Gets or sets the MinimumCharacterLevel.</summary>
-    public int MinimumCharacterLevel { get; set; }
+    public virtual int MinimumCharacterLevel { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public LocalizedString Name { get; set; }
+    public virtual LocalizedString Name { get; set; }
 
     /// <summary>Gets or sets the Number.</summary>
-    public short Number { get; set; }
+    public virtual short Number { get; set; }
 
     /// <summary>Gets or sets the QualifiedCharacter.</summary>
     public virtual RENVOLOR.DataModel.Configuration.CharacterClass? QualifiedCharacter { get; set; }
@@ -30,19 +30,19 @@ public partial class QuestDefinition
     public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? QuestGiver { get; set; }
 
     /// <summary>Gets or sets the RefuseNumber.</summary>
-    public short RefuseNumber { get; set; }
+    public virtual short RefuseNumber { get; set; }
 
     /// <summary>Gets or sets the Repeatable.</summary>
-    public bool Repeatable { get; set; }
+    public virtual bool Repeatable { get; set; }
 
     /// <summary>Gets or sets the RequiredStartMoney.</summary>
-    public int RequiredStartMoney { get; set; }
+    public virtual int RequiredStartMoney { get; set; }
 
     /// <summary>Gets or sets the RequiresClientAction.</summary>
-    public bool RequiresClientAction { get; set; }
+    public virtual bool RequiresClientAction { get; set; }
 
     /// <summary>Gets or sets the StartingNumber.</summary>
-    public short StartingNumber { get; set; }
+    public virtual short StartingNumber { get; set; }
 
     /// <summary>Gets or sets the RequiredItems.</summary>
     [MemberOfAggregate]

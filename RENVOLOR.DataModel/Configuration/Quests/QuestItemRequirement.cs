@@ -12,7 +12,7 @@ public partial class QuestItemRequirement
     public virtual RENVOLOR.DataModel.Configuration.Items.ItemDefinition? Item { get; set; }
 
     /// <summary>Gets or sets the MinimumNumber.</summary>
-    public int MinimumNumber { get; set; }
+    public virtual int MinimumNumber { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.

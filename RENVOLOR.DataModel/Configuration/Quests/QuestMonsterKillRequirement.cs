@@ -6,7 +6,7 @@ namespace RENVOLOR.DataModel.Configuration.Quests;
 public partial class QuestMonsterKillRequirement
 {
     /// <summary>Gets or sets the MinimumNumber.</summary>
-    public int MinimumNumber { get; set; }
+    public virtual int MinimumNumber { get; set; }
 
     /// <summary>Gets or sets the Monster.</summary>
     public virtual RENVOLOR.DataModel.Configuration.MonsterDefinition? Monster { get; set; }

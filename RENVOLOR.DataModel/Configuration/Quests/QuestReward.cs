@@ -12,13 +12,13 @@ public partial class QuestReward
     public virtual RENVOLOR.DataModel.Entities.Item? ItemReward { get; set; }
 
     /// <summary>Gets or sets the RewardType.</summary>
-    public RENVOLOR.DataModel.Configuration.Quests.QuestRewardType RewardType { get; set; }
+    public virtual RENVOLOR.DataModel.Configuration.Quests.QuestRewardType RewardType { get; set; }
 
     /// <summary>Gets or sets the SkillReward.</summary>
     public virtual RENVOLOR.DataModel.Configuration.Skill? SkillReward { get; set; }
 
     /// <summary>Gets or sets the Value.</summary>
-    public int Value { get; set; }
+    public virtual int Value { get; set; }
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
