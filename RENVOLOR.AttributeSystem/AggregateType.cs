@@ -11,9 +11,19 @@ public enum AggregateType
     AddRaw,
 
     /// <summary>
+    /// The same as <see cref="AddRaw"/>, under the name some callers use.
+    /// </summary>
+    AddInitial = AddRaw,
+
+    /// <summary>
     /// The raw value is multiplied by the value.
     /// </summary>
     Multiplicate,
+
+    /// <summary>
+    /// The same as <see cref="Multiplicate"/>, under the name some callers use.
+    /// </summary>
+    Multiplied = Multiplicate,
 
     /// <summary>
     /// The value is added after the multipliers applied.

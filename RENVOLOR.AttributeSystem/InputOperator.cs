@@ -11,6 +11,11 @@ public enum InputOperator
     Multiply,
 
     /// <summary>
+    /// The same as <see cref="Multiply"/>, under the name some callers use.
+    /// </summary>
+    Multiplication = Multiply,
+
+    /// <summary>
     /// The operand is added to the input value.
     /// </summary>
     Add,

@@ -5,15 +5,15 @@ namespace RENVOLOR.DataModel.Entities;
 /// </summary>
 public enum CharacterStatus
 {
-    Normal,
-    Blocked,
-    CashShop,
-    CommonUser,
-    Commoner,
-    Enabled,
-    GameMaster,
-    GameMasterLevel3,
-    Gamemaster,
-    NormalCharacter,
-    PlayerKillWarning,
+    Normal = 0,
+    NormalCharacter = Normal,
+    CommonUser = Normal,
+    Commoner = Normal,
+    Enabled = Normal,
+    Blocked = 1,
+    CashShop = 2,
+    PlayerKillWarning = 3,
+    GameMaster = 32,
+    Gamemaster = GameMaster,
+    GameMasterLevel3 = GameMaster,
 }
