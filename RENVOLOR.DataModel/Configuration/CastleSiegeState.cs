@@ -5,14 +5,14 @@ namespace RENVOLOR.DataModel.Configuration;
 /// </summary>
 public enum CastleSiegeState
 {
-    CastleSiegeInProgress,
-    Complete,
-    End,
-    Ended,
-    Finished,
-    Ongoing,
-    Remain,
-    Running,
-    RunsCastleSiege,
-    Siege,
+    Remain = 0,
+    Siege = 1,
+    Running = Siege,
+    RunsCastleSiege = Siege,
+    CastleSiegeInProgress = Siege,
+    Ongoing = Siege,
+    End = 2,
+    Ended = End,
+    Finished = End,
+    Complete = 3,
 }
