@@ -4,12 +4,28 @@ using System.Text.Json.Serialization;
 using RENVOLOR.Persistence.Json;
 
 /// <summary>
-/// The basic model of <see cref="RENVOLOR.Interfaces.Guild"/> which is serialized as JSON with resolved references.
+/// The basic model of <see cref="RENVOLOR.DataModel.Entities.Guild"/> which is serialized as JSON with resolved references.
 /// </summary>
-public class Guild : global::RENVOLOR.Interfaces.Guild, IIdentifiable, IConvertibleTo<Guild>
+public class Guild : global::RENVOLOR.DataModel.Entities.Guild, IIdentifiable, IConvertibleTo<Guild>
 {
+    /// <summary>Gets the serialized items of <see cref="Members"/>.</summary>
+    [JsonPropertyName("members")]
+    public ICollection<GuildMember> RawMembers { get; } = new List<GuildMember>();
+
     /// <inheritdoc />
-    public Guid Id { get; set; }
+    [JsonIgnore]
+    public override ICollection<global::RENVOLOR.DataModel.Entities.GuildMember> Members
+    {
+        get => base.Members ?? (base.Members = new CollectionAdapter<global::RENVOLOR.DataModel.Entities.GuildMember, GuildMember>(this.RawMembers));
+        protected set
+        {
+            this.Members.Clear();
+            foreach (var item in value)
+            {
+                this.Members.Add(item);
+            }
+        }
+    }
 
     /// <summary>Gets or sets <see cref="Hostility"/> as its basic model.</summary>
     [JsonPropertyName("hostility")]
@@ -41,6 +57,21 @@ public class Guild : global::RENVOLOR.Interfaces.Guild, IIdentifiable, IConverti
     {
         get => base.AllianceGuild;
         set => base.AllianceGuild = value;
+    }
+
+    /// <inheritdoc />
+    public override global::RENVOLOR.DataModel.Entities.Guild Clone(global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        var clone = new Guild();
+        clone.AssignValuesOf(this, gameConfiguration);
+        return clone;
+    }
+
+    /// <inheritdoc />
+    public override void AssignValuesOf(global::RENVOLOR.DataModel.Entities.Guild other, global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
+    {
+        base.AssignValuesOf(other, gameConfiguration);
+        this.Id = other.GetId();
     }
 
     /// <inheritdoc />

@@ -11,6 +11,9 @@ public class GuildMember : global::RENVOLOR.DataModel.Entities.GuildMember, IIde
     /// <inheritdoc />
     public Guid Id { get; set; }
 
+    /// <summary>Gets or sets the id of the guild of the member.</summary>
+    public Guid GuildId { get; set; }
+
     /// <inheritdoc />
     public override global::RENVOLOR.DataModel.Entities.GuildMember Clone(global::RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
