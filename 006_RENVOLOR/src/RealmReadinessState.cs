@@ -1,3 +1,5 @@
+using RENVOLOR.Connect.Routing;
+
 /// <summary>
 /// One probe outcome per endpoint. Ok and Error describe the named Step, timed in Milliseconds.
 /// </summary>

@@ -7,6 +7,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
+using RENVOLOR.Integrity;
 using RENVOLOR.Interfaces;
 using Microsoft.Extensions.Logging;
 
@@ -535,7 +536,7 @@ internal sealed class RenvolorUpdater
 				availableBuild = PackageBuildInfo.FromMetadata(signedBuild.RootElement, latest!, signed.Build);
 			}
 			else if (signed == null && root.TryGetProperty("buildMetadata", out var unsignedBuild))
-				availableBuild = PackageBuildInfo.FromMetadata(unsignedBuild, latest!);
+				availableBuild = PackageBuildInfo.FromMetadata(unsignedBuild, latest!, null);
 			lock (_gate)
 			{
 				_availableBuild = availableBuild;

@@ -1,3 +1,4 @@
+using RENVOLOR;
 using Microsoft.AspNetCore.Http;
 
 internal static class S9InterfaceAssetEndpoint

@@ -3,6 +3,7 @@ using System.Text.Json.Serialization;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.RateLimiting;
+using RENVOLOR.Launcher;
 
 internal sealed record StartupSnapshot(
     StartupStage Stage,

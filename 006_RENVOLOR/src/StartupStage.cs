@@ -6,5 +6,7 @@ internal enum StartupStage
     Idle,
     Starting,
     Ready,
-    Failed
+    Failed,
+    /// <summary>Up again after a restart that followed a completed start.</summary>
+    Running
 }

@@ -11,6 +11,7 @@ using System.Security.Cryptography;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
+using RENVOLOR.Integrity;
 using RENVOLOR.Interfaces;
 
 /// <summary>

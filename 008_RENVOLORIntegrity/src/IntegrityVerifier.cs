@@ -24,6 +24,12 @@ public enum IntegrityStatus
     ManifestInvalid,
     /// <summary>The manifest verifies but files differ or are missing.</summary>
     FileMismatch,
+    /// <summary>The program that hosts the game (its shell) is missing from the install.</summary>
+    ShellMissing,
+    /// <summary>The installed build has been changed: its files no longer match what was shipped.</summary>
+    Tampered,
+    /// <summary>The store of keys the build verifies against is missing.</summary>
+    KeyStoreMissing,
 }
 
 /// <param name="MismatchedFiles">Relative paths that failed (changed or missing), when any.</param>

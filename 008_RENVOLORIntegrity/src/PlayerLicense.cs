@@ -11,7 +11,7 @@ namespace RENVOLOR.Integrity;
 /// </summary>
 public sealed record PlayerLicense(
     bool IsValid, int MaximumPlayers, string? Licensee, DateOnly? Expires, string Message,
-    IReadOnlyList<string>? Seasons = null, int Folders = DefaultFolders)
+    IReadOnlyList<string>? Seasons = null, int Folders = PlayerLicense.DefaultFolders)
 {
     /// <summary>The folder count when the licence names none.</summary>
     public const int DefaultFolders = 1;

@@ -1,3 +1,5 @@
+using RENVOLOR.Launcher;
+
 namespace RENVOLOR;
 
 /// <summary>
@@ -128,7 +130,7 @@ internal sealed class LaunchProgressReporter : IDisposable
             _segmentStart = _now();
             // Only the pacing switches; _expectedFirstStart stays as given, so the label's "about
             // 5 min" hint does not appear midway.
-            if (marker >= ServerMarker.AgentServerListening)
+            if (marker == ServerMarker.DatabaseInit)
                 _firstStart = true;
 
             Render();
@@ -276,7 +278,7 @@ internal sealed class LaunchProgressReporter : IDisposable
         }
         else if (force || bucket > _lastBucket || phaseKey != _lastPhaseKey)
         {
-            string line = LaunchProgress.FormatBar(_percent, text, width: 20);
+            string line = LaunchProgress.FormatBar(_percent, text, barWidth: 20);
             _output.WriteLine(line);
             _output.Flush();
             _lastBucket = bucket;
@@ -287,7 +289,7 @@ internal sealed class LaunchProgressReporter : IDisposable
 
     private void Draw()
     {
-        string line = LaunchProgress.FormatBar(_percent, Text(), width: 20);
+        string line = LaunchProgress.FormatBar(_percent, Text(), barWidth: 20);
         // Stays one column short of the reported width, never under 30.
         int width = Math.Max(30, _width() - 1);
         if (line.Length > width)

@@ -114,12 +114,12 @@ internal static class HostAccountEndpoints
             if (kind != "reset")
             {
                 // Only the first-account answer passes through Handle, which gets the Admin's
-                // status code and a callback that probes a key. Only the returned Text is used.
+                // status code and a callback that probes a key. Only the returned ResponseText is used.
                 text = WebsiteKeyFile.Handle(
                     websiteKeyPath,
                     text,
                     (int)response.StatusCode,
-                    existing => IsKeyAccepted(http, options, existing)).Text;
+                    existing => IsKeyAccepted(http, options, existing)).ResponseText;
             }
 
             return Results.Content(text, "application/json", System.Text.Encoding.UTF8, (int)response.StatusCode);

@@ -3,21 +3,6 @@ using System.Globalization;
 namespace RENVOLOR.Launcher;
 
 /// <summary>
-/// What the game server prints as it initialises.
-/// </summary>
-internal enum ServerMarker
-{
-    None,
-    CreatingHost,
-    DatabaseInit,
-    DatabaseInitDone,
-    HostCreated,
-    StartingHost,
-    HostStarted,
-    GameServerInitialized,
-}
-
-/// <summary>
 /// The launch percentage: pure functions over (phase, marker, seconds).
 /// Inside the server start the band is advanced by server milestone markers
 /// and time-decays within each, with separate tables for a first start and

@@ -3,8 +3,6 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 using RENVOLOR.Interfaces;
-using RENVOLOR.PlugIns;
-using RENVOLOR.PlugIns.Services;
 
 namespace RENVOLOR.Connect.Routing;
 
