@@ -234,10 +234,10 @@ internal static class WebsiteKeyFile
                 {
                     // The body is rebuilt from scratch: every other field of the answer, including
                     // websiteKey, is left out.
-                    return (JsonSerializer.Serialize(new { Status = "Done", WebsiteKeyResult = wire, SignInToken = signInToken }), outcome);
+                    return (JsonSerializer.Serialize(new { status = "Done", websiteConnection = wire, signInToken }), outcome);
                 }
 
-                return (JsonSerializer.Serialize(new { Status = "Done", WebsiteKeyResult = wire }), outcome);
+                return (JsonSerializer.Serialize(new { status = "Done", websiteConnection = wire }), outcome);
             }
 
             // Only non-"Done" answers reach here. Their fields are kept, minus the key.
