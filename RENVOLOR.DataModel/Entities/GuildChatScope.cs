@@ -1,0 +1,10 @@
+namespace RENVOLOR.DataModel.Entities;
+
+/// <summary>
+/// The GuildChatScope values.
+/// </summary>
+public enum GuildChatScope
+{
+    Guild,
+    Alliance,
+}
