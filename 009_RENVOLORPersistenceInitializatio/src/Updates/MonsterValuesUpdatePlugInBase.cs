@@ -107,7 +107,7 @@ public readonly record struct MonsterValueChange(
                 // attribute definition's id, so the same monster and attribute always get the same
                 // id.
                 monsterAttribute = context.CreateNew<MonsterAttribute>();
-                monsterAttribute.AttributeDefinition = StatsExtensions.GetPersistent(attribute, gameConfiguration);
+                monsterAttribute.AttributeDefinition = attribute.GetPersistent(gameConfiguration);
                 GuidHelper.SetGuid(monsterAttribute, monster.Number, GuidHelper.ExtractFirstTwoBytes(monsterAttribute.AttributeDefinition!.Id));
                 monster.Attributes.Add(monsterAttribute);
             }
