@@ -21,14 +21,14 @@ public static class GuidHelper
     /// </summary>
     /// <param name="item">The object, which must be an <see cref="IIdentifiable"/>.</param>
     /// <param name="numbers">The numbers which identify the object, at most six.</param>
-    public static void SetGuid(object item, params short[] numbers) => SetGuid(item, CreateGuid(item.GetType(), numbers));
+    public static void SetGuid(this object item, params short[] numbers) => SetGuid(item, CreateGuid(item.GetType(), numbers));
 
     /// <summary>
     /// Sets the id (<see cref="IIdentifiable.Id"/>) of the object.
     /// </summary>
     /// <param name="item">The object, which must be an <see cref="IIdentifiable"/>.</param>
     /// <param name="id">The id.</param>
-    public static void SetGuid(object item, Guid id)
+    public static void SetGuid(this object item, Guid id)
     {
         if (item is not IIdentifiable identifiable)
         {

@@ -1,3 +1,4 @@
+using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Attributes;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic.Attributes;
