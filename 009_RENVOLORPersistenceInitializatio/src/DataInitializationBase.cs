@@ -151,12 +151,17 @@ public abstract class DataInitializationBase : IDataInitializationPlugIn
     }
 
     /// <summary>
-    /// Gets the configuration updates of this data initialization.
+    /// Gets the configuration updates of this data initialization, which this assembly holds.
     /// </summary>
     protected virtual IEnumerable<IConfigurationUpdatePlugIn> GetUpdatePlugIns()
     {
+        // A new database has no plug-in configurations yet, so the updates are active as their types say.
         var plugInManager = new PlugInManager(null, this._loggerFactory, null);
-        plugInManager.DiscoverAndRegisterPlugIns();
+        foreach (var registration in new GeneratedPlugInRegistry().PlugIns.Where(r => typeof(IConfigurationUpdatePlugIn).IsAssignableFrom(r.PlugInType)))
+        {
+            registration.Register(plugInManager);
+        }
+
         return plugInManager.GetActivePlugInsOf<IConfigurationUpdatePlugIn>().Where(update => update.DataInitializationKey == this.Key);
     }
 

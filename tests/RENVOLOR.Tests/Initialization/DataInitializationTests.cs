@@ -1,0 +1,192 @@
+namespace RENVOLOR.Tests.Initialization;
+
+using System.Collections;
+using System.Runtime.InteropServices;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Abstractions;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic;
+using RENVOLOR.Persistence;
+using RENVOLOR.Persistence.Initialization.Updates;
+using RENVOLOR.PlugIns;
+using SeasonSix = RENVOLOR.Persistence.Initialization.VersionSeasonSix.DataInitialization;
+
+public class DataInitializationTests
+{
+    [Fact]
+    public async Task InitialDataOfAnEmptyDatabaseGivesAConfigurationTheGameCanLoad()
+    {
+        var (store, plugInManager) = CreatePlugInManager();
+
+        var initialization = plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!;
+        await initialization.CreateInitialDataAsync(2, false);
+
+        var gameConfiguration = store.OfType<GameConfiguration>().Single();
+        Assert.Equal(SeasonSix.Id, store.OfType<ConfigurationUpdateState>().Single().InitializationKey);
+        Assert.Equal(2, store.OfType<GameServerDefinition>().Count(s => s.GameConfiguration == gameConfiguration && s.ServerConfiguration!.Maps.Count == gameConfiguration.Maps.Count));
+        Assert.Equal("Lorencia", gameConfiguration.Maps.First(m => m.Number == 0).Name.ValueInNeutralLanguage);
+        Assert.Equal(18, gameConfiguration.CharacterClasses.Count);
+
+        foreach (var characterClass in gameConfiguration.CharacterClasses)
+        {
+            var home = new GameMap(characterClass.HomeMap!);
+            var gate = characterClass.HomeMap!.ExitGates.Single(g => g.IsSpawnGate);
+            Assert.True(home.Terrain.WalkMap[gate.X1, gate.Y1] && home.Terrain.SafezoneMap[gate.X2, gate.Y2]);
+        }
+    }
+
+    [Fact]
+    public async Task NewDatabaseLeavesOnlyTheOptionalUpdatesAvailable()
+    {
+        var (store, plugInManager) = CreatePlugInManager();
+        await plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!.CreateInitialDataAsync(1, false);
+        var service = new DataUpdateService(new InMemoryContextProvider(store), plugInManager, NullLogger<DataUpdateService>.Instance);
+
+        var available = await service.DetermineAvailableUpdatesAsync();
+
+        Assert.NotEmpty(store.OfType<ConfigurationUpdate>());
+        Assert.All(available, update => Assert.False(update.IsMandatory));
+    }
+
+    [Fact]
+    public void UpdatesAreOrderedAfterTheirDependenciesAndLeftOutWithoutThem()
+    {
+        var first = new TestUpdate(Guid.NewGuid(), []);
+        var second = new TestUpdate(Guid.NewGuid(), [first.Key]);
+        var orphan = new TestUpdate(Guid.NewGuid(), [(Guid.NewGuid(), 1)]);
+        var installedTooOld = new TestUpdate(Guid.NewGuid(), [(first.Key, 2)]);
+
+        var ordered = DataUpdateService.OrderByDependencies([second, orphan, installedTooOld, first], new Dictionary<Guid, int>());
+
+        Assert.Equal([first, second], ordered);
+    }
+
+    [Fact]
+    public void CircularDependencyIsRefused()
+    {
+        var keyA = Guid.NewGuid();
+        var keyB = Guid.NewGuid();
+
+        Assert.Throws<CircularUpdateDependencyException>(() =>
+            DataUpdateService.OrderByDependencies([new TestUpdate(keyA, [keyB]), new TestUpdate(keyB, [keyA])], new Dictionary<Guid, int>()).ToList());
+    }
+
+    private static (List<object> Store, PlugInManager PlugInManager) CreatePlugInManager()
+    {
+        var store = new List<object>();
+        var services = new ServiceCollection()
+            .AddSingleton<IPersistenceContextProvider>(new InMemoryContextProvider(store))
+            .AddSingleton<ILoggerFactory>(NullLoggerFactory.Instance)
+            .BuildServiceProvider();
+        var plugInManager = new PlugInManager(null, NullLoggerFactory.Instance, services);
+        plugInManager.DiscoverAndRegisterPlugIns();
+        return (store, plugInManager);
+    }
+
+    private sealed class TestUpdate(Guid key, UpdateDependency[] dependsOn) : IConfigurationUpdatePlugIn
+    {
+        public Guid Key => key;
+
+        public int Version => 1;
+
+        public string Name => key.ToString();
+
+        public string Description => string.Empty;
+
+        public string DataInitializationKey => SeasonSix.Id;
+
+        public bool IsMandatory => true;
+
+        public bool RunsOnNewDatabase => true;
+
+        public DateTime CreatedAt => default;
+
+        public DateTime UpdatedAt => default;
+
+        public IEnumerable<UpdateDependency> DependsOn => dependsOn;
+
+        public ValueTask ApplyUpdateAsync(IContext context, GameConfiguration gameConfiguration) => ValueTask.CompletedTask;
+    }
+
+    /// <summary>
+    /// Holds the saved objects in a list; its contexts create the persistent (basic model) types.
+    /// </summary>
+    private sealed class InMemoryContextProvider(List<object> store) : IPersistenceContextProvider
+    {
+        public IRepositoryProvider RepositoryProvider => throw new NotSupportedException();
+
+        public IContext CreateNewContext() => new Context(store);
+
+        public IContext CreateNewContext(GameConfiguration gameConfiguration) => new Context(store);
+
+        public IConfigurationContext CreateNewConfigurationContext() => new Context(store);
+
+        public IContext CreateNewTradeContext() => throw new NotSupportedException();
+
+        public IPlayerContext CreateNewPlayerContext(GameConfiguration gameConfiguration) => throw new NotSupportedException();
+
+        public IFriendServerContext CreateNewFriendServerContext() => throw new NotSupportedException();
+
+        public IGuildServerContext CreateNewGuildContext() => throw new NotSupportedException();
+
+        public IContext CreateNewTypedContext(Type editType, bool useCache, GameConfiguration? gameConfiguration = null) => new Context(store);
+    }
+
+    private sealed class Context(List<object> store) : IConfigurationContext
+    {
+        private static readonly Dictionary<Type, PersistentType> PersistentTypes = typeof(IPersistentTypeRegistry).Assembly.GetTypes()
+            .Where(t => t.IsClass && typeof(IPersistentTypeRegistry).IsAssignableFrom(t))
+            .SelectMany(t => ((IPersistentTypeRegistry)Activator.CreateInstance(t, true)!).Types)
+            .GroupBy(p => p.Type.BaseType!)
+            .ToDictionary(g => g.Key, g => g.First());
+
+        private readonly List<object> _created = [];
+
+        public bool HasChanges => this._created.Count > 0;
+
+        public ValueTask<bool> SaveChangesAsync(CancellationToken cancellationToken = default)
+        {
+            store.AddRange(this._created);
+            this._created.Clear();
+            return ValueTask.FromResult(true);
+        }
+
+        public T CreateNew<T>(params object[] args)
+            where T : class => (T)this.CreateNew(typeof(T), args);
+
+        public object CreateNew(Type type, params object[] args)
+        {
+            var item = PersistentTypes[type].CreateInstance();
+            this._created.Add(item);
+            return item;
+        }
+
+        public ValueTask<IEnumerable<T>> GetAsync<T>(CancellationToken cancellationToken = default)
+            where T : class => ValueTask.FromResult<IEnumerable<T>>(store.OfType<T>().ToList());
+
+        public ValueTask<IEnumerable> GetAsync(Type type, CancellationToken cancellationToken = default) => ValueTask.FromResult<IEnumerable>(store.Where(type.IsInstanceOfType).ToList());
+
+        public ValueTask<Guid?> GetDefaultGameConfigurationIdAsync(CancellationToken cancellationToken) => throw new NotSupportedException();
+
+        public IDisposable SuspendChangeNotifications() => this;
+
+        public bool Detach(object item) => throw new NotSupportedException();
+
+        public void Attach(object item) => throw new NotSupportedException();
+
+        public ValueTask<bool> DeleteAsync<T>(T obj)
+            where T : class => throw new NotSupportedException();
+
+        public Task<T> GetByIdAsync<T>(Guid id, CancellationToken cancellationToken = default)
+            where T : class => throw new NotSupportedException();
+
+        public Task<object> GetByIdAsync(Guid id, Type type, CancellationToken cancellationToken = default) => throw new NotSupportedException();
+
+        public bool IsSupporting(Type type) => PersistentTypes.ContainsKey(type);
+
+        public void Dispose()
+        {
+        }
+    }
+}
