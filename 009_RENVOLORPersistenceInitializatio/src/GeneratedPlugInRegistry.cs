@@ -80,6 +80,10 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.JewelNpcPricesUpdatePlugIn>()
         ),
         new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.KundunFromSuitesUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.KundunFromSuitesUpdatePlugIn>()
+        ),
+        new PlugInRegistration(
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.Level380ItemRequirementsUpdatePlugIn),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.Level380ItemRequirementsUpdatePlugIn>()
         ),
@@ -90,6 +94,18 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
         new PlugInRegistration(
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.MagicGladiatorDefenseUpdatePlugIn),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.MagicGladiatorDefenseUpdatePlugIn>()
+        ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.MonsterResistancesFromSuitesUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.MonsterResistancesFromSuitesUpdatePlugIn>()
+        ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.MonsterRespawnFromSuitesUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.MonsterRespawnFromSuitesUpdatePlugIn>()
+        ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.MonsterSpeedsAndRangesFromSuitesUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.MonsterSpeedsAndRangesFromSuitesUpdatePlugIn>()
         ),
         new PlugInRegistration(
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.PhoenixShotPvpBlockUpdatePlugIn),
