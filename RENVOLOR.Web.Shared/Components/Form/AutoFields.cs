@@ -1,0 +1,205 @@
+using System.Collections;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Linq.Expressions;
+using System.Reflection;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.AspNetCore.Components.Rendering;
+using RENVOLOR.DataModel.Composition;
+using RENVOLOR.Web.Shared.Inputs;
+
+namespace RENVOLOR.Web.Shared.Components.Form;
+
+/// <summary>
+/// Renders an input for each editable property of the model of the cascaded <see cref="EditContext"/>, chosen by the
+/// property's type; captions, descriptions and order come from <see cref="DisplayAttribute"/>. Objects which are
+/// <see cref="MemberOfAggregateAttribute">members of the aggregate</see> get their fields in a group of their own,
+/// other referenced objects a select of the objects in the cascaded persistence context.
+/// </summary>
+public class AutoFields : ComponentBase
+{
+    /// <summary>
+    /// How deep fields of aggregate members are shown, which guards against cycles.
+    /// </summary>
+    private const int MaximumDepth = 4;
+
+    private static readonly MethodInfo AddInputMethod = typeof(AutoFields).GetMethod(nameof(AddInput), BindingFlags.NonPublic | BindingFlags.Instance)!;
+
+    private static readonly HashSet<Type> NumberTypes = [typeof(int), typeof(long), typeof(short), typeof(float), typeof(double), typeof(decimal)];
+
+    /// <summary>
+    /// Gets or sets the edit context whose model is edited.
+    /// </summary>
+    [CascadingParameter]
+    public EditContext? EditContext { get; set; }
+
+    /// <inheritdoc />
+    protected override void BuildRenderTree(RenderTreeBuilder builder)
+    {
+        if (this.EditContext?.Model is { } model)
+        {
+            this.AddFields(builder, model, 0);
+        }
+    }
+
+    private static IEnumerable<PropertyInfo> EditablePropertiesOf(Type type)
+    {
+        return type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+            .Where(p => p.CanRead && p.GetIndexParameters().Length == 0)
+            .Where(p => p.GetCustomAttribute<BrowsableAttribute>()?.Browsable != false)
+            .Where(p => p.GetCustomAttribute<DisplayAttribute>()?.GetAutoGenerateField() != false)
+            .Where(p => p.GetCustomAttribute<ScaffoldColumnAttribute>()?.Scaffold != false)
+            .OrderBy(p => p.GetCustomAttribute<DisplayAttribute>()?.GetOrder() ?? 10000)
+            .ThenBy(p => p.MetadataToken);
+    }
+
+    private static bool IsSimple(Type type)
+    {
+        var underlying = Nullable.GetUnderlyingType(type) ?? type;
+        return underlying.IsPrimitive || underlying.IsEnum || underlying == typeof(string) || underlying == typeof(decimal)
+               || underlying == typeof(DateTime) || underlying == typeof(DateTimeOffset) || underlying == typeof(DateOnly)
+               || underlying == typeof(TimeSpan) || underlying == typeof(Guid);
+    }
+
+    private static Type? InputTypeFor(PropertyInfo property)
+    {
+        var type = property.PropertyType;
+        var underlying = Nullable.GetUnderlyingType(type) ?? type;
+        if (type == typeof(string))
+        {
+            return property.GetCustomAttribute<DataTypeAttribute>()?.DataType == DataType.MultilineText ? typeof(InputTextArea) : typeof(InputText);
+        }
+
+        if (type == typeof(bool))
+        {
+            return typeof(InputCheckbox);
+        }
+
+        if (NumberTypes.Contains(underlying))
+        {
+            return typeof(InputNumber<>).MakeGenericType(type);
+        }
+
+        if (underlying.IsEnum && underlying.GetCustomAttribute<FlagsAttribute>() is null)
+        {
+            return typeof(InputSelect<>).MakeGenericType(type);
+        }
+
+        if (underlying == typeof(DateTime) || underlying == typeof(DateTimeOffset) || underlying == typeof(DateOnly))
+        {
+            return typeof(InputDate<>).MakeGenericType(type);
+        }
+
+        if (IsSimple(type) || TypeDescriptor.GetConverter(type).CanConvertFrom(typeof(string)))
+        {
+            return typeof(InputParsed<>).MakeGenericType(type);
+        }
+
+        return null;
+    }
+
+    private void AddFields(RenderTreeBuilder builder, object model, int depth)
+    {
+        foreach (var property in EditablePropertiesOf(model.GetType()))
+        {
+            builder.OpenRegion(0);
+            this.AddField(builder, model, property, depth);
+            builder.CloseRegion();
+        }
+    }
+
+    private void AddField(RenderTreeBuilder builder, object model, PropertyInfo property, int depth)
+    {
+        var display = property.GetCustomAttribute<DisplayAttribute>();
+        var caption = display?.GetName() ?? property.Name;
+        var description = display?.GetDescription();
+        var type = property.PropertyType;
+        var isAggregate = property.GetCustomAttribute<MemberOfAggregateAttribute>() is not null;
+
+        if (!IsSimple(type) && isAggregate)
+        {
+            // Members of the aggregate are edited in place; collections of them are not shown here.
+            if (typeof(IEnumerable).IsAssignableFrom(type) || property.GetValue(model) is not { } member || depth >= MaximumDepth)
+            {
+                return;
+            }
+
+            builder.OpenElement(0, "fieldset");
+            builder.AddAttribute(1, "class", "border rounded p-2 mb-3");
+            builder.OpenElement(2, "legend");
+            builder.AddAttribute(3, "class", "fs-6");
+            builder.AddContent(4, caption);
+            builder.CloseElement();
+            this.AddFields(builder, member, depth + 1);
+            builder.CloseElement();
+            return;
+        }
+
+        Type? inputType;
+        if (!IsSimple(type) && type.IsClass && !typeof(IEnumerable).IsAssignableFrom(type))
+        {
+            inputType = typeof(LookupField<>).MakeGenericType(type);
+        }
+        else
+        {
+            inputType = InputTypeFor(property);
+        }
+
+        if (inputType is null || property.SetMethod is not { IsPublic: true })
+        {
+            return;
+        }
+
+        var id = $"{model.GetType().Name}-{property.Name}-{model.GetHashCode()}";
+        var isCheckbox = inputType == typeof(InputCheckbox);
+        builder.OpenElement(10, "div");
+        builder.AddAttribute(11, "class", isCheckbox ? "form-check mb-3" : "mb-3");
+        if (!isCheckbox)
+        {
+            AddLabel(builder, id, caption, "form-label");
+        }
+
+        var valueType = inputType == typeof(InputText) || inputType == typeof(InputTextArea) ? typeof(string) : type;
+        AddInputMethod.MakeGenericMethod(valueType).Invoke(this, [builder, inputType, model, property, id, isCheckbox ? "form-check-input" : inputType.Name.StartsWith("InputSelect", StringComparison.Ordinal) || inputType.Name.StartsWith("LookupField", StringComparison.Ordinal) ? "form-select" : "form-control"]);
+        if (isCheckbox)
+        {
+            AddLabel(builder, id, caption, "form-check-label");
+        }
+
+        if (description is { Length: > 0 })
+        {
+            builder.OpenElement(30, "div");
+            builder.AddAttribute(31, "class", "form-text");
+            builder.AddContent(32, description);
+            builder.CloseElement();
+        }
+
+        builder.OpenComponent<ValidationMessage<object?>>(33);
+        builder.AddComponentParameter(34, "For", Expression.Lambda<Func<object?>>(Expression.Convert(Expression.Property(Expression.Constant(model), property), typeof(object))));
+        builder.CloseComponent();
+        builder.CloseElement();
+    }
+
+    private static void AddLabel(RenderTreeBuilder builder, string id, string caption, string cssClass)
+    {
+        builder.OpenRegion(0);
+        builder.OpenElement(0, "label");
+        builder.AddAttribute(1, "for", id);
+        builder.AddAttribute(2, "class", cssClass);
+        builder.AddContent(3, caption);
+        builder.CloseElement();
+        builder.CloseRegion();
+    }
+
+    private void AddInput<TValue>(RenderTreeBuilder builder, Type inputType, object model, PropertyInfo property, string id, string cssClass)
+    {
+        builder.OpenComponent(20, inputType);
+        builder.AddComponentParameter(21, "Value", (TValue?)property.GetValue(model));
+        builder.AddComponentParameter(22, "ValueChanged", EventCallback.Factory.Create<TValue>(this, value => property.SetValue(model, value)));
+        builder.AddComponentParameter(23, "ValueExpression", Expression.Lambda<Func<TValue>>(Expression.Property(Expression.Constant(model), property)));
+        builder.AddAttribute(24, "id", id);
+        builder.AddAttribute(25, "class", cssClass);
+        builder.CloseComponent();
+    }
+}

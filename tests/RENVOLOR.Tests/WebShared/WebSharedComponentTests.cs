@@ -1,0 +1,84 @@
+using System.ComponentModel.DataAnnotations;
+using Bunit;
+using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
+using Microsoft.Extensions.DependencyInjection;
+using RENVOLOR.Web.Shared;
+using RENVOLOR.Web.Shared.Components;
+using RENVOLOR.Web.Shared.Components.Form;
+using RENVOLOR.Web.Shared.Components.Toast;
+using RENVOLOR.Web.Shared.Services;
+
+namespace RENVOLOR.Tests.WebShared;
+
+public class WebSharedComponentTests : BunitContext
+{
+    [Fact]
+    public void AutoFieldsWritesAChangedFieldToTheObject()
+    {
+        var settings = new SmallSettings();
+        var cut = this.Render<EditForm>(p => p
+            .Add(f => f.Model, settings)
+            .Add(f => f.ChildContent, _ => builder =>
+            {
+                builder.OpenComponent<AutoFields>(0);
+                builder.CloseComponent();
+            }));
+
+        Assert.Contains(cut.FindAll("label"), label => label.TextContent == "Greeting text");
+        cut.Find("input[id^='SmallSettings-Greeting']").Change("Hello");
+        cut.Find("input[id^='SmallSettings-Count']").Change("7");
+        cut.Find("input[type=checkbox]").Change(true);
+
+        Assert.Equal("Hello", settings.Greeting);
+        Assert.Equal(7, settings.Count);
+        Assert.True(settings.IsEnabled);
+    }
+
+    [Fact]
+    public void ToastShownThroughTheServiceAppearsInTheContainer()
+    {
+        this.Services.AddToasts();
+        var cut = this.Render<ToastContainer>();
+
+        this.Services.GetRequiredService<IToastService>().ShowError("Saving failed");
+
+        cut.WaitForAssertion(() => Assert.Equal("Saving failed", cut.Find(".toast.text-bg-danger .toast-body").TextContent));
+    }
+
+    [Fact]
+    public void DataTablePagesItsRows()
+    {
+        this.Services.AddSingleton<IDataService<string>>(new ListDataService(["a", "b", "c", "d", "e"]));
+        var cut = this.Render<DataTable<string>>(p => p
+            .Add(t => t.PageSize, 2)
+            .Add(t => t.ItemTemplate, item => builder => builder.AddMarkupContent(0, $"<td>{item}</td>")));
+
+        string[] Rows() => cut.FindAll("tbody td").Select(td => td.TextContent).ToArray();
+        Assert.Equal(["a", "b"], Rows());
+
+        cut.FindAll(".pagination button")[1].Click();
+        Assert.Equal(["c", "d"], Rows());
+
+        cut.FindAll(".pagination button")[1].Click();
+        Assert.Equal(["e"], Rows());
+        Assert.Contains("disabled", cut.FindAll(".pagination li")[2].ClassName);
+    }
+
+    private sealed class SmallSettings
+    {
+        [Display(Name = "Greeting text")]
+        public string Greeting { get; set; } = "Hi";
+
+        public int Count { get; set; }
+
+        public bool IsEnabled { get; set; }
+    }
+
+    private sealed class ListDataService(List<string> rows) : IDataService<string>
+    {
+        public event Action? DataChanged;
+
+        public Task<List<string>> GetAsync(int offset, int count) => Task.FromResult(rows.Skip(offset).Take(count).ToList());
+    }
+}
