@@ -33,9 +33,9 @@ public class LookupField<TValue> : InputBase<TValue?>
     {
         foreach (var name in new[] { "Name", "Designation", "Description" })
         {
-            if (value.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance) is { PropertyType: var type } property
-                && type == typeof(string)
-                && property.GetValue(value) is string { Length: > 0 } caption)
+            if (value.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance) is { } property
+                && property.GetIndexParameters().Length == 0
+                && property.GetValue(value)?.ToString() is { Length: > 0 } caption)
             {
                 return caption;
             }
