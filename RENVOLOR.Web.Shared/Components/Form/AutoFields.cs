@@ -7,6 +7,7 @@ using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
 using RENVOLOR.DataModel.Composition;
+using RENVOLOR.Persistence;
 using RENVOLOR.Web.Shared.Inputs;
 
 namespace RENVOLOR.Web.Shared.Components.Form;
@@ -33,6 +34,12 @@ public class AutoFields : ComponentBase
     /// </summary>
     [CascadingParameter]
     public EditContext? EditContext { get; set; }
+
+    /// <summary>
+    /// Gets or sets the persistence context which holds the objects which the edited object can reference.
+    /// </summary>
+    [CascadingParameter]
+    public IContext? PersistenceContext { get; set; }
 
     /// <inheritdoc />
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -139,6 +146,12 @@ public class AutoFields : ComponentBase
         Type? inputType;
         if (!IsSimple(type) && type.IsClass && !typeof(IEnumerable).IsAssignableFrom(type))
         {
+            // Referenced objects are chosen out of the cascaded persistence context, when it holds objects of the type.
+            if (this.PersistenceContext?.IsSupporting(type) != true)
+            {
+                return;
+            }
+
             inputType = typeof(LookupField<>).MakeGenericType(type);
         }
         else
@@ -200,6 +213,30 @@ public class AutoFields : ComponentBase
         builder.AddComponentParameter(23, "ValueExpression", Expression.Lambda<Func<TValue>>(Expression.Property(Expression.Constant(model), property)));
         builder.AddAttribute(24, "id", id);
         builder.AddAttribute(25, "class", cssClass);
+        if (inputType.IsGenericType && inputType.GetGenericTypeDefinition() == typeof(InputSelect<>))
+        {
+            builder.AddComponentParameter(26, "ChildContent", (RenderFragment)(options => AddEnumOptions(options, typeof(TValue))));
+        }
+
         builder.CloseComponent();
+    }
+
+    private static void AddEnumOptions(RenderTreeBuilder builder, Type type)
+    {
+        var enumType = Nullable.GetUnderlyingType(type) ?? type;
+        if (enumType != type)
+        {
+            builder.OpenElement(0, "option");
+            builder.AddAttribute(1, "value", string.Empty);
+            builder.CloseElement();
+        }
+
+        foreach (var name in Enum.GetNames(enumType))
+        {
+            builder.OpenElement(2, "option");
+            builder.AddAttribute(3, "value", name);
+            builder.AddContent(4, enumType.GetField(name)?.GetCustomAttribute<DisplayAttribute>()?.GetName() ?? name);
+            builder.CloseElement();
+        }
     }
 }

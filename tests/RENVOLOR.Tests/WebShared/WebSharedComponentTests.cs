@@ -29,10 +29,12 @@ public class WebSharedComponentTests : BunitContext
         cut.Find("input[id^='SmallSettings-Greeting']").Change("Hello");
         cut.Find("input[id^='SmallSettings-Count']").Change("7");
         cut.Find("input[type=checkbox]").Change(true);
+        cut.Find("select").Change("Friday");
 
         Assert.Equal("Hello", settings.Greeting);
         Assert.Equal(7, settings.Count);
         Assert.True(settings.IsEnabled);
+        Assert.Equal(DayOfWeek.Friday, settings.Day);
     }
 
     [Fact]
@@ -73,6 +75,8 @@ public class WebSharedComponentTests : BunitContext
         public int Count { get; set; }
 
         public bool IsEnabled { get; set; }
+
+        public DayOfWeek Day { get; set; }
     }
 
     private sealed class ListDataService(List<string> rows) : IDataService<string>
