@@ -17,5 +17,5 @@ public interface IPersistenceContextProvider
     /// Opens a context for one edit type; gameConfiguration is optional here, unlike
     /// CreateNewPlayerContext where it is required.
     /// </summary>
-    IContext CreateNewTypedContext(Type editType, bool useCache, GameConfiguration? gameConfiguration = null);
+    IContext CreateNewTypedContext(Type editType, bool useCache = false, GameConfiguration? gameConfiguration = null);
 }
