@@ -1,5 +1,6 @@
 using System.Text.Json;
 using System.Text.Json.Serialization;
+using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.AspNetCore.Mvc.ApplicationModels;
 using RENVOLOR.Persistence;
@@ -9,13 +10,14 @@ namespace RENVOLOR.Web.Shared.Services;
 
 /// <summary>
 /// Downloads a persisted object of type <typeparamref name="T"/> with all it holds as a json file, at
-/// <c>download/{type name of T}/{id}</c>.
+/// <c>download/{type name of T}/{id}</c>, for signed-in users.
 /// </summary>
 /// <typeparam name="T">The type of the downloaded object.</typeparam>
 /// <typeparam name="TSerializable">
 /// The type as which the object is serialized; an object which is not of this type is converted to it, when it is
 /// <see cref="IConvertibleTo{TTarget}"/> of it.
 /// </typeparam>
+[Authorize]
 [ApiController]
 [Route("download/[controller]")]
 [JsonDownloadControllerName]
