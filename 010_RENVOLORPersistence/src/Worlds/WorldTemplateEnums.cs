@@ -6,7 +6,13 @@ namespace RENVOLOR.Persistence.Worlds;
 public enum WorldSeason
 {
     Season6 = 0,
-    Season9 = 1
+    Season9 = 1,
+
+    /// <summary>Same as <see cref="Season6"/>.</summary>
+    SeasonSix = Season6,
+
+    /// <summary>Same as <see cref="Season9"/>.</summary>
+    SeasonNine = Season9,
 }
 
 public enum WorldTemplateMode
