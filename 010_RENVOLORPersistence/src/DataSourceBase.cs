@@ -37,7 +37,7 @@ public abstract class DataSourceBase<TOwner> : IDataSource<TOwner>
     public async ValueTask<TOwner> GetOwnerAsync(Guid ownerId = default, CancellationToken cancellationToken = default)
     {
         using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
-        if (this._owner is { } loaded && (ownerId == default || (loaded as IIdentifiable)?.Id == ownerId))
+        if (this._owner is { } loaded && (ownerId == default || loaded.GetId() == ownerId))
         {
             return loaded;
         }
@@ -53,7 +53,7 @@ public abstract class DataSourceBase<TOwner> : IDataSource<TOwner>
             : await context.GetByIdAsync<TOwner>(ownerId, cancellationToken).ConfigureAwait(false);
         this._owner = owner ?? throw new InvalidOperationException($"No {typeof(TOwner).Name} with id {ownerId} was found.");
         this._objectsById = null;
-        this._logger.LogDebug("Loaded {OwnerType} {OwnerId}.", typeof(TOwner).Name, (owner as IIdentifiable)?.Id);
+        this._logger.LogDebug("Loaded {OwnerType} {OwnerId}.", typeof(TOwner).Name, owner.GetId());
         return owner;
     }
 
@@ -64,16 +64,12 @@ public abstract class DataSourceBase<TOwner> : IDataSource<TOwner>
         {
             var owner = this._owner ?? throw new InvalidOperationException($"The {typeof(TOwner).Name} is not loaded.");
             var objectsById = new Dictionary<Guid, object>();
-            if (owner is IIdentifiable identifiableOwner)
-            {
-                objectsById[identifiableOwner.Id] = owner;
-            }
-
+            objectsById[owner.GetId()] = owner;
             foreach (var enumerable in this.TypeToEnumerables.Values)
             {
-                foreach (var item in enumerable(owner).OfType<IIdentifiable>())
+                foreach (var item in enumerable(owner).Cast<object>())
                 {
-                    objectsById.TryAdd(item.Id, item);
+                    objectsById.TryAdd(item.GetId(), item);
                 }
             }
 
