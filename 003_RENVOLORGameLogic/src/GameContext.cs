@@ -1,0 +1,129 @@
+using System.Collections.Concurrent;
+using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.ObjectPool;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.Pathfinding;
+using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
+
+namespace RENVOLOR.GameLogic;
+
+/// <summary>
+/// The context of the game: holds the players and creates the maps on demand.
+/// </summary>
+public class GameContext : IGameContext
+{
+    private readonly ConcurrentDictionary<ushort, GameMap> maps = new();
+
+    private readonly ConcurrentDictionary<Player, byte> players = new();
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="GameContext"/> class.
+    /// </summary>
+    /// <param name="configuration">The game configuration.</param>
+    /// <param name="persistenceContextProvider">The persistence context provider.</param>
+    /// <param name="plugInManager">The plug-in manager.</param>
+    /// <param name="loggerFactory">The logger factory.</param>
+    public GameContext(GameConfiguration configuration, IPersistenceContextProvider persistenceContextProvider, PlugInManager plugInManager, ILoggerFactory loggerFactory)
+    {
+        this.Configuration = configuration;
+        this.PersistenceContextProvider = persistenceContextProvider;
+        this.PlugInManager = plugInManager;
+        this.LoggerFactory = loggerFactory;
+        this.FeaturePlugIns = plugInManager.GetPlugInPoint<IFeaturePlugIn>() as PlugInContainerBase<IFeaturePlugIn>
+            ?? throw new InvalidOperationException("The plug-in point of the feature plug-ins has no proxy.");
+        this.PathFinderPool = new Pooling.ObjectPool<PathFinder>(new DefaultPooledObjectPolicy<PathFinder>());
+    }
+
+    /// <inheritdoc />
+    public GameConfiguration Configuration { get; }
+
+    /// <inheritdoc />
+    public PlugInManager PlugInManager { get; }
+
+    /// <inheritdoc />
+    public IPersistenceContextProvider PersistenceContextProvider { get; }
+
+    /// <inheritdoc />
+    public ILoggerFactory LoggerFactory { get; }
+
+    /// <inheritdoc />
+    public PlugInContainerBase<IFeaturePlugIn> FeaturePlugIns { get; }
+
+    /// <inheritdoc />
+    public IObjectPool<PathFinder> PathFinderPool { get; }
+
+    /// <inheritdoc />
+    public TimeZoneInfo ServerTimeZone { get; set; } = TimeZoneInfo.Local;
+
+    /// <inheritdoc />
+    public ValueTask<IReadOnlyList<Player>> GetPlayersAsync() => ValueTask.FromResult<IReadOnlyList<Player>>(this.players.Keys.ToList());
+
+    /// <inheritdoc />
+    public async ValueTask ForEachPlayerAsync(Func<Player, Task> action)
+    {
+        await Task.WhenAll(this.players.Keys.Select(action)).ConfigureAwait(false);
+    }
+
+    /// <inheritdoc />
+    public Player? GetPlayerByCharacterName(string name) =>
+        this.players.Keys.FirstOrDefault(p => string.Equals(p.SelectedCharacter?.Name, name, StringComparison.OrdinalIgnoreCase));
+
+    /// <inheritdoc />
+    public ValueTask<GameMap?> GetMapAsync(ushort mapId, bool createIfNotExists = true)
+    {
+        if (this.maps.TryGetValue(mapId, out var map) || !createIfNotExists)
+        {
+            return ValueTask.FromResult(map);
+        }
+
+        var definition = this.Configuration.Maps?.FirstOrDefault(m => m.Number == mapId);
+        if (definition is null)
+        {
+            return ValueTask.FromResult<GameMap?>(null);
+        }
+
+        return ValueTask.FromResult<GameMap?>(this.maps.GetOrAdd(mapId, _ => this.CreateMap(definition)));
+    }
+
+    /// <summary>
+    /// Gets the maps which were created.
+    /// </summary>
+    /// <returns>The maps.</returns>
+    public ValueTask<IReadOnlyList<GameMap>> GetMapsAsync() => ValueTask.FromResult<IReadOnlyList<GameMap>>(this.maps.Values.ToList());
+
+    /// <inheritdoc />
+    public ValueTask AddPlayerAsync(Player player)
+    {
+        this.players.TryAdd(player, 0);
+        return ValueTask.CompletedTask;
+    }
+
+    /// <inheritdoc />
+    public ValueTask RemovePlayerAsync(Player player)
+    {
+        this.players.TryRemove(player, out _);
+        return ValueTask.CompletedTask;
+    }
+
+    private GameMap CreateMap(GameMapDefinition definition)
+    {
+        var map = new GameMap(definition);
+        map.ObjectAdded += async (m, obj) =>
+        {
+            if (this.PlugInManager.GetPlugInPoint<IObjectAddedToMapPlugIn>() is { } plugIn)
+            {
+                await plugIn.ObjectAddedToMapAsync(m, obj).ConfigureAwait(false);
+            }
+        };
+        map.ObjectRemoved += async (m, obj) =>
+        {
+            if (this.PlugInManager.GetPlugInPoint<IObjectRemovedFromMapPlugIn>() is { } plugIn)
+            {
+                await plugIn.ObjectRemovedFromMapAsync(m, obj).ConfigureAwait(false);
+            }
+        };
+        return map;
+    }
+}
