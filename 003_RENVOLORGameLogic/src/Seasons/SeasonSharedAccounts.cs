@@ -90,8 +90,8 @@ public static class SeasonSharedAccounts
             if (result is not { } applied)
                 return null;
 
-            CoinBalances sharedBaseline = applied.Current;
-            CoinBalances appliedRemote = applied.Current - applied.PreviousBaseline;
+            CoinBalances sharedBaseline = applied.After;
+            CoinBalances appliedRemote = applied.After - applied.Before;
             CoinBalances localNow = CoinBalances.Of(account);
             // Local changes made while the store call was pending are kept on top of the shared
             // balance. Example: baseline 100, local 120, so 20 is pushed; the store reports 150

@@ -9,7 +9,7 @@ namespace RENVOLOR.GameLogic.Seasons;
 /// Two-phase Account.Coin transactions of the canonical store: resolves the transactions
 /// that were left prepared, one realm at a time.
 /// </summary>
-public static class SharedCoinCoordinator
+public static partial class SharedCoinCoordinator
 {
     /// <summary>
     /// One gate per realm, compared ordinally. Gates are never removed, so one semaphore stays for
