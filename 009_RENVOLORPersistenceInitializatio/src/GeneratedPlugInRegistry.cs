@@ -24,6 +24,10 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             static manager => manager.RegisterPlugIn<IDataInitializationPlugIn, global::RENVOLOR.Persistence.Initialization.Version075.DataInitialization>()
         ),
         new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.AddShieldRatioAttributesPlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.AddShieldRatioAttributesPlugIn>()
+        ),
+        new PlugInRegistration(
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.AuditDataFixesUpdatePlugIn075),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.AuditDataFixesUpdatePlugIn075>()
         ),

@@ -1,3 +1,4 @@
+using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
 
 namespace RENVOLOR.Persistence.Initialization.Updates;
@@ -52,6 +53,27 @@ public abstract class UpdatePlugInBase : IConfigurationUpdatePlugIn
         installed.CreatedAt = this.CreatedAt;
         installed.UpdatedAt = this.UpdatedAt;
         installed.InstalledAt = DateTime.UtcNow;
+    }
+
+    /// <summary>
+    /// Adds the attribute to the configuration, unless it holds an attribute with its id already.
+    /// </summary>
+    /// <param name="context">The context of the configuration.</param>
+    /// <param name="gameConfiguration">The game configuration.</param>
+    /// <param name="attribute">The attribute, e.g. of <see cref="RENVOLOR.GameLogic.Attributes.Stats"/>.</param>
+    protected static void AddStatIfNotExists(IContext context, GameConfiguration gameConfiguration, AttributeDefinition attribute)
+    {
+        if (gameConfiguration.Attributes.Any(a => a.Id == attribute.Id))
+        {
+            return;
+        }
+
+        var persistent = context.CreateNew<AttributeDefinition>();
+        persistent.Id = attribute.Id;
+        persistent.Designation = attribute.Designation;
+        persistent.Description = attribute.Description;
+        persistent.MaximumValue = attribute.MaximumValue;
+        gameConfiguration.Attributes.Add(persistent);
     }
 
     /// <summary>
