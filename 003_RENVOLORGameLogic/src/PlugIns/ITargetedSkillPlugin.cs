@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 namespace RENVOLOR.GameLogic.PlugIns;
 
 /// <summary>

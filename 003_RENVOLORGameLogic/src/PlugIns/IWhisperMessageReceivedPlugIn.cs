@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using System.ComponentModel;
 
 namespace RENVOLOR.GameLogic.PlugIns;

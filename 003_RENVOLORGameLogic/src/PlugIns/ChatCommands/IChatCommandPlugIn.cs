@@ -1,3 +1,4 @@
+using System.Runtime.InteropServices;
 using RENVOLOR.DataModel.Entities;
 
 namespace RENVOLOR.GameLogic.PlugIns.ChatCommands;
