@@ -119,13 +119,13 @@ namespace RENVOLOR.GameLogic.PlugIns.Escrow
 
         public bool IsHighValue(EscrowCurrency priceCurrency, long priceAmount, long escrowedZen, IReadOnlyCollection<EscrowJewelLine>? escrowedJewels)
         {
-            if (priceCurrency == EscrowCurrency.Z1 && _cfg.HighValueThresholdZen > 0 && priceAmount >= _cfg.HighValueThresholdZen) return true;
+            if (priceCurrency == EscrowCurrency.Zen && _cfg.HighValueThresholdZen > 0 && priceAmount >= _cfg.HighValueThresholdZen) return true;
             if ((priceCurrency == EscrowCurrency.WCoinC || priceCurrency == EscrowCurrency.WCoinP || priceCurrency == EscrowCurrency.GoblinPoints)
                 && _cfg.HighValueThresholdCoins > 0 && priceAmount >= _cfg.HighValueThresholdCoins) return true;
-            // Jewel currencies are recognised by the enum range Jewel14..Bless, so reordering
+            // Jewel currencies are recognised by the enum range JewelBless..JewelLife, so reordering
             // EscrowCurrency changes which prices count as jewels. The same range test picks the
             // jewel payout in AcceptContractAtomic.
-            long priceJewels = priceCurrency >= EscrowCurrency.Jewel14 && priceCurrency <= EscrowCurrency.Bless
+            long priceJewels = priceCurrency >= EscrowCurrency.JewelBless && priceCurrency <= EscrowCurrency.JewelLife
                 ? priceAmount
                 : 0;
             // Negative quantities count as zero, so they cannot offset other lines.
@@ -337,7 +337,7 @@ namespace RENVOLOR.GameLogic.PlugIns.Escrow
 
                 // A seller payout is queued only for Zen and jewel prices. No other price currency
                 // produces a payout delivery here.
-                if (contract.PriceCurrency == EscrowCurrency.Z1 && contract.NetSellerProceeds > 0)
+                if (contract.PriceCurrency == EscrowCurrency.Zen && contract.NetSellerProceeds > 0)
                 {
                     data.OwedDeliveries.Add(new EscrowOwedDelivery
                     {
@@ -349,8 +349,8 @@ namespace RENVOLOR.GameLogic.PlugIns.Escrow
                         CreatedAtUtc = utcNow,
                     });
                 }
-                else if (contract.PriceCurrency >= EscrowCurrency.Jewel14 &&
-                    contract.PriceCurrency <= EscrowCurrency.Bless &&
+                else if (contract.PriceCurrency >= EscrowCurrency.JewelBless &&
+                    contract.PriceCurrency <= EscrowCurrency.JewelLife &&
                     contract.NetSellerProceeds > 0)
                 {
                     data.OwedDeliveries.Add(new EscrowOwedDelivery
@@ -545,7 +545,7 @@ namespace RENVOLOR.GameLogic.PlugIns.Escrow
             return _store.Read(d => d.Reputations.TryGetValue(login, out var s) ? s : new EscrowReputationEntry { LoginName = login });
         }
 
-        internal static void ApplyReputationLocked(EscrowStoreData data, string login, int completedDelta, int cancelledDelta, int disputesLostDelta = 0)
+        internal static void ApplyReputationLocked(EscrowStoreData data, string login, int completed, int cancelled, int disputed = 0)
         {
             if (string.IsNullOrWhiteSpace(login)) return;
             if (!data.Reputations.TryGetValue(login, out var rep))
@@ -553,9 +553,9 @@ namespace RENVOLOR.GameLogic.PlugIns.Escrow
                 rep = new EscrowReputationEntry { LoginName = login };
                 data.Reputations[login] = rep;
             }
-            rep.Completed += completedDelta;
-            rep.Cancelled += cancelledDelta;
-            rep.DisputesLost += disputesLostDelta;
+            rep.Completed += completed;
+            rep.Cancelled += cancelled;
+            rep.DisputesLost += disputed;
             // The score floors at 0, but the counters do not. Example: 12 completed, 3 cancelled
             // and 1 dispute lost gives 120 - 6 - 25 = 89.
             rep.Score = Math.Max(0, (rep.Completed * 10) - (rep.Cancelled * 2) - (rep.DisputesLost * 25));
