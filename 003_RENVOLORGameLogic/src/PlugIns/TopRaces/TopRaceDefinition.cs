@@ -8,14 +8,15 @@ namespace RENVOLOR.GameLogic.PlugIns.TopRaces;
 /// </summary>
 public enum TopRaceKind
 {
-    Blood,
-    Soul,
-    Conquer,
-    Defender,
-    BloodCastle,
-    DevilSquare,
-    Event,
+    ResetsGained,
+    LevelsGained,
+    LevelReached,
+    BossHuntPoints,
+    PkKills,
+    EventWins,
     GuildPoints,
+    MonsterKills,
+    OnlineMinutes,
 }
 
 /// <summary>

@@ -132,7 +132,7 @@ public static class TopRaceStateWriter
             titleVi = race.TitleViOrEn,
             kind = race.Kind,
             @event = race.Event,
-            scope = race.IsGuildRace ? TopRaceScope.AllClasses : race.Scope,
+            scope = race.IsGuildRace ? TopRaceScope.WholeServer : race.Scope,
             @class = (int)race.Class,
             period = race.Period,
             minimum = Math.Max(1L, race.Minimum),
