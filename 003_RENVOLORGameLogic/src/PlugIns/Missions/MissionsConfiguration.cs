@@ -1,5 +1,4 @@
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.PlugIns.Configuration;
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json.Serialization;
 
