@@ -19,7 +19,7 @@ internal sealed partial class GameConfigurationLoader
     /// read by position, so the query must return them in this order: 0 id, 1 add chance, 2 adds
     /// randomly, 3 game configuration, 4 maximum options, 5 name.
     /// </summary>
-    private async ValueTask LoadItemOptionDefinitionSection(DbDataReader reader, CancellationToken cancellationToken)
+    private async ValueTask ReadItemOptionDefinitionAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         // Cancellation is checked on each read. Rows read before it stay in both the lookup and
         // the row list.
@@ -47,7 +47,7 @@ internal sealed partial class GameConfigurationLoader
         }
     }
 
-    private async ValueTask LoadItemOptionTypeSection(DbDataReader reader, CancellationToken cancellationToken)
+    private async ValueTask ReadItemOptionTypeAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken: cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
         {
@@ -65,7 +65,7 @@ internal sealed partial class GameConfigurationLoader
         }
     }
 
-    private async ValueTask LoadItemPriceDefinitionSection(DbDataReader reader, CancellationToken cancellationToken)
+    private async ValueTask ReadItemPriceDefinitionAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken: cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
         {
@@ -95,7 +95,7 @@ internal sealed partial class GameConfigurationLoader
         }
     }
 
-    private async ValueTask LoadItemSetGroupSection(DbDataReader reader, CancellationToken cancellationToken)
+    private async ValueTask ReadItemSetGroupAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken: cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
         {
@@ -121,7 +121,7 @@ internal sealed partial class GameConfigurationLoader
         }
     }
 
-    private async ValueTask LoadItemSlotTypeSection(DbDataReader reader, CancellationToken cancellationToken)
+    private async ValueTask ReadItemSlotTypeAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken: cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
         {
@@ -144,7 +144,7 @@ internal sealed partial class GameConfigurationLoader
     /// Column 6, the game configuration, is read only at the end, together with the other
     /// references.
     /// </summary>
-    private async ValueTask LoadMagicEffectDefinitionSection(DbDataReader reader, CancellationToken cancellationToken)
+    private async ValueTask ReadMagicEffectDefinitionAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken: cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
         {
@@ -191,7 +191,7 @@ internal sealed partial class GameConfigurationLoader
         }
     }
 
-    private async ValueTask LoadMasterSkillRootSection(DbDataReader reader, CancellationToken cancellationToken)
+    private async ValueTask ReadMasterSkillRootAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken: cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
         {

@@ -12,7 +12,7 @@ internal sealed partial class GameConfigurationLoader
     /// Columns are read by ordinal, so the query's column order must match these indexes exactly.
     /// Column 4 never reaches the object; it is kept only as the last element of the row tuple.
     /// </summary>
-    private async ValueTask LoadMiniGameChangeEventsAsync(
+    private async ValueTask ReadMiniGameChangeEventAsync(
         DbDataReader reader,
         CancellationToken cancellationToken)
     {
@@ -51,7 +51,7 @@ internal sealed partial class GameConfigurationLoader
     /// <summary>
     /// Column 9 is skipped in the initializer and survives only as the last tuple element.
     /// </summary>
-    private async ValueTask LoadMiniGameDefinitionsAsync(
+    private async ValueTask ReadMiniGameDefinitionAsync(
         DbDataReader reader,
         CancellationToken cancellationToken)
     {
@@ -98,7 +98,7 @@ internal sealed partial class GameConfigurationLoader
         }
     }
 
-    private async ValueTask LoadMiniGameSpawnWavesAsync(
+    private async ValueTask ReadMiniGameSpawnWaveAsync(
         DbDataReader reader,
         CancellationToken cancellationToken)
     {
@@ -120,7 +120,7 @@ internal sealed partial class GameConfigurationLoader
         }
     }
 
-    private async ValueTask LoadMonsterDefinitionsAsync(
+    private async ValueTask ReadMonsterDefinitionAsync(
         DbDataReader reader,
         CancellationToken cancellationToken)
     {
@@ -158,7 +158,7 @@ internal sealed partial class GameConfigurationLoader
         }
     }
 
-    private async ValueTask LoadQuestDefinitionsAsync(
+    private async ValueTask ReadQuestDefinitionAsync(
         DbDataReader reader,
         CancellationToken cancellationToken)
     {

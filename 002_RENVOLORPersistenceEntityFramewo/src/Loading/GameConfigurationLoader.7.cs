@@ -22,7 +22,7 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading;
 /// for each entity type with proper relationship loading.
 /// </summary>
 [System.CodeDom.Compiler.GeneratedCode("RENVOLOR.Persistence.EntityFramework.DesignTime", "1.0")]
-internal sealed class GameConfigurationLoader
+internal sealed partial class GameConfigurationLoader
 {
     // Identity maps for loaded entities (prevents N+1 queries)
     private readonly Dictionary<Guid, GameConfiguration> _GameConfiguration = new();

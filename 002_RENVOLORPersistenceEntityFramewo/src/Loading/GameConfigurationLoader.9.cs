@@ -18,7 +18,7 @@ internal sealed partial class GameConfigurationLoader
     /// Reads every row of the map result set. Ordinals are positional and must match the query's
     /// column order. Column 4 is never set on the object; it is kept only in the row tuple.
     /// </summary>
-    public async ValueTask LoadGameMapDefinitionAsync(DbDataReader reader, CancellationToken cancellationToken)
+    public async ValueTask ReadGameMapDefinitionAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         // An empty result set adds nothing. Cancellation is observed only between rows, when
         // ReadAsync is awaited.
@@ -50,7 +50,7 @@ internal sealed partial class GameConfigurationLoader
     /// Column 2 is skipped when filling the object and appears only as the last id in the row
     /// tuple.
     /// </summary>
-    public async ValueTask LoadItemCraftingAsync(DbDataReader reader, CancellationToken cancellationToken)
+    public async ValueTask ReadItemCraftingAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken).ConfigureAwait(false))
         {
@@ -70,7 +70,7 @@ internal sealed partial class GameConfigurationLoader
     /// Column 7 is kept only in the row tuple. Every GetInt16 read cast to byte wraps for values
     /// outside 0-255.
     /// </summary>
-    public async ValueTask LoadItemDefinitionAsync(DbDataReader reader, CancellationToken cancellationToken)
+    public async ValueTask ReadItemDefinitionAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken).ConfigureAwait(false))
         {
@@ -117,7 +117,7 @@ internal sealed partial class GameConfigurationLoader
     /// <summary>
     /// Column 6 is never set on the object and is recorded only in the row tuple.
     /// </summary>
-    public async ValueTask LoadItemDropItemGroupAsync(DbDataReader reader, CancellationToken cancellationToken)
+    public async ValueTask ReadItemDropItemGroupAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken).ConfigureAwait(false))
         {
@@ -148,7 +148,7 @@ internal sealed partial class GameConfigurationLoader
     /// Column 2 is read only into the row tuple. The object itself gets just the id and the two
     /// texts.
     /// </summary>
-    public async ValueTask LoadItemLevelBonusTableAsync(DbDataReader reader, CancellationToken cancellationToken)
+    public async ValueTask ReadItemLevelBonusTableAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken).ConfigureAwait(false))
         {
@@ -163,7 +163,7 @@ internal sealed partial class GameConfigurationLoader
     /// <summary>
     /// Column 4 is kept only in the row tuple.
     /// </summary>
-    public async ValueTask LoadItemOptionCombinationBonusAsync(DbDataReader reader, CancellationToken cancellationToken)
+    public async ValueTask ReadItemOptionCombinationBonusAsync(DbDataReader reader, CancellationToken cancellationToken)
     {
         while (await reader.ReadAsync(cancellationToken).ConfigureAwait(false))
         {

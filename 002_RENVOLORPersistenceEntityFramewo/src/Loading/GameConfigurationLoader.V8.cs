@@ -9,7 +9,6 @@ using RENVOLOR.Persistence.EntityFramework.Model;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
 
-[GeneratedCode("RENVOLOR.Persistence.EntityFramework.DesignTime", "1.0")]
 internal sealed partial class GameConfigurationLoader
 {
     public const string DisableSwitch = "RENVOLOR.Persistence.DisableGameConfigurationLoader";

@@ -13,7 +13,6 @@ using Microsoft.EntityFrameworkCore;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
 #nullable enable
-[System.CodeDom.Compiler.GeneratedCode("RENVOLOR.Persistence.EntityFramework.DesignTime", "1.0")]
 internal sealed partial class GameConfigurationLoader
 {
     /// <summary>
