@@ -1,0 +1,100 @@
+namespace RENVOLOR.Persistence.EntityFramework;
+
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Reflection;
+using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
+using RENVOLOR.Interfaces;
+
+/// <summary>
+/// The context of all persisted entity types: the configuration in the "config" schema, the
+/// accounts, characters and their items in the "data" schema, guilds and friends in their own.
+/// </summary>
+public class EntityDataContext : DbContext
+{
+    /// <summary>
+    /// Initializes a new instance of the <see cref="EntityDataContext"/> class; the connection comes
+    /// from the <see cref="ConnectionConfigurator"/>.
+    /// </summary>
+    public EntityDataContext()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="EntityDataContext"/> class.
+    /// </summary>
+    /// <param name="options">The options.</param>
+    public EntityDataContext(DbContextOptions options)
+        : base(options)
+    {
+    }
+
+    /// <summary>
+    /// Gets the entity classes of the model namespace, each mapped to its table.
+    /// </summary>
+    internal static IReadOnlyList<Type> ModelTypes { get; } = typeof(EntityDataContext).Assembly.GetTypes()
+        .Where(t => t.Namespace == typeof(Model.Account).Namespace && t.IsClass && !t.IsAbstract && t.IsDefined(typeof(TableAttribute), false))
+        .ToList();
+
+    /// <inheritdoc />
+    protected override void OnConfiguring(DbContextOptionsBuilder optionsBuilder)
+    {
+        base.OnConfiguring(optionsBuilder);
+        ConnectionConfigurator.Configure(this, optionsBuilder);
+    }
+
+    /// <inheritdoc />
+    protected override void ConfigureConventions(ModelConfigurationBuilder configurationBuilder)
+    {
+        base.ConfigureConventions(configurationBuilder);
+        configurationBuilder.Properties<LocalizedString>().HaveConversion<LocalizedStringConverter>();
+    }
+
+    /// <inheritdoc />
+    protected override void OnModelCreating(ModelBuilder modelBuilder)
+    {
+        base.OnModelCreating(modelBuilder);
+
+        // The data model classes are the bases of the entity classes; they are no entities of their own.
+        foreach (var baseType in ModelTypes.Select(t => t.BaseType).OfType<Type>().Where(t => t != typeof(object)).Distinct())
+        {
+            modelBuilder.Ignore(baseType);
+        }
+
+        var idGenerator = new GuidV7ValueGeneratorFactory();
+        foreach (var type in ModelTypes)
+        {
+            var entity = modelBuilder.Entity(type);
+
+            // References and collections of the data model bases are mapped by the Raw members.
+            foreach (var property in type.GetProperties(BindingFlags.Public | BindingFlags.Instance)
+                         .Where(p => p.DeclaringType?.Namespace != type.Namespace && !p.PropertyType.IsValueType && p.PropertyType != typeof(string) && p.PropertyType != typeof(byte[])))
+            {
+                entity.Ignore(property.Name);
+            }
+
+            var id = type.GetProperty(nameof(IIdentifiable.Id), BindingFlags.Public | BindingFlags.Instance);
+            if (id?.PropertyType == typeof(Guid))
+            {
+                entity.HasKey(id.Name);
+                entity.Property(id.Name).ValueGeneratedOnAdd().HasValueGenerator((p, t) => idGenerator.Create((Microsoft.EntityFrameworkCore.Metadata.IProperty)p, t));
+            }
+            else
+            {
+                // A join entity: its key are the keys of both linked entities.
+                entity.HasKey(type.GetProperties().Where(p => p.PropertyType == typeof(Guid)).Select(p => p.Name).ToArray());
+            }
+        }
+    }
+
+    /// <summary>
+    /// Stores a <see cref="LocalizedString"/> by its value.
+    /// </summary>
+    private sealed class LocalizedStringConverter : ValueConverter<LocalizedString, string>
+    {
+        public LocalizedStringConverter()
+            : base(v => v.Value ?? string.Empty, v => new LocalizedString(v))
+        {
+        }
+    }
+}

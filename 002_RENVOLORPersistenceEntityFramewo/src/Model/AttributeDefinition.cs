@@ -1,0 +1,17 @@
+namespace RENVOLOR.Persistence.EntityFramework.Model;
+
+using System.ComponentModel.DataAnnotations.Schema;
+
+/// <summary>
+/// EF entity of <see cref="RENVOLOR.AttributeSystem.AttributeDefinition"/> in the "config" schema. The references and collections of
+/// the data-model base are backed by the mapped "Raw" (and "Joined") members of this type.
+/// </summary>
+[Table(nameof(AttributeDefinition), Schema = "config")]
+internal partial class AttributeDefinition : RENVOLOR.AttributeSystem.AttributeDefinition, IIdentifiable
+{
+    /// <inheritdoc />
+    public override bool Equals(object? obj) => obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);
+
+    /// <inheritdoc />
+    public override int GetHashCode() => this.Id.GetHashCode();
+}

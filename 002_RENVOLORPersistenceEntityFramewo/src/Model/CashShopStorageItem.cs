@@ -1,0 +1,17 @@
+namespace RENVOLOR.Persistence.EntityFramework.Model;
+
+using System.ComponentModel.DataAnnotations.Schema;
+
+/// <summary>
+/// EF entity of <see cref="RENVOLOR.DataModel.Entities.CashShopStorageItem"/> in the "data" schema. The references and collections of
+/// the data-model base are backed by the mapped "Raw" (and "Joined") members of this type.
+/// </summary>
+[Table(nameof(CashShopStorageItem), Schema = "data")]
+internal partial class CashShopStorageItem : RENVOLOR.DataModel.Entities.CashShopStorageItem, IIdentifiable
+{
+    /// <inheritdoc />
+    public override bool Equals(object? obj) => obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);
+
+    /// <inheritdoc />
+    public override int GetHashCode() => this.Id.GetHashCode();
+}

@@ -1,0 +1,73 @@
+namespace RENVOLOR.Persistence.EntityFramework.Model;
+
+using System.ComponentModel.DataAnnotations.Schema;
+
+/// <summary>
+/// EF entity of <see cref="RENVOLOR.DataModel.Configuration.Items.IncreasableItemOption"/> in the "config" schema. The references and collections of
+/// the data-model base are backed by the mapped "Raw" (and "Joined") members of this type.
+/// </summary>
+[Table(nameof(IncreasableItemOption), Schema = "config")]
+internal partial class IncreasableItemOption : RENVOLOR.DataModel.Configuration.Items.IncreasableItemOption, IIdentifiable
+{
+    /// <summary>Gets or sets the identifier.</summary>
+    public Guid Id { get; set; }
+
+    /// <summary>Gets the mapped collection behind <see cref="LevelDependentOptions"/>.</summary>
+    public ICollection<ItemOptionOfLevel> RawLevelDependentOptions { get; } = new List<ItemOptionOfLevel>();
+
+    /// <inheritdoc />
+    [NotMapped]
+    public override System.Collections.Generic.ICollection<RENVOLOR.DataModel.Configuration.Items.ItemOptionOfLevel> LevelDependentOptions => base.LevelDependentOptions ??= new CollectionAdapter<RENVOLOR.DataModel.Configuration.Items.ItemOptionOfLevel, ItemOptionOfLevel>(this.RawLevelDependentOptions);
+
+    /// <summary>Gets or sets the key of <see cref="OptionType"/>.</summary>
+    public Guid? OptionTypeId { get; set; }
+
+    /// <summary>Gets or sets the mapped reference behind <see cref="OptionType"/>.</summary>
+    [ForeignKey(nameof(OptionTypeId))]
+    public ItemOptionType? RawOptionType
+    {
+        get => base.OptionType as ItemOptionType;
+        set => base.OptionType = value!;
+    }
+
+    /// <inheritdoc />
+    [NotMapped]
+    public override RENVOLOR.DataModel.Configuration.Items.ItemOptionType? OptionType
+    {
+        get => base.OptionType;
+        set
+        {
+            base.OptionType = value;
+            this.OptionTypeId = this.RawOptionType?.Id;
+        }
+    }
+
+    /// <summary>Gets or sets the key of <see cref="PowerUpDefinition"/>.</summary>
+    public Guid? PowerUpDefinitionId { get; set; }
+
+    /// <summary>Gets or sets the mapped reference behind <see cref="PowerUpDefinition"/>.</summary>
+    [ForeignKey(nameof(PowerUpDefinitionId))]
+    public PowerUpDefinition? RawPowerUpDefinition
+    {
+        get => base.PowerUpDefinition as PowerUpDefinition;
+        set => base.PowerUpDefinition = value!;
+    }
+
+    /// <inheritdoc />
+    [NotMapped]
+    public override RENVOLOR.DataModel.Attributes.PowerUpDefinition? PowerUpDefinition
+    {
+        get => base.PowerUpDefinition;
+        set
+        {
+            base.PowerUpDefinition = value;
+            this.PowerUpDefinitionId = this.RawPowerUpDefinition?.Id;
+        }
+    }
+
+    /// <inheritdoc />
+    public override bool Equals(object? obj) => obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);
+
+    /// <inheritdoc />
+    public override int GetHashCode() => this.Id.GetHashCode();
+}
