@@ -9,9 +9,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 [Table(nameof(MasterSkillRoot), Schema = "config")]
 internal partial class MasterSkillRoot : RENVOLOR.DataModel.Configuration.MasterSkillRoot, IIdentifiable
 {
-    /// <summary>Gets or sets the identifier.</summary>
-    public Guid Id { get; set; }
-
     /// <inheritdoc />
     public override bool Equals(object? obj) => obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);
 
