@@ -1,6 +1,4 @@
 using RENVOLOR.Persistence.EntityFramework.Model;
-using RENVOLOR.Persistence.EntityFramework.Model.AttributeSystem;
-using RENVOLOR.Persistence.EntityFramework.Model.Configuration;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata.Builders;
 using Microsoft.Extensions.Logging;
