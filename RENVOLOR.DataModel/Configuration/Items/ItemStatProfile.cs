@@ -7,17 +7,22 @@ namespace RENVOLOR.DataModel.Configuration.Items;
 /// </summary>
 public partial class ItemStatProfile
 {
+    /// <summary>
+    /// The name of the profile which applies to items without a profile of their own.
+    /// </summary>
+    public const string DefaultName = "default";
+
     /// <summary>Gets or sets the ExcellentLevelAdd.</summary>
-    public int? ExcellentLevelAdd { get; set; }
+    public virtual int? ExcellentLevelAdd { get; set; }
 
     /// <summary>Gets or sets the LevelPerItemLevel.</summary>
-    public int? LevelPerItemLevel { get; set; }
+    public virtual int? LevelPerItemLevel { get; set; }
 
     /// <summary>Gets or sets the Name.</summary>
-    public string Name { get; set; } = string.Empty;
+    public virtual string Name { get; set; } = string.Empty;
 
     /// <summary>Gets or sets the StrengthPerOptionLevel.</summary>
-    public int? StrengthPerOptionLevel { get; set; }
+    public virtual int? StrengthPerOptionLevel { get; set; }
 
     /// <summary>Gets or sets the RequirementFormulas.</summary>
     [MemberOfAggregate]
