@@ -56,7 +56,7 @@ public class EntityDataContext : DbContext
         base.OnModelCreating(modelBuilder);
 
         // The data model classes are the bases of the entity classes; they are no entities of their own.
-        foreach (var baseType in ModelTypes.Select(t => t.BaseType).OfType<Type>().Where(t => t != typeof(object)).Distinct())
+        foreach (var baseType in ModelTypes.SelectMany(BaseTypesOf).Distinct())
         {
             modelBuilder.Ignore(baseType);
         }
@@ -84,6 +84,18 @@ public class EntityDataContext : DbContext
                 // A join entity: its key are the keys of both linked entities.
                 entity.HasKey(type.GetProperties().Where(p => p.PropertyType == typeof(Guid)).Select(p => p.Name).ToArray());
             }
+        }
+
+        // The quests a monster gives hold it by their own column, apart from their quest giver.
+        modelBuilder.Entity<Model.MonsterDefinition>().HasMany(m => m.RawQuests).WithOne().HasForeignKey("MonsterDefinitionId");
+        modelBuilder.Entity<Model.ItemSlotType>().Ignore("ItemSlots");
+    }
+
+    private static IEnumerable<Type> BaseTypesOf(Type type)
+    {
+        for (var baseType = type.BaseType; baseType is not null && baseType != typeof(object); baseType = baseType.BaseType)
+        {
+            yield return baseType;
         }
     }
 

@@ -124,7 +124,7 @@ internal class EntityFrameworkContextBase : IContext
         => (await this.GetAsync(typeof(T), cancellationToken).ConfigureAwait(false)).Cast<T>().ToList();
 
     /// <inheritdoc />
-    public async ValueTask<IEnumerable> GetAsync(Type type, CancellationToken cancellationToken = default)
+    public virtual async ValueTask<IEnumerable> GetAsync(Type type, CancellationToken cancellationToken = default)
     {
         var modelType = GetModelType(type);
         var entityType = this.Context.Model.FindEntityType(modelType) ?? throw new NotSupportedException($"The type {type} is not part of this context.");

@@ -8,9 +8,9 @@ using System.Threading.Tasks;
 using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.Interfaces;
-using RENVOLOR.Persistence.EntityFramework.Model;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
+using RENVOLOR.Persistence.EntityFramework.Model;
 
 internal sealed partial class GameConfigurationLoader
 {

@@ -7,10 +7,10 @@ using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.Extensions.Logging;
 using Npgsql;
-using RENVOLOR.Persistence.EntityFramework.Model;
 using Nito.AsyncEx;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
+using RENVOLOR.Persistence.EntityFramework.Model;
 
 internal sealed partial class GameConfigurationLoader
 {

@@ -1,5 +1,4 @@
 using RENVOLOR.DataModel.Configuration.Quests;
-using RENVOLOR.Persistence.EntityFramework.Model;
 using System;
 using System.Data.Common;
 using System.Threading;
@@ -7,6 +6,7 @@ using System.Threading.Tasks;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading
 {
+	using RENVOLOR.Persistence.EntityFramework.Model;
 	internal sealed partial class GameConfigurationLoader
 	{
 		/// <summary>

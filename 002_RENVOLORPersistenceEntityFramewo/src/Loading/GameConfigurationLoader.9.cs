@@ -1,5 +1,4 @@
 using System.Data.Common;
-using RENVOLOR.Persistence.EntityFramework.Model;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.Interfaces;
 using Microsoft.EntityFrameworkCore;
@@ -9,6 +8,8 @@ using System.Threading.Tasks;
 
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
+using RENVOLOR.Persistence.EntityFramework.Model;
+using DropItemGroup = RENVOLOR.DataModel.Configuration.DropItemGroup;
 
 #pragma warning disable CS1591
 

@@ -7,9 +7,9 @@ using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.Persistence.EntityFramework.Loading;
-using RENVOLOR.Persistence.EntityFramework.Model;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
+using RENVOLOR.Persistence.EntityFramework.Model;
 
 /// <summary>
 /// GameConfigurationLoader DbDataReader 해석 partial.

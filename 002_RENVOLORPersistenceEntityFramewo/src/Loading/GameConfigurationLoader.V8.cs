@@ -5,9 +5,9 @@ using System.Data.Common;
 using System.Threading;
 using System.Threading.Tasks;
 using RENVOLOR.Persistence.EntityFramework;
-using RENVOLOR.Persistence.EntityFramework.Model;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
+using RENVOLOR.Persistence.EntityFramework.Model;
 
 internal sealed partial class GameConfigurationLoader
 {

@@ -7,11 +7,11 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using RENVOLOR.AttributeSystem;
-using RENVOLOR.Persistence.EntityFramework.Model;
 
 using Microsoft.EntityFrameworkCore;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
+using RENVOLOR.Persistence.EntityFramework.Model;
 #nullable enable
 internal sealed partial class GameConfigurationLoader
 {

@@ -3,60 +3,18 @@ namespace RENVOLOR.Persistence.EntityFramework.Model;
 using System.ComponentModel.DataAnnotations.Schema;
 
 /// <summary>
-/// EF entity of <see cref="RENVOLOR.Interfaces.Guild"/> in the "guild" schema. The references and collections of
+/// EF entity of <see cref="RENVOLOR.DataModel.Entities.Guild"/> in the "guild" schema. The references and collections of
 /// the data-model base are backed by the mapped "Raw" (and "Joined") members of this type.
 /// </summary>
 [Table(nameof(Guild), Schema = "guild")]
-internal partial class Guild : RENVOLOR.Interfaces.Guild, IIdentifiable
+internal partial class Guild : RENVOLOR.DataModel.Entities.Guild, IIdentifiable
 {
-    /// <summary>Gets or sets the identifier.</summary>
-    public Guid Id { get; set; }
-
-    /// <summary>Gets or sets the key of <see cref="AllianceGuild"/>.</summary>
-    public Guid? AllianceGuildId { get; set; }
-
-    /// <summary>Gets or sets the mapped reference behind <see cref="AllianceGuild"/>.</summary>
-    [ForeignKey(nameof(AllianceGuildId))]
-    public Guild? RawAllianceGuild
-    {
-        get => base.AllianceGuild as Guild;
-        set => base.AllianceGuild = value!;
-    }
+    /// <summary>Gets the mapped collection behind <see cref="Members"/>.</summary>
+    public ICollection<GuildMember> RawMembers { get; } = new List<GuildMember>();
 
     /// <inheritdoc />
     [NotMapped]
-    public override RENVOLOR.Interfaces.Guild? AllianceGuild
-    {
-        get => base.AllianceGuild;
-        set
-        {
-            base.AllianceGuild = value;
-            this.AllianceGuildId = this.RawAllianceGuild?.Id;
-        }
-    }
-
-    /// <summary>Gets or sets the key of <see cref="Hostility"/>.</summary>
-    public Guid? HostilityId { get; set; }
-
-    /// <summary>Gets or sets the mapped reference behind <see cref="Hostility"/>.</summary>
-    [ForeignKey(nameof(HostilityId))]
-    public Guild? RawHostility
-    {
-        get => base.Hostility as Guild;
-        set => base.Hostility = value!;
-    }
-
-    /// <inheritdoc />
-    [NotMapped]
-    public override RENVOLOR.Interfaces.Guild? Hostility
-    {
-        get => base.Hostility;
-        set
-        {
-            base.Hostility = value;
-            this.HostilityId = this.RawHostility?.Id;
-        }
-    }
+    public override System.Collections.Generic.ICollection<RENVOLOR.DataModel.Entities.GuildMember> Members => base.Members ??= new CollectionAdapter<RENVOLOR.DataModel.Entities.GuildMember, GuildMember>(this.RawMembers);
 
     /// <inheritdoc />
     public override bool Equals(object? obj) => obj is IIdentifiable identifiable ? identifiable.Id == this.Id : base.Equals(obj);
