@@ -42,7 +42,7 @@ public sealed class AdminAuditRepository : IAdminAuditRepository
     /// </summary>
     public async ValueTask<AdminAuditEntry?> GetAsync(Guid id, CancellationToken cancellationToken = default)
     { await EnsureStorageAsync(cancellationToken).ConfigureAwait(false); await using var context = new AdminPanelContext(); return await context.AdminAuditEntries.AsNoTracking().SingleOrDefaultAsync(e => e.Id == id, cancellationToken).ConfigureAwait(false); }
-    public async ValueTask<(IReadOnlyList<AdminAuditEntry> Entries, int Total)> ReadAsync(int offset, int limit, CancellationToken cancellationToken = default)
+    public async ValueTask<(IReadOnlyList<AdminAuditEntry> Items, int Total)> ReadAsync(int offset, int limit, CancellationToken cancellationToken = default)
     {
         // offset must be at least 0 and limit between 1 and 100. Anything else throws before the
         // storage check runs.
