@@ -3,6 +3,7 @@ namespace RENVOLOR.Persistence.EntityFramework;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Reflection;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using RENVOLOR.Interfaces;
 
@@ -41,6 +42,9 @@ public class EntityDataContext : DbContext
     {
         base.OnConfiguring(optionsBuilder);
         ConnectionConfigurator.Configure(this, optionsBuilder);
+
+        // The migrations only update existing databases; a new one gets its schema from the model.
+        optionsBuilder.ConfigureWarnings(warnings => warnings.Ignore(RelationalEventId.PendingModelChangesWarning));
     }
 
     /// <inheritdoc />
