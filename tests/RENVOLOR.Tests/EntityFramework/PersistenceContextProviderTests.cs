@@ -1,0 +1,135 @@
+namespace RENVOLOR.Tests.EntityFramework;
+
+using Npgsql;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.Persistence;
+using RENVOLOR.Persistence.EntityFramework;
+
+/// <summary>
+/// The persistence on a real PostgreSQL (RENVOLOR_TEST_DB); each test gets a new database of its own.
+/// </summary>
+public sealed class PersistenceContextProviderTests : IAsyncLifetime
+{
+    private readonly string _connectionString = CreateConnectionString();
+
+    private PersistenceContextProvider _provider = null!;
+
+    /// <inheritdoc />
+    public async Task InitializeAsync()
+    {
+        if (Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName) is null)
+        {
+            return;
+        }
+
+        this._provider = new PersistenceContextProvider(new FixedConnectionString(this._connectionString));
+        await this._provider.ApplyAllPendingUpdatesAsync();
+    }
+
+    /// <inheritdoc />
+    public async Task DisposeAsync()
+    {
+        if (this._provider is not null)
+        {
+            await using var context = new EntityDataContext();
+            await context.Database.EnsureDeletedAsync();
+        }
+    }
+
+    [DatabaseFact]
+    public async Task EmptyDatabaseGetsTheSchema()
+    {
+        Assert.True(await this._provider.DatabaseExistsAsync());
+        Assert.True(await this._provider.IsDatabaseUpToDateAsync());
+
+        // A second run on the now existing database only applies what is pending, which is nothing.
+        await this._provider.ApplyAllPendingUpdatesAsync();
+        Assert.True(await this._provider.IsDatabaseUpToDateAsync());
+    }
+
+    [DatabaseFact]
+    public async Task AccountWithCharacterIsSavedAndLoaded()
+    {
+        GameConfiguration configuration;
+        using (var context = this._provider.CreateNewContext())
+        {
+            configuration = context.CreateNew<GameConfiguration>();
+            var characterClass = context.CreateNew<CharacterClass>();
+            characterClass.Name = "Dark Knight";
+            configuration.CharacterClasses.Add(characterClass);
+            var account = context.CreateNew<Account>();
+            account.LoginName = "tester";
+            account.PasswordHash = BCrypt.Net.BCrypt.HashPassword("secret");
+            var character = context.CreateNew<Character>();
+            character.Name = "Hero";
+            character.CharacterClass = characterClass;
+            character.Inventory = context.CreateNew<ItemStorage>();
+            character.Inventory.Money = 1234;
+            account.Characters.Add(character);
+            await context.SaveChangesAsync();
+        }
+
+        using var playerContext = this._provider.CreateNewPlayerContext(configuration);
+        Assert.Null(await playerContext.GetAccountByLoginNameAsync("tester", "wrong"));
+        var loaded = await playerContext.GetAccountByLoginNameAsync("tester", "secret");
+        var loadedCharacter = Assert.Single(loaded.Characters);
+        Assert.Equal("Hero", loadedCharacter.Name);
+        Assert.Equal(1234, loadedCharacter.Inventory?.Money);
+        Assert.Same(configuration.CharacterClasses.Single(), loadedCharacter.CharacterClass);
+    }
+
+    [DatabaseFact]
+    public async Task GameConfigurationIsReadBack()
+    {
+        using (var context = this._provider.CreateNewContext())
+        {
+            var configuration = context.CreateNew<GameConfiguration>();
+            configuration.MaximumLevel = 400;
+            var map = context.CreateNew<GameMapDefinition>();
+            map.Name = "Lorencia";
+            configuration.Maps.Add(map);
+            await context.SaveChangesAsync();
+        }
+
+        using var configurationContext = this._provider.CreateNewConfigurationContext();
+        var loaded = Assert.Single(await configurationContext.GetAsync<GameConfiguration>());
+        Assert.Equal(400, loaded.MaximumLevel);
+        Assert.Equal("Lorencia", Assert.Single(loaded.Maps).Name.ToString());
+        Assert.Equal(((IIdentifiable)loaded).Id, await configurationContext.GetDefaultGameConfigurationIdAsync(default));
+    }
+
+    private static string CreateConnectionString()
+    {
+        var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName) ?? string.Empty)
+        {
+            Database = "renvolor_test_" + Guid.NewGuid().ToString("N"),
+        };
+        return builder.ConnectionString;
+    }
+
+    private sealed class FixedConnectionString(string connectionString) : IDatabaseConnectionStringProvider
+    {
+        public string GetConnectionString(Type contextType) => connectionString;
+    }
+}
+
+/// <summary>
+/// A test which needs the PostgreSQL of RENVOLOR_TEST_DB; it is skipped when that is not set.
+/// </summary>
+public sealed class DatabaseFactAttribute : FactAttribute
+{
+    /// <summary>The environment variable with the connection string of the test server.</summary>
+    public const string VariableName = "RENVOLOR_TEST_DB";
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="DatabaseFactAttribute"/> class.
+    /// </summary>
+    public DatabaseFactAttribute()
+    {
+        if (Environment.GetEnvironmentVariable(VariableName) is null)
+        {
+            this.Skip = $"{VariableName} is not set.";
+        }
+    }
+}
