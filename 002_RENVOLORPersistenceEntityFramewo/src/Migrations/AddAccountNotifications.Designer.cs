@@ -8,8 +8,6 @@ using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
 
 namespace RENVOLOR.Persistence.EntityFramework.Migrations
 {
-    [DbContext(typeof(EntityDataContext))]
-    [Migration("20261018143945_AddAccountNotifications")]
     public partial class AddAccountNotifications:Migration
     {
         public AddAccountNotifications() : base()

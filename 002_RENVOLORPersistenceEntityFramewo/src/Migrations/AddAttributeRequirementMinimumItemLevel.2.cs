@@ -7,8 +7,6 @@ using Microsoft.EntityFrameworkCore.Migrations;
 
 namespace RENVOLOR.Persistence.EntityFramework.Migrations
 {
-    [DbContext(typeof(EntityDataContext))]
-    [Migration("20261014145507_AddAttributeRequirementMinimumItemLevel")]
     public partial class AddAttributeRequirementMinimumItemLevel : Migration
     {
     }

@@ -4,8 +4,6 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations {
     using Microsoft.EntityFrameworkCore.Migrations;
 
     /// <inheritdoc />
-    [DbContext(typeof(EntityDataContext))]
-    [Migration("20261014104431_AddItemStorePriceCurrency")]
     public partial class AddItemStorePriceCurrency : Migration {
         /// <inheritdoc />
         public AddItemStorePriceCurrency()

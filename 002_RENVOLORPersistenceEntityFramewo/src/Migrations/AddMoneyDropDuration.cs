@@ -8,7 +8,7 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations;
 
 [DbContext(typeof(EntityDataContext))]
 [Migration("20261120120000_AddMoneyDropDuration")]
-public class AddMoneyDropDuration : Migration
+public partial class AddMoneyDropDuration : Migration
 {
     protected override void Down(MigrationBuilder migrationBuilder)
     {

@@ -10,8 +10,6 @@ using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
 namespace RENVOLOR.Persistence.EntityFramework.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(EntityDataContext))]
-    [Migration("20230504172021_StorageLimitPerCharacter")]
     public partial class StorageLimitPerCharacter : Migration
     {
     }
