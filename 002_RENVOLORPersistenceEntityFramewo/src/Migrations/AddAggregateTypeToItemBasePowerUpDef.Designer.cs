@@ -1,5 +1,4 @@
 using RENVOLOR.Persistence.EntityFramework;
-using RENVOLOR.Persistence.EntityFramework.Model.RefData;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;

@@ -1,5 +1,3 @@
-using RENVOLOR.Persistence.EntityFramework.Data;
-using RENVOLOR.Persistence.EntityFramework.Resolutions;
 using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;

@@ -9,8 +9,6 @@ using Microsoft.EntityFrameworkCore.Migrations.Operations;
 namespace RENVOLOR.Persistence.EntityFramework.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(EntityDataContext))]
-    [Migration("20260710205741_AddIsQuestItemFlag")]
     public partial class AddIsQuestItemFlag : Migration
     {
     }

@@ -1,6 +1,5 @@
 #nullable disable
 
-using RENVOLOR.Persistence.EntityFramework.EntityModels;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
