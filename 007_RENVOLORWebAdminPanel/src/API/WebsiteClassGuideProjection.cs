@@ -193,8 +193,8 @@ public static class WebsiteClassGuideProjection
     /// </summary>
     private static object Name(LocalizedString value) => new
     {
-        en = LimitText(value.GetTranslation(English, useInvariantIfNotFound: true)),
-        vi = LimitText(value.GetTranslation(Vietnamese, useInvariantIfNotFound: true)),
+        en = LimitText(value.GetTranslation(English, fallback: true)),
+        vi = LimitText(value.GetTranslation(Vietnamese, fallback: true)),
     };
 
     /// <summary>

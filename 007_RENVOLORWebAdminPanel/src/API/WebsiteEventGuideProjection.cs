@@ -252,8 +252,8 @@ public static class WebsiteEventGuideProjection
     /// Text, so a blank name becomes null.
     /// </summary>
     private static PublicName Name(LocalizedString value) => new(
-        Text(value.GetTranslation(English, fallbackToOriginal: true)),
-        Text(value.GetTranslation(Vietnamese, fallbackToOriginal: true)));
+        Text(value.GetTranslation(English, fallback: true)),
+        Text(value.GetTranslation(Vietnamese, fallback: true)));
 
     /// <summary>
     /// SpecifyKind only relabels the value without converting it, so the stored times must already

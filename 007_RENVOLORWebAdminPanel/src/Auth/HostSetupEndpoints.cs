@@ -111,8 +111,8 @@ public static class HostSetupEndpoints
             return Results.Json(new
             {
                 seasonAgeUtc = RenvolorSeasonInstance.Current,
-                pid = Environment.ProcessId,
-                startedUtc = EndpointRegistry.ProcessStartedUtc,
+                processId = Environment.ProcessId,
+                processStartedUtc = EndpointRegistry.ProcessStartedUtc,
                 bridgePortOffset = ProxyHeader.BridgePortOffset,
                 bridgePortOffsetError = ProxyHeader.BridgePortOffsetError,
                 endpoints = EndpointRegistry.Snapshot().Select(e => new
