@@ -1,0 +1,95 @@
+using System.Security.Claims;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using RENVOLOR.Persistence.AdminAuth;
+using RENVOLOR.Web.AdminPanel.Auth;
+
+namespace RENVOLOR.Tests.AdminPanel;
+
+public class AdminLoginTests
+{
+    [Fact]
+    public async Task BootstrapAdminLogsInAndWrongPasswordIsRefused()
+    {
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>
+        {
+            ["AdminPanel:Auth:BootstrapUser:LoginName"] = "host",
+            ["AdminPanel:Auth:BootstrapUser:Password"] = "Correct-Horse-1",
+        }).Build();
+        var services = new ServiceCollection().AddLogging();
+        services.AddSingleton<IAdminUserRepository, MemoryAdminUsers>();
+        services.AddAdminPanelAuth(configuration);
+        await using var provider = services.BuildServiceProvider();
+        foreach (var hosted in provider.GetServices<IHostedService>())
+        {
+            await hosted.StartAsync(default);
+        }
+
+        using var scope = provider.CreateScope();
+        var login = scope.ServiceProvider.GetRequiredService<AdminLoginService>();
+
+        var wrong = await login.LoginAsync("host", "wrong-password");
+        Assert.Equal(AdminLoginStatus.InvalidCredentials, wrong.Status);
+        Assert.Null(wrong.Claims);
+
+        var ok = await login.LoginAsync("HOST", "Correct-Horse-1");
+        Assert.Equal(AdminLoginStatus.Succeeded, ok.Status);
+        Assert.Contains(ok.Claims!, c => c.Type == ClaimTypes.NameIdentifier && c.Value == AdminRoles.BootstrapUserId.ToString());
+        Assert.Contains(ok.Claims!, c => c.Type == ClaimTypes.Role && c.Value == AdminRoles.Administrator);
+    }
+
+    [Fact]
+    public async Task RepeatedWrongPasswordsLockTheAccount()
+    {
+        var configuration = new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string?>
+        {
+            ["AdminPanel:Auth:MaxFailedAccessAttempts"] = "2",
+            ["AdminPanel:Auth:BootstrapUser:LoginName"] = "host",
+            ["AdminPanel:Auth:BootstrapUser:Password"] = "Correct-Horse-1",
+        }).Build();
+        var services = new ServiceCollection().AddLogging();
+        services.AddSingleton<IAdminUserRepository, MemoryAdminUsers>();
+        services.AddAdminPanelAuth(configuration);
+        await using var provider = services.BuildServiceProvider();
+        await provider.GetRequiredService<BootstrapAdminUserProvider>().InitializeAsync();
+        var login = provider.CreateScope().ServiceProvider.GetRequiredService<AdminLoginService>();
+
+        Assert.Equal(AdminLoginStatus.InvalidCredentials, (await login.LoginAsync("host", "wrong")).Status);
+        Assert.Equal(AdminLoginStatus.LockedOut, (await login.LoginAsync("host", "wrong")).Status);
+        Assert.Equal(AdminLoginStatus.LockedOut, (await login.LoginAsync("host", "Correct-Horse-1")).Status);
+    }
+
+    /// <summary>The account table, kept in memory as the database would keep it.</summary>
+    private sealed class MemoryAdminUsers : IAdminUserRepository
+    {
+        private readonly List<AdminUser> _users = [];
+
+        public ValueTask<bool> EnsureStorageAsync(CancellationToken cancellationToken = default) => ValueTask.FromResult(true);
+
+        public ValueTask<int> GetCountAsync(CancellationToken cancellationToken = default) => ValueTask.FromResult(_users.Count);
+
+        public ValueTask<IList<AdminUser>> GetAllAsync(CancellationToken cancellationToken = default) => ValueTask.FromResult<IList<AdminUser>>([.. _users]);
+
+        public ValueTask<AdminUser?> GetByIdAsync(Guid id, CancellationToken cancellationToken = default) => ValueTask.FromResult(_users.FirstOrDefault(u => u.Id == id));
+
+        public ValueTask<AdminUser?> GetByNormalizedLoginNameAsync(string normalizedLoginName, CancellationToken cancellationToken = default)
+            => ValueTask.FromResult(_users.FirstOrDefault(u => u.NormalizedLoginName == normalizedLoginName));
+
+        public ValueTask AddAsync(AdminUser user, CancellationToken cancellationToken = default)
+        {
+            _users.Add(user);
+            return ValueTask.CompletedTask;
+        }
+
+        public ValueTask UpdateAsync(AdminUser user, CancellationToken cancellationToken = default) => ValueTask.CompletedTask;
+
+        public ValueTask<bool> TryAdvanceTotpStepAsync(Guid userId, long step, CancellationToken cancellationToken = default) => ValueTask.FromResult(true);
+
+        public ValueTask DeleteAsync(AdminUser user, CancellationToken cancellationToken = default)
+        {
+            _users.Remove(user);
+            return ValueTask.CompletedTask;
+        }
+    }
+}
