@@ -3,6 +3,7 @@ namespace RENVOLOR.Persistence.EntityFramework;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Reflection;
 using Microsoft.EntityFrameworkCore;
+using Microsoft.EntityFrameworkCore.Diagnostics;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using RENVOLOR.Interfaces;
 
@@ -41,6 +42,9 @@ public class EntityDataContext : DbContext
     {
         base.OnConfiguring(optionsBuilder);
         ConnectionConfigurator.Configure(this, optionsBuilder);
+
+        // The migrations only update existing databases; a new one gets its schema from the model.
+        optionsBuilder.ConfigureWarnings(warnings => warnings.Ignore(RelationalEventId.PendingModelChangesWarning));
     }
 
     /// <inheritdoc />
@@ -56,7 +60,7 @@ public class EntityDataContext : DbContext
         base.OnModelCreating(modelBuilder);
 
         // The data model classes are the bases of the entity classes; they are no entities of their own.
-        foreach (var baseType in ModelTypes.Select(t => t.BaseType).OfType<Type>().Where(t => t != typeof(object)).Distinct())
+        foreach (var baseType in ModelTypes.SelectMany(BaseTypesOf).Distinct())
         {
             modelBuilder.Ignore(baseType);
         }
@@ -84,6 +88,18 @@ public class EntityDataContext : DbContext
                 // A join entity: its key are the keys of both linked entities.
                 entity.HasKey(type.GetProperties().Where(p => p.PropertyType == typeof(Guid)).Select(p => p.Name).ToArray());
             }
+        }
+
+        // The quests a monster gives hold it by their own column, apart from their quest giver.
+        modelBuilder.Entity<Model.MonsterDefinition>().HasMany(m => m.RawQuests).WithOne().HasForeignKey("MonsterDefinitionId");
+        modelBuilder.Entity<Model.ItemSlotType>().Ignore("ItemSlots");
+    }
+
+    private static IEnumerable<Type> BaseTypesOf(Type type)
+    {
+        for (var baseType = type.BaseType; baseType is not null && baseType != typeof(object); baseType = baseType.BaseType)
+        {
+            yield return baseType;
         }
     }
 
