@@ -7,13 +7,12 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using RENVOLOR.AttributeSystem;
-using RENVOLOR.Persistence.EntityFramework.Model;
 
 using Microsoft.EntityFrameworkCore;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
+using RENVOLOR.Persistence.EntityFramework.Model;
 #nullable enable
-[System.CodeDom.Compiler.GeneratedCode("RENVOLOR.Persistence.EntityFramework.DesignTime", "1.0")]
 internal sealed partial class GameConfigurationLoader
 {
     /// <summary>
