@@ -1,3 +1,61 @@
-// The server's start. Its database, game configuration, servers and admin panel are joined up by the server issue.
-Console.Error.WriteLine("RENVOLOR.Startup: the server start is not joined up yet.");
-return 1;
+// The server program of one season instance, started by the launcher with "-autostart -resolveIP:… -deamon".
+using Microsoft.Extensions.Logging;
+using RENVOLOR.Interfaces;
+using RENVOLOR.Startup;
+
+var options = ServerStartOptions.Parse(args, Environment.GetEnvironmentVariables(), AppContext.BaseDirectory);
+using var loggerFactory = LoggerFactory.Create(builder => builder
+    .AddSimpleConsole(console => console.SingleLine = true)
+    .SetMinimumLevel(LogLevel.Information)
+    .AddFilter("Microsoft", LogLevel.Warning));
+var logger = loggerFactory.CreateLogger("RENVOLOR.Startup");
+
+var settings = HostSettingsStore.TryLoad(options.SettingsPath) ?? new HostSettings();
+settings.DatabaseName = RenvolorSeasonInstance.DatabaseNameFor(options.Season, settings.DatabaseName);
+
+using var stopping = new CancellationTokenSource();
+Console.CancelKeyPress += (_, e) =>
+{
+    e.Cancel = true;
+    stopping.Cancel();
+};
+AppDomain.CurrentDomain.ProcessExit += (_, _) => stopping.Cancel();
+
+await using var host = new ServerHost(options, settings, loggerFactory);
+try
+{
+    await host.StartAsync(stopping.Token).ConfigureAwait(false);
+}
+catch (Exception ex) when (ex is not OperationCanceledException)
+{
+    logger.LogCritical(ex, "The server could not start.");
+    return 1;
+}
+
+if (!options.Daemon)
+{
+    // Without "-deamon" the console takes commands: "exit" stops the server.
+    _ = Task.Run(() =>
+    {
+        while (Console.ReadLine() is { } line)
+        {
+            if (line.Trim().Equals("exit", StringComparison.OrdinalIgnoreCase))
+            {
+                stopping.Cancel();
+                return;
+            }
+        }
+    });
+}
+
+try
+{
+    await Task.Delay(Timeout.Infinite, stopping.Token).ConfigureAwait(false);
+}
+catch (OperationCanceledException)
+{
+}
+
+logger.LogInformation("The server stops.");
+await host.StopAsync(CancellationToken.None).ConfigureAwait(false);
+return 0;

@@ -1,0 +1,74 @@
+namespace RENVOLOR.Startup;
+
+using System.Net;
+using System.Net.Sockets;
+using Microsoft.Extensions.Logging;
+using RENVOLOR.Interfaces;
+using RENVOLOR.Network;
+
+/// <summary>
+/// The address which the connect server tells the clients for the game servers: the loopback address,
+/// the address given with "-resolveIP:", or, for "public", the host settings' public address looked up
+/// in the DNS and looked up again every <see cref="ServerStartOptions.AddressRefresh"/>.
+/// </summary>
+public sealed class AdvertisedAddress
+{
+    private readonly ServerStartOptions _options;
+    private readonly HostSettings _settings;
+    private readonly ILogger _logger;
+    private string _current;
+    private DateTime _resolvedUtc = DateTime.MinValue;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="AdvertisedAddress"/> class.
+    /// </summary>
+    public AdvertisedAddress(ServerStartOptions options, HostSettings settings, ILogger logger)
+    {
+        this._options = options;
+        this._settings = settings;
+        this._logger = logger;
+        this._current = IPAddress.Loopback.ToString();
+    }
+
+    /// <summary>
+    /// Gets the address for the clients.
+    /// </summary>
+    public string Get()
+    {
+        switch (this._options.IpResolver)
+        {
+            case IpResolverType.Custom when !string.IsNullOrWhiteSpace(this._options.IpResolverParameter):
+                return this._options.IpResolverParameter!;
+            case IpResolverType.Public:
+                var due = this._resolvedUtc == DateTime.MinValue
+                          || (this._options.AddressRefresh > TimeSpan.Zero && DateTime.UtcNow - this._resolvedUtc >= this._options.AddressRefresh);
+                if (due)
+                {
+                    this._resolvedUtc = DateTime.UtcNow;
+                    this._current = this.Resolve(this._settings.PublicAddress) ?? this._current;
+                }
+
+                return this._current;
+            default:
+                return IPAddress.Loopback.ToString();
+        }
+    }
+
+    private string? Resolve(string hostName)
+    {
+        if (IPAddress.TryParse(hostName, out var address))
+        {
+            return address.ToString();
+        }
+
+        try
+        {
+            return Dns.GetHostAddresses(hostName).FirstOrDefault(a => a.AddressFamily == AddressFamily.InterNetwork)?.ToString();
+        }
+        catch (SocketException ex)
+        {
+            this._logger.LogWarning(ex, "The public address {Address} could not be resolved.", hostName);
+            return null;
+        }
+    }
+}

@@ -1,0 +1,145 @@
+namespace RENVOLOR.Startup;
+
+using System.Collections.ObjectModel;
+using System.ComponentModel;
+using Microsoft.Extensions.Logging;
+using RENVOLOR.GameServer;
+using RENVOLOR.Interfaces;
+
+/// <summary>
+/// The server of one season instance: its database, game configuration, connect server, game servers and
+/// admin panel, started in this order. On the way it prints the lines which the launcher follows
+/// (see the launcher's LaunchProgress): "Creating host", "Host created", "… is getting (re-)initialized",
+/// "...initialization finished.", "Starting host", "Host started" and "Game Server … initialized".
+/// </summary>
+/// <remarks>
+/// The steps of the parts which are joined in other files register themselves through the partial
+/// methods <see cref="AddDatabaseSteps"/>, <see cref="AddHostSteps"/> and <see cref="AddStopSteps"/>.
+/// </remarks>
+public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged, IAsyncDisposable
+{
+    private readonly ILoggerFactory _loggerFactory;
+    private readonly ILogger<ServerHost> _logger;
+    private readonly TextWriter _output;
+    private readonly List<Func<CancellationToken, Task>> _stopSteps = new();
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="ServerHost"/> class.
+    /// </summary>
+    /// <param name="options">The start options.</param>
+    /// <param name="settings">The host settings.</param>
+    /// <param name="loggerFactory">The logger factory.</param>
+    /// <param name="output">Where the progress lines go; the console by default.</param>
+    public ServerHost(ServerStartOptions options, HostSettings settings, ILoggerFactory loggerFactory, TextWriter? output = null)
+    {
+        this.Options = options;
+        this.Settings = settings;
+        this._loggerFactory = loggerFactory;
+        this._logger = loggerFactory.CreateLogger<ServerHost>();
+        this._output = output ?? Console.Out;
+        this.Address = new AdvertisedAddress(options, settings, this._logger);
+    }
+
+    /// <inheritdoc />
+    public event PropertyChangedEventHandler? PropertyChanged;
+
+    /// <summary>Gets the start options.</summary>
+    public ServerStartOptions Options { get; }
+
+    /// <summary>Gets the host settings.</summary>
+    public HostSettings Settings { get; }
+
+    /// <summary>Gets the address which the clients are told.</summary>
+    public AdvertisedAddress Address { get; }
+
+    /// <summary>Gets the connect server, once the host is started.</summary>
+    public ConnectServer? ConnectServer { get; private set; }
+
+    /// <summary>Gets the game servers by their id.</summary>
+    public IDictionary<int, IGameServer> GameServers { get; } = new Dictionary<int, IGameServer>();
+
+    /// <inheritdoc />
+    public IList<IManageableServer> Servers { get; } = new ObservableCollection<IManageableServer>();
+
+    /// <summary>
+    /// Starts everything; the game servers only with "-autostart", otherwise they wait for the admin panel.
+    /// </summary>
+    public async Task StartAsync(CancellationToken cancellationToken)
+    {
+        this.Print("Creating host...");
+        var databaseSteps = new List<Func<CancellationToken, Task>>();
+        this.AddDatabaseSteps(databaseSteps);
+        var hostSteps = new List<Func<CancellationToken, Task>>();
+        this.AddHostSteps(hostSteps);
+        this.AddStopSteps(this._stopSteps);
+        this.Print("Host created.");
+
+        foreach (var step in databaseSteps)
+        {
+            await step(cancellationToken).ConfigureAwait(false);
+        }
+
+        this.Print("Starting host...");
+        var connectServer = new ConnectServer(0, this.Options.ConnectServerPort(this.Settings), 0, this.Address.Get, this._loggerFactory.CreateLogger<ConnectServer>());
+        this.ConnectServer = connectServer;
+        this.Servers.Add(connectServer);
+        await connectServer.StartAsync().ConfigureAwait(false);
+        foreach (var step in hostSteps)
+        {
+            await step(cancellationToken).ConfigureAwait(false);
+        }
+
+        this.Print("Host started.");
+        this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(this.Servers)));
+
+        if (this.Options.AutoStart)
+        {
+            foreach (var gameServer in this.GameServers.Values)
+            {
+                await gameServer.StartAsync().ConfigureAwait(false);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Shuts the game servers, the connect server and the admin panel down.
+    /// </summary>
+    public async Task StopAsync(CancellationToken cancellationToken)
+    {
+        foreach (var gameServer in this.GameServers.Values.Where(s => s.ServerState is not (ServerState.New or ServerState.Stopped)))
+        {
+            await gameServer.ShutdownAsync().ConfigureAwait(false);
+        }
+
+        if (this.ConnectServer is { ServerState: not ServerState.Stopped } connectServer)
+        {
+            await connectServer.ShutdownAsync().ConfigureAwait(false);
+        }
+
+        foreach (var step in this._stopSteps)
+        {
+            await step(cancellationToken).ConfigureAwait(false);
+        }
+    }
+
+    /// <inheritdoc />
+    public async ValueTask DisposeAsync() => await this.StopAsync(CancellationToken.None).ConfigureAwait(false);
+
+    /// <summary>
+    /// Prints a progress line for the launcher.
+    /// </summary>
+    internal void Print(string line)
+    {
+        this._output.WriteLine(line);
+        this._output.Flush();
+    }
+
+    /// <summary>Adds the steps which prepare the database and load the game configuration.</summary>
+    partial void AddDatabaseSteps(List<Func<CancellationToken, Task>> steps);
+
+    /// <summary>Adds the steps which create the game servers and start the admin panel.</summary>
+    partial void AddHostSteps(List<Func<CancellationToken, Task>> steps);
+
+    /// <summary>Adds the steps which stop what the host steps started.</summary>
+    partial void AddStopSteps(List<Func<CancellationToken, Task>> steps);
+}

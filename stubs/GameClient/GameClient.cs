@@ -1,0 +1,173 @@
+// Stand-in for the players' game client, which is an outside program: it speaks just enough of the wire
+// protocol (the packets of RENVOLOR.Network.Packets) to ask the connect server for the game servers,
+// connect to one, log in with a ticket, send a feature's request and read the state that comes back.
+namespace GameClient;
+
+using System.Buffers;
+using System.Buffers.Binary;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Channels;
+using RENVOLOR.Network;
+using RENVOLOR.Network.Packets.ClientToServer;
+
+/// <summary>
+/// A connection of the stand-in game client to the connect server or a game server.
+/// </summary>
+public sealed class GameClient : IAsyncDisposable
+{
+    /// <summary>The feature requests the client can send, by the feature's name.</summary>
+    public static readonly IReadOnlyDictionary<string, Func<Memory<byte>, int>> FeatureRequests = new Dictionary<string, Func<Memory<byte>, int>>(StringComparer.OrdinalIgnoreCase)
+    {
+        ["missions"] = memory => { _ = new RenvolorMissionsRequest(memory); return RenvolorMissionsRequest.Length; },
+        ["guilds"] = memory => { _ = new RenvolorGuildsRequest(memory); return RenvolorGuildsRequest.Length; },
+        ["community"] = memory => { _ = new RenvolorCommunityRequest(memory); return RenvolorCommunityRequest.Length; },
+        ["onboarding"] = memory => { _ = new RenvolorOnboardingRequest(memory); return RenvolorOnboardingRequest.Length; },
+        ["resets"] = memory => { _ = new RenvolorResetsRequest(memory); return RenvolorResetsRequest.Length; },
+        ["topraces"] = memory => { _ = new RenvolorTopRacesRequest(memory); return RenvolorTopRacesRequest.Length; },
+        ["worldbosses"] = memory => { _ = new RenvolorWorldBossesRequest(memory); return RenvolorWorldBossesRequest.Length; },
+    };
+
+    private readonly Connection _connection;
+    private readonly Channel<byte[]> _received = Channel.CreateUnbounded<byte[]>();
+
+    private GameClient(Connection connection)
+    {
+        this._connection = connection;
+        connection.PacketReceived += packet =>
+        {
+            this._received.Writer.TryWrite(packet.ToArray());
+            return ValueTask.CompletedTask;
+        };
+        connection.Disconnected += () =>
+        {
+            this._received.Writer.TryComplete();
+            return ValueTask.CompletedTask;
+        };
+        _ = connection.BeginReceiveAsync();
+    }
+
+    /// <summary>
+    /// Connects to a server.
+    /// </summary>
+    public static async Task<GameClient> ConnectAsync(string host, int port, CancellationToken cancellationToken = default)
+    {
+        var socket = new Socket(SocketType.Stream, ProtocolType.Tcp) { NoDelay = true };
+        await socket.ConnectAsync(host, port, cancellationToken).ConfigureAwait(false);
+        return new GameClient(Connection.Create(socket));
+    }
+
+    /// <summary>
+    /// Waits for the next packet from the server; null when the server closed the connection.
+    /// </summary>
+    public async Task<byte[]?> ReceiveAsync(TimeSpan timeout)
+    {
+        using var cancellation = new CancellationTokenSource(timeout);
+        try
+        {
+            return await this._received.Reader.ReadAsync(cancellation.Token).ConfigureAwait(false);
+        }
+        catch (ChannelClosedException)
+        {
+            return null;
+        }
+    }
+
+    /// <summary>
+    /// Asks the connect server for its game servers: their ids and load in percent.
+    /// </summary>
+    public async Task<IReadOnlyList<(ushort Id, byte Load)>> RequestServerListAsync(TimeSpan timeout)
+    {
+        await this.SendAsync(memory => WriteConnectServerRequest(memory.Span, 0x06, null)).ConfigureAwait(false);
+        var answer = await this.ReceiveAsync(packet => packet is [0xC2, _, _, 0xF4, 0x06, ..], timeout).ConfigureAwait(false);
+        var count = BinaryPrimitives.ReadUInt16BigEndian(answer.AsSpan(5));
+        return Enumerable.Range(0, count)
+            .Select(i => (BinaryPrimitives.ReadUInt16LittleEndian(answer.AsSpan(7 + (i * 4))), answer[9 + (i * 4)]))
+            .ToList();
+    }
+
+    /// <summary>
+    /// Asks the connect server for the address and port of a game server.
+    /// </summary>
+    public async Task<(string Host, int Port)> RequestConnectionInfoAsync(ushort serverId, TimeSpan timeout)
+    {
+        await this.SendAsync(memory => WriteConnectServerRequest(memory.Span, 0x03, serverId)).ConfigureAwait(false);
+        var answer = await this.ReceiveAsync(packet => packet is [0xC1, _, 0xF4, 0x03, ..], timeout).ConfigureAwait(false);
+        var host = Encoding.ASCII.GetString(answer, 4, 16).TrimEnd('\0');
+        return (host, BinaryPrimitives.ReadUInt16LittleEndian(answer.AsSpan(20)));
+    }
+
+    /// <summary>
+    /// Logs in at the game server with the ticket which the website gave the account.
+    /// </summary>
+    public ValueTask LoginWithTicketAsync(string username, string ticket)
+        => this.SendAsync(memory =>
+        {
+            _ = new RenvolorTicketLogin(memory[..RenvolorTicketLogin.Length]) { Username = username, Ticket = ticket };
+            return RenvolorTicketLogin.Length;
+        });
+
+    /// <summary>
+    /// Sends the request of a feature, see <see cref="FeatureRequests"/>.
+    /// </summary>
+    public ValueTask RequestFeatureAsync(string feature) => this.SendAsync(FeatureRequests[feature]);
+
+    /// <summary>
+    /// Reads the JSON of a RENVOLOR state packet (code F5), or null if the packet is none.
+    /// </summary>
+    public static string? StateJson(byte[] packet)
+    {
+        var start = packet switch
+        {
+            [0xC1 or 0xC3, _, 0xF5, ..] => 4,
+            [0xC2 or 0xC4, _, _, 0xF5, ..] => 5,
+            _ => -1,
+        };
+        if (start < 0 || start > packet.Length)
+        {
+            return null;
+        }
+
+        var end = Array.IndexOf(packet, (byte)0, start);
+        return Encoding.UTF8.GetString(packet, start, (end < 0 ? packet.Length : end) - start);
+    }
+
+    /// <inheritdoc />
+    public ValueTask DisposeAsync() => this._connection.DisposeAsync();
+
+    private static int WriteConnectServerRequest(Span<byte> span, byte subCode, ushort? serverId)
+    {
+        var length = serverId is null ? 4 : 6;
+        span[0] = 0xC1;
+        span[1] = (byte)length;
+        span[2] = 0xF4;
+        span[3] = subCode;
+        if (serverId is { } id)
+        {
+            BinaryPrimitives.WriteUInt16LittleEndian(span[4..], id);
+        }
+
+        return length;
+    }
+
+    private ValueTask SendAsync(Func<Memory<byte>, int> write)
+        => this._connection.SendAsync(() =>
+        {
+            var memory = this._connection.Output.GetMemory(256);
+            memory.Span[..256].Clear();
+            return write(memory);
+        });
+
+    private async Task<byte[]> ReceiveAsync(Func<byte[], bool> wanted, TimeSpan timeout)
+    {
+        while (await this.ReceiveAsync(timeout).ConfigureAwait(false) is { } packet)
+        {
+            if (wanted(packet))
+            {
+                return packet;
+            }
+        }
+
+        throw new IOException("The server closed the connection before it answered.");
+    }
+}
