@@ -1,0 +1,98 @@
+namespace RENVOLOR.GameServer;
+
+using System.Buffers;
+using Microsoft.Extensions.Logging;
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.Network.Packets.ClientToServer;
+using RENVOLOR.Persistence;
+
+/// <summary>
+/// Handles the packets of the game clients: the ticket login and the requests of the RENVOLOR features
+/// (code F5, told apart by their sub code).
+/// </summary>
+public sealed partial class PacketHandler
+{
+    /// <summary>The code of the RENVOLOR packets.</summary>
+    public const byte RenvolorCode = 0xF5;
+
+    private readonly Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> _renvolorHandlers = new();
+    private readonly ILogger<PacketHandler> _logger;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="PacketHandler"/> class.
+    /// </summary>
+    public PacketHandler(ILogger<PacketHandler> logger)
+    {
+        this._logger = logger;
+        this._renvolorHandlers[RenvolorTicketLogin.SubCode] = this.TicketLoginAsync;
+        this.AddFeatureHandlers(this._renvolorHandlers);
+    }
+
+    /// <summary>
+    /// Handles a packet of the player's game client.
+    /// </summary>
+    public async ValueTask HandleAsync(RemotePlayer player, ReadOnlySequence<byte> sequence)
+    {
+        Memory<byte> packet = sequence.ToArray();
+        var (code, subCodeIndex) = packet.Span[0] switch
+        {
+            0xC1 or 0xC3 => (packet.Length > 2 ? packet.Span[2] : (byte)0, 3),
+            _ => (packet.Length > 3 ? packet.Span[3] : (byte)0, 4),
+        };
+        if (code != RenvolorCode || packet.Length <= subCodeIndex
+            || !this._renvolorHandlers.TryGetValue(packet.Span[subCodeIndex], out var handler))
+        {
+            this._logger.LogDebug("Unhandled packet of {Player}: {Packet}", player, Convert.ToHexString(packet.Span));
+            return;
+        }
+
+        if (handler != this.TicketLoginAsync && player.Account is null)
+        {
+            this._logger.LogDebug("Packet of {Player} before the login ignored: {Packet}", player, Convert.ToHexString(packet.Span));
+            return;
+        }
+
+        await handler(player, packet).ConfigureAwait(false);
+    }
+
+    /// <summary>Adds the handlers of the feature requests.</summary>
+    partial void AddFeatureHandlers(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>
+    /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
+    /// and an account which is banned or otherwise blocked stays out.
+    /// </summary>
+    private async ValueTask TicketLoginAsync(RemotePlayer player, Memory<byte> packet)
+    {
+        if (packet.Length < RenvolorTicketLogin.Length || player.Account is not null)
+        {
+            return;
+        }
+
+        RenvolorTicketLogin login = packet;
+        var username = login.Username;
+        if (!await WebLoginTicketStore.Shared.TryRedeemAsync(username, login.Ticket, SharedLoginTicketStore.Current).ConfigureAwait(false))
+        {
+            this._logger.LogInformation("Ticket login of {Account} refused: the ticket is unknown, used or expired.", username);
+            await player.DisconnectAsync().ConfigureAwait(false);
+            return;
+        }
+
+        var account = await player.PersistenceContext.GetAccountByLoginNameAsync(username).ConfigureAwait(false);
+        if (account is null || account.State is not (AccountState.Normal or AccountState.GameMaster or AccountState.GameMasterInvisible))
+        {
+            this._logger.LogInformation("Ticket login of {Account} refused: the account is missing or blocked.", username);
+            await player.DisconnectAsync().ConfigureAwait(false);
+            return;
+        }
+
+        if (await player.PlayerState.TryAdvanceToAsync(PlayerState.LoginScreen).ConfigureAwait(false) || player.PlayerState.CurrentState == PlayerState.LoginScreen)
+        {
+            player.Account = account;
+            await player.PlayerState.TryAdvanceToAsync(PlayerState.Authenticated).ConfigureAwait(false);
+            this._logger.LogInformation("{Account} logged in with a ticket.", username);
+        }
+    }
+}
