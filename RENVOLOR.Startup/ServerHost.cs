@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using Microsoft.Extensions.Logging;
 using RENVOLOR.GameServer;
+using GameServer = RENVOLOR.GameServer.GameServer;
 using RENVOLOR.Interfaces;
 
 /// <summary>
@@ -99,6 +100,32 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
                 await gameServer.StartAsync().ConfigureAwait(false);
             }
         }
+    }
+
+    /// <summary>
+    /// Adds a game server: the admin panel lists it, and while it runs the connect server lists it, too.
+    /// </summary>
+    public void AddGameServer(GameServer gameServer)
+    {
+        this.GameServers[gameServer.Id] = gameServer;
+        this.Servers.Add(gameServer);
+        gameServer.PropertyChanged += (_, e) =>
+        {
+            if (e.PropertyName != nameof(IManageableServer.ServerState))
+            {
+                return;
+            }
+
+            if (gameServer.ServerState == ServerState.Started)
+            {
+                this.ConnectServer?.RegisterGameServer((ushort)gameServer.Id, gameServer.Port, () => gameServer.Load);
+                this.Print($"Game Server {gameServer.Id} initialized.");
+            }
+            else if (gameServer.ServerState == ServerState.Stopping)
+            {
+                this.ConnectServer?.UnregisterGameServer((ushort)gameServer.Id);
+            }
+        };
     }
 
     /// <summary>

@@ -2,10 +2,12 @@ namespace RENVOLOR.Tests.Server;
 
 using System.Collections;
 using Microsoft.Extensions.Logging.Abstractions;
+using Npgsql;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Launcher;
 using RENVOLOR.Network;
 using RENVOLOR.Startup;
+using RENVOLOR.Tests.EntityFramework;
 
 public class ServerStartTests
 {
@@ -35,22 +37,39 @@ public class ServerStartTests
         Assert.Equal("play.example.org", new AdvertisedAddress(options, new HostSettings(), NullLogger.Instance).Get());
     }
 
-    [Fact]
-    public async Task TheStartPrintsTheLauncherMarkersAndTheConnectServerAnswersTheClient()
+    [DatabaseFact]
+    public async Task TheStartPreparesTheDatabaseAndTheGameClientReachesTheGameServer()
     {
+        var database = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName));
+        var settings = new HostSettings
+        {
+            DatabaseHost = database.Host!, DatabasePort = database.Port, DatabaseUser = database.Username!, DatabasePassword = database.Password ?? string.Empty,
+            DatabaseName = "renvolor_server_" + Guid.NewGuid().ToString("N")[..8], ConnectServerPort = 0,
+        };
         var output = new StringWriter();
         var options = ServerStartOptions.Parse(ServerStartArguments.For(string.Empty), new Hashtable(), AppContext.BaseDirectory);
-        await using var host = new ServerHost(options, new HostSettings { ConnectServerPort = 0 }, NullLoggerFactory.Instance, output);
+        try
+        {
+            await using var host = new ServerHost(options, settings, NullLoggerFactory.Instance, output);
+            await host.StartAsync(CancellationToken.None);
 
-        await host.StartAsync(CancellationToken.None);
-        host.ConnectServer!.RegisterGameServer(1, 55901, () => 25);
-        await using var client = await GameClient.GameClient.ConnectAsync("127.0.0.1", host.ConnectServer.Port);
-        var servers = await client.RequestServerListAsync(TimeSpan.FromSeconds(5));
-        var address = await client.RequestConnectionInfoAsync(1, TimeSpan.FromSeconds(5));
+            var markers = output.ToString().Split(Environment.NewLine).Select(LaunchProgress.MarkerFromLine).OfType<ServerMarker>().ToList();
+            Assert.Equal(Enum.GetValues<ServerMarker>().Skip(1), markers);
+            await using var connectServer = await GameClient.GameClient.ConnectAsync("127.0.0.1", host.ConnectServer!.Port);
+            var servers = await connectServer.RequestServerListAsync(TimeSpan.FromSeconds(5));
+            var (address, port) = await connectServer.RequestConnectionInfoAsync(Assert.Single(servers).Id, TimeSpan.FromSeconds(5));
 
-        var markers = output.ToString().Split(Environment.NewLine).Select(LaunchProgress.MarkerFromLine).OfType<ServerMarker>().ToList();
-        Assert.Equal([ServerMarker.CreatingHost, ServerMarker.HostCreated, ServerMarker.StartingHost, ServerMarker.HostStarted], markers);
-        Assert.Equal([((ushort)1, (byte)25)], servers);
-        Assert.Equal(("127.0.0.1", 55901), address);
+            // The ticket checks stay in force: a client with a ticket the website never issued is sent away.
+            await using var client = await GameClient.GameClient.ConnectAsync(address, port);
+            await client.LoginWithTicketAsync("test0", "not-issued");
+            Assert.Null(await client.ReceiveAsync(TimeSpan.FromSeconds(5)));
+        }
+        finally
+        {
+            await using var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(database.ConnectionString) { Database = "postgres" }.ConnectionString);
+            await connection.OpenAsync();
+            await using var drop = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{settings.DatabaseName}\" WITH (FORCE)", connection);
+            await drop.ExecuteNonQueryAsync();
+        }
     }
 }

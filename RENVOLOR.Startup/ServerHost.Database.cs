@@ -1,0 +1,53 @@
+namespace RENVOLOR.Startup;
+
+using Microsoft.Extensions.Logging;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.Persistence;
+using RENVOLOR.Persistence.EntityFramework;
+using RENVOLOR.Persistence.Initialization.VersionSeasonSix;
+
+/// <summary>
+/// The database of the server: created and migrated, filled with the initial data while it is empty,
+/// and the game configuration loaded from it.
+/// </summary>
+public sealed partial class ServerHost
+{
+    /// <summary>Gets the persistence context provider, once the database is prepared.</summary>
+    public PersistenceContextProvider? PersistenceContextProvider { get; private set; }
+
+    /// <summary>Gets the data source of the game configuration, once it is loaded.</summary>
+    public GameConfigurationDataSource? ConfigurationSource { get; private set; }
+
+    /// <summary>Gets the game configuration, once it is loaded.</summary>
+    public GameConfiguration? Configuration { get; private set; }
+
+    partial void AddDatabaseSteps(List<Func<CancellationToken, Task>> steps) => steps.Add(this.InitializeDatabaseAsync);
+
+    private async Task InitializeDatabaseAsync(CancellationToken cancellationToken)
+    {
+        var persistence = new PersistenceContextProvider(new ConfigFileDatabaseConnectionStringProvider(this.Settings));
+        this.PersistenceContextProvider = persistence;
+        var exists = await persistence.DatabaseExistsAsync(cancellationToken).ConfigureAwait(false);
+        if (!exists || !await this.HasConfigurationAsync(persistence, cancellationToken).ConfigureAwait(false))
+        {
+            this.Print($"The database '{this.Settings.DatabaseName}' is getting (re-)initialized...");
+            await persistence.ApplyAllPendingUpdatesAsync(cancellationToken).ConfigureAwait(false);
+            await new DataInitialization(persistence, this._loggerFactory).CreateInitialDataAsync(1, false).ConfigureAwait(false);
+            this.Print("...initialization finished.");
+        }
+        else if (!await persistence.IsDatabaseUpToDateAsync(cancellationToken).ConfigureAwait(false))
+        {
+            this._logger.LogInformation("The database '{Database}' gets its pending updates.", this.Settings.DatabaseName);
+            await persistence.ApplyAllPendingUpdatesAsync(cancellationToken).ConfigureAwait(false);
+        }
+
+        this.ConfigurationSource = new GameConfigurationDataSource(this._loggerFactory.CreateLogger<GameConfigurationDataSource>(), persistence);
+        this.Configuration = await this.ConfigurationSource.GetOwnerAsync(default, cancellationToken).ConfigureAwait(false);
+    }
+
+    private async Task<bool> HasConfigurationAsync(PersistenceContextProvider persistence, CancellationToken cancellationToken)
+    {
+        using var context = persistence.CreateNewConfigurationContext();
+        return (await context.GetAsync<GameConfiguration>(cancellationToken).ConfigureAwait(false)).Any();
+    }
+}

@@ -1,0 +1,54 @@
+namespace RENVOLOR.Startup;
+
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic;
+using RENVOLOR.Interfaces;
+using RENVOLOR.PlugIns;
+using GameServer = RENVOLOR.GameServer.GameServer;
+
+/// <summary>
+/// The game servers of the game configuration, one for each server definition, on the port of its
+/// endpoint plus the season's offset, and listed by the connect server.
+/// </summary>
+public sealed partial class ServerHost
+{
+    /// <summary>Gets the plug-in manager of the game servers, once they are created.</summary>
+    public PlugInManager? PlugInManager { get; private set; }
+
+    partial void AddHostSteps(List<Func<CancellationToken, Task>> steps) => steps.Add(this.CreateGameServersAsync);
+
+    private async Task CreateGameServersAsync(CancellationToken cancellationToken)
+    {
+        var configuration = this.Configuration ?? throw new InvalidOperationException("The game configuration is not loaded.");
+        var persistence = this.PersistenceContextProvider!;
+        var plugInManager = new PlugInManager(configuration.PlugInConfigurations, this._loggerFactory, null);
+        plugInManager.DiscoverAndRegisterPlugIns();
+        this.PlugInManager = plugInManager;
+
+        using var context = persistence.CreateNewConfigurationContext();
+        var definitions = (await context.GetAsync<GameServerDefinition>(cancellationToken).ConfigureAwait(false)).OrderBy(d => d.ServerID).ToList();
+        var offset = RenvolorSeasonInstance.PortOffsetFor(this.Options.Season);
+        foreach (var definition in definitions)
+        {
+            var endpoint = definition.Endpoints.FirstOrDefault();
+            if (endpoint is null)
+            {
+                continue;
+            }
+
+            var gameContext = new GameContext(configuration, persistence, plugInManager, this._loggerFactory)
+            {
+                ServerTimeZone = HostSettings.ResolveTimeZone(this.Settings.TimeZoneId),
+            };
+            var gameServer = new GameServer(
+                definition.ServerID,
+                definition.Description,
+                endpoint.NetworkPort + offset,
+                definition.ServerConfiguration?.MaximumPlayers ?? 0,
+                gameContext,
+                this.Address.Get,
+                this._loggerFactory);
+            this.AddGameServer(gameServer);
+        }
+    }
+}
