@@ -116,6 +116,10 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.PhoenixShotPvpBlockUpdatePlugIn>()
         ),
         new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.PkClearCostUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.PkClearCostUpdatePlugIn>()
+        ),
+        new PlugInRegistration(
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.RaklionSwampGateLevelsUpdatePlugIn),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.RaklionSwampGateLevelsUpdatePlugIn>()
         ),
