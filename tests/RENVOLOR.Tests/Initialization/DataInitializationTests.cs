@@ -22,7 +22,9 @@ public class DataInitializationTests
         var initialization = plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!;
         await initialization.CreateInitialDataAsync(2, false);
 
-        var gameConfiguration = store.OfType<GameConfiguration>().Single();
+        var configurationSource = new GameConfigurationDataSource(NullLogger<GameConfigurationDataSource>.Instance, new InMemoryContextProvider(store));
+        var gameConfiguration = await configurationSource.GetOwnerAsync();
+        Assert.Equal(gameConfiguration.Maps.Count, configurationSource.GetAll<GameMapDefinition>().Count());
         Assert.Equal(SeasonSix.Id, store.OfType<ConfigurationUpdateState>().Single().InitializationKey);
         Assert.Equal(2, store.OfType<GameServerDefinition>().Count(s => s.GameConfiguration == gameConfiguration && s.ServerConfiguration!.Maps.Count == gameConfiguration.Maps.Count));
         Assert.Equal("Lorencia", gameConfiguration.Maps.First(m => m.Number == 0).Name.ValueInNeutralLanguage);
@@ -158,6 +160,11 @@ public class DataInitializationTests
         public object CreateNew(Type type, params object[] args)
         {
             var item = PersistentTypes[type].CreateInstance();
+            if (item is RENVOLOR.Persistence.IIdentifiable { Id: var id } identifiable && id == Guid.Empty)
+            {
+                identifiable.Id = Guid.NewGuid();
+            }
+
             this._created.Add(item);
             return item;
         }
@@ -167,7 +174,7 @@ public class DataInitializationTests
 
         public ValueTask<IEnumerable> GetAsync(Type type, CancellationToken cancellationToken = default) => ValueTask.FromResult<IEnumerable>(store.Where(type.IsInstanceOfType).ToList());
 
-        public ValueTask<Guid?> GetDefaultGameConfigurationIdAsync(CancellationToken cancellationToken) => throw new NotSupportedException();
+        public ValueTask<Guid?> GetDefaultGameConfigurationIdAsync(CancellationToken cancellationToken) => ValueTask.FromResult<Guid?>(null);
 
         public IDisposable SuspendChangeNotifications() => this;
 
