@@ -11,7 +11,7 @@ public partial class PowerUpDefinitionValue
     public virtual RENVOLOR.AttributeSystem.AggregateType AggregateType { get; set; }
 
     /// <summary>Gets or sets the ConstantValue.</summary>
-    public virtual RENVOLOR.AttributeSystem.SimpleElement? ConstantValue { get; set; }
+    public virtual RENVOLOR.AttributeSystem.SimpleElement? ConstantValue { get; set; } = new();
 
     /// <summary>Gets or sets the MaximumValue.</summary>
     public virtual float? MaximumValue { get; set; }
