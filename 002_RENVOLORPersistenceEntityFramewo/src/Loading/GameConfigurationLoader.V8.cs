@@ -5,11 +5,10 @@ using System.Data.Common;
 using System.Threading;
 using System.Threading.Tasks;
 using RENVOLOR.Persistence.EntityFramework;
-using RENVOLOR.Persistence.EntityFramework.Model;
 
 namespace RENVOLOR.Persistence.EntityFramework.Loading;
+using RENVOLOR.Persistence.EntityFramework.Model;
 
-[GeneratedCode("RENVOLOR.Persistence.EntityFramework.DesignTime", "1.0")]
 internal sealed partial class GameConfigurationLoader
 {
     public const string DisableSwitch = "RENVOLOR.Persistence.DisableGameConfigurationLoader";
