@@ -1,0 +1,30 @@
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.GameLogic;
+
+/// <summary>
+/// The context of one game server: a game context with the server's id, configuration and the servers it talks to.
+/// </summary>
+public interface IGameServerContext : IGameContext
+{
+    /// <summary>
+    /// Gets the id of the game server.
+    /// </summary>
+    byte Id { get; }
+
+    /// <summary>
+    /// Gets the configuration of the game server.
+    /// </summary>
+    GameServerConfiguration ServerConfiguration { get; }
+
+    /// <summary>
+    /// Gets the guild server.
+    /// </summary>
+    IGuildServer GuildServer { get; }
+
+    /// <summary>
+    /// Gets the publisher of the game events.
+    /// </summary>
+    IEventPublisher EventPublisher { get; }
+}
