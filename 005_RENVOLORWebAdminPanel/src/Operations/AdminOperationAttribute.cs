@@ -11,6 +11,9 @@ public sealed class AdminOperationAttribute : Attribute
     /// </summary>
     public AdminOperationAttribute(string role) => Role = role;
 
+    /// <summary>A read operation open to every operator (<see cref="AdminRole.Viewer"/>).</summary>
+    public AdminOperationAttribute() : this(AdminRole.Viewer) { }
+
     /// <summary>Minimum role required to execute.</summary>
     public AdminOperationAttribute(AdminRole role) : this(role.ToString()) { }
 

@@ -22,6 +22,15 @@ public enum AdminOperationErrorKind
     /// completed; do not send it again without the result in hand.
     /// </summary>
     Uncertain,
+
+    // The other names the callers use for the kinds above.
+    Validation = InvalidInput,
+    ValidationFailed = InvalidInput,
+    Concurrency = Conflict,
+    ConcurrencyConflict = Conflict,
+    PreconditionFailed = Conflict,
+    AccessDenied = Forbidden,
+    Unauthorized = Forbidden,
 }
 
 /// <summary>The kinds of content that can be activated.</summary>

@@ -3,7 +3,7 @@ using System.Text.Json.Nodes;
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
-using RENVOLOR.GameLogic.Attributes.Stats;
+using static RENVOLOR.GameLogic.Attributes.Stats;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.AdminAuth;

@@ -4,7 +4,6 @@ using RENVOLOR.AttributeSystem;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.GameLogic;
-using RENVOLOR.GameLogic.Constants;
 using RENVOLOR.Persistence.AdminAuth;
 using RENVOLOR.Web.AdminPanel.Auth;
 using RENVOLOR.Web.AdminPanel.Services;
