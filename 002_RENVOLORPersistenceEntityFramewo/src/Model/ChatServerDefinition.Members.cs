@@ -38,7 +38,6 @@ public sealed partial class ChatServerDefinition : IIdentifiable
     {
         var definition = new DataModel.Configuration.ChatServerDefinition
         {
-            Id = this.Id,
             ServerId = this.ServerId,
             Description = this.Description,
             MaximumConnections = this.MaximumConnections,
@@ -70,7 +69,7 @@ internal static class ChatServerDefinitionExtensions
     {
         var model = new ChatServerDefinition
         {
-            Id = definition.Id,
+            Id = definition.GetId(),
             ServerId = definition.ServerId,
             Description = definition.Description,
             MaximumConnections = definition.MaximumConnections,
