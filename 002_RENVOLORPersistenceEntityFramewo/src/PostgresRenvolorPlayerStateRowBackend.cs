@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Text.Json;
-using RENVOLOR.Persistence.Ef;
 using Microsoft.EntityFrameworkCore;
 using Npgsql;
 using NpgsqlTypes;
@@ -190,12 +189,12 @@ public sealed class PostgresRenvolorPlayerStateRowBackend : IRenvolorPlayerState
             command.Parameters.Add(new NpgsqlParameter
             {
                 Value = DateTime.SpecifyKind(row.UpdatedAtUtc, DateTimeKind.Utc),
-                NpgsqlDbType = NpgsqlDbType.TimestampTZ,
+                NpgsqlDbType = NpgsqlDbType.TimestampTz,
             });
             command.Parameters.Add(new NpgsqlParameter
             {
                 Value = row.ExpiresAtUtc is { } expiry ? DateTime.SpecifyKind(expiry, DateTimeKind.Utc) : DBNull.Value,
-                NpgsqlDbType = NpgsqlDbType.TimestampTZ,
+                NpgsqlDbType = NpgsqlDbType.TimestampTz,
             });
             batch.BatchCommands.Add(command);
         }
@@ -351,12 +350,12 @@ public sealed class PostgresRenvolorPlayerStateRowBackend : IRenvolorPlayerState
                 command.Parameters.Add(new NpgsqlParameter
                 {
                     Value = DateTime.SpecifyKind(row.UpdatedAtUtc, DateTimeKind.Utc),
-                    NpgsqlDbType = NpgsqlDbType.TimestampTZ,
+                    NpgsqlDbType = NpgsqlDbType.TimestampTz,
                 });
                 command.Parameters.Add(new NpgsqlParameter
                 {
                     Value = row.ExpiresAtUtc is { } expiry ? DateTime.SpecifyKind(expiry, DateTimeKind.Utc) : DBNull.Value,
-                    NpgsqlDbType = NpgsqlDbType.TimestampTZ,
+                    NpgsqlDbType = NpgsqlDbType.TimestampTz,
                 });
                 batch.BatchCommands.Add(command);
             }
@@ -560,11 +559,11 @@ public sealed class PostgresRenvolorPlayerStateRowBackend : IRenvolorPlayerState
         cmd.Parameters.AddWithValue("f", row.Feature);
         cmd.Parameters.AddWithValue("s", row.ScopeId);
         cmd.Parameters.AddWithValue("p", row.PayloadJson);
-        cmd.Parameters.Add(new NpgsqlParameter("u", NpgsqlDbType.TimestampTZ)
+        cmd.Parameters.Add(new NpgsqlParameter("u", NpgsqlDbType.TimestampTz)
         {
             Value = DateTime.SpecifyKind(row.UpdatedAtUtc, DateTimeKind.Utc),
         });
-        cmd.Parameters.Add(new NpgsqlParameter("e", NpgsqlDbType.TimestampTZ)
+        cmd.Parameters.Add(new NpgsqlParameter("e", NpgsqlDbType.TimestampTz)
         {
             Value = row.ExpiresAtUtc is { } expiry ? DateTime.SpecifyKind(expiry, DateTimeKind.Utc) : DBNull.Value,
         });

@@ -13,8 +13,8 @@ internal sealed class ConfigurationUpdateReferenceResolvingConverter : Reference
         new ReferenceResolvingProperty("Id", typeof(Guid), false),
         new ReferenceResolvingProperty("Key", typeof(Guid), false),
         new ReferenceResolvingProperty("Version", typeof(int), false),
-        new ReferenceResolvingProperty("Name", typeof(Interfaces.LocalizedString), false),
-        new ReferenceResolvingProperty("Description", typeof(Interfaces.LocalizedString), false),
+        new ReferenceResolvingProperty("Name", typeof(RENVOLOR.Interfaces.LocalizedString), false),
+        new ReferenceResolvingProperty("Description", typeof(RENVOLOR.Interfaces.LocalizedString), false),
         new ReferenceResolvingProperty("CreatedAt", typeof(DateTime?), false),
         new ReferenceResolvingProperty("UpdatedAt", typeof(DateTime?), false),
         new ReferenceResolvingProperty("InstalledAt", typeof(DateTime?), false)
@@ -41,11 +41,11 @@ internal sealed class ConfigurationUpdateReferenceResolvingConverter : Reference
                 target.Version = Version;
                 break;
             case 3:
-                var Name = ReadValue<Interfaces.LocalizedString>(ref reader, options);
+                var Name = ReadValue<RENVOLOR.Interfaces.LocalizedString>(ref reader, options);
                 target.Name = Name;
                 break;
             case 4:
-                var Description = ReadValue<Interfaces.LocalizedString>(ref reader, options);
+                var Description = ReadValue<RENVOLOR.Interfaces.LocalizedString>(ref reader, options);
                 target.Description = Description;
                 break;
             case 5:

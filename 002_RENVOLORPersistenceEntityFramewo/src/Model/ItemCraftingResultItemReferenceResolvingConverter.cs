@@ -1,14 +1,14 @@
 namespace RENVOLOR.Persistence.EntityFramework.Model;
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("RENVOLOR.Persistence.Generators", "1.0")]
-internal sealed class ItemCraftingResultItemReferenceResolvingConverter : global::RENVOLOR.Persistence.Json.ReferenceResolvingConverterBase<global::ItemCraftingResultItem>
+internal sealed class ItemCraftingResultItemReferenceResolvingConverter : global::RENVOLOR.Persistence.Json.ReferenceResolvingConverterBase<global::RENVOLOR.Persistence.EntityFramework.Model.ItemCraftingResultItem>
 {
 public ItemCraftingResultItemReferenceResolvingConverter(global::System.Type[] ignoredTypes)
  : base(PropertyDescriptions, ignoredTypes)
 {
 }
 
-protected override void ReadPropertyValue(int index, ref global::System.Text.Json.Utf8JsonReader reader, global::ItemCraftingResultItem target, global::System.Text.Json.JsonSerializerOptions options)
+protected override void ReadPropertyValue(int index, ref global::System.Text.Json.Utf8JsonReader reader, global::RENVOLOR.Persistence.EntityFramework.Model.ItemCraftingResultItem target, global::System.Text.Json.JsonSerializerOptions options)
 {
 switch (index)
 {
@@ -31,7 +31,7 @@ break;
 }
 case 2:
 {
-global::ItemDefinition? value = ReadValue<global::ItemDefinition?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition?>(ref reader, options);
 if (value is not null)
 {
 target.RawItemDefinition = value;
@@ -91,7 +91,7 @@ return;
 throw new global::System.ArgumentOutOfRangeException(nameof(index), index, null);
 }
 
-protected override void ReadCollectionItem(int index, ref global::System.Text.Json.Utf8JsonReader reader, global::ItemCraftingResultItem target, global::System.Text.Json.JsonSerializerOptions options)
+protected override void ReadCollectionItem(int index, ref global::System.Text.Json.Utf8JsonReader reader, global::RENVOLOR.Persistence.EntityFramework.Model.ItemCraftingResultItem target, global::System.Text.Json.JsonSerializerOptions options)
 {
 throw new global::System.ArgumentOutOfRangeException(nameof(index), index, null);
 }
@@ -100,7 +100,7 @@ private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProp
 [
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ItemDefinitionId", typeof(global::System.Guid?), false),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawItemDefinition", typeof(global::ItemDefinition), false),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawItemDefinition", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ItemDefinition", typeof(global::RENVOLOR.DataModel.Configuration.Items.ItemDefinition), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RandomMinimumLevel", typeof(byte), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RandomMaximumLevel", typeof(byte), false),

@@ -1,14 +1,14 @@
 namespace RENVOLOR.Persistence.EntityFramework.Model;
 
 [System.CodeDom.Compiler.GeneratedCodeAttribute("RENVOLOR.Persistence.Generators", "1.0")]
-internal sealed class ItemDefinitionReferenceResolvingConverter : global::RENVOLOR.Persistence.Json.ReferenceResolvingConverterBase<global::ItemDefinition>
+internal sealed class ItemDefinitionReferenceResolvingConverter : global::RENVOLOR.Persistence.Json.ReferenceResolvingConverterBase<global::RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition>
 {
 public ItemDefinitionReferenceResolvingConverter(global::System.Type[] ignoredTypes)
  : base(PropertyDescriptions, ignoredTypes)
 {
 }
 
-protected override void ReadPropertyValue(int index, ref global::System.Text.Json.Utf8JsonReader reader, global::ItemDefinition target, global::System.Text.Json.JsonSerializerOptions options)
+protected override void ReadPropertyValue(int index, ref global::System.Text.Json.Utf8JsonReader reader, global::RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition target, global::System.Text.Json.JsonSerializerOptions options)
 {
 switch (index)
 {
@@ -31,7 +31,7 @@ break;
 }
 case 5:
 {
-global::ItemSlotType? value = ReadValue<global::ItemSlotType?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.ItemSlotType? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.ItemSlotType?>(ref reader, options);
 if (value is not null)
 {
 target.RawItemSlot = value;
@@ -64,7 +64,7 @@ break;
 }
 case 8:
 {
-global::ItemStatProfile? value = ReadValue<global::ItemStatProfile?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.ItemStatProfile? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.ItemStatProfile?>(ref reader, options);
 if (value is not null)
 {
 target.RawStatProfile = value;
@@ -97,7 +97,7 @@ break;
 }
 case 11:
 {
-global::ItemPriceDefinition? value = ReadValue<global::ItemPriceDefinition?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.ItemPriceDefinition? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.ItemPriceDefinition?>(ref reader, options);
 if (value is not null)
 {
 target.RawPriceDefinition = value;
@@ -130,7 +130,7 @@ break;
 }
 case 14:
 {
-global::MagicEffectDefinition? value = ReadValue<global::MagicEffectDefinition?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.MagicEffectDefinition? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.MagicEffectDefinition?>(ref reader, options);
 if (value is not null)
 {
 target.RawConsumeEffect = value;
@@ -163,7 +163,7 @@ break;
 }
 case 17:
 {
-global::Skill? value = ReadValue<global::Skill?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.Skill? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.Skill?>(ref reader, options);
 if (value is not null)
 {
 target.RawSkill = value;
@@ -360,13 +360,13 @@ return;
 throw new global::System.ArgumentOutOfRangeException(nameof(index), index, null);
 }
 
-protected override void ReadCollectionItem(int index, ref global::System.Text.Json.Utf8JsonReader reader, global::ItemDefinition target, global::System.Text.Json.JsonSerializerOptions options)
+protected override void ReadCollectionItem(int index, ref global::System.Text.Json.Utf8JsonReader reader, global::RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition target, global::System.Text.Json.JsonSerializerOptions options)
 {
 switch (index)
 {
 case 1:
 {
-global::AttributeRequirement? value = ReadValue<global::AttributeRequirement?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.AttributeRequirement? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.AttributeRequirement?>(ref reader, options);
 if (value is not null)
 {
 var collection = target.RawRequirements;
@@ -381,7 +381,7 @@ break;
 }
 case 2:
 {
-global::ItemBasePowerUpDefinition? value = ReadValue<global::ItemBasePowerUpDefinition?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.ItemBasePowerUpDefinition? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.ItemBasePowerUpDefinition?>(ref reader, options);
 if (value is not null)
 {
 var collection = target.RawBasePowerUpAttributes;
@@ -396,7 +396,7 @@ break;
 }
 case 3:
 {
-global::ItemDropItemGroup? value = ReadValue<global::ItemDropItemGroup?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.ItemDropItemGroup? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.ItemDropItemGroup?>(ref reader, options);
 if (value is not null)
 {
 var collection = target.RawDropItems;
@@ -411,7 +411,7 @@ break;
 }
 case 19:
 {
-global::CharacterClass? value = ReadValue<global::CharacterClass?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.CharacterClass? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.CharacterClass?>(ref reader, options);
 if (value is not null)
 {
 var collection = target.QualifiedCharacters;
@@ -426,7 +426,7 @@ break;
 }
 case 20:
 {
-global::ItemOptionDefinition? value = ReadValue<global::ItemOptionDefinition?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.ItemOptionDefinition? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.ItemOptionDefinition?>(ref reader, options);
 if (value is not null)
 {
 var collection = target.PossibleItemOptions;
@@ -441,7 +441,7 @@ break;
 }
 case 21:
 {
-global::ItemSetGroup? value = ReadValue<global::ItemSetGroup?>(ref reader, options);
+global::RENVOLOR.Persistence.EntityFramework.Model.ItemSetGroup? value = ReadValue<global::RENVOLOR.Persistence.EntityFramework.Model.ItemSetGroup?>(ref reader, options);
 if (value is not null)
 {
 var collection = target.PossibleItemSetGroups;
@@ -462,27 +462,27 @@ throw new global::System.ArgumentOutOfRangeException(nameof(index), index, null)
 private static readonly global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty[] PropertyDescriptions =
 [
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Id", typeof(global::System.Guid), false),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawRequirements", typeof(global::AttributeRequirement), true),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawBasePowerUpAttributes", typeof(global::ItemBasePowerUpDefinition), true),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawDropItems", typeof(global::ItemDropItemGroup), true),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawRequirements", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.AttributeRequirement), true),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawBasePowerUpAttributes", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.ItemBasePowerUpDefinition), true),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawDropItems", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.ItemDropItemGroup), true),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ItemSlotId", typeof(global::System.Guid?), false),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawItemSlot", typeof(global::ItemSlotType), false),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawItemSlot", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.ItemSlotType), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ItemSlot", typeof(global::RENVOLOR.DataModel.Configuration.Items.ItemSlotType), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("StatProfileId", typeof(global::System.Guid?), false),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawStatProfile", typeof(global::ItemStatProfile), false),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawStatProfile", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.ItemStatProfile), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("StatProfile", typeof(global::RENVOLOR.DataModel.Configuration.Items.ItemStatProfile), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("PriceDefinitionId", typeof(global::System.Guid?), false),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawPriceDefinition", typeof(global::ItemPriceDefinition), false),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawPriceDefinition", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.ItemPriceDefinition), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("PriceDefinition", typeof(global::RENVOLOR.DataModel.Configuration.Items.ItemPriceDefinition), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ConsumeEffectId", typeof(global::System.Guid?), false),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawConsumeEffect", typeof(global::MagicEffectDefinition), false),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawConsumeEffect", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.MagicEffectDefinition), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ConsumeEffect", typeof(global::RENVOLOR.DataModel.Configuration.MagicEffectDefinition), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("SkillId", typeof(global::System.Guid?), false),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawSkill", typeof(global::Skill), false),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("RawSkill", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.Skill), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Skill", typeof(global::RENVOLOR.DataModel.Configuration.Skill), false),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("QualifiedCharacters", typeof(global::CharacterClass), true),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("PossibleItemOptions", typeof(global::ItemOptionDefinition), true),
-new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("PossibleItemSetGroups", typeof(global::ItemSetGroup), true),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("QualifiedCharacters", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.CharacterClass), true),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("PossibleItemOptions", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.ItemOptionDefinition), true),
+new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("PossibleItemSetGroups", typeof(global::RENVOLOR.Persistence.EntityFramework.Model.ItemSetGroup), true),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("Number", typeof(short), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ExcellentBonus", typeof(byte), false),
 new global::RENVOLOR.Persistence.Json.ReferenceResolvingProperty("ExcellentRaisesLevel", typeof(bool), false),
