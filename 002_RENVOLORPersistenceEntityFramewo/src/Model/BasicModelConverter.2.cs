@@ -7,7 +7,7 @@ internal sealed partial class BasicModelConverter
     /// create the target, register it, then copy. The lookup keeps a source reached along several
     /// paths mapped to one converted instance.
     /// </summary>
-    private BasicModel.AccountExternalLink Convert(AccountExternalLink source)
+    private BasicModel.AccountExternalLink Convert(DataModel.Entities.AccountExternalLink source)
     {
         // A hit returns the instance made earlier. During a cycle this may be an object whose
         // properties are still being filled further up the call stack.
@@ -37,7 +37,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.AppearanceData Convert(AppearanceData source)
+    private BasicModel.AppearanceData Convert(DataModel.Entities.AppearanceData source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -69,7 +69,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.AreaSkillSettings Convert(AreaSkillSettings source)
+    private BasicModel.AreaSkillSettings Convert(DataModel.Configuration.AreaSkillSettings source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -99,7 +99,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.AssetOperation Convert(AssetOperation source)
+    private BasicModel.AssetOperation Convert(DataModel.Entities.AssetOperation source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -123,7 +123,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.AttributeDefinition Convert(AttributeDefinition source)
+    private BasicModel.AttributeDefinition Convert(AttributeSystem.AttributeDefinition source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -144,7 +144,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.AttributeRelationship Convert(AttributeRelationship source)
+    private BasicModel.AttributeRelationship Convert(AttributeSystem.AttributeRelationship source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -175,7 +175,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.AttributeRequirement Convert(AttributeRequirement source)
+    private BasicModel.AttributeRequirement Convert(DataModel.Configuration.Items.AttributeRequirement source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -194,7 +194,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.BattleZoneDefinition Convert(BattleZoneDefinition source)
+    private BasicModel.BattleZoneDefinition Convert(DataModel.Configuration.BattleZoneDefinition source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -218,7 +218,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.Buff Convert(Buff source)
+    private BasicModel.Buff Convert(DataModel.Configuration.Buff source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -237,7 +237,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.CashShopCoinGrant Convert(CashShopCoinGrant source)
+    private BasicModel.CashShopCoinGrant Convert(DataModel.Entities.CashShopCoinGrant source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -261,7 +261,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.CashShopConfiguration Convert(CashShopConfiguration source)
+    private BasicModel.CashShopConfiguration Convert(DataModel.Configuration.CashShopConfiguration source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -293,7 +293,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.CashShopPackage Convert(CashShopPackage source)
+    private BasicModel.CashShopPackage Convert(DataModel.Configuration.CashShopPackage source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -322,7 +322,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.CashShopProduct Convert(CashShopProduct source)
+    private BasicModel.CashShopProduct Convert(DataModel.Configuration.CashShopProduct source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -345,7 +345,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.CashShopStorageItem Convert(CashShopStorageItem source)
+    private BasicModel.CashShopStorageItem Convert(DataModel.Entities.CashShopStorageItem source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -366,7 +366,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.CastleSiegeData Convert(CastleSiegeData source)
+    private BasicModel.CastleSiegeData Convert(DataModel.Entities.CastleSiegeData source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -405,7 +405,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.CastleSiegeGuild Convert(CastleSiegeGuild source)
+    private BasicModel.CastleSiegeGuild Convert(DataModel.Entities.CastleSiegeGuild source)
     {
         if (_converted.TryGetValue(source, out var o))
         {
@@ -424,7 +424,7 @@ internal sealed partial class BasicModelConverter
         return converted;
     }
 
-    private BasicModel.CastleSiegeConfiguration Convert(CastleSiegeConfiguration source)
+    private BasicModel.CastleSiegeConfiguration Convert(DataModel.Configuration.CastleSiegeConfiguration source)
     {
         if (_converted.TryGetValue(source, out var o))
         {

@@ -66,9 +66,9 @@ internal sealed partial class BasicModelConverter
                 return Convert(gameServerEndpoint);
             case DataModel.Entities.Guild guild:
                 return Convert(guild);
-            case DataModel.Entities.IncreasableItemOption increasableItemOption:
+            case DataModel.Configuration.Items.IncreasableItemOption increasableItemOption:
                 return Convert(increasableItemOption);
-            case DataModel.Entities.ItemDropItemGroup itemDropItemGroup:
+            case DataModel.Configuration.ItemDropItemGroup itemDropItemGroup:
                 return Convert(itemDropItemGroup);
             case DataModel.Entities.Account account:
                 return Convert(account);
@@ -78,31 +78,31 @@ internal sealed partial class BasicModelConverter
                 return Convert(accountExternalLink);
             case DataModel.Entities.AppearanceData appearanceData:
                 return Convert(appearanceData);
-            case DataModel.Entities.AreaSkillSettings areaSkillSettings:
+            case DataModel.Configuration.AreaSkillSettings areaSkillSettings:
                 return Convert(areaSkillSettings);
             case DataModel.Entities.AssetOperation assetOperation:
                 return Convert(assetOperation);
             case AttributeSystem.AttributeDefinition attributeDefinition:
                 return Convert(attributeDefinition);
-            case DataModel.Entities.AttributeRelationship attributeRelationship:
+            case AttributeSystem.AttributeRelationship attributeRelationship:
                 return Convert(attributeRelationship);
-            case DataModel.Entities.AttributeRequirement attributeRequirement:
+            case DataModel.Configuration.Items.AttributeRequirement attributeRequirement:
                 return Convert(attributeRequirement);
-            case DataModel.Entities.BattleZoneDefinition battleZoneDefinition:
+            case DataModel.Configuration.BattleZoneDefinition battleZoneDefinition:
                 return Convert(battleZoneDefinition);
-            case DataModel.Entities.Buff buff:
+            case DataModel.Configuration.Buff buff:
                 return Convert(buff);
             case DataModel.Entities.CashShopCoinGrant cashShopCoinGrant:
                 return Convert(cashShopCoinGrant);
-            case DataModel.Entities.CashShopConfiguration cashShopConfiguration:
+            case DataModel.Configuration.CashShopConfiguration cashShopConfiguration:
                 return Convert(cashShopConfiguration);
-            case DataModel.Entities.CashShopPackage cashShopPackage:
+            case DataModel.Configuration.CashShopPackage cashShopPackage:
                 return Convert(cashShopPackage);
-            case DataModel.Entities.CashShopProduct cashShopProduct:
+            case DataModel.Configuration.CashShopProduct cashShopProduct:
                 return Convert(cashShopProduct);
             case DataModel.Entities.CashShopStorageItem cashShopStorageItem:
                 return Convert(cashShopStorageItem);
-            case DataModel.Entities.CastleSiegeConfiguration castleSiegeConfiguration:
+            case DataModel.Configuration.CastleSiegeConfiguration castleSiegeConfiguration:
                 return Convert(castleSiegeConfiguration);
             case DataModel.Entities.CastleSiegeData castleSiegeData:
                 return Convert(castleSiegeData);
@@ -110,17 +110,17 @@ internal sealed partial class BasicModelConverter
                 return Convert(castleSiegeGuild);
             case DataModel.Entities.CastleSiegeGuildRegistration castleSiegeGuildRegistration:
                 return Convert(castleSiegeGuildRegistration);
-            case DataModel.Entities.CastleSiegeNpcDefinition castleSiegeNpcDefinition:
+            case DataModel.Configuration.CastleSiegeNpcDefinition castleSiegeNpcDefinition:
                 return Convert(castleSiegeNpcDefinition);
             case DataModel.Entities.CastleSiegeNpcState castleSiegeNpcState:
                 return Convert(castleSiegeNpcState);
             case DataModel.Entities.CastleSiegePendingReward castleSiegePendingReward:
                 return Convert(castleSiegePendingReward);
-            case DataModel.Entities.CastleSiegeStateScheduleEntry castleSiegeStateScheduleEntry:
+            case DataModel.Configuration.CastleSiegeStateScheduleEntry castleSiegeStateScheduleEntry:
                 return Convert(castleSiegeStateScheduleEntry);
-            case DataModel.Entities.CastleSiegeUpgradeDefinition castleSiegeUpgradeDefinition:
+            case DataModel.Configuration.CastleSiegeUpgradeDefinition castleSiegeUpgradeDefinition:
                 return Convert(castleSiegeUpgradeDefinition);
-            case DataModel.Entities.CastleSiegeZoneDefinition castleSiegeZoneDefinition:
+            case DataModel.Configuration.CastleSiegeZoneDefinition castleSiegeZoneDefinition:
                 return Convert(castleSiegeZoneDefinition);
             case DataModel.Entities.Character character:
                 return Convert(character);
@@ -128,41 +128,41 @@ internal sealed partial class BasicModelConverter
                 return Convert(characterClass);
             case DataModel.Entities.CharacterQuestState characterQuestState:
                 return Convert(characterQuestState);
-            case DataModel.Entities.ChatServerDefinition chatServerDefinition:
+            case DataModel.Configuration.ChatServerDefinition chatServerDefinition:
                 return Convert(chatServerDefinition);
-            case DataModel.Entities.CombinationBonusRequirement combinationBonusRequirement:
+            case DataModel.Configuration.Items.CombinationBonusRequirement combinationBonusRequirement:
                 return Convert(combinationBonusRequirement);
-            case DataModel.Entities.ConfigurationUpdate configurationUpdate:
+            case DataModel.Configuration.ConfigurationUpdate configurationUpdate:
                 return Convert(configurationUpdate);
-            case DataModel.Entities.ConfigurationUpdateState configurationUpdateState:
+            case DataModel.Configuration.ConfigurationUpdateState configurationUpdateState:
                 return Convert(configurationUpdateState);
-            case DataModel.Entities.ConnectServerDefinition connectServerDefinition:
+            case DataModel.Configuration.ConnectServerDefinition connectServerDefinition:
                 return Convert(connectServerDefinition);
             case AttributeSystem.ConstValueAttribute constValueAttribute:
                 return Convert(constValueAttribute);
             case DataModel.Entities.CrywolfData crywolfData:
                 return Convert(crywolfData);
-            case DataModel.Entities.DropItemGroup dropItemGroup:
+            case DataModel.Configuration.DropItemGroup dropItemGroup:
                 return Convert(dropItemGroup);
-            case DataModel.Entities.DuelArea duelArea:
+            case DataModel.Configuration.DuelArea duelArea:
                 return Convert(duelArea);
-            case DataModel.Entities.DuelConfiguration duelConfiguration:
+            case DataModel.Configuration.DuelConfiguration duelConfiguration:
                 return Convert(duelConfiguration);
-            case DataModel.Entities.Friend friend:
+            case RENVOLOR.Interfaces.Friend friend:
                 return Convert(friend);
-            case DataModel.Entities.GameClientDefinition gameClientDefinition:
+            case DataModel.Configuration.GameClientDefinition gameClientDefinition:
                 return Convert(gameClientDefinition);
-            case DataModel.Entities.GameConfiguration gameConfiguration:
+            case DataModel.Configuration.GameConfiguration gameConfiguration:
                 return Convert(gameConfiguration);
-            case DataModel.Entities.GameMapDefinition gameMapDefinition:
+            case DataModel.Configuration.GameMapDefinition gameMapDefinition:
                 return Convert(gameMapDefinition);
-            case DataModel.Entities.GameMapTerrainVariant gameMapTerrainVariant:
+            case DataModel.Configuration.GameMapTerrainVariant gameMapTerrainVariant:
                 return Convert(gameMapTerrainVariant);
-            case DataModel.Entities.GameServerConfiguration gameServerConfiguration:
+            case DataModel.Configuration.GameServerConfiguration gameServerConfiguration:
                 return Convert(gameServerConfiguration);
-            case DataModel.Entities.GameServerDefinition gameServerDefinition:
+            case DataModel.Configuration.GameServerDefinition gameServerDefinition:
                 return Convert(gameServerDefinition);
-            case DataModel.Entities.Gate gate:
+            case DataModel.Configuration.Gate gate:
                 return Convert(gate);
             case DataModel.Entities.GensAbuse gensAbuse:
                 return Convert(gensAbuse);
@@ -176,117 +176,117 @@ internal sealed partial class BasicModelConverter
                 return Convert(item);
             case DataModel.Entities.ItemAppearance itemAppearance:
                 return Convert(itemAppearance);
-            case DataModel.Entities.ItemBasePowerUpDefinition itemBasePowerUpDefinition:
+            case DataModel.Configuration.Items.ItemBasePowerUpDefinition itemBasePowerUpDefinition:
                 return Convert(itemBasePowerUpDefinition);
-            case DataModel.Entities.ItemCrafting itemCrafting:
+            case DataModel.Configuration.ItemCrafting.ItemCrafting itemCrafting:
                 return Convert(itemCrafting);
-            case DataModel.Entities.ItemCraftingRequiredItem itemCraftingRequiredItem:
+            case DataModel.Configuration.ItemCrafting.ItemCraftingRequiredItem itemCraftingRequiredItem:
                 return Convert(itemCraftingRequiredItem);
-            case DataModel.Entities.ItemCraftingResultItem itemCraftingResultItem:
+            case DataModel.Configuration.ItemCrafting.ItemCraftingResultItem itemCraftingResultItem:
                 return Convert(itemCraftingResultItem);
-            case DataModel.Entities.ItemDefinition itemDefinition:
+            case DataModel.Configuration.Items.ItemDefinition itemDefinition:
                 return Convert(itemDefinition);
-            case DataModel.Entities.ItemLevelBonusTable itemLevelBonusTable:
+            case DataModel.Configuration.Items.ItemLevelBonusTable itemLevelBonusTable:
                 return Convert(itemLevelBonusTable);
-            case DataModel.Entities.ItemLevelPrice itemLevelPrice:
+            case DataModel.Configuration.Items.ItemLevelPrice itemLevelPrice:
                 return Convert(itemLevelPrice);
-            case DataModel.Entities.ItemOfItemSet itemOfItemSet:
+            case DataModel.Configuration.Items.ItemOfItemSet itemOfItemSet:
                 return Convert(itemOfItemSet);
-            case DataModel.Entities.ItemOption itemOption:
+            case DataModel.Configuration.Items.ItemOption itemOption:
                 return Convert(itemOption);
-            case DataModel.Entities.ItemOptionCombinationBonus itemOptionCombinationBonus:
+            case DataModel.Configuration.Items.ItemOptionCombinationBonus itemOptionCombinationBonus:
                 return Convert(itemOptionCombinationBonus);
-            case DataModel.Entities.ItemOptionDefinition itemOptionDefinition:
+            case DataModel.Configuration.Items.ItemOptionDefinition itemOptionDefinition:
                 return Convert(itemOptionDefinition);
             case DataModel.Entities.ItemOptionLink itemOptionLink:
                 return Convert(itemOptionLink);
-            case DataModel.Entities.ItemOptionOfLevel itemOptionOfLevel:
+            case DataModel.Configuration.Items.ItemOptionOfLevel itemOptionOfLevel:
                 return Convert(itemOptionOfLevel);
-            case DataModel.Entities.ItemOptionType itemOptionType:
+            case DataModel.Configuration.Items.ItemOptionType itemOptionType:
                 return Convert(itemOptionType);
-            case DataModel.Entities.ItemPriceDefinition itemPriceDefinition:
+            case DataModel.Configuration.Items.ItemPriceDefinition itemPriceDefinition:
                 return Convert(itemPriceDefinition);
-            case DataModel.Entities.ItemRequirementFormula itemRequirementFormula:
+            case DataModel.Configuration.Items.ItemRequirementFormula itemRequirementFormula:
                 return Convert(itemRequirementFormula);
-            case DataModel.Entities.ItemSetGroup itemSetGroup:
+            case DataModel.Configuration.Items.ItemSetGroup itemSetGroup:
                 return Convert(itemSetGroup);
-            case DataModel.Entities.ItemSlotType itemSlotType:
+            case DataModel.Configuration.Items.ItemSlotType itemSlotType:
                 return Convert(itemSlotType);
-            case DataModel.Entities.ItemStatProfile itemStatProfile:
+            case DataModel.Configuration.Items.ItemStatProfile itemStatProfile:
                 return Convert(itemStatProfile);
-            case DataModel.Entities.ItemStatTerms itemStatTerms:
+            case DataModel.Configuration.Items.ItemStatTerms itemStatTerms:
                 return Convert(itemStatTerms);
             case DataModel.Entities.ItemStorage itemStorage:
                 return Convert(itemStorage);
             case DataModel.Entities.JewelBankBalance jewelBankBalance:
                 return Convert(jewelBankBalance);
-            case DataModel.Entities.JewelMix jewelMix:
+            case DataModel.Configuration.JewelMix jewelMix:
                 return Convert(jewelMix);
             case DataModel.Entities.LetterBody letterBody:
                 return Convert(letterBody);
             case LetterHeader letterHeader:
                 return Convert(letterHeader);
-            case DataModel.Entities.LevelBonus levelBonus:
+            case DataModel.Configuration.Items.LevelBonus levelBonus:
                 return Convert(levelBonus);
-            case DataModel.Entities.LevelDependentDamage levelDependentDamage:
+            case DataModel.Configuration.Items.LevelDependentDamage levelDependentDamage:
                 return Convert(levelDependentDamage);
-            case DataModel.Entities.MagicEffectDefinition magicEffectDefinition:
+            case DataModel.Configuration.MagicEffectDefinition magicEffectDefinition:
                 return Convert(magicEffectDefinition);
-            case DataModel.Entities.MasterSkillDefinition masterSkillDefinition:
+            case DataModel.Configuration.MasterSkillDefinition masterSkillDefinition:
                 return Convert(masterSkillDefinition);
-            case DataModel.Entities.MasterSkillRoot masterSkillRoot:
+            case DataModel.Configuration.MasterSkillRoot masterSkillRoot:
                 return Convert(masterSkillRoot);
-            case DataModel.Entities.MiniGameChangeEvent miniGameChangeEvent:
+            case DataModel.Configuration.MiniGameChangeEvent miniGameChangeEvent:
                 return Convert(miniGameChangeEvent);
-            case DataModel.Entities.MiniGameDefinition miniGameDefinition:
+            case DataModel.Configuration.MiniGameDefinition miniGameDefinition:
                 return Convert(miniGameDefinition);
-            case DataModel.Entities.MiniGameRankingEntry miniGameRankingEntry:
+            case DataModel.Statistics.MiniGameRankingEntry miniGameRankingEntry:
                 return Convert(miniGameRankingEntry);
-            case DataModel.Entities.MiniGameReward miniGameReward:
+            case DataModel.Configuration.MiniGameReward miniGameReward:
                 return Convert(miniGameReward);
-            case DataModel.Entities.MiniGameSpawnWave miniGameSpawnWave:
+            case DataModel.Configuration.MiniGameSpawnWave miniGameSpawnWave:
                 return Convert(miniGameSpawnWave);
-            case DataModel.Entities.MiniGameTerrainChange miniGameTerrainChange:
+            case DataModel.Configuration.MiniGameTerrainChange miniGameTerrainChange:
                 return Convert(miniGameTerrainChange);
-            case DataModel.Entities.MonsterAttribute monsterAttribute:
+            case DataModel.Configuration.MonsterAttribute monsterAttribute:
                 return Convert(monsterAttribute);
-            case DataModel.Entities.MonsterDefinition monsterDefinition:
+            case DataModel.Configuration.MonsterDefinition monsterDefinition:
                 return Convert(monsterDefinition);
-            case DataModel.Entities.MonsterSpawnArea monsterSpawnArea:
+            case DataModel.Configuration.MonsterSpawnArea monsterSpawnArea:
                 return Convert(monsterSpawnArea);
-            case DataModel.Entities.PlugInConfiguration plugInConfiguration:
+            case PlugIns.PlugInConfiguration plugInConfiguration:
                 return Convert(plugInConfiguration);
-            case DataModel.Entities.PowerUpDefinition powerUpDefinition:
+            case DataModel.Attributes.PowerUpDefinition powerUpDefinition:
                 return Convert(powerUpDefinition);
             case DataModel.Attributes.PowerUpDefinitionValue powerUpDefinitionValue:
                 return Convert(powerUpDefinitionValue);
-            case DataModel.Entities.QuestDefinition questDefinition:
+            case DataModel.Configuration.Quests.QuestDefinition questDefinition:
                 return Convert(questDefinition);
-            case DataModel.Entities.QuestItemRequirement questItemRequirement:
+            case DataModel.Configuration.Quests.QuestItemRequirement questItemRequirement:
                 return Convert(questItemRequirement);
-            case DataModel.Entities.QuestMonsterKillRequirement questMonsterKillRequirement:
+            case DataModel.Configuration.Quests.QuestMonsterKillRequirement questMonsterKillRequirement:
                 return Convert(questMonsterKillRequirement);
             case DataModel.Entities.QuestMonsterKillRequirementState questMonsterKillRequirementState:
                 return Convert(questMonsterKillRequirementState);
-            case DataModel.Entities.QuestReward questReward:
+            case DataModel.Configuration.Quests.QuestReward questReward:
                 return Convert(questReward);
-            case DataModel.Entities.Rectangle rectangle:
+            case DataModel.Configuration.Rectangle rectangle:
                 return Convert(rectangle);
-            case DataModel.Entities.SimpleCraftingSettings simpleCraftingSettings:
+            case DataModel.Configuration.ItemCrafting.SimpleCraftingSettings simpleCraftingSettings:
                 return Convert(simpleCraftingSettings);
-            case DataModel.Entities.Skill skill:
+            case DataModel.Configuration.Skill skill:
                 return Convert(skill);
-            case DataModel.Entities.SkillComboDefinition skillComboDefinition:
+            case DataModel.Configuration.SkillComboDefinition skillComboDefinition:
                 return Convert(skillComboDefinition);
-            case DataModel.Entities.SkillComboStep skillComboStep:
+            case DataModel.Configuration.SkillComboStep skillComboStep:
                 return Convert(skillComboStep);
             case DataModel.Entities.SkillEntry skillEntry:
                 return Convert(skillEntry);
-            case DataModel.Entities.StatAttributeDefinition statAttributeDefinition:
+            case DataModel.Configuration.StatAttributeDefinition statAttributeDefinition:
                 return Convert(statAttributeDefinition);
-            case DataModel.Entities.SystemConfiguration systemConfiguration:
+            case DataModel.Configuration.SystemConfiguration systemConfiguration:
                 return Convert(systemConfiguration);
-            case DataModel.Entities.WarpInfo warpInfo:
+            case DataModel.Configuration.WarpInfo warpInfo:
                 return Convert(warpInfo);
             // Unknown types come back as the same instance, not a copy, so the result shares that
             // object with the source graph.
