@@ -3,7 +3,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForAccountContext
     using System;
     using System.Reflection;
     using RENVOLOR.DataModel.Entities;
-    using RENVOLOR.Persistence.EntityFramework.Conversions.Internal;
     using Microsoft.EntityFrameworkCore;
     using Microsoft.EntityFrameworkCore.ChangeTracking;
     using Microsoft.EntityFrameworkCore.ChangeTracking.Internal;

@@ -4,7 +4,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForAccountContext
     using System.Collections.Generic;
     using System.Reflection;
     using RENVOLOR.Persistence.EntityFramework.Model;
-    using RENVOLOR.Persistence.EntityFramework.Conversions.Internal;
     using Microsoft.EntityFrameworkCore;
     using Microsoft.EntityFrameworkCore.ChangeTracking;
     using Microsoft.EntityFrameworkCore.ChangeTracking.Internal;

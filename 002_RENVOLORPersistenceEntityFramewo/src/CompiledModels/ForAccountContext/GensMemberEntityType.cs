@@ -1,7 +1,6 @@
 using System;
 using System.Reflection;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.Persistence.EntityFramework.Extensions;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.EntityFrameworkCore.Infrastructure;

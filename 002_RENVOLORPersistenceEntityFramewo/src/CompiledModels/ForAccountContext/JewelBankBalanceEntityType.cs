@@ -2,10 +2,7 @@
 using System;
 using System.Reflection;
 using BCrypt.Net;
-using RENVOLOR.DataModel.Enumerations;
 using RENVOLOR.Persistence.EntityFramework.Model;
-using RENVOLOR.Persistence.EntityFramework.ValueConverters;
-using RENVOLOR.Persistence.Shared;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Metadata;

@@ -7,7 +7,6 @@ using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.ValueGeneration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.Persistence.EntityFramework;
-using RENVOLOR.Persistence.EntityFramework.Extensions;
 using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
 
 #pragma warning disable 219, 612, 618

@@ -1,5 +1,4 @@
 using System;
-using RENVOLOR.Persistence.EntityFramework.Converters;
 using System.Reflection;
 using System.Text.Json;
 using RENVOLOR.Persistence.EntityFramework.Model;

@@ -13,8 +13,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
     using System.Reflection;
     using System.Runtime.CompilerServices;
     using System.Net.NetworkInformation;
-    using RENVOLOR.Persistence.Database;
-    using RENVOLOR.Persistence.EntityFramework.Converters;
     using RENVOLOR.Persistence.EntityFramework.Model;
     using Microsoft.EntityFrameworkCore;
     using Microsoft.EntityFrameworkCore.Infrastructure;
@@ -26,7 +24,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
     using Microsoft.EntityFrameworkCore.ChangeTracking;
     using Microsoft.EntityFrameworkCore.ValueGeneration;
     using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
-    using Npgsql.EntityFrameworkCore.PostgreSQL.Storage.ValueConversion.Internal;
     using NpgsqlTypes;
     
     /// <summary>

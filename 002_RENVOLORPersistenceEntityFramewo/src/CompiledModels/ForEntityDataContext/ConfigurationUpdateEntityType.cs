@@ -9,7 +9,6 @@ using System.ComponentModel;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.EntityFrameworkCore.Storage.Json;
 using Microsoft.EntityFrameworkCore.ValueGeneration;
-using RENVOLOR.Persistence.EntityFramework.ValueGenerators;
 
 namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataContext
 {

@@ -9,7 +9,6 @@ using Microsoft.EntityFrameworkCore.Storage;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
 using RENVOLOR.Persistence.EntityFramework;
-using RENVOLOR.Persistence.EntityFramework.Converter;
 using RENVOLOR.Persistence.EntityFramework.Model;
 
 #pragma warning disable 219, 612, 618

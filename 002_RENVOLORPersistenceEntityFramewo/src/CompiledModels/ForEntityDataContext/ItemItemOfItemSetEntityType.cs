@@ -6,10 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Text.Json;
 using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.DataModel.Configuration.Equipment;
 using RENVOLOR.DataModel.Configuration.Items;
-using RENVOLOR.DataModel.Configuration.Items.JewelCraftings;
-using RENVOLOR.GameConfigurationValue;
 using RENVOLOR.Interfaces;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
@@ -18,10 +15,7 @@ using Microsoft.EntityFrameworkCore.Metadata.Conventions;
 using Microsoft.EntityFrameworkCore.ChangeTracking;
 using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
-using RENVOLOR.Persistence.EntityFramework.Conventions;
-using RENVOLOR.Persistence.EntityFramework.Data;
 using RENVOLOR.Persistence.EntityFramework.Model;
-using RENVOLOR.Persistence.EntityFramework.Model.Guilds;
 
 #pragma warning disable 219, 612, 618
 #nullable disable

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.Interfaces;
-using RENVOLOR.Persistence.EntityFramework.ValueGenerators;
 using RENVOLOR.PlugIns;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;

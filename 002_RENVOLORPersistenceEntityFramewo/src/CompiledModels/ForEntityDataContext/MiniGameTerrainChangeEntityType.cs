@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.DataModel.PartitionedData;
 using RENVOLOR.Persistence.EntityFramework;
 using RENVOLOR.Persistence.EntityFramework.Model;
 using Microsoft.EntityFrameworkCore;

@@ -11,10 +11,7 @@ using System.Numerics;
 using System.Reflection;
 using System.Text.Json;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.Persistence.EntityFramework.Converters;
-using RENVOLOR.Persistence.EntityFramework.Extensions;
 using RENVOLOR.Persistence.EntityFramework.Model;
-using RENVOLOR.Persistence.EntityFramework.ModelServices;
 
 namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Text.Json;
 using RENVOLOR.AttributeSystem;
-using RENVOLOR.Persistence.EntityFramework.Persistence;
 using RENVOLOR.Persistence.EntityFramework.Migrations;
 using RENVOLOR.Persistence.EntityFramework.Model;
 using Microsoft.EntityFrameworkCore;
