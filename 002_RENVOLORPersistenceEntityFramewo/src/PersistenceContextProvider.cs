@@ -11,7 +11,7 @@ using RENVOLOR.Persistence.EntityFramework.TypedContexts;
 /// Provides the contexts on the PostgreSQL database of the <see cref="ConnectionConfigurator"/>,
 /// and creates and updates its schema.
 /// </summary>
-public class PersistenceContextProvider : IPersistenceContextProvider
+public class PersistenceContextProvider : IMigratableDatabaseContextProvider
 {
     /// <summary>
     /// The typed contexts by the entity class they edit.
