@@ -8,7 +8,7 @@ internal partial class ItemSlotType
     /// <summary>Gets or sets the item slots as they are stored.</summary>
     public string? RawItemSlots
     {
-        get => this.ItemSlots;
-        set => this.ItemSlots = value ?? string.Empty;
+        get => string.Join(',', this.ItemSlots);
+        set => this.ItemSlots = (value ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
     }
 }

@@ -11,7 +11,7 @@ public partial class ItemSlotType
     public virtual LocalizedString Description { get; set; }
 
     /// <summary>Gets or sets the ItemSlots.</summary>
-    public virtual string ItemSlots { get; set; } = string.Empty;
+    public virtual ICollection<int> ItemSlots { get; set; } = new List<int>();
 
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
@@ -29,6 +29,6 @@ public partial class ItemSlotType
     public virtual void AssignValuesOf(ItemSlotType other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         this.Description = other.Description;
-        this.ItemSlots = other.ItemSlots;
+        this.ItemSlots = other.ItemSlots.ToList();
     }
 }
