@@ -16,6 +16,7 @@ public sealed class GameServer : IGameServer
 {
     private readonly ServerListener _listener;
     private readonly PacketHandler _packetHandler;
+    private readonly LoginServer _loginServer;
     private readonly ILogger<GameServer> _logger;
     private ServerState _state = ServerState.New;
     private int _connections;
@@ -29,15 +30,17 @@ public sealed class GameServer : IGameServer
     /// <param name="maximumConnections">The maximum number of players; 0 means no limit.</param>
     /// <param name="context">The game context.</param>
     /// <param name="advertisedHost">The address the clients are told.</param>
+    /// <param name="loginServer">The login server of the host.</param>
     /// <param name="loggerFactory">The logger factory.</param>
-    public GameServer(byte id, string description, int port, int maximumConnections, GameContext context, Func<string> advertisedHost, ILoggerFactory loggerFactory)
+    public GameServer(byte id, string description, int port, int maximumConnections, GameContext context, Func<string> advertisedHost, LoginServer loginServer, ILoggerFactory loggerFactory)
     {
+        this._loginServer = loginServer;
         this.Id = id;
         this.Description = description;
         this.MaximumConnections = maximumConnections > 0 ? maximumConnections : int.MaxValue;
         this.Context = context;
         this._logger = loggerFactory.CreateLogger<GameServer>();
-        this._packetHandler = new PacketHandler(loggerFactory.CreateLogger<PacketHandler>());
+        this._packetHandler = new PacketHandler(loginServer, id, loggerFactory.CreateLogger<PacketHandler>());
         this._listener = new ServerListener("game", id, port, this.OnClientAcceptedAsync, advertisedHost, this._logger);
     }
 
@@ -120,6 +123,11 @@ public sealed class GameServer : IGameServer
         connection.Disconnected += async () =>
         {
             await player.DisconnectAsync().ConfigureAwait(false);
+            if (player.Account is { } account)
+            {
+                this._loginServer.Logout(account.LoginName);
+            }
+
             Interlocked.Decrement(ref this._connections);
             this.OnPropertyChanged(nameof(this.CurrentConnections));
         };

@@ -18,13 +18,20 @@ public sealed partial class PacketHandler
     public const byte RenvolorCode = 0xF5;
 
     private readonly Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> _renvolorHandlers = new();
+    private readonly LoginServer _loginServer;
+    private readonly byte _serverId;
     private readonly ILogger<PacketHandler> _logger;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="PacketHandler"/> class.
     /// </summary>
-    public PacketHandler(ILogger<PacketHandler> logger)
+    /// <param name="loginServer">The login server, which keeps an account in the game only once.</param>
+    /// <param name="serverId">The id of the game server.</param>
+    /// <param name="logger">The logger.</param>
+    public PacketHandler(LoginServer loginServer, byte serverId, ILogger<PacketHandler> logger)
     {
+        this._loginServer = loginServer;
+        this._serverId = serverId;
         this._logger = logger;
         this._renvolorHandlers[RenvolorTicketLogin.SubCode] = this.TicketLoginAsync;
         this.AddFeatureHandlers(this._renvolorHandlers);
@@ -62,7 +69,7 @@ public sealed partial class PacketHandler
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
-    /// and an account which is banned or otherwise blocked stays out.
+    /// and an account which is banned or otherwise blocked, or already in the game, stays out.
     /// </summary>
     private async ValueTask TicketLoginAsync(RemotePlayer player, Memory<byte> packet)
     {
@@ -88,11 +95,22 @@ public sealed partial class PacketHandler
             return;
         }
 
+        if (!this._loginServer.TryLogin(username, this._serverId))
+        {
+            this._logger.LogInformation("Ticket login of {Account} refused: the account is in the game already.", username);
+            await player.DisconnectAsync().ConfigureAwait(false);
+            return;
+        }
+
         if (await player.PlayerState.TryAdvanceToAsync(PlayerState.LoginScreen).ConfigureAwait(false) || player.PlayerState.CurrentState == PlayerState.LoginScreen)
         {
             player.Account = account;
             await player.PlayerState.TryAdvanceToAsync(PlayerState.Authenticated).ConfigureAwait(false);
             this._logger.LogInformation("{Account} logged in with a ticket.", username);
+        }
+        else
+        {
+            this._loginServer.Logout(username);
         }
     }
 }

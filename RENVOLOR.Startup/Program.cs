@@ -50,7 +50,8 @@ if (!options.Daemon)
 
 try
 {
-    await Task.Delay(Timeout.Infinite, stopping.Token).ConfigureAwait(false);
+    using var stop = CancellationTokenSource.CreateLinkedTokenSource(stopping.Token, host.StopRequested);
+    await Task.Delay(Timeout.Infinite, stop.Token).ConfigureAwait(false);
 }
 catch (OperationCanceledException)
 {

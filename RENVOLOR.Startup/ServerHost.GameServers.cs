@@ -1,8 +1,11 @@
 namespace RENVOLOR.Startup;
 
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic;
 using RENVOLOR.Interfaces;
+using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
 using GameServer = RENVOLOR.GameServer.GameServer;
 
@@ -15,13 +18,13 @@ public sealed partial class ServerHost
     /// <summary>Gets the plug-in manager of the game servers, once they are created.</summary>
     public PlugInManager? PlugInManager { get; private set; }
 
-    partial void AddHostSteps(List<Func<CancellationToken, Task>> steps) => steps.Add(this.CreateGameServersAsync);
+    partial void AddGameServerSteps(List<Func<CancellationToken, Task>> steps) => steps.Add(this.CreateGameServersAsync);
 
     private async Task CreateGameServersAsync(CancellationToken cancellationToken)
     {
         var configuration = this.Configuration ?? throw new InvalidOperationException("The game configuration is not loaded.");
         var persistence = this.PersistenceContextProvider!;
-        var plugInManager = new PlugInManager(configuration.PlugInConfigurations, this._loggerFactory, null);
+        var plugInManager = new PlugInManager(configuration.PlugInConfigurations, this._loggerFactory, this.CreatePlugInServices(configuration));
         plugInManager.DiscoverAndRegisterPlugIns();
         this.PlugInManager = plugInManager;
 
@@ -47,8 +50,31 @@ public sealed partial class ServerHost
                 definition.ServerConfiguration?.MaximumPlayers ?? 0,
                 gameContext,
                 this.Address.Get,
+                this.LoginServer,
                 this._loggerFactory);
             this.AddGameServer(gameServer);
         }
+    }
+
+    /// <summary>
+    /// Creates the services from which the plug-ins are created: what this host holds.
+    /// </summary>
+    private IServiceProvider CreatePlugInServices(GameConfiguration configuration)
+    {
+        var services = new ServiceCollection();
+        services.AddSingleton(this._loggerFactory);
+        services.AddSingleton(typeof(ILogger<>), typeof(Logger<>));
+        services.AddSingleton<IPersistenceContextProvider>(this.PersistenceContextProvider!);
+        if (this.PersistenceContextProvider is IMigratableDatabaseContextProvider migratable)
+        {
+            services.AddSingleton(migratable);
+        }
+
+        services.AddSingleton<IDataSource<GameConfiguration>>(this.ConfigurationSource!);
+        services.AddSingleton(configuration);
+        services.AddSingleton<IServerProvider>(this);
+        services.AddSingleton<ILoginServer>(this.LoginServer);
+        services.AddSingleton(TimeProvider.System);
+        return services.BuildServiceProvider();
     }
 }

@@ -15,7 +15,7 @@ using RENVOLOR.Interfaces;
 /// </summary>
 /// <remarks>
 /// The steps of the parts which are joined in other files register themselves through the partial
-/// methods <see cref="AddDatabaseSteps"/>, <see cref="AddHostSteps"/> and <see cref="AddStopSteps"/>.
+/// methods <see cref="AddDatabaseSteps"/>, <see cref="AddGameServerSteps"/>, <see cref="AddAdminPanelSteps"/> and <see cref="AddStopSteps"/>.
 /// </remarks>
 public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged, IAsyncDisposable
 {
@@ -23,6 +23,7 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
     private readonly ILogger<ServerHost> _logger;
     private readonly TextWriter _output;
     private readonly List<Func<CancellationToken, Task>> _stopSteps = new();
+    private readonly CancellationTokenSource _stopRequested = new();
 
     /// <summary>
     /// Initializes a new instance of the <see cref="ServerHost"/> class.
@@ -44,6 +45,12 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
     /// <inheritdoc />
     public event PropertyChangedEventHandler? PropertyChanged;
 
+    /// <summary>
+    /// Gets a token which is cancelled when the server is asked to stop from within, e.g. by the launcher's
+    /// shutdown request to the admin panel.
+    /// </summary>
+    public CancellationToken StopRequested => this._stopRequested.Token;
+
     /// <summary>Gets the start options.</summary>
     public ServerStartOptions Options { get; }
 
@@ -55,6 +62,9 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
 
     /// <summary>Gets the connect server, once the host is started.</summary>
     public ConnectServer? ConnectServer { get; private set; }
+
+    /// <summary>Gets the login server, which knows the accounts in the game.</summary>
+    public LoginServer LoginServer { get; } = new();
 
     /// <summary>Gets the game servers by their id.</summary>
     public IDictionary<int, IGameServer> GameServers { get; } = new Dictionary<int, IGameServer>();
@@ -71,7 +81,8 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
         var databaseSteps = new List<Func<CancellationToken, Task>>();
         this.AddDatabaseSteps(databaseSteps);
         var hostSteps = new List<Func<CancellationToken, Task>>();
-        this.AddHostSteps(hostSteps);
+        this.AddGameServerSteps(hostSteps);
+        this.AddAdminPanelSteps(hostSteps);
         this.AddStopSteps(this._stopSteps);
         this.Print("Host created.");
 
@@ -164,8 +175,11 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
     /// <summary>Adds the steps which prepare the database and load the game configuration.</summary>
     partial void AddDatabaseSteps(List<Func<CancellationToken, Task>> steps);
 
-    /// <summary>Adds the steps which create the game servers and start the admin panel.</summary>
-    partial void AddHostSteps(List<Func<CancellationToken, Task>> steps);
+    /// <summary>Adds the steps which create the game servers.</summary>
+    partial void AddGameServerSteps(List<Func<CancellationToken, Task>> steps);
+
+    /// <summary>Adds the steps which start the admin panel.</summary>
+    partial void AddAdminPanelSteps(List<Func<CancellationToken, Task>> steps);
 
     /// <summary>Adds the steps which stop what the host steps started.</summary>
     partial void AddStopSteps(List<Func<CancellationToken, Task>> steps);

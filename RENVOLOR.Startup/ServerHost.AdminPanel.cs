@@ -1,0 +1,76 @@
+namespace RENVOLOR.Startup;
+
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+using Microsoft.Extensions.Logging;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.Interfaces;
+using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
+using RENVOLOR.Web.AdminPanel;
+using RENVOLOR.Web.AdminPanel.Mcp;
+
+/// <summary>
+/// The admin panel with its MCP endpoint on the admin address of this season instance, given the
+/// servers, the database and the game configuration of this host.
+/// </summary>
+public sealed partial class ServerHost
+{
+    private WebApplication? _adminPanel;
+
+    partial void AddAdminPanelSteps(List<Func<CancellationToken, Task>> steps) => steps.Add(this.StartAdminPanelAsync);
+
+    partial void AddStopSteps(List<Func<CancellationToken, Task>> steps) => steps.Add(this.StopAdminPanelAsync);
+
+    private async Task StartAdminPanelAsync(CancellationToken cancellationToken)
+    {
+        var builder = WebApplication.CreateBuilder(new WebApplicationOptions
+        {
+            ApplicationName = typeof(Startup).Assembly.GetName().Name,
+            ContentRootPath = AppContext.BaseDirectory,
+        });
+        builder.WebHost.UseUrls(this.Options.AdminUrl(this.Settings));
+        builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
+
+        var services = builder.Services;
+        services.AddSingleton<IServerProvider>(this);
+        services.AddSingleton(this.GameServers);
+        services.AddSingleton<ILoginServer>(this.LoginServer);
+        services.AddSingleton<IPersistenceContextProvider>(this.PersistenceContextProvider!);
+        if (this.PersistenceContextProvider is IMigratableDatabaseContextProvider migratable)
+        {
+            services.AddSingleton(migratable);
+        }
+
+        services.AddSingleton<IDataSource<GameConfiguration>>(this.ConfigurationSource!);
+        services.AddSingleton<PlugInManager>(this.PlugInManager!);
+        services.AddSingleton(TimeProvider.System);
+        var startup = new Startup(builder.Configuration);
+        startup.ConfigureServices(services);
+        services.AddAdminMcp(builder.Configuration);
+
+        var app = builder.Build();
+        app.UseWebsitePrefix();
+        app.UseAdminMcpProtection();
+        startup.Configure(app, app.Environment);
+        app.MapAdminMcp();
+        await app.StartAsync(cancellationToken).ConfigureAwait(false);
+        this._adminPanel = app;
+
+        // The launcher's shutdown request (/api/internal/shutdown) stops the panel's host: the server follows.
+        app.Lifetime.ApplicationStopping.Register(this._stopRequested.Cancel);
+        this._logger.LogInformation("The admin panel runs on {AdminUrl}.", this.Options.AdminUrl(this.Settings));
+    }
+
+    private async Task StopAdminPanelAsync(CancellationToken cancellationToken)
+    {
+        if (this._adminPanel is { } app)
+        {
+            this._adminPanel = null;
+            await app.StopAsync(cancellationToken).ConfigureAwait(false);
+            await app.DisposeAsync().ConfigureAwait(false);
+        }
+    }
+}
