@@ -34,7 +34,16 @@ public sealed partial class PacketHandler
         this._serverId = serverId;
         this._logger = logger;
         this._renvolorHandlers[RenvolorTicketLogin.SubCode] = this.TicketLoginAsync;
-        this.AddFeatureHandlers(this._renvolorHandlers);
+        this.AddMissionsHandler(this._renvolorHandlers);
+        this.AddOnboardingHandler(this._renvolorHandlers);
+        this.AddGuildsHandler(this._renvolorHandlers);
+        this.AddCommunityHandler(this._renvolorHandlers);
+        this.AddGiftCodesHandler(this._renvolorHandlers);
+        this.AddResetsHandler(this._renvolorHandlers);
+        this.AddTopRacesHandler(this._renvolorHandlers);
+        this.AddWorldBossesHandler(this._renvolorHandlers);
+        this.AddCatchupCapHandler(this._renvolorHandlers);
+        this.AddSeasonPlanHandler(this._renvolorHandlers);
     }
 
     /// <summary>
@@ -64,8 +73,35 @@ public sealed partial class PacketHandler
         await handler(player, packet).ConfigureAwait(false);
     }
 
-    /// <summary>Adds the handlers of the feature requests.</summary>
-    partial void AddFeatureHandlers(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+    /// <summary>Adds the handler of the missions request.</summary>
+    partial void AddMissionsHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the onboarding request.</summary>
+    partial void AddOnboardingHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the guilds request.</summary>
+    partial void AddGuildsHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the community request.</summary>
+    partial void AddCommunityHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the gift codes request.</summary>
+    partial void AddGiftCodesHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the reset options request.</summary>
+    partial void AddResetsHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the top races request.</summary>
+    partial void AddTopRacesHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the world bosses request.</summary>
+    partial void AddWorldBossesHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the catch-up cap request.</summary>
+    partial void AddCatchupCapHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the season plan request.</summary>
+    partial void AddSeasonPlanHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
