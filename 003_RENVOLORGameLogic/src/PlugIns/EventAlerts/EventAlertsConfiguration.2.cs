@@ -55,4 +55,11 @@ public sealed class EventAlertsConfiguration
     /// <summary>Optional override for the state-store file holding the EventAlerts section.</summary>
     [Display(Name = "File Name")]
     public string? FileName { get; set; } = null;
+
+    /// <summary>
+    /// The alert categories offered to subscribers. Empty by default, so none are offered until
+    /// they are configured.
+    /// </summary>
+    [Display(Name = "Available Alert Categories")]
+    public List<string> AvailableCategories { get; set; } = [];
 }

@@ -5,8 +5,6 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
-using RENVOLOR.GameLogic.Api;
-using RENVOLOR.GameLogic.Maintenance;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.PlugIns;
 

@@ -1,7 +1,5 @@
 using System;
 using System.Web;
-using RENVOLOR.GameLogic.Api;
-using RENVOLOR.GameLogic.Maintenance;
 
 namespace RENVOLOR.GameLogic.PlugIns.News;
 

@@ -72,22 +72,6 @@ public sealed class SeasonStageDefinition
 }
 
 /// <summary>
-/// A single independently-gateable capability. One stage unlocks a set of
-/// these (<see cref="SeasonStageDefinition.Unlocks"/>).
-/// </summary>
-public enum SeasonFeatureGate
-{
-    /// <summary>
-    /// Member names are client-facing keys, because the writer publishes them with ToString, so
-    /// renaming a member changes the JSON.
-    /// </summary>
-    MasterInvasion,
-    WorldBossInvasion,
-    MostWantedInvasion,
-    AdvancedPathfinding
-}
-
-/// <summary>
 /// The whole persisted plan.
 /// </summary>
 public sealed class SeasonPlanStoreData

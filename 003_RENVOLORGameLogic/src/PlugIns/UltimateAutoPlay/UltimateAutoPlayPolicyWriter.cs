@@ -53,13 +53,13 @@ public static class UltimateAutoPlayPolicyWriter
         var required = mode switch
         {
             UltimateFeatureMode.VipOnly => 1,
-            UltimateFeatureMode.HigherVip => 2,
+            UltimateFeatureMode.HigherVipOnly => 2,
             _ => 0
         };
         // Free is allowed whenever enabled. Other modes need a level at or above minVip; any mode
         // with minVip 0 other than Free is never on.
         var allowed = enabled && (mode == UltimateFeatureMode.Free || (required > 0 && vipLevel >= required));
-        // For example, HigherVip at level 1 gives on=false, locked=true, minVip=2.
+        // For example, HigherVipOnly at level 1 gives on=false, locked=true, minVip=2.
         return new
         {
             mode = (int)mode,

@@ -145,7 +145,7 @@ public static class WorldBossBoardWriter
                 bossId = boss.Id,
                 nameEn = boss.NameEn, nameVi = boss.NameVi,
                 mapNumber = boss.MapNumber, mapName = mapName?.Invoke(boss.MapNumber),
-                kind = boss.ScheduleKind is WorldBossScheduleKind.Interval ? "every" : "fixed",
+                kind = boss.ScheduleKind is WorldBossScheduleKind.EveryHours ? "every" : "fixed",
                 everyHours = boss.EveryHours,
                 times = WorldBossSchedule.FormatTimes(WorldBossSchedule.TimesOfDay(boss)),
                 days = (boss.Days ?? [])

@@ -48,13 +48,13 @@ public class WorldBossDefinition
 
     public WorldBossScheduleKind ScheduleKind { get; set; }
 
-    /// <summary>WorldBossScheduleKind.Interval — hours between spawns.</summary>
+    /// <summary>WorldBossScheduleKind.EveryHours — hours between spawns.</summary>
     [Range(1, 24)] public int EveryHours { get; set; } = 4;
 
     /// <summary>When the first spawn of the day happens.</summary>
     [StringLength(5)] public string StartTime { get; set; } = "00:00";
 
-    /// <summary>WorldBossScheduleKind.Fixed — times of day, "20:00,21:00".</summary>
+    /// <summary>WorldBossScheduleKind.FixedTimes — times of day, "20:00,21:00".</summary>
     [StringLength(200)] public string FixedTimes { get; set; } = "20:00";
 
     /// <summary>Days it appears on.</summary>
