@@ -63,7 +63,7 @@ public sealed class ServerListener : IAsyncDisposable
         catch (SocketException ex)
         {
             this.Register(EndpointState.Failed);
-            this._logger.LogError(ex, "The {Role} port {Port} could not be bound.", this._role, this.Port);
+            this._logger.LogError(ex, "The {Role} server's port {Port} could not be bound.", this._role, this.Port);
             throw;
         }
 
@@ -71,7 +71,7 @@ public sealed class ServerListener : IAsyncDisposable
         this._listener = listener;
         this._stop = new CancellationTokenSource();
         this.Register(EndpointState.Listening);
-        this._logger.LogInformation("The {Role} listens on port {Port}.", this._role, this.Port);
+        this._logger.LogInformation("The {Role} server listens on port {Port}.", this._role, this.Port);
         _ = this.AcceptAsync(listener, this._stop.Token);
     }
 
@@ -90,7 +90,7 @@ public sealed class ServerListener : IAsyncDisposable
                 EndpointRegistry.Remove(endpoint);
             }
 
-            this._logger.LogInformation("The {Role} stopped listening on port {Port}.", this._role, this.Port);
+            this._logger.LogInformation("The {Role} server stopped listening on port {Port}.", this._role, this.Port);
         }
 
         return ValueTask.CompletedTask;
@@ -126,7 +126,7 @@ public sealed class ServerListener : IAsyncDisposable
             }
             catch (Exception ex)
             {
-                this._logger.LogError(ex, "A client of the {Role} could not be taken.", this._role);
+                this._logger.LogError(ex, "A client of the {Role} server could not be taken.", this._role);
                 socket.Dispose();
             }
         }

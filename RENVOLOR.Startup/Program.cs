@@ -1,4 +1,5 @@
 // The server program of one season instance, started by the launcher with "-autostart -resolveIP:… -deamon".
+using System.Runtime.InteropServices;
 using Microsoft.Extensions.Logging;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Startup;
@@ -13,13 +14,10 @@ var logger = loggerFactory.CreateLogger("RENVOLOR.Startup");
 var settings = HostSettingsStore.TryLoad(options.SettingsPath) ?? new HostSettings();
 settings.DatabaseName = RenvolorSeasonInstance.DatabaseNameFor(options.Season, settings.DatabaseName);
 
+// Ctrl+C and the TERM signal stop the server in order: the game servers, the connect server, the admin panel.
 using var stopping = new CancellationTokenSource();
-Console.CancelKeyPress += (_, e) =>
-{
-    e.Cancel = true;
-    stopping.Cancel();
-};
-AppDomain.CurrentDomain.ProcessExit += (_, _) => stopping.Cancel();
+using var interrupt = PosixSignalRegistration.Create(PosixSignal.SIGINT, Stop);
+using var terminate = PosixSignalRegistration.Create(PosixSignal.SIGTERM, Stop);
 
 await using var host = new ServerHost(options, settings, loggerFactory);
 try
@@ -60,3 +58,9 @@ catch (OperationCanceledException)
 logger.LogInformation("The server stops.");
 await host.StopAsync(CancellationToken.None).ConfigureAwait(false);
 return 0;
+
+void Stop(PosixSignalContext context)
+{
+    context.Cancel = true;
+    stopping.Cancel();
+}

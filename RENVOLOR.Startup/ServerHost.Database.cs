@@ -43,6 +43,9 @@ public sealed partial class ServerHost
 
         this.ConfigurationSource = new GameConfigurationDataSource(this._loggerFactory.CreateLogger<GameConfigurationDataSource>(), persistence);
         this.Configuration = await this.ConfigurationSource.GetOwnerAsync(default, cancellationToken).ConfigureAwait(false);
+        using var context = persistence.CreateNewConfigurationContext();
+        var connectServer = (await context.GetAsync<ConnectServerDefinition>(cancellationToken).ConfigureAwait(false)).FirstOrDefault();
+        this._connectServerMaximumConnections = connectServer?.MaxConnections ?? 0;
     }
 
     private async Task<bool> HasConfigurationAsync(PersistenceContextProvider persistence, CancellationToken cancellationToken)

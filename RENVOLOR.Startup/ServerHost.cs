@@ -24,6 +24,7 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
     private readonly TextWriter _output;
     private readonly List<Func<CancellationToken, Task>> _stopSteps = new();
     private readonly CancellationTokenSource _stopRequested = new();
+    private int _connectServerMaximumConnections;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="ServerHost"/> class.
@@ -92,7 +93,7 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
         }
 
         this.Print("Starting host...");
-        var connectServer = new ConnectServer(0, this.Options.ConnectServerPort(this.Settings), 0, this.Address.Get, this._loggerFactory.CreateLogger<ConnectServer>());
+        var connectServer = new ConnectServer(0, this.Options.ConnectServerPort(this.Settings), this._connectServerMaximumConnections, this.Address.Get, this._loggerFactory.CreateLogger<ConnectServer>());
         this.ConnectServer = connectServer;
         this.Servers.Add(connectServer);
         await connectServer.StartAsync().ConfigureAwait(false);
