@@ -3,12 +3,18 @@ namespace RENVOLOR.Tests.Server;
 using System.Collections;
 using Microsoft.Extensions.Logging.Abstractions;
 using Npgsql;
+using RENVOLOR.GameLogic.Views;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Launcher;
 using RENVOLOR.Network;
 using RENVOLOR.Startup;
 using RENVOLOR.Tests.EntityFramework;
 
+/// <summary>
+/// The server's start. The database test sets the process-wide connection of the persistence, so this
+/// collection runs alone.
+/// </summary>
+[Collection(nameof(ServerStartTests))]
 public class ServerStartTests
 {
     [Fact]
@@ -63,6 +69,18 @@ public class ServerStartTests
             await using var client = await GameClient.GameClient.ConnectAsync(address, port);
             await client.LoginWithTicketAsync("test0", "not-issued");
             Assert.Null(await client.ReceiveAsync(TimeSpan.FromSeconds(5)));
+
+            // What the game logic shows a player reaches its client as the feature's state packet.
+            await using var shown = await GameClient.GameClient.ConnectAsync(address, port);
+            var gameServer = (RENVOLOR.GameServer.GameServer)host.GameServers.Values.Single();
+            while ((await gameServer.Context.GetPlayersAsync()).Count == 0)
+            {
+                await Task.Delay(10);
+            }
+
+            var player = Assert.Single(await gameServer.Context.GetPlayersAsync());
+            await player.InvokeViewPlugInAsync<IRenvolorMissionsViewPlugIn>(view => view.ShowMissionsAsync("{\"missions\":[]}", true));
+            Assert.Equal("{\"missions\":[]}", GameClient.GameClient.StateJson((await shown.ReceiveAsync(TimeSpan.FromSeconds(5)))!));
         }
         finally
         {
@@ -72,4 +90,10 @@ public class ServerStartTests
             await drop.ExecuteNonQueryAsync();
         }
     }
+}
+
+/// <summary>The collection of <see cref="ServerStartTests"/>, which runs while no other test runs.</summary>
+[CollectionDefinition(nameof(ServerStartTests), DisableParallelization = true)]
+public class ServerStartTestsCollection
+{
 }
