@@ -5,12 +5,13 @@ using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.GameLogic.PlugIns.Arena;
 using RENVOLOR.Network.Packets.ClientToServer;
 using RENVOLOR.Persistence;
 
 /// <summary>
 /// Handles the packets of the game clients: the ticket login and the requests of the RENVOLOR features
-/// (code F5, told apart by their sub code).
+/// (code F5, told apart by their sub code). In arena mode only those the arena allows pass.
 /// </summary>
 public sealed partial class PacketHandler
 {
@@ -61,6 +62,12 @@ public sealed partial class PacketHandler
             || !this._renvolorHandlers.TryGetValue(packet.Span[subCodeIndex], out var handler))
         {
             this._logger.LogDebug("Unhandled packet of {Player}: {Packet}", player, Convert.ToHexString(packet.Span));
+            return;
+        }
+
+        if (!ArenaRules.AllowsRenvolorMessage(packet.Span[subCodeIndex]))
+        {
+            this._logger.LogDebug("Packet of {Player} refused in arena mode: {Packet}", player, Convert.ToHexString(packet.Span));
             return;
         }
 
