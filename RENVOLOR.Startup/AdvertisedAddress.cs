@@ -8,8 +8,8 @@ using RENVOLOR.Network;
 
 /// <summary>
 /// The address which the connect server tells the clients for the game servers: the loopback address,
-/// the address given with "-resolveIP:", or, for "public", the host settings' public address looked up
-/// in the DNS and looked up again every <see cref="ServerStartOptions.AddressRefresh"/>.
+/// the address given with "-resolveIP:", or, for "public", the host settings' public address. A name is
+/// looked up in the DNS, and looked up again every <see cref="ServerStartOptions.AddressRefresh"/>.
 /// </summary>
 public sealed class AdvertisedAddress
 {
@@ -35,23 +35,27 @@ public sealed class AdvertisedAddress
     /// </summary>
     public string Get()
     {
-        switch (this._options.IpResolver)
+        var hostName = this._options.IpResolver switch
         {
-            case IpResolverType.Custom when !string.IsNullOrWhiteSpace(this._options.IpResolverParameter):
-                return this._options.IpResolverParameter!;
-            case IpResolverType.Public:
-                var due = this._resolvedUtc == DateTime.MinValue
-                          || (this._options.AddressRefresh > TimeSpan.Zero && DateTime.UtcNow - this._resolvedUtc >= this._options.AddressRefresh);
-                if (due)
-                {
-                    this._resolvedUtc = DateTime.UtcNow;
-                    this._current = this.Resolve(this._settings.PublicAddress) ?? this._current;
-                }
-
-                return this._current;
-            default:
-                return IPAddress.Loopback.ToString();
+            IpResolverType.Custom when !string.IsNullOrWhiteSpace(this._options.IpResolverParameter) => this._options.IpResolverParameter!,
+            IpResolverType.Public => this._settings.PublicAddress,
+            _ => null,
+        };
+        if (hostName is null)
+        {
+            return IPAddress.Loopback.ToString();
         }
+
+        // The client gets an IPv4 address: a name is looked up, again after each refresh interval.
+        var due = this._resolvedUtc == DateTime.MinValue
+                  || (this._options.AddressRefresh > TimeSpan.Zero && DateTime.UtcNow - this._resolvedUtc >= this._options.AddressRefresh);
+        if (due)
+        {
+            this._resolvedUtc = DateTime.UtcNow;
+            this._current = this.Resolve(hostName) ?? this._current;
+        }
+
+        return this._current;
     }
 
     private string? Resolve(string hostName)

@@ -103,6 +103,11 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
         }
 
         this.Print("Host started.");
+        this._logger.LogInformation(
+            "The clients are told the address {Address} ({Resolver}{Gateway}).",
+            this.Address.Get(),
+            this.Options.IpResolver,
+            this.Options.GatewayMode ? ", gateway mode" : string.Empty);
         this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(this.Servers)));
 
         if (this.Options.AutoStart)

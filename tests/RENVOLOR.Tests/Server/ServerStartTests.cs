@@ -37,10 +37,10 @@ public class ServerStartTests
     [Fact]
     public void AGivenAddressIsToldTheClients()
     {
-        var options = ServerStartOptions.Parse(ServerStartArguments.For("play.example.org"), new Hashtable(), AppContext.BaseDirectory);
+        var options = ServerStartOptions.Parse(ServerStartArguments.For("203.0.113.7"), new Hashtable(), AppContext.BaseDirectory);
 
         Assert.Equal(IpResolverType.Custom, options.IpResolver);
-        Assert.Equal("play.example.org", new AdvertisedAddress(options, new HostSettings(), NullLogger.Instance).Get());
+        Assert.Equal("203.0.113.7", new AdvertisedAddress(options, new HostSettings(), NullLogger.Instance).Get());
     }
 
     [DatabaseFact]
