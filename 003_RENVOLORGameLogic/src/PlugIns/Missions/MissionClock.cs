@@ -15,7 +15,7 @@ public sealed class MissionClock
     private static readonly TimeZoneInfo Fallback = TimeZoneInfo.CreateCustomTimeZone(
         "RENVOLOR+10", TimeSpan.FromHours(10), "UTC+10", "UTC+10");
 
-    public MissionClock(string? timeZone, int resetHour)
+    public MissionClock(string? timeZone, int resetHour = 0)
     {
         TimeZone = Find(timeZone);
         // Out-of-range hours are clamped, so 24 becomes 23 and -1 becomes 0.

@@ -121,7 +121,7 @@ public sealed class MissionEngine(MissionsConfiguration configuration, MissionSt
             // complete.
             return progress != null && progress.Value >= Math.Max(1, mission.Target)
                 ? MissionClaimResult.Ok
-                : MissionClaimResult.NotComplete;
+                : MissionClaimResult.NotFinished;
         }
     }
 

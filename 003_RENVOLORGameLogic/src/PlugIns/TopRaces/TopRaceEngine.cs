@@ -104,6 +104,14 @@ public sealed partial class TopRaceEngine
          : race.Scope == TopRaceScope.OneClass ? [(int)race.Class]
          : Enum.GetValues<TopRaceClass>().Select(c => (int)c).ToList();
 
+    /// <summary>
+    /// Whether a score of the participant, from the given event, counts for the race: a one-class
+    /// race counts only its class, and a race bound to an event only that event.
+    /// </summary>
+    private static bool Counts(TopRaceDefinition race, TopRaceParticipant participant, TopRaceEvent eventKind)
+        => (race.IsGuildRace || race.Scope != TopRaceScope.OneClass || participant.Class == (int)race.Class)
+           && (race.Event == TopRaceEvent.Any || race.Event == eventKind);
+
     /// <summary>The table a participant belongs to within a race, or -1 when the race keeps a single table.</summary>
     public static int TableOf(TopRaceDefinition race, int participantClass)
         => race.IsGuildRace || race.Scope == TopRaceScope.WholeServer ? -1
