@@ -325,7 +325,7 @@ public static partial class LegacyServerImportEngine
             int guildsNew = snapshot.Guilds.Count(g => !g.Exists);
             int guildsSkip = snapshot.Guilds.Count - guildsNew;
 
-            if (options.PasswordMode == LegacyPasswordMigrationMode.UseTemporaryPassphrase && string.IsNullOrWhiteSpace(options.TemporaryPassphrase))
+            if (options.PasswordMode == LegacyPasswordMigrationMode.TemporaryPassphrase && string.IsNullOrWhiteSpace(options.TemporaryPassphrase))
             {
                 preview.UnmappedWarnings.Add("Temporary passphrase is blank; imported accounts will fall back to forced random BCrypt reset tokens.");
             }

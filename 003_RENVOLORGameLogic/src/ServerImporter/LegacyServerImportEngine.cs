@@ -16,7 +16,7 @@ using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.GameLogic.Attributes.Stats;
+using static RENVOLOR.GameLogic.Attributes.Stats;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
 using RENVOLOR.Pathfinding;
@@ -269,7 +269,7 @@ public static partial class LegacyServerImportEngine
             // The legacy password is never carried over. Each account gets either the shared
             // temporary passphrase, when that mode is chosen and the passphrase is not blank, or
             // 24 random bytes encoded as a 32-character Base64 string that nobody knows.
-            var password = options.PasswordMode == LegacyPasswordMigrationMode.UseTemporaryPassphrase && !string.IsNullOrWhiteSpace(options.TemporaryPassphrase)
+            var password = options.PasswordMode == LegacyPasswordMigrationMode.TemporaryPassphrase && !string.IsNullOrWhiteSpace(options.TemporaryPassphrase)
                 ? options.TemporaryPassphrase
                 : Convert.ToBase64String(RandomNumberGenerator.GetBytes(24));
 
