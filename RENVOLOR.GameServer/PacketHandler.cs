@@ -5,12 +5,13 @@ using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.GameLogic.PlugIns.Arena;
 using RENVOLOR.Network.Packets.ClientToServer;
 using RENVOLOR.Persistence;
 
 /// <summary>
 /// Handles the packets of the game clients: the ticket login and the requests of the RENVOLOR features
-/// (code F5, told apart by their sub code).
+/// (code F5, told apart by their sub code). In arena mode only those the arena allows pass.
 /// </summary>
 public sealed partial class PacketHandler
 {
@@ -18,16 +19,32 @@ public sealed partial class PacketHandler
     public const byte RenvolorCode = 0xF5;
 
     private readonly Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> _renvolorHandlers = new();
+    private readonly LoginServer _loginServer;
+    private readonly byte _serverId;
     private readonly ILogger<PacketHandler> _logger;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="PacketHandler"/> class.
     /// </summary>
-    public PacketHandler(ILogger<PacketHandler> logger)
+    /// <param name="loginServer">The login server, which keeps an account in the game only once.</param>
+    /// <param name="serverId">The id of the game server.</param>
+    /// <param name="logger">The logger.</param>
+    public PacketHandler(LoginServer loginServer, byte serverId, ILogger<PacketHandler> logger)
     {
+        this._loginServer = loginServer;
+        this._serverId = serverId;
         this._logger = logger;
         this._renvolorHandlers[RenvolorTicketLogin.SubCode] = this.TicketLoginAsync;
-        this.AddFeatureHandlers(this._renvolorHandlers);
+        this.AddMissionsHandler(this._renvolorHandlers);
+        this.AddOnboardingHandler(this._renvolorHandlers);
+        this.AddGuildsHandler(this._renvolorHandlers);
+        this.AddCommunityHandler(this._renvolorHandlers);
+        this.AddGiftCodesHandler(this._renvolorHandlers);
+        this.AddResetsHandler(this._renvolorHandlers);
+        this.AddTopRacesHandler(this._renvolorHandlers);
+        this.AddWorldBossesHandler(this._renvolorHandlers);
+        this.AddCatchupCapHandler(this._renvolorHandlers);
+        this.AddSeasonPlanHandler(this._renvolorHandlers);
     }
 
     /// <summary>
@@ -48,6 +65,12 @@ public sealed partial class PacketHandler
             return;
         }
 
+        if (!ArenaRules.AllowsRenvolorMessage(packet.Span[subCodeIndex]))
+        {
+            this._logger.LogDebug("Packet of {Player} refused in arena mode: {Packet}", player, Convert.ToHexString(packet.Span));
+            return;
+        }
+
         if (handler != this.TicketLoginAsync && player.Account is null)
         {
             this._logger.LogDebug("Packet of {Player} before the login ignored: {Packet}", player, Convert.ToHexString(packet.Span));
@@ -57,12 +80,39 @@ public sealed partial class PacketHandler
         await handler(player, packet).ConfigureAwait(false);
     }
 
-    /// <summary>Adds the handlers of the feature requests.</summary>
-    partial void AddFeatureHandlers(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+    /// <summary>Adds the handler of the missions request.</summary>
+    partial void AddMissionsHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the onboarding request.</summary>
+    partial void AddOnboardingHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the guilds request.</summary>
+    partial void AddGuildsHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the community request.</summary>
+    partial void AddCommunityHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the gift codes request.</summary>
+    partial void AddGiftCodesHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the reset options request.</summary>
+    partial void AddResetsHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the top races request.</summary>
+    partial void AddTopRacesHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the world bosses request.</summary>
+    partial void AddWorldBossesHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the catch-up cap request.</summary>
+    partial void AddCatchupCapHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the season plan request.</summary>
+    partial void AddSeasonPlanHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
-    /// and an account which is banned or otherwise blocked stays out.
+    /// and an account which is banned or otherwise blocked, or already in the game, stays out.
     /// </summary>
     private async ValueTask TicketLoginAsync(RemotePlayer player, Memory<byte> packet)
     {
@@ -88,11 +138,22 @@ public sealed partial class PacketHandler
             return;
         }
 
+        if (!this._loginServer.TryLogin(username, this._serverId))
+        {
+            this._logger.LogInformation("Ticket login of {Account} refused: the account is in the game already.", username);
+            await player.DisconnectAsync().ConfigureAwait(false);
+            return;
+        }
+
         if (await player.PlayerState.TryAdvanceToAsync(PlayerState.LoginScreen).ConfigureAwait(false) || player.PlayerState.CurrentState == PlayerState.LoginScreen)
         {
             player.Account = account;
             await player.PlayerState.TryAdvanceToAsync(PlayerState.Authenticated).ConfigureAwait(false);
             this._logger.LogInformation("{Account} logged in with a ticket.", username);
+        }
+        else
+        {
+            this._loginServer.Logout(username);
         }
     }
 }
