@@ -145,6 +145,14 @@ public sealed partial class PacketHandler
             return;
         }
 
+        if (!LicensedPlayerLimit.TryAdmit(player, username))
+        {
+            this._logger.LogInformation("Ticket login of {Account} refused: the licensed player limit is reached.", username);
+            this._loginServer.Logout(username);
+            await player.DisconnectAsync().ConfigureAwait(false);
+            return;
+        }
+
         if (await player.PlayerState.TryAdvanceToAsync(PlayerState.LoginScreen).ConfigureAwait(false) || player.PlayerState.CurrentState == PlayerState.LoginScreen)
         {
             player.Account = account;

@@ -386,6 +386,11 @@ public partial class Player : IAttackable, IAttacker
     }
 
     /// <summary>
+    /// Occurs when the player has disconnected and left the game.
+    /// </summary>
+    public event Func<Player, ValueTask>? PlayerDisconnected;
+
+    /// <summary>
     /// Disconnects the player: the player leaves the map and the game, and the progress is saved.
     /// </summary>
     /// <returns>The task.</returns>
@@ -409,6 +414,10 @@ public partial class Player : IAttackable, IAttacker
         }
 
         await this.PlayerState.TryAdvanceToAsync(GameLogic.PlayerState.Finished).ConfigureAwait(false);
+        if (this.PlayerDisconnected is { } disconnected)
+        {
+            await disconnected(this).ConfigureAwait(false);
+        }
     }
 
     /// <inheritdoc />
