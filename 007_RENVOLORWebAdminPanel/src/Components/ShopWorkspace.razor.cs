@@ -13,7 +13,6 @@ using RENVOLOR.Web.AdminPanel.Operations;
 using RENVOLOR.Web.ItemEditor;
 using RENVOLOR.Web.Shared.Components.ItemEdit;
 using RENVOLOR.Web.Shared.Components.ItemPicker;
-using RENVOLOR.Web.Shared.Components.Shops;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
