@@ -34,6 +34,9 @@ public class GameContext : IGameContext
         this.FeaturePlugIns = plugInManager.GetPlugInPoint<IFeaturePlugIn>() as PlugInContainerBase<IFeaturePlugIn>
             ?? throw new InvalidOperationException("The plug-in point of the feature plug-ins has no proxy.");
         this.PathFinderPool = new Pooling.ObjectPool<PathFinder>(new DefaultPooledObjectPolicy<PathFinder>());
+        this.PartyManager = new PartyManager(this);
+        this.DuelRoomManager = new DuelRoomManager(this);
+        this.OfflinePlayerManager = new Offline.OfflinePlayerManager(this);
     }
 
     /// <inheritdoc />
@@ -53,6 +56,15 @@ public class GameContext : IGameContext
 
     /// <inheritdoc />
     public IObjectPool<PathFinder> PathFinderPool { get; }
+
+    /// <inheritdoc />
+    public PartyManager PartyManager { get; }
+
+    /// <inheritdoc />
+    public DuelRoomManager DuelRoomManager { get; }
+
+    /// <inheritdoc />
+    public Offline.OfflinePlayerManager OfflinePlayerManager { get; }
 
     /// <inheritdoc />
     public TimeZoneInfo ServerTimeZone { get; set; } = TimeZoneInfo.Local;

@@ -47,6 +47,21 @@ public interface IGameContext
     TimeZoneInfo ServerTimeZone { get; }
 
     /// <summary>
+    /// Gets the party manager.
+    /// </summary>
+    PartyManager PartyManager { get; }
+
+    /// <summary>
+    /// Gets the duel room manager.
+    /// </summary>
+    DuelRoomManager DuelRoomManager { get; }
+
+    /// <summary>
+    /// Gets the manager of the offline players.
+    /// </summary>
+    Offline.OfflinePlayerManager OfflinePlayerManager { get; }
+
+    /// <summary>
     /// Gets the players of the game.
     /// </summary>
     /// <returns>A snapshot of the players.</returns>

@@ -39,4 +39,11 @@ public static class LocateableExtensions
     /// <param name="obj">The object.</param>
     /// <returns><c>true</c> if the object is in a safe zone.</returns>
     public static bool IsAtSafezone(this ILocateable obj) => obj.CurrentMap?.Terrain.SafezoneMap[obj.Position.X, obj.Position.Y] ?? false;
+
+    /// <summary>
+    /// Determines whether the object takes part in the game: it is alive and stands on a map.
+    /// </summary>
+    /// <param name="attackable">The object.</param>
+    /// <returns><c>true</c> if the object is alive and on a map.</returns>
+    public static bool IsActive(this IAttackable attackable) => attackable.IsAlive && attackable.CurrentMap is not null;
 }

@@ -111,6 +111,21 @@ public partial class Player : IAttackable, IAttacker
     public MagicEffectsList MagicEffectList { get; }
 
     /// <summary>
+    /// Gets the skills the selected character has learned.
+    /// </summary>
+    public SkillList? SkillList { get; private set; }
+
+    /// <summary>
+    /// Gets or sets the party of the player.
+    /// </summary>
+    public Party? Party { get; set; }
+
+    /// <summary>
+    /// Gets or sets the duel room of the duel the player fights or watches.
+    /// </summary>
+    public DuelRoom? DuelRoom { get; set; }
+
+    /// <summary>
     /// Gets or sets the culture of the player; by default the one of the language of the account.
     /// </summary>
     public CultureInfo Culture
@@ -180,12 +195,14 @@ public partial class Player : IAttackable, IAttacker
         {
             this.Inventory = null;
             this.Attributes = null;
+            this.SkillList = null;
             return ValueTask.CompletedTask;
         }
 
         var account = this.Account ?? throw Error.NotInitializedProperty(this, nameof(this.Account));
         this.Attributes = new ItemAwareAttributeSystem(account, character, this.GameContext.Configuration);
         this.Inventory = new InventoryStorage(character);
+        this.SkillList = new SkillList(this, character);
         this.Position = new Point(character.PositionX, character.PositionY);
         return ValueTask.CompletedTask;
     }
@@ -402,6 +419,11 @@ public partial class Player : IAttackable, IAttacker
             this.currentMap = null;
         }
 
+        if (this.Party is { } party)
+        {
+            await party.RemoveAsync(this, true).ConfigureAwait(false);
+        }
+
         await this.GameContext.RemovePlayerAsync(this).ConfigureAwait(false);
         if (this.SelectedCharacter is not null)
         {
@@ -409,6 +431,18 @@ public partial class Player : IAttackable, IAttacker
         }
 
         await this.PlayerState.TryAdvanceToAsync(GameLogic.PlayerState.Finished).ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Determines whether the attacker may attack this player, i.e. no <see cref="IPlayerAttackRestrictionPlugIn"/> prevents it.
+    /// </summary>
+    /// <param name="attacker">The attacking player.</param>
+    /// <returns><c>true</c> if the attacker may attack this player.</returns>
+    public bool B(Player attacker)
+    {
+        var args = new System.ComponentModel.CancelEventArgs();
+        this.GameContext.PlugInManager.GetPlugInPoint<IPlayerAttackRestrictionPlugIn>()?.CheckAttack(attacker, this, args);
+        return !args.Cancel;
     }
 
     /// <inheritdoc />
