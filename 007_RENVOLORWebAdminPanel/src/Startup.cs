@@ -385,6 +385,8 @@ namespace RENVOLOR.Web.AdminPanel
       services.AddSingleton<ILookupController,
           PersistentObjectsLookupController>();
       services.AddSingleton<ConfigurationSearchIndexCache>();
+      services.AddSingleton<OnlinePlayerHistory>();
+      services.AddHostedService(sp => sp.GetRequiredService<OnlinePlayerHistory>());
       services.AddScoped<IAdminReadModel, AdminReadModel>();
       services.AddAdminReadOperations();
       services.AddScoped<AccountService>();
