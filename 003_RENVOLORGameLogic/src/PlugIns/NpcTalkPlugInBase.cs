@@ -1,0 +1,38 @@
+using RENVOLOR.GameLogic.NPC;
+
+namespace RENVOLOR.GameLogic.PlugIns;
+
+/// <summary>
+/// Base class of a talk plug-in which handles the talk to one NPC, identified by its number.
+/// </summary>
+public abstract class NpcTalkPlugInBase : IPlayerTalkToNpcPlugIn
+{
+    /// <summary>
+    /// Gets the number of the NPC this plug-in handles.
+    /// </summary>
+    public abstract short DefaultNpcNumber { get; }
+
+    /// <summary>
+    /// Determines whether the specified npc is the one this plug-in handles.
+    /// </summary>
+    /// <param name="npc">The npc.</param>
+    /// <returns><see langword="true"/> if the npc's definition has the number of this plug-in.</returns>
+    public bool IsConfiguredNpc(NonPlayerCharacter npc) => npc.Definition?.Number == this.DefaultNpcNumber;
+
+    /// <inheritdoc />
+    public async ValueTask PlayerTalksToNpcAsync(Player player, NonPlayerCharacter npc, NpcTalkEventArgs eventArgs)
+    {
+        if (this.IsConfiguredNpc(npc))
+        {
+            await this.PlayerTalksToConfiguredNpcAsync(player, npc, eventArgs).ConfigureAwait(false);
+        }
+    }
+
+    /// <summary>
+    /// Executed when a player talks to the NPC of this plug-in.
+    /// </summary>
+    /// <param name="player">The player.</param>
+    /// <param name="npc">The npc.</param>
+    /// <param name="eventArgs">The event arguments.</param>
+    protected abstract ValueTask PlayerTalksToConfiguredNpcAsync(Player player, NonPlayerCharacter npc, NpcTalkEventArgs eventArgs);
+}
