@@ -12,8 +12,12 @@ namespace RENVOLOR.GameLogic;
 /// <summary>
 /// The context of the game: holds the players and creates the maps on demand.
 /// </summary>
-public class GameContext : IGameContext
+public class GameContext : IGameContext, IDisposable
 {
+    private readonly Timer periodicTaskTimer;
+
+    private int periodicTaskRunning;
+
     private readonly ConcurrentDictionary<ushort, GameMap> maps = new();
 
     private readonly ConcurrentDictionary<Player, byte> players = new();
@@ -34,6 +38,7 @@ public class GameContext : IGameContext
         this.FeaturePlugIns = plugInManager.GetPlugInPoint<IFeaturePlugIn>() as PlugInContainerBase<IFeaturePlugIn>
             ?? throw new InvalidOperationException("The plug-in point of the feature plug-ins has no proxy.");
         this.PathFinderPool = new Pooling.ObjectPool<PathFinder>(new DefaultPooledObjectPolicy<PathFinder>());
+        this.periodicTaskTimer = new Timer(_ => _ = this.ExecutePeriodicTasksAsync(), null, TimeSpan.FromSeconds(1), TimeSpan.FromSeconds(1));
     }
 
     /// <inheritdoc />
@@ -105,6 +110,41 @@ public class GameContext : IGameContext
     {
         this.players.TryRemove(player, out _);
         return ValueTask.CompletedTask;
+    }
+
+    /// <inheritdoc />
+    public void Dispose()
+    {
+        this.periodicTaskTimer.Dispose();
+        GC.SuppressFinalize(this);
+    }
+
+    /// <summary>
+    /// Executes the periodic task plug-ins once; a run is skipped while the previous one is still going.
+    /// </summary>
+    /// <returns>The task of the run.</returns>
+    protected async ValueTask ExecutePeriodicTasksAsync()
+    {
+        if (Interlocked.Exchange(ref this.periodicTaskRunning, 1) == 1)
+        {
+            return;
+        }
+
+        try
+        {
+            if (this.PlugInManager.GetPlugInPoint<IPeriodicTaskPlugIn>() is { } plugIn)
+            {
+                await plugIn.ExecuteTaskAsync(this).ConfigureAwait(false);
+            }
+        }
+        catch (Exception ex)
+        {
+            this.LoggerFactory.CreateLogger<GameContext>().LogError(ex, "Error while executing the periodic tasks.");
+        }
+        finally
+        {
+            this.periodicTaskRunning = 0;
+        }
     }
 
     private GameMap CreateMap(GameMapDefinition definition)

@@ -22,7 +22,7 @@ namespace RENVOLOR.GameLogic.PlayerActions.Skills
     [PlugIn]
     [Display(Name = nameof(PlugInResources.SoulBarrierStrengSkillAction_Name), Description = nameof(PlugInResources.SoulBarrierStrengSkillAction_Description), ResourceType = typeof(PlugInResources))]
     [Guid("05fdea2a-ac92-4b2c-8305-001e97ec26a8")]
-    public class SoulBarrierStrengSkillAction : TargetedSkillDefaultPlugin
+    public class SoulBarrierStrengSkillAction : TargetedSkillPluginBase
     {
         /// <summary>
         /// The soul barrier strong skil id.
