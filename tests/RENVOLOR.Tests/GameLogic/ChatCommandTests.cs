@@ -49,4 +49,19 @@ public class ChatCommandTests
         Assert.Equal(HeroState.PlayerKiller1stStage, killer.SelectedCharacter.State);
         Assert.Equal(["You don't have enough money."], messages.Messages);
     }
+
+    [Fact]
+    public async Task SetMoneyCommandSetsTheMoneyOfTheNamedCharacter()
+    {
+        var context = new GameLogicTestContext();
+        context.PlugInManager.RegisterPlugIn<IChatCommandPlugIn, SetMoneyChatCommandPlugIn>();
+        context.GameContext.Configuration.MaximumInventoryMoney = 2_000_000_000;
+        var (gameMaster, messages) = await context.CreatePlayerAsync("Master", CharacterStatus.GameMaster);
+        var (someone, _) = await context.CreatePlayerAsync("Someone");
+
+        await new ChatMessageAction().ChatMessageAsync(gameMaster, "/setmoney 5000 Someone");
+
+        Assert.Equal(5000, someone.Money);
+        Assert.Equal(["The money of Someone was set to 5000 zen."], messages.Messages);
+    }
 }
