@@ -1995,5 +1995,239 @@ namespace RENVOLOR.GameLogic.Properties {
                 return ResourceManager.GetString("WorldBossesPlugIn_Name", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The arena schedule notices feature..
+        /// </summary>
+        public static string ArenaScheduleNoticesPlugIn_Description {
+            get {
+                return ResourceManager.GetString("ArenaScheduleNoticesPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Arena Schedule Notices.
+        /// </summary>
+        public static string ArenaScheduleNoticesPlugIn_Name {
+            get {
+                return ResourceManager.GetString("ArenaScheduleNoticesPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The gift box activity feature..
+        /// </summary>
+        public static string GiftBoxActivityPlugIn_Description {
+            get {
+                return ResourceManager.GetString("GiftBoxActivityPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Gift Box Activity.
+        /// </summary>
+        public static string GiftBoxActivityPlugIn_Name {
+            get {
+                return ResourceManager.GetString("GiftBoxActivityPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Minimum Create Level.
+        /// </summary>
+        public static string GuildLimitsConfiguration_MinimumCreateLevel_Caption {
+            get {
+                return ResourceManager.GetString("GuildLimitsConfiguration_MinimumCreateLevel_Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The minimum character level to create a guild..
+        /// </summary>
+        public static string GuildLimitsConfiguration_MinimumCreateLevel_Description {
+            get {
+                return ResourceManager.GetString("GuildLimitsConfiguration_MinimumCreateLevel_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The guilds feature..
+        /// </summary>
+        public static string GuildsPlugIn_Description {
+            get {
+                return ResourceManager.GetString("GuildsPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Guilds.
+        /// </summary>
+        public static string GuildsPlugIn_Name {
+            get {
+                return ResourceManager.GetString("GuildsPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The missions feature..
+        /// </summary>
+        public static string MissionsPlugIn_Description {
+            get {
+                return ResourceManager.GetString("MissionsPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Missions.
+        /// </summary>
+        public static string MissionsPlugIn_Name {
+            get {
+                return ResourceManager.GetString("MissionsPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The monster ai feature..
+        /// </summary>
+        public static string MonsterAiPlugIn_Description {
+            get {
+                return ResourceManager.GetString("MonsterAiPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Monster Ai.
+        /// </summary>
+        public static string MonsterAiPlugIn_Name {
+            get {
+                return ResourceManager.GetString("MonsterAiPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The player shop currencies feature feature..
+        /// </summary>
+        public static string PlayerShopCurrenciesFeaturePlugIn_Description {
+            get {
+                return ResourceManager.GetString("PlayerShopCurrenciesFeaturePlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Player Shop Currencies Feature.
+        /// </summary>
+        public static string PlayerShopCurrenciesFeaturePlugIn_Name {
+            get {
+                return ResourceManager.GetString("PlayerShopCurrenciesFeaturePlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The reset options feature..
+        /// </summary>
+        public static string ResetOptionsPlugIn_Description {
+            get {
+                return ResourceManager.GetString("ResetOptionsPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset Options.
+        /// </summary>
+        public static string ResetOptionsPlugIn_Name {
+            get {
+                return ResourceManager.GetString("ResetOptionsPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The spell of protection skill feature..
+        /// </summary>
+        public static string SpellOfProtectionSkillPlugIn_Description {
+            get {
+                return ResourceManager.GetString("SpellOfProtectionSkillPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spell Of Protection Skill.
+        /// </summary>
+        public static string SpellOfProtectionSkillPlugIn_Name {
+            get {
+                return ResourceManager.GetString("SpellOfProtectionSkillPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The spell of pursuit skill feature..
+        /// </summary>
+        public static string SpellOfPursuitSkillPlugIn_Description {
+            get {
+                return ResourceManager.GetString("SpellOfPursuitSkillPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spell Of Pursuit Skill.
+        /// </summary>
+        public static string SpellOfPursuitSkillPlugIn_Name {
+            get {
+                return ResourceManager.GetString("SpellOfPursuitSkillPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The spell of restriction skill feature..
+        /// </summary>
+        public static string SpellOfRestrictionSkillPlugIn_Description {
+            get {
+                return ResourceManager.GetString("SpellOfRestrictionSkillPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spell Of Restriction Skill.
+        /// </summary>
+        public static string SpellOfRestrictionSkillPlugIn_Name {
+            get {
+                return ResourceManager.GetString("SpellOfRestrictionSkillPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The start guild war chat command feature..
+        /// </summary>
+        public static string StartGuildWarChatCommandPlugIn_Description {
+            get {
+                return ResourceManager.GetString("StartGuildWarChatCommandPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Start Guild War Chat Command.
+        /// </summary>
+        public static string StartGuildWarChatCommandPlugIn_Name {
+            get {
+                return ResourceManager.GetString("StartGuildWarChatCommandPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The start royale chat command feature..
+        /// </summary>
+        public static string StartRoyaleChatCommandPlugIn_Description {
+            get {
+                return ResourceManager.GetString("StartRoyaleChatCommandPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Start Royale Chat Command.
+        /// </summary>
+        public static string StartRoyaleChatCommandPlugIn_Name {
+            get {
+                return ResourceManager.GetString("StartRoyaleChatCommandPlugIn_Name", resourceCulture);
+            }
+        }
     }
 }

@@ -22,6 +22,16 @@ public sealed class ChatCommandHelpAttribute : Attribute
     }
 
     /// <summary>
+    /// Initializes a new instance of the <see cref="ChatCommandHelpAttribute"/> class for a command without arguments.
+    /// </summary>
+    /// <param name="command">The command, e.g. "/rank".</param>
+    /// <param name="minimumStatus">The minimum character status which is needed to run the command.</param>
+    public ChatCommandHelpAttribute(string command, CharacterStatus minimumStatus)
+        : this(command, null, minimumStatus)
+    {
+    }
+
+    /// <summary>
     /// Gets the command.
     /// </summary>
     public string Command { get; }
