@@ -87,6 +87,11 @@ public partial class Player : IAttackable, IAttacker
     public Account? Account { get; set; }
 
     /// <summary>
+    /// Gets or sets a value indicating whether the vault is locked by the account's PIN in this session.
+    /// </summary>
+    public bool IsVaultLocked { get; set; }
+
+    /// <summary>
     /// Gets the selected character; set through <see cref="SetSelectedCharacterAsync"/>.
     /// </summary>
     public Character? SelectedCharacter { get; private set; }

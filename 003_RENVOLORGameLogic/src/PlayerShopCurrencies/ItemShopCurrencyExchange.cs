@@ -111,7 +111,7 @@ public sealed class ItemShopCurrencyExchange : IShopCurrencyExchange {
 	internal static IReadOnlyList<(Item Item, int Count)> GetCurrencyItems(Player player, ItemDefinition priceItem) {
 		if (priceItem is null || player.Inventory is null) return [];
 		var score = player.GameContext.Configuration.JewelMixes
-			.Where(e => ShopPrice.A(e.SingleJewel, priceItem))
+			.Where(e => ShopPrice.HasSamePriceItem(e.SingleJewel, priceItem))
 			.Select(static e => e.MixedJewel)
 			.OfType<ItemDefinition>()
 			.ToList();
@@ -122,10 +122,10 @@ public sealed class ItemShopCurrencyExchange : IShopCurrencyExchange {
 			var definition = item.Definition;
 			if (definition is null || !definition.IsTradable
 				|| item.ItemOptions.Any() || item.ItemSetGroups.Any()) continue;
-			if (ShopPrice.A(definition, priceItem) && item.Level == 0)
+			if (ShopPrice.HasSamePriceItem(definition, priceItem) && item.Level == 0)
 				results.Add((item, 1));
 			else if (item.Level <= LevelThresholdIndex
-				&& score.Any(i => ShopPrice.A(i, definition)))
+				&& score.Any(i => ShopPrice.HasSamePriceItem(i, definition)))
 				results.Add((item, (item.Level + 1) * LevelThreshold));
 		}
 		return results;

@@ -74,7 +74,7 @@ public static class ShopPrices
         }
 
         return price.Kind == ShopPriceKind.Item
-            ? configuration.PriceItems.Any(f => ShopPrice.HaveSameDefinition(f, price.PriceItem!))
+            ? configuration.PriceItems.Any(f => ShopPrice.HasSamePriceItem(f, price.PriceItem!))
             : Coins.Any(coin => coin.CoinType == price.CoinType && coin.Allowed(configuration));
     }
 

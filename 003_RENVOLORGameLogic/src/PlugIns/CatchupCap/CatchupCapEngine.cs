@@ -85,6 +85,40 @@ namespace RENVOLOR.GameLogic.PlugIns.CatchupCap
         }
 
         /// <summary>
+        /// The caps at a UTC instant. Until a trigger fires, its cap stays at the initial value;
+        /// after it, the cap grows by the daily step for each day since the trigger day, up to the
+        /// hard maximum.
+        /// </summary>
+        public CatchupCapSnapshot GetSnapshot(DateTime utcNow)
+        {
+            var now = DateTime.SpecifyKind(utcNow, DateTimeKind.Utc);
+            var today = this.Clock.DayKey(now);
+            var (levelTriggered, levelFirst, levelDay, resetTriggered, resetFirst, resetDay) = Store.Read(data =>
+                (data.LevelTriggeredAtUtc is not null, data.LevelFirstPlayer, data.LevelTriggerDayKey,
+                 data.ResetTriggeredAtUtc is not null, data.ResetFirstPlayer, data.ResetTriggerDayKey));
+            var levelCap = levelTriggered
+                ? Math.Min(Configuration.HardMaxLevelCap, Configuration.InitialLevelCap + (DaysBetween(levelDay, today) * Configuration.LevelsPerDay))
+                : Configuration.InitialLevelCap;
+            var resetCap = resetTriggered
+                ? Math.Min(Configuration.HardMaxDailyResets, Configuration.InitialDailyResets + (DaysBetween(resetDay, today) * Configuration.DailyResetsPerDay))
+                : Configuration.InitialDailyResets;
+            var nextDayLocal = this.Clock.Day(now).AddDays(1).ToDateTime(new TimeOnly(this.Clock.ResetHour, 0));
+            var nextDayUtc = TimeZoneInfo.ConvertTimeToUtc(DateTime.SpecifyKind(nextDayLocal, DateTimeKind.Unspecified), this.Clock.TimeZone);
+            return new CatchupCapSnapshot(
+                Enabled && Configuration.LevelCapEnabled,
+                levelCap,
+                Configuration.InitialLevelCap,
+                Configuration.HardMaxLevelCap,
+                levelTriggered,
+                levelFirst,
+                Enabled && Configuration.ResetCapEnabled,
+                resetCap,
+                resetTriggered,
+                resetFirst,
+                nextDayUtc);
+        }
+
+        /// <summary>
         /// Whole days between two day keys (yyyy-MM-dd); 0 when either key
         /// cannot be read or the end lies before the start.
         /// </summary>

@@ -25,5 +25,8 @@ public enum GiftCodeResult
     WrongClass,
     AlreadyUsedNetwork,
     AlreadyUsedDevice,
-    NetworkAddressUnknown
+    NetworkAddressUnknown,
+
+    /// <summary>The name the website's callers use for <see cref="Ok"/>.</summary>
+    Success = Ok,
 }

@@ -152,7 +152,7 @@ public sealed class JewelBankPlugIn : IPlayerStateChangedPlugIn, ISupportCustomC
             // Coins are debited and a receipt is recorded before the reset; both are undone if the
             // save fails.
             CashShop.CashShopCoinExtensions.SetCashShopCoins(player.Account, coinType, priorBalance - coins);
-            coinReceipt = CashShop.CashShopBalanceReceipt.Record(player.PersistenceContext, player.Account, coinType, -coins, CashShop.CashShopBalanceReason.ClearMaster);
+            coinReceipt = CashShop.CashShopBalanceReceipt.Record(player.PersistenceContext, player.Account, coinType, -coins, CashShop.CashShopBalanceReason.ClearMasterSkills);
         }
         if (zen > 0)
             player.TryRemoveMoney(zen);

@@ -239,7 +239,7 @@ public sealed class ResetEngine
         // Checks run in this order: level, daily limit, delegated daily limit, then costs. Only
         // the first failure is reported.
         plan.Result = subject.Level < plan.RequiredLevel
-            ? ResetResult.NotEnoughLevel
+            ? ResetResult.LevelTooLow
             : plan.DailyLimit > 0 && plan.Today >= plan.DailyLimit
                 ? ResetResult.DailyLimit
                 : source == ResetSource.Delegated && plan.DelegatedDailyLimit > 0 && plan.TodayDelegated >= plan.DelegatedDailyLimit
@@ -283,13 +283,13 @@ public sealed class ResetEngine
         // Checks run in this order: disabled, maximum relifes, resets needed, level, daily limit,
         // then costs.
         plan.Result = !options.Enabled
-            ? ResetResult.RelifeDisabled
+            ? ResetResult.RelifeOff
             : plan.Maximum > 0 && progress.Relifes >= plan.Maximum
                 ? ResetResult.MaximumRelifes
                 : subject.Resets < plan.ResetsNeeded
-                    ? ResetResult.NotEnoughResets
+                    ? ResetResult.ResetsTooLow
                     : subject.Level < plan.RequiredLevel
-                        ? ResetResult.NotEnoughLevel
+                        ? ResetResult.LevelTooLow
                         : plan.DailyLimit > 0 && plan.Today >= plan.DailyLimit
                             ? ResetResult.RelifeDailyLimit
                             : CostResult(subject, plan);

@@ -140,7 +140,7 @@ public class ResetOptionsPlugIn : IPeriodicTaskPlugIn, IPlayerStateChangedPlugIn
             : $"Resets: {subject.Resets}, relifes: {record.Relifes}, today: {today}{(reset.Vip ? " (VIP)" : string.Empty)}.").ConfigureAwait(false);
         // For these results the next reset's requirements are shown; any other result shows its
         // own text instead.
-        if (reset.Result is ResetResult.Ok or ResetResult.LevelTooLow or ResetResult.MaxResets or ResetResult.DailyLimit or ResetResult.NotAllowed)
+        if (reset.Result is ResetResult.Ok or ResetResult.LevelTooLow or ResetResult.MaximumResets or ResetResult.DailyLimit or ResetResult.NotAllowed)
             await player.ShowBlueMessageAsync(vietnamese
                 ? $"Reset lần {reset.ResetsAfter}: cấp {reset.RequiredLevel}, {ResetTexts.CostText(reset, true, names)}."
                 : $"Reset {reset.ResetsAfter}: level {reset.RequiredLevel}, {ResetTexts.CostText(reset, false, names)}.").ConfigureAwait(false);

@@ -48,14 +48,14 @@ public static class ResetTexts
            + (item.MinimumLevel > 0 ? $" +{item.MinimumLevel}" : string.Empty);
 
     /// <summary>
-    /// With done set, success wording is used whatever Result holds. Otherwise the Reset result
+    /// With done set, success wording is used whatever Result holds. Otherwise the Ok result
     /// gives the "ready" text, which covers relife plans too, and IsRelife picks the wording.
     /// </summary>
     public static string ResultText(ResetPlan plan, bool vietnamese, Func<short, short, string>? itemName, bool done = false)
     {
         var wallet = CostText(plan, vietnamese, itemName);
         var daily = plan.DailyLimit.ToString(CultureInfo.InvariantCulture);
-        if (done || plan.Result == ResetResult.Reset)
+        if (done || plan.Result == ResetResult.Ok)
         {
             // Only the Total and Add point modes add a points sentence; any other mode adds
             // nothing.

@@ -15,3 +15,30 @@ public sealed record TopUpClaimOutcome(
     TopUpMilestoneStep? Step,
     CoinGrant? CoinGrant,
     GiftCodeOwedReward? OwedReward);
+
+/// <summary>
+/// The result of claiming a top-up milestone step.
+/// </summary>
+public enum TopUpClaimResult
+{
+    /// <summary>The step is claimed now and its rewards are delivered.</summary>
+    Ok,
+
+    /// <summary>The milestones are switched off.</summary>
+    Disabled,
+
+    /// <summary>No step has the id.</summary>
+    StepNotFound,
+
+    /// <summary>The account's total top-up hasn't reached the step yet.</summary>
+    NotReached,
+
+    /// <summary>The step was claimed before.</summary>
+    AlreadyClaimed,
+
+    /// <summary>The name the website's callers use for <see cref="Ok"/>.</summary>
+    Claimed = Ok,
+
+    /// <summary>The name the website's callers use for <see cref="NotReached"/>.</summary>
+    NotEligible = NotReached,
+}

@@ -1,0 +1,23 @@
+namespace RENVOLOR.GameLogic.PlugIns;
+
+/// <summary>
+/// The status of a <see cref="BankTopUpPending"/>: open (waiting for the transfer) until it is
+/// credited to the account or rejected.
+/// </summary>
+public enum BankTopUpPendingStatus
+{
+    /// <summary>Waiting for the transfer; the status of a new row.</summary>
+    Open,
+
+    /// <summary>The transfer arrived and is credited to the account; final.</summary>
+    Credited,
+
+    /// <summary>Rejected; it can still be credited later.</summary>
+    Rejected,
+
+    /// <summary>The name some callers use for <see cref="Open"/>.</summary>
+    Pending = Open,
+
+    /// <summary>The name some callers use for <see cref="Credited"/>.</summary>
+    CreditedWithTax = Credited,
+}
