@@ -1,7 +1,6 @@
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.CashShop;
-using RENVOLOR.PlugIns.PlayerShopCurrencies;
 using Microsoft.Extensions.Logging;
 
 namespace RENVOLOR.GameLogic.PlayerShopCurrencies;

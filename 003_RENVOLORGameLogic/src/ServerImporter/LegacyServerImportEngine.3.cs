@@ -15,7 +15,6 @@ using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 using RENVOLOR.GameLogic.PlugIns.GameplayRules;
 using RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
 using RENVOLOR.GameLogic.PlugIns.Timetable;
-using RENVOLOR.Persistence.Configuration;
 using RENVOLOR.Persistence;
 
 namespace RENVOLOR.GameLogic.ServerImporter;

@@ -3,7 +3,6 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.ItemCrafting;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.DataModel.Services;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;

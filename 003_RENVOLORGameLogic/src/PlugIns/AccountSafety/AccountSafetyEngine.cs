@@ -97,7 +97,7 @@ public sealed class AccountSafetyEngine
                 // A correct PIN marks the record changed only if there was a count to clear.
                 full |= record.WrongTries > 0;
                 record.WrongTries = 0;
-                return (new PinCheck(PinCheckResult.Correct, maximum, null), full);
+                return (new PinCheck(PinCheckResult.Ok, maximum, null), full);
             }
             record.WrongTries++;
             // With MaxWrongTries 5 and LockoutMinutes 15, the fifth wrong PIN locks for 15 minutes
@@ -109,7 +109,7 @@ public sealed class AccountSafetyEngine
                 return (new PinCheck(PinCheckResult.LockedOut, 0, lockout), true);
             }
             // Remaining tries, e.g. 5 − 2 = 3 after two misses.
-            return (new PinCheck(PinCheckResult.WrongPin, maximum - record.WrongTries, null), true);
+            return (new PinCheck(PinCheckResult.Wrong, maximum - record.WrongTries, null), true);
         }, new PinCheck(PinCheckResult.NoPin, maximum, null));
     }
     /// <summary>
@@ -155,7 +155,7 @@ public sealed class AccountSafetyEngine
             if (entry is null) return ((ItemLockResult.NotLocked, (DateTime?)null), pruned);
             // A repeated request keeps the original unlock time and does not restart the wait.
             if (entry.UnlockAtUtc is { } existing) return ((ItemLockResult.UnlockWaiting, existing), pruned);
-            if (immediate) { record.Locks.Remove(entry); return ((ItemLockResult.Removed, null), true); }
+            if (immediate) { record.Locks.Remove(entry); return ((ItemLockResult.Unlocked, null), true); }
             entry.UnlockAtUtc = unlockAt;
             return ((ItemLockResult.UnlockStarted, unlockAt), true);
         }, (ItemLockResult.NotLocked, null));
@@ -185,7 +185,7 @@ public sealed class AccountSafetyEngine
                     // A website login always replaces the baseline.
                     if (websiteBaseline is not null) { record.Baseline = Copy(websiteBaseline); changed = true; }
                     return (true, changed);
-                }, false, notify: false);
+                }, false, refresh: false);
             }
             Store.AppendLogin(key, entry);
             return previousCopy;
@@ -206,7 +206,7 @@ public sealed class AccountSafetyEngine
         }, (null, false));
     }
     public SafetyLoginEntry? Baseline(string login) { lock (Store.Lock) { var source = Find(login)?.Baseline; return source is null ? null : Copy(source); } }
-    public IReadOnlyList<SafetyLoginEntry> Logins(string login, int count) { lock (Store.Lock) return Find(login)?.Logins.Take(Math.Max(0, count)).Select(l => new SafetyLoginEntry { AtUtc = l.AtUtc, Address = l.Address, Source = l.Source, Success = l.Success }).ToList() ?? Array.Empty<SafetyLoginEntry>(); }
+    public IReadOnlyList<SafetyLoginEntry> Logins(string login, int count) { lock (Store.Lock) return Find(login)?.Logins.Take(Math.Max(0, count)).Select(l => new SafetyLoginEntry { AtUtc = l.AtUtc, Address = l.Address, Source = l.Source, Success = l.Success }).ToArray() ?? Array.Empty<SafetyLoginEntry>(); }
     private const int MaxTradesKept = 1000;
     public void RecordTrade(string login, SafetyTradeEntry entry, DateTime now)
     {
@@ -215,7 +215,7 @@ public sealed class AccountSafetyEngine
         // is trimmed to the newest 1000.
         lock (Store.Lock) Store.Update(Key(login), true, record => { record.Trades.Insert(0, entry); record.Trades.RemoveAll(t => t.AtUtc < oldest); if (record.Trades.Count > MaxTradesKept) record.Trades.RemoveRange(MaxTradesKept, record.Trades.Count - MaxTradesKept); return (true, true); });
     }
-    public IReadOnlyList<SafetyTradeEntry> Trades(string login, int count) { lock (Store.Lock) return Find(login)?.Trades.Take(Math.Max(0, count)).Select(t => new SafetyTradeEntry { AtUtc = t.AtUtc, Kind = t.Kind, Character = t.Character, Partner = t.Partner, PartnerLogin = t.PartnerLogin, Gave = t.Gave.ToList(), Got = t.Got.ToList(), ZenGave = t.ZenGave, ZenGot = t.ZenGot }).ToList() ?? Array.Empty<SafetyTradeEntry>(); }
+    public IReadOnlyList<SafetyTradeEntry> Trades(string login, int count) { lock (Store.Lock) return Find(login)?.Trades.Take(Math.Max(0, count)).Select(t => new SafetyTradeEntry { AtUtc = t.AtUtc, Kind = t.Kind, Character = t.Character, Partner = t.Partner, PartnerLogin = t.PartnerLogin, Gave = t.Gave.ToList(), Got = t.Got.ToList(), ZenGave = t.ZenGave, ZenGot = t.ZenGot }).ToArray() ?? Array.Empty<SafetyTradeEntry>(); }
     /// <summary>
     /// The filter is lowercased to match the lowercased keys.
     /// </summary>
@@ -233,5 +233,5 @@ public sealed class AccountSafetyEngine
     /// <summary>
     /// Writes only when some unlock has expired, then re-reads the record.
     /// </summary>
-    private SafetyAccountRecord? PruneLocks(string login, DateTime now) { var key = Key(login); var record = Store.Find(key); if (record is not null && record.Locks.Any(l => l.UnlockAtUtc is { } at && at <= now)) Store.Update(key, false, r => (true, Prune(r, now)), false, notify: false); return Store.Find(key); }
+    private SafetyAccountRecord? PruneLocks(string login, DateTime now) { var key = Key(login); var record = Store.Find(key); if (record is not null && record.Locks.Any(l => l.UnlockAtUtc is { } at && at <= now)) Store.Update(key, false, r => (true, Prune(r, now)), false, refresh: false); return Store.Find(key); }
 }

@@ -116,7 +116,7 @@ public sealed class AccountSafetyStore
     /// One record change, replayed on every save attempt against the committed version. The change reports whether it
     /// changed anything; with create=false a missing account yields <paramref name="missing"/>.
     /// </summary>
-    public T Update<T>(string key, bool create, Func<SafetyAccountRecord, (T Result, bool Changed)> change, T missing, bool refresh = true)
+    public T Update<T>(string key, bool create, Func<SafetyAccountRecord, (T Result, bool Changed)> change, T missing = default!, bool refresh = true)
     {
         var record = Find(key, refresh);
         var isNew = false;
@@ -213,7 +213,7 @@ public sealed class AccountSafetyStore
 
         if (_versioned is null)
         {
-            _accountSync.SaveChanges(_rowBackend, FeatureAccounts, Data.Accounts, JsonOptions, fullScan: true);
+            _accountSync.SaveChanges(_rowBackend, FeatureAccounts, Data.Accounts, JsonOptions, useDirtySetOnly: false);
             _directAll = false;
             _directDirty.Clear();
             _changed = false;

@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.GameLogic.Players;
 using RENVOLOR.GameLogic.PlugIns.AccountSafety;
 using RENVOLOR.GameLogic.Views.NPC;
 using RENVOLOR.PlugIns;

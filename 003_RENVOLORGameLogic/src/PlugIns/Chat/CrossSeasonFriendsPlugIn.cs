@@ -2,7 +2,6 @@ using System.Collections.Concurrent;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
-using RENVOLOR.Annotations;
 using RENVOLOR.GameLogic.Properties;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.GameLogic.Views.Messenger;

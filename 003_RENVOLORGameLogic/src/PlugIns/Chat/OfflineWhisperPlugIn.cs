@@ -1,6 +1,5 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
-using RENVOLOR.GameLogic.PlugIns.Menus;
 using RENVOLOR.GameLogic.Properties;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.PlugIns;

@@ -6,7 +6,6 @@ using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.GameLogic.Items;
 using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.CashShop;
 using RENVOLOR.GameLogic.PlugIns.AccountSafety;

@@ -361,7 +361,7 @@ public sealed class CommunityEngine
 			// With no open event, the first match in configuration order decides between Upcoming
 			// and Ended.
 			var first = matches[0];
-			return (first.Phase == CommunityEventPhase.Upcoming ? CommunityCodeResult.Upcoming : CommunityCodeResult.Ended, first.Event);
+			return (first.Phase == CommunityEventPhase.Upcoming ? CommunityCodeResult.NotStarted : CommunityCodeResult.Ended, first.Event);
 		}
 		lock (Store.Lock)
 		{

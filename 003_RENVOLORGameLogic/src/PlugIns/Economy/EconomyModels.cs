@@ -97,3 +97,11 @@ public sealed class EconomyDailySnapshot
 
     public List<EconomyAnomaly> Anomalies { get; set; } = [];
 }
+
+/// <summary>
+/// A character that picked up jewels in the activity window, with the pieces he picked up.
+/// </summary>
+/// <param name="AccountKey">The login name of the character's account.</param>
+/// <param name="Character">The name of the character.</param>
+/// <param name="Pieces">The jewel pieces picked up.</param>
+public sealed record EconomyJewelHunter(string AccountKey, string Character, long Pieces);

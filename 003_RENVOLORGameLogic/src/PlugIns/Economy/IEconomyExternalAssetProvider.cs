@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.GameLogic.Characters;
 using RENVOLOR.GameLogic.PlugIns.ItemMarket;
 
 namespace RENVOLOR.GameLogic.PlugIns.Economy;

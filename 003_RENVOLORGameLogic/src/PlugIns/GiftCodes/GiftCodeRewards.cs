@@ -11,7 +11,6 @@ using RENVOLOR.GameLogic.Views.Inventory;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using Microsoft.Extensions.Logging;
-using static RENVOLOR.GameLogic.ObservableExtensions;
 
 namespace RENVOLOR.GameLogic.PlugIns.GiftCodes
 {

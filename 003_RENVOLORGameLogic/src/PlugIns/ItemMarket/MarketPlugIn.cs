@@ -14,7 +14,6 @@ using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.Missions;
 using RENVOLOR.GameLogic.PlugIns.AccountSafety;
-using RENVOLOR.GameLogic.PlugIns.Events;
 using RENVOLOR.GameLogic.PlugIns.Escrow;
 using RENVOLOR.GameLogic.PlugIns.GiftCodes;
 using RENVOLOR.GameLogic.Storage;

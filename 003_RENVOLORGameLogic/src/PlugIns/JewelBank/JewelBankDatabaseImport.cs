@@ -142,7 +142,7 @@ public static class JewelBankDatabaseImport
         switch (status)
         {
             case AssetCommitStatus.Committed: report.Imported.Add(line); break;
-            case AssetCommitStatus.AlreadyApplied: report.AlreadyImported++; break;
+            case AssetCommitStatus.AlreadyCommitted: report.AlreadyImported++; break;
             // Any other commit status is listed as a conflict, with the status appended.
             default: report.Conflicts.Add($"{line} ({status})"); break;
         }

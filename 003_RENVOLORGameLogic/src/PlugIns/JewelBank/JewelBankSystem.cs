@@ -1,4 +1,3 @@
-using RENVOLOR.PlugIns.Features;
 
 namespace RENVOLOR.GameLogic.PlugIns.JewelBank;
 

@@ -7,7 +7,6 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Attributes;
-using RENVOLOR.GameLogic.Definitions;
 using RENVOLOR.GameLogic.MiniGames;
 using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.Offline;

@@ -1,8 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.Versioning;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.GameLogic.Constants;
-using RENVOLOR.GameLogic.NonPlayerCharacters;
 using RENVOLOR.GameLogic.PlayerShopCurrencies;
 using RENVOLOR.GameLogic.Offline;
 using RENVOLOR.PlugIns;

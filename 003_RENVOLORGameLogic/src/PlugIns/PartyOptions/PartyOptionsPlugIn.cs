@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.MiniGames;
-using RENVOLOR.GameLogic.PlayerActions.Party;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.PlugIns;
 

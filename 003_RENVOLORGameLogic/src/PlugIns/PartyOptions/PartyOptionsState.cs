@@ -5,8 +5,6 @@ using System.Text;
 using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Text.Json.Serialization;
-using RENVOLOR.DataModel.Entities.GameConfigs;
-using RENVOLOR.GameLogic.States;
 using Microsoft.Extensions.Logging;
 
 namespace RENVOLOR.GameLogic.PlugIns.PartyOptions;

@@ -10,7 +10,6 @@ using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.Interfaces;
 using RENVOLOR.GameLogic.Attributes;
-using RENVOLOR.GameLogic.PlayerActions.Character;
 using RENVOLOR.GameLogic.Properties;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;

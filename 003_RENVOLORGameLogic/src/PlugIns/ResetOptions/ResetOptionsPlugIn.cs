@@ -16,7 +16,6 @@ using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.Properties;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.GameLogic.Views.Character;
-using RENVOLOR.GameLogic.Views.Login;
 using RENVOLOR.GameLogic.Views.NPC;
 using RENVOLOR.PlugIns;
 using Microsoft.Extensions.Logging;

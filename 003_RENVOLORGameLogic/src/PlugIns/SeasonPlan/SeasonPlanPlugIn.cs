@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
-using RENVOLOR.Annotations;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.Views;
