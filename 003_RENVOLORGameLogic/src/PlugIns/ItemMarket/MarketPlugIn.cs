@@ -16,7 +16,6 @@ using RENVOLOR.GameLogic.PlugIns.Missions;
 using RENVOLOR.GameLogic.PlugIns.AccountSafety;
 using RENVOLOR.GameLogic.PlugIns.Escrow;
 using RENVOLOR.GameLogic.PlugIns.GiftCodes;
-using RENVOLOR.GameLogic.Storage;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.GameLogic.Views.Inventory;
 using RENVOLOR.PlugIns;

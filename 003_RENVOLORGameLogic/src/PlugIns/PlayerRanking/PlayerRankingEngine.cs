@@ -102,3 +102,16 @@ public static class PlayerRankingEngine
         int Resets,
         string MapName);
 }
+
+/// <summary>
+/// A checked request to add stat points in bulk: whether it may be applied, the error code when
+/// it may not, and the points to add to each stat.
+/// </summary>
+/// <param name="Valid">Whether the points may be added.</param>
+/// <param name="ErrorCode">The error code when not valid, e.g. "insufficient_points".</param>
+/// <param name="Strength">The points to add to strength.</param>
+/// <param name="Agility">The points to add to agility.</param>
+/// <param name="Vitality">The points to add to vitality.</param>
+/// <param name="Energy">The points to add to energy.</param>
+/// <param name="Command">The points to add to command.</param>
+public sealed record StatAllocationPlan(bool Valid, string? ErrorCode, int Strength, int Agility, int Vitality, int Energy, int Command);
