@@ -147,8 +147,7 @@ public sealed class OfflineWhisperStore
             FeatureQueue,
             _whispers,
             JsonOptions,
-            (_, list) => list.Count > 0 ? list.Max(w => w.SentUtc) + MaximumAge : null,
-            persistEmptyKeys: false);
+            (_, list) => list.Count > 0 ? list.Max(w => w.SentUtc) + MaximumAge : null);
     }
 
     private static readonly JsonSerializerOptions JsonOptions = new()

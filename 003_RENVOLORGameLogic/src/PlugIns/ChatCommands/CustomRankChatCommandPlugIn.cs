@@ -73,7 +73,7 @@ public sealed class CustomRankChatCommandPlugIn : IChatCommandPlugIn
                 isVi ? $"Danh hiệu đang dùng: {activeName}. Đã mở: {list}. Gõ /title <id|auto> để đổi."
                      : $"Active title: {activeName}. Unlocked: {list}. Type /title <id|auto> to switch.")
                 .ConfigureAwait(false);
-            await plugIn.SendStateAsync(player, forceRefresh: true).ConfigureAwait(false);
+            await plugIn.SendStateAsync(player, requested: true).ConfigureAwait(false);
             return;
         }
 

@@ -109,7 +109,7 @@ public sealed class CombiningLeftoversPlugIn
         // On success, picked holds one bag slot per unit to consume. A slot appears once for each
         // unit taken from it.
         var check = engine.PlanCombine(recipeId, bag, player.Money, GetSeasonCapOverride(player.GameContext), out List<byte> picked);
-        if (check != LeftoversCheckResult.Success)
+        if (check != LeftoversCheckResult.Ok)
         {
             var (en, vi) = DescribeFailure(check);
             await player.ShowBlueMessageAsync(IsVietnamese(player) ? vi : en).ConfigureAwait(false);
@@ -210,7 +210,7 @@ public sealed class CombiningLeftoversPlugIn
         var engine = this.GetEngine();
         var bag = ReadPlayerBag(player);
         var check = engine.PlanExchange(offerId, bag, out List<byte> picked);
-        if (check != LeftoversCheckResult.Success)
+        if (check != LeftoversCheckResult.Ok)
         {
             var (en, vi) = DescribeFailure(check);
             await player.ShowBlueMessageAsync(IsVietnamese(player) ? vi : en).ConfigureAwait(false);

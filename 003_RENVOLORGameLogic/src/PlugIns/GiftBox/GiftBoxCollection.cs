@@ -149,7 +149,7 @@ public sealed class GiftBoxCollection
                 .PlanAsync(_configuration, inventory.Items, character!.InventoryExtensions, reward)
                 .ConfigureAwait(false);
             // The packing status name becomes the result status.
-            if (packing != GiftBoxPackingStatus.Success) return new(packing.ToString());
+            if (packing != GiftBoxPackingStatus.Ready) return new(packing.ToString());
 
             var next = context.CreateNew<CashShopCoinGrant>();
             var items = new List<Item>();

@@ -11,5 +11,8 @@ public enum GiftBoxPackingStatus
     Ready,
     BagFull,
     InvalidReward,
-    InvalidInventory
+    InvalidInventory,
+
+    /// <summary>The name the admin panel's callers use for <see cref="Ready"/>.</summary>
+    Ok = Ready,
 }

@@ -215,7 +215,7 @@ public sealed class GuildEngine
     }
 
     /// <summary>All guilds, highest total XP first, then by name.</summary>
-    public List<(Guid, GuildProgress)> AllGuilds(DateTime nowUtc)
+    public List<(Guid GuildId, GuildProgress Progress)> AllGuilds(DateTime nowUtc)
     {
         lock (Store.Lock)
         {

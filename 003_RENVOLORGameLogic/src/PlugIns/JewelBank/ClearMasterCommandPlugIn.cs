@@ -45,8 +45,8 @@ public sealed class ClearMasterCommandPlugIn : ChatCommandPlugInBase<ClearMaster
             return;
         }
 
-        // initiatedFromNpc is false to mark a chat-command origin for the bank's clear-master
+        // fromPanel is false to mark a chat-command origin for the bank's clear-master
         // handling.
-        await bank.ClearMasterSkillsAsync(player, initiatedFromNpc: false).ConfigureAwait(false);
+        await bank.ClearMasterSkillsAsync(player, fromPanel: false).ConfigureAwait(false);
     }
 }

@@ -46,7 +46,7 @@ public sealed class MarriageChatCommandPlugIn : ChatCommandPlugInBase<MarriageCh
         string target = arguments.Target?.Trim() ?? string.Empty;
         if (string.IsNullOrEmpty(target))
         {
-            await marriage.SendStateAsync(player).ConfigureAwait(false);
+            await marriage.SendStateAsync(player, requested: true).ConfigureAwait(false);
             return;
         }
 

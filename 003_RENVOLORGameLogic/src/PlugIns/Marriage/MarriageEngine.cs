@@ -137,10 +137,10 @@ public sealed class MarriageEngine
         _lastProposalUtc[proposerName.Trim()] = utcNow;
         // SpecifyKind only relabels the kind and does not convert, so utcNow must already be UTC.
         _pendingByTarget[targetName.Trim()] = new PendingMarriageProposal(
-            proposerName: proposerName.Trim(),
-            proposerLogin: proposerLogin,
-            targetName: targetName.Trim(),
-            expiresAtUtc: DateTime.SpecifyKind(utcNow, DateTimeKind.Utc).AddMinutes(2));
+            ProposerName: proposerName.Trim(),
+            ProposerLogin: proposerLogin,
+            TargetName: targetName.Trim(),
+            ExpiresAtUtc: DateTime.SpecifyKind(utcNow, DateTimeKind.Utc).AddMinutes(2));
         return MarriageActionResult.Success;
     }
 

@@ -184,7 +184,7 @@ namespace RENVOLOR.GameLogic.PlugIns.Marriage
                 var inviteVi = $"{me.Name} đã gửi lời cầu hôn tới bạn! Hãy đứng gần Nhà thờ Devias (210, 23) và nhấn Shift+M hoặc gõ /marry accept.";
                 await target.InvokeViewPlugInAsync<IShowMessagePlugIn>(p =>
                     p.ShowMessageAsync(IsVi(target) ? inviteVi : inviteEn, MessageType.GoldenCenter)).ConfigureAwait(false);
-                await SendStateAsync(target, requested: false, nameof(MarriageActionResult.ProposalReceived), inviteEn, inviteVi)
+                await SendStateAsync(target, requested: false, "ProposalReceived", inviteEn, inviteVi)
                     .ConfigureAwait(false);
             }
         }

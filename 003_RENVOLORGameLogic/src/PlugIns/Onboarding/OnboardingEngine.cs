@@ -22,8 +22,7 @@ public sealed class OnboardingEngine(OnboardingConfiguration configuration, Onbo
 
     /// <summary>Quais etapas contam no progresso (as que medem progressao de personagem).</summary>
     public static bool IsCounted(OnboardingStepKind kind) => kind is
-        OnboardingStepKind.ReachReset
-        or OnboardingStepKind.ReachLevel
+        OnboardingStepKind.ReachLevel
         or OnboardingStepKind.AddStatPoints
         or OnboardingStepKind.LearnSkill
         or OnboardingStepKind.OpenMissions;

@@ -70,7 +70,7 @@ public static class OnboardingStateWriter
             current = progress is { } p ? new
             {
                 id = p.Step.Id,
-                progress = p.Progress,
+                progress = p.Value,
                 target = p.Target,
                 route = target,
             } : null,

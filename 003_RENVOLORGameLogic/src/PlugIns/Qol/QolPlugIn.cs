@@ -260,7 +260,7 @@ public sealed class QolPlugIn : IFeaturePlugIn, IPlayerStateChangedPlugIn, ISupp
                     var item = player.PersistenceContext.CreateNew<Item>();
                     item.Definition = definition;
                     // A definition with durability 0 still yields an item with durability 1.
-                    item.Durability = Math.Max(1, definition.Durability);
+                    item.Durability = Math.Max((byte)1, definition.Durability);
                     var slot = inventory.CheckInvSpace(item);
                     if (!slot.HasValue || !await inventory.AddItemAsync(slot.Value, item).ConfigureAwait(false))
                     {

@@ -44,7 +44,7 @@ public sealed class TalismanPlugIn : IPlayerStateChangedPlugIn, ISupportCustomCo
     {
         Number = BuffEffectNumber,
         Name = "RENVOLOR Talisman Passive",
-        SubType = BuffEffectNumber,
+        SubType = (byte)BuffEffectNumber,
         InformObservers = false,
         StopByDeath = false,
         SendDuration = false,
