@@ -5,9 +5,6 @@ namespace RENVOLOR.DataModel.Configuration;
 /// </summary>
 public partial class ChatServerEndpoint : ServerEndpoint
 {
-    /// <summary>Gets or sets the Client.</summary>
-    public virtual RENVOLOR.DataModel.Configuration.GameClientDefinition? Client { get; set; }
-
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
     /// </summary>
@@ -24,6 +21,5 @@ public partial class ChatServerEndpoint : ServerEndpoint
     public virtual void AssignValuesOf(ChatServerEndpoint other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
         base.AssignValuesOf(other, gameConfiguration);
-        this.Client = other.Client;
     }
 }

@@ -8,9 +8,6 @@ public partial class GameServerEndpoint : ServerEndpoint
     /// <summary>Gets or sets the AlternativePublishedPort.</summary>
     public virtual int AlternativePublishedPort { get; set; }
 
-    /// <summary>Gets or sets the Client.</summary>
-    public virtual RENVOLOR.DataModel.Configuration.GameClientDefinition? Client { get; set; }
-
     /// <summary>
     /// Creates a copy of this object for the given game configuration.
     /// </summary>
@@ -28,6 +25,5 @@ public partial class GameServerEndpoint : ServerEndpoint
     {
         base.AssignValuesOf(other, gameConfiguration);
         this.AlternativePublishedPort = other.AlternativePublishedPort;
-        this.Client = other.Client;
     }
 }

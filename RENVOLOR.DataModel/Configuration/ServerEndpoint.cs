@@ -5,6 +5,9 @@ namespace RENVOLOR.DataModel.Configuration;
 /// </summary>
 public partial class ServerEndpoint
 {
+    /// <summary>Gets or sets the Client.</summary>
+    public virtual RENVOLOR.DataModel.Configuration.GameClientDefinition? Client { get; set; }
+
     /// <summary>Gets or sets the NetworkPort.</summary>
     public virtual int NetworkPort { get; set; }
 
@@ -23,6 +26,7 @@ public partial class ServerEndpoint
     /// </summary>
     public virtual void AssignValuesOf(ServerEndpoint other, RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
     {
+        this.Client = other.Client;
         this.NetworkPort = other.NetworkPort;
     }
 }

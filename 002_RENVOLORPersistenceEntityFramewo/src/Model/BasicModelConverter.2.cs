@@ -49,7 +49,7 @@ internal sealed partial class BasicModelConverter
         // appearance that leads back here gets this same instance.
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         converted.CharacterClass = (DataModel.Configuration.CharacterClass)ConvertObject(source.CharacterClass);
         converted.CharacterStatus = source.CharacterStatus;
         converted.Pose = source.Pose;
@@ -79,7 +79,7 @@ internal sealed partial class BasicModelConverter
         var converted = new BasicModel.AreaSkillSettings();
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         converted.UseFrustumFilter = source.UseFrustumFilter;
         converted.FrustumStartWidth = source.FrustumStartWidth;
         converted.FrustumEndWidth = source.FrustumEndWidth;
@@ -161,7 +161,7 @@ internal sealed partial class BasicModelConverter
                 source.AggregateType);
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         converted.TargetAttribute = (AttributeSystem.AttributeDefinition)ConvertObject(source.TargetAttribute);
         converted.InputAttribute = (AttributeSystem.AttributeDefinition)ConvertObject(source.InputAttribute);
         // OperandAttribute is not passed to the constructor, so this line is its only assignment.
@@ -185,7 +185,7 @@ internal sealed partial class BasicModelConverter
         var converted = new BasicModel.AttributeRequirement();
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         // The attribute goes through ConvertObject rather than being copied. The requirement then
         // refers to an attribute definition of the converted model, not the stored one.
         converted.Attribute = (AttributeSystem.AttributeDefinition)ConvertObject(source.Attribute);
@@ -204,7 +204,7 @@ internal sealed partial class BasicModelConverter
         var converted = new BasicModel.BattleZoneDefinition();
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         converted.Type = source.Type;
         converted.LeftTeamSpawnPointX = source.LeftTeamSpawnPointX;
         converted.LeftTeamSpawnPointY = source.LeftTeamSpawnPointY;
@@ -228,7 +228,7 @@ internal sealed partial class BasicModelConverter
         var converted = new BasicModel.Buff();
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         // The effect definition is converted through the shared path. Buffs that name the same
         // source definition point at one converted definition.
         converted.MagicEffectDefinition = (DataModel.Configuration.MagicEffectDefinition)ConvertObject(source.MagicEffectDefinition);
@@ -271,7 +271,7 @@ internal sealed partial class BasicModelConverter
         var converted = new BasicModel.CashShopConfiguration();
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         converted.ScriptSaleZone = source.ScriptSaleZone;
         converted.ScriptYear = source.ScriptYear;
         converted.ScriptYearId = source.ScriptYearId;
@@ -303,7 +303,7 @@ internal sealed partial class BasicModelConverter
         var converted = new BasicModel.CashShopPackage();
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         converted.PackageSequence = source.PackageSequence;
         converted.Name = source.Name;
         converted.Price = source.Price;
@@ -332,7 +332,7 @@ internal sealed partial class BasicModelConverter
         var converted = new BasicModel.CashShopProduct();
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         converted.ProductSequence = source.ProductSequence;
         converted.PriceSequence = source.PriceSequence;
         converted.Price = source.Price;
@@ -434,7 +434,7 @@ internal sealed partial class BasicModelConverter
         var converted = new BasicModel.CastleSiegeConfiguration();
         _converted.Add(source, converted);
 
-        converted.Id = source.Id;
+        converted.Id = source.GetId();
         converted.Enabled = source.Enabled;
         converted.CrownHoldTimeSeconds = source.CrownHoldTimeSeconds;
         converted.RegisterMinLevel = source.RegisterMinLevel;

@@ -1814,6 +1814,24 @@ internal sealed partial class BasicModelConverter
         return target;
     }
 
+    private Persistence.BasicModel.LetterHeader Convert(global::RENVOLOR.Interfaces.LetterHeader source)
+    {
+        if (_converted.TryGetValue(source, out var converted))
+        {
+            return (Persistence.BasicModel.LetterHeader)converted;
+        }
+
+        var target = new Persistence.BasicModel.LetterHeader();
+        _converted.Add(source, target);
+        target.Id = source.Id;
+        target.SenderName = source.SenderName;
+        target.ReceiverName = source.ReceiverName;
+        target.Subject = source.Subject;
+        target.LetterDate = source.LetterDate;
+        target.ReadFlag = source.ReadFlag;
+        return target;
+    }
+
     private Persistence.BasicModel.LevelBonus Convert(global::RENVOLOR.DataModel.Configuration.Items.LevelBonus source)
     {
         if (_converted.TryGetValue(source, out var converted))

@@ -310,7 +310,7 @@ internal sealed partial class BasicModelConverter
         // lookup above instead of recursing without end. Every ConvertObject call below must stay
         // after this line.
         _converted.Add(source, target);
-        target.Id = source.Id;
+        target.Id = source.GetId();
         target.LoginName = source.LoginName;
         target.PasswordHash = source.PasswordHash;
         target.SecurityCode = source.SecurityCode;
@@ -387,7 +387,7 @@ internal sealed partial class BasicModelConverter
         // gets this target. Moving it below would let such a path build a second copy and break
         // the one-copy-per-source rule.
         _converted.Add(source, target);
-        target.Id = source.Id;
+        target.Id = source.GetId();
         // The ! only quiets the compiler's null check, so a null Attribute is copied as null. An
         // attribute definition shared by several grants maps to one converted definition.
         target.Attribute = (AttributeSystem.AttributeDefinition)ConvertObject(source.Attribute)!;

@@ -73,7 +73,9 @@ public enum RbacMutationStatus
     Succeeded = 0,
     NotFound = 1,
     Forbidden = 2,
-    Conflict = 3
+    Conflict = 3,
+    ValidationError = 4,
+    Success = Succeeded
 }
 
 public interface IAdminRbacService

@@ -8,6 +8,24 @@ using RENVOLOR.Persistence.Json;
 /// </summary>
 public class AttributeDefinition : global::RENVOLOR.AttributeSystem.AttributeDefinition, IIdentifiable, IConvertibleTo<AttributeDefinition>
 {
+    /// <summary>
+    /// Initializes a new instance of the <see cref="AttributeDefinition"/> class.
+    /// </summary>
+    public AttributeDefinition()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="AttributeDefinition"/> class.
+    /// </summary>
+    /// <param name="id">The identifier.</param>
+    /// <param name="designation">The designation.</param>
+    /// <param name="description">The description.</param>
+    public AttributeDefinition(Guid id, string designation, string description)
+        : base(id, designation, description)
+    {
+    }
+
     /// <inheritdoc />
     public override bool Equals(object? obj)
     {

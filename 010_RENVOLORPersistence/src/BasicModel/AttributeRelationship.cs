@@ -8,6 +8,25 @@ using RENVOLOR.Persistence.Json;
 /// </summary>
 public class AttributeRelationship : global::RENVOLOR.AttributeSystem.AttributeRelationship, IIdentifiable, IConvertibleTo<AttributeRelationship>
 {
+    /// <summary>
+    /// Initializes a new instance of the <see cref="AttributeRelationship"/> class.
+    /// </summary>
+    public AttributeRelationship()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="AttributeRelationship"/> class.
+    /// </summary>
+    /// <param name="targetAttribute">The target attribute.</param>
+    /// <param name="inputOperand">The input operand.</param>
+    /// <param name="inputAttribute">The input attribute.</param>
+    /// <param name="aggregateType">The aggregate type.</param>
+    public AttributeRelationship(global::RENVOLOR.AttributeSystem.AttributeDefinition? targetAttribute, float inputOperand, global::RENVOLOR.AttributeSystem.AttributeDefinition? inputAttribute, global::RENVOLOR.AttributeSystem.AggregateType aggregateType)
+        : base(targetAttribute!, inputOperand, inputAttribute!, aggregateType: aggregateType)
+    {
+    }
+
     /// <inheritdoc />
     public Guid Id { get; set; }
 

@@ -8,7 +8,6 @@ using System.Linq.Expressions;
 using System.Reflection.Emit;
 using System.Security.Cryptography;
 using RENVOLOR.Persistence.EntityFramework.Model;
-using RENVOLOR.Persistence.EntityFramework.Model.Guild;
 using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Microsoft.EntityFrameworkCore.Migrations;
