@@ -54,7 +54,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForAccountContext
                 unicode: null,
                 precision: null,
                 scale: null,
-                providerClrType: null,
+                providerPropertyType: null,
                 valueGeneratorFactory: new GuidV7ValueGeneratorFactory().Create,
                 valueConverter: null,
                 valueComparer: null,

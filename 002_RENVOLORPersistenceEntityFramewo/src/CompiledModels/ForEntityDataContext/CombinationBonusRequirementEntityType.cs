@@ -34,7 +34,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
                 fieldInfo: typeof(global::RENVOLOR.Persistence.EntityFramework.Model.CombinationBonusRequirement).GetField("<Id>k__BackingField", global::System.Reflection.BindingFlags.DeclaredOnly | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.NonPublic),
                 afterSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Throw,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.OnAdd,
-                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.Internal.GuidV7ValueGeneratorFactory().Create,
+                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.GuidV7ValueGeneratorFactory().Create,
                 sentinel: new global::System.Guid("00000000-0000-0000-0000-000000000000"));
             // None means PostgreSQL generates nothing for this column, so the value must come from
             // the client-side generator.

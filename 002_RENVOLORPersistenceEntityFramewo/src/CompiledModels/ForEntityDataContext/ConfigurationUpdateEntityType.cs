@@ -38,7 +38,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
                 valueGenerated: ValueGenerated.OnAdd,
                 sentinel: new global::System.Guid("00000000-0000-0000-0000-000000000000"),
                 afterSaveBehavior: PropertySaveBehavior.Throw,
-                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.ValueGenerators.GuidV7ValueGeneratorFactory().Create);
+                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.GuidV7ValueGeneratorFactory().Create);
             // With no database-side strategy, Npgsql adds no identity or serial column, so the
             // client-side generator above is the only source of Id values.
             id.AddAnnotation("Npgsql:ValueGenerationStrategy", global::Npgsql.EntityFrameworkCore.PostgreSQL.Metadata.NpgsqlValueGenerationStrategy.None);

@@ -2,6 +2,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
 {
 	using RENVOLOR.Network.PlugIns;
 	using RENVOLOR.Persistence.EntityFramework.Model;
+	using Microsoft.EntityFrameworkCore;
 	using Microsoft.EntityFrameworkCore.Infrastructure;
 	using Microsoft.EntityFrameworkCore.Metadata;
 	using System;

@@ -32,7 +32,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
                 nullable: false,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.OnAdd,
                 afterSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Throw,
-                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.Extensions.GuidV7ValueGeneratorFactory().Create,
+                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.GuidV7ValueGeneratorFactory().Create,
                 sentinel: new global::System.Guid("00000000-0000-0000-0000-000000000000"));
             // None means the database does not generate this column, which leaves the client-side
             // generator as the only source.

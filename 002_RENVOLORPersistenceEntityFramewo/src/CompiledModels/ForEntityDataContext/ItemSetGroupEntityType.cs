@@ -31,7 +31,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.PreferField,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.OnAdd,
                 afterSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Throw,
-                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.ValueGeneration.GuidV7ValueGeneratorFactory().Create,
+                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.GuidV7ValueGeneratorFactory().Create,
                 jsonValueReaderWriter: null,
                 typeMapping: null,
                 sentinel: new global::System.Guid("00000000-0000-0000-0000-000000000000"));

@@ -37,7 +37,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
           valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.OnAdd,
           beforeSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Save,
           afterSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Throw,
-          valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataContext.GuidV7ValueGeneratorFactory().Create);
+          valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.GuidV7ValueGeneratorFactory().Create);
       // With no Npgsql strategy, PostgreSQL adds no identity or serial default, and the
       // application-side generator above is the only source of Ids.
       id.AddAnnotation("Npgsql:ValueGenerationStrategy", global::Npgsql.EntityFrameworkCore.PostgreSQL.Metadata.NpgsqlValueGenerationStrategy.None);

@@ -34,7 +34,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
                 afterSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Throw,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.OnAdd,
                 beforeSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Save,
-                valueGeneratorFactory: new global::GuidV7ValueGeneratorFactory().Create,
+                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.GuidV7ValueGeneratorFactory().Create,
                 sentinel: new global::System.Guid("00000000-0000-0000-0000-000000000000"));
             // None stops PostgreSQL from generating the value, so the client-side generator is the
             // only source of Id.

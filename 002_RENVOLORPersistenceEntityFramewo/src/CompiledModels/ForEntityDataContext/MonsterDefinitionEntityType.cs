@@ -42,7 +42,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
                 fieldInfo: typeof(global::RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition).GetField("<Id>k__BackingField", global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.PreferField,
                 afterSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Throw,
-                valueGeneratorFactory: new global::GuidV7ValueGeneratorFactory().Create,
+                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.GuidV7ValueGeneratorFactory().Create,
                 valueConverter: null,
                 jsonValueReaderWriter: null,
                 nullable: false,

@@ -21,13 +21,12 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
                 typeof(global::System.Guid),
                 propertyInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetProperty("Id", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 fieldInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetField("<Id>k__BackingField", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly),
-                originalPropertyType: typeof(global::System.Guid),
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.FieldDuringConstruction,
                 nullable: false,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.OnAdd,
                 beforeSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Save,
                 afterSaveBehavior: global::Microsoft.EntityFrameworkCore.Metadata.PropertySaveBehavior.Throw,
-                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.Model.Conventions.GuidV7ValueGeneratorFactory().Create,
+                valueGeneratorFactory: new global::RENVOLOR.Persistence.EntityFramework.GuidV7ValueGeneratorFactory().Create,
                 sentinel: new global::System.Guid("00000000-0000-0000-0000-000000000000"));
             // With strategy None the column gets no identity or serial default, so every inserted
             // Id comes from the client side.
@@ -40,7 +39,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
                 typeof(global::System.DateTime),
                 propertyInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetProperty("BoundAt", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 fieldInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetField("<BoundAt>k__BackingField", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly),
-                originalPropertyType: typeof(global::System.DateTime),
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.FieldDuringConstruction,
                 nullable: false,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.Never,
@@ -56,7 +54,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
                 typeof(string),
                 propertyInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetProperty("BoundBy", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 fieldInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetField("<BoundBy>k__BackingField", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly),
-                originalPropertyType: typeof(string),
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.FieldDuringConstruction,
                 nullable: true,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.Never);
@@ -67,7 +64,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
                 typeof(string),
                 propertyInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetProperty("ExternalChannelId", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 fieldInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetField("<ExternalChannelId>k__BackingField", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly),
-                originalPropertyType: typeof(string),
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.FieldDuringConstruction,
                 nullable: false,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.Never);
@@ -78,7 +74,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
                 typeof(string),
                 propertyInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetProperty("ExternalServerId", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 fieldInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetField("<ExternalServerId>k__BackingField", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly),
-                originalPropertyType: typeof(string),
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.FieldDuringConstruction,
                 nullable: false,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.Never);
@@ -91,7 +86,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
                 typeof(global::System.Guid),
                 propertyInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetProperty("GuildId", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 fieldInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetField("<GuildId>k__BackingField", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly),
-                originalPropertyType: typeof(global::System.Guid),
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.FieldDuringConstruction,
                 nullable: false,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.Never,
@@ -104,7 +98,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
                 typeof(bool),
                 propertyInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetProperty("IsHosted", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 fieldInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetField("<IsHosted>k__BackingField", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly),
-                originalPropertyType: typeof(bool),
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.FieldDuringConstruction,
                 nullable: false,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.Never,
@@ -116,7 +109,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
                 typeof(string),
                 propertyInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetProperty("Provider", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 fieldInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetField("<Provider>k__BackingField", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly),
-                originalPropertyType: typeof(string),
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.FieldDuringConstruction,
                 nullable: false,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.Never);
@@ -127,7 +119,6 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
                 typeof(global::RENVOLOR.DataModel.Entities.GuildChatScope),
                 propertyInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetProperty("Scope", global::System.Reflection.BindingFlags.Public | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly)!,
                 fieldInfo: typeof(global::RENVOLOR.DataModel.Entities.GuildChatBinding).GetField("<Scope>k__BackingField", global::System.Reflection.BindingFlags.NonPublic | global::System.Reflection.BindingFlags.Instance | global::System.Reflection.BindingFlags.DeclaredOnly),
-                originalPropertyType: typeof(global::RENVOLOR.DataModel.Entities.GuildChatScope),
                 propertyAccessMode: global::Microsoft.EntityFrameworkCore.PropertyAccessMode.FieldDuringConstruction,
                 nullable: false,
                 valueGenerated: global::Microsoft.EntityFrameworkCore.Metadata.ValueGenerated.Never);
