@@ -62,14 +62,14 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForMiniGameRanking
             // Order matters. All entity types are created first, then the foreign keys, which need
             // both ends to exist, then the table annotations.
             var character = global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForMiniGameRankingEntryTypedContext.CharacterEntityType.Create(this);
-            var miniGameDefinition = global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForMiniGameRankingEntryTypedContext.MiniGameDefinitionEntityType.Create(this);
+            var miniGameDefinition = global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataContext.MiniGameDefinitionEntityType.Create(this);
             var miniGameRankingEntry = global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForMiniGameRankingEntryTypedContext.MiniGameRankingEntryEntityType.Create(this);
 
             global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForMiniGameRankingEntryTypedContext.MiniGameRankingEntryEntityType.CreateForeignKey1(miniGameRankingEntry, character);
             global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForMiniGameRankingEntryTypedContext.MiniGameRankingEntryEntityType.CreateForeignKey2(miniGameRankingEntry, miniGameDefinition);
 
             global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForMiniGameRankingEntryTypedContext.CharacterEntityType.CreateAnnotations(character);
-            global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForMiniGameRankingEntryTypedContext.MiniGameDefinitionEntityType.CreateAnnotations(miniGameDefinition);
+            global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataContext.MiniGameDefinitionEntityType.CreateAnnotations(miniGameDefinition);
             global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForMiniGameRankingEntryTypedContext.MiniGameRankingEntryEntityType.CreateAnnotations(miniGameRankingEntry);
 
             AddAnnotation("Npgsql:ValueGenerationStrategy", NpgsqlValueGenerationStrategy.IdentityByDefaultColumn);

@@ -51,12 +51,12 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForPlugInConfigura
         /// </summary>
         private void Initialize()
         {
-            var gameConfiguration = GameConfigurationEntityType.Create(this);
+            var gameConfiguration = global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataContext.GameConfigurationEntityType.Create(this);
             var plugInConfiguration = PlugInConfigurationEntityType.Create(this);
 
             PlugInConfigurationEntityType.CreateForeignKey1(plugInConfiguration, gameConfiguration);
 
-            GameConfigurationEntityType.CreateAnnotations(gameConfiguration);
+            global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataContext.GameConfigurationEntityType.CreateAnnotations(gameConfiguration);
             PlugInConfigurationEntityType.CreateAnnotations(plugInConfiguration);
 
             AddAnnotation("Npgsql:ValueGenerationStrategy", global::Npgsql.EntityFrameworkCore.PostgreSQL.Metadata.NpgsqlValueGenerationStrategy.IdentityByDefaultColumn);

@@ -48,9 +48,9 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForSystemConfigura
         
         private void Initialize()
         {
-            var systemConfigurationEntityType = SystemConfigurationEntityType.Create(this);
+            var systemConfigurationEntityType = global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataContext.SystemConfigurationEntityType.Create(this);
 
-            SystemConfigurationEntityType.CreateAnnotations(systemConfigurationEntityType);
+            global::RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataContext.SystemConfigurationEntityType.CreateAnnotations(systemConfigurationEntityType);
 
             // Keys default to identity columns that still accept explicitly supplied values.
             AddAnnotation("Npgsql:ValueGenerationStrategy", global::Npgsql.EntityFrameworkCore.PostgreSQL.Metadata.NpgsqlValueGenerationStrategy.IdentityByDefaultColumn);
