@@ -38,6 +38,7 @@ public class GameContext : IGameContext, IDisposable
         this.FeaturePlugIns = plugInManager.GetPlugInPoint<IFeaturePlugIn>() as PlugInContainerBase<IFeaturePlugIn>
             ?? throw new InvalidOperationException("The plug-in point of the feature plug-ins has no proxy.");
         this.PathFinderPool = new Pooling.ObjectPool<PathFinder>(new DefaultPooledObjectPolicy<PathFinder>());
+        this.DropGenerator = new DefaultDropGenerator(configuration, Rand.GetRandomizer());
         this.PartyManager = new PartyManager(this);
         this.DuelRoomManager = new DuelRoomManager(this);
         this.OfflinePlayerManager = new Offline.OfflinePlayerManager(this);
@@ -61,6 +62,9 @@ public class GameContext : IGameContext, IDisposable
 
     /// <inheritdoc />
     public IObjectPool<PathFinder> PathFinderPool { get; }
+
+    /// <inheritdoc />
+    public IDropGenerator DropGenerator { get; }
 
     /// <inheritdoc />
     public PartyManager PartyManager { get; }

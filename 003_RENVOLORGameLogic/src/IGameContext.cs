@@ -47,6 +47,11 @@ public interface IGameContext
     TimeZoneInfo ServerTimeZone { get; }
 
     /// <summary>
+    /// Gets the drop generator, which generates what killed monsters drop.
+    /// </summary>
+    IDropGenerator DropGenerator { get; }
+
+    /// <summary>
     /// Gets the party manager.
     /// </summary>
     PartyManager PartyManager { get; }

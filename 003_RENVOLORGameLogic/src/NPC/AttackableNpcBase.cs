@@ -1,6 +1,8 @@
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.PlugIns;
 
 namespace RENVOLOR.GameLogic.NPC;
 
@@ -16,9 +18,11 @@ public abstract class AttackableNpcBase : NonPlayerCharacter, IAttackable, IAtta
     /// <param name="stats">The definition of the NPC.</param>
     /// <param name="map">The map.</param>
     /// <param name="attributeSystem">The attribute system; if <c>null</c>, one is built from the attributes of the definition.</param>
-    protected AttackableNpcBase(MonsterSpawnArea spawnInfo, MonsterDefinition stats, GameMap map, IAttributeSystem? attributeSystem = null)
+    /// <param name="plugInManager">The plug-in manager, which is told about hits and deaths.</param>
+    protected AttackableNpcBase(MonsterSpawnArea spawnInfo, MonsterDefinition stats, GameMap map, IAttributeSystem? attributeSystem = null, PlugInManager? plugInManager = null)
         : base(spawnInfo, stats, map)
     {
+        this.PlugInManager = plugInManager;
         this.Attributes = attributeSystem ?? new AttributeSystem.AttributeSystem(
             [],
             (stats.Attributes ?? [])
@@ -36,6 +40,88 @@ public abstract class AttackableNpcBase : NonPlayerCharacter, IAttackable, IAtta
 
     /// <inheritdoc />
     public bool IsAlive { get; protected set; }
+
+    /// <summary>
+    /// Gets the plug-in manager, which is told about hits and deaths.
+    /// </summary>
+    public PlugInManager? PlugInManager { get; }
+
+    /// <summary>
+    /// Gets the current health.
+    /// </summary>
+    public int Health => (int)this.Attributes[Stats.CurrentHealth];
+
+    /// <summary>
+    /// Gets the information about the last death, if the NPC died before.
+    /// </summary>
+    public DeathInformation? LastDeath { get; private set; }
+
+    /// <summary>
+    /// Receives a hit: the shield damage lowers the shield, the health damage the health. The NPC dies when its
+    /// health reaches zero.
+    /// </summary>
+    /// <param name="attacker">The attacker.</param>
+    /// <param name="hitInfo">The hit.</param>
+    /// <returns><c>true</c> if the hit was received; <c>false</c> if the NPC was not alive.</returns>
+    public async ValueTask<bool> ReceiveHitAsync(IAttacker attacker, HitInfo hitInfo)
+    {
+        if (!this.IsAlive)
+        {
+            return false;
+        }
+
+        if (hitInfo.ShieldDamage > 0)
+        {
+            this.Attributes[Stats.CurrentShield] = Math.Max(0, this.Attributes[Stats.CurrentShield] - hitInfo.ShieldDamage);
+        }
+
+        var health = Math.Max(0, this.Attributes[Stats.CurrentHealth] - hitInfo.HealthDamage);
+        this.Attributes[Stats.CurrentHealth] = health;
+        this.PlugInManager?.GetPlugInPoint<IAttackableGotHitPlugIn>()?.AttackableGotHit(this, attacker, hitInfo);
+        this.Intelligence?.RegisterHit(attacker);
+        if (health <= 0)
+        {
+            await this.DieAsync(attacker, hitInfo).ConfigureAwait(false);
+        }
+
+        return true;
+    }
+
+    /// <summary>
+    /// Kills the NPC at once, e.g. by a game master.
+    /// </summary>
+    /// <param name="killer">The killer, if any.</param>
+    public ValueTask KillInstantlyAsync(IAttacker? killer = null) =>
+        this.IsAlive ? this.DieAsync(killer, new HitInfo(this.Health, 0, null)) : ValueTask.CompletedTask;
+
+    /// <summary>
+    /// Gets the intelligence of the NPC, which learns about the hits it receives.
+    /// </summary>
+    public virtual INpcIntelligence? Intelligence => null;
+
+    /// <summary>
+    /// Is called after the NPC died and the plug-ins were told.
+    /// </summary>
+    /// <param name="killer">The killer, if known.</param>
+    /// <returns>The task.</returns>
+    protected virtual ValueTask OnDeathAsync(IAttacker? killer) => ValueTask.CompletedTask;
+
+    private async ValueTask DieAsync(IAttacker? killer, HitInfo finalHit)
+    {
+        this.IsAlive = false;
+        this.Attributes[Stats.CurrentHealth] = 0;
+        this.LastDeath = new DeathInformation(
+            killer?.Id ?? 0,
+            (killer as Player)?.Name ?? killer?.ToString() ?? string.Empty,
+            finalHit,
+            finalHit.SkillEntry?.Skill?.Number ?? 0);
+        if (this.PlugInManager?.GetPlugInPoint<IAttackableGotKilledPlugIn>() is { } plugIn)
+        {
+            await plugIn.AttackableGotKilledAsync(this, killer).ConfigureAwait(false);
+        }
+
+        await this.OnDeathAsync(killer).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public override void Initialize()
