@@ -126,6 +126,16 @@ public partial class Player : IAttackable, IAttacker
     public DuelRoom? DuelRoom { get; set; }
 
     /// <summary>
+    /// Gets or sets the mini game in which the player is.
+    /// </summary>
+    public MiniGames.MiniGameContext? CurrentMiniGame { get; set; }
+
+    /// <summary>
+    /// Gets or sets the guild membership of the selected character.
+    /// </summary>
+    public RENVOLOR.Interfaces.GuildMemberStatus? GuildStatus { get; set; }
+
+    /// <summary>
     /// Gets or sets the culture of the player; by default the one of the language of the account.
     /// </summary>
     public CultureInfo Culture

@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Threading.Tasks;
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.DataModel.Configuration.Maps;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.Properties;

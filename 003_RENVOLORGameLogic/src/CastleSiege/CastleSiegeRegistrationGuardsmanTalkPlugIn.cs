@@ -1,6 +1,5 @@
 using RENVOLOR.PlugIns;
 using System;
-using RENVOLOR.Annotations;
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
 using RENVOLOR.GameLogic.PlugIns;
@@ -40,7 +39,7 @@ public sealed class CastleSiegeRegistrationGuardsmanTalkPlugIn : NpcTalkPlugInBa
     public override short DefaultNpcNumber => GuardsmanNumber;
 
     /// <inheritdoc/>
-    protected override async ValueTask PlayerTalksToConfiguredNpcAsync(Player player, NPC.NonPlayerCharacter npc, NpcTalkEventArgs eventArgs)
+    protected override async ValueTask PlayerTalksToConfiguredNpcAsync(Player player, RENVOLOR.GameLogic.NPC.NonPlayerCharacter npc, NpcTalkEventArgs eventArgs)
     {
         var context = _contextResolver(player);
 

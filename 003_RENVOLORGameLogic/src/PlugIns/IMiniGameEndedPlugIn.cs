@@ -15,5 +15,5 @@ public interface IMiniGameEndedPlugIn
     /// <param name="miniGame">The mini game.</param>
     /// <param name="winner">The winner.</param>
     /// <param name="finishers">The finishers.</param>
-    ValueTask MiniGameEndedAsync(RENVOLOR.GameLogic.MiniGames.MiniGameContext miniGame, RENVOLOR.GameLogic.Player winner, System.Collections.Generic.IReadOnlyCollection<RENVOLOR.GameLogic.Player> finishers);
+    ValueTask MiniGameEndedAsync(RENVOLOR.GameLogic.MiniGames.MiniGameContext miniGame, RENVOLOR.GameLogic.Player? winner, System.Collections.Generic.IReadOnlyCollection<RENVOLOR.GameLogic.Player> finishers);
 }

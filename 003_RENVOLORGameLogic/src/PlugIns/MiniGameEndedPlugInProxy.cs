@@ -18,7 +18,7 @@ internal sealed class MiniGameEndedPlugInProxy(PlugInManager manager) : PlugInCo
         PlugInProxyRegistry.Register<IMiniGameEndedPlugIn>(manager => new MiniGameEndedPlugInProxy(manager));
     }
     
-    public async System.Threading.Tasks.ValueTask MiniGameEndedAsync(RENVOLOR.GameLogic.MiniGames.MiniGameContext miniGame, RENVOLOR.GameLogic.Player winner, System.Collections.Generic.IReadOnlyCollection<RENVOLOR.GameLogic.Player> finishers)
+    public async System.Threading.Tasks.ValueTask MiniGameEndedAsync(RENVOLOR.GameLogic.MiniGames.MiniGameContext miniGame, RENVOLOR.GameLogic.Player? winner, System.Collections.Generic.IReadOnlyCollection<RENVOLOR.GameLogic.Player> finishers)
     {
         using var __lock = await Lock.ReaderLockAsync();
         foreach (var plugin in ActivePlugIns)

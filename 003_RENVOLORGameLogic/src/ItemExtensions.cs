@@ -1,0 +1,17 @@
+using RENVOLOR.DataModel.Entities;
+
+namespace RENVOLOR.GameLogic;
+
+/// <summary>
+/// Extensions for items.
+/// </summary>
+public static class ItemExtensions
+{
+    /// <summary>
+    /// Determines whether the item is stackable: an item which can't be worn, whose definition allows more than one piece
+    /// in one slot. The durability of a stackable item is the number of its pieces.
+    /// </summary>
+    /// <param name="item">The item.</param>
+    /// <returns><c>true</c> if the item is stackable.</returns>
+    public static bool IsStackable(this Item item) => item.Definition is { Durability: > 1, ItemSlot: null };
+}
