@@ -32,11 +32,6 @@ public class CastleSiegeAttackableNpc : AttackableNpcBase
     /// </summary>
     public int MaximumHealth => this.maximumHealth;
 
-    /// <summary>
-    /// Gets the current health.
-    /// </summary>
-    public int Health => (int)this.Attributes[Stats.CurrentHealth];
-
     private int SpawnHealth { get; }
 
     /// <inheritdoc />
