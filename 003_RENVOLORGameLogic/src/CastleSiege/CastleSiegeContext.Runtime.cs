@@ -306,6 +306,8 @@ public sealed class CastleSiegeContext
         if (this.IsEventRunning)
         {
             await CastleSiegeParticipantTracker.TrackAsync(this, utcNow).ConfigureAwait(false);
+            await CastleSiegeSwitchMechanics.SendSwitchInfoAsync(this).ConfigureAwait(false);
+            await CastleSiegeMiniMap.BroadcastAsync(this).ConfigureAwait(false);
             await this.UpdateCrownHoldAsync(utcNow).ConfigureAwait(false);
         }
     }

@@ -1,6 +1,7 @@
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.GameLogic.CastleSiege.Intelligence;
 using RENVOLOR.GameLogic.CastleSiege.NPC;
 using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.Views.CastleSiege;
@@ -16,6 +17,8 @@ public sealed class CastleSiegeNpcController
     private readonly CastleSiegeContext context;
 
     private readonly List<CastleSiegeNpcRuntime> npcs = [];
+
+    private readonly Dictionary<CastleSiegeNpcRuntime, CastleSiegeNpcIntelligenceBase> intelligences = [];
 
     /// <summary>
     /// Initializes a new instance of the <see cref="CastleSiegeNpcController"/> class.
@@ -144,6 +147,11 @@ public sealed class CastleSiegeNpcController
     /// <returns>The task.</returns>
     public async ValueTask RespawnAsync(CastleSiegeNpcRuntime runtime)
     {
+        if (this.intelligences.Remove(runtime, out var previousIntelligence))
+        {
+            previousIntelligence.Pause();
+        }
+
         if (runtime.SpawnedInstance is NonPlayerCharacter previous)
         {
             await previous.DisposeAsync().ConfigureAwait(false);
@@ -189,6 +197,22 @@ public sealed class CastleSiegeNpcController
         }
 
         await map.AddAsync(npc).ConfigureAwait(false);
+        CastleSiegeNpcIntelligenceBase? intelligence = npc switch
+        {
+            CastleSiegeCrown => new CastleSiegeCrownIntelligence(this.context),
+            CastleSiegeSwitch => new CastleSiegeSwitchIntelligence(this.context),
+            CastleSiegeStatue => new CastleSiegeStatueIntelligence(),
+            CastleSiegeGate => new CastleSiegeGateIntelligence(),
+            CastleSiegeLever => new CastleSiegeLeverIntelligence(),
+            CastleSiegeMachine => new CastleSiegeMachineIntelligence(),
+            _ => null,
+        };
+        if (intelligence is not null)
+        {
+            intelligence.Npc = npc;
+            this.intelligences[runtime] = intelligence;
+            intelligence.Start();
+        }
     }
 
     /// <summary>
