@@ -131,9 +131,25 @@ public partial class Player : IAttackable, IAttacker
     public MiniGames.MiniGameContext? CurrentMiniGame { get; set; }
 
     /// <summary>
+    /// The number of slots of the <see cref="TemporaryStorage"/> (8 x 4).
+    /// </summary>
+    public const int TemporaryStorageSize = 32;
+
+    /// <summary>
     /// Gets or sets the guild membership of the selected character.
     /// </summary>
     public RENVOLOR.Interfaces.GuildMemberStatus? GuildStatus { get; set; }
+
+    /// <summary>
+    /// Gets or sets the NPC whose dialog the player has opened.
+    /// </summary>
+    public NPC.NonPlayerCharacter? OpenedNpc { get; set; }
+
+    /// <summary>
+    /// Gets the temporary storage, in which the player places the items of a crafting (e.g. the chaos machine).
+    /// Its items are not persisted.
+    /// </summary>
+    public IStorage TemporaryStorage { get; } = new Storage(TemporaryStorageSize, 0, 0, new TemporaryItemStorage());
 
     /// <summary>
     /// Gets or sets the culture of the player; by default the one of the language of the account.
