@@ -1,4 +1,3 @@
-using RENVOLOR.Annotations;
 using RENVOLOR.GameLogic.Properties;
 using RENVOLOR.PlugIns;
 using System.ComponentModel.DataAnnotations;

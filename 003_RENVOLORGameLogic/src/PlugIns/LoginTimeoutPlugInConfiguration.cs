@@ -1,5 +1,9 @@
 using System.Runtime.CompilerServices;
 
+using System.ComponentModel.DataAnnotations;
+using RENVOLOR.GameLogic.Properties;
+using static RENVOLOR.GameLogic.Properties.PlugInResources;
+
 namespace RENVOLOR.GameLogic.PlugIns;
 
 /// <summary>

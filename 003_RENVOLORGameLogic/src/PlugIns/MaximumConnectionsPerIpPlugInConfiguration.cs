@@ -1,3 +1,7 @@
+using System.ComponentModel.DataAnnotations;
+using RENVOLOR.GameLogic.Properties;
+using static RENVOLOR.GameLogic.Properties.PlugInResources;
+
 namespace RENVOLOR.GameLogic.PlugIns;
 
 /// <summary>

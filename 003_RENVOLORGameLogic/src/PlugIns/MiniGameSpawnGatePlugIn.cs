@@ -1,3 +1,4 @@
+using System.ComponentModel.DataAnnotations;
 using RENVOLOR.GameLogic.MiniGames;
 using System;
 using System.Threading.Tasks;

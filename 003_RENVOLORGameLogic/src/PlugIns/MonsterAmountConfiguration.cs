@@ -1,3 +1,8 @@
+using System.ComponentModel.DataAnnotations;
+using RENVOLOR.GameLogic.Properties;
+using static RENVOLOR.GameLogic.Properties.PlugInResources;
+
+using RENVOLOR.DataModel.Composition;
 namespace RENVOLOR.GameLogic.PlugIns;
 
 /// <summary>

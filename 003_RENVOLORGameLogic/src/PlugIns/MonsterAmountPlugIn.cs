@@ -1,6 +1,10 @@
 using System;
 using Guid = System.Runtime.InteropServices.GuidAttribute;
 
+using System.ComponentModel.DataAnnotations;
+using RENVOLOR.GameLogic.Properties;
+using static RENVOLOR.GameLogic.Properties.PlugInResources;
+
 namespace RENVOLOR.GameLogic.PlugIns;
 
 /// <summary>

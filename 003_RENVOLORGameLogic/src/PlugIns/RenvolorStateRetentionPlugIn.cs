@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.GameLogic.Data;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
 

@@ -1995,5 +1995,104 @@ namespace RENVOLOR.GameLogic.Properties {
                 return ResourceManager.GetString("WorldBossesPlugIn_Name", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Login Timeout.
+        /// </summary>
+        public static string LoginTimeoutPlugIn_Name {
+            get {
+                return ResourceManager.GetString("LoginTimeoutPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Disconnects players who stay on the login screen longer than the configured timeout..
+        /// </summary>
+        public static string LoginTimeoutPlugIn_Description {
+            get {
+                return ResourceManager.GetString("LoginTimeoutPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Timeout.
+        /// </summary>
+        public static string LoginTimeoutPlugInConfiguration_Timeout_Caption {
+            get {
+                return ResourceManager.GetString("LoginTimeoutPlugInConfiguration_Timeout_Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Timeout.
+        /// </summary>
+        public static string LostConnectionDetectionConfiguration_Timeout_Name {
+            get {
+                return ResourceManager.GetString("LostConnectionDetectionConfiguration_Timeout_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The time without any packet after which a connection counts as lost..
+        /// </summary>
+        public static string LostConnectionDetectionConfiguration_Timeout_Description {
+            get {
+                return ResourceManager.GetString("LostConnectionDetectionConfiguration_Timeout_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maximum connections per IP.
+        /// </summary>
+        public static string MaximumConnectionsPerIpPlugInConfiguration_MaximumConnectionsPerIp_Caption {
+            get {
+                return ResourceManager.GetString("MaximumConnectionsPerIpPlugInConfiguration_MaximumConnectionsPerIp_Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Monster Amount.
+        /// </summary>
+        public static string MonsterAmountPlugIn_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scales the amount of monsters spawned by a spawn rule without touching the scripted type..
+        /// </summary>
+        public static string MonsterAmountPlugIn_Description {
+            get {
+                return ResourceManager.GetString("MonsterAmountPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maps.
+        /// </summary>
+        public static string MonsterAmountConfiguration_Maps_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountConfiguration_Maps_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Map number.
+        /// </summary>
+        public static string MonsterAmountConfiguration_MapNumber_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountConfiguration_MapNumber_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multiplier.
+        /// </summary>
+        public static string MonsterAmountConfiguration_Multiplier_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountConfiguration_Multiplier_Name", resourceCulture);
+            }
+        }
     }
 }

@@ -1,6 +1,5 @@
 using System.Globalization;
 using System.Text.Json;
-using RENVOLOR.GameLogic.PlugIns.ServerWiki;
 
 namespace RENVOLOR.GameLogic.PlugIns.AntiCheat
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using RENVOLOR.GameLogic.PlugIns.AntiHack;
 
 namespace RENVOLOR.GameLogic.PlugIns.AntiCheat
 {

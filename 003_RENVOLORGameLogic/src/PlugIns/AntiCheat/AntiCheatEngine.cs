@@ -1,7 +1,6 @@
 using System;
 using System.Net;
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.GameLogic.PlugIns.AntiHack;
 
 namespace RENVOLOR.GameLogic.PlugIns.AntiCheat
 {

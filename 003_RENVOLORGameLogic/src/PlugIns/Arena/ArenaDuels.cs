@@ -2,7 +2,6 @@ using System.Text.Json;
 using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.GameLogic.PlayerActions.Duel;
 using RENVOLOR.Persistence;
 
 namespace RENVOLOR.GameLogic.PlugIns.Arena;

@@ -5,7 +5,6 @@ using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.PlugIns;
-using RENVOLOR.PlugIns.Networking;
 
 namespace RENVOLOR.GameLogic.PlugIns.Arena;
 

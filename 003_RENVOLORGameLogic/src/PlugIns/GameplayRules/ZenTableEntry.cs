@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using RENVOLOR.AttributeSystem.NonModifiableAttributes;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.PlugIns;

@@ -12,7 +12,6 @@ using System.Text.Json;
 using System.Threading.Tasks;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic;
-using RENVOLOR.GameLogic.Controllers;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.GiftCodes;
 using RENVOLOR.GameLogic.PlugIns.Missions;

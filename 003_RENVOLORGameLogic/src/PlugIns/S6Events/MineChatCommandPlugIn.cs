@@ -2,7 +2,6 @@ using System.Runtime.InteropServices;
 using System.ComponentModel.DataAnnotations;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
-using RENVOLOR.GameLogic.PlugIns.Messaging;
 using RENVOLOR.GameLogic.Properties;
 using RENVOLOR.PlugIns;
 

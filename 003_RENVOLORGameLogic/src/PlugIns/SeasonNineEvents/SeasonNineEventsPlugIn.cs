@@ -4,7 +4,6 @@ using System.Runtime.InteropServices;
 
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.DataModel.Interfaces;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.PlugIns.EventRewards;

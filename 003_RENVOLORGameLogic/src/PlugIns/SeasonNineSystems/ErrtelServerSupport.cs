@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using RENVOLOR.Annotations;
 using RENVOLOR.DataModel.Entities;
 
 namespace RENVOLOR.GameLogic.PlugIns.SeasonNineSystems;
