@@ -1,32 +1,23 @@
 namespace RENVOLOR.GameLogic.PlugIns;
 
 /// <summary>
-/// The status of a <see cref="BankTopUpPending"/>.
+/// The status of a <see cref="BankTopUpPending"/>: open (waiting for the transfer) until it is
+/// credited to the account or rejected.
 /// </summary>
 public enum BankTopUpPendingStatus
 {
-    /// <summary>
-    /// Waiting for the money to arrive.
-    /// </summary>
-    Pending,
+    /// <summary>Waiting for the transfer; the status of a new row.</summary>
+    Open,
 
-    /// <summary>
-    /// The money arrived and the coins were credited.
-    /// </summary>
+    /// <summary>The transfer arrived and is credited to the account; final.</summary>
     Credited,
 
-    /// <summary>
-    /// The money arrived and the coins were credited after tax.
-    /// </summary>
-    CreditedWithTax,
-
-    /// <summary>
-    /// The top-up was rejected.
-    /// </summary>
+    /// <summary>Rejected; it can still be credited later.</summary>
     Rejected,
 
-    /// <summary>
-    /// The name the open state is read under; the same as <see cref="Pending"/>.
-    /// </summary>
-    Open = Pending,
+    /// <summary>The name some callers use for <see cref="Open"/>.</summary>
+    Pending = Open,
+
+    /// <summary>The name some callers use for <see cref="Credited"/>.</summary>
+    CreditedWithTax = Credited,
 }
