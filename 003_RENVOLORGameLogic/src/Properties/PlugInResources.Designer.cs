@@ -1214,6 +1214,105 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Disconnects players who stay on the login screen longer than the configured timeout..
+        /// </summary>
+        public static string LoginTimeoutPlugIn_Description {
+            get {
+                return ResourceManager.GetString("LoginTimeoutPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Login Timeout.
+        /// </summary>
+        public static string LoginTimeoutPlugIn_Name {
+            get {
+                return ResourceManager.GetString("LoginTimeoutPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Timeout.
+        /// </summary>
+        public static string LoginTimeoutPlugInConfiguration_Timeout_Caption {
+            get {
+                return ResourceManager.GetString("LoginTimeoutPlugInConfiguration_Timeout_Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The time without any packet after which a connection counts as lost..
+        /// </summary>
+        public static string LostConnectionDetectionConfiguration_Timeout_Description {
+            get {
+                return ResourceManager.GetString("LostConnectionDetectionConfiguration_Timeout_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Timeout.
+        /// </summary>
+        public static string LostConnectionDetectionConfiguration_Timeout_Name {
+            get {
+                return ResourceManager.GetString("LostConnectionDetectionConfiguration_Timeout_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maximum connections per IP.
+        /// </summary>
+        public static string MaximumConnectionsPerIpPlugInConfiguration_MaximumConnectionsPerIp_Caption {
+            get {
+                return ResourceManager.GetString("MaximumConnectionsPerIpPlugInConfiguration_MaximumConnectionsPerIp_Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Map number.
+        /// </summary>
+        public static string MonsterAmountConfiguration_MapNumber_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountConfiguration_MapNumber_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maps.
+        /// </summary>
+        public static string MonsterAmountConfiguration_Maps_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountConfiguration_Maps_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multiplier.
+        /// </summary>
+        public static string MonsterAmountConfiguration_Multiplier_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountConfiguration_Multiplier_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scales the amount of monsters spawned by a spawn rule without touching the scripted type..
+        /// </summary>
+        public static string MonsterAmountPlugIn_Description {
+            get {
+                return ResourceManager.GetString("MonsterAmountPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Monster Amount.
+        /// </summary>
+        public static string MonsterAmountPlugIn_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The enabled of the moss gamble configuration..
         /// </summary>
         public static string MossGambleConfiguration_Enabled_Description {
@@ -1997,11 +2096,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Login Timeout.
-        /// </summary>
-        public static string LoginTimeoutPlugIn_Name {
-            get {
-                return ResourceManager.GetString("LoginTimeoutPlugIn_Name", resourceCulture);
         ///   Looks up a localized string similar to The arena schedule notices feature..
         /// </summary>
         public static string ArenaScheduleNoticesPlugIn_Description {
@@ -2011,11 +2105,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Disconnects players who stay on the login screen longer than the configured timeout..
-        /// </summary>
-        public static string LoginTimeoutPlugIn_Description {
-            get {
-                return ResourceManager.GetString("LoginTimeoutPlugIn_Description", resourceCulture);
         ///   Looks up a localized string similar to Arena Schedule Notices.
         /// </summary>
         public static string ArenaScheduleNoticesPlugIn_Name {
@@ -2025,11 +2114,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Timeout.
-        /// </summary>
-        public static string LoginTimeoutPlugInConfiguration_Timeout_Caption {
-            get {
-                return ResourceManager.GetString("LoginTimeoutPlugInConfiguration_Timeout_Caption", resourceCulture);
         ///   Looks up a localized string similar to The gift box activity feature..
         /// </summary>
         public static string GiftBoxActivityPlugIn_Description {
@@ -2039,11 +2123,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Timeout.
-        /// </summary>
-        public static string LostConnectionDetectionConfiguration_Timeout_Name {
-            get {
-                return ResourceManager.GetString("LostConnectionDetectionConfiguration_Timeout_Name", resourceCulture);
         ///   Looks up a localized string similar to Gift Box Activity.
         /// </summary>
         public static string GiftBoxActivityPlugIn_Name {
@@ -2053,11 +2132,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The time without any packet after which a connection counts as lost..
-        /// </summary>
-        public static string LostConnectionDetectionConfiguration_Timeout_Description {
-            get {
-                return ResourceManager.GetString("LostConnectionDetectionConfiguration_Timeout_Description", resourceCulture);
         ///   Looks up a localized string similar to Minimum Create Level.
         /// </summary>
         public static string GuildLimitsConfiguration_MinimumCreateLevel_Caption {
@@ -2067,11 +2141,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maximum connections per IP.
-        /// </summary>
-        public static string MaximumConnectionsPerIpPlugInConfiguration_MaximumConnectionsPerIp_Caption {
-            get {
-                return ResourceManager.GetString("MaximumConnectionsPerIpPlugInConfiguration_MaximumConnectionsPerIp_Caption", resourceCulture);
         ///   Looks up a localized string similar to The minimum character level to create a guild..
         /// </summary>
         public static string GuildLimitsConfiguration_MinimumCreateLevel_Description {
@@ -2081,11 +2150,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Monster Amount.
-        /// </summary>
-        public static string MonsterAmountPlugIn_Name {
-            get {
-                return ResourceManager.GetString("MonsterAmountPlugIn_Name", resourceCulture);
         ///   Looks up a localized string similar to The guilds feature..
         /// </summary>
         public static string GuildsPlugIn_Description {
@@ -2095,11 +2159,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Scales the amount of monsters spawned by a spawn rule without touching the scripted type..
-        /// </summary>
-        public static string MonsterAmountPlugIn_Description {
-            get {
-                return ResourceManager.GetString("MonsterAmountPlugIn_Description", resourceCulture);
         ///   Looks up a localized string similar to Guilds.
         /// </summary>
         public static string GuildsPlugIn_Name {
@@ -2109,11 +2168,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Maps.
-        /// </summary>
-        public static string MonsterAmountConfiguration_Maps_Name {
-            get {
-                return ResourceManager.GetString("MonsterAmountConfiguration_Maps_Name", resourceCulture);
         ///   Looks up a localized string similar to The missions feature..
         /// </summary>
         public static string MissionsPlugIn_Description {
@@ -2123,11 +2177,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Map number.
-        /// </summary>
-        public static string MonsterAmountConfiguration_MapNumber_Name {
-            get {
-                return ResourceManager.GetString("MonsterAmountConfiguration_MapNumber_Name", resourceCulture);
         ///   Looks up a localized string similar to Missions.
         /// </summary>
         public static string MissionsPlugIn_Name {
@@ -2137,11 +2186,6 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Multiplier.
-        /// </summary>
-        public static string MonsterAmountConfiguration_Multiplier_Name {
-            get {
-                return ResourceManager.GetString("MonsterAmountConfiguration_Multiplier_Name", resourceCulture);
         ///   Looks up a localized string similar to The monster ai feature..
         /// </summary>
         public static string MonsterAiPlugIn_Description {

@@ -4,7 +4,6 @@ using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.Interfaces;
-using RENVOLOR.Persistence.Entities.Accounts;
 using RENVOLOR.PlugIns;
 
 namespace RENVOLOR.GameLogic.PlugIns.GameplayRules;
