@@ -52,6 +52,22 @@ public class DataInitializationTests
     }
 
     [Fact]
+    public async Task ArenaHeraldUpdateSpawnsTheHeraldOnceInElvenland()
+    {
+        var (store, plugInManager) = CreatePlugInManager();
+        await plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!.CreateInitialDataAsync(1, false);
+        var gameConfiguration = store.OfType<GameConfiguration>().Single();
+        var update = plugInManager.GetActivePlugInsOf<IConfigurationUpdatePlugIn>().OfType<AddArenaHeraldUpdatePlugIn>().Single();
+
+        using var context = new Context(store);
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+
+        var spawn = Assert.Single(gameConfiguration.Maps.Single(m => m.Number == 51).MonsterSpawns, s => s.MonsterDefinition?.Number == 900);
+        Assert.Equal((48, 222), (spawn.X1, spawn.Y1));
+    }
+
+    [Fact]
     public void UpdatesAreOrderedAfterTheirDependenciesAndLeftOutWithoutThem()
     {
         var first = new TestUpdate(Guid.NewGuid(), []);
