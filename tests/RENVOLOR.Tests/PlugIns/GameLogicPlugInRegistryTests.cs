@@ -19,6 +19,8 @@ public class GameLogicPlugInRegistryTests
 
         var plugIns = types.Where(t => t is { IsClass: true, IsAbstract: false } && t.IsDefined(typeof(PlugInAttribute), false));
 
-        Assert.Empty(plugIns.Except(manager.KnownPlugInTypes).Select(t => t.FullName));
+        var unregistered = plugIns.Except(manager.KnownPlugInTypes).Select(t => t.FullName).ToList();
+        Assert.True(unregistered.Count == 0, "Not registered in 003's GeneratedPlugInRegistry.cs (add the registration, or take away its "
+            + "LEFT_OUT_OF_THE_BUILD guard: RENVOLOR.PlugIns/tools/guard_registry.py): " + string.Join(", ", unregistered));
     }
 }
