@@ -1,5 +1,6 @@
 using RENVOLOR.Persistence.AdminAuth;
 using RENVOLOR.Web.AdminPanel.Auth;
+using RENVOLOR.Web.AdminPanel.Operations;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
@@ -236,13 +237,16 @@ public static class AdminMcpExtensions
             }
             await next(context).ConfigureAwait(false);
         });
+        // The limiter needs the endpoint (its policy) and the API key's client (its partition), so on
+        // /mcp it runs after routing and authorization and before the endpoints.
+        app.UseRouting();
+        app.UseWhen(context => context.Request.Path.StartsWithSegments("/mcp"), mcp => mcp.UseAuthentication().UseAuthorization().UseRateLimiter());
         return app;
     }
 
     public static WebApplication MapAdminMcp(this WebApplication app)
     {
         if (!app.Services.GetRequiredService<AdminMcpOptions>().Enabled) { return app; }
-        app.UseRateLimiter();
         app.MapMcp("/mcp").RequireAuthorization("RENVOLOR.McpAccess").RequireRateLimiting(RateLimitPolicy);
         return app;
     }
