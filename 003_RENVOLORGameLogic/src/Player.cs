@@ -87,6 +87,11 @@ public partial class Player : IAttackable, IAttacker
     public Account? Account { get; set; }
 
     /// <summary>
+    /// Gets or sets a value indicating whether the vault is locked by the account's PIN in this session.
+    /// </summary>
+    public bool IsVaultLocked { get; set; }
+
+    /// <summary>
     /// Gets the selected character; set through <see cref="SetSelectedCharacterAsync"/>.
     /// </summary>
     public Character? SelectedCharacter { get; private set; }
@@ -124,6 +129,16 @@ public partial class Player : IAttackable, IAttacker
     /// Gets or sets the duel room of the duel the player fights or watches.
     /// </summary>
     public DuelRoom? DuelRoom { get; set; }
+
+    /// <summary>
+    /// Gets or sets the mini game in which the player is.
+    /// </summary>
+    public MiniGames.MiniGameContext? CurrentMiniGame { get; set; }
+
+    /// <summary>
+    /// Gets or sets the guild membership of the selected character.
+    /// </summary>
+    public RENVOLOR.Interfaces.GuildMemberStatus? GuildStatus { get; set; }
 
     /// <summary>
     /// Gets or sets the culture of the player; by default the one of the language of the account.
