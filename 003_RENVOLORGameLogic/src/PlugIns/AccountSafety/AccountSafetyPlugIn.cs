@@ -121,6 +121,16 @@ public sealed class AccountSafetyPlugIn : IPlayerStateChangedPlugIn, ISupportCus
         // A new session starts locked whenever a PIN is set.
         ForgetEntered(player);
         player.IsVaultLocked = AccountSafetyEngine.HasPin(account.VaultPassword);
+        var engine = this.GetEngine();
+        var (previous, changed) = engine.EnterWorld(account.LoginName, (player as IHasIpAddress)?.IpAddress ?? string.Empty, DateTime.UtcNow);
+        if (changed && previous is not null && engine.Configuration.NotifyNewAddress)
+        {
+            var vietnamese = IsVietnamese(player);
+            await player.ShowBlueMessageAsync(vietnamese
+                ? $"Tài khoản vào từ địa chỉ mới. Lần trước: {AccountSafetyEngine.Mask(previous.Address)} lúc {engine.Local(previous.AtUtc, true)}."
+                : $"This account signed in from a new address. Last time: {AccountSafetyEngine.Mask(previous.Address)} at {engine.Local(previous.AtUtc, false)}.").ConfigureAwait(false);
+        }
+
         await this.SendStateAsync(player, eligible: false).ConfigureAwait(false);
     }
 

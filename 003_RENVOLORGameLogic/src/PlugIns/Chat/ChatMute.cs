@@ -1,4 +1,5 @@
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Entities;
 using RENVOLOR.Persistence;
 
 namespace RENVOLOR.GameLogic.PlugIns.Chat;

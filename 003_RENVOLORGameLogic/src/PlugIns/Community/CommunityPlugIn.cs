@@ -402,7 +402,7 @@ public class CommunityPlugIn : IPeriodicTaskPlugIn, IMonsterItemDroppedPlugIn, I
             }
 
             // What is owed goes to the characters playing on this process.
-            IList<Player> players = await gameContext.GetPlayersAsync().ConfigureAwait(false);
+            IReadOnlyList<Player> players = await gameContext.GetPlayersAsync().ConfigureAwait(false);
             foreach (Player player in players)
             {
                 // Only characters with something owed get a delivery and a message.
@@ -614,7 +614,7 @@ public class CommunityPlugIn : IPeriodicTaskPlugIn, IMonsterItemDroppedPlugIn, I
         // case-insensitive match wins.
         foreach (IGameContext context in Contexts.Values.Distinct())
         {
-            IList<Player> players = await context.GetPlayersAsync().ConfigureAwait(false);
+            IReadOnlyList<Player> players = await context.GetPlayersAsync().ConfigureAwait(false);
             Player? player = players.FirstOrDefault(p => IsCounted(p) &&
                                                          string.Equals(p.SelectedCharacter.Name, character, StringComparison.OrdinalIgnoreCase));
 
@@ -725,7 +725,7 @@ public class CommunityPlugIn : IPeriodicTaskPlugIn, IMonsterItemDroppedPlugIn, I
     {
         foreach (IGameContext context in Contexts.Values.Distinct())
         {
-            IList<Player> players = await context.GetPlayersAsync().ConfigureAwait(false);
+            IReadOnlyList<Player> players = await context.GetPlayersAsync().ConfigureAwait(false);
             Player? player = players.FirstOrDefault(p => IsCounted(p) &&
                                                          string.Equals(p.Account!.LoginName, login, StringComparison.OrdinalIgnoreCase));
 

@@ -245,7 +245,7 @@ public sealed class CustomRanksPlugIn : IPlayerStateChangedPlugIn, IPeriodicTask
         return sb.ToString();
     }
 
-    private string BuildPayloadJson(Player viewer, IList<Player> online)
+    private string BuildPayloadJson(Player viewer, IReadOnlyList<Player> online)
     {
         var config = Configuration ?? new CustomRankConfiguration();
         var engine = GetEngine();

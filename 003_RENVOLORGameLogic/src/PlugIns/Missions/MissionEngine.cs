@@ -43,7 +43,11 @@ public sealed class MissionEngine(MissionsConfiguration configuration, MissionSt
     /// already complete are skipped, so each completion is reported once per period. A null filter
     /// accepts every mission of the kind.
     /// </summary>
-    public IReadOnlyList<MissionDefinition> AddProgress(string characterId, MissionKind kind, long amount, Func<MissionDefinition, bool> matches, DateTime nowUtc)
+    public IReadOnlyList<MissionDefinition> AddProgress(string characterId, MissionKind kind, long amount, Func<MissionDefinition, bool>? matches = null)
+        => this.AddProgress(characterId, kind, amount, matches, DateTime.UtcNow);
+
+    /// <inheritdoc cref="AddProgress(string, MissionKind, long, Func{MissionDefinition, bool}?)"/>
+    public IReadOnlyList<MissionDefinition> AddProgress(string characterId, MissionKind kind, long amount, Func<MissionDefinition, bool>? matches, DateTime nowUtc)
     {
         if (amount <= 0)
         {

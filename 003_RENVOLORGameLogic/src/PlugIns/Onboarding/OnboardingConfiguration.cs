@@ -111,14 +111,14 @@ public class OnboardingConfiguration
         new()
         {
             Id = "walk-fountain", Enabled = false, Kind = OnboardingStepKind.WalkTo,
-            MapNumber = InvasionEvents.InvasionMaps.Lorencia, X = 135, Y = 128, Radius = 5,
+            MapNumber = (short)InvasionEvents.InvasionMaps.Lorencia, X = 135, Y = 128, Radius = 5,
             TitleEn = "Walk to the fountain of Lorencia", TitleVi = "Đi tới đài phun nước ở Lorencia",
             HintEn = "Follow the arrow.", HintVi = "Đi theo mũi tên.",
             Reward = Zen(5_000),
         },
         new()
         {
-            Id = "enter-noria", Enabled = false, Kind = OnboardingStepKind.EnterMap, MapNumber = InvasionEvents.InvasionMaps.Noria,
+            Id = "enter-noria", Enabled = false, Kind = OnboardingStepKind.EnterMap, MapNumber = (short)InvasionEvents.InvasionMaps.Noria,
             TitleEn = "Visit Noria", TitleVi = "Ghé thăm Noria",
             HintEn = "Press M and choose Noria.", HintVi = "Nhấn M và chọn Noria.",
             Reward = Zen(5_000),

@@ -66,7 +66,7 @@ public sealed class PartyOptionsPlugIn :
             return cached.Engine;
         var store = PartyOptionsStore.Open(cfg.FileName);
         // This flag is false only on the fallback path, where no plug-in configuration was set.
-        var fresh = new PartyOptionsEngine(cfg, store, configLoadedFromPlugInConfigJson: Configuration is not null);
+        var fresh = new PartyOptionsEngine(cfg, store, enabled: Configuration is not null);
         _engine = (cfg, fresh);
         return fresh;
     }
@@ -165,8 +165,8 @@ public sealed class PartyOptionsPlugIn :
             // The level is truncated to an int, and 1 is used when attributes are missing.
             var level = (int)(player.Attributes?[Stats.Level] ?? 1f);
             // The player has no party inside this branch, so false is passed.
-            var result = engine.FindByPassword(arg, level, playerHasParty: false, out var ad);
-            if (result == PartyJoinCheckResult.Matched && ad is not null)
+            var result = engine.FindByPassword(arg, level, hasParty: false, out var ad);
+            if (result == PartyJoinCheckResult.Ok && ad is not null)
             {
                 await JoinLeaderPartyAsync(player, ad.LeaderName, arg).ConfigureAwait(false);
                 return;
@@ -263,7 +263,7 @@ public sealed class PartyOptionsPlugIn :
         var engine = GetEngine();
         var level = (int)(joiner.Attributes?[Stats.Level] ?? 1f);
         var checkResult = engine.PlanSpotJoin(leaderName, password, level, joiner.Party is not null, out var ad);
-        if (checkResult != PartyJoinCheckResult.Matched || ad is null)
+        if (checkResult != PartyJoinCheckResult.Ok || ad is null)
         {
             var (en, vi) = DescribeFailure(checkResult);
             await joiner.ShowBlueMessageAsync(IsVietnamese(joiner) ? vi : en).ConfigureAwait(false);
