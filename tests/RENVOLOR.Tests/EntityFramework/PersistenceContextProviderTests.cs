@@ -9,6 +9,7 @@ using RENVOLOR.Persistence.EntityFramework;
 /// <summary>
 /// The persistence on a real PostgreSQL (RENVOLOR_TEST_DB); each test gets a new database of its own.
 /// </summary>
+[Collection(nameof(Server.ServerStartTests))]
 public sealed class PersistenceContextProviderTests : IAsyncLifetime
 {
     private readonly string _connectionString = CreateConnectionString();

@@ -15,6 +15,7 @@ using RENVOLOR.Tests.EntityFramework;
 /// A player's money and inventory moves, saved through the player's persistence context on a real PostgreSQL
 /// (RENVOLOR_TEST_DB) and read back in a new context.
 /// </summary>
+[Collection(nameof(Server.ServerStartTests))]
 public sealed class PlayerPersistenceTests : IAsyncLifetime
 {
     private PersistenceContextProvider _provider = null!;
