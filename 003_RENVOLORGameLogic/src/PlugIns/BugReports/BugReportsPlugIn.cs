@@ -253,11 +253,11 @@ public sealed class BugReportsPlugIn
                     // in the ledger under the configured coin type, so the
                     // admin's coin tables can see what was paid out.
                     var grant = new CoinGrant(
-                        Account: report.Login,
+                        LoginName: report.Login,
                         CoinType: settings.RewardCoinType,
                         Amount: settings.RewardAmount,
                         Reason: "Bug report " + report.Id,
-                        IdemKey: "renvolor-bug-" + report.Id + "-" + report.CreatedUtc.Ticks);
+                        Reference: "renvolor-bug-" + report.Id + "-" + report.CreatedUtc.Ticks);
 
                     if (await MissionCoinGranter.GrantRewardAsync(first, grant, GrantedBy).ConfigureAwait(false))
                     {
@@ -401,7 +401,7 @@ public sealed class BugReportsPlugIn
         });
 
         // Only a newly counted error is logged; refusals and other outcomes are not.
-        if (outcome == AutoErrorEngine.Outcome.Submitted && group is not null)
+        if ((outcome is AutoErrorEngine.Outcome.NewGroup or AutoErrorEngine.Outcome.Added) && group is not null)
             player.Logger.LogInformation("Automatic error report {Id} ({Kind})", group.Id, group.Kind);
 
         return outcome;
