@@ -42,4 +42,13 @@ public abstract class ChatCommandPlugInBase<T> : IChatCommandPlugIn
     /// <param name="player">The player who sent the command.</param>
     /// <param name="arguments">The parsed arguments.</param>
     protected abstract ValueTask DoHandleCommandAsync(Player player, T arguments);
+
+    /// <summary>
+    /// Gets the player who is online with a character in the game of the player who sent the command.
+    /// </summary>
+    /// <param name="player">The player who sent the command.</param>
+    /// <param name="characterName">The name of the character.</param>
+    /// <returns>The player; null when no such character is online.</returns>
+    protected ValueTask<Player?> GetPlayerByCharacterNameAsync(Player player, string characterName)
+        => ValueTask.FromResult(player.GameContext.GetPlayerByCharacterName(characterName));
 }
