@@ -12,4 +12,24 @@ using Microsoft.EntityFrameworkCore.Migrations;
 [Migration("20260627120000_AddAccountIsBot")]
 public partial class AddAccountIsBot : Migration
 {
+    /// <inheritdoc />
+    protected override void Up(MigrationBuilder migrationBuilder)
+    {
+        migrationBuilder.AddColumn<bool>(
+            name: "IsBot",
+            schema: "data",
+            table: "Account",
+            type: "boolean",
+            nullable: false,
+            defaultValue: false);
+    }
+
+    /// <inheritdoc />
+    protected override void Down(MigrationBuilder migrationBuilder)
+    {
+        migrationBuilder.DropColumn(
+            name: "IsBot",
+            schema: "data",
+            table: "Account");
+    }
 }

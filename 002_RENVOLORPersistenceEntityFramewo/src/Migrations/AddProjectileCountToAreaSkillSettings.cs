@@ -11,5 +11,26 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
     [Migration("20260103173108_AddProjectileCountToAreaSkillSettings")]
     public partial class AddProjectileCountToAreaSkillSettings : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            // Existing skills keep firing a single projectile.
+            migrationBuilder.AddColumn<int>(
+                name: "ProjectileCount",
+                schema: "config",
+                table: "AreaSkillSettings",
+                type: "integer",
+                nullable: false,
+                defaultValue: 1);
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.DropColumn(
+                name: "ProjectileCount",
+                schema: "config",
+                table: "AreaSkillSettings");
+        }
     }
 }

@@ -10,5 +10,25 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
     [Migration("20251117222914_PreventExperienceOverflowToggle")]
     public partial class PreventExperienceOverflowToggle : Migration
     {
+        /// <inheritdoc />
+        protected override void Up(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.AddColumn<bool>(
+                name: "PreventExperienceOverflow",
+                schema: "config",
+                table: "GameConfiguration",
+                type: "boolean",
+                nullable: false,
+                defaultValue: false);
+        }
+
+        /// <inheritdoc />
+        protected override void Down(MigrationBuilder migrationBuilder)
+        {
+            migrationBuilder.DropColumn(
+                name: "PreventExperienceOverflow",
+                schema: "config",
+                table: "GameConfiguration");
+        }
     }
 }
