@@ -117,7 +117,7 @@ internal static class GeneratedReferenceResolvingConverters
         ReferenceResolvingTypeInfoResolver.Register<HeroState>(options => System.Text.Json.Serialization.Metadata.JsonMetadataServices.GetEnumConverter<HeroState>(options));
         ReferenceResolvingTypeInfoResolver.Register<Item>(null);
         ReferenceResolvingTypeInfoResolver.Register<ItemStorage>(null);
-        ReferenceResolvingTypeInfoResolver.Register<Guild>(null);
+        ReferenceResolvingTypeInfoResolver.Register<global::RENVOLOR.DataModel.Entities.Guild>(null);
         ReferenceResolvingTypeInfoResolver.Register<GuildPosition>(options => System.Text.Json.Serialization.Metadata.JsonMetadataServices.GetEnumConverter<GuildPosition>(options));
         ReferenceResolvingTypeInfoResolver.Register<LetterHeader>(null);
         ReferenceResolvingTypeInfoResolver.Register<LocalizedString>(null);
