@@ -60,9 +60,9 @@ public sealed class GameMapTerrain
     public byte[,] AIgrid { get; } = new byte[Size, Size];
 
     /// <summary>
-    /// Gets a random coordinate which can be walked on; (0, 0) if the map has none.
+    /// Gets a random coordinate which can be walked on; <c>null</c> if the map has none.
     /// </summary>
-    public Point RandomWalkableCoordinate => this.walkablePoints.Count == 0
-        ? default
+    public Point? RandomWalkableCoordinate => this.walkablePoints.Count == 0
+        ? null
         : this.walkablePoints[Rand.NextInt(0, this.walkablePoints.Count)];
 }

@@ -97,6 +97,16 @@ public partial class Player : IAttackable, IAttacker
     public IInventoryStorage? Inventory { get; private set; }
 
     /// <summary>
+    /// Gets or sets the time the server takes for one walk step of the player.
+    /// </summary>
+    public TimeSpan StepDelay { get; set; } = TimeSpan.FromMilliseconds(300);
+
+    /// <summary>
+    /// Gets the storage of the personal shop of the selected character.
+    /// </summary>
+    public IShopStorage? ShopStorage { get; private set; }
+
+    /// <summary>
     /// Gets the attributes of the selected character.
     /// </summary>
     public ItemAwareAttributeSystem? Attributes { get; private set; }
@@ -194,6 +204,7 @@ public partial class Player : IAttackable, IAttacker
         if (character is null)
         {
             this.Inventory = null;
+            this.ShopStorage = null;
             this.Attributes = null;
             this.SkillList = null;
             return ValueTask.CompletedTask;
@@ -202,6 +213,7 @@ public partial class Player : IAttackable, IAttacker
         var account = this.Account ?? throw Error.NotInitializedProperty(this, nameof(this.Account));
         this.Attributes = new ItemAwareAttributeSystem(account, character, this.GameContext.Configuration);
         this.Inventory = new InventoryStorage(character);
+        this.ShopStorage = new ShopStorage(character);
         this.SkillList = new SkillList(this, character);
         this.Position = new Point(character.PositionX, character.PositionY);
         return ValueTask.CompletedTask;

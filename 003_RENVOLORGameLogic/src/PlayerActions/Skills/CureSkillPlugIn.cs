@@ -1,9 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
-using RENVOLOR.Commons;
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.DataModel.Interfaces;
-using RENVOLOR.GameLogic.Log;
 using RENVOLOR.GameLogic.Views.World;
 using RENVOLOR.PlugIns;
 

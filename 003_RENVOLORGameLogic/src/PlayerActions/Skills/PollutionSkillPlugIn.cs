@@ -1,10 +1,8 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
-using RENVOLOR.Annotations;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Attributes;
-using RENVOLOR.GameLogic.Extensions;
 using RENVOLOR.GameLogic.PlayerActions.Skills;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.Properties;
