@@ -141,20 +141,7 @@ public sealed class Monster : AttackableNpcBase, IMovable, ISupportWalk, IDispos
         damage = Math.Max(Math.Max(1, maximum / 10), damage);
         var shieldDamage = (int)Math.Min(target.Attributes[Stats.CurrentShield], damage / 2);
         var hit = new HitInfo(damage - shieldDamage, shieldDamage, null);
-        if (target is AttackableNpcBase npc)
-        {
-            return await npc.ReceiveHitAsync(this, hit).ConfigureAwait(false) ? hit : null;
-        }
-
-        target.Attributes[Stats.CurrentShield] -= hit.ShieldDamage;
-        target.Attributes[Stats.CurrentHealth] = Math.Max(0, target.Attributes[Stats.CurrentHealth] - hit.HealthDamage);
-        this.PlugInManager?.GetPlugInPoint<IAttackableGotHitPlugIn>()?.AttackableGotHit(target, this, hit);
-        if (target.Attributes[Stats.CurrentHealth] <= 0 && this.PlugInManager?.GetPlugInPoint<IAttackableGotKilledPlugIn>() is { } killed)
-        {
-            await killed.AttackableGotKilledAsync(target, this).ConfigureAwait(false);
-        }
-
-        return hit;
+        return await target.ApplyHitAsync(this, hit, this.PlugInManager).ConfigureAwait(false) ? hit : null;
     }
 
     /// <inheritdoc />

@@ -33,10 +33,25 @@ public abstract class CooldownSkillPlugInBase : TargetedSkillPluginBase
     }
 
     /// <summary>
-    /// Performs the skill when it isn't cooling down.
+    /// Performs the skill when it isn't cooling down; by default, the player attacks the target with the skill.
     /// </summary>
     /// <param name="player">The player which casts the skill.</param>
     /// <param name="target">The target.</param>
     /// <param name="skillId">The skill id.</param>
-    protected abstract ValueTask PerformCooledSkillAsync(Player player, IAttackable target, ushort skillId);
+    /// <returns>The task.</returns>
+    protected virtual async ValueTask PerformCooledSkillAsync(Player player, IAttackable target, ushort skillId)
+    {
+        if (player.SkillList?.GetSkill(skillId) is not { Skill: { } skill } skillEntry
+            || !target.IsActive()
+            || target.IsAtSafezone()
+            || !target.CheckSkillTargetRestrictions(player, skill)
+            || !player.IsInRange(target.Position, skill.Range + 2)
+            || !await AttackActionValidator.CanAttackAsync(player, skill).ConfigureAwait(false)
+            || !await player.TryConsumeForSkillAsync(skillEntry).ConfigureAwait(false))
+        {
+            return;
+        }
+
+        await SkillAttack.HitAsync(player, target, skillEntry).ConfigureAwait(false);
+    }
 }
