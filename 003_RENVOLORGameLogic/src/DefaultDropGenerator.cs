@@ -69,7 +69,7 @@ public class DefaultDropGenerator : IDropGenerator
     /// <param name="monster">The monster definition.</param>
     /// <returns>The level.</returns>
     public static int GetMonsterLevel(MonsterDefinition monster) =>
-        (int)(monster.Attributes?.FirstOrDefault(a => a.AttributeDefinition == Stats.Level)?.Value ?? 0);
+        (int)(monster.Attributes?.FirstOrDefault(a => Stats.Level.Equals(a.AttributeDefinition))?.Value ?? 0);
 
     /// <summary>
     /// Describes the configured drops of a monster on a map, e.g. for a drop list.
