@@ -92,20 +92,27 @@ public class GameContext : IGameContext, IDisposable
         this.players.Keys.FirstOrDefault(p => string.Equals(p.SelectedCharacter?.Name, name, StringComparison.OrdinalIgnoreCase));
 
     /// <inheritdoc />
-    public ValueTask<GameMap?> GetMapAsync(ushort mapId, bool createIfNotExists = true)
+    public async ValueTask<GameMap?> GetMapAsync(ushort mapId, bool createIfNotExists = true)
     {
         if (this.maps.TryGetValue(mapId, out var map) || !createIfNotExists)
         {
-            return ValueTask.FromResult(map);
+            return map;
         }
 
         var definition = this.Configuration.Maps?.FirstOrDefault(m => m.Number == mapId);
         if (definition is null)
         {
-            return ValueTask.FromResult<GameMap?>(null);
+            return null;
         }
 
-        return ValueTask.FromResult<GameMap?>(this.maps.GetOrAdd(mapId, _ => this.CreateMap(definition)));
+        var created = this.CreateMap(definition);
+        map = this.maps.GetOrAdd(mapId, created);
+        if (map == created)
+        {
+            await NPC.GameMapSpawns.SpawnAsync(this, map).ConfigureAwait(false);
+        }
+
+        return map;
     }
 
     /// <summary>
