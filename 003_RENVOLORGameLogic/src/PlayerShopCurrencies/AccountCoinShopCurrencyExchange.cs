@@ -110,7 +110,7 @@ public sealed class AccountCoinShopCurrencyExchange : IShopCurrencyExchange
             purchase.Seller.PersistenceContext,
             sellerAccount,
             coinType,
-            updatedSellerBalance - creditedSellerBalance,
+            (int)(updatedSellerBalance - creditedSellerBalance),
             CashShopBalanceReason.PlayerStoreSale,
             purchase.Buyer.SelectedCharacter?.Name);
         purchase.Buyer.Logger.LogInformation(
@@ -125,13 +125,13 @@ public sealed class AccountCoinShopCurrencyExchange : IShopCurrencyExchange
 
     public ValueTask NotifySellerAsync(ShopPurchase purchase) =>
         purchase.Seller.ShowLocalizedBlueMessageAsync(
-            nameof(PluginLanguage.PlayerShopCoinsReceived),
+            nameof(Properties.PlayerMessage.PlayerShopCoinsReceived),
             purchase.Price.Amount,
             ShopPrices.GetCurrencyName(purchase.Seller, purchase.Price));
 
     public ValueTask NotifyBuyerAsync(ShopPurchase purchase) =>
         purchase.Buyer.ShowLocalizedBlueMessageAsync(
-            nameof(PluginLanguage.PlayerShopCoinsPaid),
+            nameof(Properties.PlayerMessage.PlayerShopCoinsPaid),
             purchase.Price.Amount,
             ShopPrices.GetCurrencyName(purchase.Buyer, purchase.Price));
 }

@@ -158,7 +158,7 @@ public static class ShopPrices
         // no alias matches; a null Name means "not a coin token".
         if (coin.Name is not null)
         {
-            price = new ShopPrice(amount, coinType: coin.CoinType);
+            price = new ShopPrice(amount, CoinType: coin.CoinType);
             return true;
         }
 
