@@ -1214,6 +1214,105 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Disconnects players who stay on the login screen longer than the configured timeout..
+        /// </summary>
+        public static string LoginTimeoutPlugIn_Description {
+            get {
+                return ResourceManager.GetString("LoginTimeoutPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Login Timeout.
+        /// </summary>
+        public static string LoginTimeoutPlugIn_Name {
+            get {
+                return ResourceManager.GetString("LoginTimeoutPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Timeout.
+        /// </summary>
+        public static string LoginTimeoutPlugInConfiguration_Timeout_Caption {
+            get {
+                return ResourceManager.GetString("LoginTimeoutPlugInConfiguration_Timeout_Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The time without any packet after which a connection counts as lost..
+        /// </summary>
+        public static string LostConnectionDetectionConfiguration_Timeout_Description {
+            get {
+                return ResourceManager.GetString("LostConnectionDetectionConfiguration_Timeout_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Timeout.
+        /// </summary>
+        public static string LostConnectionDetectionConfiguration_Timeout_Name {
+            get {
+                return ResourceManager.GetString("LostConnectionDetectionConfiguration_Timeout_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maximum connections per IP.
+        /// </summary>
+        public static string MaximumConnectionsPerIpPlugInConfiguration_MaximumConnectionsPerIp_Caption {
+            get {
+                return ResourceManager.GetString("MaximumConnectionsPerIpPlugInConfiguration_MaximumConnectionsPerIp_Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Map number.
+        /// </summary>
+        public static string MonsterAmountConfiguration_MapNumber_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountConfiguration_MapNumber_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maps.
+        /// </summary>
+        public static string MonsterAmountConfiguration_Maps_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountConfiguration_Maps_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Multiplier.
+        /// </summary>
+        public static string MonsterAmountConfiguration_Multiplier_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountConfiguration_Multiplier_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Scales the amount of monsters spawned by a spawn rule without touching the scripted type..
+        /// </summary>
+        public static string MonsterAmountPlugIn_Description {
+            get {
+                return ResourceManager.GetString("MonsterAmountPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Monster Amount.
+        /// </summary>
+        public static string MonsterAmountPlugIn_Name {
+            get {
+                return ResourceManager.GetString("MonsterAmountPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The enabled of the moss gamble configuration..
         /// </summary>
         public static string MossGambleConfiguration_Enabled_Description {
@@ -1993,6 +2092,240 @@ namespace RENVOLOR.GameLogic.Properties {
         public static string WorldBossesPlugIn_Name {
             get {
                 return ResourceManager.GetString("WorldBossesPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The arena schedule notices feature..
+        /// </summary>
+        public static string ArenaScheduleNoticesPlugIn_Description {
+            get {
+                return ResourceManager.GetString("ArenaScheduleNoticesPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Arena Schedule Notices.
+        /// </summary>
+        public static string ArenaScheduleNoticesPlugIn_Name {
+            get {
+                return ResourceManager.GetString("ArenaScheduleNoticesPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The gift box activity feature..
+        /// </summary>
+        public static string GiftBoxActivityPlugIn_Description {
+            get {
+                return ResourceManager.GetString("GiftBoxActivityPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Gift Box Activity.
+        /// </summary>
+        public static string GiftBoxActivityPlugIn_Name {
+            get {
+                return ResourceManager.GetString("GiftBoxActivityPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Minimum Create Level.
+        /// </summary>
+        public static string GuildLimitsConfiguration_MinimumCreateLevel_Caption {
+            get {
+                return ResourceManager.GetString("GuildLimitsConfiguration_MinimumCreateLevel_Caption", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The minimum character level to create a guild..
+        /// </summary>
+        public static string GuildLimitsConfiguration_MinimumCreateLevel_Description {
+            get {
+                return ResourceManager.GetString("GuildLimitsConfiguration_MinimumCreateLevel_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The guilds feature..
+        /// </summary>
+        public static string GuildsPlugIn_Description {
+            get {
+                return ResourceManager.GetString("GuildsPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Guilds.
+        /// </summary>
+        public static string GuildsPlugIn_Name {
+            get {
+                return ResourceManager.GetString("GuildsPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The missions feature..
+        /// </summary>
+        public static string MissionsPlugIn_Description {
+            get {
+                return ResourceManager.GetString("MissionsPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Missions.
+        /// </summary>
+        public static string MissionsPlugIn_Name {
+            get {
+                return ResourceManager.GetString("MissionsPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The monster ai feature..
+        /// </summary>
+        public static string MonsterAiPlugIn_Description {
+            get {
+                return ResourceManager.GetString("MonsterAiPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Monster Ai.
+        /// </summary>
+        public static string MonsterAiPlugIn_Name {
+            get {
+                return ResourceManager.GetString("MonsterAiPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The player shop currencies feature feature..
+        /// </summary>
+        public static string PlayerShopCurrenciesFeaturePlugIn_Description {
+            get {
+                return ResourceManager.GetString("PlayerShopCurrenciesFeaturePlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Player Shop Currencies Feature.
+        /// </summary>
+        public static string PlayerShopCurrenciesFeaturePlugIn_Name {
+            get {
+                return ResourceManager.GetString("PlayerShopCurrenciesFeaturePlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The reset options feature..
+        /// </summary>
+        public static string ResetOptionsPlugIn_Description {
+            get {
+                return ResourceManager.GetString("ResetOptionsPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reset Options.
+        /// </summary>
+        public static string ResetOptionsPlugIn_Name {
+            get {
+                return ResourceManager.GetString("ResetOptionsPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The spell of protection skill feature..
+        /// </summary>
+        public static string SpellOfProtectionSkillPlugIn_Description {
+            get {
+                return ResourceManager.GetString("SpellOfProtectionSkillPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spell Of Protection Skill.
+        /// </summary>
+        public static string SpellOfProtectionSkillPlugIn_Name {
+            get {
+                return ResourceManager.GetString("SpellOfProtectionSkillPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The spell of pursuit skill feature..
+        /// </summary>
+        public static string SpellOfPursuitSkillPlugIn_Description {
+            get {
+                return ResourceManager.GetString("SpellOfPursuitSkillPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spell Of Pursuit Skill.
+        /// </summary>
+        public static string SpellOfPursuitSkillPlugIn_Name {
+            get {
+                return ResourceManager.GetString("SpellOfPursuitSkillPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The spell of restriction skill feature..
+        /// </summary>
+        public static string SpellOfRestrictionSkillPlugIn_Description {
+            get {
+                return ResourceManager.GetString("SpellOfRestrictionSkillPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Spell Of Restriction Skill.
+        /// </summary>
+        public static string SpellOfRestrictionSkillPlugIn_Name {
+            get {
+                return ResourceManager.GetString("SpellOfRestrictionSkillPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The start guild war chat command feature..
+        /// </summary>
+        public static string StartGuildWarChatCommandPlugIn_Description {
+            get {
+                return ResourceManager.GetString("StartGuildWarChatCommandPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Start Guild War Chat Command.
+        /// </summary>
+        public static string StartGuildWarChatCommandPlugIn_Name {
+            get {
+                return ResourceManager.GetString("StartGuildWarChatCommandPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The start royale chat command feature..
+        /// </summary>
+        public static string StartRoyaleChatCommandPlugIn_Description {
+            get {
+                return ResourceManager.GetString("StartRoyaleChatCommandPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Start Royale Chat Command.
+        /// </summary>
+        public static string StartRoyaleChatCommandPlugIn_Name {
+            get {
+                return ResourceManager.GetString("StartRoyaleChatCommandPlugIn_Name", resourceCulture);
             }
         }
     }

@@ -1,11 +1,9 @@
 using System.Collections.Generic;
-using RENVOLOR.AttributeSystem.NonModifiableAttributes;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.Interfaces;
-using RENVOLOR.Persistence.Entities.Accounts;
 using RENVOLOR.PlugIns;
 
 namespace RENVOLOR.GameLogic.PlugIns.GameplayRules;
