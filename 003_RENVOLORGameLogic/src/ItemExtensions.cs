@@ -14,4 +14,31 @@ public static class ItemExtensions
     /// <param name="item">The item.</param>
     /// <returns><c>true</c> if the item is stackable.</returns>
     public static bool IsStackable(this Item item) => item.Definition is { Durability: > 1, ItemSlot: null };
+
+    /// <summary>
+    /// Gets the maximum durability of one piece of the item: 1 for a stackable item; otherwise the durability of its
+    /// definition, raised by its level and by 20 for an ancient item, at most 255.
+    /// </summary>
+    /// <param name="item">The item.</param>
+    /// <returns>The maximum durability of one piece.</returns>
+    public static byte GetMaximumDurabilityOfOnePiece(this Item item)
+    {
+        if (item.IsStackable())
+        {
+            return 1;
+        }
+
+        if (item.Definition is not { Durability: > 0 } definition)
+        {
+            return 0;
+        }
+
+        var result = definition.Durability + (item.Level < 5 ? item.Level : (2 * item.Level) - 4);
+        if (item.ItemSetGroups.Any(set => set.AncientSetDiscriminator != 0))
+        {
+            result += 20;
+        }
+
+        return (byte)Math.Min(byte.MaxValue, result);
+    }
 }
