@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic.PlugIns;
 
 namespace RENVOLOR.GameLogic;
 

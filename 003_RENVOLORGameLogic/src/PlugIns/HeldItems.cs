@@ -68,7 +68,7 @@ public static class HeldItems
             .ConfigureAwait(false);
         // A storage that isn't IIdentifiable gets Guid.Empty here. GiveAsync answers Failed for
         // that id without reading anything.
-        return new Held((storage as IIdentifiable)?.Id ?? Guid.Empty, storage, item, slot);
+        return new Held((storage as RENVOLOR.Persistence.IIdentifiable)?.Id ?? Guid.Empty, storage, item, slot);
     }
 
     /// <summary>

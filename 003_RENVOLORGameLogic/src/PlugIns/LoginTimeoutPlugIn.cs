@@ -1,4 +1,5 @@
 using System.Runtime.CompilerServices;
+using Microsoft.Extensions.Logging;
 using Guid = System.Runtime.InteropServices.GuidAttribute;
 
 using System.ComponentModel.DataAnnotations;

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.GameLogic.Players;
+using RENVOLOR.GameLogic.Interactions;
 using RENVOLOR.GameLogic.PlugIns.AccountSafety;
 using RENVOLOR.GameLogic.Views.NPC;
 using RENVOLOR.PlugIns;

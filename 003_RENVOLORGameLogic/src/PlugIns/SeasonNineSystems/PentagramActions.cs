@@ -308,7 +308,7 @@ public static class PentagramActions
                 Pentagram.WriteErrtel(errtel, info with
                 {
                     Options = [.. info.Options.Select(o =>
-                        ((int Index, byte Level))(o.Index, (byte)Math.Min(
+                        ((int Index, byte Level))(o.OptionIndex, (byte)Math.Min(
                             10, o.Level + 1)))],
                 });
                 player.TryRemoveMoney(zen);

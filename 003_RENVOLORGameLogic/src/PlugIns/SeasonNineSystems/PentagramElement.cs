@@ -9,6 +9,11 @@ public enum PentagramElement
     /// Undefined is 0, so a default-initialized element is Undefined, not Fire.
     /// </summary>
     Undefined,
+
+    /// <summary>
+    /// The name the callers use for <see cref="Undefined"/>.
+    /// </summary>
+    None = Undefined,
     Fire,
     Water,
     Earth,

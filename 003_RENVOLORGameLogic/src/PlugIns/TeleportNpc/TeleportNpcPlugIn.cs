@@ -93,7 +93,7 @@ public sealed class TeleportNpcPlugIn
         var resets = (int)(player.Attributes?[Stats.Resets] ?? 0f);
         var vipLevel = GetVipLevel(player);
         // Relies on enum order: every state from PlayerKiller1 upward counts as PK.
-        var isPk = player.SelectedCharacter.State >= CharacterState.PlayerKiller1;
+        var isPk = player.SelectedCharacter.State >= HeroState.PlayerKiller1stStage;
         var inMiniGame = player.CurrentMiniGame != null;
         var decision = TeleportNpcEngine.EvaluateWarp(configuration, true, destinationId, player.Level,
             resets, vipLevel, player.Money, isPk, inMiniGame);
@@ -175,7 +175,7 @@ public sealed class TeleportNpcPlugIn
         var character = player.SelectedCharacter;
         var resets = (int)(player.Attributes?[Stats.Resets] ?? 0f);
         var vipLevel = GetVipLevel(player);
-        var isPk = character != null && character.State >= CharacterState.PlayerKiller1;
+        var isPk = character != null && character.State >= HeroState.PlayerKiller1stStage;
         var inMiniGame = player.CurrentMiniGame != null;
 
         // Each destination is evaluated against the player's current state so the client can show

@@ -59,7 +59,7 @@ public class WorldBossesConfiguration
     public ICollection<WorldBossDefinition> Bosses { get; set; } = CreateDefaultBosses();
 
     /// <summary>Per-feature weekly global ranking.</summary>
-    public WeeklyRankingConfiguration BossHunt { get; set; } = new() { Ranks = WeeklyRankingConfiguration.DefaultRanks(top1: 300, top2: 200, top3: 120, top10: 50) };
+    public WeeklyRankingConfiguration BossHunt { get; set; } = new() { Ranks = WeeklyRankingConfiguration.DefaultRanks(300, 200, 120, 50) };
 
     /// <summary>
     /// Blood Castle, Devil Square and Chaos Castle start from a default-constructed config, unlike
