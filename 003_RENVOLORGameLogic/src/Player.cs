@@ -102,6 +102,16 @@ public partial class Player : IAttackable, IAttacker
     public IInventoryStorage? Inventory { get; private set; }
 
     /// <summary>
+    /// Gets or sets the time the server takes for one walk step of the player.
+    /// </summary>
+    public TimeSpan StepDelay { get; set; } = TimeSpan.FromMilliseconds(300);
+
+    /// <summary>
+    /// Gets the storage of the personal shop of the selected character.
+    /// </summary>
+    public IShopStorage? ShopStorage { get; private set; }
+
+    /// <summary>
     /// Gets the attributes of the selected character.
     /// </summary>
     public ItemAwareAttributeSystem? Attributes { get; private set; }
@@ -136,9 +146,25 @@ public partial class Player : IAttackable, IAttacker
     public MiniGames.MiniGameContext? CurrentMiniGame { get; set; }
 
     /// <summary>
+    /// The number of slots of the <see cref="TemporaryStorage"/> (8 x 4).
+    /// </summary>
+    public const int TemporaryStorageSize = 32;
+
+    /// <summary>
     /// Gets or sets the guild membership of the selected character.
     /// </summary>
     public RENVOLOR.Interfaces.GuildMemberStatus? GuildStatus { get; set; }
+
+    /// <summary>
+    /// Gets or sets the NPC whose dialog the player has opened.
+    /// </summary>
+    public NPC.NonPlayerCharacter? OpenedNpc { get; set; }
+
+    /// <summary>
+    /// Gets the temporary storage, in which the player places the items of a crafting (e.g. the chaos machine).
+    /// Its items are not persisted.
+    /// </summary>
+    public IStorage TemporaryStorage { get; } = new Storage(TemporaryStorageSize, 0, 0, new TemporaryItemStorage());
 
     /// <summary>
     /// Gets or sets the culture of the player; by default the one of the language of the account.
@@ -209,6 +235,7 @@ public partial class Player : IAttackable, IAttacker
         if (character is null)
         {
             this.Inventory = null;
+            this.ShopStorage = null;
             this.Attributes = null;
             this.SkillList = null;
             return ValueTask.CompletedTask;
@@ -217,6 +244,7 @@ public partial class Player : IAttackable, IAttacker
         var account = this.Account ?? throw Error.NotInitializedProperty(this, nameof(this.Account));
         this.Attributes = new ItemAwareAttributeSystem(account, character, this.GameContext.Configuration);
         this.Inventory = new InventoryStorage(character);
+        this.ShopStorage = new ShopStorage(character);
         this.SkillList = new SkillList(this, character);
         this.Position = new Point(character.PositionX, character.PositionY);
         return ValueTask.CompletedTask;
