@@ -26,6 +26,9 @@ public sealed class GameClient : IAsyncDisposable
         ["resets"] = memory => { _ = new RenvolorResetsRequest(memory); return RenvolorResetsRequest.Length; },
         ["topraces"] = memory => { _ = new RenvolorTopRacesRequest(memory); return RenvolorTopRacesRequest.Length; },
         ["worldbosses"] = memory => { _ = new RenvolorWorldBossesRequest(memory); return RenvolorWorldBossesRequest.Length; },
+        ["giftcodes"] = memory => { _ = new RenvolorGiftCodesRequest(memory); return RenvolorGiftCodesRequest.Length; },
+        ["catchupcap"] = memory => { _ = new RenvolorCatchupCapRequest(memory); return RenvolorCatchupCapRequest.Length; },
+        ["seasonplan"] = memory => { _ = new RenvolorSeasonPlanRequest(memory); return RenvolorSeasonPlanRequest.Length; },
     };
 
     private readonly Connection _connection;
