@@ -147,5 +147,17 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.AddArenaHeraldUpdatePlugIn),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.AddArenaHeraldUpdatePlugIn>()
         ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.SystemConfigurationAddedPlugIn075),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.SystemConfigurationAddedPlugIn075>()
+        ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.SystemConfigurationAddedPlugIn095d),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.SystemConfigurationAddedPlugIn095d>()
+        ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.SystemConfigurationAddedPlugInSeason6),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.SystemConfigurationAddedPlugInSeason6>()
+        ),
     };
 }

@@ -68,6 +68,24 @@ public class DataInitializationTests
     }
 
     [Fact]
+    public async Task SystemConfigurationUpdateAddsItOnlyWhereItIsMissing()
+    {
+        var (store, plugInManager) = CreatePlugInManager();
+        await plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!.CreateInitialDataAsync(1, false);
+        store.RemoveAll(o => o is SystemConfiguration);
+        var update = plugInManager.GetActivePlugInsOf<IConfigurationUpdatePlugIn>().OfType<SystemConfigurationAddedPlugInSeason6>().Single();
+
+        for (var run = 0; run < 2; run++)
+        {
+            using var context = new Context(store);
+            await update.ApplyUpdateAsync(context, store.OfType<GameConfiguration>().Single());
+            await context.SaveChangesAsync();
+        }
+
+        Assert.True(Assert.Single(store.OfType<SystemConfiguration>()).AutoStart);
+    }
+
+    [Fact]
     public void UpdatesAreOrderedAfterTheirDependenciesAndLeftOutWithoutThem()
     {
         var first = new TestUpdate(Guid.NewGuid(), []);
