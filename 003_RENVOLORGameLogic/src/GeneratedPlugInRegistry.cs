@@ -71,10 +71,6 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePendingRewardPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
-                typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn),
-                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn>()
-            ),
-            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeRegistrationGuardsmanTalkPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeRegistrationGuardsmanTalkPlugIn>()
             ),
@@ -153,10 +149,6 @@ namespace RENVOLOR.GameLogic
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerShopCurrencies.PlayerShopCurrenciesFeaturePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlayerShopCurrencies.PlayerShopCurrenciesFeaturePlugIn>()
-            ),
-            new global::RENVOLOR.PlugIns.PlugInRegistration(
-                typeof(global::RENVOLOR.GameLogic.PlugIns.AccountSafety.AccountSafetyPlugIn),
-                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.AccountSafety.AccountSafetyPlugIn>()
             ),
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
@@ -878,6 +870,14 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.Resets.RelifeChatCommandPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.AccountSafety.AccountSafetyPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.AccountSafety.AccountSafetyPlugIn>()
+            ),
         };
     }
 }
