@@ -8,6 +8,7 @@ using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
+using RENVOLOR.Persistence.Initialization.Updates;
 using RENVOLOR.PlugIns;
 using RENVOLOR.Web.AdminPanel;
 using RENVOLOR.Web.AdminPanel.Mcp;
@@ -46,6 +47,7 @@ public sealed partial class ServerHost
 
         services.AddSingleton<IDataSource<GameConfiguration>>(this.ConfigurationSource!);
         services.AddSingleton<PlugInManager>(this.PlugInManager!);
+        services.AddSingleton<DataUpdateService>();
         services.AddSingleton(TimeProvider.System);
         var startup = new Startup(builder.Configuration);
         startup.ConfigureServices(services);

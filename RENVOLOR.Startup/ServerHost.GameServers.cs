@@ -6,6 +6,7 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
+using RENVOLOR.Persistence.Initialization.Updates;
 using RENVOLOR.PlugIns;
 using GameServer = RENVOLOR.GameServer.GameServer;
 
@@ -27,6 +28,7 @@ public sealed partial class ServerHost
         var plugInManager = new PlugInManager(configuration.PlugInConfigurations, this._loggerFactory, this.CreatePlugInServices(configuration));
         plugInManager.DiscoverAndRegisterPlugIns();
         this.PlugInManager = plugInManager;
+        configuration = await this.ApplyMandatoryUpdatesAsync(configuration, cancellationToken).ConfigureAwait(false);
 
         using var context = persistence.CreateNewConfigurationContext();
         var definitions = (await context.GetAsync<GameServerDefinition>(cancellationToken).ConfigureAwait(false)).OrderBy(d => d.ServerID).ToList();
@@ -54,6 +56,24 @@ public sealed partial class ServerHost
                 this._loggerFactory);
             this.AddGameServer(gameServer);
         }
+    }
+
+    /// <summary>
+    /// Applies the mandatory configuration updates which the database lacks; the others wait for the admin panel.
+    /// </summary>
+    /// <returns>The game configuration, reloaded when an update was applied.</returns>
+    private async Task<GameConfiguration> ApplyMandatoryUpdatesAsync(GameConfiguration configuration, CancellationToken cancellationToken)
+    {
+        var updates = new DataUpdateService(this.PersistenceContextProvider!, this.PlugInManager!, this._loggerFactory.CreateLogger<DataUpdateService>());
+        var mandatory = (await updates.DetermineAvailableUpdatesAsync().ConfigureAwait(false)).Where(update => update.IsMandatory).ToList();
+        if (mandatory.Count == 0)
+        {
+            return configuration;
+        }
+
+        await updates.ApplyUpdatesAsync(mandatory).ConfigureAwait(false);
+        await this.ConfigurationSource!.InvalidateAsync().ConfigureAwait(false);
+        return this.Configuration = await this.ConfigurationSource.GetOwnerAsync(default, cancellationToken).ConfigureAwait(false);
     }
 
     /// <summary>
