@@ -382,8 +382,6 @@ namespace RENVOLOR.Web.AdminPanel
                   .GetRequiredService<RENVOLOR.Web.Shared.Services
                       .ModalService>()
           );
-      services.AddSingleton<ILookupController,
-          PersistentObjectsLookupController>();
       services.AddSingleton<ConfigurationSearchIndexCache>();
       services.AddSingleton<OnlinePlayerHistory>();
       services.AddHostedService(sp => sp.GetRequiredService<OnlinePlayerHistory>());
@@ -396,8 +394,6 @@ namespace RENVOLOR.Web.AdminPanel
           serviceProvider =>
               serviceProvider.GetService<AccountService>()
       );
-      services.AddScoped<IGuildMemberEnricher,
-          CharacterGuildMemberEnricher>();
       services.AddScoped<GuildService>();
       // IGuildService and the guild list data service both resolve to one GuildService per scope.
       services.AddScoped<RENVOLOR.Web.Shared.Services.IGuildService>(
