@@ -72,7 +72,7 @@ public sealed class MarketPlugIn : IPeriodicTaskPlugIn, IPlayerStateChangedPlugI
 
         // Falls back to the neutral-language name when no translation is found.
         static string Name(ItemDefinition d, string culture)
-            => d.Name.GetTranslation(CultureInfo.GetCultureInfo(culture), returnDefaultValueIfNullOrEmpty: true) ?? d.Name.ValueInNeutralLanguage;
+            => d.Name.GetTranslation(CultureInfo.GetCultureInfo(culture), fallback: true) ?? d.Name.ValueInNeutralLanguage;
 
         var nameEn = Name(definition, "en");
         // Durability is clamped into a byte: 300 is stored as 255, and a negative value as 0.
@@ -82,7 +82,7 @@ public sealed class MarketPlugIn : IPeriodicTaskPlugIn, IPlayerStateChangedPlugI
             Durability = (byte)Math.Clamp((int)item.Durability, 0, byte.MaxValue),
             Skill = item.HasSkill, Luck = luck, OptionLevel = (byte)(option?.Level ?? 0), ExcellentOptions = excellentMask,
             NameEn = nameEn,
-            NameVi = definition.Name.GetTranslation(CultureInfo.GetCultureInfo("vi"), returnDefaultValueIfNullOrEmpty: true) ?? nameEn,
+            NameVi = definition.Name.GetTranslation(CultureInfo.GetCultureInfo("vi"), fallback: true) ?? nameEn,
         };
     }
 
@@ -311,7 +311,7 @@ public sealed class MarketPlugIn : IPeriodicTaskPlugIn, IPlayerStateChangedPlugI
         // A successful claim takes the listing out of sale. Every path that does not finish the
         // purchase must hand it back through RestoreClaimedListing.
         var claim = engine.TryClaimForBuy(login, listingId, DateTime.UtcNow);
-        if (claim.Result != MarketClaimResult.Success || claim.Listing == null)
+        if (claim.Result != MarketClaimResult.Claimed || claim.Listing == null)
         {
             await NotifyAsync(player, claim.Result.ToString(),
                 claim.Result == MarketClaimResult.CannotBuyOwnListing ? "You cannot buy your own listing." : "That listing was already sold or removed.",
