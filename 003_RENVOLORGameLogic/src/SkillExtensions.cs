@@ -42,10 +42,10 @@ public static class SkillExtensions
     /// </summary>
     /// <param name="target">The target.</param>
     /// <param name="player">The player who casts the skill.</param>
-    /// <param name="skill">The skill.</param>
+    /// <param name="skill">The skill; without a skill, no restriction applies.</param>
     /// <returns><c>true</c> if the target is allowed.</returns>
-    public static bool CheckSkillTargetRestrictions(this IAttackable target, Player player, Skill skill) =>
-        skill.TargetRestriction switch
+    public static bool CheckSkillTargetRestrictions(this IAttackable target, Player player, Skill? skill = null) =>
+        skill?.TargetRestriction switch
         {
             SkillTargetRestriction.Player => target is Player,
             SkillTargetRestriction.PartyMemberPlayer => target == player
