@@ -1,18 +1,21 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.Pathfinding;
 
 namespace RENVOLOR.GameLogic.PlayerActions.Skills;
 
 /// <summary>
-/// "Dragon Roar" skill: hits the target and every other attackable object within the range around it.
+/// "Dragon Roar" skill: the hit on the target hits every other attackable object within the range around it as well.
 /// </summary>
 [PlugIn]
 [Display(Name = "Dragon Roar skill", Description = "Dragon Roar: hits the target and the objects around it.")]
 [Guid("6D1C4E0B-3F7A-4E2B-A8C5-1B9D7E3F2A64")]
-public class DragonRoarSkillPlugIn : TargetedSkillPluginBase
+public class DragonRoarSkillPlugIn : IAreaSkillPlugIn
 {
     /// <inheritdoc />
-    public override short Key => 264;
+    public virtual short Key => 264;
 
     /// <summary>
     /// Gets the range around the target in which objects are hit as well.
@@ -20,25 +23,19 @@ public class DragonRoarSkillPlugIn : TargetedSkillPluginBase
     protected virtual short Range => 3;
 
     /// <inheritdoc />
-    public override async ValueTask PerformSkillAsync(Player player, IAttackable target, ushort skillId)
+    public async ValueTask AfterTargetGotAttackedAsync(IAttacker attacker, IAttackable target, SkillEntry skillEntry, Point targetAreaCenter, HitInfo? hitInfo)
     {
-        if (player.SkillList?.GetSkill(skillId) is not { Skill: { } skill } skillEntry
-            || player.CurrentMap is not { } map
-            || target.CurrentMap != map
-            || !target.IsActive()
-            || !player.IsInRange(target.Position, skill.Range + 2)
-            || !await AttackActionValidator.CanAttackAsync(player, skill).ConfigureAwait(false)
-            || !await player.TryConsumeForSkillAsync(skillEntry).ConfigureAwait(false))
+        if (hitInfo is not { } hit || attacker is not Player player || skillEntry.Skill is not { } skill || target.CurrentMap is not { } map)
         {
             return;
         }
 
-        var targets = map.GetAttackablesInRange(target.Position, this.Range)
-            .Where(t => t != player && t.IsActive() && !t.IsAtSafezone() && (t is not Player || t == target) && t.CheckSkillTargetRestrictions(player, skill))
+        var others = map.GetAttackablesInRange(target.Position, this.Range)
+            .Where(t => t != player && t != target && t is not Player && t.IsActive() && !t.IsAtSafezone() && t.CheckSkillTargetRestrictions(player, skill))
             .ToList();
-        foreach (var hitTarget in targets)
+        foreach (var other in others)
         {
-            await SkillAttack.HitAsync(player, hitTarget, skillEntry, target.Position).ConfigureAwait(false);
+            await other.ApplyHitAsync(player, hit, player.GameContext.PlugInManager).ConfigureAwait(false);
         }
     }
 }
