@@ -1,5 +1,6 @@
 namespace RENVOLOR.Tests.EntityFramework;
 
+using Microsoft.EntityFrameworkCore;
 using Npgsql;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
@@ -49,6 +50,27 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
     }
 
     [DatabaseFact]
+    public async Task ExistingDatabaseGetsTheMigrationItLacks()
+    {
+        await using (var context = new EntityDataContext())
+        {
+            await context.Database.ExecuteSqlRawAsync("ALTER TABLE data.\"Account\" DROP COLUMN \"IsBot\"");
+            await context.Database.ExecuteSqlAsync($"DELETE FROM \"__EFMigrationsHistory\" WHERE \"MigrationId\" = {"20260627120000_AddAccountIsBot"}");
+        }
+
+        Assert.False(await this._provider.IsDatabaseUpToDateAsync());
+        await this._provider.ApplyAllPendingUpdatesAsync();
+        Assert.True(await this._provider.IsDatabaseUpToDateAsync());
+
+        using var context2 = this._provider.CreateNewContext();
+        var account = context2.CreateNew<Account>();
+        account.LoginName = "bot";
+        account.PasswordHash = "-";
+        account.IsBot = true;
+        Assert.True(await context2.SaveChangesAsync());
+    }
+
+    [DatabaseFact]
     public async Task AccountWithCharacterIsSavedAndLoaded()
     {
         GameConfiguration configuration;
@@ -92,6 +114,7 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
             await context.SaveChangesAsync();
         }
 
+        // The configuration context reads game configurations with GameConfigurationLoader.LoadAsync.
         using var configurationContext = this._provider.CreateNewConfigurationContext();
         var loaded = Assert.Single(await configurationContext.GetAsync<GameConfiguration>());
         Assert.Equal(400, loaded.MaximumLevel);
