@@ -6,6 +6,7 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.EntityFramework;
+using RENVOLOR.Persistence.Json;
 
 /// <summary>
 /// The persistence on a real PostgreSQL (RENVOLOR_TEST_DB); each test gets a new database of its own.
@@ -120,6 +121,21 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
         Assert.Equal(400, loaded.MaximumLevel);
         Assert.Equal("Lorencia", Assert.Single(loaded.Maps).Name.ToString());
         Assert.Equal(((IIdentifiable)loaded).Id, await configurationContext.GetDefaultGameConfigurationIdAsync(default));
+    }
+
+    [DatabaseFact]
+    public void EntityIsConvertedToItsBasicModelForDownload()
+    {
+        using var context = this._provider.CreateNewContext();
+        var data = context.CreateNew<CastleSiegeData>();
+        data.TaxChaos = 3;
+        var guild = context.CreateNew<CastleSiegeGuild>();
+        data.Guilds.Add(guild);
+
+        var converted = ((IConvertibleTo<RENVOLOR.Persistence.BasicModel.CastleSiegeData>)data).Convert();
+        Assert.Equal(3, converted.TaxChaos);
+        Assert.Equal(((IIdentifiable)data).Id, converted.Id);
+        Assert.IsType<RENVOLOR.Persistence.BasicModel.CastleSiegeGuild>(Assert.Single(converted.Guilds));
     }
 
     private static string CreateConnectionString()
