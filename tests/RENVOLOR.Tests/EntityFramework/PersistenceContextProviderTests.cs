@@ -1,10 +1,12 @@
 namespace RENVOLOR.Tests.EntityFramework;
 
+using Microsoft.EntityFrameworkCore;
 using Npgsql;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.EntityFramework;
+using RENVOLOR.Persistence.Json;
 
 /// <summary>
 /// The persistence on a real PostgreSQL (RENVOLOR_TEST_DB); each test gets a new database of its own.
@@ -47,6 +49,27 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
         // A second run on the now existing database only applies what is pending, which is nothing.
         await this._provider.ApplyAllPendingUpdatesAsync();
         Assert.True(await this._provider.IsDatabaseUpToDateAsync());
+    }
+
+    [DatabaseFact]
+    public async Task ExistingDatabaseGetsTheMigrationItLacks()
+    {
+        await using (var context = new EntityDataContext())
+        {
+            await context.Database.ExecuteSqlRawAsync("ALTER TABLE data.\"Account\" DROP COLUMN \"IsBot\"");
+            await context.Database.ExecuteSqlAsync($"DELETE FROM \"__EFMigrationsHistory\" WHERE \"MigrationId\" = {"20260627120000_AddAccountIsBot"}");
+        }
+
+        Assert.False(await this._provider.IsDatabaseUpToDateAsync());
+        await this._provider.ApplyAllPendingUpdatesAsync();
+        Assert.True(await this._provider.IsDatabaseUpToDateAsync());
+
+        using var context2 = this._provider.CreateNewContext();
+        var account = context2.CreateNew<Account>();
+        account.LoginName = "bot";
+        account.PasswordHash = "-";
+        account.IsBot = true;
+        Assert.True(await context2.SaveChangesAsync());
     }
 
     [DatabaseFact]
@@ -93,11 +116,27 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
             await context.SaveChangesAsync();
         }
 
+        // The configuration context reads game configurations with GameConfigurationLoader.LoadAsync.
         using var configurationContext = this._provider.CreateNewConfigurationContext();
         var loaded = Assert.Single(await configurationContext.GetAsync<GameConfiguration>());
         Assert.Equal(400, loaded.MaximumLevel);
         Assert.Equal("Lorencia", Assert.Single(loaded.Maps).Name.ToString());
         Assert.Equal(((IIdentifiable)loaded).Id, await configurationContext.GetDefaultGameConfigurationIdAsync(default));
+    }
+
+    [DatabaseFact]
+    public void EntityIsConvertedToItsBasicModelForDownload()
+    {
+        using var context = this._provider.CreateNewContext();
+        var data = context.CreateNew<CastleSiegeData>();
+        data.TaxChaos = 3;
+        var guild = context.CreateNew<CastleSiegeGuild>();
+        data.Guilds.Add(guild);
+
+        var converted = ((IConvertibleTo<RENVOLOR.Persistence.BasicModel.CastleSiegeData>)data).Convert();
+        Assert.Equal(3, converted.TaxChaos);
+        Assert.Equal(((IIdentifiable)data).Id, converted.Id);
+        Assert.IsType<RENVOLOR.Persistence.BasicModel.CastleSiegeGuild>(Assert.Single(converted.Guilds));
     }
 
     private static string CreateConnectionString()
