@@ -67,6 +67,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeMachineTalkPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeMapPresencePlugIn),
+                static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IObjectAddedToMapPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeMapPresencePlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IObjectRemovedFromMapPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeMapPresencePlugIn>(); }
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn>()
             ),
