@@ -177,11 +177,13 @@ public sealed class CastleSiegeNpcController
             Y2 = definition.SpawnY,
         };
         var maximumHealth = this.GetMaximumHealth(runtime);
+        spawnArea.MaximumHealthOverride = maximumHealth;
         var health = runtime.PersistedState is { CurrentHp: > 0 } state ? state.CurrentHp : maximumHealth;
+        var plugInManager = this.context.Server.PlugInManager;
         NonPlayerCharacter npc = (short)monster.Number switch
         {
-            CastleSiegeGate.MonsterNumber => new CastleSiegeGate(spawnArea, monster, map, maximumHealth, health),
-            CastleSiegeStatue.MonsterNumber => new CastleSiegeStatue(spawnArea, monster, map, maximumHealth, health, this.GetRegeneration(runtime.PersistedState)),
+            CastleSiegeGate.MonsterNumber => new CastleSiegeGate(spawnArea, monster, map, maximumHealth, health, plugInManager),
+            CastleSiegeStatue.MonsterNumber => new CastleSiegeStatue(spawnArea, monster, map, maximumHealth, health, this.GetRegeneration(runtime.PersistedState), plugInManager),
             CastleSiegeLever.MonsterNumber => new CastleSiegeLever(spawnArea, monster, map),
             CastleSiegeCrown.MonsterNumber => new CastleSiegeCrown(spawnArea, monster, map),
             CastleSiegeSwitch.FirstMonsterNumber or CastleSiegeSwitch.FirstMonsterNumber + 1 => new CastleSiegeSwitch(spawnArea, monster, map),

@@ -20,8 +20,9 @@ public sealed class CastleSiegeGate : CastleSiegeAttackableNpc
     /// <param name="map">The map.</param>
     /// <param name="maximumHealth">The maximum health.</param>
     /// <param name="currentHealth">The health with which it spawns.</param>
-    public CastleSiegeGate(MonsterSpawnArea spawnInfo, MonsterDefinition stats, GameMap map, int maximumHealth, int currentHealth)
-        : base(spawnInfo, stats, map, maximumHealth, currentHealth)
+    /// <param name="plugInManager">The plug-in manager, whose plug-ins learn of hits and deaths.</param>
+    public CastleSiegeGate(MonsterSpawnArea spawnInfo, MonsterDefinition stats, GameMap map, int maximumHealth, int currentHealth, RENVOLOR.PlugIns.PlugInManager? plugInManager = null)
+        : base(spawnInfo, stats, map, maximumHealth, currentHealth, plugInManager)
     {
     }
 

@@ -21,8 +21,9 @@ public sealed class CastleSiegeStatue : CastleSiegeAttackableNpc
     /// <param name="maximumHealth">The maximum health.</param>
     /// <param name="currentHealth">The health with which it spawns.</param>
     /// <param name="regeneration">The health which it regenerates per tick.</param>
-    public CastleSiegeStatue(MonsterSpawnArea spawnInfo, MonsterDefinition stats, GameMap map, int maximumHealth, int currentHealth, int regeneration)
-        : base(spawnInfo, stats, map, maximumHealth, currentHealth)
+    /// <param name="plugInManager">The plug-in manager, whose plug-ins learn of hits and deaths.</param>
+    public CastleSiegeStatue(MonsterSpawnArea spawnInfo, MonsterDefinition stats, GameMap map, int maximumHealth, int currentHealth, int regeneration, RENVOLOR.PlugIns.PlugInManager? plugInManager = null)
+        : base(spawnInfo, stats, map, maximumHealth, currentHealth, plugInManager)
     {
         this.Regeneration = regeneration;
     }
