@@ -246,18 +246,14 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.ChatSpamGuardPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.ChatSpamGuardPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.CrossSeasonFriendsPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.CrossSeasonFriendsPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.OfflineWhisperPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.OfflineWhisperPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.CustomRankChatCommandPlugIn),
@@ -322,12 +318,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.LockItemChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.LockItemChatCommandPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.MuteChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.MuteChatCommandPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.PartyPassChatCommandPlugIn),
@@ -404,12 +398,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.DurabilityDecayPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Economy.EconomyDashboardPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.Economy.EconomyDashboardPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Escrow.ContractChatCommandPlugIn),
@@ -442,18 +434,14 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.ChaosRatesPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.ChaosRatesPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.CombatLimitsPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.CombatLimitsPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.GuildLimitsPlugIn),
                 static manager => { manager.RegisterPlugIn<IGuildCreatingPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.GuildLimitsPlugIn>(); manager.RegisterPlugIn<IGuildJoinRequestingPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.GuildLimitsPlugIn>(); manager.RegisterPlugIn<IGuildRelationshipChangingPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.GuildLimitsPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MapRulesPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MapRulesPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerAttackRestrictionPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MapRulesPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerKillPenaltyExemptionPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MapRulesPlugIn>(); manager.RegisterPlugIn<IExperienceCalculationPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MapRulesPlugIn>(); }
@@ -462,12 +450,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MonsterAiPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MonsterAiPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.RateTuningPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.RateTuningPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GiftBox.GiftBoxActivityPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GiftBox.GiftBoxActivityPlugIn>()
@@ -558,12 +544,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.LearnSkillsByLevelPlugIn),
                 static manager => { manager.RegisterPlugIn<ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.LearnSkillsByLevelPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.LearnSkillsByLevelPlugIn>(); }
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.LoginTimeoutPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.LoginTimeoutPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.LuckyNumber.LuckyNumberPlugIn),
@@ -776,30 +760,24 @@ namespace RENVOLOR.GameLogic
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn>(); }
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); manager.RegisterPlugIn<ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SymbolOfKundunStackedPlugIn),
                 static manager => manager.RegisterPlugIn<IItemStackedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SymbolOfKundunStackedPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Talismans.TalismanPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Talismans.TalismanPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.TeleportNpc.TeleportNpcPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.TeleportNpc.TeleportNpcPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Timetable.TimetablePlugIn),
@@ -864,14 +842,6 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.Resets.RelifeChatCommandPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-            new global::RENVOLOR.PlugIns.PlugInRegistration(
-                typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn),
-                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn>()
-            ),
-            new global::RENVOLOR.PlugIns.PlugInRegistration(
-                typeof(global::RENVOLOR.GameLogic.PlugIns.AccountSafety.AccountSafetyPlugIn),
-                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.AccountSafety.AccountSafetyPlugIn>()
-            ),
         };
     }
 }
