@@ -482,12 +482,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.IllusionTempleIllusionStorageTalkPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.GoldenInvasionPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.GoldenInvasionPlugIn>()
@@ -879,6 +877,10 @@ namespace RENVOLOR.GameLogic
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.DragonRoarSkillPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.DragonRoarSkillPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeMapPresencePlugIn),
+                static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IObjectAddedToMapPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeMapPresencePlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IObjectRemovedFromMapPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeMapPresencePlugIn>(); }
             ),
         };
     }
