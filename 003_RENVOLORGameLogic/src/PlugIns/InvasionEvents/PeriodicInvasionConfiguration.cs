@@ -26,16 +26,4 @@ public class PeriodicInvasionConfiguration : PeriodicTaskConfiguration
     /// Gets or sets the message at the end; <c>{mapName}</c> is replaced by the name of the map.
     /// </summary>
     public string? EndMessage { get; set; }
-
-    /// <summary>
-    /// Gets or sets the ids of the game servers on which the invasion runs; empty for all servers.
-    /// </summary>
-    public List<byte> GameServerIds { get; set; } = [];
-
-    /// <summary>
-    /// Determines whether the invasion runs on the given game server.
-    /// </summary>
-    /// <param name="serverId">The id of the game server.</param>
-    /// <returns><c>true</c> if the invasion runs there.</returns>
-    public bool IsEnabledOnServer(byte serverId) => this.GameServerIds.Count == 0 || this.GameServerIds.Contains(serverId);
 }

@@ -21,6 +21,18 @@ public class PeriodicTaskConfiguration
     public TimeSpan PreStartMessageDelay { get; set; } = TimeSpan.FromSeconds(3);
 
     /// <summary>
+    /// Gets or sets the ids of the game servers on which the task runs; empty for all servers.
+    /// </summary>
+    public List<byte> GameServerIds { get; set; } = [];
+
+    /// <summary>
+    /// Determines whether the task runs on the given game server.
+    /// </summary>
+    /// <param name="serverId">The id of the game server.</param>
+    /// <returns><c>true</c> if the task runs there.</returns>
+    public bool IsEnabledOnServer(byte serverId) => this.GameServerIds.Count == 0 || this.GameServerIds.Contains(serverId);
+
+    /// <summary>
     /// Generates the times of a day, from <paramref name="start"/> on, in steps of <paramref name="interval"/>.
     /// </summary>
     /// <param name="interval">The time between two starts.</param>

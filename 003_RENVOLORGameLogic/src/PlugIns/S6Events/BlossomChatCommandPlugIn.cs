@@ -39,6 +39,6 @@ public sealed class BlossomChatCommandPlugIn : IChatCommandPlugIn
         // A missing or unparsable amount leaves requested at 0, and that 0 is still passed on. The
         // handler decides what 0 means.
         _ = int.TryParse(arg, out var requested);
-        await s6.HandleExchangeCommandAsync(player, isBlossom: true, requested).ConfigureAwait(false);
+        await s6.HandleExchangeCommandAsync(player, isCherryBlossom: true, requested).ConfigureAwait(false);
     }
 }

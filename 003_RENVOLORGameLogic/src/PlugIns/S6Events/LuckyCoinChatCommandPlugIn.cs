@@ -38,6 +38,6 @@ public sealed class LuckyCoinChatCommandPlugIn : IChatCommandPlugIn
         _ = int.TryParse(arg, out var requested);
 
         // isBlossom: false selects the Lucky Coin side of the shared exchange handler.
-        await s6.HandleExchangeCommandAsync(player, isBlossom: false, requested).ConfigureAwait(false);
+        await s6.HandleExchangeCommandAsync(player, isCherryBlossom: false, requested).ConfigureAwait(false);
     }
 }

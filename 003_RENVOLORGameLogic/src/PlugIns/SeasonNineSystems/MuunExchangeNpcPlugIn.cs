@@ -34,6 +34,6 @@ public sealed class MuunExchangeNpcPlugIn : IPlayerTalkToNpcPlugIn
         eventArgs.HasBeenHandled = true;
         eventArgs.LeavesDialogOpen = false;
 
-        await plugIn.Muuns.SendStateAsync(player, listExchange: true).ConfigureAwait(false);
+        await plugIn.Muuns.SendStateAsync(player, requested: true, openExchange: true).ConfigureAwait(false);
     }
 }

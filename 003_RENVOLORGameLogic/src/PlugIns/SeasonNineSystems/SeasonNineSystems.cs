@@ -382,7 +382,7 @@ public sealed class SeasonNineSystemsPlugIn : IPeriodicTaskPlugIn, IPlayerStateC
         // Any topic other than "muun" shows the Pentagram summary.
         if (topic == "muun")
         {
-            await plugIn.Muuns.SendStateAsync(player).ConfigureAwait(false);
+            await plugIn.Muuns.SendStateAsync(player, requested: true).ConfigureAwait(false);
             await player.ShowBlueMessageAsync(isVi
                 ? $"[Muun] {(cfg.MuunEnabled ? "Bật" : "Tắt")} | {SeasonNineSystemsCatalog.Muuns.Count} Muun | Hệ số Tiến Hóa x{cfg.MuunEvoPointMultiplier:0.##}"
                 : $"[Muun] {(cfg.MuunEnabled ? "On" : "Off")} | {SeasonNineSystemsCatalog.Muuns.Count} Pets | Evo Mult x{cfg.MuunEvoPointMultiplier:0.##}").ConfigureAwait(false);
