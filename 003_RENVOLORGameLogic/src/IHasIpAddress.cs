@@ -1,12 +1,12 @@
 namespace RENVOLOR.GameLogic;
 
 /// <summary>
-/// A player whose connection has a known network address.
+/// A player whose connection has a remote address.
 /// </summary>
 public interface IHasIpAddress
 {
     /// <summary>
-    /// Gets the network address of the connection; <c>null</c> when it is unknown.
+    /// Gets the remote address of the connection, e.g. "203.0.113.7"; null when it is unknown.
     /// </summary>
     string? IpAddress { get; }
 }

@@ -1,12 +1,13 @@
 namespace RENVOLOR.GameLogic;
 
 /// <summary>
-/// An object which acts for a player in the world, e.g. when it attacks or kills; its deeds count for its owner.
+/// An object which acts in the world for a player, e.g. his pet or his summon; kills and hits by it
+/// count for its <see cref="Owner"/>.
 /// </summary>
 public interface IPlayerSurrogate
 {
     /// <summary>
-    /// Gets the player for whom this object acts.
+    /// Gets the player for whom it acts.
     /// </summary>
     Player Owner { get; }
 }

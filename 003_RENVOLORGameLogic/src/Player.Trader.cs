@@ -1,10 +1,8 @@
-using RENVOLOR.GameLogic.Interactions;
-
 namespace RENVOLOR.GameLogic;
 
 /// <summary>
-/// A player trades with other players.
+/// A player trades items with other players under its name.
 /// </summary>
-public partial class Player : ITrader
+public partial class Player : Interactions.ITrader
 {
 }

@@ -1,12 +1,12 @@
 namespace RENVOLOR.GameLogic.Interactions;
 
 /// <summary>
-/// A participant of a trade between two players.
+/// A participant of a trade of items between players.
 /// </summary>
 public interface ITrader
 {
     /// <summary>
-    /// Gets the name under which the trader is shown.
+    /// Gets the name of the trader.
     /// </summary>
     string Name { get; }
 }
