@@ -91,4 +91,78 @@ public static class AssetOperationCommitter
 			s_uncertain.TryRemove(accountId, out var _);
 		}
 	}
+
+	/// <summary>
+	/// Saves the player's pending changes together with the asset operation in one transaction. When the commit
+	/// fails without an answer, its outcome is unknown: the account is marked uncertain and the outcome is read back
+	/// from the operation's receipt, up to <see cref="MaxAttempts"/> times.
+	/// </summary>
+	/// <param name="player">The player whose changes are saved.</param>
+	/// <param name="request">The asset operation.</param>
+	/// <param name="beforeCommit">Called before the commit.</param>
+	/// <param name="afterCommit">Called after the commit answered.</param>
+	/// <returns>The status of the commit; <c>null</c> while its outcome is still unknown.</returns>
+	public static async ValueTask<AssetCommitStatus?> CommitAsync(Player player, AssetOperationRequest request,
+		Func<AssetOperationRequest, ValueTask>? beforeCommit = null, Func<AssetOperationRequest, ValueTask>? afterCommit = null)
+	{
+		if (beforeCommit is not null)
+		{
+			await beforeCommit(request).ConfigureAwait(false);
+		}
+
+		AssetCommitStatus status;
+		try
+		{
+			status = await player.PersistenceContext.SaveChangesWithAssetOperationAsync(request).ConfigureAwait(false);
+		}
+		catch (Exception ex) when (ex is not OperationCanceledException)
+		{
+			player.Logger.LogWarning(ex, "Asset operation {Operation}: the commit gave no answer; its receipt is read back.", request.OperationId);
+			s_uncertain[request.AccountId] = request.OperationId;
+			return await ReconcileAsync(player, request).ConfigureAwait(false);
+		}
+
+		if (afterCommit is not null)
+		{
+			await afterCommit(request).ConfigureAwait(false);
+		}
+
+		return status;
+	}
+
+	/// <summary>
+	/// Reads the receipt of an operation whose commit gave no answer: a receipt with the same payload means it was
+	/// committed, one with another payload is a conflict, and none means nothing was saved.
+	/// </summary>
+	private static async ValueTask<AssetCommitStatus?> ReconcileAsync(Player player, AssetOperationRequest request)
+	{
+		for (var attempt = 1; attempt <= MaxAttempts; attempt++)
+		{
+			var (recordRead, receipt) = await TryReadReceiptAsync(player, request.OperationId).ConfigureAwait(false);
+			if (recordRead)
+			{
+				ClearUncertain(request.AccountId, request.OperationId);
+				if (receipt is null)
+				{
+					return AssetCommitStatus.Refused;
+				}
+
+				if (!string.Equals(receipt.PayloadHash, request.PayloadHash, StringComparison.OrdinalIgnoreCase))
+				{
+					return AssetCommitStatus.Conflict;
+				}
+
+				player.PersistenceContext.AcceptChangesOfCommittedOperation();
+				return AssetCommitStatus.Committed;
+			}
+
+			if (attempt < MaxAttempts)
+			{
+				await Task.Delay(ReconciliationRetryInterval).ConfigureAwait(false);
+			}
+		}
+
+		// The marker stays, so nothing more is committed for the account until the outcome is known.
+		return null;
+	}
 }

@@ -52,4 +52,21 @@ public static class SkillExtensions
                 || (target is Player other && player.Party is { } party && party.PartyList.Contains(other)),
             _ => true,
         };
+
+    /// <summary>
+    /// Gets the base skill of a skill: for a master skill the skill which it replaces, followed down to the skill
+    /// which replaces none; otherwise the skill itself.
+    /// </summary>
+    /// <param name="skill">The skill.</param>
+    /// <returns>The base skill.</returns>
+    public static Skill GetBaseSkill(this Skill skill)
+    {
+        var result = skill;
+        while (result.MasterDefinition?.ReplacedSkill is { } replaced && replaced != skill)
+        {
+            result = replaced;
+        }
+
+        return result;
+    }
 }

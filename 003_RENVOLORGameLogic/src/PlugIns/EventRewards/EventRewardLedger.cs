@@ -58,15 +58,15 @@ internal static class EventRewardLedger
         // The entry only carries the payload and the character key; nothing is changed on the
         // account until it is delivered.
         AssetOperationRequest request = new(
-            id: rewardId,
-            accountId: accountId,
-            kind: kind,
-            payloadHash: AssetOperationCommitter.PayloadHash(payloadJson),
-            source: "game",
-            detail: payloadJson,
-            deltas: [],
-            pendingKey: KeyOf(characterName),
-            priority: 1);
+            OperationId: rewardId,
+            AccountId: accountId,
+            Kind: kind,
+            PayloadHash: AssetOperationCommitter.PayloadHash(payloadJson),
+            Source: "game",
+            Detail: payloadJson,
+            JewelDeltas: [],
+            PendingKey: KeyOf(characterName),
+            PendingCount: 1);
 
         try
         {
@@ -76,14 +76,14 @@ internal static class EventRewardLedger
                 .SaveChangesWithAssetOperationAsync(request)
                 .ConfigureAwait(continueOnCapturedContext: false);
 
-            if (status is AssetCommitStatus.Committed or AssetCommitStatus.Queued)
+            if (status is AssetCommitStatus.Committed)
             {
                 return true;
             }
 
-            // Failed is read as an entry already stored under this id, so a retry with the same id
+            // AlreadyCommitted is read as an entry already stored under this id, so a retry with the same id
             // still counts as queued and the first payload stays.
-            if (status == AssetCommitStatus.Failed)
+            if (status == AssetCommitStatus.AlreadyCommitted)
             {
                 logger.LogWarning("Event reward {Reward} ({Kind}) was queued before; the original payload is kept.", rewardId, kind);
                 return true;
@@ -191,17 +191,17 @@ internal static class EventRewardLedger
             // operation; for kind "x" the text is "x-delivery|" and 32 hex digits.
             string reward = $"{kind}-delivery|{entry.Id:N}";
             AssetOperationRequest request = new(
-                id: IdOf(reward),
-                accountId: accountId,
-                kind: kind + "-delivery",
-                payloadHash: AssetOperationCommitter.PayloadHash(reward),
-                source: "game",
-                detail: reward,
-                deltas: [],
-                pendingKey: null,
-                priority: 0,
-                clearsPendingOperationId: entry.Id,
-                expectedPendingDelta: 1);
+                OperationId: IdOf(reward),
+                AccountId: accountId,
+                Kind: kind + "-delivery",
+                PayloadHash: AssetOperationCommitter.PayloadHash(reward),
+                Source: "game",
+                Detail: reward,
+                JewelDeltas: [],
+                PendingKey: null,
+                PendingCount: 0,
+                DeliveredOperationId: entry.Id,
+                DeliveredCount: 1);
 
             AssetCommitStatus? status = await AssetOperationCommitter.CommitAsync(player, request).ConfigureAwait(false);
 

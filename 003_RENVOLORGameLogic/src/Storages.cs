@@ -1,0 +1,17 @@
+namespace RENVOLOR.GameLogic;
+
+/// <summary>
+/// The storages of a player between which items are moved.
+/// </summary>
+public enum Storages
+{
+    /// <summary>
+    /// The inventory.
+    /// </summary>
+    Inventory,
+
+    /// <summary>
+    /// The chaos machine.
+    /// </summary>
+    ChaosMachine,
+}
