@@ -1259,6 +1259,24 @@ namespace RENVOLOR.GameLogic.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Disconnects a player who logs in while the configured number of other players are logged in from his address..
+        /// </summary>
+        public static string MaximumConnectionsPerIpPlugIn_Description {
+            get {
+                return ResourceManager.GetString("MaximumConnectionsPerIpPlugIn_Description", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Maximum Connections Per IP.
+        /// </summary>
+        public static string MaximumConnectionsPerIpPlugIn_Name {
+            get {
+                return ResourceManager.GetString("MaximumConnectionsPerIpPlugIn_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Maximum connections per IP.
         /// </summary>
         public static string MaximumConnectionsPerIpPlugInConfiguration_MaximumConnectionsPerIp_Caption {
