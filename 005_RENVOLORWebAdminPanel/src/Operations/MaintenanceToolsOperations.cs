@@ -7,6 +7,7 @@ using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlugIns.AccountSafety;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.AdminAuth;
+using IIdentifiable = RENVOLOR.Persistence.IIdentifiable;
 
 namespace RENVOLOR.Web.AdminPanel.Operations;
 
