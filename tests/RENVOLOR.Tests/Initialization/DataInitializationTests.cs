@@ -52,6 +52,40 @@ public class DataInitializationTests
     }
 
     [Fact]
+    public async Task ArenaHeraldUpdateSpawnsTheHeraldOnceInElvenland()
+    {
+        var (store, plugInManager) = CreatePlugInManager();
+        await plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!.CreateInitialDataAsync(1, false);
+        var gameConfiguration = store.OfType<GameConfiguration>().Single();
+        var update = plugInManager.GetActivePlugInsOf<IConfigurationUpdatePlugIn>().OfType<AddArenaHeraldUpdatePlugIn>().Single();
+
+        using var context = new Context(store);
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+
+        var spawn = Assert.Single(gameConfiguration.Maps.Single(m => m.Number == 51).MonsterSpawns, s => s.MonsterDefinition?.Number == 900);
+        Assert.Equal((48, 222), (spawn.X1, spawn.Y1));
+    }
+
+    [Fact]
+    public async Task SystemConfigurationUpdateAddsItOnlyWhereItIsMissing()
+    {
+        var (store, plugInManager) = CreatePlugInManager();
+        await plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!.CreateInitialDataAsync(1, false);
+        store.RemoveAll(o => o is SystemConfiguration);
+        var update = plugInManager.GetActivePlugInsOf<IConfigurationUpdatePlugIn>().OfType<SystemConfigurationAddedPlugInSeason6>().Single();
+
+        for (var run = 0; run < 2; run++)
+        {
+            using var context = new Context(store);
+            await update.ApplyUpdateAsync(context, store.OfType<GameConfiguration>().Single());
+            await context.SaveChangesAsync();
+        }
+
+        Assert.True(Assert.Single(store.OfType<SystemConfiguration>()).AutoStart);
+    }
+
+    [Fact]
     public void UpdatesAreOrderedAfterTheirDependenciesAndLeftOutWithoutThem()
     {
         var first = new TestUpdate(Guid.NewGuid(), []);
