@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text.Json;
 using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.Persistence;
 
