@@ -25,7 +25,7 @@ public interface IHostSettingsService
     Task<string> SaveLicenseFileAsync(string configuredPath, byte[] content, CancellationToken cancellationToken = default);
     /// <summary>Checks candidate bytes; by default nothing is checked.</summary>
     LicenseStatusInfo CheckLicense(byte[] content)
-        => new(SeatGateCategory.FolderMarkerMissing, "Not checked.", string.Empty, string.Empty, SignatureValid: true, Exists: false);
+        => new(0, "Not checked.", string.Empty, string.Empty, Exists: false);
     /// <summary>Applies a licence sitting in the folder; by default this is the licence's read-only status.</summary>
     LicenseStatusInfo ApplyLicense(string configuredPath) => GetLicenseStatus(configuredPath);
 }
