@@ -80,30 +80,28 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.CureSkillPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.DragonRoarSkillPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.DragonRoarSkillPlugIn>()
+            ),
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.PartyHealingSkillPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.PartyHealingSkillPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.PhoenixShotSkillPlugIn),
-                static manager => manager.RegisterPlugIn<IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.PhoenixShotSkillPlugIn>()
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.PhoenixShotSkillPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.PoisonArrowSkillPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.PoisonArrowSkillPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.PollutionSkillPlugIn),
                 static manager => manager.RegisterPlugIn<IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.PollutionSkillPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.ShieldBurnSkillPlugIn),
@@ -122,12 +120,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulBarrierStrengSkillAction>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulDrainSkillPlugIn),
                 static manager => manager.RegisterPlugIn<IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulDrainSkillPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.SpellOfProtectionSkillPlugIn),
@@ -244,18 +240,18 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.ChatSpamGuardPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.ChatSpamGuardPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.CrossSeasonFriendsPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.CrossSeasonFriendsPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.OfflineWhisperPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.OfflineWhisperPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.ChatBanCharChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.ChatBanCharChatCommandPlugIn>()
+            ),
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.CustomRankChatCommandPlugIn),
@@ -275,12 +271,24 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetLevelUpPointsChatCommandPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetMasterLevelChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetMasterLevelChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetMasterLevelUpPointsChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetMasterLevelUpPointsChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetMoneyChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetMoneyChatCommandPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetResetsChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetResetsChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetStatChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GetStatChatCommandPlugIn>()
             ),
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
@@ -320,12 +328,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.LockItemChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.LockItemChatCommandPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.MuteChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.MuteChatCommandPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.PartyPassChatCommandPlugIn),
@@ -351,12 +357,24 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetLevelUpPointsChatCommandPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetMasterLevelChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetMasterLevelChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetMasterLevelUpPointsChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetMasterLevelUpPointsChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetMoneyChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetMoneyChatCommandPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetResetsChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetResetsChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetStatChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.SetStatChatCommandPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.TraceChatCommandPlugIn),
@@ -402,12 +420,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.DurabilityDecayPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Economy.EconomyDashboardPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.Economy.EconomyDashboardPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Escrow.ContractChatCommandPlugIn),
@@ -506,24 +522,26 @@ namespace RENVOLOR.GameLogic
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn>(); }
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.GoldenInvasionPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.GoldenInvasionPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.RabbitInvasionPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.RabbitInvasionPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.RedDragonInvasionPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.RedDragonInvasionPlugIn>()
+            ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.SnowmanInvasionPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.SnowmanInvasionPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.WhiteWizardInvasionPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.WhiteWizardInvasionPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ItemMarket.MarketPlugIn),
@@ -586,12 +604,10 @@ namespace RENVOLOR.GameLogic
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.Marriage.MarriagePlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Marriage.MarriagePlugIn>(); manager.RegisterPlugIn<ICharacterDeletedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Marriage.MarriagePlugIn>(); }
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.MiniGameSpawnGatePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerSpawnGateSelectionPlugIn, global::RENVOLOR.GameLogic.PlugIns.MiniGameSpawnGatePlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Missions.MissionsPlugIn),
@@ -782,24 +798,20 @@ namespace RENVOLOR.GameLogic
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn>(); }
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); manager.RegisterPlugIn<ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SymbolOfKundunStackedPlugIn),
                 static manager => manager.RegisterPlugIn<IItemStackedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SymbolOfKundunStackedPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Talismans.TalismanPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Talismans.TalismanPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.TeleportNpc.TeleportNpcPlugIn),
