@@ -147,6 +147,7 @@ public abstract class DataInitializationBase : IDataInitializationPlugIn
         this.AddMaps(context, gameConfiguration);
         this.AddCharacterClasses(context, gameConfiguration);
         IntroducedGameVersions.Apply(gameConfiguration);
+        Items.ItemStatProfiles.Apply(context, gameConfiguration);
         return gameConfiguration;
     }
 

@@ -29,6 +29,7 @@ public class DataInitializationTests
         Assert.Equal(2, store.OfType<GameServerDefinition>().Count(s => s.GameConfiguration == gameConfiguration && s.ServerConfiguration!.Maps.Count == gameConfiguration.Maps.Count));
         Assert.Equal("Lorencia", gameConfiguration.Maps.First(m => m.Number == 0).Name.ValueInNeutralLanguage);
         Assert.Equal(18, gameConfiguration.CharacterClasses.Count);
+        Assert.Contains(gameConfiguration.ItemStatProfiles, profile => profile.Name == RENVOLOR.DataModel.Configuration.Items.ItemStatProfile.DefaultName);
 
         foreach (var characterClass in gameConfiguration.CharacterClasses)
         {
