@@ -595,6 +595,10 @@ namespace RENVOLOR.GameLogic
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.MaximumConnectionsPerIpPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.MaximumConnectionsPerIpPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.MiniGameSpawnGatePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerSpawnGateSelectionPlugIn, global::RENVOLOR.GameLogic.PlugIns.MiniGameSpawnGatePlugIn>()
             ),
