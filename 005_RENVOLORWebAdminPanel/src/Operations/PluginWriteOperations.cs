@@ -132,6 +132,7 @@ public sealed class PluginWriteOperations
             await AdminChangeExecution.SaveAsync(context, cancellationToken).ConfigureAwait(false);
             // Cached configuration is dropped after saving so readers load the new plugin state.
             await _configurations.InvalidateAsync().ConfigureAwait(false);
+            _plugins.ConfigurePlugIn(pluginId, item[0]);
         }, cancellationToken).ConfigureAwait(false);
     }
 }
