@@ -8,7 +8,7 @@ namespace RENVOLOR.GameLogic;
 /// </summary>
 public sealed class MagicEffect : IAsyncDisposable
 {
-    private readonly CancellationTokenSource expiration = new();
+    private CancellationTokenSource expiration = new();
 
     private bool disposed;
 
@@ -69,6 +69,22 @@ public sealed class MagicEffect : IAsyncDisposable
                 }
             },
             TaskScheduler.Default);
+    }
+
+    /// <summary>
+    /// Starts the duration anew, so that the effect ends a full duration from now.
+    /// </summary>
+    public void ResetTimer()
+    {
+        if (this.disposed)
+        {
+            return;
+        }
+
+        var previous = Interlocked.Exchange(ref this.expiration, new CancellationTokenSource());
+        previous.Cancel();
+        previous.Dispose();
+        this.Start();
     }
 
     /// <inheritdoc />
