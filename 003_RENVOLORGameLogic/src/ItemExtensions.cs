@@ -16,6 +16,19 @@ public static class ItemExtensions
     public static bool IsStackable(this Item item) => item.Definition is { Durability: > 1, ItemSlot: null };
 
     /// <summary>
+    /// Gets or sets the hook which gives the stack limit of an item, e.g. from a stack configuration; <c>null</c> from
+    /// the hook, or no hook, means no limit is set for the item.
+    /// </summary>
+    public static Func<Item, int?>? StackLimit { get; set; }
+
+    /// <summary>
+    /// Determines whether the item is ancient, i.e. it belongs to an ancient set.
+    /// </summary>
+    /// <param name="item">The item.</param>
+    /// <returns><c>true</c> if the item is ancient.</returns>
+    public static bool IsAncient(this Item item) => item.ItemSetGroups.Any(set => set.AncientSetDiscriminator != 0);
+
+    /// <summary>
     /// Determines whether the item can be worn, i.e. its definition names an equipment slot.
     /// </summary>
     /// <param name="item">The item.</param>
