@@ -486,6 +486,19 @@ public partial class Player : IAttackable, IAttacker
     }
 
     /// <summary>
+    /// Removes the player from its current map, e.g. when it leaves the world without disconnecting.
+    /// </summary>
+    /// <returns>The task.</returns>
+    public async ValueTask RemoveFromMapAsync()
+    {
+        if (this.currentMap is { } map)
+        {
+            this.currentMap = null;
+            await map.RemoveAsync(this).ConfigureAwait(false);
+        }
+    }
+
+    /// <summary>
     /// Determines whether the attacker may attack this player, i.e. no <see cref="IPlayerAttackRestrictionPlugIn"/> prevents it.
     /// </summary>
     /// <param name="attacker">The attacking player.</param>

@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.MiniGames;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.PlugIns;

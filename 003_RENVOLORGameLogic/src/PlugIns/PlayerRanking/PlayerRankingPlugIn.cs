@@ -10,9 +10,11 @@ using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.Interfaces;
 using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.Properties;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
+using Guild = RENVOLOR.DataModel.Entities.Guild;
 
 namespace RENVOLOR.GameLogic.PlugIns.PlayerRanking;
 
@@ -64,7 +66,7 @@ public sealed class PlayerRankingPlugIn : IFeaturePlugIn, ISupportCustomConfigur
                 Array.Empty<GuildEntry>(),
                 Array.Empty<EventBoardEntry>());
 
-        IList<Player> players = await player.GameContext.GetPlayersAsync().ConfigureAwait(false);
+        IReadOnlyList<Player> players = await player.GameContext.GetPlayersAsync().ConfigureAwait(false);
         // Only players with a selected character count as online. Matching ignores case, as the
         // name lookup below does.
         var onlineNames = new HashSet<string>(players.Where(p => p.SelectedCharacter is not null).Select(p => p.SelectedCharacter!.Name), StringComparer.OrdinalIgnoreCase);
