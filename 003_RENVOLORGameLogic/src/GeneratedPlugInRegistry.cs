@@ -328,12 +328,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.MuteChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.MuteChatCommandPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.PartyPassChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.PartyPassChatCommandPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.PkClearChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.PkClearChatCommandPlugIn>()
