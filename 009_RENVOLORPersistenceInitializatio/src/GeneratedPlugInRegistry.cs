@@ -159,5 +159,13 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.SystemConfigurationAddedPlugInSeason6),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.SystemConfigurationAddedPlugInSeason6>()
         ),
+        new global::RENVOLOR.PlugIns.PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.GuildCreateLevelUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.GuildCreateLevelUpdatePlugIn>()
+        ),
+        new global::RENVOLOR.PlugIns.PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.GuildMembersCapUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.GuildMembersCapUpdatePlugIn>()
+        ),
     };
 }
