@@ -2,6 +2,7 @@ using System.Linq.Expressions;
 using Microsoft.Extensions.Logging;
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.Interfaces;
@@ -144,6 +145,7 @@ public abstract class DataInitializationBase : IDataInitializationPlugIn
         gameConfiguration.HitsPerOneItemDurability = 1000;
 
         this.AddAttributes(context, gameConfiguration);
+        AddItemOptionTypes(context, gameConfiguration);
         this.AddMaps(context, gameConfiguration);
         this.AddCharacterClasses(context, gameConfiguration);
         IntroducedGameVersions.Apply(gameConfiguration);
@@ -197,6 +199,22 @@ public abstract class DataInitializationBase : IDataInitializationPlugIn
             relationship.InputOperator = InputOperator.Multiply;
             relationship.InputOperand = 1;
             gameConfiguration.GlobalAttributeCombinations.Add(relationship);
+        }
+    }
+
+    /// <summary>
+    /// Adds the item option types with the fixed ids of <see cref="ItemOptionTypes"/>, which the game logic compares with.
+    /// </summary>
+    private static void AddItemOptionTypes(IContext context, GameConfiguration gameConfiguration)
+    {
+        foreach (var fixedType in new[] { ItemOptionTypes.Luck, ItemOptionTypes.Option, ItemOptionTypes.Excellent, ItemOptionTypes.Wing, ItemOptionTypes.SocketOption, ItemOptionTypes.GuardianOption })
+        {
+            var optionType = context.CreateNew<ItemOptionType>();
+            optionType.Name = fixedType.Name;
+            optionType.Description = fixedType.Description;
+            optionType.IsVisible = fixedType.IsVisible;
+            GuidHelper.SetGuid(optionType, fixedType.GetId());
+            gameConfiguration.ItemOptionTypes.Add(optionType);
         }
     }
 
