@@ -3,7 +3,6 @@ using System.Text.Json;
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
-using RENVOLOR.DataModel.Item;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.Interfaces;

@@ -505,7 +505,7 @@ public sealed class CombiningLeftoversPlugIn
                 var status = await context.SaveChangesWithAssetOperationAsync(request).ConfigureAwait(false);
                 // Both Committed and Duplicate mean the waiting row now exists in the database.
                 // Any other status keeps the reward so it goes back to the JSON store.
-                if (status is not (AssetCommitStatus.Committed or AssetCommitStatus.Duplicate))
+                if (status is not (AssetCommitStatus.Committed or AssetCommitStatus.AlreadyCommitted))
                 {
                     kept.Add(reward);
                 }

@@ -116,7 +116,7 @@ namespace RENVOLOR.GameLogic.PlugIns.GiftCodes
                 var specification = new ItemSpecification(
                     (byte)entry.Group, entry.Number, level,
                     entry.Skill, entry.Luck, entry.OptionLevel, entry.ExcellentOptions,
-                    ancientDiscriminator: 0, amount: 1);
+                    AncientSet: 0, AncientBonusLevel: 1);
                 // Options that don't fit are all dropped; skill is kept only when the definition
                 // has one.
                 if (!GameMasterItemFactory.IsValid(definition, specification))
@@ -125,8 +125,8 @@ namespace RENVOLOR.GameLogic.PlugIns.GiftCodes
                         entry.Group, entry.Number);
                     specification = new ItemSpecification(
                         (byte)entry.Group, entry.Number, level,
-                        entry.Skill && definition.Skill is not null, luck: false, levelOfOption: 0,
-                        (byte)0, ancientDiscriminator: 0, amount: 1);
+                        entry.Skill && definition.Skill is not null, Luck: false, OptionLevel: 0,
+                        (byte)0, AncientSet: 0, AncientBonusLevel: 1);
                 }
 
                 // At most 50 copies per entry: a count of 80 gives 50.

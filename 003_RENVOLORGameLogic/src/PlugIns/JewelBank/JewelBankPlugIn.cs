@@ -59,7 +59,7 @@ public sealed class JewelBankPlugIn : IPlayerStateChangedPlugIn, ISupportCustomC
         // configuration rebuilds the engine, but changing the current one in place does not.
         if (_engine is { } cached && ReferenceEquals(cached.Configuration, configuration))
             return cached.Engine;
-        var engine = new JewelBankEngine(configuration, JewelBankStore.Open(configuration.FileName), overlayLiveSettings: true);
+        var engine = new JewelBankEngine(configuration, JewelBankStore.Open(configuration.FileName), enabled: true);
         _engine = (configuration, engine);
         return engine;
     }
@@ -313,7 +313,7 @@ public sealed class JewelBankPlugIn : IPlayerStateChangedPlugIn, ISupportCustomC
         try
         {
             var report = await JewelBankDatabaseImport.RunAsync(player.GameContext.PersistenceContextProvider, player.GameContext.Configuration,
-                GetEngine().Store, force: false, login: login, accountId: player.Account.GetId()).ConfigureAwait(false);
+                GetEngine().Store, dryRun: false, loginName: login, accountId: player.Account.GetId()).ConfigureAwait(false);
             if (report.Imported.Count > 0 || report.Conflicts.Count > 0)
                 player.Logger.LogInformation("Jewel Bank: imported {Count} JSON entries of {Login} into the database ({Conflicts} conflicts).", report.Imported.Count, login, report.Conflicts.Count);
         }
@@ -467,7 +467,7 @@ public sealed class JewelBankPlugIn : IPlayerStateChangedPlugIn, ISupportCustomC
         }
         // A rejected deposit gives the banked counts back as new stacks and refunds the fee. A
         // partly banked stack keeps its reduced count, and the banked share comes back separately.
-        if (result != AssetCommitStatus.Applied)
+        if (result != AssetCommitStatus.Committed)
         {
             await GiveJewelsAsync(player, engine, jewels).ConfigureAwait(false);
             if (fee > 0)
@@ -542,7 +542,7 @@ public sealed class JewelBankPlugIn : IPlayerStateChangedPlugIn, ISupportCustomC
             await NotifyUncertainAsync(player).ConfigureAwait(false);
             return;
         }
-        if (result != AssetCommitStatus.Applied)
+        if (result != AssetCommitStatus.Committed)
         {
             // Removes the items this withdrawal created and lowers any stack that absorbed jewels
             // back to its captured count.
@@ -598,7 +598,7 @@ public sealed class JewelBankPlugIn : IPlayerStateChangedPlugIn, ISupportCustomC
                 return;  // outcome unknown: leave the durable rows pending for a later claim
             // A rejected delivery removes only this row's items, and the loop moves on to the next
             // row.
-            if (result != AssetCommitStatus.Applied)
+            if (result != AssetCommitStatus.Committed)
                 await TakeBackAsync(player, before).ConfigureAwait(false);
         }
     }
