@@ -32,7 +32,19 @@ public sealed class TemporaryItem : Item
         // Only the returned item belongs to the context. This instance stays unsaved, so callers
         // must keep using the returned one.
         var persistentItem = persistenceContext.CreateNew<Item>();
+
+        // The option links of this item aren't persistent, so the persistent item gets copies created by the context.
+        var options = this.ItemOptions.ToList();
+        this.ItemOptions.Clear();
         persistentItem.AssignValues(this);
+        foreach (var option in options)
+        {
+            this.ItemOptions.Add(option);
+            var link = persistenceContext.CreateNew<ItemOptionLink>();
+            link.AssignValuesOf(option, null!);
+            persistentItem.ItemOptions.Add(link);
+        }
+
         return persistentItem;
     }
 }

@@ -30,6 +30,7 @@ public class DataInitializationTests
         Assert.Equal("Lorencia", gameConfiguration.Maps.First(m => m.Number == 0).Name.ValueInNeutralLanguage);
         Assert.Equal(18, gameConfiguration.CharacterClasses.Count);
         Assert.Contains(gameConfiguration.ItemStatProfiles, profile => profile.Name == RENVOLOR.DataModel.Configuration.Items.ItemStatProfile.DefaultName);
+        Assert.Contains(gameConfiguration.ItemOptionTypes, type => type == RENVOLOR.DataModel.Configuration.Items.ItemOptionTypes.Excellent);
 
         foreach (var characterClass in gameConfiguration.CharacterClasses)
         {

@@ -1,0 +1,94 @@
+using System.Reflection;
+using Microsoft.Extensions.Logging.Abstractions;
+using RENVOLOR.DataModel.Configuration.Items;
+using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.ChatCommands;
+using RENVOLOR.GameLogic.PlugIns.GiftCodes;
+using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
+using BasicModel = RENVOLOR.Persistence.BasicModel;
+
+namespace RENVOLOR.Tests.Items;
+
+public class ItemFeatureTests
+{
+    [Fact]
+    public async Task GiftCodeGivesItsItemWithItsOptionsOnlyOncePerAccount()
+    {
+        var (context, player) = await CreatePlayerAsync();
+        context.PlugInManager.RegisterPlugIn<IChatCommandPlugIn, GiftCodeChatCommandPlugIn>();
+        context.PlugInManager.RegisterPlugIn<IPlayerStateChangedPlugIn, GiftCodesPlugIn>();
+        var sword = CreateSword();
+        context.Configuration.Items.Add(sword);
+        var giftCodes = GiftCodesPlugIn.Get(context)!;
+        giftCodes.Configuration = new GiftCodesConfiguration { FileName = Path.Combine(Path.GetTempPath(), $"gift-codes-{Guid.NewGuid():N}.json") };
+        var store = giftCodes.GetEngine().Store;
+        store.Data.Codes.Add(new GiftCodeDefinition { Id = "c1", Code = "FREE100", Reward = new GiftCodeReward { Items = [new GiftCodeItem { Group = 0, Number = 1, Level = 20, Luck = true, ExcellentOptions = 0b10 }] } });
+        store.CodesChanged();
+
+        await new ChatMessageAction().ChatMessageAsync(player, "/code FREE100");
+        await new ChatMessageAction().ChatMessageAsync(player, "/code FREE100");
+
+        var item = Assert.Single(player.Inventory!.Items);
+        Assert.Equal(15, item.Level);
+        Assert.Contains(item.ItemOptions, link => link.ItemOption?.OptionType == ItemOptionTypes.Luck);
+        Assert.Equal(2, Assert.Single(item.ItemOptions, link => link.ItemOption?.OptionType == ItemOptionTypes.Excellent).ItemOption!.Number);
+        Assert.True(item.IsExcellent());
+        Assert.Equal(1, giftCodes.GetEngine().UsesOf("c1"));
+    }
+
+    [Fact]
+    public async Task FullStackOfSymbolsOfKundunTurnsIntoTheLostMap()
+    {
+        var (context, player) = await CreatePlayerAsync();
+        var lostMap = new BasicModel.ItemDefinition { Group = 14, Number = 28, Durability = 1 };
+        context.Configuration.Items.Add(lostMap);
+        var symbol = new BasicModel.Item { Definition = new BasicModel.ItemDefinition { Group = 14, Number = 29, Durability = 5 }, Durability = 4 };
+        var plugIn = new SymbolOfKundunStackedPlugIn();
+
+        await plugIn.ItemStackedAsync(player, symbol, symbol);
+        Assert.Equal(29, symbol.Definition!.Number);
+
+        symbol.Durability = 5;
+        await plugIn.ItemStackedAsync(player, symbol, symbol);
+        Assert.Same(lostMap, symbol.Definition);
+        Assert.Equal(1, symbol.Durability);
+    }
+
+    private static BasicModel.ItemDefinition CreateSword()
+    {
+        var luckType = new BasicModel.ItemOptionType { Id = ItemOptionTypes.Luck.GetId() };
+        var excellentType = new BasicModel.ItemOptionType { Id = ItemOptionTypes.Excellent.GetId() };
+        var options = new BasicModel.ItemOptionDefinition();
+        options.PossibleOptions.Add(new BasicModel.IncreasableItemOption { OptionType = luckType, Number = 1 });
+        options.PossibleOptions.Add(new BasicModel.IncreasableItemOption { OptionType = excellentType, Number = 1 });
+        options.PossibleOptions.Add(new BasicModel.IncreasableItemOption { OptionType = excellentType, Number = 2 });
+        var sword = new BasicModel.ItemDefinition { Group = 0, Number = 1, Width = 1, Height = 3, Durability = 30, MaximumItemLevel = 15 };
+        sword.PossibleItemOptions.Add(options);
+        return sword;
+    }
+
+    private static async Task<(GameContext Context, Player Player)> CreatePlayerAsync()
+    {
+        var context = new GameContext(new BasicModel.GameConfiguration(), DispatchProxy.Create<IPersistenceContextProvider, InMemoryPersistence>(), new PlugInManager(null, NullLoggerFactory.Instance, null), NullLoggerFactory.Instance);
+        var player = new Player(context) { Account = new BasicModel.Account { LoginName = "buyer" } };
+        await player.SetSelectedCharacterAsync(new BasicModel.Character { Id = Guid.NewGuid(), Name = "Buyer", Inventory = new BasicModel.ItemStorage() });
+        await context.AddPlayerAsync(player);
+        return (context, player);
+    }
+
+    /// <summary>A persistence whose player context creates the objects of the basic model and keeps nothing.</summary>
+    public class InMemoryPersistence : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args) => targetMethod?.Name switch
+        {
+            nameof(IPersistenceContextProvider.CreateNewPlayerContext) => Create<IPlayerContext, InMemoryPersistence>(),
+            nameof(IContext.CreateNew) when targetMethod.IsGenericMethod => Activator.CreateInstance(typeof(BasicModel.Item).Assembly.GetType(typeof(BasicModel.Item).Namespace + "." + targetMethod.GetGenericArguments()[0].Name)!),
+            nameof(IContext.Detach) => true,
+            nameof(IDisposable.Dispose) => null,
+            _ => throw new NotSupportedException(targetMethod?.Name),
+        };
+    }
+}
