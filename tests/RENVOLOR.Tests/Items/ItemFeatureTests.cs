@@ -1,9 +1,12 @@
 using System.Reflection;
 using Microsoft.Extensions.Logging.Abstractions;
 using RENVOLOR.DataModel.Configuration.Items;
+using RENVOLOR.AttributeSystem;
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.BuildCalculator;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 using RENVOLOR.GameLogic.PlugIns.GiftCodes;
 using RENVOLOR.Persistence;
@@ -55,6 +58,30 @@ public class ItemFeatureTests
         await plugIn.ItemStackedAsync(player, symbol, symbol);
         Assert.Same(lostMap, symbol.Definition);
         Assert.Equal(1, symbol.Durability);
+    }
+
+    [Fact]
+    public void BuildCalculatorAddsTheItemWithItsLevelBonusAndTheSetItCompletes()
+    {
+        var configuration = new BasicModel.GameConfiguration();
+        var characterClass = new BasicModel.CharacterClass { Number = 4 };
+        configuration.CharacterClasses.Add(characterClass);
+        var sword = CreateSword();
+        sword.ItemSlot = new BasicModel.ItemSlotType { ItemSlots = [0] };
+        var levelTable = new BasicModel.ItemLevelBonusTable();
+        levelTable.BonusPerLevel.Add(new BasicModel.LevelBonus { Level = 3, AdditionalValue = 9 });
+        sword.BasePowerUpAttributes.Add(new BasicModel.ItemBasePowerUpDefinition { TargetAttribute = Stats.MinimumPhysBaseDmg, BaseValue = 10, BonusPerLevelTable = levelTable });
+        configuration.Items.Add(sword);
+        var set = new BasicModel.ItemSetGroup { AlwaysApplies = true, MinimumItemCount = 1, SetLevel = 3, Options = new BasicModel.ItemOptionDefinition() };
+        set.Items.Add(new BasicModel.ItemOfItemSet { ItemDefinition = sword });
+        set.Options.PossibleOptions.Add(new BasicModel.IncreasableItemOption { PowerUpDefinition = new BasicModel.PowerUpDefinition { TargetAttribute = Stats.DefenseBase, Boost = new BasicModel.PowerUpDefinitionValue { ConstantValue = new SimpleElement(5) } } });
+        configuration.ItemSetGroups.Add(set);
+
+        var result = BuildCalculatorService.Compute(configuration, new BuildCalculatorInput { ClassNumber = 4, Items = [new BuildCalculatorItemInput { Slot = 0, Group = 0, Number = 1, Level = 3 }] })!;
+        var belowSetLevel = BuildCalculatorService.Compute(configuration, new BuildCalculatorInput { ClassNumber = 4, Items = [new BuildCalculatorItemInput { Slot = 0, Group = 0, Number = 1, Level = 2 }] })!;
+
+        Assert.Equal((19, 5), (result.MinPhysDmg, result.DefenseBase));
+        Assert.Equal((10, 0), (belowSetLevel.MinPhysDmg, belowSetLevel.DefenseBase));
     }
 
     private static BasicModel.ItemDefinition CreateSword()

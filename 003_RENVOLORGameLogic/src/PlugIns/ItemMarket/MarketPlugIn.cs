@@ -100,7 +100,7 @@ public sealed class MarketPlugIn : IPeriodicTaskPlugIn, IPlayerStateChangedPlugI
         }
 
         // One engine per configuration snapshot.
-        var engine = new MarketEngine(configuration, MarketStore.Open(configuration.FileName), writable: true);
+        var engine = new MarketEngine(configuration, MarketStore.Open(configuration.FileName), enabled: true);
         _engine = (configuration, engine);
         return engine;
     }
@@ -368,10 +368,10 @@ public sealed class MarketPlugIn : IPeriodicTaskPlugIn, IPlayerStateChangedPlugI
             delivered = false;
         }
 
-        // The purchase is finalised even when the item was not handed over. failedItemDelivery
+        // The purchase is finalised even when the item was not handed over. enqueueItemDelivery
         // tells the engine that the item is still owed.
-        engine.FinalizePurchase(login, claim, source: "game", DateTime.UtcNow, failedItemDelivery: !delivered,
-            forgiveSellerDailyTax: listing.Currency == MarketCurrency.Zen);
+        engine.FinalizePurchase(login, claim, source: "game", DateTime.UtcNow, enqueueItemDelivery: !delivered,
+            enqueueZenPayout: listing.Currency == MarketCurrency.Zen);
 
         var messageEn = delivered
             ? $"Bought {listing.Item.NameEn} for {listing.Price:N0} {listing.Currency}!"
