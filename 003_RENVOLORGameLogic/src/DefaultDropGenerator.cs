@@ -130,6 +130,7 @@ public class DefaultDropGenerator : IDropGenerator
             money = this.GetMoneyAmount(level, gainedExperience, player);
         }
 
+        PlugIns.FixedItemOptions.FixedItemOptionsPlugIn.ApplyToItems(player.GameContext, items, "drop", player.CurrentMap?.Definition.Number, this.randomizer);
         return (items, money);
     }
 

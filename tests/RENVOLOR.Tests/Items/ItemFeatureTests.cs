@@ -8,6 +8,7 @@ using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.BuildCalculator;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
+using RENVOLOR.GameLogic.PlugIns.FixedItemOptions;
 using RENVOLOR.GameLogic.PlugIns.GiftCodes;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
@@ -58,6 +59,26 @@ public class ItemFeatureTests
         await plugIn.ItemStackedAsync(player, symbol, symbol);
         Assert.Same(lostMap, symbol.Definition);
         Assert.Equal(1, symbol.Durability);
+    }
+
+    [Fact]
+    public async Task DroppedItemGetsTheLuckItsFixedOptionRulePins()
+    {
+        var (context, player) = await CreatePlayerAsync();
+        context.PlugInManager.RegisterPlugIn<IFeaturePlugIn, FixedItemOptionsPlugIn>();
+        context.PlugInManager.ActivatePlugIn(typeof(FixedItemOptionsPlugIn).GUID);
+        FixedItemOptionsPlugIn.Get(context)!.Configuration = new FixedItemOptionsConfiguration { Rules = [new FixedItemOptionRule { ItemGroup = 0, ItemNumber = 1, SourceFilter = "drop", PinLuck = true }] };
+        var sword = CreateSword();
+        sword.IsActive = true;
+        var monster = new BasicModel.MonsterDefinition { NumberOfMaximumItemDrops = 1 };
+        monster.Attributes.Add(new BasicModel.MonsterAttribute { AttributeDefinition = Stats.Level, Value = 20 });
+        var group = new BasicModel.DropItemGroup { Chance = 1 };
+        group.PossibleItems.Add(sword);
+        monster.DropItemGroups.Add(group);
+
+        var (items, _) = new DefaultDropGenerator(context.Configuration, Rand.GetRandomizer()).GenerateItemDrops(monster, 0, player);
+
+        Assert.Equal([ItemOptionTypes.Luck], Assert.Single(items).ItemOptions.Select(link => link.ItemOption!.OptionType));
     }
 
     [Fact]
