@@ -1,7 +1,8 @@
 namespace RENVOLOR.DataModel.Configuration;
 
 /// <summary>
-/// The CashShopCoinType values.
+/// The three coin balances of an account; the other names are the callers' names of these
+/// (e.g. the VIP editor's Zen and Coins, the website's CreditCoin and VipCoin).
 /// </summary>
 public enum CashShopCoinType
 {
@@ -19,22 +20,22 @@ public enum CashShopCoinType
     GoblinPoint = GoblinPoints,
     Goblin = GoblinPoints,
     DarkCoin = GoblinPoints,
-    GoblinRubyPCBangPoint = 3,
-    Zen = 4,
-    Deposit = 5,
-    Coin = 6,
-    Coin1 = 7,
-    Coins = 8,
-    Wcoin = 9,
-    Wcoins = 10,
-    WkCoin = 11,
-    Vip = 12,
-    VipCash = 13,
-    VipCoin = 14,
-    Credits = 15,
-    CreditCoin = 16,
-    GoldCoins = 17,
-    KalimaCoins = 18,
-    Bless = 19,
-    PURPLE = 20,
+    GoblinRubyPCBangPoint = GoblinPoints,
+    Zen = WCoinC,
+    Deposit = WCoinC,
+    Coin = WCoinC,
+    Coin1 = WCoinC,
+    Coins = WCoinP,
+    Wcoin = WCoinC,
+    Wcoins = WCoinC,
+    WkCoin = WCoinC,
+    Vip = WCoinC,
+    VipCash = WCoinC,
+    VipCoin = WCoinP,
+    Credits = WCoinC,
+    CreditCoin = WCoinC,
+    GoldCoins = WCoinC,
+    KalimaCoins = WCoinC,
+    Bless = WCoinC,
+    PURPLE = WCoinC,
 }
