@@ -1,5 +1,6 @@
 using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 
@@ -41,4 +42,7 @@ public class GameServerContext : GameContext, IGameServerContext
 
     /// <inheritdoc />
     public IEventPublisher EventPublisher { get; }
+
+    /// <inheritdoc />
+    public ICollection<AttributeRequirement>? JoinRequirements { get; init; }
 }

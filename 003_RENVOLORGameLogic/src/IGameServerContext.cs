@@ -1,4 +1,5 @@
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.GameLogic;
@@ -27,4 +28,9 @@ public interface IGameServerContext : IGameContext
     /// Gets the publisher of the game events.
     /// </summary>
     IEventPublisher EventPublisher { get; }
+
+    /// <summary>
+    /// Gets the requirements a character has to meet to join the game server, e.g. being VIP.
+    /// </summary>
+    ICollection<AttributeRequirement>? JoinRequirements { get; }
 }

@@ -28,7 +28,7 @@ public sealed class GameServerRateStore
     public GameServerRateStore(string? filePath = null)
     {
         _stateStore = RenvolorStateStore.Open(filePath: filePath,
-                                          sectionKey: SectionKey);
+                                          legacySectionKey: SectionKey);
         _rowBackend = RenvolorPlayerStateRowStoreRegistry.GetBackend(_stateStore?.FilePath);
         _entries = Load();
     }
