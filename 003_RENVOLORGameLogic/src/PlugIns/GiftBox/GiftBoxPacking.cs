@@ -36,12 +36,12 @@ public static class GiftBoxPacking
         /// RowsOfOneExtension × RowSize, so the extensions never overlap.
         /// </summary>
         public ScratchInventory(ItemStorage storage, int extensions)
-            : base(InventoryConstants.GetInventorySize(0), InventoryConstants.EquippableSlotsCount, 0, storage)
+            : base(InventoryConstants.GetInventorySize(0) - InventoryConstants.EquippableSlotsCount, 0, InventoryConstants.EquippableSlotsCount, storage)
         {
             this.Extensions = Enumerable.Range(0, extensions)
                 .Select(index => new Storage(
                     InventoryConstants.RowsOfOneExtension * InventoryConstants.RowSize,
-                    0,
+                    InventoryConstants.FirstExtensionItemSlotIndex + (index * InventoryConstants.RowsOfOneExtension * InventoryConstants.RowSize),
                     InventoryConstants.FirstExtensionItemSlotIndex + (index * InventoryConstants.RowsOfOneExtension * InventoryConstants.RowSize),
                     storage))
                 .ToArray();
@@ -148,7 +148,7 @@ public static class GiftBoxPacking
                 TemporaryItem probe = GameMasterItemFactory.CreateItem(definition, specification);
                 // For a stackable item, the maximum is the definition's durability, but never less
                 // than 1.
-                maxDurability = probe.IsStackable() ? Math.Max(1, definition.Durability) : probe.GetMaximumDurabilityOfOnePiece();
+                maxDurability = probe.IsStackable() ? Math.Max(1, (int)definition.Durability) : probe.GetMaximumDurabilityOfOnePiece();
                 if (entry.Durability > maxDurability)
                 {
                     return (GiftBoxPackingStatus.InvalidReward, []);
