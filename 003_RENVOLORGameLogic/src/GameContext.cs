@@ -76,6 +76,9 @@ public class GameContext : IGameContext, IDisposable
     public Offline.OfflinePlayerManager OfflinePlayerManager { get; }
 
     /// <inheritdoc />
+    public RENVOLOR.GameLogic.MiniGames.MiniGameRegistry MiniGames { get; } = new();
+
+    /// <inheritdoc />
     public TimeZoneInfo ServerTimeZone { get; set; } = TimeZoneInfo.Local;
 
     /// <inheritdoc />

@@ -67,6 +67,11 @@ public interface IGameContext
     Offline.OfflinePlayerManager OfflinePlayerManager { get; }
 
     /// <summary>
+    /// Gets the mini games which are running.
+    /// </summary>
+    RENVOLOR.GameLogic.MiniGames.MiniGameRegistry MiniGames { get; }
+
+    /// <summary>
     /// Gets the players of the game.
     /// </summary>
     /// <returns>A snapshot of the players.</returns>

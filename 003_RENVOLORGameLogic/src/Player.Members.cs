@@ -81,6 +81,21 @@ public partial class Player
     }
 
     /// <summary>
+    /// Removes the effect which makes the player invisible to others, if it is active.
+    /// </summary>
+    /// <returns>The task.</returns>
+    public async ValueTask RemoveInvisibleEffectAsync()
+    {
+        var number = this.GameContext.Configuration.MagicEffects?
+                         .FirstOrDefault(e => e.Name.ValueInNeutralLanguage == InvisibleEffectName)?.Number
+                     ?? InvisibleEffectNumber;
+        if (this.MagicEffectList.TryGetEffect(number, out var effect) && effect is not null)
+        {
+            await effect.DisposeAsync().ConfigureAwait(false);
+        }
+    }
+
+    /// <summary>
     /// Applies the account attribute grants which are valid now to the attributes of the player, in place of the
     /// ones applied before; grants which expired or were removed stop applying.
     /// </summary>

@@ -92,6 +92,11 @@ public partial class Player : IAttackable, IAttacker
     public bool IsVaultLocked { get; set; }
 
     /// <summary>
+    /// Gets a value indicating whether the player is changing maps at the moment.
+    /// </summary>
+    public bool IsTeleporting { get; private set; }
+
+    /// <summary>
     /// Gets the selected character; set through <see cref="SetSelectedCharacterAsync"/>.
     /// </summary>
     public Character? SelectedCharacter { get; private set; }
@@ -425,6 +430,7 @@ public partial class Player : IAttackable, IAttacker
             (byte)Rand.NextInt(gate.Y1, gate.Y2 + 1));
         if (targetMap != this.currentMap)
         {
+            this.IsTeleporting = true;
             if (this.currentMap is { } previousMap)
             {
                 await previousMap.RemoveAsync(this).ConfigureAwait(false);
@@ -438,6 +444,7 @@ public partial class Player : IAttackable, IAttacker
 
             await this.MoveAsync(target).ConfigureAwait(false);
             await targetMap.AddAsync(this).ConfigureAwait(false);
+            this.IsTeleporting = false;
         }
         else
         {

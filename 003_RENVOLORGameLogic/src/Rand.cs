@@ -25,6 +25,15 @@ public static class Rand
     /// <inheritdoc cref="IRandomizer.NextRandomBool()"/>
     public static bool NextRandomBool() => Instance.NextRandomBool();
 
+    /// <summary>
+    /// Selects a random element of the list.
+    /// </summary>
+    /// <typeparam name="T">The type of the elements.</typeparam>
+    /// <param name="list">The list, which must not be empty.</param>
+    /// <param name="randomizer">The randomizer.</param>
+    /// <returns>The selected element.</returns>
+    public static T SelectRandom<T>(this IReadOnlyList<T> list, IRandomizer randomizer) => list[randomizer.NextInt(0, list.Count)];
+
     private sealed class SharedRandomizer : IRandomizer
     {
         public int NextInt(int min, int max) => max <= min ? min : Random.Shared.Next(min, max);

@@ -39,7 +39,7 @@ internal static class ChatCommandSettings
         CharacterClass characterClass,
         string accountID)
     {
-        var idHash = AccountHashing.GetHash(accountID);
+        var idHash = CalculateAccountHash(accountID);
         AttributeDefinition strength = Attributes.Stats.BaseStrength;
         AttributeDefinition vitality = Attributes.Stats.BaseVitality;
         AttributeDefinition agility = Attributes.Stats.BaseAgility;

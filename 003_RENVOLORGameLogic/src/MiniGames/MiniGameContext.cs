@@ -23,6 +23,7 @@ public class MiniGameContext
         this.Definition = definition;
         this.GameContext = gameContext;
         this.Map = map;
+        gameContext.MiniGames.Add(this);
     }
 
     /// <summary>
@@ -152,6 +153,7 @@ public class MiniGameContext
         }
 
         this.State = MiniGameState.Ended;
+        this.GameContext.MiniGames.Remove(this);
         if (this.GameContext.PlugInManager.GetPlugInPoint<IMiniGameEndedPlugIn>() is { } plugIn)
         {
             await plugIn.MiniGameEndedAsync(this, winner, finishers).ConfigureAwait(false);

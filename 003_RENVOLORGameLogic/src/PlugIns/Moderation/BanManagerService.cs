@@ -174,14 +174,14 @@ public sealed class BanManagerService
                 ExpiresAtUtc: expiresAtUtc,
                 IssuedBy: issuer,
                 Active: true,
-                StatusApplied: kind == BanTargetKind.CharacterBan && expiresAtUtc is not null);
+                LeavesCharacterStatus: !(kind == BanTargetKind.CharacterBan && expiresAtUtc is not null));
 
             var row = new RenvolorFeatureRow(
                 BanFeature,
                 id,
                 JsonSerializer.Serialize(record, JsonOptions),
                 nowUtc,
-                DeletedAtUtc: null);
+                ExpiresAtUtc: null);
 
             backend.UpsertBatch([row], []);
             return record;
@@ -219,7 +219,7 @@ public sealed class BanManagerService
                 updated.Id,
                 JsonSerializer.Serialize(updated, JsonOptions),
                 nowUtc,
-                DeletedAtUtc: null);
+                ExpiresAtUtc: null);
 
             backend.UpsertBatch([row], []);
             return updated;
@@ -454,7 +454,7 @@ public sealed class BanManagerService
         var bytes = RandomNumberGenerator.GetBytes(32);
         var salt = Convert.ToHexString(bytes).ToLowerInvariant();
         var json = JsonSerializer.Serialize(new SaltRow(salt), JsonOptions);
-        var row = new RenvolorFeatureRow(SaltFeature, SaltScopeId, json, nowUtc, DeletedAtUtc: null);
+        var row = new RenvolorFeatureRow(SaltFeature, SaltScopeId, json, nowUtc, ExpiresAtUtc: null);
 
         backend.UpsertBatch([row], []);
         return salt;

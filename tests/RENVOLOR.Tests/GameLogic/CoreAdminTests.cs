@@ -1,0 +1,53 @@
+using System.Reflection;
+using Microsoft.Extensions.Logging.Abstractions;
+using RENVOLOR.DataModel;
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.GameLogic.PlugIns.ChatCommands;
+using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
+using BasicModel = RENVOLOR.Persistence.BasicModel;
+
+namespace RENVOLOR.Tests.GameLogic;
+
+public class CoreAdminTests
+{
+    [Fact]
+    public async Task ClearInventoryDeletesTheBagItemsOfTheNamedCharacter()
+    {
+        var plugInManager = new PlugInManager(null, NullLoggerFactory.Instance, null);
+        plugInManager.RegisterPlugIn<IChatCommandPlugIn, ClearInventoryChatCommandPlugIn>();
+        var gameContext = new GameContext(new BasicModel.GameConfiguration(), DispatchProxy.Create<IPersistenceContextProvider, DeletingPersistence>(), plugInManager, NullLoggerFactory.Instance);
+        var gameMaster = await CreatePlayerAsync(gameContext, "Master", CharacterStatus.GameMaster);
+        var target = await CreatePlayerAsync(gameContext, "Target", CharacterStatus.Normal);
+        var equipped = new BasicModel.Item { ItemSlot = InventoryConstants.ArmorSlot };
+        target.SelectedCharacter!.Inventory!.Items.Add(equipped);
+        target.SelectedCharacter.Inventory.Items.Add(new BasicModel.Item { ItemSlot = 20 });
+        target.SelectedCharacter.Inventory.Items.Add(new BasicModel.Item { ItemSlot = 40 });
+
+        await new ChatMessageAction().ChatMessageAsync(gameMaster, "/clearinventory Target");
+
+        Assert.Equal([equipped], target.Inventory!.Items);
+    }
+
+    private static async Task<Player> CreatePlayerAsync(GameContext gameContext, string name, CharacterStatus status)
+    {
+        var player = new Player(gameContext) { Account = new BasicModel.Account { LoginName = name } };
+        await player.SetSelectedCharacterAsync(new BasicModel.Character { Name = name, CharacterStatus = status, Inventory = new BasicModel.ItemStorage() });
+        await gameContext.AddPlayerAsync(player);
+        return player;
+    }
+
+    /// <summary>A persistence which only deletes, as the command does.</summary>
+    public class DeletingPersistence : DispatchProxy
+    {
+        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args) => targetMethod?.Name switch
+        {
+            nameof(IPersistenceContextProvider.CreateNewPlayerContext) => Create<IPlayerContext, DeletingPersistence>(),
+            nameof(IContext.DeleteAsync) => ValueTask.FromResult(true),
+            nameof(IDisposable.Dispose) => null,
+            _ => throw new NotSupportedException(targetMethod?.Name),
+        };
+    }
+}
