@@ -43,6 +43,17 @@ public static class AttackActionValidator
             }
         }
 
+        if (player.GameContext.PlugInManager.GetPlugInPoint<IAttackSpeedCheckPlugIn>() is { } attackSpeedCheck)
+        {
+            var args = new SpeedHackCheckEventArgs();
+            await attackSpeedCheck.AttackCheatCheckAsync(player, skill, args).ConfigureAwait(false);
+            if (args.Severity == SpeedHackViolationSeverity.Reject)
+            {
+                player.Logger.LogDebug("The attack of {Player} with {Skill} was rejected by the attack speed check.", player.Name, skill.Number);
+                return false;
+            }
+        }
+
         return true;
     }
 }

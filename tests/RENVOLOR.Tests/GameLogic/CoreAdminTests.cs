@@ -1,9 +1,13 @@
+using System.ComponentModel;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using Microsoft.Extensions.Logging.Abstractions;
 using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.GameLogic.PlayerActions.Items;
+using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
@@ -31,12 +35,41 @@ public class CoreAdminTests
         Assert.Equal([equipped], target.Inventory!.Items);
     }
 
+    [Fact]
+    public async Task ItemMovingPlugInCancelsTheMove()
+    {
+        var context = new GameLogicTestContext();
+        context.PlugInManager.RegisterPlugIn<IItemMovingPlugIn, MoveBlocker>();
+        var (player, _) = await context.CreatePlayerAsync("Mover");
+        var item = new BasicModel.Item { ItemSlot = 20 };
+        player.SelectedCharacter!.Inventory!.Items.Add(item);
+
+        await new MoveItemAction().MoveItemAsync(player, 20, Storages.Inventory, 0, Storages.ChaosMachine);
+
+        Assert.Equal([(20, Storages.ChaosMachine)], context.PlugInManager.GetActivePlugInsOf<MoveBlocker>().Single().Calls);
+        Assert.Equal(20, item.ItemSlot);
+        Assert.Empty(player.TemporaryStorage.Items);
+    }
+
     private static async Task<Player> CreatePlayerAsync(GameContext gameContext, string name, CharacterStatus status)
     {
         var player = new Player(gameContext) { Account = new BasicModel.Account { LoginName = name } };
         await player.SetSelectedCharacterAsync(new BasicModel.Character { Name = name, CharacterStatus = status, Inventory = new BasicModel.ItemStorage() });
         await gameContext.AddPlayerAsync(player);
         return player;
+    }
+
+    [PlugIn]
+    [Guid("6D1E0F4A-2B3C-4D5E-8F90-A1B2C3D4E5F6")]
+    public sealed class MoveBlocker : IItemMovingPlugIn
+    {
+        public List<(byte Slot, Storages Target)> Calls { get; } = [];
+
+        public void ItemMoving(Player player, Item item, Storages targetStorage, int slot, CancelEventArgs eventArgs)
+        {
+            this.Calls.Add((item.ItemSlot, targetStorage));
+            eventArgs.Cancel = true;
+        }
     }
 
     /// <summary>A persistence which only deletes, as the command does.</summary>
