@@ -1,5 +1,6 @@
 namespace RENVOLOR.GameServer;
 
+using System.Net;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameServer.RemoteView;
 using RENVOLOR.Network;
@@ -8,7 +9,7 @@ using RENVOLOR.Network;
 /// A player whose game client is connected over the network: what the game logic shows it goes out
 /// through its views as packets, and leaving the game closes the connection.
 /// </summary>
-public sealed class RemotePlayer : Player
+public sealed class RemotePlayer : Player, IHasIpAddress
 {
     /// <summary>
     /// Initializes a new instance of the <see cref="RemotePlayer"/> class.
@@ -24,6 +25,9 @@ public sealed class RemotePlayer : Player
 
     /// <summary>Gets the connection of the game client.</summary>
     public IConnection Connection { get; }
+
+    /// <summary>Gets the IP address of the game client.</summary>
+    public string? IpAddress => (this.Connection.EndPoint as IPEndPoint)?.Address.ToString();
 
     /// <inheritdoc />
     public override bool IsConnected => base.IsConnected && this.Connection.Connected;
