@@ -96,7 +96,7 @@ public sealed class ItemAwareAttributeSystem : AttributeSystem.AttributeSystem, 
         this.ItemSetPowerUps = [];
     }
 
-    private sealed class SumElement : IElement
+    internal sealed class SumElement : IElement
     {
         private readonly IElement[] elements;
 

@@ -37,7 +37,7 @@ public class CureSkillPlugIn : CooldownSkillPlugInBase
     };
 
     /// <inheritdoc />
-    public override short Key => (short)skill.cure;
+    public override short Key => 425;
 
     /// <inheritdoc />
     protected override TimeSpan Cooldown => TimeSpan.FromSeconds(3);
