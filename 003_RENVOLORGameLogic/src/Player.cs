@@ -156,6 +156,11 @@ public partial class Player : IAttackable, IAttacker
     public RENVOLOR.Interfaces.GuildMemberStatus? GuildStatus { get; set; }
 
     /// <summary>
+    /// Gets or sets the guild war the player takes part in, with its team; <c>null</c> outside a guild war.
+    /// </summary>
+    public GuildWarContext? GuildWarContext { get; set; }
+
+    /// <summary>
     /// Gets or sets the NPC whose dialog the player has opened.
     /// </summary>
     public NPC.NonPlayerCharacter? OpenedNpc { get; set; }
