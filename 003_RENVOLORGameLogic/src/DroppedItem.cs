@@ -87,6 +87,11 @@ public sealed class DroppedItem : ILocateable, IDisposable
     /// <returns>The item in the inventory, or <c>null</c> if it couldn't be picked up.</returns>
     public async ValueTask<Item?> TryPickUpByAsync(Player player)
     {
+        if (await this.TryStackOnPickUpAsync(player).ConfigureAwait(false) is { } stack)
+        {
+            return stack;
+        }
+
         if (player.Inventory is not { } inventory || !this.MayBePickedUpBy(player) || inventory.CheckInvSpace(this.Item) is null)
         {
             return null;
@@ -116,6 +121,45 @@ public sealed class DroppedItem : ILocateable, IDisposable
         await this.CurrentMap.RemoveAsync(this).ConfigureAwait(false);
         this.Dispose();
         return item;
+    }
+
+    /// <summary>
+    /// Adds the pieces of the item to a stack of the same item in the inventory of the player which has room for
+    /// them, up to the item's maximum stack size.
+    /// </summary>
+    /// <param name="player">The player.</param>
+    /// <returns>The stack which took the pieces, or <c>null</c> if none did.</returns>
+    private async ValueTask<Item?> TryStackOnPickUpAsync(Player player)
+    {
+        PlugIns.ItemStacks.ItemStackRules.CurrentPlayer = player;
+        var limit = this.Item.GetMaximumStackSize();
+        if (limit <= 1 || player.Inventory is not { } inventory || !this.MayBePickedUpBy(player)
+            || inventory.Items.FirstOrDefault(i => i.Definition == this.Item.Definition && i.Level == this.Item.Level
+                && i.Durability + this.Item.Durability <= limit) is not { } stack)
+        {
+            return null;
+        }
+
+        lock (this.pickupLock)
+        {
+            if (this.pickedUp)
+            {
+                return null;
+            }
+
+            this.pickedUp = true;
+        }
+
+        stack.Durability += this.Item.Durability;
+        await this.CurrentMap.RemoveAsync(this).ConfigureAwait(false);
+        this.Dispose();
+        await player.InvokeViewPlugInAsync<Views.Inventory.IItemDurabilityChangedPlugIn>(p => p.ItemDurabilityChangedAsync(stack, false)).ConfigureAwait(false);
+        if (player.GameContext.PlugInManager.GetPlugInPoint<PlugIns.IItemStackedPlugIn>() is { } stacked)
+        {
+            await stacked.ItemStackedAsync(player, this.Item, stack).ConfigureAwait(false);
+        }
+
+        return stack;
     }
 
     /// <inheritdoc />

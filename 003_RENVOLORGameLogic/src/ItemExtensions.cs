@@ -22,6 +22,15 @@ public static class ItemExtensions
     public static Func<Item, int?>? StackLimit { get; set; }
 
     /// <summary>
+    /// Gets how many pieces of the item one slot holds: the limit of <see cref="StackLimit"/> when it sets one,
+    /// else the durability of the definition of a stackable item, else 1.
+    /// </summary>
+    /// <param name="item">The item.</param>
+    /// <returns>The maximum stack size.</returns>
+    public static int GetMaximumStackSize(this Item item) =>
+        StackLimit?.Invoke(item) ?? (item.IsStackable() ? item.Definition!.Durability : 1);
+
+    /// <summary>
     /// Determines whether the item is ancient, i.e. it belongs to an ancient set.
     /// </summary>
     /// <param name="item">The item.</param>

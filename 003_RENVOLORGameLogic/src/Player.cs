@@ -243,6 +243,7 @@ public partial class Player : IAttackable, IAttacker
             this.ShopStorage = null;
             this.Attributes = null;
             this.SkillList = null;
+            this.GuildStatus = null;
             return ValueTask.CompletedTask;
         }
 
@@ -252,7 +253,7 @@ public partial class Player : IAttackable, IAttacker
         this.ShopStorage = new ShopStorage(character);
         this.SkillList = new SkillList(this, character);
         this.Position = new Point(character.PositionX, character.PositionY);
-        return ValueTask.CompletedTask;
+        return this.LoadGuildStatusAsync();
     }
 
     /// <summary>

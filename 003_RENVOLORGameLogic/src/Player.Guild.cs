@@ -1,0 +1,34 @@
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.Interfaces;
+
+namespace RENVOLOR.GameLogic;
+
+/// <summary>
+/// The guild membership of a player.
+/// </summary>
+public partial class Player
+{
+    /// <summary>
+    /// Loads the guild membership of the selected character and sets <see cref="GuildStatus"/>, with the guild
+    /// server's id of the guild; <c>null</c> without guild, character or guild server.
+    /// </summary>
+    /// <returns>The task.</returns>
+    public async ValueTask LoadGuildStatusAsync()
+    {
+        this.GuildStatus = null;
+        if (this.SelectedCharacter is not { } character || this.GameContext is not IGameServerContext { GuildServer: { } guildServer })
+        {
+            return;
+        }
+
+        using var context = this.GameContext.PersistenceContextProvider.CreateNewGuildContext();
+        if (await context.GetGuildMembershipAsync(character.Name).ConfigureAwait(false) is not { } membership)
+        {
+            return;
+        }
+
+        var member = await context.GetByIdAsync<GuildMember>(membership.CharacterId).ConfigureAwait(false);
+        var guildId = await guildServer.GetGuildIdAsync(membership.GuildId).ConfigureAwait(false);
+        this.GuildStatus = new GuildMemberStatus(guildId, member?.Status ?? GuildPosition.NormalMember);
+    }
+}
