@@ -161,6 +161,11 @@ public partial class Player : IAttackable, IAttacker
     public RENVOLOR.Interfaces.GuildMemberStatus? GuildStatus { get; set; }
 
     /// <summary>
+    /// Gets or sets the guild war the player takes part in, with its team; <c>null</c> outside a guild war.
+    /// </summary>
+    public GuildWarContext? GuildWarContext { get; set; }
+
+    /// <summary>
     /// Gets or sets the NPC whose dialog the player has opened.
     /// </summary>
     public NPC.NonPlayerCharacter? OpenedNpc { get; set; }
@@ -243,6 +248,7 @@ public partial class Player : IAttackable, IAttacker
             this.ShopStorage = null;
             this.Attributes = null;
             this.SkillList = null;
+            this.GuildStatus = null;
             return ValueTask.CompletedTask;
         }
 
@@ -252,7 +258,7 @@ public partial class Player : IAttackable, IAttacker
         this.ShopStorage = new ShopStorage(character);
         this.SkillList = new SkillList(this, character);
         this.Position = new Point(character.PositionX, character.PositionY);
-        return ValueTask.CompletedTask;
+        return this.LoadGuildStatusAsync();
     }
 
     /// <summary>
