@@ -72,22 +72,18 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeRegistrationGuardsmanTalkPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeRegistrationGuardsmanTalkPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.CureSkillPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.CureSkillPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.DragonRoarSkillPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.DragonRoarSkillPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.PartyHealingSkillPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.PartyHealingSkillPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.PhoenixShotSkillPlugIn),
                 static manager => manager.RegisterPlugIn<IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.PhoenixShotSkillPlugIn>()
@@ -106,18 +102,14 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.ShieldBurnSkillPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulBarrierProficieSkillAction),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulBarrierProficieSkillAction>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulBarrierStrengSkillAction),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulBarrierStrengSkillAction>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulDrainSkillPlugIn),
                 static manager => manager.RegisterPlugIn<IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulDrainSkillPlugIn>()
@@ -226,12 +218,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn>(); manager.RegisterPlugIn<ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn>(); }
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.ChatLogPlugIn),
                 static manager => manager.RegisterPlugIn<IChatMessageSentPlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.ChatLogPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.ChatSpamGuardPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.ChatSpamGuardPlugIn>()
@@ -462,12 +452,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GiftCodes.GiftCodesPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.GiftCodes.GiftCodesPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GiftCodes.GiftCodesPlugIn>(); }
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GuildWarKillScorePlugIn),
                 static manager => manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.GuildWarKillScorePlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn),
@@ -801,6 +789,22 @@ namespace RENVOLOR.GameLogic
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.AddStatChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.AddStatChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.ClearInventoryChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.ClearInventoryChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.NpcChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.NpcChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.OpenWarehouseChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.OpenWarehouseChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.UnhideChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.UnhideChatCommandPlugIn>()
             ),
         };
     }
