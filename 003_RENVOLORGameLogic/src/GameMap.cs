@@ -48,6 +48,11 @@ public class GameMap
     public GameMapTerrain Terrain { get; }
 
     /// <summary>
+    /// Gets the spawn gate of the map in its safe zone, or <c>null</c> when it has none.
+    /// </summary>
+    public ExitGate? SafeZoneSpawnGate => this.Definition.GetSafezoneGate(this.Terrain);
+
+    /// <summary>
     /// Gets a value indicating whether the map was torn down, e.g. the map of a finished mini game.
     /// </summary>
     public bool IsTornDown { get; private set; }

@@ -29,4 +29,13 @@ public static class GameMapDefinitionExtensions
 
         return false;
     }
+
+    /// <summary>
+    /// Gets the spawn gate of the map which lies in its safe zone (the town), or <c>null</c> when it has none.
+    /// </summary>
+    /// <param name="map">The map.</param>
+    /// <param name="terrain">The terrain of the map.</param>
+    /// <returns>The first spawn gate whose corner is a safe zone cell.</returns>
+    public static ExitGate? GetSafezoneGate(this GameMapDefinition map, GameMapTerrain terrain)
+        => map.ExitGates.FirstOrDefault(gate => gate.IsSpawnGate && terrain.SafezoneMap[gate.X1, gate.Y1]);
 }

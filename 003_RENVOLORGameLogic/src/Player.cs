@@ -189,6 +189,11 @@ public partial class Player : IAttackable, IAttacker
     public Point Position { get; set; }
 
     /// <summary>
+    /// Gets or sets the direction the player faces.
+    /// </summary>
+    public Direction Rotation { get; set; }
+
+    /// <summary>
     /// Gets the level of the selected character.
     /// </summary>
     public int Level => (int)(this.Attributes?[Stats.Level] ?? 0);

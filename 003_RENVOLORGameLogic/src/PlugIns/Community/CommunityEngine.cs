@@ -159,7 +159,7 @@ public sealed class CommunityEngine
 
 	/// <summary>The switched on events with their phase, in the order the
 	/// configuration lists them.</summary>
-	public IReadOnlyList<(CommunityEventDefinition Event, CommunityEventPhase Phase)> Events(DateTime nowUtc)
+	public IReadOnlyList<(CommunityEventDefinition Definition, CommunityEventPhase Phase)> Events(DateTime nowUtc)
 	{
 		// An event with no Id is left out, since the Id makes its entry and dedupe keys.
 		return Configuration.Events.Where(e => e.Enabled && !string.IsNullOrWhiteSpace(e.Id))
@@ -348,20 +348,20 @@ public sealed class CommunityEngine
 		{
 			return (CommunityCodeResult.Unknown, null);
 		}
-		var matches = Events(nowUtc).Where(e => NormalizeCode(e.Event.Code) == normalized).ToList();
+		var matches = Events(nowUtc).Where(e => NormalizeCode(e.Definition.Code) == normalized).ToList();
 		if (matches.Count == 0)
 		{
 			return (CommunityCodeResult.Unknown, null);
 		}
 		// FirstOrDefault on a tuple list gives the default tuple, whose Event is null, so that
 		// null is the test for no open event.
-		var open = matches.FirstOrDefault(m => m.Phase == CommunityEventPhase.Open).Event;
+		var open = matches.FirstOrDefault(m => m.Phase == CommunityEventPhase.Open).Definition;
 		if (open == null)
 		{
 			// With no open event, the first match in configuration order decides between Upcoming
 			// and Ended.
 			var first = matches[0];
-			return (first.Phase == CommunityEventPhase.Upcoming ? CommunityCodeResult.NotStarted : CommunityCodeResult.Ended, first.Event);
+			return (first.Phase == CommunityEventPhase.Upcoming ? CommunityCodeResult.NotStarted : CommunityCodeResult.Ended, first.Definition);
 		}
 		lock (Store.Lock)
 		{

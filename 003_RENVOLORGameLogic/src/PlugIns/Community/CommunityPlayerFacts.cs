@@ -6,4 +6,11 @@ public sealed record CommunityPlayerFacts(
     string Login,
     string Character,
     bool DiscordLinkAvailable,
-    bool DiscordLinked);
+    bool DiscordLinked)
+{
+    /// <summary>Whether someone is signed in: there is a login to answer for.</summary>
+    public bool LoggedIn => Login.Length > 0;
+
+    /// <summary>The characters the state is about: in the game, the one playing.</summary>
+    public IReadOnlyList<string> Characters => [Character];
+}

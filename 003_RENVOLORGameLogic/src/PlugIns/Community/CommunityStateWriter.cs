@@ -69,7 +69,7 @@ public static class CommunityStateWriter
     /// For one player: who is signed in, what events do they have open, and what
     /// have they already taken (so the website can show Done / not).
     /// </summary>
-    public static string WriteState(CommunityEngine engine, CommunityPlayerFacts facts, Func<short, short, string>? itemName = null)
+    public static string WriteState(CommunityEngine engine, CommunityPlayerFacts facts, DateTime nowUtc, CommunityStateEvent? stateEvent, Func<short, short, string>? itemName = null)
     {
         // Ended events appear only if the character took part or won. Owed rewards are listed only
         // while signed in, and are otherwise an empty list.
@@ -80,9 +80,13 @@ public static class CommunityStateWriter
             login = facts.Login,
             characters = facts.Characters,
             character = facts.Character,
-            nowMs = Ms(facts.NowUtc),
+            // Whether a Discord link can be offered here, and whether the account has one.
+            discord = new { available = facts.DiscordLinkAvailable, linked = facts.DiscordLinked },
+            // What just happened, when the state answers an action.
+            @event = stateEvent,
+            nowMs = Ms(nowUtc),
             // Events that have not ended, and ended ones the character took part in.
-            events = engine.Events(facts.NowUtc)
+            events = engine.Events(nowUtc)
                 .Where(e => e.Phase is not CommunityEventPhase.Ended
                             || (engine.Took(e.Definition.Id, facts.Login!, facts.Character!) is var (took, won)
                                 && (took || won)))
@@ -95,7 +99,7 @@ public static class CommunityStateWriter
                 }).ToList(),
             // Rewards that were not handed to them, for whenever they are signed in.
             owed = facts.LoggedIn
-                ? engine.OwedFor(facts.Login!).Select(o => new
+                ? engine.Owed(facts.Character).Select(o => new
                 {
                     eventId = o.EventId,
                     titleEn = o.TitleEn,

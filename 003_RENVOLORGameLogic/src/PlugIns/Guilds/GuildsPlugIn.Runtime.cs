@@ -257,7 +257,7 @@ public partial class GuildsPlugIn
 
 			// the members' buff follows the new level at once instead of waiting for the next tick
 			await RefreshBuffAsync(player, key, now).ConfigureAwait(false);
-			await SendStateAsync(player, false, new GuildStateEvent("levelup", Level: level, LevelAnnounced: announce)).ConfigureAwait(false);
+			await SendStateAsync(player, false, new GuildStateEvent("levelup", Level: level, InGame: announce)).ConfigureAwait(false);
 		}).ConfigureAwait(false);
 	}
 
@@ -307,7 +307,7 @@ public partial class GuildsPlugIn
 		(int given, int keptBack) = await DeliverAsync(player).ConfigureAwait(false);
 		if (given > 0 || keptBack > 0)
 		{
-			await SendStateAsync(player, false, new GuildStateEvent("goods", keptBack > 0 ? "BagFull" : "Ok", Given: given)).ConfigureAwait(false);
+			await SendStateAsync(player, false, new GuildStateEvent("goods", keptBack > 0 ? "BagFull" : "Ok", Coins: given)).ConfigureAwait(false);
 		}
 	}
 
@@ -417,7 +417,7 @@ public partial class GuildsPlugIn
 			Save();
 			if (await FindPlayerAsync(memberId.ToString()).ConfigureAwait(false) is { } online)
 			{
-				await SendStateAsync(online, false, new GuildStateEvent("ladder", "Ok", Given: grant?.Amount ?? 0, Rank: line.Rank, Week: week.Week)).ConfigureAwait(false);
+				await SendStateAsync(online, false, new GuildStateEvent("ladder", "Ok", Coins: grant?.Amount ?? 0, Rank: line.Rank, Week: week.Week)).ConfigureAwait(false);
 				await DeliverAndTellAsync(online).ConfigureAwait(false);
 			}
 		}

@@ -62,6 +62,10 @@ public static class ResetApplier
         return picked;
     }
 
+    /// <summary>The account's balance of every coin type.</summary>
+    public static IReadOnlyDictionary<CashShopCoinType, int> CoinsOf(Account account) =>
+        Enum.GetValues<CashShopCoinType>().ToDictionary(type => type, account.GetCashShopCoins);
+
     /// <summary>
     /// Validate and debit the plan's coins from one account. No coin is debited
     /// unless the account can pay the whole plan.

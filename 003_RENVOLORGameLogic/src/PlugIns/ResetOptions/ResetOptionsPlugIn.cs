@@ -130,7 +130,7 @@ public class ResetOptionsPlugIn : IPeriodicTaskPlugIn, IPlayerStateChangedPlugIn
         var now = DateTime.UtcNow;
         var vietnamese = IsVietnamese(player);
         var names = GiftCodesPlugIn.ItemNames(player.GameContext.Configuration);
-        var reset = engine.PlanReset(subject, now);
+        var reset = engine.PlanReset(subject, now, ResetSource.Game);
         var record = engine.RecordOf(subject.CharacterId, now);
         // A DailyLimit of 0 shows only the count: "3" instead of "3/10".
         string today = reset.DailyLimit > 0 ? $"{reset.Today}/{reset.DailyLimit}" : $"{reset.Today}";
