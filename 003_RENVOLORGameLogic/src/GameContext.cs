@@ -78,6 +78,17 @@ public class GameContext : IGameContext, IDisposable
     /// <inheritdoc />
     public TimeZoneInfo ServerTimeZone { get; set; } = TimeZoneInfo.Local;
 
+    /// <summary>
+    /// Occurs when a part changed values of the configuration at run time, so that parts which keep
+    /// values of it take them again.
+    /// </summary>
+    public event EventHandler? ConfigurationRefreshed;
+
+    /// <summary>
+    /// Tells the parts which keep values of the configuration that it was changed at run time.
+    /// </summary>
+    public void RefreshConfiguration() => this.ConfigurationRefreshed?.Invoke(this, EventArgs.Empty);
+
     /// <inheritdoc />
     public ValueTask<IReadOnlyList<Player>> GetPlayersAsync() => ValueTask.FromResult<IReadOnlyList<Player>>(this.players.Keys.ToList());
 

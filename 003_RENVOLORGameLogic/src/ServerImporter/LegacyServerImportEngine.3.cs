@@ -28,7 +28,7 @@ public static partial class LegacyServerImportEngine
     /// <summary>
     /// Reads the old tables into RENVOLOR's configuration and saves a backup of the values it replaces.
     /// </summary>
-    public static async Task<LegacyImportApplyResult> ApplyAsync(AbortablePersistenceContext persistenceContext, GameConfiguration config, LegacyImportOptions options, string backupDirectory, ILogger? log = null, CancellationToken cancellationToken = default)
+    public static async Task<LegacyImportApplyResult> ApplyImportAsync(LegacyImportOptions options, IContext persistenceContext, GameConfiguration config, string backupDirectory, ILegacyDatabaseReader? dbReader = null, CancellationToken cancellationToken = default)
     {
         ArgumentNullException.ThrowIfNull(options);
         ArgumentNullException.ThrowIfNull(persistenceContext);
@@ -41,7 +41,7 @@ public static partial class LegacyServerImportEngine
         var preview = await BuildDryRunPreviewAsync(
             options,
             config,
-            log,
+            dbReader,
             accounts.Select(account => account.Name),
             characters.Select(character => character.Name),
             guilds.Where(guild => guild.Name != null).Select(guild => guild.Name!),

@@ -12,17 +12,17 @@ namespace RENVOLOR.GameLogic.ServerImporter;
 public static partial class LegacyServerImportEngine
 {
     public static async ValueTask<bool> ImportIntoDatabaseAsync(
-        IPersistenceContext persistenceContext,
+        IContext persistenceContext,
         GameConfiguration config,
-        PlugInConfigurationService configService,
-        string baseDirectory,
+        string backupDirectory,
+        string backupId,
         CancellationToken cancellationToken = default)
     {
         ArgumentNullException.ThrowIfNull(persistenceContext);
         ArgumentNullException.ThrowIfNull(config);
 
         // Returns false when no backup can be loaded, and nothing in the configuration is changed.
-        var backup = LegacyImportBackupSnapshot.TryLoad(configService, baseDirectory);
+        var backup = LegacyImportBackupSnapshot.TryLoad(backupDirectory, backupId);
         if (backup is null)
         {
             return false;
@@ -250,7 +250,7 @@ public static partial class LegacyServerImportEngine
         // Changes are saved before the backup is deleted, so if saving throws, the backup file
         // remains and the restore can be run again.
         await persistenceContext.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
-        LegacyImportBackupSnapshot.Delete(configService, baseDirectory);
+        LegacyImportBackupSnapshot.Delete(backupDirectory, backupId);
         return true;
     }
 }

@@ -804,7 +804,7 @@ public sealed partial class MuunCompanion
             {
                 new RenvolorFeatureRow(FeatureKey, scope,
                     JsonSerializer.Serialize(state, JsonOptions), DateTime.UtcNow),
-            });
+            }, Array.Empty<(string Feature, string ScopeId)>());
         }
     }
 
@@ -837,9 +837,9 @@ public sealed partial class MuunCompanion
             "game",
             detail,
             Array.Empty<JewelBankDelta>(),
-            Features: features);
+            FeatureState: features);
         // A replayed operation counts as success.
-        return await AssetOperationCommitter.CommitAsync(player, request).ConfigureAwait(false) is AssetCommitStatus.Applied or AssetCommitStatus.Replayed;
+        return await AssetOperationCommitter.CommitAsync(player, request).ConfigureAwait(false) is AssetCommitStatus.Committed or AssetCommitStatus.AlreadyCommitted;
     }
     /// <summary>
     /// Blank falls back to the default name and other values are trimmed. If the resolver returns
@@ -1129,11 +1129,11 @@ public sealed partial class MuunCompanion
         var status = await this.CommitExchangeAsync(player, commitId, payloadHash, detail).ConfigureAwait(false);
         switch (status)
         {
-            case AssetCommitStatus.Applied:
+            case AssetCommitStatus.Committed:
                 await this.FinishExchangeAsync(player, exchange, rewardCount, operationId, views, replayed: false).ConfigureAwait(false);
                 break;
 
-            case AssetCommitStatus.Replayed:
+            case AssetCommitStatus.AlreadyCommitted:
                 // The ledger already holds this operation id with the same payload, so this
                 // attempt's stone removal, Muun and reward are undone rather than kept a second
                 // time. The player still gets the success notice, marked as replayed.
@@ -1144,7 +1144,7 @@ public sealed partial class MuunCompanion
                     operationId, received, replayed: true).ConfigureAwait(false);
                 break;
 
-            case AssetCommitStatus.IntentConflict:
+            case AssetCommitStatus.Conflict:
                 await this.RollBackAsync(undo).ConfigureAwait(false);
                 await this.SendExchangeNoticeAsync(player, "IntentConflict",
                     textEn: "That request was already used for something else; nothing changed.",
@@ -1187,11 +1187,11 @@ public sealed partial class MuunCompanion
         {
             if (!await player.SaveProgressAsync().ConfigureAwait(false))
             {
-                return AssetCommitStatus.StorageFailed;
+                return AssetCommitStatus.Refused;
             }
 
             this.SaveState(player, nextState);
-            return AssetCommitStatus.Applied;
+            return AssetCommitStatus.Committed;
         }
 
         var accountId = account.GetId();
@@ -1204,7 +1204,7 @@ public sealed partial class MuunCompanion
             "game",
             detail,
             Array.Empty<JewelBankDelta>(),
-            Features: features);
+            FeatureState: features);
         // When the hook is set, it replaces the committer.
         return this.ExchangeCommitHook is { } hook
             ? await hook(player, request).ConfigureAwait(false)

@@ -397,7 +397,7 @@ public sealed class SeasonNineSystemsPlugIn : IPeriodicTaskPlugIn, IPlayerStateC
     {
         // Only monsters killed by a player, at or above the minimum level, can drop, and only
         // while Pentagram is enabled.
-        if (killed is not Monster monster || killer is not Player player || !IsActive() || Configuration is not { PentagramEnabled: true } cfg || monster.Definition[Stats.Level] < cfg.PentagramDropMinimumMonsterLevel)
+        if (killed is not Monster monster || killer is not Player player || !IsActive() || Configuration is not { PentagramEnabled: true } cfg || monster.Attributes[Stats.Level] < cfg.PentagramDropMinimumMonsterLevel)
             return;
         var map = monster.CurrentMap;
         if (map is null) return;
