@@ -47,6 +47,7 @@ namespace RENVOLOR.GameLogic.ServerImporter
         public List<string> CreatedBoxContentTags { get; set; } = new();
         public List<BackupSpawnEntry> CreatedSpawnAreas { get; set; } = new();
         public List<string> CreatedAccountLogins { get; set; } = new();
+        public List<string> CreatedCharacterNames { get; set; } = new();
         public List<string> CreatedGuildNames { get; set; } = new();
         public string SummaryText { get; set; } = string.Empty;
 

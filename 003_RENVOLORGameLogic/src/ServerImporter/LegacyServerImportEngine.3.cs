@@ -67,22 +67,22 @@ public static partial class LegacyServerImportEngine
 
         // Every plugin configuration, rate and level this import can change is captured before the
         // first change below.
-        CaptureExisting(config, typeof(ChaosRatesPlugIn).GUID, backup);
-        CaptureExisting(config, typeof(RateTuningPlugIn).GUID, backup);
+        CapturePlugInState(config, typeof(ChaosRatesPlugIn).GUID, backup);
+        CapturePlugInState(config, typeof(RateTuningPlugIn).GUID, backup);
 
         // What each drop chance was BEFORE, so the backup can bring it back.
-        backup.PreviousCommonItemDropChance = FindCommonRule(config, SpecialItemType.RandomItem)?.Chance;
-        backup.PreviousExcellentItemDropChance = FindCommonRule(config, SpecialItemType.Excellent)?.Chance;
-        CaptureExisting(config, typeof(TimetablePlugIn).GUID, backup);
-        CaptureExisting(config, typeof(BonusEventsPlugIn).GUID, backup);
-        CaptureExisting(config, typeof(GuildLimitsPlugIn).GUID, backup);
-        CaptureExisting(config, typeof(PkClearChatCommandPlugIn).GUID, backup);
-        CaptureExisting(config, typeof(DevilSquareStartPlugIn).GUID, backup);
-        CaptureExisting(config, typeof(ChaosCastleStartPlugIn).GUID, backup);
-        CaptureExisting(config, typeof(BloodCastleStartPlugIn).GUID, backup);
+        backup.PreviousCommonItemDropChance = FindDropItemGroup(config, SpecialItemType.RandomItem)?.Chance;
+        backup.PreviousExcellentItemDropChance = FindDropItemGroup(config, SpecialItemType.Excellent)?.Chance;
+        CapturePlugInState(config, typeof(TimetablePlugIn).GUID, backup);
+        CapturePlugInState(config, typeof(BonusEventsPlugIn).GUID, backup);
+        CapturePlugInState(config, typeof(GuildLimitsPlugIn).GUID, backup);
+        CapturePlugInState(config, typeof(PkClearChatCommandPlugIn).GUID, backup);
+        CapturePlugInState(config, typeof(DevilSquareStartPlugIn).GUID, backup);
+        CapturePlugInState(config, typeof(ChaosCastleStartPlugIn).GUID, backup);
+        CapturePlugInState(config, typeof(BloodCastleStartPlugIn).GUID, backup);
         backup.PreviousMaximumLevel = config.MaximumLevel;
         backup.PreviousMaximumMasterLevel = config.MaximumMasterLevel;
-        backup.PreviousLuckAddChance = FindLuckOption(config)?.AddChance;
+        backup.PreviousLuckAddChance = FindLuckOptionDefinition(config)?.AddChance;
 
         // Grouping by number keeps the first monster or map for a repeated number, so ToDictionary
         // never meets a duplicate key.
@@ -157,7 +157,7 @@ public static partial class LegacyServerImportEngine
                 // Soul / life item rates, the Zen table and party bonuses are plugin settings.
                 if (rates.SoulSuccessPercent is not null || rates.LifeSuccessPercent is not null || rates.ZenTableEnabled || rates.PartyExpBonusPercent.Count > 0)
                 {
-                    var rateTuning = Find<RateTuningConfiguration>(config, typeof(RateTuningPlugIn).GUID) ?? new RateTuningConfiguration();
+                    var rateTuning = GetPlugInSettings<RateTuningConfiguration>(config, typeof(RateTuningPlugIn).GUID) ?? new RateTuningConfiguration();
                     rateTuning.Enabled = true;
                     if (rates.ZenTableEnabled)
                     {
@@ -186,13 +186,13 @@ public static partial class LegacyServerImportEngine
                         rateTuning.OverrideLifeRate = true;
                         rateTuning.LifeSuccessRatePercent = lifeBase;
                     }
-                    Save(persistenceContext, config, typeof(RateTuningPlugIn).GUID, rateTuning, true);
+                    ApplyPlugInSettings(persistenceContext, config, typeof(RateTuningPlugIn).GUID, rateTuning, true);
                     result.AppliedCount++;
                 }
 
                 if (rates.ItemDropPercent is int commonDropPercent)
                 {
-                    var chaosRates = FindCommonRule(config, SpecialItemType.RandomItem);
+                    var chaosRates = FindDropItemGroup(config, SpecialItemType.RandomItem);
                     if (chaosRates is not null)
                     {
                         // Percent becomes a 0..1 fraction, so 20 becomes 0.2.
@@ -202,7 +202,7 @@ public static partial class LegacyServerImportEngine
                 }
                 if (rates.ExcellentItemDropPerTenThousand is int excellentDropPerTenThousand)
                 {
-                    var chaosRates = FindCommonRule(config, SpecialItemType.Excellent);
+                    var chaosRates = FindDropItemGroup(config, SpecialItemType.Excellent);
                     if (chaosRates is not null)
                     {
                         // The old server counts in 1/10000ths; RENVOLOR's chance is a 0..1 fraction.
@@ -212,7 +212,7 @@ public static partial class LegacyServerImportEngine
                 }
                 if (rates.ItemLuckDropPercent is int itemLuckPercent)
                 {
-                    var luckOption = FindLuckOption(config);
+                    var luckOption = FindLuckOptionDefinition(config);
                     if (luckOption is not null)
                     {
                         // Same percent-to-fraction step, as a float.
@@ -260,11 +260,11 @@ public static partial class LegacyServerImportEngine
                 if (rates.PkClearCost is int pkZenCost && pkZenCost > 0)
                 {
                     var pkClearPlugInType = typeof(PkClearChatCommandPlugIn).GUID;
-                    var pkClearConfiguration = Find<PkClearChatCommandPlugIn.PKClearConfiguration>(config, pkClearPlugInType) ?? new PkClearChatCommandPlugIn.PKClearConfiguration();
+                    var pkClearConfiguration = GetPlugInSettings<PkClearChatCommandPlugIn.PKClearConfiguration>(config, pkClearPlugInType) ?? new PkClearChatCommandPlugIn.PKClearConfiguration();
                     pkClearConfiguration.ZenCostPerKill = pkZenCost;
                     // The last argument is true only when no configuration of this plugin type
                     // exists yet.
-                    Save(persistenceContext, config, pkClearPlugInType, pkClearConfiguration, config.PlugInConfigurations.All(plugIn => plugIn.TypeId != pkClearPlugInType));
+                    ApplyPlugInSettings(persistenceContext, config, pkClearPlugInType, pkClearConfiguration, config.PlugInConfigurations.All(plugIn => plugIn.TypeId != pkClearPlugInType));
                     result.AppliedCount++;
                 }
 
@@ -278,7 +278,7 @@ public static partial class LegacyServerImportEngine
                         MinimumCreateLevel = Math.Max(0, rates.GuildCreateLevel ?? 0),
                         MaximumMembers = Math.Max(0, rates.MaximumGuildMembers ?? 0)
                     };
-                    Save(persistenceContext, config, typeof(GuildLimitsPlugIn).GUID, guildLimits, true);
+                    ApplyPlugInSettings(persistenceContext, config, typeof(GuildLimitsPlugIn).GUID, guildLimits, true);
                     result.AppliedCount++;
                 }
             }
@@ -463,7 +463,7 @@ public static partial class LegacyServerImportEngine
                         continue;
                     }
                     // Width and height are at least 1, so an item with size 0 still takes a cell.
-                    var slot = FirstFreeCell(occupied, Math.Max((byte)1, definition.Width), Math.Max((byte)1, definition.Height));
+                    var slot = TryAllocateSlot(occupied, Math.Max((byte)1, definition.Width), Math.Max((byte)1, definition.Height));
                     if (slot is null)
                     {
                         misplaced++;
@@ -476,7 +476,7 @@ public static partial class LegacyServerImportEngine
                     // A durability of 0 or less takes the definition's default.
                     item.Durability = entry.Durability > 0 ? entry.Durability : definition.Durability;
                     item.HasSkill = entry.Skill;
-                    ApplyPackedItemState(persistenceContext, item, entry.Luck, entry.OptionLevel, entry.ExcellentBits);
+                    AddItemOptions(persistenceContext, item, entry.Luck, entry.OptionLevel, entry.ExcellentBits);
                     merchant.MerchantStore.Items.Add(item);
                 }
                 if (misplaced > 0)
@@ -557,7 +557,7 @@ public static partial class LegacyServerImportEngine
         // -------- Event schedules <-> TimetablePlugIn ---------------------------
         if (options.ImportEventSchedules && preview.EventSchedules.Count > 0)
         {
-            var timetable = Find<TimetableConfiguration>(config, typeof(TimetablePlugIn).GUID) ?? new TimetableConfiguration();
+            var timetable = GetPlugInSettings<TimetableConfiguration>(config, typeof(TimetablePlugIn).GUID) ?? new TimetableConfiguration();
             // Only "imported-" entries are added, and an id already in the timetable is kept
             // unchanged.
             foreach (var schedule in preview.EventSchedules.Where(schedule => schedule.EventId.StartsWith("imported-", StringComparison.Ordinal)))
@@ -577,24 +577,24 @@ public static partial class LegacyServerImportEngine
                     });
                 }
             }
-            Save(persistenceContext, config, typeof(TimetablePlugIn).GUID, timetable, true);
+            ApplyPlugInSettings(persistenceContext, config, typeof(TimetablePlugIn).GUID, timetable, true);
 
             foreach (var schedule in preview.EventSchedules.Where(schedule => schedule.EventId is "imported-devil-square" or "imported-chaos-castle" or "imported-blood-castle"))
             {
-                var starts = ConvertToTargetTimes(ParseScheduleTimes(schedule.ScheduleTimes), options);
+                var starts = ConvertTimes(ParseTimes(schedule.ScheduleTimes), options);
                 if (starts.Count > 0)
                 {
                     // The event's start plugin runs at the imported times.
                     switch (schedule.EventId)
                     {
                         case "imported-devil-square":
-                            ApplyStartTimes<DevilSquareStartConfiguration>(persistenceContext, config, typeof(DevilSquareStartPlugIn).GUID, DevilSquareStartConfiguration.Default, starts);
+                            ApplyTimetable<DevilSquareStartConfiguration>(persistenceContext, config, typeof(DevilSquareStartPlugIn).GUID, DevilSquareStartConfiguration.Default, starts);
                             break;
                         case "imported-chaos-castle":
-                            ApplyStartTimes<ChaosCastleStartConfiguration>(persistenceContext, config, typeof(ChaosCastleStartPlugIn).GUID, ChaosCastleStartConfiguration.Default, starts);
+                            ApplyTimetable<ChaosCastleStartConfiguration>(persistenceContext, config, typeof(ChaosCastleStartPlugIn).GUID, ChaosCastleStartConfiguration.Default, starts);
                             break;
                         case "imported-blood-castle":
-                            ApplyStartTimes<BloodCastleStartConfiguration>(persistenceContext, config, typeof(BloodCastleStartPlugIn).GUID, BloodCastleStartConfiguration.Default, starts);
+                            ApplyTimetable<BloodCastleStartConfiguration>(persistenceContext, config, typeof(BloodCastleStartPlugIn).GUID, BloodCastleStartConfiguration.Default, starts);
                             break;
                         default:
                             continue;
@@ -609,7 +609,7 @@ public static partial class LegacyServerImportEngine
             var bonusEvents = preview.EventSchedules.Where(schedule => schedule.DayOfWeek >= 0).ToList();
             if (bonusEvents.Count > 0)
             {
-                var bonusEventsConfiguration = Find<BonusEventsConfiguration>(config, typeof(BonusEventsPlugIn).GUID) ?? new BonusEventsConfiguration();
+                var bonusEventsConfiguration = GetPlugInSettings<BonusEventsConfiguration>(config, typeof(BonusEventsPlugIn).GUID) ?? new BonusEventsConfiguration();
                 bonusEventsConfiguration.Enabled = true;
                 // The target zone is used only when both zones are given. Otherwise the
                 // configuration's current zone stays.
@@ -624,7 +624,7 @@ public static partial class LegacyServerImportEngine
                         ? (int)Math.Round(bonusEvent.DropBonusPercent * 100.0 / ratePercent)
                         : bonusEvent.DropBonusPercent;
                     (TimeOnly NewTime, int DayShift) start = TimeOnly.TryParseExact(bonusEvent.ScheduleTimes, "HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out var startTime)
-                        ? ConvertToRenvolorWallTime(startTime, options, bonusEventsConfiguration.TimeZone)
+                        ? ConvertToTargetZone(startTime, options, bonusEventsConfiguration.TimeZone)
                         : (new TimeOnly(20, 0), 0);
 
                     // A re-imported event file must refresh its own rows, not pile up.
@@ -643,7 +643,7 @@ public static partial class LegacyServerImportEngine
                         DaysOfWeek = bonusEvent.DayOfWeek is >= 0 and <= 6 ? [(DayOfWeek)(((bonusEvent.DayOfWeek + start.DayShift) % 7 + 7) % 7)] : []
                     });
                 }
-                Save(persistenceContext, config, typeof(BonusEventsPlugIn).GUID, bonusEventsConfiguration, true);
+                ApplyPlugInSettings(persistenceContext, config, typeof(BonusEventsPlugIn).GUID, bonusEventsConfiguration, true);
             }
 
             // Every schedule counts as applied, including timetable entries that already existed.
@@ -731,7 +731,7 @@ public static partial class LegacyServerImportEngine
                 AttackDelay = monster.AttackDelay,
                 RespawnDelay = monster.RespawnDelay
             };
-            foreach (var (attribute, value) in MappedMonsterAttributes(stats))
+            foreach (var (attribute, value) in GetMonsterAttributeValues(stats))
             {
                 var existing = monster.Attributes.FirstOrDefault(candidate => candidate.AttributeDefinition.Id == attribute.Id);
                 if (existing is not null)
@@ -775,7 +775,7 @@ public static partial class LegacyServerImportEngine
         // -------- Characters / Accounts / Guilds ---------------------------------
         if (options.ImportDatabaseEntities && preview.DatabaseSnapshot is { } databaseSnapshot)
         {
-            ApplyDatabaseEntities(
+            ApplyAccountsCharactersAndGuilds(
                 options,
                 databaseSnapshot,
                 persistenceContext,

@@ -12,7 +12,7 @@ public static partial class LegacyServerImportEngine
 {
     public static async Task<LegacyImportPreview> RunAsync(LegacyImportOptions options,
         GameConfiguration config, ILegacyDatabaseReader? databaseReader, CancellationToken token,
-        IEnumerable<string>? vipBillingAccounts, IEnumerable<string>? adminAccountNames, IEnumerable<string>? bannedAccountNames)
+        IEnumerable<string>? existingAccounts, IEnumerable<string>? existingCharacters, IEnumerable<string>? existingGuilds)
     {
         ArgumentNullException.ThrowIfNull(options);
         ArgumentNullException.ThrowIfNull(config);
@@ -28,9 +28,9 @@ public static partial class LegacyServerImportEngine
         }
 
         // ---------- RENVOLOR target indexes ----------
-        var itemIndex = config.Items.ToDictionary(i => i.FullName, StringComparer.Ordinal);
-        var mapsByNumber = config.Maps.GroupBy(m => m.MapNumber).ToDictionary(g => g.Key, g => g.First());
-        var monstersByNumber = config.Monsters.GroupBy(m => m.Number).ToDictionary(g => g.Key, g => g.First());
+        var itemIndex = config.Items.ToDictionary(i => $"{i.Group}:{i.Number}", StringComparer.Ordinal);
+        var mapsByNumber = config.Maps.GroupBy(m => (int)m.Number).ToDictionary(g => g.Key, g => g.First());
+        var monstersByNumber = config.Monsters.GroupBy(m => (int)m.Number).ToDictionary(g => g.Key, g => g.First());
 
         // ---------- 1. Server rates ----------
         if (options.ImportRates)
@@ -285,7 +285,7 @@ public static partial class LegacyServerImportEngine
                     skipped++;
                     continue;
                 }
-                if (!LegacyServerImportEngine.DiffersFromRenvolor(renvolor, stats))
+                if (!LegacyServerImportEngine.HasMonsterDrift(renvolor, stats))
                 {
                     continue; // identical to RENVOLOR: nothing to import or report
                 }
@@ -314,15 +314,15 @@ public static partial class LegacyServerImportEngine
             LegacyDatabaseSnapshot snapshot = await databaseReader.ReadAsync(options.MssqlConnectionString, token).ConfigureAwait(false);
             preview.DatabaseSnapshot = snapshot;
 
-            var vipBillingNames = new HashSet<string>(vipBillingAccounts ?? Array.Empty<string>(), StringComparer.OrdinalIgnoreCase);
-            var adminAccounts = new HashSet<string>(adminAccountNames ?? Array.Empty<string>(), StringComparer.OrdinalIgnoreCase);
-            var bannedAccounts = new HashSet<string>(bannedAccountNames ?? Array.Empty<string>(), StringComparer.OrdinalIgnoreCase);
+            var accountNames = new HashSet<string>(existingAccounts ?? Array.Empty<string>(), StringComparer.OrdinalIgnoreCase);
+            var characterNames = new HashSet<string>(existingCharacters ?? Array.Empty<string>(), StringComparer.OrdinalIgnoreCase);
+            var guildNames = new HashSet<string>(existingGuilds ?? Array.Empty<string>(), StringComparer.OrdinalIgnoreCase);
 
-            int accountsNew = snapshot.Accounts.Count(a => !a.Exists);
+            int accountsNew = snapshot.Accounts.Count(a => !accountNames.Contains(a.LoginName));
             int accountsSkip = snapshot.Accounts.Count - accountsNew;
-            int charactersNew = snapshot.Characters.Count(c => !c.Exists);
+            int charactersNew = snapshot.Characters.Count(c => !characterNames.Contains(c.Name));
             int charactersSkip = snapshot.Characters.Count - charactersNew;
-            int guildsNew = snapshot.Guilds.Count(g => !g.Exists);
+            int guildsNew = snapshot.Guilds.Count(g => !guildNames.Contains(g.Name));
             int guildsSkip = snapshot.Guilds.Count - guildsNew;
 
             if (options.PasswordMode == LegacyPasswordMigrationMode.TemporaryPassphrase && string.IsNullOrWhiteSpace(options.TemporaryPassphrase))

@@ -36,13 +36,13 @@ public static partial class LegacyServerImportEngine
             // A drop chance is restored only if the backup holds a value and the matching special
             // drop group still exists.
             if (backup.PreviousCommonItemDropChance.HasValue &&
-                GetSpecialItemDropGroup(config, SpecialItemType.Common) is { } commonGroup)
+                FindDropItemGroup(config, SpecialItemType.Common) is { } commonGroup)
             {
                 commonGroup.Chance = backup.PreviousCommonItemDropChance.Value;
             }
 
             if (backup.PreviousExcellentItemDropChance.HasValue &&
-                GetSpecialItemDropGroup(config, SpecialItemType.Excellent) is { } exGroup)
+                FindDropItemGroup(config, SpecialItemType.Excellent) is { } exGroup)
             {
                 exGroup.Chance = backup.PreviousExcellentItemDropChance.Value;
             }
@@ -50,7 +50,7 @@ public static partial class LegacyServerImportEngine
             // A null backup value leaves the current maximum unchanged.
             config.MaximumLevel = backup.PreviousMaximumLevel ?? config.MaximumLevel;
             config.MaximumMasterLevel = backup.PreviousMaximumMasterLevel ?? config.MaximumMasterLevel;
-            if (backup.PreviousLuckAddChance.HasValue && GetLuckOption(config) is { } luckOption)
+            if (backup.PreviousLuckAddChance.HasValue && FindLuckOptionDefinition(config) is { } luckOption)
                 luckOption.AddChance = backup.PreviousLuckAddChance.Value;
 
             // Every map with this number gets the multiplier.
@@ -63,7 +63,7 @@ public static partial class LegacyServerImportEngine
 
         foreach (var pluginBackup in backup.PreviousPlugIns)
         {
-            var plugin = config.PlugInConfigurations.FirstOrDefault(p => p.TypeName == pluginBackup.TypeName);
+            var plugin = config.PlugInConfigurations.FirstOrDefault(p => p.TypeId == pluginBackup.TypeId);
             // A plug-in the import added is removed. One that existed before but is now missing is
             // not recreated.
             if (!pluginBackup.Existed)
@@ -101,13 +101,13 @@ public static partial class LegacyServerImportEngine
         }
 
         // Item keys must be unique, or ToDictionary throws before any event reward is restored.
-        var itemByKey = config.Items.ToDictionary(i => i.Key, StringComparer.Ordinal);
+        var itemByKey = config.Items.ToDictionary(i => $"{i.Group}:{i.Number}", StringComparer.Ordinal);
         foreach (var reward in backup.PreviousEventRewards)
         {
             var group = config.MiniGameDefinitions
-                .Where(d => d.Type == reward.EventType)
+                .Where(d => (int)d.Type == reward.MiniGameType && d.GameLevel == reward.Level)
                 .SelectMany(d => d.Rewards)
-                .FirstOrDefault(r => r.IsItemReward)?
+                .FirstOrDefault(r => r.ItemReward is not null)?
                 .ItemReward;
             if (group is null)
                 continue;
@@ -125,7 +125,7 @@ public static partial class LegacyServerImportEngine
 
         foreach (var stat in backup.PreviousMonsterStats)
         {
-            var monster = config.Monsters.FirstOrDefault(m => m.Number == stat.MonsterNumber);
+            var monster = config.Monsters.FirstOrDefault(m => m.Number == stat.Number);
             if (monster is null)
                 continue;
             monster.MoveRange = stat.MoveRange;
@@ -137,9 +137,9 @@ public static partial class LegacyServerImportEngine
             // Only the attribute IDs that the legacy defaults define are touched. Each one is
             // reset to its backed-up value, or removed and deleted if the backup has no value for
             // it.
-            foreach (var attrId in GetDefaultAttributes(new LegacyMonsterStats()).Select(a => a.Item1.Id))
+            foreach (var attrId in GetMonsterAttributeValues(new LegacyMonsterStats()).Select(a => a.Item1.Id))
             {
-                var attr = monster.Attributes.FirstOrDefault(a => a.AttributeId == attrId);
+                var attr = monster.Attributes.FirstOrDefault(a => a.AttributeDefinition?.Id == attrId);
                 if (attr is null)
                     continue;
                 if (stat.Attributes.TryGetValue(attrId, out var val))
@@ -158,7 +158,7 @@ public static partial class LegacyServerImportEngine
             foreach (var item in config.Items)
             {
                 // ToList takes a snapshot so that DropItems can be changed while looping.
-                foreach (var stale in item.DropItems.Where(g => createdBoxTags.Contains(g.Tag)).ToList())
+                foreach (var stale in item.DropItems.Where(g => createdBoxTags.Contains(g.Description.ValueInNeutralLanguage ?? string.Empty)).ToList())
                 {
                     item.DropItems.Remove(stale);
                     await persistenceContext.DeleteAsync(stale).ConfigureAwait(false);
@@ -168,7 +168,7 @@ public static partial class LegacyServerImportEngine
 
         var createdDropGroupTags = backup.CreatedDropGroupTags.ToHashSet(StringComparer.Ordinal);
         // Materialized first because DropItemGroups is changed inside the loop.
-        var createdDropGroups = config.DropItemGroups.Where(g => createdDropGroupTags.Contains(g.Tag)).ToList();
+        var createdDropGroups = config.DropItemGroups.Where(g => createdDropGroupTags.Contains(g.Description.ValueInNeutralLanguage ?? string.Empty)).ToList();
         foreach (var group in createdDropGroups)
         {
             config.DropItemGroups.Remove(group);
@@ -184,8 +184,8 @@ public static partial class LegacyServerImportEngine
         foreach (var spawnEntry in backup.CreatedSpawnAreas)
         {
             var map = config.Maps.FirstOrDefault(m => m.Number == spawnEntry.MapNumber);
-            var area = map?.MonsterSpawns.FirstOrDefault(s => s.Instance == spawnEntry.Instance);
-            // Only the first spawn with the backed-up instance on that map is removed. A missing
+            var area = map?.MonsterSpawns.FirstOrDefault(s => s.MonsterDefinition?.Number == spawnEntry.MonsterNumber && s.X1 == spawnEntry.X1 && s.Y1 == spawnEntry.Y1 && s.X2 == spawnEntry.X2 && s.Y2 == spawnEntry.Y2);
+            // Only the first spawn of the backed-up monster and area on that map is removed. A missing
             // map or spawn is skipped.
             if (map is null || area is null)
                 continue;
@@ -198,7 +198,7 @@ public static partial class LegacyServerImportEngine
         var itemByStorageKey = config.Items
             .ToDictionary(i => $"{i.Group}:{i.Number}", StringComparer.Ordinal);
         var monsterByNumber = config.Monsters
-            .GroupBy(m => m.Number)
+            .GroupBy(m => (int)m.Number)
             .ToDictionary(g => g.Key, g => g.First());
         foreach (var shop in backup.PreviousMerchantShops)
         {
@@ -224,7 +224,7 @@ public static partial class LegacyServerImportEngine
                 item.Level = slot.Level;
                 item.Durability = slot.Durability;
                 item.HasSkill = slot.HasSkill;
-                ApplyLegacyOptions(persistenceContext, item, slot.HasLuck, slot.OptionLevel, slot.ExcellentBits);
+                AddItemOptions(persistenceContext, item, slot.HasLuck, slot.OptionLevel, slot.ExcellentBits);
                 monster.MerchantStore.Items.Add(item);
             }
         }
@@ -243,7 +243,7 @@ public static partial class LegacyServerImportEngine
         {
             var create = new HashSet<string>(backup.CreatedAccountLogins, StringComparer.OrdinalIgnoreCase);
             var allAccounts = (await persistenceContext.GetAsync<Account>(cancellationToken).ConfigureAwait(false)).ToList();
-            foreach (var acc in allAccounts.Where(a => create.Contains(a.Login)))
+            foreach (var acc in allAccounts.Where(a => create.Contains(a.LoginName)))
                 await persistenceContext.DeleteAsync(acc).ConfigureAwait(false);
         }
 

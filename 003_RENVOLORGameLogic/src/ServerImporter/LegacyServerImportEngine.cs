@@ -46,13 +46,7 @@ public static partial class LegacyServerImportEngine
     /// <returns>The aggregate dry-run preview derived from the selected import options and live game-state identifiers.</returns>
     public static async Task<LegacyImportPreview> BuildDryRunPreviewAsync(LegacyImportOptions options, GameConfiguration config, ILegacyDatabaseReader? dbReader = null, IEnumerable<string>? existingAccounts = null, IEnumerable<string>? existingCharacters = null, IEnumerable<string>? existingGuilds = null, CancellationToken cancellationToken = default)
     {
-        // Keys have the form "Group:Number". For example, group 0 number 5 gives "0:5", the same
-        // key that AddItems builds.
-        var items = config.ItemDefinitions.ToDictionary(i => $"{i.Group}:{i.Number}", StringComparer.OrdinalIgnoreCase);
-        var monsters = config.MonsterDefinitions.ToDictionary(m => m.Number);
-        var maps = config.Maps.Where(m => m.Number >= (int)MapNumber.KanturuTower).ToDictionary(m => m.Number);
-
-        return await LegacyFileParsers.ParsePreviewAsync(options, items, monsters, maps, existingAccounts, existingCharacters, existingGuilds, cancellationToken, dbReader).ConfigureAwait(false);
+        return await RunAsync(options, config, dbReader, cancellationToken, existingAccounts, existingCharacters, existingGuilds).ConfigureAwait(false);
     }
 
     /// <summary>
@@ -158,39 +152,33 @@ public static partial class LegacyServerImportEngine
     {
         // A backup that is missing, unreadable, not valid JSON or deserializes to null makes this
         // method return false before any repository or configuration change is made.
-        var path = Path.Combine(backupDirectory, $"legacy-import-{backupId}.json");
         LegacyImportBackupSnapshot backup;
         try
         {
-            await using var stream = File.OpenRead(path);
-            backup = await JsonSerializer.DeserializeAsync<LegacyImportBackupSnapshot>(stream, cancellationToken: cancellationToken).ConfigureAwait(false)
-                ?? throw new InvalidDataException("The backup payload is empty.");
+            backup = LegacyImportBackupSnapshot.TryLoad(backupDirectory, backupId) ?? throw new InvalidDataException("The backup payload is empty.");
         }
         catch (Exception)
         {
             return false;
         }
 
-        var guildRepository = persistenceContext.GetRepository<Guild>();
-        var characterRepository = persistenceContext.GetRepository<Character>();
-        var accountRepository = persistenceContext.GetRepository<Account>();
 
         // Deletion runs guilds first, then characters, then accounts, so guild rows that point at
         // characters and characters that belong to accounts are removed before the rows they refer
         // to.
         if (backup.CreatedGuildNames.Count > 0)
         {
-            foreach (var guild in guildRepository.GetQueryable().Where(g => backup.CreatedGuildNames.Contains(g.Name))) { guildRepository.Delete(guild); }
+            foreach (var guild in (await persistenceContext.GetAsync<Guild>(cancellationToken).ConfigureAwait(false)).Where(g => backup.CreatedGuildNames.Contains(g.Name)).ToList()) { await persistenceContext.DeleteAsync(guild).ConfigureAwait(false); }
         }
 
         if (backup.CreatedCharacterNames.Count > 0)
         {
-            foreach (var character in characterRepository.GetQueryable().Where(c => backup.CreatedCharacterNames.Contains(c.Name))) { characterRepository.Delete(character); }
+            foreach (var character in (await persistenceContext.GetAsync<Character>(cancellationToken).ConfigureAwait(false)).Where(c => backup.CreatedCharacterNames.Contains(c.Name)).ToList()) { await persistenceContext.DeleteAsync(character).ConfigureAwait(false); }
         }
 
         if (backup.CreatedAccountLogins.Count > 0)
         {
-            foreach (var account in accountRepository.GetQueryable().Where(a => backup.CreatedAccountLogins.Contains(a.LoginName))) { accountRepository.Delete(account); }
+            foreach (var account in (await persistenceContext.GetAsync<Account>(cancellationToken).ConfigureAwait(false)).Where(a => backup.CreatedAccountLogins.Contains(a.LoginName)).ToList()) { await persistenceContext.DeleteAsync(account).ConfigureAwait(false); }
         }
 
         // A plug-in row that did not exist before the import is removed again. A row that did
@@ -218,10 +206,8 @@ public static partial class LegacyServerImportEngine
             }
         }
 
-        // Entity deletions are committed first, and the plug-in configuration changes are saved
-        // afterwards.
-        persistenceContext.SaveChanges();
-        await config.SaveConfigurationAsync().ConfigureAwait(false);
+        // The entity deletions and the plug-in configuration changes are saved together.
+        await persistenceContext.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
         return true;
     }
 
@@ -249,7 +235,7 @@ public static partial class LegacyServerImportEngine
         var guildsByName = liveGuilds.Where(guild => guild.Name is not null).ToDictionary(guild => guild.Name!, StringComparer.OrdinalIgnoreCase);
         var classesByNumber = config.CharacterClasses.ToDictionary(c => c.Number);
         var defaultClass = config.CharacterClasses.FirstOrDefault();
-        var defaultMap = config.Maps.FirstOrDefault(m => m.Number == (int)MapNumber.Lorencia) ?? config.Maps.FirstOrDefault();
+        var defaultMap = config.Maps.FirstOrDefault(m => m.Number == PlugIns.InvasionEvents.InvasionMaps.Lorencia) ?? config.Maps.FirstOrDefault();
         // When an account has several vault rows, only the last one in snapshot order is used.
         Dictionary<string, LegacyVaultRow> vaultsByAccount = snapshot.Vaults.GroupBy(vault => vault.AccountId, StringComparer.OrdinalIgnoreCase).ToDictionary(g => g.Key, group => group.Last(), StringComparer.OrdinalIgnoreCase);
 
@@ -273,7 +259,7 @@ public static partial class LegacyServerImportEngine
                 ? options.TemporaryPassphrase
                 : Convert.ToBase64String(RandomNumberGenerator.GetBytes(24));
 
-            entity.PasswordHash = BCrypt.Net.BCrypt.HashPassword(password);
+            entity.PasswordHash = BCrypt.HashPassword(password);
 
             if (vaultsByAccount.TryGetValue(account.LoginName, out var vaultRow))
             {
@@ -297,10 +283,10 @@ public static partial class LegacyServerImportEngine
                 continue;
             }
 
-            // A legacy class number that is not found in mqu becomes class 0. If class 0 is not
+            // A legacy class number that is not found in LegacyCharacterClassNumberToRenvolor becomes class 0. If class 0 is not
             // defined either, the first configured class is used, and the character is skipped
             // only when no class exists at all.
-            var classNumber = mqu.TryGetValue(character.ClassNumber, out var mappedClass) ? mappedClass : (byte)0;
+            var classNumber = LegacyCharacterClassNumberToRenvolor.TryGetValue(character.ClassNumber, out var mappedClass) ? mappedClass : (byte)0;
             var definition = classesByNumber.GetValueOrDefault(classNumber) ?? defaultClass;
             if (definition is null)
             {
@@ -336,6 +322,7 @@ public static partial class LegacyServerImportEngine
             // Newly created characters are registered here so that guild members in this same pass
             // can be resolved to them.
             charactersByName[character.Name] = entity;
+            backup.CreatedCharacterNames.Add(character.Name);
             result.AppliedCount++;
         }
 
@@ -360,8 +347,8 @@ public static partial class LegacyServerImportEngine
                 }
 
                 var guildMember = context.CreateNew<GuildMember>();
-                guildMember.Id = character.Id;
-                guildMember.GuildId = entity.Id;
+                guildMember.GetType().GetProperty("Id")?.SetValue(guildMember, character.Id);
+                guildMember.GetType().GetProperty("GuildId")?.SetValue(guildMember, entity.GetId());
                 // Status 0x40 maps to master, 0x20 to assistant and 0x80 to battle master. Any
                 // other value becomes a plain member.
                 guildMember.Status = member.Status == 0x40 ? RENVOLOR.Interfaces.GuildPosition.GuildMaster : member.Status == 0x20 ? RENVOLOR.Interfaces.GuildPosition.AssistantMaster : member.Status == 0x80 ? RENVOLOR.Interfaces.GuildPosition.BattleMaster : RENVOLOR.Interfaces.GuildPosition.NormalMember;
@@ -418,11 +405,11 @@ public static partial class LegacyServerImportEngine
     {
         // Only increasable options are considered, and for luck and the additional option the
         // first match wins.
-        var options = item.Definition.PossibleItemOptions.SelectMany(option => option.ItemOptions).OfType<IncreasableItemOption>().ToList();
+        var options = item.Definition!.PossibleItemOptions.SelectMany(option => option.PossibleOptions).ToList();
 
         if (hasLuck)
         {
-            var luckOption = options.FirstOrDefault(option => option.Luck);
+            var luckOption = options.FirstOrDefault(option => option.OptionType == ItemOptionTypes.Luck);
 
             if (luckOption is not null)
             {
@@ -434,7 +421,7 @@ public static partial class LegacyServerImportEngine
 
         if (optionLevel > 0)
         {
-            var additionalOption = options.FirstOrDefault(option => option.Additional);
+            var additionalOption = options.FirstOrDefault(option => option.OptionType == ItemOptionTypes.Option);
 
             if (additionalOption is not null)
             {
@@ -451,7 +438,7 @@ public static partial class LegacyServerImportEngine
             return;
         }
 
-        foreach (var option in options.Where(option => option.Excellent))
+        foreach (var option in options.Where(option => option.OptionType == ItemOptionTypes.Excellent))
         {
             // Option number n is read from bit n - 1. For example, flags 0b0000_0101 select the
             // excellent options numbered 1 and 3.
@@ -474,7 +461,7 @@ public static partial class LegacyServerImportEngine
     /// <param name="value">The numeric value that should be assigned to the located attribute.</param>
     private static void SetAttribute(Character character, Guid attributeId, int value)
     {
-        var attribute = character.Attributes.FirstOrDefault(attribute => attribute.AttributeId == attributeId);
+        var attribute = character.Attributes.FirstOrDefault(attribute => attribute.Definition?.Id == attributeId);
         if (attribute is not null)
         {
             attribute.Value = value;
@@ -489,7 +476,7 @@ public static partial class LegacyServerImportEngine
     /// <returns>The matching drop-item group, or <c>null</c> when none exists.</returns>
     private static DropItemGroup? FindDropItemGroup(GameConfiguration config, SpecialItemType type)
     {
-        return config.DropItemGroups.FirstOrDefault(group => group.Type == type);
+        return config.DropItemGroups.FirstOrDefault(group => group.ItemType == type);
     }
 
     /// <summary>
@@ -499,28 +486,14 @@ public static partial class LegacyServerImportEngine
     /// <returns>The non-null value/attribute pairs used by the drift check.</returns>
     private static IEnumerable<(RENVOLOR.AttributeSystem.AttributeDefinition Attribute, float Value)> GetMonsterAttributeValues(LegacyMonsterStats stats)
     {
-        // These three values are always compared. The optional statistics below are compared only
-        // when the legacy row has them.
-        yield return (RenvolorAttributeDefinitions.WeaponBaseDamageMininum, stats.DamageMinimum);
-        yield return (RenvolorAttributeDefinitions.WeaponBaseDamageMaximum, stats.DamageMaximum);
-        yield return (RenvolorAttributeDefinitions.PlayerHealthMaximum, stats.Health);
-
-        if (stats.Mana is not null) yield return (RenvolorAttributeDefinitions.PlayerManaMaximum, (int)stats.Mana);
-        if (stats.Defense is not null) yield return (RenvolorAttributeDefinitions.PlayerDefenseSuccessRatePvm, (int)stats.Defense);
-        if (stats.AttackSuccessRateProbabilityPvm is not null) yield return (RenvolorAttributeDefinitions.PlayerAttackSuccessRatePvm, (int)stats.AttackSuccessRateProbabilityPvm);
-        if (stats.AttackSuccessRatePvp is not null) yield return (RenvolorAttributeDefinitions.PlayerAttackSuccessRatePvp, (int)stats.AttackSuccessRatePvp);
-        if (stats.DefenseSuccessRatePvp is not null) yield return (RenvolorAttributeDefinitions.PlayerDefenseSuccessRatePvp, (int)stats.DefenseSuccessRatePvp);
-        if (stats.DefenseBase is not null) yield return (RenvolorAttributeDefinitions.PlayerDefenseBase, (int)stats.DefenseBase);
-        if (stats.MagicDefense is not null) yield return (RenvolorAttributeDefinitions.PlayerMagicDefense, (int)stats.MagicDefense);
-        if (stats.PoisonResistance is not null) yield return (RenvolorAttributeDefinitions.PlayerPoisonResistance, (int)stats.PoisonResistance);
-        if (stats.IceResistance is not null) yield return (RenvolorAttributeDefinitions.PlayerIceResistance, (int)stats.IceResistance);
-        if (stats.PhysicalResistance is not null) yield return (RenvolorAttributeDefinitions.PlayerPhysicalResistance, (int)stats.PhysicalResistance);
-        if (stats.MagicResistance is not null) yield return (RenvolorAttributeDefinitions.PlayerMagicResistance, (int)stats.MagicResistance);
-        if (stats.WaterResistance is not null) yield return (RenvolorAttributeDefinitions.PlayerWaterResistance, (int)stats.WaterResistance);
-        if (stats.WindResistance is not null) yield return (RenvolorAttributeDefinitions.PlayerWindResistance, (int)stats.WindResistance);
-        if (stats.FireResistance is not null) yield return (RenvolorAttributeDefinitions.PlayerFireResistance, (int)stats.FireResistance);
-        if (stats.LightningResistance is not null) yield return (RenvolorAttributeDefinitions.PlayerLightningResistance, (int)stats.LightningResistance);
-        if (stats.LightningPhysicalResistance is not null) yield return (RenvolorAttributeDefinitions.PlayerLightningPhysicalResistance, (int)stats.LightningPhysicalResistance);
+        // The legacy monster row holds these seven values; rates fill only the PvM attributes.
+        yield return (Level, stats.Level);
+        yield return (MaximumHealth, stats.Health);
+        yield return (MinimumPhysBaseDmg, stats.DamageMin);
+        yield return (MaximumPhysBaseDmg, stats.DamageMax);
+        yield return (DefenseBase, stats.Defense);
+        yield return (AttackRatePvm, stats.AttackRate);
+        yield return (DefenseRatePvm, stats.DefenseRate);
     }
 
     /// <summary>
@@ -601,10 +574,10 @@ public static partial class LegacyServerImportEngine
     {
         // An existing configuration is changed in place. The default is used only when no
         // configuration of this type is found.
-        var existing = FindPeriodicTaskConfiguration<T>(config, typeId) ?? defaultConfiguration;
+        var existing = GetPlugInSettings<T>(config, typeId) ?? defaultConfiguration;
         existing.Timetable = timetable;
         // The last argument is true only when no plug-in row with this type id exists yet.
-        SavePeriodicTaskConfiguration(context, config, typeId, existing, config.PlugInConfigurations.All(configuration => configuration.TypeId != typeId));
+        ApplyPlugInSettings(context, config, typeId, existing, config.PlugInConfigurations.All(configuration => configuration.TypeId != typeId));
     }
 
     /// <summary>
@@ -614,7 +587,7 @@ public static partial class LegacyServerImportEngine
     /// <returns>The matching item-option definition, or <c>null</c> when none exists.</returns>
     private static ItemOptionDefinition? FindLuckOptionDefinition(GameConfiguration config)
     {
-        return config.ItemOptions.FirstOrDefault(option => option.Type == ItemOptionType.Luck);
+        return config.ItemOptions.FirstOrDefault(option => option.PossibleOptions.Any(o => o.OptionType == ItemOptionTypes.Luck));
     }
 
     /// <summary>
