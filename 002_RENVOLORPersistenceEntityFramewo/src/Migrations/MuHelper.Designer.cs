@@ -9,6 +9,8 @@ using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
 
 namespace RENVOLOR.Persistence.EntityFramework.Migrations
 {
+    [DbContext(typeof(EntityDataContext))]
+    [Migration("20261213160005_MuHelper")]
     public partial class MuHelper : Migration
     {
     }

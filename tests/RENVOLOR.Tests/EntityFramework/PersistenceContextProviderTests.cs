@@ -139,6 +139,30 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
         Assert.IsType<RENVOLOR.Persistence.BasicModel.CastleSiegeGuild>(Assert.Single(converted.Guilds));
     }
 
+    [DatabaseFact]
+    public async Task MigrationsNewToADatabaseRunOnItsSchemaWhetherTheColumnIsThereOrNot()
+    {
+        await using (var context = new EntityDataContext())
+        {
+            // The time zone column stays, the helper column goes: both migrations are pending.
+            await context.Database.ExecuteSqlRawAsync("ALTER TABLE data.\"Character\" DROP COLUMN \"MuHelperConfiguration\"");
+            await context.Database.ExecuteSqlAsync($"DELETE FROM \"__EFMigrationsHistory\" WHERE \"MigrationId\" IN ({"20261213160001_AddSystemConfigurationTimeZoneId"}, {"20261213160005_MuHelper"})");
+        }
+
+        await this._provider.ApplyAllPendingUpdatesAsync();
+        Assert.True(await this._provider.IsDatabaseUpToDateAsync());
+
+        using var context2 = this._provider.CreateNewContext();
+        var account = context2.CreateNew<Account>();
+        account.LoginName = "helper";
+        account.PasswordHash = "-";
+        var character = context2.CreateNew<Character>();
+        character.Name = "helper";
+        character.MuHelperConfiguration = [1, 2];
+        account.Characters.Add(character);
+        Assert.True(await context2.SaveChangesAsync());
+    }
+
     private static string CreateConnectionString()
     {
         var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName) ?? string.Empty)
