@@ -69,6 +69,22 @@ public class DataInitializationTests
     }
 
     [Fact]
+    public async Task StardustUpdateAddsTheItemOnce()
+    {
+        var (store, plugInManager) = CreatePlugInManager();
+        await plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!.CreateInitialDataAsync(1, false);
+        var gameConfiguration = store.OfType<GameConfiguration>().Single();
+        var update = plugInManager.GetActivePlugInsOf<IConfigurationUpdatePlugIn>().OfType<AddStardustItemUpdatePlugIn>().Single();
+
+        using var context = new Context(store);
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+
+        var stardust = Assert.Single(gameConfiguration.Items, i => i.Group == 14 && i.Number == 153);
+        Assert.Equal("Stardust", stardust.Name.ValueInNeutralLanguage);
+    }
+
+    [Fact]
     public async Task SystemConfigurationUpdateAddsItOnlyWhereItIsMissing()
     {
         var (store, plugInManager) = CreatePlugInManager();
