@@ -171,5 +171,17 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.AddStardustItemUpdatePlugIn),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.AddStardustItemUpdatePlugIn>()
         ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.AddCraftingBonusPercentageAttributePlugIn075),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.AddCraftingBonusPercentageAttributePlugIn075>()
+        ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.AddCraftingBonusPercentageAttributePlugIn095D),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.AddCraftingBonusPercentageAttributePlugIn095D>()
+        ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.AddCraftingBonusPercentageAttributePlugInSeason6),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.AddCraftingBonusPercentageAttributePlugInSeason6>()
+        ),
     };
 }

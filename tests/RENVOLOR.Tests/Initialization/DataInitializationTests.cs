@@ -103,6 +103,16 @@ public class DataInitializationTests
     }
 
     [Fact]
+    public void EveryPlugInOfTheInitializationIsRegistered()
+    {
+        var (_, plugInManager) = CreatePlugInManager();
+
+        var plugIns = typeof(SeasonSix).Assembly.GetTypes().Where(t => t is { IsClass: true, IsAbstract: false } && t.IsDefined(typeof(PlugInAttribute), false));
+
+        Assert.Empty(plugIns.Except(plugInManager.KnownPlugInTypes));
+    }
+
+    [Fact]
     public void UpdatesAreOrderedAfterTheirDependenciesAndLeftOutWithoutThem()
     {
         var first = new TestUpdate(Guid.NewGuid(), []);
