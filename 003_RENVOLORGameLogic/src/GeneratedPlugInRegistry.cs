@@ -492,12 +492,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.WhiteWizardInvasionPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.WhiteWizardInvasionPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ItemMarket.MarketPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.ItemMarket.MarketPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.ItemMarket.MarketPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.ItemMarket.MarketPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ItemRegistration.ItemRegistrationFeaturePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.ItemRegistration.ItemRegistrationFeaturePlugIn>()
