@@ -3,7 +3,6 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.ItemCrafting;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.DataModel.Configuration.Items;
-using RENVOLOR.DataModel.Enums;
 using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.Offline;
 using RENVOLOR.GameLogic.PlayerActions;
