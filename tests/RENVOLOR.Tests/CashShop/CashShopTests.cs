@@ -1,5 +1,6 @@
 using System.Reflection;
 using Microsoft.Extensions.Logging.Abstractions;
+using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.CashShop;
@@ -19,6 +20,12 @@ public class CashShopTests
         var account = new BasicModel.Account { WCoinC = 500, WCoinP = 7, GoblinPoints = 9 };
 
         Assert.Equal(500, account.GetCashShopCoins(new VipOffer(30, 100).CoinType));
+    }
+
+    [Fact]
+    public void EachCoinTypeIsNamedAfterTheAccountBalanceWhichHoldsIt()
+    {
+        Assert.All(Enum.GetValues<CashShopCoinType>(), coinType => Assert.NotNull(typeof(Account).GetProperty(coinType.ToString())));
     }
 
     [Fact]
