@@ -72,22 +72,18 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeRegistrationGuardsmanTalkPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeRegistrationGuardsmanTalkPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.CureSkillPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.CureSkillPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.DragonRoarSkillPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.DragonRoarSkillPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.PartyHealingSkillPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.PartyHealingSkillPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.PhoenixShotSkillPlugIn),
                 static manager => manager.RegisterPlugIn<IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.PhoenixShotSkillPlugIn>()
@@ -106,18 +102,14 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.ShieldBurnSkillPlugIn>()
             ),
 #endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulBarrierProficieSkillAction),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulBarrierProficieSkillAction>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulBarrierStrengSkillAction),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ITargetedSkillPlugin, global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulBarrierStrengSkillAction>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulDrainSkillPlugIn),
                 static manager => manager.RegisterPlugIn<IAreaSkillPlugIn, global::RENVOLOR.GameLogic.PlayerActions.Skills.SoulDrainSkillPlugIn>()
@@ -226,12 +218,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn>(); manager.RegisterPlugIn<ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn>(); }
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.ChatLogPlugIn),
                 static manager => manager.RegisterPlugIn<IChatMessageSentPlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.ChatLogPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Chat.ChatSpamGuardPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.Chat.ChatSpamGuardPlugIn>()
@@ -370,12 +360,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.CombiningLeftovers.CombiningLeftoversPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.CombiningLeftovers.CombiningLeftoversPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.CombiningLeftovers.CombiningLeftoversPlugIn>(); }
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Community.CommunityPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.Community.CommunityPlugIn>(); manager.RegisterPlugIn<IMonsterItemDroppedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Community.CommunityPlugIn>(); manager.RegisterPlugIn<ICastleSiegeStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Community.CommunityPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Community.CommunityPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.CustomRanks.CustomRanksPlugIn),
@@ -404,12 +392,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Economy.EconomyDashboardPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.Economy.EconomyDashboardPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Escrow.ContractChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.Escrow.ContractChatCommandPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.EventAlerts.EventAlertsPlugIn),
@@ -462,18 +448,14 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GiftCodes.GiftCodesPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.GiftCodes.GiftCodesPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GiftCodes.GiftCodesPlugIn>(); }
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GuildWarKillScorePlugIn),
                 static manager => manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.GuildWarKillScorePlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<IMiniGameEndedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<ICastleSiegeStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
 #if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.IllusionTempleAllianceStorageTalkPlugIn),
@@ -566,12 +548,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.MiniGameSpawnGatePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerSpawnGateSelectionPlugIn, global::RENVOLOR.GameLogic.PlugIns.MiniGameSpawnGatePlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Missions.MissionsPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.Missions.MissionsPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.Missions.MissionsPlugIn>(); manager.RegisterPlugIn<ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.Missions.MissionsPlugIn>(); manager.RegisterPlugIn<IMiniGameEndedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Missions.MissionsPlugIn>(); manager.RegisterPlugIn<IItemCraftedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Missions.MissionsPlugIn>(); manager.RegisterPlugIn<IMoneyPickedUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.Missions.MissionsPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Missions.MissionsPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.MonsterAmountPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.MonsterAmountPlugIn>()
@@ -580,12 +560,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.MossMerchant.MossGamblePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.INpcItemPurchasePlugIn, global::RENVOLOR.GameLogic.PlugIns.MossMerchant.MossGamblePlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.MountChain.MountChainPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.MountChain.MountChainPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.MountChain.MountChainPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.News.NewsPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.News.NewsPlugIn>()
@@ -632,12 +610,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.RenvolorStateRetentionPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.RenvolorStateRetentionPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ResetOptions.ResetOptionsPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.ResetOptions.ResetOptionsPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.ResetOptions.ResetOptionsPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.S6Events.BlossomChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.S6Events.BlossomChatCommandPlugIn>()
@@ -690,30 +666,22 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SeasonNineEvents.TormentedSquareChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineEvents.TormentedSquareChatCommandPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.MuunChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.MuunChatCommandPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.MuunExchangeNpcPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.MuunExchangeNpcPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.PentagramChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.PentagramChatCommandPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonNineSystems.SeasonNineSystemsPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); manager.RegisterPlugIn<ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); }
@@ -730,18 +698,14 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.TeleportNpc.TeleportNpcPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.TeleportNpc.TeleportNpcPlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Timetable.TimetablePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Timetable.TimetablePlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.TopRaces.TopRacesPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.TopRaces.TopRacesPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.TopRaces.TopRacesPlugIn>(); manager.RegisterPlugIn<ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.TopRaces.TopRacesPlugIn>(); manager.RegisterPlugIn<IMiniGameEndedPlugIn, global::RENVOLOR.GameLogic.PlugIns.TopRaces.TopRacesPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.TopRaces.TopRacesPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.TopUpMilestones.TopUpMilestonesPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.TopUpMilestones.TopUpMilestonesPlugIn>()
@@ -762,34 +726,26 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.WebsitePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.WebsitePlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.WorldBosses.WorldBossesPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.WorldBosses.WorldBossesPlugIn>(); manager.RegisterPlugIn<IAttackableGotHitPlugIn, global::RENVOLOR.GameLogic.PlugIns.WorldBosses.WorldBossesPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.WorldBosses.WorldBossesPlugIn>(); manager.RegisterPlugIn<IMiniGameEndedPlugIn, global::RENVOLOR.GameLogic.PlugIns.WorldBosses.WorldBossesPlugIn>(); manager.RegisterPlugIn<ICastleSiegeStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.WorldBosses.WorldBossesPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.WorldBosses.WorldBossesPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.Resets.DelegatedResetChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.Resets.DelegatedResetChatCommandPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.Resets.DelegatedResetViChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.Resets.DelegatedResetViChatCommandPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.Resets.GatekeeperNpcPlugin),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.Resets.GatekeeperNpcPlugin>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.Resets.RelifeChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.Resets.RelifeChatCommandPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegePlugIn>()
@@ -801,6 +757,30 @@ namespace RENVOLOR.GameLogic
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.AddStatChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.AddStatChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.ClearInventoryChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.ClearInventoryChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.NpcChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.NpcChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.OpenWarehouseChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.OpenWarehouseChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.UnhideChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.UnhideChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.Discord.DiscordIntegrationFeaturePlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.Discord.DiscordIntegrationFeaturePlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.Escrow.EscrowContractsPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Escrow.EscrowContractsPlugIn>()
             ),
         };
     }

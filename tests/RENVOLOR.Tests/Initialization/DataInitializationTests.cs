@@ -30,6 +30,7 @@ public class DataInitializationTests
         Assert.Equal("Lorencia", gameConfiguration.Maps.First(m => m.Number == 0).Name.ValueInNeutralLanguage);
         Assert.Equal(18, gameConfiguration.CharacterClasses.Count);
         Assert.Contains(gameConfiguration.ItemStatProfiles, profile => profile.Name == RENVOLOR.DataModel.Configuration.Items.ItemStatProfile.DefaultName);
+        Assert.Contains(gameConfiguration.ItemOptionTypes, type => type == RENVOLOR.DataModel.Configuration.Items.ItemOptionTypes.Excellent);
 
         foreach (var characterClass in gameConfiguration.CharacterClasses)
         {
@@ -69,6 +70,22 @@ public class DataInitializationTests
     }
 
     [Fact]
+    public async Task StardustUpdateAddsTheItemOnce()
+    {
+        var (store, plugInManager) = CreatePlugInManager();
+        await plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!.CreateInitialDataAsync(1, false);
+        var gameConfiguration = store.OfType<GameConfiguration>().Single();
+        var update = plugInManager.GetActivePlugInsOf<IConfigurationUpdatePlugIn>().OfType<AddStardustItemUpdatePlugIn>().Single();
+
+        using var context = new Context(store);
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+
+        var stardust = Assert.Single(gameConfiguration.Items, i => i.Group == 14 && i.Number == 153);
+        Assert.Equal("Stardust", stardust.Name.ValueInNeutralLanguage);
+    }
+
+    [Fact]
     public async Task SystemConfigurationUpdateAddsItOnlyWhereItIsMissing()
     {
         var (store, plugInManager) = CreatePlugInManager();
@@ -84,6 +101,16 @@ public class DataInitializationTests
         }
 
         Assert.True(Assert.Single(store.OfType<SystemConfiguration>()).AutoStart);
+    }
+
+    [Fact]
+    public void EveryPlugInOfTheInitializationIsRegistered()
+    {
+        var (_, plugInManager) = CreatePlugInManager();
+
+        var plugIns = typeof(SeasonSix).Assembly.GetTypes().Where(t => t is { IsClass: true, IsAbstract: false } && t.IsDefined(typeof(PlugInAttribute), false));
+
+        Assert.Empty(plugIns.Except(plugInManager.KnownPlugInTypes));
     }
 
     [Fact]
