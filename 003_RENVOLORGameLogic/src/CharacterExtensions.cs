@@ -9,7 +9,7 @@ public static class CharacterExtensions
 {
     /// <summary>
     /// Gets the level a character needs to move to a place of the given level requirement,
-    /// lowered by the warp requirement reduction of its class, e.g. 150 with 33 % gives 100.
+    /// lowered by the warp requirement reduction of its class, e.g. 150 with 20 % gives 120.
     /// </summary>
     /// <param name="character">The character.</param>
     /// <param name="levelRequirement">The level requirement of the place.</param>
