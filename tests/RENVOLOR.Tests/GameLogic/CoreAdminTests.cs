@@ -8,6 +8,7 @@ using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlayerActions.Items;
 using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.Moderation;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
@@ -49,6 +50,27 @@ public class CoreAdminTests
         Assert.Equal([(20, Storages.ChaosMachine)], context.PlugInManager.GetActivePlugInsOf<MoveBlocker>().Single().Calls);
         Assert.Equal(20, item.ItemSlot);
         Assert.Empty(player.TemporaryStorage.Items);
+    }
+
+    [Fact]
+    public void NetworkBanRefusesTheLoginFromThatAddressOnly()
+    {
+        var service = new BanManagerService(new InMemoryRenvolorPlayerStateRowBackend());
+        var now = DateTime.UtcNow;
+        service.Issue(BanTargetKind.NetworkBan, "10.0.0.5", "Cheating", "Gian lận", "admin", now, null);
+
+        Assert.Equal(BanTargetKind.NetworkBan, service.FindActiveLoginBlock("someone", "10.0.0.5", null, now)?.Kind);
+        Assert.Null(service.FindActiveLoginBlock("someone", "10.0.0.6", null, now));
+    }
+
+    [Fact]
+    public void ExpiredTemporaryCharacterBanCountsAsExpiredOnly()
+    {
+        var service = new BanManagerService(new InMemoryRenvolorPlayerStateRowBackend());
+        var now = DateTime.UtcNow;
+        service.Issue(BanTargetKind.CharacterBan, "Hero", "Spam", "Spam", "admin", now, now.AddHours(1));
+
+        Assert.True(service.HasExpiredCharacterBanOnly("Hero", now.AddHours(2)));
     }
 
     private static async Task<Player> CreatePlayerAsync(GameContext gameContext, string name, CharacterStatus status)
