@@ -39,6 +39,11 @@ public static class AttackableExtensions
             await killed.AttackableGotKilledAsync(target, attacker).ConfigureAwait(false);
         }
 
+        if (target is Player player && attributes[Stats.CurrentHealth] <= 0)
+        {
+            _ = player.RespawnAfterDeathAsync();
+        }
+
         return true;
     }
 }

@@ -3,13 +3,16 @@ using System.Reflection;
 using System.Runtime.InteropServices;
 using Microsoft.Extensions.Logging.Abstractions;
 using RENVOLOR.DataModel;
+using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlayerActions.Items;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.Moderation;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
+using RENVOLOR.Pathfinding;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
 using BasicModel = RENVOLOR.Persistence.BasicModel;
@@ -73,6 +76,29 @@ public class CoreAdminTests
         Assert.True(service.HasExpiredCharacterBanOnly("Hero", now.AddHours(2)));
     }
 
+    [Fact]
+    public async Task KilledPlayerRespawnsAtTheGateTheSpawnGatePlugInSelects()
+    {
+        var context = new GameLogicTestContext();
+        var mapDefinition = new BasicModel.GameMapDefinition { Number = 2 };
+        context.GameContext.Configuration.Maps.Add(mapDefinition);
+        context.PlugInManager.RegisterPlugIn<IPlayerSpawnGateSelectionPlugIn, GateSelector>();
+        context.PlugInManager.GetActivePlugInsOf<GateSelector>().Single().Gate = new BasicModel.ExitGate { Map = mapDefinition, X1 = 30, X2 = 30, Y1 = 40, Y2 = 40 };
+        var (victim, _) = await context.CreatePlayerAsync("Victim");
+        var (killer, _) = await context.CreatePlayerAsync("Killer");
+        victim.RespawnDelay = TimeSpan.Zero;
+        victim.Attributes![Stats.CurrentHealth] = 10;
+
+        await victim.ApplyHitAsync(killer, new HitInfo(20, 0, null), context.PlugInManager);
+        for (var i = 0; i < 100 && victim.CurrentMap is null; i++)
+        {
+            await Task.Delay(20);
+        }
+
+        Assert.Equal((short)2, victim.CurrentMap?.Definition.Number);
+        Assert.Equal(new Point(30, 40), victim.Position);
+    }
+
     private static async Task<Player> CreatePlayerAsync(GameContext gameContext, string name, CharacterStatus status)
     {
         var player = new Player(gameContext) { Account = new BasicModel.Account { LoginName = name } };
@@ -91,6 +117,19 @@ public class CoreAdminTests
         {
             this.Calls.Add((item.ItemSlot, targetStorage));
             eventArgs.Cancel = true;
+        }
+    }
+
+    [PlugIn]
+    [Guid("7E2F1A5B-3C4D-4E6F-9A01-B2C3D4E5F607")]
+    public sealed class GateSelector : IPlayerSpawnGateSelectionPlugIn
+    {
+        public ExitGate? Gate { get; set; }
+
+        public ValueTask SelectSpawnGateAsync(Player player, SpawnGateSelectionArgs args)
+        {
+            args.Gate = this.Gate;
+            return ValueTask.CompletedTask;
         }
     }
 
