@@ -3,12 +3,10 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.ItemCrafting;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.DataModel.Configuration.Items;
-using RENVOLOR.DataModel.Enums;
 using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.Offline;
 using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlayerActions.Items;
-using RENVOLOR.GameLogic.Systems;
 using RENVOLOR.Pathfinding;
 using Microsoft.Extensions.Logging;
 
