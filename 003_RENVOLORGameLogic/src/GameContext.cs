@@ -22,6 +22,8 @@ public class GameContext : IGameContext, IDisposable
 
     private readonly ConcurrentDictionary<Player, byte> players = new();
 
+    private long[]? experienceTable;
+
     /// <summary>
     /// Initializes a new instance of the <see cref="GameContext"/> class.
     /// </summary>
@@ -47,6 +49,9 @@ public class GameContext : IGameContext, IDisposable
 
     /// <inheritdoc />
     public GameConfiguration Configuration { get; }
+
+    /// <inheritdoc />
+    public long[] ExperienceTable => this.experienceTable ??= BuildExperienceTable(this.Configuration.ExperienceFormula, this.Configuration.MaximumLevel);
 
     /// <inheritdoc />
     public PlugInManager PlugInManager { get; }
@@ -191,5 +196,18 @@ public class GameContext : IGameContext, IDisposable
             }
         };
         return map;
+    }
+
+    /// <summary>
+    /// Builds the experience table: the experience a character needs for each level from 0 to the maximum level,
+    /// by the experience formula of the configuration; all 0 without formula.
+    /// </summary>
+    /// <param name="formula">The experience formula, in which <c>level</c> stands for the level.</param>
+    /// <param name="maximumLevel">The maximum level.</param>
+    /// <returns>The experience of each level.</returns>
+    public static long[] BuildExperienceTable(string formula, short maximumLevel)
+    {
+        var experience = string.IsNullOrWhiteSpace(formula) ? (_ => 0) : FormulaEvaluator.Compile(formula);
+        return Enumerable.Range(0, Math.Max(0, (int)maximumLevel) + 1).Select(level => (long)experience(level)).ToArray();
     }
 }

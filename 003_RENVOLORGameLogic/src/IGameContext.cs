@@ -27,6 +27,11 @@ public interface IGameContext
     IPersistenceContextProvider PersistenceContextProvider { get; }
 
     /// <summary>
+    /// Gets the experience a character needs for each level, from 0 to the maximum level.
+    /// </summary>
+    long[] ExperienceTable { get; }
+
+    /// <summary>
     /// Gets the logger factory.
     /// </summary>
     ILoggerFactory LoggerFactory { get; }

@@ -1,4 +1,3 @@
-using Flee.PublicTypes;
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Attributes;
 using RENVOLOR.DataModel.Configuration;
@@ -86,9 +85,7 @@ public static class SkillExtensions
             return 0;
         }
 
-        var context = new ExpressionContext();
-        context.Variables["level"] = (double)skillEntry.Level;
-        return Convert.ToSingle(context.CompileDynamic(formula).Evaluate());
+        return (float)FormulaEvaluator.Evaluate(formula, skillEntry.Level);
     }
 
     /// <summary>

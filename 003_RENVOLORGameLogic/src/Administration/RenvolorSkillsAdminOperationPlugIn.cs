@@ -32,10 +32,10 @@ public sealed class RenvolorSkillsAdminOperationPlugIn : IAdminOperationPlugIn, 
         OperationName,
         "Grants (learn=true) or removes (learn=false) one RENVOLOR skill (700 to 727) of the class of a character which is in the game.",
         "Operator",
-        requiresTarget: false,
-        destructive: false,
-        dryRunReady: true,
-        argumentSchema: new JsonObject
+        Elevatable: false,
+        ElevationRequired: false,
+        MutatesState: true,
+        InputSchema: new JsonObject
         {
             ["type"] = "object",
             ["required"] = new JsonArray("characterName", "characterId", "skillNumber", "learn"),

@@ -95,6 +95,19 @@ public abstract class AttackableNpcBase : NonPlayerCharacter, IAttackable, IAtta
         this.IsAlive ? this.DieAsync(killer, new HitInfo(this.Health, 0, null)) : ValueTask.CompletedTask;
 
     /// <summary>
+    /// Restores health of the living NPC, up to its maximum health.
+    /// </summary>
+    /// <param name="amount">The health to restore.</param>
+    /// <returns>The health which was restored.</returns>
+    public int RestoreHealth(int amount)
+    {
+        var maximumHealth = this.SpawnArea.MaximumHealthOverride ?? (int)this.Attributes[Stats.MaximumHealth];
+        var restored = this.IsAlive ? Math.Clamp(maximumHealth - this.Health, 0, Math.Max(0, amount)) : 0;
+        this.Attributes[Stats.CurrentHealth] = this.Health + restored;
+        return restored;
+    }
+
+    /// <summary>
     /// Gets the intelligence of the NPC, which learns about the hits it receives.
     /// </summary>
     public virtual INpcIntelligence? Intelligence => null;

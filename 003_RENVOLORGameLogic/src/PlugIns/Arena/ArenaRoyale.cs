@@ -420,7 +420,7 @@ public sealed class ArenaRoyale
             if (notice is not null)
             {
                 // The notice goes to everyone in the game, not only those signed up.
-                IList<Player> players = await gameContext.GetPlayersAsync().ConfigureAwait(false);
+                IReadOnlyList<Player> players = await gameContext.GetPlayersAsync().ConfigureAwait(false);
                 foreach (Player player in players)
                     await TellAsync(player, notice.Value.Item1, notice.Value.Item2).ConfigureAwait(false);
             }
@@ -503,7 +503,7 @@ public sealed class ArenaRoyale
         // part. Everyone who signed up is told if the match is called off.
         List<Player> ready = signups.Where(p => p.IsConnected && p.IsAlive
                                                 && p.PlayerState.CurrentState == PlayerState.EnteredWorld
-                                                && teams.SideOf(p) == ArenaTeam.None
+                                                && teams.SideOf(p) == 0
                                                 && p.DuelRoom is null).ToList();
         // The match is called off when too few are ready, the map number has no definition, or the
         // map can't be got.

@@ -1,0 +1,44 @@
+namespace RENVOLOR.GameLogic;
+
+/// <summary>
+/// The actions of a duel between two players.
+/// </summary>
+public class DuelActions
+{
+    /// <summary>
+    /// Handles the response of a requested player to the duel request: on acceptance both duelists pay the entrance
+    /// fee, the duel starts and they are warped to their gates of the duel area; otherwise the room is given up.
+    /// </summary>
+    /// <param name="responder">The requested player, who responds.</param>
+    /// <param name="requester">The player who requested the duel.</param>
+    /// <param name="accepted">If set to <c>true</c>, the request was accepted.</param>
+    /// <returns>The task.</returns>
+    public async ValueTask HandleDuelResponseAsync(Player responder, Player requester, bool accepted)
+    {
+        if (responder.DuelRoom is not { State: DuelState.DuelRequested } room || requester.DuelRoom != room
+            || room.Requested != responder || room.Requester != requester)
+        {
+            return;
+        }
+
+        var fee = responder.GameContext.Configuration.DuelConfiguration?.EntranceFee ?? 0;
+        if (!accepted || requester.Money < fee || responder.Money < fee)
+        {
+            room.State = DuelState.Completed;
+            requester.DuelRoom = null;
+            responder.DuelRoom = null;
+            return;
+        }
+
+        requester.TryRemoveMoney(fee);
+        responder.TryRemoveMoney(fee);
+        room.State = DuelState.DuelStarted;
+        foreach (var duelist in new[] { requester, responder })
+        {
+            if (room.GetSpawnGate(duelist) is { } gate)
+            {
+                await duelist.WarpToAsync(gate).ConfigureAwait(false);
+            }
+        }
+    }
+}
