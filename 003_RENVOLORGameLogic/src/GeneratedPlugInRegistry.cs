@@ -594,12 +594,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.OfflineTrade.OfflineTradePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.OfflineTrade.OfflineTradePlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Onboarding.OnboardingPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.Onboarding.OnboardingPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.Onboarding.OnboardingPlugIn>(); manager.RegisterPlugIn<IAttackableGotHitPlugIn, global::RENVOLOR.GameLogic.PlugIns.Onboarding.OnboardingPlugIn>(); manager.RegisterPlugIn<IItemConsumedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Onboarding.OnboardingPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.INpcTalkStartedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Onboarding.OnboardingPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Onboarding.OnboardingPlugIn>(); manager.RegisterPlugIn<ICharacterCreatedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Onboarding.OnboardingPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.PartyAutoRejoinPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.PartyAutoRejoinPlugIn>()

@@ -104,7 +104,7 @@ public sealed class OnboardingEngine(OnboardingConfiguration configuration, Onbo
     }
 
     /// <summary>Objetivo e progresso da etapa atual.</summary>
-    public (OnboardingStep Step, int Value, int Target)? Progress(string characterId, OnboardingFacts? facts)
+    public (OnboardingStep Step, int Value, int Target)? Progress(string characterId, OnboardingFacts? facts = null)
     {
         lock (Store.Lock)
         {

@@ -134,7 +134,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
         (int given, int kept) = await DeliverAsync(player).ConfigureAwait(false);
         // BagFull wins over Ok when some rewards were paid and others kept.
         string reason = kept > 0 ? "BagFull" : given > 0 ? "Ok" : "Nothing";
-        await SendStateAsync(player, true, new OnboardingBoardEvent("claim", reason, Toll: given)).ConfigureAwait(false);
+        await SendStateAsync(player, true, new OnboardingBoardEvent("claim", reason, Count: given)).ConfigureAwait(false);
     }
 
     /// <summary>The missions window was opened.</summary>
@@ -191,7 +191,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
                     (int paidOut, int kept) = await DeliverAsync(player).ConfigureAwait(false);
                     // Anything paid out now reaches the board too.
                     if (paidOut > 0 || kept > 0)
-                        await SendStateAsync(player, false, new OnboardingBoardEvent("reward", kept > 0 ? "BagFull" : "Ok", Toll: paidOut)).ConfigureAwait(false);
+                        await SendStateAsync(player, false, new OnboardingBoardEvent("reward", kept > 0 ? "BagFull" : "Ok", Count: paidOut)).ConfigureAwait(false);
                     await CheckAsync(player).ConfigureAwait(false);
                 }
                 catch (Exception exception)
@@ -246,7 +246,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
                         continue;
                     (int paidOut, _) = await DeliverAsync(player).ConfigureAwait(false);
                     if (paidOut > 0)
-                        await SendStateAsync(player, false, new OnboardingBoardEvent("reward", "Ok", Toll: paidOut)).ConfigureAwait(false);
+                        await SendStateAsync(player, false, new OnboardingBoardEvent("reward", "Ok", Count: paidOut)).ConfigureAwait(false);
                 }
             }
 
@@ -389,7 +389,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
                 // definition's value, and the result stays between 1 and that value (at least 1).
                 if (temporaryItem.IsStackable())
                     temporaryItem.Durability = Math.Clamp(entry.Durability == 0 ? definition.Durability : entry.Durability,
-                        1, Math.Max(1, definition.Durability));
+                        1, Math.Max(1, (int)definition.Durability));
                 else
                 {
                     byte maximum = temporaryItem.GetMaximumDurabilityOfOnePiece();
@@ -535,7 +535,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
         List<string> completed = advance.Completed.Select(s => s.Id).ToList();
         await SendStateAsync(player, false,
             new OnboardingBoardEvent(advance.Finished ? "final" : "step", kept > 0 ? "BagFull" : "Ok",
-                Completed: completed, Toll: paidOut)).ConfigureAwait(false);
+                Ids: completed, Count: paidOut)).ConfigureAwait(false);
         if (!advance.Finished)
             await CheckAsync(player).ConfigureAwait(false);   // a later step may already be satisfied
     }
