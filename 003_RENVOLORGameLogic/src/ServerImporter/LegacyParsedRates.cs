@@ -26,7 +26,7 @@ namespace RENVOLOR.GameLogic.ServerImporter
         /// </summary>
         public int ZenTableMultiplyChancePerTenThousand { get; set; } = 10000;
 
-        public List<(short minimumMonsterLevel, int percentage, int amount)> ZenTable { get; set; }
+        public List<(short MapNumber, int MinimumZen, int MaximumZen)> ZenTable { get; set; }
             = new List<(short, int, int)>();
 
         public int? MaximumLevel { get; set; }

@@ -16,6 +16,7 @@ using RENVOLOR.GameLogic.PlugIns.GameplayRules;
 using RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
 using RENVOLOR.GameLogic.PlugIns.Timetable;
 using RENVOLOR.Persistence;
+using Guild = RENVOLOR.DataModel.Entities.Guild;
 
 namespace RENVOLOR.GameLogic.ServerImporter;
 
@@ -42,7 +43,7 @@ public static partial class LegacyServerImportEngine
             options,
             config,
             dbReader,
-            accounts.Select(account => account.Name),
+            accounts.Select(account => account.LoginName),
             characters.Select(character => character.Name),
             guilds.Where(guild => guild.Name != null).Select(guild => guild.Name!),
             cancellationToken).ConfigureAwait(false);
@@ -164,13 +165,12 @@ public static partial class LegacyServerImportEngine
                         rateTuning.ZenTableEnabled = true;
                         rateTuning.ZenTableMultiplyByMonsterLevel = rates.ZenTableMultiplyByMonsterLevel;
                         rateTuning.ZenTableMultiplyChancePerTenThousand = rates.ZenTableMultiplyChancePerTenThousand;
-                        // The old table gives a minimum and a random extra. The entry's maximum is
-                        // their sum, so 100 and 50 give 150.
-                        rateTuning.ZenTable = rates.ZenTable.Select(entry => new ZenTableEntry(entry.MapNumber, entry.MinimumZen, entry.MinimumZen + entry.RandomZen)).ToList();
+                        // The old table gives each map's minimum and maximum Zen.
+                        rateTuning.ZenTable = rates.ZenTable.Select(entry => new ZenTableEntry { MapNumber = entry.MapNumber, MinimumZen = entry.MinimumZen, MaximumZen = entry.MaximumZen }).ToList();
                     }
                     if (rates.PartyExpBonusPercent.Count > 0)
                     {
-                        rateTuning.PartyExpBonuses = rates.PartyExpBonusPercent.OrderBy(pair => pair.Key).Select(pair => new PartyExpBonusEntry(2, pair.Value)).ToList();
+                        rateTuning.PartyExpBonuses = rates.PartyExpBonusPercent.OrderBy(pair => pair.Key).Select(pair => new PartyExpBonusEntry { PartySize = pair.Key, ExpPercent = pair.Value }).ToList();
                     }
                     if (rates.SoulSuccessPercent is int soulBase)
                     {
