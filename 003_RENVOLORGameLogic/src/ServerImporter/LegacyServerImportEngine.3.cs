@@ -87,11 +87,11 @@ public static partial class LegacyServerImportEngine
 
         // Grouping by number keeps the first monster or map for a repeated number, so ToDictionary
         // never meets a duplicate key.
-        var monsterByNumber = config.Monsters.GroupBy(monster => monster.Number).ToDictionary(group => group.Key, group => group.First());
+        var monsterByNumber = config.Monsters.GroupBy(monster => (int)monster.Number).ToDictionary(group => group.Key, group => group.First());
         // Keys are "group:number". Unlike the two dictionaries around it, two item definitions
         // with the same key would make ToDictionary throw.
         var itemDefinitionByKey = config.Items.ToDictionary(definition => $"{definition.Group}:{definition.Number}", StringComparer.Ordinal);
-        var mapByNumber = config.Maps.GroupBy(map => map.Number).ToDictionary(group => group.Key, group => group.First());
+        var mapByNumber = config.Maps.GroupBy(map => (int)map.Number).ToDictionary(group => group.Key, group => group.First());
 
         // Whatever merchant store each imported shop's NPC had before, so the backup can give it back.
         foreach (var shop in preview.Shops)
@@ -289,13 +289,13 @@ public static partial class LegacyServerImportEngine
         if (options.ImportDropLists && preview.DropRules.Count > 0)
         {
             // Pool totals add up only the plain (non-excellent, non-ancient) rules per list, map
-            // and event. Each rule's per-10000 value counts as a fraction, so 250 adds 0.025.
+            // and source. Each rule's chance is a fraction, so 0.025 adds 0.025.
             var listTotalsPerPool = preview.DropRules
-                .Where(rule => !rule.Excellent && !rule.Ancient)
-                .GroupBy(rule => (rule.ListNumber, rule.MapNumber, rule.EventName))
-                .ToDictionary(group => group.Key, group => group.Sum(rule => rule.DropPer10000 / 10_000.0));
+                .Where(rule => !rule.IsExcellent && !rule.IsAncient)
+                .GroupBy(rule => (ListNumber: rule.MonsterNumber, rule.MapNumber, EventName: rule.SourceName))
+                .ToDictionary(group => group.Key, group => group.Sum(rule => rule.Chance));
 
-            foreach (var group in preview.DropRules.GroupBy(rule => (rule.ListNumber, rule.MapNumber, rule.Excellent, rule.Ancient, rule.EventName)))
+            foreach (var group in preview.DropRules.GroupBy(rule => (ListNumber: rule.MonsterNumber, rule.MapNumber, Excellent: rule.IsExcellent, Ancient: rule.IsAncient, EventName: rule.SourceName)))
             {
                 var (listNumber, mapNumber, excellent, ancient, eventName) = group.Key;
                 var monster = listNumber >= 0 ? monsterByNumber.GetValueOrDefault(listNumber) : null;
@@ -316,20 +316,20 @@ public static partial class LegacyServerImportEngine
                 var dropItemGroup = persistenceContext.CreateNew<DropItemGroup>();
                 dropItemGroup.Description = new LocalizedString(description);
                 // A list weight, where given, scales the group's share of its pool's total drop rate.
-                double? ownWeight = group.Select(rule => rule.Chance).FirstOrDefault(weight => weight > 0);
+                double? ownWeight = group.Select(rule => rule.GroupChance).FirstOrDefault(weight => weight > 0);
                 // The chance is a list weight times the group's share of its pool. For example,
                 // weight 0.5, a group sum of 0.02 and a pool total of 0.04 give 0.5 × 0.02 / 0.04
                 // = 0.25. Excellent and ancient groups have no pool total, so the lookup returns 0
                 // and the 1e-12 floor stops a division by zero. The result is clamped to
                 // 0.000001..1.
                 dropItemGroup.Chance = Math.Clamp(ownWeight is double w
-                    ? w * group.Sum(rule => rule.DropPer10000 / 10_000.0) / Math.Max(1e-12, listTotalsPerPool.GetValueOrDefault((listNumber, mapNumber, eventName)))
-                    : group.Sum(rule => rule.DropPer10000 / 10_000.0), 0.000001, 1.0);
+                    ? w * group.Sum(rule => rule.Chance) / Math.Max(1e-12, listTotalsPerPool.GetValueOrDefault((listNumber, mapNumber, eventName)))
+                    : group.Sum(rule => rule.Chance), 0.000001, 1.0);
                 dropItemGroup.ItemType = ancient ? SpecialItemType.Ancient : excellent ? SpecialItemType.Excellent : SpecialItemType.None;
-                dropItemGroup.MinimumMonsterLevel = (byte)Math.Clamp(group.Min(rule => rule.MonsterLevel), 0, 255);
-                dropItemGroup.MaximumMonsterLevel = (byte)Math.Clamp(group.Max(rule => rule.MonsterLevel), 0, 255);
+                dropItemGroup.MinimumMonsterLevel = (byte)Math.Clamp(group.Min(rule => rule.MonsterMinLevel), 0, 255);
+                dropItemGroup.MaximumMonsterLevel = (byte)Math.Clamp(group.Max(rule => rule.MonsterMaxLevel), 0, 255);
                 // A level shared by every item of the list becomes the drop's own level.
-                var itemLevels = group.Select(rule => rule.ItemLevel).Distinct().ToList();
+                var itemLevels = group.Select(rule => rule.MinItemLevel).Distinct().ToList();
                 // Matches only when the whole list shares exactly one level and it is above 0.
                 if (itemLevels is [> 0 and var sharedItemLevel])
                 {
@@ -361,7 +361,7 @@ public static partial class LegacyServerImportEngine
         if (options.ImportDropLists && preview.BoxContents.Count > 0)
         {
             var boxesLeftAlone = 0;
-            foreach (var box in preview.BoxContents.GroupBy(rule => (rule.BoxGroup, rule.BoxNumber, rule.BoxLevel)))
+            foreach (var box in preview.BoxContents.GroupBy(rule => (BoxGroup: rule.BoxItem!.Value.Group, BoxNumber: rule.BoxItem.Value.Number, BoxLevel: rule.BoxItem.Value.Level)))
             {
                 // The box and each content item are looked up with the indexer. An unknown key
                 // throws KeyNotFoundException, and that ends the import before the backup file or
@@ -402,7 +402,7 @@ public static partial class LegacyServerImportEngine
         // Each event level's reward list replaces the items of that level's item reward.
         if (options.ImportDropLists && preview.EventRewards.Count > 0)
         {
-            foreach (var eventReward in preview.EventRewards.GroupBy(rule => (rule.EventName, rule.Level)))
+            foreach (var eventReward in preview.EventRewards.GroupBy(rule => (EventName: rule.EventReward!.Value.TextFile, Level: rule.EventReward.Value.Index)))
             {
                 // Any event other than BloodCastle is treated as Chaos Castle.
                 var miniGameType = eventReward.Key.EventName.Equals("BloodCastle", StringComparison.OrdinalIgnoreCase) ? MiniGameType.BloodCastle : MiniGameType.ChaosCastle;
@@ -491,7 +491,7 @@ public static partial class LegacyServerImportEngine
         if (options.ImportChaosMixRates && preview.ChaosRates.Count > 0)
         {
             var craftingByNumber = config.Monsters
-                .SelectMany(monster => monster.ItemCraftingOptions)
+                .SelectMany(monster => monster.ItemCraftings)
                 .Where(crafting => crafting.SimpleCraftingSettings is not null)
                 .GroupBy(crafting => (byte)crafting.Number)
                 .ToDictionary(group => group.Key, group => group.First());
@@ -525,7 +525,7 @@ public static partial class LegacyServerImportEngine
                     continue;
                 }
 
-                if (!CraftPatternToNumber.TryGetValue(rate.CraftNamePattern, out var craftingNumber)
+                if (!AncientBonusOffsetToTemplateDiscriminator.TryGetValue(rate.CraftNamePattern, out var craftingNumber)
                     || !craftingByNumber.TryGetValue(craftingNumber, out var crafting))
                 {
                     result.SkippedCount++;

@@ -76,6 +76,18 @@ public static partial class LegacyServerImportEngine
     }
 
     /// <summary>
+    /// Determines whether a map belongs to an event: it has spawn areas of its own, besides the ones this import created, and all of them spawn by the event.
+    /// </summary>
+    /// <param name="map">The target map definition.</param>
+    /// <param name="createdSpawns">The spawn areas this import created.</param>
+    /// <returns><c>true</c> when the map's own monsters come with an event; otherwise, <c>false</c>.</returns>
+    private static bool IsInsideEvent(GameMapDefinition map, HashSet<MonsterSpawnArea> createdSpawns)
+    {
+        var ownAreas = map.MonsterSpawns.Where(area => !createdSpawns.Contains(area)).ToList();
+        return ownAreas.Count > 0 && ownAreas.All(area => area.SpawnTrigger is SpawnTrigger.Event or SpawnTrigger.OnceAtEventStart or SpawnTrigger.SentByEvent);
+    }
+
+    /// <summary>
     /// Allocates a contiguous storage slot range for an item of the supplied shape.
     /// </summary>
     /// <param name="occupied">The occupancy grid where <c>true</c> means that the tile is already occupied.</param>
