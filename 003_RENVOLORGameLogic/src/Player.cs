@@ -92,6 +92,11 @@ public partial class Player : IAttackable, IAttacker
     public bool IsVaultLocked { get; set; }
 
     /// <summary>
+    /// Gets a value indicating whether the player is changing maps at the moment.
+    /// </summary>
+    public bool IsTeleporting { get; private set; }
+
+    /// <summary>
     /// Gets the selected character; set through <see cref="SetSelectedCharacterAsync"/>.
     /// </summary>
     public Character? SelectedCharacter { get; private set; }
@@ -156,6 +161,11 @@ public partial class Player : IAttackable, IAttacker
     public RENVOLOR.Interfaces.GuildMemberStatus? GuildStatus { get; set; }
 
     /// <summary>
+    /// Gets or sets the guild war the player takes part in, with its team; <c>null</c> outside a guild war.
+    /// </summary>
+    public GuildWarContext? GuildWarContext { get; set; }
+
+    /// <summary>
     /// Gets or sets the NPC whose dialog the player has opened.
     /// </summary>
     public NPC.NonPlayerCharacter? OpenedNpc { get; set; }
@@ -187,6 +197,11 @@ public partial class Player : IAttackable, IAttacker
 
     /// <inheritdoc />
     public Point Position { get; set; }
+
+    /// <summary>
+    /// Gets or sets the direction the player faces.
+    /// </summary>
+    public Direction Rotation { get; set; }
 
     /// <summary>
     /// Gets the level of the selected character.
@@ -238,6 +253,7 @@ public partial class Player : IAttackable, IAttacker
             this.ShopStorage = null;
             this.Attributes = null;
             this.SkillList = null;
+            this.GuildStatus = null;
             return ValueTask.CompletedTask;
         }
 
@@ -247,7 +263,7 @@ public partial class Player : IAttackable, IAttacker
         this.ShopStorage = new ShopStorage(character);
         this.SkillList = new SkillList(this, character);
         this.Position = new Point(character.PositionX, character.PositionY);
-        return ValueTask.CompletedTask;
+        return this.LoadGuildStatusAsync();
     }
 
     /// <summary>
@@ -425,6 +441,7 @@ public partial class Player : IAttackable, IAttacker
             (byte)Rand.NextInt(gate.Y1, gate.Y2 + 1));
         if (targetMap != this.currentMap)
         {
+            this.IsTeleporting = true;
             if (this.currentMap is { } previousMap)
             {
                 await previousMap.RemoveAsync(this).ConfigureAwait(false);
@@ -438,6 +455,7 @@ public partial class Player : IAttackable, IAttacker
 
             await this.MoveAsync(target).ConfigureAwait(false);
             await targetMap.AddAsync(this).ConfigureAwait(false);
+            this.IsTeleporting = false;
         }
         else
         {
