@@ -1165,7 +1165,7 @@ public sealed partial class MuunCompanion
                 break;
             }
 
-            // Every other status, such as StorageFailed, reverts the live changes.
+            // Every other status, such as Refused, reverts the live changes.
             default:
                 await this.RollBackAsync(undo).ConfigureAwait(false);
                 await this.SendExchangeNoticeAsync(player, "SaveFailed",
