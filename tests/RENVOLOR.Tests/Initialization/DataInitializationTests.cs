@@ -5,8 +5,11 @@ using System.Runtime.InteropServices;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Abstractions;
+using RENVOLOR.DataModel.Attributes;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.Initialization.Updates;
 using RENVOLOR.PlugIns;
@@ -83,6 +86,36 @@ public class DataInitializationTests
 
         var stardust = Assert.Single(gameConfiguration.Items, i => i.Group == 14 && i.Number == 153);
         Assert.Equal("Stardust", stardust.Name.ValueInNeutralLanguage);
+    }
+
+    [Fact]
+    public async Task JewelOfLifeUpdateContinuesTheOptionLevelsUpToSeven()
+    {
+        using var context = new Context([]);
+        var gameConfiguration = context.CreateNew<GameConfiguration>();
+        var option = context.CreateNew<IncreasableItemOption>();
+        option.OptionType = ItemOptionTypes.Option;
+        option.LevelType = LevelType.ItemLevel;
+        for (var level = 1; level <= 4; level++)
+        {
+            var ofLevel = context.CreateNew<ItemOptionOfLevel>();
+            ofLevel.Level = level;
+            ofLevel.PowerUpDefinition = context.CreateNew<PowerUpDefinition>();
+            ofLevel.PowerUpDefinition.TargetAttribute = Stats.DefenseBase;
+            ofLevel.PowerUpDefinition.Boost = context.CreateNew<PowerUpDefinitionValue>();
+            ofLevel.PowerUpDefinition.Boost.ConstantValue!.Value = 4 * level;
+            option.LevelDependentOptions.Add(ofLevel);
+        }
+
+        var definition = context.CreateNew<ItemOptionDefinition>();
+        definition.PossibleOptions.Add(option);
+        gameConfiguration.ItemOptions.Add(definition);
+
+        var update = new JewelOfLifeOption28UpdatePlugIn();
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+        await update.ApplyUpdateAsync(context, gameConfiguration);
+
+        Assert.Equal([4f, 8, 12, 16, 20, 24, 28], option.LevelDependentOptions.OrderBy(l => l.Level).Select(l => l.PowerUpDefinition!.Boost!.ConstantValue!.Value));
     }
 
     [Fact]
