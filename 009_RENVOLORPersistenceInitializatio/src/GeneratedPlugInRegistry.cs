@@ -191,5 +191,9 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.EpisodeQuestsUpdatePlugIn),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.EpisodeQuestsUpdatePlugIn>()
         ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.AuditDataFixesUpdatePlugInSeason6),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.AuditDataFixesUpdatePlugInSeason6>()
+        ),
     };
 }

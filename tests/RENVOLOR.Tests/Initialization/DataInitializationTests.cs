@@ -119,6 +119,31 @@ public class DataInitializationTests
     }
 
     [Fact]
+    public async Task AuditFixRaisesTheGuardianBootsShieldButNeverLowersIt()
+    {
+        using var context = new Context([]);
+        var gameConfiguration = context.CreateNew<GameConfiguration>();
+        var definition = context.CreateNew<ItemOptionDefinition>();
+        var shields = new[] { 500f, 900f }.Select(value =>
+        {
+            var option = context.CreateNew<IncreasableItemOption>();
+            option.OptionType = ItemOptionTypes.GuardianOption;
+            option.Number = 11;
+            option.PowerUpDefinition = context.CreateNew<PowerUpDefinition>();
+            option.PowerUpDefinition.TargetAttribute = Stats.MaximumShield;
+            option.PowerUpDefinition.Boost = context.CreateNew<PowerUpDefinitionValue>();
+            option.PowerUpDefinition.Boost.ConstantValue!.Value = value;
+            definition.PossibleOptions.Add(option);
+            return option.PowerUpDefinition.Boost.ConstantValue;
+        }).ToList();
+        gameConfiguration.ItemOptions.Add(definition);
+
+        await new AuditDataFixesUpdatePlugInSeason6().ApplyUpdateAsync(context, gameConfiguration);
+
+        Assert.Equal([700f, 900f], shields.Select(s => s.Value));
+    }
+
+    [Fact]
     public async Task SystemConfigurationUpdateAddsItOnlyWhereItIsMissing()
     {
         var (store, plugInManager) = CreatePlugInManager();
