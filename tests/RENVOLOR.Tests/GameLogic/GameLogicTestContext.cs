@@ -52,6 +52,9 @@ internal sealed class GameLogicTestContext
         protected override object? Invoke(MethodInfo? targetMethod, object?[]? args) => targetMethod?.Name switch
         {
             nameof(IPersistenceContextProvider.CreateNewPlayerContext) => Create<IPlayerContext, UnusedPersistence>(),
+            nameof(IPersistenceContextProvider.CreateNewGuildContext) => Create<IGuildServerContext, UnusedPersistence>(),
+            nameof(IGuildServerContext.GetGuildMembershipAsync) => ValueTask.FromResult<GuildMembership?>(null),
+            nameof(IContext.SaveChangesAsync) => ValueTask.FromResult(true),
             nameof(IDisposable.Dispose) => null,
             _ => throw new NotSupportedException(targetMethod?.Name),
         };

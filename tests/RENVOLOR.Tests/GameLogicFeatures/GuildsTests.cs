@@ -20,8 +20,9 @@ public class GuildsTests
         var plugInManager = new PlugInManager(null, NullLoggerFactory.Instance, null);
         var context = new GameServerContext(1, new GameServerConfiguration(), new BasicModel.GameConfiguration(), DispatchProxy.Create<RENVOLOR.Persistence.IPersistenceContextProvider, GameLogicTestContext.UnusedPersistence>(),
             plugInManager, NullLoggerFactory.Instance, DispatchProxy.Create<IGuildServer, GuildServer>(), DispatchProxy.Create<IEventPublisher, GuildServer>());
-        var player = new Player(context) { Account = new BasicModel.Account { LoginName = "anna" }, GuildStatus = new GuildMemberStatus(7, GuildPosition.NormalMember) };
+        var player = new Player(context) { Account = new BasicModel.Account { LoginName = "anna" } };
         await player.SetSelectedCharacterAsync(new BasicModel.Character { Id = Guid.NewGuid(), Name = "Anna", Inventory = new BasicModel.ItemStorage() });
+        player.GuildStatus = new GuildMemberStatus(7, GuildPosition.NormalMember);
         var configuration = new GuildsConfiguration { FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"), Levels = [new() { Level = 1 }, new() { Level = 2, Xp = 50 }, new() { Level = 3, Xp = 100 }] };
         var plugIn = new GuildsPlugIn { Configuration = configuration };
 
