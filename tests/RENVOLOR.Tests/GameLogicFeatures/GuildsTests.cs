@@ -7,7 +7,6 @@ using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlugIns.Guilds;
 using RENVOLOR.Interfaces;
 using RENVOLOR.PlugIns;
-using RENVOLOR.Tests.GameLogic;
 using BasicModel = RENVOLOR.Persistence.BasicModel;
 
 public class GuildsTests
@@ -18,10 +17,11 @@ public class GuildsTests
     public async Task AnEventWonByAMemberRaisesTheGuildToTheLevelOfItsExperience()
     {
         var plugInManager = new PlugInManager(null, NullLoggerFactory.Instance, null);
-        var context = new GameServerContext(1, new GameServerConfiguration(), new BasicModel.GameConfiguration(), DispatchProxy.Create<RENVOLOR.Persistence.IPersistenceContextProvider, GameLogicTestContext.UnusedPersistence>(),
+        var context = new GameServerContext(1, new GameServerConfiguration(), new BasicModel.GameConfiguration(), DispatchProxy.Create<RENVOLOR.Persistence.IPersistenceContextProvider, DefaultsProxy>(),
             plugInManager, NullLoggerFactory.Instance, DispatchProxy.Create<IGuildServer, GuildServer>(), DispatchProxy.Create<IEventPublisher, GuildServer>());
-        var player = new Player(context) { Account = new BasicModel.Account { LoginName = "anna" }, GuildStatus = new GuildMemberStatus(7, GuildPosition.NormalMember) };
+        var player = new Player(context) { Account = new BasicModel.Account { LoginName = "anna" } };
         await player.SetSelectedCharacterAsync(new BasicModel.Character { Id = Guid.NewGuid(), Name = "Anna", Inventory = new BasicModel.ItemStorage() });
+        player.GuildStatus = new GuildMemberStatus(7, GuildPosition.NormalMember);
         var configuration = new GuildsConfiguration { FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"), Levels = [new() { Level = 1 }, new() { Level = 2, Xp = 50 }, new() { Level = 3, Xp = 100 }] };
         var plugIn = new GuildsPlugIn { Configuration = configuration };
 

@@ -4,7 +4,10 @@ using Microsoft.Extensions.Logging.Abstractions;
 using RENVOLOR.GameLogic.PlugIns.Community;
 using RENVOLOR.GameServer;
 using RENVOLOR.PlugIns;
-using RENVOLOR.Tests.GameLogic;
+using System.Reflection;
+using RENVOLOR.GameLogic;
+using RENVOLOR.Persistence;
+using RENVOLOR.Tests.GameLogicFeatures;
 using BasicModel = RENVOLOR.Persistence.BasicModel;
 
 public class CommunityRequestTests
@@ -12,21 +15,22 @@ public class CommunityRequestTests
     [Fact]
     public async Task CommunityRequestIsAnsweredWithThePlayersCommunityState()
     {
-        var test = new GameLogicTestContext();
-        test.PlugInManager.RegisterPlugIn<RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, CommunityPlugIn>();
-        test.PlugInManager.ConfigurePlugIn(typeof(CommunityPlugIn).GUID, new PlugInConfiguration { TypeId = typeof(CommunityPlugIn).GUID, IsActive = true });
-        CommunityPlugIn.Get(test.GameContext)!.Configuration = new CommunityConfiguration { FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") };
-        var server = new GameServer(0, "test", 0, 0, test.GameContext, () => "127.0.0.1", new LoginServer(), NullLoggerFactory.Instance);
+        var plugInManager = new PlugInManager(null, NullLoggerFactory.Instance, null);
+        plugInManager.RegisterPlugIn<RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, CommunityPlugIn>();
+        plugInManager.ConfigurePlugIn(typeof(CommunityPlugIn).GUID, new PlugInConfiguration { TypeId = typeof(CommunityPlugIn).GUID, IsActive = true });
+        var gameContext = new GameContext(new BasicModel.GameConfiguration(), DispatchProxy.Create<IPersistenceContextProvider, DefaultsProxy>(), plugInManager, NullLoggerFactory.Instance);
+        CommunityPlugIn.Get(gameContext)!.Configuration = new CommunityConfiguration { FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") };
+        var server = new GameServer(0, "test", 0, 0, gameContext, () => "127.0.0.1", new LoginServer(), NullLoggerFactory.Instance);
         await server.StartAsync();
         try
         {
             await using var client = await GameClient.GameClient.ConnectAsync("127.0.0.1", server.Port);
-            while ((await test.GameContext.GetPlayersAsync()).Count == 0)
+            while ((await gameContext.GetPlayersAsync()).Count == 0)
             {
                 await Task.Delay(10);
             }
 
-            var player = (await test.GameContext.GetPlayersAsync()).Single();
+            var player = (await gameContext.GetPlayersAsync()).Single();
             player.Account = new BasicModel.Account { LoginName = "anna" };
             await player.SetSelectedCharacterAsync(new BasicModel.Character { Name = "Anna", Inventory = new BasicModel.ItemStorage() });
             await client.RequestFeatureAsync("community");
