@@ -134,12 +134,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlayerShopCurrencies.PlayerShopCurrenciesFeaturePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlayerShopCurrencies.PlayerShopCurrenciesFeaturePlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityLogPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityLogPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.AnimationCounters.EvilSpiritAnimationCounterStrategy),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.AnimationCounters.ISkillAnimationCounterStrategy, global::RENVOLOR.GameLogic.PlugIns.AnimationCounters.EvilSpiritAnimationCounterStrategy>()
