@@ -31,4 +31,22 @@ public partial class Player
     {
         await this.ApplyHitAsync(attacker, new HitInfo((int)damage, 0, null), this.GameContext.PlugInManager).ConfigureAwait(false);
     }
+
+    /// <summary>
+    /// Burns a share of the current shield of the player.
+    /// </summary>
+    /// <param name="attacker">The player who burns the shield.</param>
+    /// <param name="percent">The share of the shield which burns, in percent (0 to 100).</param>
+    /// <returns>The burned shield.</returns>
+    public ValueTask<int> BurnShieldAsync(Player attacker, int percent)
+    {
+        if (!this.IsAlive || this.Attributes is not { } attributes)
+        {
+            return ValueTask.FromResult(0);
+        }
+
+        var burned = (int)(attributes[Stats.CurrentShield] * Math.Clamp(percent, 0, 100) / 100);
+        attributes[Stats.CurrentShield] -= burned;
+        return ValueTask.FromResult(burned);
+    }
 }

@@ -47,7 +47,7 @@ public class SpellOfRestrictionSkillPlugIn: TargetedSkillPluginBase {
 		// the target.
 		MagicEffect.ElementWithTarget[] powerUps = definition.PowerUpDefinitions is { Count: > 0 } definitions
 			? [.. definitions.Select(p => new MagicEffect.ElementWithTarget(target.Attributes.CreateElement(p), p.TargetAttribute))]
-			: [new MagicEffect.ElementWithTarget(new SimpleElement(1, AggregateType.DecrementAdditional), Stats.IsFrozen)];
+			: [new MagicEffect.ElementWithTarget(new SimpleElement(1, AggregateType.AddFinal), Stats.IsFrozen)];
 		// A positive constant duration from the definition wins; otherwise 15 seconds.
 		var effect = new MagicEffect(TimeSpan.FromSeconds(definition.Duration?.ConstantValue is { Value: > 0f } constantDuration ? constantDuration.Value : DurationSeconds), definition, powerUps);
 		await target.MagicEffectList.AddEffectAsync(effect).ConfigureAwait(false);
