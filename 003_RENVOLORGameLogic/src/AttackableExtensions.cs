@@ -41,4 +41,40 @@ public static class AttackableExtensions
 
         return true;
     }
+
+    /// <summary>
+    /// Moves the target to a random walkable point within three steps around it, if it can move and there is one.
+    /// </summary>
+    /// <param name="target">The target.</param>
+    /// <returns>The task.</returns>
+    public static async ValueTask MoveRandomlyAsync(this IAttackable target)
+    {
+        Func<Pathfinding.Point, ValueTask>? move = target switch
+        {
+            IMovable movable => movable.MoveAsync,
+            Player player => player.MoveAsync,
+            _ => null,
+        };
+        if (move is null || target.CurrentMap?.Terrain is not { } terrain)
+        {
+            return;
+        }
+
+        var candidates = new List<Pathfinding.Point>();
+        for (var x = target.Position.X - 3; x <= target.Position.X + 3; x++)
+        {
+            for (var y = target.Position.Y - 3; y <= target.Position.Y + 3; y++)
+            {
+                if (x is >= 0 and <= byte.MaxValue && y is >= 0 and <= byte.MaxValue && (x, y) != (target.Position.X, target.Position.Y) && terrain.WalkMap[x, y])
+                {
+                    candidates.Add(new Pathfinding.Point((byte)x, (byte)y));
+                }
+            }
+        }
+
+        if (candidates.Count > 0)
+        {
+            await move(candidates[Rand.NextInt(0, candidates.Count)]).ConfigureAwait(false);
+        }
+    }
 }

@@ -6,7 +6,7 @@ namespace RENVOLOR.GameLogic;
 /// <summary>
 /// An active magic effect, e.g. a buff, whose power-up elements apply to the attributes of its owner for a duration.
 /// </summary>
-public sealed class MagicEffect : IAsyncDisposable
+public class MagicEffect : IAsyncDisposable
 {
     private CancellationTokenSource expiration = new();
 

@@ -5,7 +5,7 @@ namespace RENVOLOR.GameLogic;
 /// <summary>
 /// The damage a player takes outside of attacks.
 /// </summary>
-public partial class Player
+public partial class Player : IObservable
 {
     /// <summary>
     /// Kills the living player at once, e.g. in a closing zone; the plug-ins learn about the kill.

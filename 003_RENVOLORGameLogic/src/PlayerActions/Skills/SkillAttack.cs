@@ -46,6 +46,8 @@ public static class SkillAttack
             await areaSkill.AfterTargetGotAttackedAsync(player, target, skillEntry, targetAreaCenter ?? target.Position, hit).ConfigureAwait(false);
         }
 
+        await MasterSkillProcs.ApplyAsync(player, target, skillEntry).ConfigureAwait(false);
+
         return hit;
     }
 }
