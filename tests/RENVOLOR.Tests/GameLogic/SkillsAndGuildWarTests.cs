@@ -47,6 +47,23 @@ public class SkillsAndGuildWarTests
     }
 
     [Fact]
+    public async Task MasterSkillHitStunsTheTargetByItsProc()
+    {
+        var context = new GameLogicTestContext();
+        var stun = new BasicModel.MagicEffectDefinition { Number = 61 };
+        stun.PowerUpDefinitions.Add(new BasicModel.PowerUpDefinition { TargetAttribute = Stats.IsStunned, Boost = new BasicModel.PowerUpDefinitionValue { ConstantValue = { Value = 1 } } });
+        context.GameContext.Configuration.MagicEffects.Add(stun);
+        var skill = new BasicModel.Skill { Number = 342, MasterDefinition = new BasicModel.MasterSkillDefinition { ValueFormula = "level" } };
+        var attacker = await CreatePlayerOnMapAsync(context, "Attacker", skill, level: 1);
+        var target = await CreatePlayerOnMapAsync(context, "Target");
+
+        Assert.NotNull(await SkillAttack.HitAsync(attacker, target, attacker.SkillList!.GetSkill(342)!));
+
+        Assert.True(target.MagicEffectList.ContainsEffect(61));
+        Assert.Equal(1, target.Attributes![Stats.IsStunned]);
+    }
+
+    [Fact]
     public async Task GuildWarKillOfTheOtherMasterScoresTwoForTheKillersTeam()
     {
         var context = new GameLogicTestContext();
