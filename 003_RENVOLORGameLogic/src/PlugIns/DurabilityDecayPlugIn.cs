@@ -44,7 +44,7 @@ namespace RENVOLOR.GameLogic.PlugIns
 
           // A null inventory yields an empty sequence. Only equipped items that decay over time
           // are visited.
-          foreach (var item in (player.Inventory?.EquippedItems.Where(p => p.IsTimeDecaying())) ?? Array.Empty<Item>())
+          foreach (var item in player.Inventory?.EquippedItems.Where(p => p.IsTimeDecaying()).ToList() ?? [])
           {
             // Items already at zero or below are left alone.
             if (item.Durability <= 0)

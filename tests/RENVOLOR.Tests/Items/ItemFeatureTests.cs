@@ -82,6 +82,23 @@ public class ItemFeatureTests
     }
 
     [Fact]
+    public async Task WornOutTransformationRingIsDestroyedWhileAnotherRingOnlyWears()
+    {
+        var (context, player) = await CreatePlayerAsync();
+        context.Configuration.HitsPerOneItemDurability = 1;
+        var ringSlots = new BasicModel.ItemSlotType { ItemSlots = [10, 11] };
+        var transformationRing = new BasicModel.Item { Id = Guid.NewGuid(), Definition = new BasicModel.ItemDefinition { Group = 13, Number = 10, Width = 1, Height = 1, ItemSlot = ringSlots }, Durability = 1 };
+        var ring = new BasicModel.Item { Id = Guid.NewGuid(), Definition = new BasicModel.ItemDefinition { Group = 13, Number = 9, Width = 1, Height = 1, ItemSlot = ringSlots }, Durability = 1 };
+        await player.Inventory!.AddItemAsync(10, transformationRing);
+        await player.Inventory.AddItemAsync(11, ring);
+
+        await new DurabilityDecayPlugIn().ExecuteTaskAsync(context);
+
+        Assert.Equal([ring], player.Inventory.Items);
+        Assert.Equal(0.95, ring.Durability, 3);
+    }
+
+    [Fact]
     public void BuildCalculatorAddsTheItemWithItsLevelBonusAndTheSetItCompletes()
     {
         var configuration = new BasicModel.GameConfiguration();
@@ -135,6 +152,7 @@ public class ItemFeatureTests
             nameof(IPersistenceContextProvider.CreateNewPlayerContext) => Create<IPlayerContext, InMemoryPersistence>(),
             nameof(IContext.CreateNew) when targetMethod.IsGenericMethod => Activator.CreateInstance(typeof(BasicModel.Item).Assembly.GetType(typeof(BasicModel.Item).Namespace + "." + targetMethod.GetGenericArguments()[0].Name)!),
             nameof(IContext.Detach) => true,
+            nameof(IContext.DeleteAsync) => ValueTask.FromResult(true),
             nameof(IDisposable.Dispose) => null,
             _ => throw new NotSupportedException(targetMethod?.Name),
         };
