@@ -7,7 +7,6 @@ using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.Offline;
 using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlayerActions.Items;
-using RENVOLOR.GameLogic.Systems;
 using RENVOLOR.Pathfinding;
 using Microsoft.Extensions.Logging;
 
