@@ -111,4 +111,7 @@ public sealed record FolderSeatStatus(bool Enforced, int Allowed, bool? HasSeat,
 {
     /// <summary>Gets whether the limit is in force and this folder is known to hold no seat.</summary>
     public bool IsBlocked => this.Enforced && this.HasSeat == false;
+
+    /// <summary>Gets this computer's id, as the developer hub knows it.</summary>
+    public string MachineId => DeveloperHub.MachineId;
 }

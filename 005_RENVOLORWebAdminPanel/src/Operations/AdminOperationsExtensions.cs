@@ -24,22 +24,30 @@ public static class AdminOperationsExtensions
         services.TryAddSingleton(TimeProvider.System);
         // Values must survive the short stay on the confirmation page.
         services.TryAddSingleton<AdminChangeConfirmation>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ConfigurationWriteOperations>();
+#endif
         services.AddScoped<ShopEditorOperations>();
         services.AddScoped<PluginWriteOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<VipAdminOperations>();
         services.AddScoped<ContentActivationOperations>();
         services.AddScoped<ConfigurationTaskOperations>();
         services.AddScoped<CharacterWriteOperations>();
         services.AddScoped<CharacterToolsOperations>();
         services.AddScoped<GmManagerOperations>();
+#endif
         services.AddScoped<AccountReadOperations>();
         services.AddScoped<ServerReadOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<GuildReadOperations>();
         services.AddScoped<ConfigurationReadOperations>();
+#endif
         services.AddScoped<PluginReadOperations>();
         services.AddScoped<MiniGameReadOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ItemExchange.ItemExchangeOperations>();
+#endif
         // These unconfigured defaults fail closed. A real host must register its own context and
         // audit repository before calling this, or TryAdd keeps these.
         services.TryAddScoped<IAdminOperationContext, UnconfiguredAdminOperationContext>();
@@ -55,13 +63,17 @@ public static class AdminOperationsExtensions
         // Scoped, so the executor uses the same caller context as the request that resolves it.
         services.AddScoped<AdminOperationExecutor>();
         services.AddScoped<ServerWriteOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<PlayerWriteOperations>();
         services.AddScoped<LiveGameOperations>();
+#endif
         services.AddScoped<PluginAdminOperations>();
         services.AddScoped<AccountWriteOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<CashShopOperations>();
         services.AddScoped<CastleSiegeOperations>();
         services.AddScoped<LogOperations>();
+#endif
         services.AddScoped<AuditReadOperations>();
         // Season-matched registry file. A test or host may pre-register the
         // real world registry.
@@ -70,6 +82,7 @@ public static class AdminOperationsExtensions
                 RenvolorSeasonInstance.IsSeasonNine
                     ? WorldSeason.SeasonNine
                     : WorldSeason.SeasonSix));
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<WorldsOperations>();
         services.AddScoped<CashShopCoinService>();
         services.AddScoped<CashShopCoinDelivery>();
@@ -79,11 +92,14 @@ public static class AdminOperationsExtensions
         services.AddScoped<MaintenanceToolsOperations>();
         services.AddScoped<JewelBankOperations>();
         services.AddScoped<EconomyDashboardOperations>();
+#endif
         services.AddScoped<EventRewardsOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ServerSettingsOperations>();
         services.AddScoped<GiftBoxAdminOperations>();
         services.AddScoped<BanAdminOperations>();
         services.AddScoped<NewsAdminOperations>();
+#endif
         return services;
     }
 

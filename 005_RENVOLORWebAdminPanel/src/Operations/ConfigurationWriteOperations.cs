@@ -8,8 +8,6 @@ using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Composition;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic.Attributes;
-using RENVOLOR.GameLogic.Relations;
-using RENVOLOR.GameLogic.Resources;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.AdminAuth;
 

@@ -1,5 +1,4 @@
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.DataModel.Item;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 

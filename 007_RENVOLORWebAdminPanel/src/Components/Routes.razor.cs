@@ -12,7 +12,7 @@ namespace RENVOLOR.Web.AdminPanel.Components;
 
 /// <summary>
 /// The Blazor router for the admin panel: <see cref="ModalContainer"/> hosts the modals, and its child content points
-/// Blazor at the <see cref="Program"/> assembly, at the not-found page, and at the layout for the signed-in branch; the
+/// Blazor at the <see cref="Startup"/> assembly, at the not-found page, and at the layout for the signed-in branch; the
 /// not-signed-in branch sends the visitor to the login form, a signed-in visitor without access sees the access-denied
 /// page, and the authorizing branch shows the localized loading text.
 /// </summary>
@@ -22,12 +22,12 @@ public class Routes : ComponentBase
     protected override void BuildRenderTree(Microsoft.AspNetCore.Components.Rendering.RenderTreeBuilder __builder)
     {
         __builder.OpenComponent<global::Microsoft.AspNetCore.Components.Routing.Router>(0);
-        __builder.AddComponentParameter(1, "AppAssembly", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Assembly>(typeof(Program).Assembly));
-        // Shown for any path that matches no routable component in the Program assembly.
+        __builder.AddComponentParameter(1, "AppAssembly", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<Assembly>(typeof(Startup).Assembly));
+        // Shown for any path that matches no routable component in the Startup assembly.
         __builder.AddComponentParameter(2, "NotFoundPage", global::Microsoft.AspNetCore.Components.CompilerServices.RuntimeHelpers.TypeCheck<System.Type>(typeof(global::RENVOLOR.Web.AdminPanel.Pages.NotFound)));
         // Every matched page renders inside ModalContainer, so modals opened from any page have a
         // host.
-        __builder.AddAttribute(3, "Found", (RenderFragment<RouteData>)((routeData) => (__builder2) =>
+        __builder.AddAttribute(3, "Found", (RenderFragment<Microsoft.AspNetCore.Components.RouteData>)((routeData) => (__builder2) =>
         {
             __builder2.OpenComponent<global::RENVOLOR.Web.Shared.Components.Modal.ModalContainer>(4);
             __builder2.AddAttribute(5, "ChildContent", (RenderFragment)((__builder3) =>

@@ -1021,5 +1021,425 @@ namespace RENVOLOR.Web.AdminPanel.Properties {
                 return ResourceManager.GetString("PageHelpTextBugReports", resourceCulture);
             }
         }
+
+        public static string RENVOLORAdminPanel {
+            get {
+                return ResourceManager.GetString("RENVOLORAdminPanel", resourceCulture);
+            }
+        }
+
+        public static string LogViewer {
+            get {
+                return ResourceManager.GetString("LogViewer", resourceCulture);
+            }
+        }
+
+        public static string Logout {
+            get {
+                return ResourceManager.GetString("Logout", resourceCulture);
+            }
+        }
+
+        public static string MapEditor {
+            get {
+                return ResourceManager.GetString("MapEditor", resourceCulture);
+            }
+        }
+
+        public static string Members {
+            get {
+                return ResourceManager.GetString("Members", resourceCulture);
+            }
+        }
+
+        public static string MerchantStores {
+            get {
+                return ResourceManager.GetString("MerchantStores", resourceCulture);
+            }
+        }
+
+        public static string MessagePlaceholder {
+            get {
+                return ResourceManager.GetString("MessagePlaceholder", resourceCulture);
+            }
+        }
+
+        public static string MessageType {
+            get {
+                return ResourceManager.GetString("MessageType", resourceCulture);
+            }
+        }
+
+        public static string MessageTypeBlue {
+            get {
+                return ResourceManager.GetString("MessageTypeBlue", resourceCulture);
+            }
+        }
+
+        public static string MessageTypeGolden {
+            get {
+                return ResourceManager.GetString("MessageTypeGolden", resourceCulture);
+            }
+        }
+
+        public static string MessageTypeSlide {
+            get {
+                return ResourceManager.GetString("MessageTypeSlide", resourceCulture);
+            }
+        }
+
+        public static string Metrics {
+            get {
+                return ResourceManager.GetString("Metrics", resourceCulture);
+            }
+        }
+
+        public static string MiniGames {
+            get {
+                return ResourceManager.GetString("MiniGames", resourceCulture);
+            }
+        }
+
+        public static string Monsters {
+            get {
+                return ResourceManager.GetString("Monsters", resourceCulture);
+            }
+        }
+
+        public static string NetworkAnalyzer {
+            get {
+                return ResourceManager.GetString("NetworkAnalyzer", resourceCulture);
+            }
+        }
+
+        public static string No {
+            get {
+                return ResourceManager.GetString("No", resourceCulture);
+            }
+        }
+
+        public static string NoAdminUserWarning {
+            get {
+                return ResourceManager.GetString("NoAdminUserWarning", resourceCulture);
+            }
+        }
+
+        public static string NoLogEntriesFound {
+            get {
+                return ResourceManager.GetString("NoLogEntriesFound", resourceCulture);
+            }
+        }
+
+        public static string NoLogEntriesMatchFilter {
+            get {
+                return ResourceManager.GetString("NoLogEntriesMatchFilter", resourceCulture);
+            }
+        }
+
+        public static string OffLevelPlayers {
+            get {
+                return ResourceManager.GetString("OffLevelPlayers", resourceCulture);
+            }
+        }
+
+        public static string OnlineAccounts {
+            get {
+                return ResourceManager.GetString("OnlineAccounts", resourceCulture);
+            }
+        }
+
+        public static string OnlineCount {
+            get {
+                return ResourceManager.GetString("OnlineCount", resourceCulture);
+            }
+        }
+
+        public static string PageNotFound {
+            get {
+                return ResourceManager.GetString("PageNotFound", resourceCulture);
+            }
+        }
+
+        public static string PageNotFoundDescription {
+            get {
+                return ResourceManager.GetString("PageNotFoundDescription", resourceCulture);
+            }
+        }
+
+        public static string Party {
+            get {
+                return ResourceManager.GetString("Party", resourceCulture);
+            }
+        }
+
+        public static string PartyBadgeTitle {
+            get {
+                return ResourceManager.GetString("PartyBadgeTitle", resourceCulture);
+            }
+        }
+
+        public static string Players {
+            get {
+                return ResourceManager.GetString("Players", resourceCulture);
+            }
+        }
+
+        public static string Plugins {
+            get {
+                return ResourceManager.GetString("Plugins", resourceCulture);
+            }
+        }
+
+        public static string ReconnectFailed {
+            get {
+                return ResourceManager.GetString("ReconnectFailed", resourceCulture);
+            }
+        }
+
+        public static string ReconnectJoining {
+            get {
+                return ResourceManager.GetString("ReconnectJoining", resourceCulture);
+            }
+        }
+
+        public static string ReconnectPaused {
+            get {
+                return ResourceManager.GetString("ReconnectPaused", resourceCulture);
+            }
+        }
+
+        public static string ReconnectResume {
+            get {
+                return ResourceManager.GetString("ReconnectResume", resourceCulture);
+            }
+        }
+
+        public static string ReconnectResumeFailed {
+            get {
+                return ResourceManager.GetString("ReconnectResumeFailed", resourceCulture);
+            }
+        }
+
+        public static string ReconnectRetry {
+            get {
+                return ResourceManager.GetString("ReconnectRetry", resourceCulture);
+            }
+        }
+
+        public static string ReconnectRetryAfter {
+            get {
+                return ResourceManager.GetString("ReconnectRetryAfter", resourceCulture);
+            }
+        }
+
+        public static string ReconnectRetryBefore {
+            get {
+                return ResourceManager.GetString("ReconnectRetryBefore", resourceCulture);
+            }
+        }
+
+        public static string Refresh {
+            get {
+                return ResourceManager.GetString("Refresh", resourceCulture);
+            }
+        }
+
+        public static string Reload {
+            get {
+                return ResourceManager.GetString("Reload", resourceCulture);
+            }
+        }
+
+        public static string ReloadFileList {
+            get {
+                return ResourceManager.GetString("ReloadFileList", resourceCulture);
+            }
+        }
+
+        public static string Remove {
+            get {
+                return ResourceManager.GetString("Remove", resourceCulture);
+            }
+        }
+
+        public static string RoleAdministrator {
+            get {
+                return ResourceManager.GetString("RoleAdministrator", resourceCulture);
+            }
+        }
+
+        public static string RoleCashShop {
+            get {
+                return ResourceManager.GetString("RoleCashShop", resourceCulture);
+            }
+        }
+
+        public static string RoleOperator {
+            get {
+                return ResourceManager.GetString("RoleOperator", resourceCulture);
+            }
+        }
+
+        public static string RoleViewer {
+            get {
+                return ResourceManager.GetString("RoleViewer", resourceCulture);
+            }
+        }
+
+        public static string Save {
+            get {
+                return ResourceManager.GetString("Save", resourceCulture);
+            }
+        }
+
+        public static string Score {
+            get {
+                return ResourceManager.GetString("Score", resourceCulture);
+            }
+        }
+
+        public static string ScrollToBottom {
+            get {
+                return ResourceManager.GetString("ScrollToBottom", resourceCulture);
+            }
+        }
+
+        public static string Search {
+            get {
+                return ResourceManager.GetString("Search", resourceCulture);
+            }
+        }
+
+        public static string Send {
+            get {
+                return ResourceManager.GetString("Send", resourceCulture);
+            }
+        }
+
+        public static string ServerID {
+            get {
+                return ResourceManager.GetString("ServerID", resourceCulture);
+            }
+        }
+
+        public static string Servers {
+            get {
+                return ResourceManager.GetString("Servers", resourceCulture);
+            }
+        }
+
+        public static string SetUpAuthenticator {
+            get {
+                return ResourceManager.GetString("SetUpAuthenticator", resourceCulture);
+            }
+        }
+
+        public static string ShowEntryForm {
+            get {
+                return ResourceManager.GetString("ShowEntryForm", resourceCulture);
+            }
+        }
+
+        public static string ShowingXOfYLines {
+            get {
+                return ResourceManager.GetString("ShowingXOfYLines", resourceCulture);
+            }
+        }
+
+        public static string Size {
+            get {
+                return ResourceManager.GetString("Size", resourceCulture);
+            }
+        }
+
+        public static string Skills {
+            get {
+                return ResourceManager.GetString("Skills", resourceCulture);
+            }
+        }
+
+        public static string StartedAt {
+            get {
+                return ResourceManager.GetString("StartedAt", resourceCulture);
+            }
+        }
+
+        public static string Stop {
+            get {
+                return ResourceManager.GetString("Stop", resourceCulture);
+            }
+        }
+
+        public static string SwappingToDevForMoreInformation {
+            get {
+                return ResourceManager.GetString("SwappingToDevForMoreInformation", resourceCulture);
+            }
+        }
+
+        public static string System {
+            get {
+                return ResourceManager.GetString("System", resourceCulture);
+            }
+        }
+
+        public static string Target {
+            get {
+                return ResourceManager.GetString("Target", resourceCulture);
+            }
+        }
+
+        public static string TerrainEditor {
+            get {
+                return ResourceManager.GetString("TerrainEditor", resourceCulture);
+            }
+        }
+
+        public static string TotalPlayers {
+            get {
+                return ResourceManager.GetString("TotalPlayers", resourceCulture);
+            }
+        }
+
+        public static string TwoFactorRequiredDescription {
+            get {
+                return ResourceManager.GetString("TwoFactorRequiredDescription", resourceCulture);
+            }
+        }
+
+        public static string TwoFactorRequiredTitle {
+            get {
+                return ResourceManager.GetString("TwoFactorRequiredTitle", resourceCulture);
+            }
+        }
+
+        public static string UnexpectedErrorOccurred {
+            get {
+                return ResourceManager.GetString("UnexpectedErrorOccurred", resourceCulture);
+            }
+        }
+
+        public static string UnhandledErrorOccurred {
+            get {
+                return ResourceManager.GetString("UnhandledErrorOccurred", resourceCulture);
+            }
+        }
+
+        public static string WarpList {
+            get {
+                return ResourceManager.GetString("WarpList", resourceCulture);
+            }
+        }
+
+        public static string WelcomeMessage {
+            get {
+                return ResourceManager.GetString("WelcomeMessage", resourceCulture);
+            }
+        }
+
+        public static string Yes {
+            get {
+                return ResourceManager.GetString("Yes", resourceCulture);
+            }
+        }
     }
 }
