@@ -1,6 +1,7 @@
 namespace RENVOLOR.Startup;
 
 using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Components.Server.Circuits;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
@@ -8,10 +9,13 @@ using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
+using RENVOLOR.Persistence.EntityFramework.AdminAuth;
 using RENVOLOR.Persistence.Initialization.Updates;
 using RENVOLOR.PlugIns;
 using RENVOLOR.Web.AdminPanel;
 using RENVOLOR.Web.AdminPanel.Mcp;
+using RENVOLOR.Web.AdminPanel.Operations;
+using RENVOLOR.Web.AdminPanel.Services;
 
 /// <summary>
 /// The admin panel with its MCP endpoint on the admin address of this season instance, given the
@@ -49,10 +53,18 @@ public sealed partial class ServerHost
         services.AddSingleton<PlugInManager>(this.PlugInManager!);
         services.AddSingleton<DataUpdateService>();
         services.AddSingleton(TimeProvider.System);
+        // The panel's own operation context and audit storage, registered before the panel's
+        // defaults, which refuse every operation.
+        services.AddAdminUserRepository();
+        services.AddScoped<AdminOperationCircuitState>();
+        services.AddScoped<CircuitHandler>(sp => sp.GetRequiredService<AdminOperationCircuitState>());
+        services.AddScoped<IAdminOperationContext, AdminOperationContext>();
         var startup = new Startup(builder.Configuration);
         startup.ConfigureServices(services);
         services.AddAdminMcp(builder.Configuration);
 
+        // The panel serves the log files of the working folder's logs folder (/logs).
+        Directory.CreateDirectory(Path.Combine(Directory.GetCurrentDirectory(), "logs"));
         var app = builder.Build();
         app.UseWebsitePrefix();
         app.UseAdminMcpProtection();

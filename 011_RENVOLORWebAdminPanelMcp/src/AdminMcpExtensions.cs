@@ -91,19 +91,29 @@ public static class AdminMcpExtensions
 
         var server = services.AddMcpServer()
             .WithHttpTransport(transport => transport.Stateless = true)
+#if LEFT_OUT_OF_THE_BUILD
             .WithTools<AdminReadTools>()
             .WithTools<AdminOperationReadTools>()
             .WithTools<ConfigurationReadTools>()
             .WithTools<LiveGameReadTools>()
+#endif
             .WithTools<PluginOperationReadTools>()
+#if LEFT_OUT_OF_THE_BUILD
             .WithTools<VipReadTools>();
+#else
+            ;
+#endif
         // In read-only mode the write tool classes are never registered, so they can be neither
         // listed nor called, whatever the key's permissions.
         if (!options.ReadOnly)
         {
+#if LEFT_OUT_OF_THE_BUILD
             server.WithTools<AdminWriteTools>()
                 .WithTools<ConfigurationWriteTools>()
                 .WithTools<LiveGameWriteTools>()
+#else
+            server
+#endif
                 .WithTools<PluginOperationWriteTools>();
         }
         server.WithRequestFilters(filters =>

@@ -50,7 +50,7 @@ public class ServerStartTests
         var settings = new HostSettings
         {
             DatabaseHost = database.Host!, DatabasePort = database.Port, DatabaseUser = database.Username!, DatabasePassword = database.Password ?? string.Empty,
-            DatabaseName = "renvolor_server_" + Guid.NewGuid().ToString("N")[..8], ConnectServerPort = 0,
+            DatabaseName = "renvolor_server_" + Guid.NewGuid().ToString("N")[..8], ConnectServerPort = 0, AdminPort = 0,
         };
         var output = new StringWriter();
         var options = ServerStartOptions.Parse(ServerStartArguments.For(string.Empty), new Hashtable(), AppContext.BaseDirectory);
