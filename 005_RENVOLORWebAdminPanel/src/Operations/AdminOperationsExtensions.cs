@@ -69,8 +69,8 @@ public static class AdminOperationsExtensions
 #endif
         services.AddScoped<PluginAdminOperations>();
         services.AddScoped<AccountWriteOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<CashShopOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<CastleSiegeOperations>();
         services.AddScoped<LogOperations>();
 #endif
@@ -84,7 +84,9 @@ public static class AdminOperationsExtensions
                     : WorldSeason.SeasonSix));
 #if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<WorldsOperations>();
+#endif
         services.AddScoped<CashShopCoinService>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<CashShopCoinDelivery>();
         services.AddScoped<RenvolorSkillService>();
         services.AddScoped<BankTopUpService>();
