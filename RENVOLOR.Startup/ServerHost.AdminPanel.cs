@@ -59,6 +59,7 @@ public sealed partial class ServerHost
         services.AddScoped<AdminOperationCircuitState>();
         services.AddScoped<CircuitHandler>(sp => sp.GetRequiredService<AdminOperationCircuitState>());
         services.AddScoped<IAdminOperationContext, AdminOperationContext>();
+        services.AddSingleton(new AdminLogAccess { LocalFilesAvailable = true });
         var startup = new Startup(builder.Configuration);
         startup.ConfigureServices(services);
         services.AddAdminMcp(builder.Configuration);

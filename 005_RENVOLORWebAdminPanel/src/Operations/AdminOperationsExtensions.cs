@@ -72,8 +72,8 @@ public static class AdminOperationsExtensions
         services.AddScoped<CashShopOperations>();
 #if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<CastleSiegeOperations>();
-        services.AddScoped<LogOperations>();
 #endif
+        services.AddScoped<LogOperations>();
         services.AddScoped<AuditReadOperations>();
         // Season-matched registry file. A test or host may pre-register the
         // real world registry.
