@@ -93,7 +93,9 @@ public static class AdminMcpExtensions
             .WithHttpTransport(transport => transport.Stateless = true)
 #if LEFT_OUT_OF_THE_BUILD
             .WithTools<AdminReadTools>()
+#endif
             .WithTools<AdminOperationReadTools>()
+#if LEFT_OUT_OF_THE_BUILD
             .WithTools<ConfigurationReadTools>()
             .WithTools<LiveGameReadTools>()
 #endif

@@ -50,6 +50,7 @@ public sealed class AdminOperationReadTools
         return AdminToolExecution.ExecuteAsync(() => operations.GetBalanceAsync(loginName, cancellationToken));
     }
 
+#if LEFT_OUT_OF_THE_BUILD
     [McpServerTool(
         Name = "castle_siege_get",
         ReadOnly = true,
@@ -67,6 +68,7 @@ public sealed class AdminOperationReadTools
     {
         return AdminToolExecution.ExecuteAsync(() => operations.GetAsync(serverId, cancellationToken));
     }
+#endif
 
     [McpServerTool(
         Name = "logs_search",

@@ -1,11 +1,15 @@
 using System.Collections;
 using System.Net;
+using System.Net.Http.Headers;
 using System.Net.Sockets;
+using System.Text;
 using System.Text.Json;
 using Microsoft.Extensions.Logging.Abstractions;
 using Npgsql;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Launcher;
+using RENVOLOR.Persistence.AdminAuth;
+using RENVOLOR.Persistence.EntityFramework.AdminAuth;
 using RENVOLOR.Startup;
 using RENVOLOR.Tests.EntityFramework;
 using RENVOLOR.Web.AdminPanel.Auth;
@@ -17,7 +21,58 @@ namespace RENVOLOR.Tests.AdminPanel;
 public class AdminPanelHostTests
 {
     [DatabaseFact]
-    public async Task TheServerHostsThePanelBehindItsSignIn()
+    public Task TheServerHostsThePanelBehindItsSignIn() => WithServerAsync(async http =>
+    {
+        var page = await http.GetStringAsync("/not-found");
+        Assert.Contains(RENVOLOR.Web.AdminPanel.Properties.Resources.PageNotFoundDescription, page, StringComparison.Ordinal);
+
+        using var endpoints = JsonDocument.Parse(await http.GetStringAsync(HostSetupEndpoints.EndpointsPath));
+        Assert.Equal(Environment.ProcessId, endpoints.RootElement.GetProperty("processId").GetInt32());
+    });
+
+    [DatabaseFact]
+    public async Task TheMcpEndpointListsAndCallsTheToolsOfAnApiKey()
+    {
+        Environment.SetEnvironmentVariable("RENVOLOR_MCP_ENABLED", "true");
+        try
+        {
+            await WithServerAsync(async http =>
+            {
+                var key = ApiKeyGenerator.GenerateKey();
+                var keys = new ApiKeyRepository();
+                await keys.EnsureStorageAsync();
+                await keys.AddAsync(new ApiKey { Id = Guid.NewGuid(), Name = "test", KeyHash = ApiKeyGenerator.Hash(key), KeyPrefix = ApiKeyGenerator.GetVisiblePrefix(key), Roles = AdminRoles.CashShop });
+
+                Assert.Equal(HttpStatusCode.Unauthorized, (await PostMcpAsync(http, null, "tools/list", "{}")).StatusCode);
+                var tools = await (await PostMcpAsync(http, key, "tools/list", "{}")).Content.ReadAsStringAsync();
+                Assert.Contains("cashshop_get_balance", tools, StringComparison.Ordinal);
+                var call = await (await PostMcpAsync(http, key, "tools/call", """{"name":"cashshop_get_balance","arguments":{"loginName":"nobody"}}""")).Content.ReadAsStringAsync();
+                Assert.Contains("Account not found", call, StringComparison.Ordinal);
+            });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("RENVOLOR_MCP_ENABLED", null);
+        }
+    }
+
+    private static Task<HttpResponseMessage> PostMcpAsync(HttpClient http, string? key, string method, string parameters)
+    {
+        var request = new HttpRequestMessage(HttpMethod.Post, "/mcp")
+        {
+            Content = new StringContent($$"""{"jsonrpc":"2.0","id":1,"method":"{{method}}","params":{{parameters}}}""", Encoding.UTF8, "application/json"),
+        };
+        request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+        request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("text/event-stream"));
+        if (key is not null)
+        {
+            request.Headers.Add(ApiKeyAuthenticationDefaults.HeaderName, key);
+        }
+
+        return http.SendAsync(request);
+    }
+
+    private static async Task WithServerAsync(Func<HttpClient, Task> test)
     {
         var database = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName));
         using var free = new TcpListener(IPAddress.Loopback, 0);
@@ -35,12 +90,7 @@ public class AdminPanelHostTests
             await using var host = new ServerHost(options, settings, NullLoggerFactory.Instance, new StringWriter());
             await host.StartAsync(CancellationToken.None);
             using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(options.AdminUrl(settings)) };
-
-            var page = await http.GetStringAsync("/not-found");
-            Assert.Contains(RENVOLOR.Web.AdminPanel.Properties.Resources.PageNotFoundDescription, page, StringComparison.Ordinal);
-
-            using var endpoints = JsonDocument.Parse(await http.GetStringAsync(HostSetupEndpoints.EndpointsPath));
-            Assert.Equal(Environment.ProcessId, endpoints.RootElement.GetProperty("processId").GetInt32());
+            await test(http);
         }
         finally
         {
