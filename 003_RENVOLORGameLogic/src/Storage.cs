@@ -41,6 +41,12 @@ public class Storage : IStorage
     /// <inheritdoc />
     public ItemStorage ItemStorage { get; }
 
+    /// <summary>
+    /// Gets or sets the storages which extend this one over further slots, e.g. the inventory extensions:
+    /// an item which finds no space here is placed into the first extension with space.
+    /// </summary>
+    protected IReadOnlyList<Storage> Extensions { get; set; } = [];
+
     /// <inheritdoc />
     public IEnumerable<Item> Items => this.ItemStorage.Items.Where(i => this.IsInStorage(i.ItemSlot));
 
@@ -75,12 +81,17 @@ public class Storage : IStorage
             }
         }
 
-        return null;
+        return this.Extensions.Select(extension => extension.CheckInvSpace(item)).FirstOrDefault(slot => slot is not null);
     }
 
     /// <inheritdoc />
     public virtual async ValueTask<bool> AddItemAsync(byte slot, Item item)
     {
+        if (!this.IsInStorage(slot) && this.Extensions.FirstOrDefault(extension => extension.IsInStorage(slot)) is { } extensionOfSlot)
+        {
+            return await extensionOfSlot.AddItemAsync(slot, item).ConfigureAwait(false);
+        }
+
         if (!this.IsInStorage(slot) || !this.Fits(item, slot, this.GetOccupiedSlots(item)))
         {
             return false;
@@ -98,6 +109,19 @@ public class Storage : IStorage
         }
 
         return true;
+    }
+
+    /// <summary>
+    /// Adds an item at its own slot without checking for space, e.g. an item which another context already placed
+    /// into the persistent storage.
+    /// </summary>
+    /// <param name="item">The item.</param>
+    public void AddItem(Item item)
+    {
+        if (!this.ItemStorage.Items.Contains(item))
+        {
+            this.ItemStorage.Items.Add(item);
+        }
     }
 
     /// <inheritdoc />
