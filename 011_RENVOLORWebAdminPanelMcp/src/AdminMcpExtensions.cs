@@ -97,8 +97,8 @@ public static class AdminMcpExtensions
             .WithTools<AdminOperationReadTools>()
 #if LEFT_OUT_OF_THE_BUILD
             .WithTools<ConfigurationReadTools>()
-            .WithTools<LiveGameReadTools>()
 #endif
+            .WithTools<LiveGameReadTools>()
             .WithTools<PluginOperationReadTools>()
 #if LEFT_OUT_OF_THE_BUILD
             .WithTools<VipReadTools>();
@@ -112,10 +112,10 @@ public static class AdminMcpExtensions
 #if LEFT_OUT_OF_THE_BUILD
             server.WithTools<AdminWriteTools>()
                 .WithTools<ConfigurationWriteTools>()
-                .WithTools<LiveGameWriteTools>()
 #else
             server
 #endif
+                .WithTools<LiveGameWriteTools>()
                 .WithTools<PluginOperationWriteTools>();
         }
         server.WithRequestFilters(filters =>

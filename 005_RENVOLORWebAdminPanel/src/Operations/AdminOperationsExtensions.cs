@@ -39,8 +39,8 @@ public static class AdminOperationsExtensions
 #endif
         services.AddScoped<AccountReadOperations>();
         services.AddScoped<ServerReadOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<GuildReadOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ConfigurationReadOperations>();
 #endif
         services.AddScoped<PluginReadOperations>();
@@ -65,8 +65,8 @@ public static class AdminOperationsExtensions
         services.AddScoped<ServerWriteOperations>();
 #if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<PlayerWriteOperations>();
-        services.AddScoped<LiveGameOperations>();
 #endif
+        services.AddScoped<LiveGameOperations>();
         services.AddScoped<PluginAdminOperations>();
         services.AddScoped<AccountWriteOperations>();
         services.AddScoped<CashShopOperations>();
@@ -82,26 +82,26 @@ public static class AdminOperationsExtensions
                 RenvolorSeasonInstance.IsSeasonNine
                     ? WorldSeason.SeasonNine
                     : WorldSeason.SeasonSix));
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<WorldsOperations>();
-#endif
         services.AddScoped<CashShopCoinService>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<CashShopCoinDelivery>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<RenvolorSkillService>();
         services.AddScoped<BankTopUpService>();
         services.AddScoped<CastleSiegeManagementService>();
         services.AddScoped<MaintenanceToolsOperations>();
+#endif
         services.AddScoped<JewelBankOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<EconomyDashboardOperations>();
 #endif
         services.AddScoped<EventRewardsOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ServerSettingsOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<GiftBoxAdminOperations>();
+#endif
         services.AddScoped<BanAdminOperations>();
         services.AddScoped<NewsAdminOperations>();
-#endif
         return services;
     }
 

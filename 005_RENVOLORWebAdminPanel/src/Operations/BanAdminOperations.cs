@@ -264,7 +264,7 @@ public sealed class BanAdminOperations
             var entry = new ActivityLogEntry
             {
                 TimestampUtc = nowUtc,
-                Kind = ActivityKind.Moderation,
+                Kind = ActivityKind.Administration,
                 Account = record.Kind is BanTargetKind.Account or BanTargetKind.AccountChat ? record.TargetDisplay : string.Empty,
                 Character = record.Kind is BanTargetKind.Character or BanTargetKind.CharacterChat ? record.TargetDisplay : string.Empty,
                 ItemSummary = $"moderation:{action}:{record.Kind}",

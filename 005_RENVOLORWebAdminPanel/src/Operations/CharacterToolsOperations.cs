@@ -511,7 +511,7 @@ public sealed class CharacterToolsOperations
         => RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityLogPlugIn.RecordExternal(new RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityLogEntry
         {
             TimestampUtc = DateTime.UtcNow,
-            Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Admin,
+            Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Administration,
             Account = accountLogin,
             Character = characterName,
             PartnerCharacter = adminActor,

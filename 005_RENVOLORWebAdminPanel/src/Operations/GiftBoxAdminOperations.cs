@@ -154,7 +154,7 @@ public sealed class GiftBoxAdminOperations(IPersistenceContextProvider persisten
 		var entry = new ActivityLogEntry
 		{
 			TimestampUtc = clock.GetUtcNow().UtcDateTime,
-			Kind = ActivityKind.AccountAction,
+			Kind = ActivityKind.Administration,
 			Account = actor.Name,
 			Details = JsonSerializer.Serialize(new { operation = "gift-box-send", sendId, actor = actor.Name, reason, count, status })
 		};

@@ -268,7 +268,7 @@ public sealed class GmManagerOperations
             new ActivityLogEntry
             {
                 TimestampUtc = DateTime.UtcNow,
-                Kind = ActivityKind.AdminAction,
+                Kind = ActivityKind.Administration,
                 Account = account,
                 Character = character,
                 PartnerCharacter = actorName,

@@ -131,7 +131,7 @@ public sealed class NewsAdminOperations
                 return (true, notified);
             },
             cancellationToken,
-            result => result.found).ConfigureAwait(false);
+            result => result.Item1).ConfigureAwait(false);
     }
 
     [NotExposedToAgents("Admin panel News Manager UI only.")]

@@ -245,9 +245,9 @@ public sealed class ServerSettingsOperations
             .ToList();
         if (!vipOnly)
         {
-            foreach (AttributeRequirement requirement in existing)
+            foreach (AttributeRequirement vipRequirement in existing)
             {
-                definition.JoinRequirements.Remove(requirement);
+                definition.JoinRequirements.Remove(vipRequirement);
             }
 
             return;

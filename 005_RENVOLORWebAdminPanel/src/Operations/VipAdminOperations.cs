@@ -379,7 +379,7 @@ public sealed class VipAdminOperations(
         var entry = new ActivityLogEntry
         {
             TimestampUtc = clock.GetUtcNow().UtcDateTime,
-            Kind = ActivityKind.AdministratorTool,
+            Kind = ActivityKind.Administration,
             Account = account,
             PartnerAccount = actor.Name,
             Details = JsonSerializer.Serialize(new

@@ -202,7 +202,7 @@ public sealed class WorldsOperations
                 {
                     if (this.loginServer is not null)
                     {
-                        _ = await this.loginServer.ReleaseAccountReservationAsync(login, reservation).ConfigureAwait(false);
+                        await this.loginServer.ReleaseAccountReservationAsync(login, reservation).ConfigureAwait(false);
                     }
                 }
             },
