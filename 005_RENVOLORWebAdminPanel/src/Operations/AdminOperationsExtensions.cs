@@ -100,7 +100,9 @@ public static class AdminOperationsExtensions
 #if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<GiftBoxAdminOperations>();
 #endif
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<BanAdminOperations>();
+#endif
         services.AddScoped<NewsAdminOperations>();
         return services;
     }
