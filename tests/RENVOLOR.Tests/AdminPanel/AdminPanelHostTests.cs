@@ -6,13 +6,17 @@ using System.Text;
 using System.Text.Json;
 using Microsoft.Extensions.Logging.Abstractions;
 using Npgsql;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic.CashShop;
 using RENVOLOR.Interfaces;
+using RENVOLOR.Persistence;
 using RENVOLOR.Launcher;
 using RENVOLOR.Persistence.AdminAuth;
 using RENVOLOR.Persistence.EntityFramework.AdminAuth;
 using RENVOLOR.Startup;
 using RENVOLOR.Tests.EntityFramework;
 using RENVOLOR.Web.AdminPanel.Auth;
+using RENVOLOR.Web.AdminPanel.Services;
 
 namespace RENVOLOR.Tests.AdminPanel;
 
@@ -56,6 +60,29 @@ public class AdminPanelHostTests
         }
     }
 
+    [DatabaseFact]
+    public Task ACoinGrantIsStoredOnceUnderItsReferenceAndAppliedToTheAccount() => WithServerAsync(async (_, host) =>
+    {
+        using var context = host.PersistenceContextProvider!.CreateNewPlayerContext(await host.ConfigurationSource!.GetOwnerAsync());
+        foreach (var name in new[] { "test0", "test1" })
+        {
+            context.CreateNew<RENVOLOR.DataModel.Entities.Account>().LoginName = name;
+        }
+
+        await context.SaveChangesAsync();
+        var coins = new CashShopCoinService(host.PersistenceContextProvider!, host.ConfigurationSource!);
+
+        Assert.Equal(CashShopCoinGrantStatus.Created, (await coins.GrantAsync("test0", CashShopCoinType.WCoinC, 50, "refund", "ref-1", "host")).Status);
+        Assert.Equal(CashShopCoinGrantStatus.AlreadyGranted, (await coins.GrantAsync("test0", CashShopCoinType.WCoinC, 50, "refund", "ref-1", "host")).Status);
+        Assert.Equal(CashShopCoinGrantStatus.ReferenceConflict, (await coins.GrantAsync("test0", CashShopCoinType.WCoinC, 60, "refund", "ref-1", "host")).Status);
+        Assert.Equal(CashShopCoinGrantStatus.ReferenceUsedByOtherAccount, (await coins.GrantAsync("test1", CashShopCoinType.WCoinC, 50, "refund", "ref-1", "host")).Status);
+
+        var account = await context.GetAccountByLoginNameAsync("test0");
+        var balance = account.WCoinC;
+        Assert.True(account.TryApplyCashShopCoinGrant(Assert.Single(await context.GetPendingCashShopCoinGrantsAsync(account.GetId())), DateTime.UtcNow));
+        Assert.Equal(balance + 50, account.WCoinC);
+    });
+
     private static Task<HttpResponseMessage> PostMcpAsync(HttpClient http, string? key, string method, string parameters)
     {
         var request = new HttpRequestMessage(HttpMethod.Post, "/mcp")
@@ -72,7 +99,9 @@ public class AdminPanelHostTests
         return http.SendAsync(request);
     }
 
-    private static async Task WithServerAsync(Func<HttpClient, Task> test)
+    private static async Task WithServerAsync(Func<HttpClient, Task> test) => WithServerAsync((http, _) => test(http));
+
+    private static async Task WithServerAsync(Func<HttpClient, ServerHost, Task> test)
     {
         var database = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName));
         using var free = new TcpListener(IPAddress.Loopback, 0);
@@ -90,7 +119,7 @@ public class AdminPanelHostTests
             await using var host = new ServerHost(options, settings, NullLoggerFactory.Instance, new StringWriter());
             await host.StartAsync(CancellationToken.None);
             using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(options.AdminUrl(settings)) };
-            await test(http);
+            await test(http, host);
         }
         finally
         {
