@@ -24,22 +24,30 @@ public static class AdminOperationsExtensions
         services.TryAddSingleton(TimeProvider.System);
         // Values must survive the short stay on the confirmation page.
         services.TryAddSingleton<AdminChangeConfirmation>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ConfigurationWriteOperations>();
+#endif
         services.AddScoped<ShopEditorOperations>();
         services.AddScoped<PluginWriteOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<VipAdminOperations>();
         services.AddScoped<ContentActivationOperations>();
         services.AddScoped<ConfigurationTaskOperations>();
         services.AddScoped<CharacterWriteOperations>();
         services.AddScoped<CharacterToolsOperations>();
         services.AddScoped<GmManagerOperations>();
+#endif
         services.AddScoped<AccountReadOperations>();
         services.AddScoped<ServerReadOperations>();
         services.AddScoped<GuildReadOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ConfigurationReadOperations>();
+#endif
         services.AddScoped<PluginReadOperations>();
         services.AddScoped<MiniGameReadOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ItemExchange.ItemExchangeOperations>();
+#endif
         // These unconfigured defaults fail closed. A real host must register its own context and
         // audit repository before calling this, or TryAdd keeps these.
         services.TryAddScoped<IAdminOperationContext, UnconfiguredAdminOperationContext>();
@@ -55,12 +63,16 @@ public static class AdminOperationsExtensions
         // Scoped, so the executor uses the same caller context as the request that resolves it.
         services.AddScoped<AdminOperationExecutor>();
         services.AddScoped<ServerWriteOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<PlayerWriteOperations>();
+#endif
         services.AddScoped<LiveGameOperations>();
         services.AddScoped<PluginAdminOperations>();
         services.AddScoped<AccountWriteOperations>();
         services.AddScoped<CashShopOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<CastleSiegeOperations>();
+#endif
         services.AddScoped<LogOperations>();
         services.AddScoped<AuditReadOperations>();
         // Season-matched registry file. A test or host may pre-register the
@@ -73,16 +85,24 @@ public static class AdminOperationsExtensions
         services.AddScoped<WorldsOperations>();
         services.AddScoped<CashShopCoinService>();
         services.AddScoped<CashShopCoinDelivery>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<RenvolorSkillService>();
         services.AddScoped<BankTopUpService>();
         services.AddScoped<CastleSiegeManagementService>();
         services.AddScoped<MaintenanceToolsOperations>();
+#endif
         services.AddScoped<JewelBankOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<EconomyDashboardOperations>();
+#endif
         services.AddScoped<EventRewardsOperations>();
         services.AddScoped<ServerSettingsOperations>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<GiftBoxAdminOperations>();
+#endif
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<BanAdminOperations>();
+#endif
         services.AddScoped<NewsAdminOperations>();
         return services;
     }

@@ -1,0 +1,132 @@
+using System.Collections;
+using System.Net;
+using System.Net.Http.Headers;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using Microsoft.Extensions.Logging.Abstractions;
+using Npgsql;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic.CashShop;
+using RENVOLOR.Interfaces;
+using RENVOLOR.Persistence;
+using RENVOLOR.Launcher;
+using RENVOLOR.Persistence.AdminAuth;
+using RENVOLOR.Persistence.EntityFramework.AdminAuth;
+using RENVOLOR.Startup;
+using RENVOLOR.Tests.EntityFramework;
+using RENVOLOR.Web.AdminPanel.Auth;
+using RENVOLOR.Web.AdminPanel.Services;
+
+namespace RENVOLOR.Tests.AdminPanel;
+
+/// <summary>The admin panel as the server hosts it on its admin port.</summary>
+[Collection(nameof(Server.ServerStartTests))]
+public class AdminPanelHostTests
+{
+    [DatabaseFact]
+    public Task TheServerHostsThePanelBehindItsSignIn() => WithServerAsync(async http =>
+    {
+        var page = await http.GetStringAsync("/not-found");
+        Assert.Contains(RENVOLOR.Web.AdminPanel.Properties.Resources.PageNotFoundDescription, page, StringComparison.Ordinal);
+
+        using var endpoints = JsonDocument.Parse(await http.GetStringAsync(HostSetupEndpoints.EndpointsPath));
+        Assert.Equal(Environment.ProcessId, endpoints.RootElement.GetProperty("processId").GetInt32());
+    });
+
+    [DatabaseFact]
+    public async Task TheMcpEndpointListsAndCallsTheToolsOfAnApiKey()
+    {
+        Environment.SetEnvironmentVariable("RENVOLOR_MCP_ENABLED", "true");
+        try
+        {
+            await WithServerAsync(async http =>
+            {
+                var key = ApiKeyGenerator.GenerateKey();
+                var keys = new ApiKeyRepository();
+                await keys.EnsureStorageAsync();
+                await keys.AddAsync(new ApiKey { Id = Guid.NewGuid(), Name = "test", KeyHash = ApiKeyGenerator.Hash(key), KeyPrefix = ApiKeyGenerator.GetVisiblePrefix(key), Roles = AdminRoles.CashShop });
+
+                Assert.Equal(HttpStatusCode.Unauthorized, (await PostMcpAsync(http, null, "tools/list", "{}")).StatusCode);
+                var tools = await (await PostMcpAsync(http, key, "tools/list", "{}")).Content.ReadAsStringAsync();
+                Assert.Contains("cashshop_get_balance", tools, StringComparison.Ordinal);
+                var call = await (await PostMcpAsync(http, key, "tools/call", """{"name":"cashshop_get_balance","arguments":{"loginName":"nobody"}}""")).Content.ReadAsStringAsync();
+                Assert.Contains("Account not found", call, StringComparison.Ordinal);
+            });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("RENVOLOR_MCP_ENABLED", null);
+        }
+    }
+
+    [DatabaseFact]
+    public Task ACoinGrantIsStoredOnceUnderItsReferenceAndAppliedToTheAccount() => WithServerAsync(async (_, host) =>
+    {
+        using var context = host.PersistenceContextProvider!.CreateNewPlayerContext(await host.ConfigurationSource!.GetOwnerAsync());
+        foreach (var name in new[] { "test0", "test1" })
+        {
+            context.CreateNew<RENVOLOR.DataModel.Entities.Account>().LoginName = name;
+        }
+
+        await context.SaveChangesAsync();
+        var coins = new CashShopCoinService(host.PersistenceContextProvider!, host.ConfigurationSource!);
+
+        Assert.Equal(CashShopCoinGrantStatus.Created, (await coins.GrantAsync("test0", CashShopCoinType.WCoinC, 50, "refund", "ref-1", "host")).Status);
+        Assert.Equal(CashShopCoinGrantStatus.AlreadyGranted, (await coins.GrantAsync("test0", CashShopCoinType.WCoinC, 50, "refund", "ref-1", "host")).Status);
+        Assert.Equal(CashShopCoinGrantStatus.ReferenceConflict, (await coins.GrantAsync("test0", CashShopCoinType.WCoinC, 60, "refund", "ref-1", "host")).Status);
+        Assert.Equal(CashShopCoinGrantStatus.ReferenceUsedByOtherAccount, (await coins.GrantAsync("test1", CashShopCoinType.WCoinC, 50, "refund", "ref-1", "host")).Status);
+
+        var account = await context.GetAccountByLoginNameAsync("test0");
+        var balance = account.WCoinC;
+        Assert.True(account.TryApplyCashShopCoinGrant(Assert.Single(await context.GetPendingCashShopCoinGrantsAsync(account.GetId())), DateTime.UtcNow));
+        Assert.Equal(balance + 50, account.WCoinC);
+    });
+
+    private static Task<HttpResponseMessage> PostMcpAsync(HttpClient http, string? key, string method, string parameters)
+    {
+        var request = new HttpRequestMessage(HttpMethod.Post, "/mcp")
+        {
+            Content = new StringContent($$"""{"jsonrpc":"2.0","id":1,"method":"{{method}}","params":{{parameters}}}""", Encoding.UTF8, "application/json"),
+        };
+        request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+        request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("text/event-stream"));
+        if (key is not null)
+        {
+            request.Headers.Add(ApiKeyAuthenticationDefaults.HeaderName, key);
+        }
+
+        return http.SendAsync(request);
+    }
+
+    private static async Task WithServerAsync(Func<HttpClient, Task> test) => WithServerAsync((http, _) => test(http));
+
+    private static async Task WithServerAsync(Func<HttpClient, ServerHost, Task> test)
+    {
+        var database = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName));
+        using var free = new TcpListener(IPAddress.Loopback, 0);
+        free.Start();
+        var adminPort = ((IPEndPoint)free.LocalEndpoint).Port;
+        free.Stop();
+        var settings = new HostSettings
+        {
+            DatabaseHost = database.Host!, DatabasePort = database.Port, DatabaseUser = database.Username!, DatabasePassword = database.Password ?? string.Empty,
+            DatabaseName = "renvolor_panel_" + Guid.NewGuid().ToString("N")[..8], ConnectServerPort = 0, AdminPort = adminPort,
+        };
+        var options = ServerStartOptions.Parse(ServerStartArguments.For(string.Empty), new Hashtable(), AppContext.BaseDirectory);
+        try
+        {
+            await using var host = new ServerHost(options, settings, NullLoggerFactory.Instance, new StringWriter());
+            await host.StartAsync(CancellationToken.None);
+            using var http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { BaseAddress = new Uri(options.AdminUrl(settings)) };
+            await test(http, host);
+        }
+        finally
+        {
+            await using var connection = new NpgsqlConnection(new NpgsqlConnectionStringBuilder(database.ConnectionString) { Database = "postgres" }.ConnectionString);
+            await connection.OpenAsync();
+            await using var drop = new NpgsqlCommand($"DROP DATABASE IF EXISTS \"{settings.DatabaseName}\" WITH (FORCE)", connection);
+            await drop.ExecuteNonQueryAsync();
+        }
+    }
+}
