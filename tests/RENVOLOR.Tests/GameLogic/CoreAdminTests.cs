@@ -11,6 +11,7 @@ using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlayerActions.Items;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.Moderation;
+using RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 using RENVOLOR.Pathfinding;
 using RENVOLOR.Persistence;
@@ -97,6 +98,22 @@ public class CoreAdminTests
 
         Assert.Equal((short)2, victim.CurrentMap?.Definition.Number);
         Assert.Equal(new Point(30, 40), victim.Position);
+    }
+
+    [Fact]
+    public async Task ForcedHappyHourIsAnnouncedAndRaisesItsMultiplier()
+    {
+        var context = new GameLogicTestContext();
+        var (player, messages) = await context.CreatePlayerAsync("Player");
+        var happyHour = new HappyHourPlugIn { Configuration = new HappyHourConfiguration { ItemDropBonusPercent = 20, TaskDuration = TimeSpan.FromHours(1) } };
+
+        await happyHour.ExecuteTaskAsync(context.GameContext);
+        Assert.Equal(1f, happyHour.GetMultiplierElement(context.GameContext).Value);
+        happyHour.ForceStart();
+        await happyHour.ExecuteTaskAsync(context.GameContext);
+
+        Assert.Equal(1.2f, happyHour.GetMultiplierElement(context.GameContext).Value);
+        Assert.Equal(["Happy hour event has been started."], messages.Messages);
     }
 
     private static async Task<Player> CreatePlayerAsync(GameContext gameContext, string name, CharacterStatus status)
