@@ -1,11 +1,13 @@
 using System.ComponentModel;
 using System.Reflection;
 using System.Runtime.InteropServices;
+using System.Text.Json.Nodes;
 using Microsoft.Extensions.Logging.Abstractions;
 using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.Administration;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlayerActions.Items;
@@ -14,6 +16,7 @@ using RENVOLOR.GameLogic.PlugIns.Moderation;
 using RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 using RENVOLOR.Pathfinding;
+using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
 using BasicModel = RENVOLOR.Persistence.BasicModel;
@@ -116,6 +119,22 @@ public class CoreAdminTests
         Assert.Equal(["Happy hour event has been started."], messages.Messages);
     }
 
+    [Fact]
+    public async Task AdminOperationsListOnlyValidActiveOperations()
+    {
+        var context = new GameLogicTestContext();
+        context.PlugInManager.RegisterPlugIn<IAdminOperationPlugIn, CountPlayersOperation>();
+        context.PlugInManager.RegisterPlugIn<IAdminOperationPlugIn, BadlyNamedOperation>();
+        await context.CreatePlayerAsync("Someone");
+        var administration = new GameServerAdministration(context.GameContext);
+
+        var operation = Assert.Single(await administration.GetAdminOperationsAsync(default));
+        var result = await administration.ReadAdminOperationAsync(operation.PlugInId, operation.Name, "{}", default);
+
+        Assert.Equal("count_players", operation.Name);
+        Assert.Equal(1, (int)result["count"]!);
+    }
+
     private static async Task<Player> CreatePlayerAsync(GameContext gameContext, string name, CharacterStatus status)
     {
         var player = new Player(gameContext) { Account = new BasicModel.Account { LoginName = name } };
@@ -148,6 +167,27 @@ public class CoreAdminTests
             args.Gate = this.Gate;
             return ValueTask.CompletedTask;
         }
+    }
+
+    [PlugIn]
+    [Guid("8A3B2C1D-4E5F-4061-8273-94A5B6C7D8E9")]
+    public class CountPlayersOperation : IAdminOperationPlugIn
+    {
+        public virtual string Key => "count_players";
+
+        public AdminPluginOperationInfo Operation => new(this.GetType().GUID, this.Key, "Counts the players.", "Viewer", false, false, false, new JsonObject { ["type"] = "object" });
+
+        public ValueTask<JsonObject> PreviewAsync(IGameContext context, JsonObject arguments, CancellationToken cancellationToken) => throw new NotSupportedException();
+
+        public async ValueTask<JsonObject> ExecuteAsync(IGameContext context, JsonObject arguments, JsonObject? expectedPreview, CancellationToken cancellationToken)
+            => new() { ["count"] = (await context.GetPlayersAsync()).Count };
+    }
+
+    [PlugIn]
+    [Guid("9B4C3D2E-5F60-4172-9384-A5B6C7D8E9F0")]
+    public sealed class BadlyNamedOperation : CountPlayersOperation
+    {
+        public override string Key => "Count-Players";
     }
 
     /// <summary>A persistence which only deletes, as the command does.</summary>
