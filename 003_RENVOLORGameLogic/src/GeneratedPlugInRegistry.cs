@@ -142,12 +142,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.AnimationCounters.TwisterAnimationCounterStrategy),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.AnimationCounters.ISkillAnimationCounterStrategy, global::RENVOLOR.GameLogic.PlugIns.AnimationCounters.TwisterAnimationCounterStrategy>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.AntiCheat.AntiCheatPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.AntiCheat.AntiCheatPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.AntiCheat.AntiCheatPlugIn>(); manager.RegisterPlugIn<IAttackSpeedCheckPlugIn, global::RENVOLOR.GameLogic.PlugIns.AntiCheat.AntiCheatPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Arena.ArenaHeraldPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.Arena.ArenaHeraldPlugIn>()
@@ -382,12 +380,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameNamePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameNamePlugIn>()
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.BonusEventsPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.BonusEventsPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.BonusEventsPlugIn>(); manager.RegisterPlugIn<IExperienceCalculationPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.BonusEventsPlugIn>(); }
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.ChaosRatesPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.ChaosRatesPlugIn>()
@@ -747,6 +743,10 @@ namespace RENVOLOR.GameLogic
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Escrow.EscrowContractsPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Escrow.EscrowContractsPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.PeriodicTasks.HappyHourPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.PeriodicTasks.HappyHourPlugIn>()
             ),
         };
     }
