@@ -758,6 +758,14 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Escrow.EscrowContractsPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Escrow.EscrowContractsPlugIn>()
             ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.PlayerLosesExperienceAfterDeathPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.PlayerLosesExperienceAfterDeathPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.PlayerLosesMoneyAfterDeathPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.PlayerLosesMoneyAfterDeathPlugIn>()
+            ),
         };
     }
 }

@@ -195,5 +195,13 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.AuditDataFixesUpdatePlugInSeason6),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.AuditDataFixesUpdatePlugInSeason6>()
         ),
+        new global::RENVOLOR.PlugIns.PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.ExperienceLossRowsUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ExperienceLossRowsUpdatePlugIn>()
+        ),
+        new global::RENVOLOR.PlugIns.PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.ZenLossBagOnlyUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ZenLossBagOnlyUpdatePlugIn>()
+        ),
     };
 }
