@@ -203,5 +203,17 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.ZenLossBagOnlyUpdatePlugIn),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ZenLossBagOnlyUpdatePlugIn>()
         ),
+        new global::RENVOLOR.PlugIns.PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.ConfigureNpcTalkPlugInsPlugIn075),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ConfigureNpcTalkPlugInsPlugIn075>()
+        ),
+        new global::RENVOLOR.PlugIns.PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.ConfigureNpcTalkPlugInsPlugIn095D),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ConfigureNpcTalkPlugInsPlugIn095D>()
+        ),
+        new global::RENVOLOR.PlugIns.PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.ConfigureNpcTalkPlugInsPlugInSeason6),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ConfigureNpcTalkPlugInsPlugInSeason6>()
+        ),
     };
 }

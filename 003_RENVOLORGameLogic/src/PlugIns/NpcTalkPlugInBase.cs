@@ -19,6 +19,17 @@ public abstract class NpcTalkPlugInBase : IPlayerTalkToNpcPlugIn
     /// <returns><see langword="true"/> if the npc's definition has the number of this plug-in.</returns>
     public bool IsConfiguredNpc(NonPlayerCharacter npc) => npc.Definition?.Number == this.DefaultNpcNumber;
 
+    /// <summary>
+    /// Creates the default configuration of this plug-in: the NPC definition of <see cref="DefaultNpcNumber"/>
+    /// in the game configuration.
+    /// </summary>
+    /// <param name="gameConfiguration">The game configuration.</param>
+    /// <returns>The default configuration.</returns>
+    public NpcTalkConfiguration CreateDefaultConfig(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration) => new()
+    {
+        NpcDefinition = gameConfiguration.Monsters.FirstOrDefault(monster => monster.Number == this.DefaultNpcNumber),
+    };
+
     /// <inheritdoc />
     public async ValueTask PlayerTalksToNpcAsync(Player player, NonPlayerCharacter npc, NpcTalkEventArgs eventArgs)
     {

@@ -194,6 +194,23 @@ public class DataInitializationTests
             DataUpdateService.OrderByDependencies([new TestUpdate(keyA, [keyB]), new TestUpdate(keyB, [keyA])], new Dictionary<Guid, int>()).ToList());
     }
 
+    [Fact]
+    public async Task NpcTalkUpdateActivatesTheTalkPlugInOfAnNpcTheConfigurationHoldsAndReferencesIt()
+    {
+        using var context = new Context([]);
+        var gameConfiguration = context.CreateNew<GameConfiguration>();
+        var gatekeeper = context.CreateNew<MonsterDefinition>();
+        gatekeeper.Number = 408;
+        gameConfiguration.Monsters.Add(gatekeeper);
+
+        await new ConfigureNpcTalkPlugInsPlugIn075().ApplyUpdateAsync(context, gameConfiguration);
+
+        var configuration = Assert.Single(gameConfiguration.PlugInConfigurations);
+        Assert.Equal(typeof(RENVOLOR.GameLogic.Resets.GatekeeperNpcPlugin).GUID, configuration.TypeId);
+        Assert.True(configuration.IsActive);
+        Assert.Contains($"\"$ref\":\"{((RENVOLOR.Persistence.IIdentifiable)gatekeeper).Id}\"", configuration.CustomConfiguration);
+    }
+
     private static (List<object> Store, PlugInManager PlugInManager) CreatePlugInManager()
     {
         var store = new List<object>();
