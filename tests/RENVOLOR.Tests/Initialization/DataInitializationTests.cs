@@ -211,6 +211,32 @@ public class DataInitializationTests
         Assert.Contains($"\"$ref\":\"{((RENVOLOR.Persistence.IIdentifiable)gatekeeper).Id}\"", configuration.CustomConfiguration);
     }
 
+    [Fact]
+    public async Task ExperienceLossUpdateReplacesOnlyTheOldDefaultTable()
+    {
+        static RENVOLOR.GameLogic.PlugIns.PlayerLosesExperienceAfterDeathPlugInConfiguration OldDefaults() =>
+            (RENVOLOR.GameLogic.PlugIns.PlayerLosesExperienceAfterDeathPlugInConfiguration)typeof(ExperienceLossRowsUpdatePlugIn)
+                .GetMethod("CreateOldDefaults", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)!.Invoke(null, null)!;
+        using var context = new Context([]);
+        var gameConfiguration = context.CreateNew<GameConfiguration>();
+        var shipped = context.CreateNew<PlugInConfiguration>();
+        shipped.TypeId = typeof(RENVOLOR.GameLogic.PlugIns.PlayerLosesExperienceAfterDeathPlugIn).GUID;
+        shipped.SetConfiguration(OldDefaults());
+        gameConfiguration.PlugInConfigurations.Add(shipped);
+
+        await new ExperienceLossRowsUpdatePlugIn().ApplyUpdateAsync(context, gameConfiguration);
+
+        var loss = shipped.GetConfiguration<RENVOLOR.GameLogic.PlugIns.PlayerLosesExperienceAfterDeathPlugInConfiguration>()!;
+        Assert.Equal(20, loss.GetLoss(300, false, RENVOLOR.DataModel.Entities.HeroState.PlayerKiller2ndStage));
+
+        var changed = OldDefaults();
+        changed.LossesPerLevel[0].Losses[0].ExperienceLossPercentage = 9;
+        shipped.SetConfiguration(changed);
+        var hostText = shipped.CustomConfiguration;
+        await new ExperienceLossRowsUpdatePlugIn().ApplyUpdateAsync(context, gameConfiguration);
+        Assert.Equal(hostText, shipped.CustomConfiguration);
+    }
+
     private static (List<object> Store, PlugInManager PlugInManager) CreatePlugInManager()
     {
         var store = new List<object>();
