@@ -747,6 +747,12 @@ namespace RENVOLOR.GameLogic
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.PeriodicTasks.HappyHourPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.PeriodicTasks.HappyHourPlugIn>()
+                typeof(global::RENVOLOR.GameLogic.PlugIns.PlayerLosesExperienceAfterDeathPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.PlayerLosesExperienceAfterDeathPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.PlayerLosesMoneyAfterDeathPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.PlayerLosesMoneyAfterDeathPlugIn>()
             ),
         };
     }
