@@ -200,6 +200,10 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ExperienceLossRowsUpdatePlugIn>()
         ),
         new global::RENVOLOR.PlugIns.PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.HappyHourScheduleUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.HappyHourScheduleUpdatePlugIn>()
+        ),
+        new global::RENVOLOR.PlugIns.PlugInRegistration(
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.ZenLossBagOnlyUpdatePlugIn),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ZenLossBagOnlyUpdatePlugIn>()
         ),

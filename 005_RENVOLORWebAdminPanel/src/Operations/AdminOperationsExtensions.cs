@@ -35,8 +35,8 @@ public static class AdminOperationsExtensions
         services.AddScoped<ConfigurationTaskOperations>();
         services.AddScoped<CharacterWriteOperations>();
         services.AddScoped<CharacterToolsOperations>();
-        services.AddScoped<GmManagerOperations>();
 #endif
+        services.AddScoped<GmManagerOperations>();
         services.AddScoped<AccountReadOperations>();
         services.AddScoped<ServerReadOperations>();
         services.AddScoped<GuildReadOperations>();
@@ -100,9 +100,7 @@ public static class AdminOperationsExtensions
 #if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<GiftBoxAdminOperations>();
 #endif
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<BanAdminOperations>();
-#endif
         services.AddScoped<NewsAdminOperations>();
         return services;
     }

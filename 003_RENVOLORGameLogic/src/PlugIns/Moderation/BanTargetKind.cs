@@ -13,5 +13,17 @@ public enum BanTargetKind
     AccountMute,
     CharacterMute,
     NetworkBan,
-    DeviceBan
+    DeviceBan,
+
+    /// <summary>
+    /// The names under which the panel's operations and the website name the same kinds.
+    /// </summary>
+    Account = AccountBan,
+    Character = CharacterBan,
+    AccountChat = AccountMute,
+    AccountChatMute = AccountMute,
+    CharacterChat = CharacterMute,
+    CharacterChatMute = CharacterMute,
+    NetworkIdHash = NetworkBan,
+    HardwareId = DeviceBan,
 }
