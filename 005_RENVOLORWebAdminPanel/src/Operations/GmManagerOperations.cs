@@ -264,7 +264,7 @@ public sealed class GmManagerOperations
 
     private void RecordActivity(string account, string character, string actorName, string details)
     {
-        _ = ActivityLogPlugIn.RecordExternal(
+        ActivityLogPlugIn.RecordExternal(
             new ActivityLogEntry
             {
                 TimestampUtc = DateTime.UtcNow,
