@@ -45,6 +45,7 @@ public sealed partial class PacketHandler
         this.AddWorldBossesHandler(this._renvolorHandlers);
         this.AddCatchupCapHandler(this._renvolorHandlers);
         this.AddSeasonPlanHandler(this._renvolorHandlers);
+        this.AddEscrowHandler(this._renvolorHandlers);
     }
 
     /// <summary>
@@ -109,6 +110,9 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the season plan request.</summary>
     partial void AddSeasonPlanHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the escrow command.</summary>
+    partial void AddEscrowHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,

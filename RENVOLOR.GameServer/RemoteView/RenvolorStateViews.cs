@@ -14,6 +14,7 @@ public sealed class RenvolorStateViews :
     IRenvolorCatchupCapViewPlugIn,
     IRenvolorCommunityViewPlugIn,
     IRenvolorCustomRanksViewPlugIn,
+    IRenvolorEscrowViewPlugIn,
     IRenvolorGiftCodesViewPlugIn,
     IRenvolorGuildsViewPlugIn,
     IRenvolorJewelBankViewPlugIn,
@@ -57,6 +58,9 @@ public sealed class RenvolorStateViews :
 
     /// <inheritdoc />
     public ValueTask ShowCustomRanksStateAsync(string json, bool requested) => this._connection.SendRenvolorCustomRanksStateAsync(json);
+
+    /// <inheritdoc />
+    public ValueTask ShowEscrowAsync(string json, bool requested) => this._connection.SendRenvolorEscrowStateAsync(json);
 
     /// <inheritdoc />
     public ValueTask ShowGiftCodesAsync(string json, bool requested)
