@@ -92,9 +92,7 @@ public static class AdminOperationsExtensions
         services.AddScoped<MaintenanceToolsOperations>();
 #endif
         services.AddScoped<JewelBankOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<EconomyDashboardOperations>();
-#endif
         services.AddScoped<EventRewardsOperations>();
         services.AddScoped<ServerSettingsOperations>();
 #if LEFT_OUT_OF_THE_BUILD
