@@ -60,17 +60,13 @@ public sealed partial class ServerHost
         services.AddScoped<CircuitHandler>(sp => sp.GetRequiredService<AdminOperationCircuitState>());
         services.AddScoped<IAdminOperationContext, AdminOperationContext>();
         services.AddSingleton(new AdminLogAccess { LocalFilesAvailable = true });
-        var startup = new Startup(builder.Configuration);
-        startup.ConfigureServices(services);
-        services.AddAdminMcp(builder.Configuration);
+        var startup = builder.AddAdminPanelWithMcp();
 
         // The panel serves the log files of the working folder's logs folder (/logs).
         Directory.CreateDirectory(Path.Combine(Directory.GetCurrentDirectory(), "logs"));
         var app = builder.Build();
         app.UseWebsitePrefix();
-        app.UseAdminMcpProtection();
-        startup.Configure(app, app.Environment);
-        app.MapAdminMcp();
+        app.UseAdminPanelWithMcp(startup);
         await app.StartAsync(cancellationToken).ConfigureAwait(false);
         this._adminPanel = app;
 
