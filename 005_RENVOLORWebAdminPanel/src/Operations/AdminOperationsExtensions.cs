@@ -40,9 +40,7 @@ public static class AdminOperationsExtensions
         services.AddScoped<AccountReadOperations>();
         services.AddScoped<ServerReadOperations>();
         services.AddScoped<GuildReadOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ConfigurationReadOperations>();
-#endif
         services.AddScoped<PluginReadOperations>();
         services.AddScoped<MiniGameReadOperations>();
 #if LEFT_OUT_OF_THE_BUILD

@@ -60,7 +60,7 @@ public sealed class ConfigurationReadOperations
             fields = Properties(modelType).Select(p => new
             {
                 name = p.Name,
-                patchable = ConfigurationPatch.Fields(modelType, includeEnumValues: false).Any(w => w.Name == p.Name),
+                patchable = ConfigurationPatch.Fields(modelType, false).Any(w => w.Name == p.Name),
                 type = p.PropertyType.Name,
                 caption = ModelResourceProvider.GetPropertyCaption(modelType, p.Name),
                 localizedDescription = ModelResourceProvider.GetPropertyDescription(modelType, p.Name),
