@@ -33,9 +33,9 @@ public static class AdminOperationsExtensions
         services.AddScoped<VipAdminOperations>();
         services.AddScoped<ContentActivationOperations>();
         services.AddScoped<ConfigurationTaskOperations>();
-        services.AddScoped<CharacterWriteOperations>();
         services.AddScoped<CharacterToolsOperations>();
 #endif
+        services.AddScoped<CharacterWriteOperations>();
         services.AddScoped<GmManagerOperations>();
         services.AddScoped<AccountReadOperations>();
         services.AddScoped<ServerReadOperations>();
@@ -43,9 +43,7 @@ public static class AdminOperationsExtensions
         services.AddScoped<ConfigurationReadOperations>();
         services.AddScoped<PluginReadOperations>();
         services.AddScoped<MiniGameReadOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ItemExchange.ItemExchangeOperations>();
-#endif
         // These unconfigured defaults fail closed. A real host must register its own context and
         // audit repository before calling this, or TryAdd keeps these.
         services.TryAddScoped<IAdminOperationContext, UnconfiguredAdminOperationContext>();

@@ -1,6 +1,5 @@
 using RENVOLOR.Persistence;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.DataModel.Enums;
 using RENVOLOR.Web.AdminPanel.Operations;
 using RENVOLOR.Web.AdminPanel.Components;
 using Microsoft.AspNetCore.Authorization;
