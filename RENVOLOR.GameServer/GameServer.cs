@@ -12,7 +12,7 @@ using RENVOLOR.Network;
 /// A game server: it listens on its port, takes every game client as a <see cref="RemotePlayer"/> of its
 /// game context and hands their packets to the <see cref="PacketHandler"/>.
 /// </summary>
-public sealed class GameServer : IGameServer
+public sealed class GameServer : IGameServer, IGameServerContextProvider
 {
     private readonly ServerListener _listener;
     private readonly PacketHandler _packetHandler;
@@ -58,6 +58,9 @@ public sealed class GameServer : IGameServer
 
     /// <summary>Gets the game context of this server.</summary>
     public GameContext Context { get; }
+
+    /// <inheritdoc />
+    IGameServerContext IGameServerContextProvider.Context => (IGameServerContext)this.Context;
 
     /// <summary>Gets the port for the game clients.</summary>
     public int Port => this._listener.Port;

@@ -8,7 +8,9 @@ using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.Initialization.Updates;
 using RENVOLOR.PlugIns;
+using EventPublisher = RENVOLOR.GameServer.EventPublisher;
 using GameServer = RENVOLOR.GameServer.GameServer;
+using GuildServer = RENVOLOR.GameServer.GuildServer;
 
 /// <summary>
 /// The game servers of the game configuration, one for each server definition, on the port of its
@@ -33,6 +35,8 @@ public sealed partial class ServerHost
         using var context = persistence.CreateNewConfigurationContext();
         var definitions = (await context.GetAsync<GameServerDefinition>(cancellationToken).ConfigureAwait(false)).OrderBy(d => d.ServerID).ToList();
         var offset = RenvolorSeasonInstance.PortOffsetFor(this.Options.Season);
+        var guildServer = new GuildServer(persistence, () => this.GameServers.Values.OfType<IGameServerContextProvider>().Select(server => server.Context));
+        var eventPublisher = new EventPublisher(this._loggerFactory.CreateLogger<EventPublisher>());
         foreach (var definition in definitions)
         {
             var endpoint = definition.Endpoints.FirstOrDefault();
@@ -41,8 +45,9 @@ public sealed partial class ServerHost
                 continue;
             }
 
-            var gameContext = new GameContext(configuration, persistence, plugInManager, this._loggerFactory)
+            var gameContext = new GameServerContext(definition.ServerID, definition.ServerConfiguration ?? new GameServerConfiguration(), configuration, persistence, plugInManager, this._loggerFactory, guildServer, eventPublisher)
             {
+                JoinRequirements = definition.JoinRequirements,
                 ServerTimeZone = HostSettings.ResolveTimeZone(this.Settings.TimeZoneId),
             };
             var gameServer = new GameServer(

@@ -1,0 +1,117 @@
+namespace RENVOLOR.GameServer;
+
+using System.Collections.Concurrent;
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic;
+using RENVOLOR.Interfaces;
+using RENVOLOR.Persistence;
+using Guild = RENVOLOR.DataModel.Entities.Guild;
+
+/// <summary>
+/// The guild server of the host: it reads the guilds from the persistence and gives each guild it meets a short
+/// runtime id, which the game uses on the wire, next to its persistent id.
+/// </summary>
+public sealed class GuildServer : IGuildServer
+{
+    /// <summary>The server id of a guild member who is not online.</summary>
+    private const byte OfflineServerId = 0xFF;
+
+    private readonly IPersistenceContextProvider _persistence;
+    private readonly Func<IEnumerable<IGameServerContext>> _gameServers;
+    private readonly ConcurrentDictionary<Guid, uint> _idsByGuild = new();
+    private readonly ConcurrentDictionary<uint, Guid> _guildsById = new();
+    private readonly object _idLock = new();
+    private uint _lastId;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="GuildServer"/> class.
+    /// </summary>
+    /// <param name="persistence">The persistence context provider.</param>
+    /// <param name="gameServers">The contexts of the running game servers, to find the members who are online.</param>
+    public GuildServer(IPersistenceContextProvider persistence, Func<IEnumerable<IGameServerContext>> gameServers)
+    {
+        this._persistence = persistence;
+        this._gameServers = gameServers;
+    }
+
+    /// <inheritdoc />
+    public async ValueTask<IReadOnlyCollection<GuildListEntry>> GetGuildListAsync(uint guildId)
+    {
+        if (!this._guildsById.TryGetValue(guildId, out var persistentId))
+        {
+            return [];
+        }
+
+        using var context = this._persistence.CreateNewGuildContext();
+        var names = await context.GetMemberNamesAsync(persistentId).ConfigureAwait(false);
+        var servers = this._gameServers().ToList();
+        var entries = new List<GuildListEntry>(names.Count);
+        foreach (var (characterId, name) in names)
+        {
+            var member = await context.GetByIdAsync<GuildMember>(characterId).ConfigureAwait(false);
+            entries.Add(new GuildListEntry
+            {
+                PlayerName = name,
+                PlayerPosition = member?.Status ?? GuildPosition.NormalMember,
+                ServerId = servers.FirstOrDefault(server => server.GetPlayerByCharacterName(name) is not null)?.Id ?? OfflineServerId,
+            });
+        }
+
+        return entries;
+    }
+
+    /// <inheritdoc />
+    public async ValueTask<uint> GetGuildIdAsync(Guid persistentGuildId)
+    {
+        if (this._idsByGuild.TryGetValue(persistentGuildId, out var id))
+        {
+            return id;
+        }
+
+        using var context = this._persistence.CreateNewGuildContext();
+        if (await context.GetByIdAsync<Guild>(persistentGuildId).ConfigureAwait(false) is null)
+        {
+            return 0;
+        }
+
+        lock (this._idLock)
+        {
+            if (!this._idsByGuild.TryGetValue(persistentGuildId, out id))
+            {
+                id = ++this._lastId;
+                this._guildsById[id] = persistentGuildId;
+                this._idsByGuild[persistentGuildId] = id;
+            }
+        }
+
+        return id;
+    }
+
+    /// <inheritdoc />
+    public ValueTask<Guid?> GetPersistentGuildIdAsync(uint guildId)
+        => ValueTask.FromResult(this._guildsById.TryGetValue(guildId, out var persistentId) ? persistentId : (Guid?)null);
+
+    /// <inheritdoc />
+    public async ValueTask<string?> GetPersistentGuildNameAsync(Guid persistentGuildId)
+    {
+        using var context = this._persistence.CreateNewGuildContext();
+        var names = await context.GetPersistentGuildNamesAsync([persistentGuildId]).ConfigureAwait(false);
+        return names.TryGetValue(persistentGuildId, out var name) ? name : null;
+    }
+
+    /// <inheritdoc />
+    public async ValueTask IncreaseGuildScoreAsync(uint guildId, int score)
+    {
+        if (!this._guildsById.TryGetValue(guildId, out var persistentId))
+        {
+            return;
+        }
+
+        using var context = this._persistence.CreateNewGuildContext();
+        if (await context.GetByIdAsync<Guild>(persistentId).ConfigureAwait(false) is { } guild)
+        {
+            guild.Score += score;
+            await context.SaveChangesAsync().ConfigureAwait(false);
+        }
+    }
+}
