@@ -64,6 +64,7 @@ public sealed class GuildStatusTests : IAsyncLifetime
             var guild = context.CreateNew<Guild>();
             guild.Name = "Dragons";
             guild.Logo = new byte[32];
+            guild.Notice = string.Empty;
             var member = context.CreateNew<GuildMember>();
             member.GetType().GetProperty("Id")!.SetValue(member, character.Id);
             member.Status = GuildPosition.BattleMaster;
