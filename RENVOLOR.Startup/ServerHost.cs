@@ -155,6 +155,12 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
             await gameServer.ShutdownAsync().ConfigureAwait(false);
         }
 
+        // The game contexts were created here, so their periodic-task timers stop here too.
+        foreach (var gameServer in this.GameServers.Values.OfType<RENVOLOR.GameServer.GameServer>())
+        {
+            gameServer.Context.Dispose();
+        }
+
         if (this.ConnectServer is { ServerState: not ServerState.Stopped } connectServer)
         {
             await connectServer.ShutdownAsync().ConfigureAwait(false);
