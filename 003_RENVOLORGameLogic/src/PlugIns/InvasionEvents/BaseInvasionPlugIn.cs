@@ -60,12 +60,7 @@ public abstract class BaseInvasionPlugIn<TConfiguration> : IPeriodicTaskPlugIn, 
     /// <inheritdoc />
     public DateTime? GetNextStartUtc(DateTime utcNow, TimeZoneInfo serverTimeZone)
     {
-        if (this.EffectiveConfiguration is not { } configuration || configuration.Timetable.Count == 0)
-        {
-            return null;
-        }
-
-        return configuration.Timetable.Select(time => GetOccurrenceUtc(time, utcNow, serverTimeZone, next: true)).Min();
+        return this.EffectiveConfiguration?.GetNextStartUtc(utcNow, serverTimeZone);
     }
 
     /// <inheritdoc />
@@ -204,21 +199,6 @@ public abstract class BaseInvasionPlugIn<TConfiguration> : IPeriodicTaskPlugIn, 
         }
     }
 
-    private static DateTime GetOccurrenceUtc(TimeOnly time, DateTime utcNow, TimeZoneInfo timeZone, bool next)
-    {
-        var localNow = TimeZoneInfo.ConvertTimeFromUtc(utcNow, timeZone);
-        var local = DateTime.SpecifyKind(localNow.Date + time.ToTimeSpan(), DateTimeKind.Unspecified);
-        if (next && local <= localNow)
-        {
-            local = local.AddDays(1);
-        }
-        else if (!next && local > localNow)
-        {
-            local = local.AddDays(-1);
-        }
-
-        return TimeZoneInfo.ConvertTimeToUtc(local, timeZone);
-    }
 
     private static async ValueTask<IReadOnlyCollection<GameMapDefinition>> GetMapDefinitionsAsync(InvasionGameServerState state)
     {
@@ -236,24 +216,7 @@ public abstract class BaseInvasionPlugIn<TConfiguration> : IPeriodicTaskPlugIn, 
 
     private bool IsDue(TConfiguration configuration, InvasionGameServerState state, DateTime now, TimeZoneInfo timeZone)
     {
-        if (this.forceStart)
-        {
-            return true;
-        }
-
-        if (configuration.Timetable.Count == 0)
-        {
-            return false;
-        }
-
-        var last = configuration.Timetable.Select(time => GetOccurrenceUtc(time, now, timeZone, next: false)).Max();
-        if (now - last > StartTolerance || state.LastScheduledStartUtc == last)
-        {
-            return false;
-        }
-
-        state.LastScheduledStartUtc = last;
-        return true;
+        return this.forceStart || configuration.IsScheduledStartDue(state, now, timeZone, StartTolerance);
     }
 
     private List<InvasionSpawnConfiguration> GetMobs(InvasionGameServerState state)

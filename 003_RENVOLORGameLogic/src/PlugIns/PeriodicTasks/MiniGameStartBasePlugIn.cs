@@ -76,10 +76,7 @@ public abstract class MiniGameStartBasePlugIn<TConfiguration> : IPeriodicMiniGam
     /// <inheritdoc />
     public DateTime? GetNextStartUtc(DateTime utcNow, TimeZoneInfo serverTimeZone)
     {
-        var configuration = this.EffectiveConfiguration;
-        return configuration.Timetable.Count == 0
-            ? null
-            : configuration.Timetable.Select(time => GetOccurrenceUtc(time, utcNow, serverTimeZone, next: true)).Min();
+        return this.EffectiveConfiguration.GetNextStartUtc(utcNow, serverTimeZone);
     }
 
     /// <inheritdoc />
@@ -126,21 +123,6 @@ public abstract class MiniGameStartBasePlugIn<TConfiguration> : IPeriodicMiniGam
         }
     }
 
-    private static DateTime GetOccurrenceUtc(TimeOnly time, DateTime utcNow, TimeZoneInfo timeZone, bool next)
-    {
-        var localNow = TimeZoneInfo.ConvertTimeFromUtc(utcNow, timeZone);
-        var local = DateTime.SpecifyKind(localNow.Date + time.ToTimeSpan(), DateTimeKind.Unspecified);
-        if (next && local <= localNow)
-        {
-            local = local.AddDays(1);
-        }
-        else if (!next && local > localNow)
-        {
-            local = local.AddDays(-1);
-        }
-
-        return TimeZoneInfo.ConvertTimeToUtc(local, timeZone);
-    }
 
     /// <summary>
     /// Opens a game for each active definition of the type whose entrance lies on a map of this server.
@@ -183,24 +165,7 @@ public abstract class MiniGameStartBasePlugIn<TConfiguration> : IPeriodicMiniGam
 
     private bool IsDue(TConfiguration configuration, PeriodicTaskGameServerState state, DateTime now, TimeZoneInfo timeZone)
     {
-        if (this.forceStart)
-        {
-            return true;
-        }
-
-        if (configuration.Timetable.Count == 0)
-        {
-            return false;
-        }
-
-        var last = configuration.Timetable.Select(time => GetOccurrenceUtc(time, now, timeZone, next: false)).Max();
-        if (now - last > StartTolerance || state.LastScheduledStartUtc == last)
-        {
-            return false;
-        }
-
-        state.LastScheduledStartUtc = last;
-        return true;
+        return this.forceStart || configuration.IsScheduledStartDue(state, now, timeZone, StartTolerance);
     }
 
     private async ValueTask ShowMessageAsync(IGameContext gameContext, string message)

@@ -45,4 +45,55 @@ public class PeriodicTaskConfiguration
             yield return TimeOnly.FromTimeSpan(time);
         }
     }
+
+    /// <summary>
+    /// Gets the next start after <paramref name="utcNow"/>, in UTC; <c>null</c> without a timetable.
+    /// </summary>
+    /// <param name="utcNow">The current time, in UTC.</param>
+    /// <param name="timeZone">The time zone of the timetable.</param>
+    /// <returns>The next start.</returns>
+    public DateTime? GetNextStartUtc(DateTime utcNow, TimeZoneInfo timeZone)
+        => this.Timetable.Count == 0 ? null : this.Timetable.Select(time => GetOccurrenceUtc(time, utcNow, timeZone, next: true)).Min();
+
+    /// <summary>
+    /// Determines whether the latest start of the timetable fell within <paramref name="tolerance"/> before
+    /// <paramref name="utcNow"/> and was not taken yet on this server; if so, it is marked as taken.
+    /// </summary>
+    /// <param name="state">The state of the task on the game server.</param>
+    /// <param name="utcNow">The current time, in UTC.</param>
+    /// <param name="timeZone">The time zone of the timetable.</param>
+    /// <param name="tolerance">How late a start may still be taken.</param>
+    /// <returns><c>true</c> if the task starts now.</returns>
+    public bool IsScheduledStartDue(PeriodicTaskGameServerState state, DateTime utcNow, TimeZoneInfo timeZone, TimeSpan tolerance)
+    {
+        if (this.Timetable.Count == 0)
+        {
+            return false;
+        }
+
+        var last = this.Timetable.Select(time => GetOccurrenceUtc(time, utcNow, timeZone, next: false)).Max();
+        if (utcNow - last > tolerance || state.LastScheduledStartUtc == last)
+        {
+            return false;
+        }
+
+        state.LastScheduledStartUtc = last;
+        return true;
+    }
+
+    private static DateTime GetOccurrenceUtc(TimeOnly time, DateTime utcNow, TimeZoneInfo timeZone, bool next)
+    {
+        var localNow = TimeZoneInfo.ConvertTimeFromUtc(utcNow, timeZone);
+        var local = DateTime.SpecifyKind(localNow.Date + time.ToTimeSpan(), DateTimeKind.Unspecified);
+        if (next && local <= localNow)
+        {
+            local = local.AddDays(1);
+        }
+        else if (!next && local > localNow)
+        {
+            local = local.AddDays(-1);
+        }
+
+        return TimeZoneInfo.ConvertTimeToUtc(local, timeZone);
+    }
 }
