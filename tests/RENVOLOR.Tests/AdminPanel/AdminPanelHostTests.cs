@@ -99,7 +99,7 @@ public class AdminPanelHostTests
         return http.SendAsync(request);
     }
 
-    private static async Task WithServerAsync(Func<HttpClient, Task> test) => WithServerAsync((http, _) => test(http));
+    private static Task WithServerAsync(Func<HttpClient, Task> test) => WithServerAsync((http, _) => test(http));
 
     private static async Task WithServerAsync(Func<HttpClient, ServerHost, Task> test)
     {
