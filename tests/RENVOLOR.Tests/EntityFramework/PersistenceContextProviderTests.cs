@@ -163,6 +163,22 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
         Assert.True(await context2.SaveChangesAsync());
     }
 
+    [DatabaseFact]
+    public async Task OldShapeOfItemDefinitionsAndSetGroupsIsBroughtToTheModel()
+    {
+        await using var context = new EntityDataContext();
+        await context.Database.ExecuteSqlRawAsync("ALTER TABLE config.\"ItemDefinition\" ADD COLUMN \"ConsumeHandler\" text");
+        await context.Database.ExecuteSqlRawAsync("DROP INDEX config.\"IX_ItemSetGroup_OptionsId\"; CREATE UNIQUE INDEX \"IX_ItemSetGroup_OptionsId\" ON config.\"ItemSetGroup\" (\"OptionsId\")");
+        await context.Database.ExecuteSqlAsync($"DELETE FROM \"__EFMigrationsHistory\" WHERE \"MigrationId\" IN ({"20221128203249_RemoveConsumeHandler"}, {"20240714154210_FixSetOptions"})");
+
+        await this._provider.ApplyAllPendingUpdatesAsync();
+
+        Assert.True(await this._provider.IsDatabaseUpToDateAsync());
+        var state = await context.Database.SqlQueryRaw<bool>(
+            "SELECT EXISTS (SELECT 1 FROM information_schema.columns WHERE table_name = 'ItemDefinition' AND column_name = 'ConsumeHandler') OR (SELECT indisunique FROM pg_index WHERE indexrelid = 'config.\"IX_ItemSetGroup_OptionsId\"'::regclass) AS \"Value\"").SingleAsync();
+        Assert.False(state);
+    }
+
     private static string CreateConnectionString()
     {
         var builder = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName) ?? string.Empty)
