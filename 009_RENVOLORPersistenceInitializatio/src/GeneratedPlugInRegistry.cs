@@ -219,5 +219,17 @@ internal sealed class GeneratedPlugInRegistry : IPlugInRegistry
             typeof(global::RENVOLOR.Persistence.Initialization.Updates.ConfigureNpcTalkPlugInsPlugInSeason6),
             static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ConfigureNpcTalkPlugInsPlugInSeason6>()
         ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.ArenaTitlesUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.ArenaTitlesUpdatePlugIn>()
+        ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.SeasonNine.SeasonNineJinShopsUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.SeasonNine.SeasonNineJinShopsUpdatePlugIn>()
+        ),
+        new PlugInRegistration(
+            typeof(global::RENVOLOR.Persistence.Initialization.Updates.SeasonNine.SeasonNineSystemsUpdatePlugIn),
+            static manager => manager.RegisterPlugIn<global::RENVOLOR.Persistence.Initialization.Updates.IConfigurationUpdatePlugIn, global::RENVOLOR.Persistence.Initialization.Updates.SeasonNine.SeasonNineSystemsUpdatePlugIn>()
+        ),
     };
 }
