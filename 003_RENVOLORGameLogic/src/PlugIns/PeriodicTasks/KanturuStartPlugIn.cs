@@ -1,0 +1,21 @@
+using System.ComponentModel.DataAnnotations;
+using System.Runtime.InteropServices;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.PlugIns;
+
+namespace RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
+
+/// <summary>
+/// Starts the Kanturu games on schedule.
+/// </summary>
+[PlugIn]
+[Display(Name = "Kanturu start", Description = "Opens the Kanturu entrance at the times of its timetable and plays the games.")]
+[Guid("8F1D6A2E-3B5C-4E7A-9D08-4C6B2A1F7E93")]
+public sealed class KanturuStartPlugIn : MiniGameStartBasePlugIn<KanturuStartConfiguration>
+{
+    /// <inheritdoc />
+    public override MiniGameType Key => MiniGameType.Kanturu;
+
+    /// <inheritdoc />
+    public override object CreateDefaultConfig() => KanturuStartConfiguration.Default;
+}
