@@ -781,6 +781,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.MuHelper.MuHelperFeaturePlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MultiVaultPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MultiVaultPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.CashShop.InventoryExtensionDeliveryPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ICashShopProductDeliveryPlugIn, global::RENVOLOR.GameLogic.CashShop.InventoryExtensionDeliveryPlugIn>()
             ),

@@ -1,6 +1,5 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
-using RENVOLOR.DataModel.DTOs;
 using RENVOLOR.Web.AdminPanel.Operations;
 
 namespace RENVOLOR.Web.AdminPanel.API

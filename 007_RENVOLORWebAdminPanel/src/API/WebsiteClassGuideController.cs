@@ -1,21 +1,12 @@
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.DataModel.Configuration.StoreItems;
 using RENVOLOR.Interfaces;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration.Items;
-using RENVOLOR.DataModel.Configuration.Mechanics;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlugIns;
-using RENVOLOR.GameLogic.PlugIns.HuntingGroundsMap;
-using RENVOLOR.GameLogic.PlugIns.LeyMine;
-using RENVOLOR.GameLogic.PlugIns.MapActivities;
-using RENVOLOR.GameLogic.PlugIns.MapGiantBuffTower;
-using RENVOLOR.GameLogic.PlugIns.MapPoisonSanctuary;
-using RENVOLOR.GameLogic.PlugIns.MapSilverCava;
-using RENVOLOR.GameLogic.PlugIns.SilverCava;
 using RENVOLOR.Persistence;
 using Microsoft.Extensions.Caching.Memory;
 using Microsoft.Extensions.Logging.Abstractions;
@@ -80,7 +71,7 @@ public sealed class WebsiteClassGuideController : ControllerBase
         // The body is cached per server and class number. The 15-second absolute expiry bounds
         // both staleness and rebuild cost, even though clients are told not to cache.
         var body = selected is null ? null : this.cache.GetOrCreate(
-            ("WebsiteClassGuideController", provider.Id, selected.Number),
+            ("WebsiteClassGuideController", provider.Context.Id, selected.Number),
             entry =>
             {
                 entry.AbsoluteExpirationRelativeToNow = TimeSpan.FromSeconds(15);
@@ -89,7 +80,7 @@ public sealed class WebsiteClassGuideController : ControllerBase
         return Ok(new
         {
             enabled = true,
-            serverId = provider.Id,
+            serverId = provider.Context.Id,
             servers = snapshot.Select(static server => new
             {
                 id = server.Id,

@@ -8,13 +8,6 @@ using RENVOLOR.Interfaces;
 using RENVOLOR;
 using RENVOLOR.GameLogic.PlugIns.BuildCalculator;
 using RENVOLOR.GameLogic.PlugIns.CatchupCap;
-using RENVOLOR.GameLogic.PlugIns.HuntingGroundsMap;
-using RENVOLOR.GameLogic.PlugIns.LeyMine;
-using RENVOLOR.GameLogic.PlugIns.MapActivities;
-using RENVOLOR.GameLogic.PlugIns.MapGiantBuffTower;
-using RENVOLOR.GameLogic.PlugIns.MapPoisonSanctuary;
-using RENVOLOR.GameLogic.PlugIns.MapSilverCava;
-using RENVOLOR.GameLogic.PlugIns.SilverCava;
 
 namespace RENVOLOR.Web.AdminPanel.API;
 

@@ -1,5 +1,5 @@
 using RENVOLOR.DataModel.Configuration.ItemCrafting;
-using RENVOLOR.GameLogic.PlayerActions.Items;
+using RENVOLOR.GameLogic.PlayerActions.Craftings;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -47,7 +47,7 @@ internal static class WebsiteCraftingQuote
             "GetPrice",
             BindingFlags.Instance | BindingFlags.NonPublic,
             Type.DefaultBinder,
-            new[] { typeof(byte), typeof(IList<RENVOLOR.GameLogic.PlayerActions.Items.CraftingRequiredItemLink>) },
+            new[] { typeof(byte), typeof(IList<RENVOLOR.GameLogic.PlayerActions.Craftings.CraftingRequiredItemLink>) },
             null);
 
         // An override's DeclaringType is the subclass, so any override fails this check. A method

@@ -1,10 +1,9 @@
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
-using RENVOLOR.GameLogic.Attributes.Stats;
+using static RENVOLOR.GameLogic.Attributes.Stats;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.Moderation;
 using RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
-using RENVOLOR.GameServer.Operations;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.Web.AdminPanel.Operations;
@@ -54,7 +53,7 @@ public sealed class WebsiteDetailsController : ControllerBase
     {
         // Ordered by Id so running[0], the lowest Id, always supplies the configuration. With no
         // game server there is nothing to read, hence 503.
-        var running = this.servers.Values.OfType<GameServer.GameServer>().OrderBy(server => server.Context.Id).ToArray();
+        var running = this.servers.Values.OfType<GameServer.GameServer>().OrderBy(server => server.Id).ToArray();
         if (running.Length == 0)
             return this.StatusCode(StatusCodes.Status503ServiceUnavailable);
 
@@ -142,7 +141,7 @@ public sealed class WebsiteDetailsController : ControllerBase
             ? this.cache.GetOrCreate("website-character-bans", entry =>
             {
                 entry!.AbsoluteExpirationRelativeToNow = CacheTime;
-                return BanManagerService.Default.Search(kind: BanTargetKind.Character, includeInactive: true, reference: now, size: RankingSize).Records;
+                return BanManagerService.Default.Search(null, BanTargetKind.Character, false, now, 0, RankingSize).Items;
             }) ?? []
             : [];
         // Names from every source are gathered so one owner lookup covers them all.
@@ -152,15 +151,15 @@ public sealed class WebsiteDetailsController : ControllerBase
             .Concat(bans.Select(ban => ban.TargetDisplay));
         using var context = this.persistence.CreateNewPlayerContext(configuration);
         var owners = await context.ReadRankingOwnersAsync(names, cancellationToken).ConfigureAwait(false);
-        var blocked = WebsiteTrackerPrivacyStore.Open().ReadOptOuts(owners.Select(owner => owner.Login));
+        var blocked = WebsiteTrackerPrivacyStore.Open().ReadOptOuts(owners.Select(owner => owner.loginName));
         // Character names are matched case-insensitively. A name with more than one owner is
         // dropped, so an ambiguous match is never disclosed.
         var visible = owners
-            .GroupBy(owner => owner.Character, StringComparer.OrdinalIgnoreCase)
+            .GroupBy(owner => owner.characterName, StringComparer.OrdinalIgnoreCase)
             .Where(group => group.Count() == 1)
             .ToDictionary(group => group.Key, group => group.First(), StringComparer.OrdinalIgnoreCase);
         bool Public(string character, bool ranking) => visible.TryGetValue(character, out var owner)
-            && IsPublicCandidate(character, owner.Login, owner.State, blocked, ranking);
+            && IsPublicCandidate(character, owner.loginName, owner.state, blocked, ranking);
         // Rank is numbered before filtering, so hidden entries leave gaps; if the second entry is
         // hidden, the published ranks read 1, 3, 4 and so on.
         var characters = data.Characters?
@@ -245,13 +244,13 @@ public sealed class WebsiteDetailsController : ControllerBase
     {
         // The first call, with no type, also returns the available types; its board is reused for
         // its own type rather than read twice. At most 6 boards of 10 entries.
-        var first = await this.miniGames.LeaderboardAsync(cancellationToken: cancellationToken).ConfigureAwait(false);
+        var first = await this.miniGames.LeaderboardAsync(null, null, cancellationToken).ConfigureAwait(false);
         var rankings = new List<EventRanking>();
         foreach (var type in first.AvailableTypes.Take(6))
         {
             var board = type == first.MiniGameType
                 ? first
-                : await this.miniGames.LeaderboardAsync(type, cancellationToken: cancellationToken).ConfigureAwait(false);
+                : await this.miniGames.LeaderboardAsync(type, null, cancellationToken).ConfigureAwait(false);
             rankings.Add(new(type.ToString(), [.. board.Entries.Take(10)]));
         }
 
@@ -271,12 +270,12 @@ public sealed class WebsiteDetailsController : ControllerBase
             var inVietnamese = UpcomingEvents.Get(context.PlugInManager, now, context.ServerTimeZone, TimeSpan.FromHours(24), vietnamese);
             return new
             {
-                Server = context.Id,
+                Server = server.Id,
                 Entries = entries.Select((entry, index) => new
                 {
                     Name = entry.Name,
                     Localized = index < inVietnamese.Count ? inVietnamese[index].Name : entry.Name,
-                    Start = DateTime.SpecifyKind(entry.Start, DateTimeKind.Utc)
+                    Start = DateTime.SpecifyKind(entry.StartUtc, DateTimeKind.Utc)
                 }).ToList()
             };
         }).ToList();

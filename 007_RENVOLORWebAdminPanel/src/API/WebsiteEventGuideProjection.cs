@@ -79,9 +79,9 @@ public static class WebsiteEventGuideProjection
                     boss = boss is null ? null : Boss(boss, configuration),
                     musicBoxOutcome = source?.WinnerReward is { } winner ? new
                     {
-                        level = winner.Level,
+                        zen = winner.Zen,
                         coinType = winner.CoinType.ToString(),
-                        amount = winner.Amount
+                        amount = winner.Coins
                     } : null
                 };
             }).ToArray(),

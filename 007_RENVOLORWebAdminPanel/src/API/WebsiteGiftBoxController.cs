@@ -209,9 +209,9 @@ public sealed class WebsiteGiftBoxController : ControllerBase
                 // A deadline reached during re-authentication stops the request here, before
                 // settings are read or anything is collected.
                 token.ThrowIfCancellationRequested();
-                var (_, cashSettings) = await PlugInSettings.ReadStoredAsync<CashShopSettings>(
+                var (_, cashShopActive, _) = await PlugInSettings.ReadStoredAsync<CashShopSettings>(
                     persistence, typeof(CashShopFeaturePlugIn), token).ConfigureAwait(false);
-                var collection = new GiftBoxCollection(box, game, logger, cashSettings);
+                var collection = new GiftBoxCollection(box, game, logger, cashShopActive);
 
                 DateTime now = _clock.GetUtcNow().UtcDateTime;
                 // The collector receives the save as a delegate sharing the request token, so a
@@ -237,7 +237,7 @@ public sealed class WebsiteGiftBoxController : ControllerBase
                             Path.Combine(AppContext.BaseDirectory, "save", "renvolor-state.json"));
                         activityLog.Append(new RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityLogEntry
                         {
-                            TimestampUtc = now, Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.GiftCollect,
+                            TimestampUtc = now, Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Grant,
                             Account = current.LoginName, Character = characterName,
                             ItemSummary = r.TitleEn, Details = details,
                         }, 30);

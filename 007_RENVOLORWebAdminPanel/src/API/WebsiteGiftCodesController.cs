@@ -206,7 +206,7 @@ public sealed class WebsiteGiftCodesController : ControllerBase
 
         var outcome = await GiftCodeRewards.GrantCoinsAsync(this.persistence, configuration, coins, this.logger).ConfigureAwait(false);
         // Coins that couldn't be given are left unmarked as given.
-        if (outcome != GiftCodeCoinsResult.Unavailable)
+        if (outcome != GiftCodeCoinsResult.Failed)
         {
             engine.CoinsGiven(coins.Reference);
         }

@@ -45,7 +45,7 @@ public static class WebsiteHomeLootProjection
                     // The set is only touched when a store exists. A merchant spawned on several
                     // maps is listed once, under the first active map that reaches it.
                     case var _ when monster.MerchantStore is { } storage && seenMerchantStores.Add(monster):
-                        foreach (var item in storage.GetOfferedItems())
+                        foreach (var item in storage.Items)
                         {
                             AddGear(gear, item.Definition, new(item.Level, "merchant", monster.Designation, map.Name));
                         }

@@ -265,7 +265,7 @@ public sealed class WebsiteItemGuideCatalogue
             mechanics = simple is null ? null : new
             {
                 basePercent = simple!.NpcPriceDivisor <= 0 ? simple.SuccessPercent : (int?)null,
-                maximumPercent = simple.MaximumSuccessPercent > 0 ? Math.Min(simple.MaximumSuccessPercent, FullPercentage) : FullPercentage,
+                maximumPercent = simple.MaximumSuccessPercent > 0 ? Math.Min((int)simple.MaximumSuccessPercent, FullPercentage) : FullPercentage,
                 npcPrice = simple.NpcPriceDivisor > 0 ? simple.NpcPriceDivisor : (int?)null,
                 betaPrice = simple.Money,
                 betaPricePerPercent = simple.MoneyPerFinalSuccessPercentage,

@@ -2,8 +2,6 @@ using System.Runtime.CompilerServices;
 
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.ItemDefinitions;
-using RENVOLOR.GameLogic.MagicEffects;
-using RENVOLOR.GameLogic.Maps;
 using RENVOLOR.GameLogic.PlayerActions.Items;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.Interfaces;

@@ -112,7 +112,7 @@ public sealed class WebsiteJewelBankController : ControllerBase
 
         // The import is limited to this account's login and id, so one withdrawal doesn't import
         // for other accounts.
-        await JewelBankDatabaseImport.RunAsync(persistenceContextProvider, configuration, engine.Store, acknowledgeClears: false,
+        await JewelBankDatabaseImport.RunAsync(persistenceContextProvider, configuration, engine.Store, false,
             account.LoginName, account.GetId()).ConfigureAwait(false);
 
         // Example: 0 or -3 becomes 1 and 500 becomes 50, so one press never withdraws more than
@@ -185,17 +185,17 @@ public sealed class WebsiteJewelBankController : ControllerBase
             // A row with the same hash means this press was already applied and is handled as a
             // success. A different hash means the id belongs to another payload.
             outcome = settled.PayloadHash == operation.PayloadHash
-                ? AssetCommitStatus.Replayed
-                : AssetCommitStatus.OperationMismatch;
+                ? AssetCommitStatus.AlreadyCommitted
+                : AssetCommitStatus.Conflict;
         }
 
         // Nothing is applied for this request, and the id is echoed so the page can tell which
         // press clashed.
-        if (outcome == AssetCommitStatus.OperationMismatch)
+        if (outcome == AssetCommitStatus.Conflict)
             return Conflict(new { result = "operationId", operationId });
 
         // Same wording as an unknown jewel, so the answer doesn't tell the two apart.
-        if (outcome == AssetCommitStatus.JewelBalanceMissing)
+        if (outcome == AssetCommitStatus.Refused)
         {
             var noText = await SerializeAccountResponseAsync(engine, account,
                 "InsufficientBalance", "Insufficient banked jewels or invalid jewel.",

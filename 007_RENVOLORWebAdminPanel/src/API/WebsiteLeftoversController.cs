@@ -44,7 +44,7 @@ public sealed class WebsiteLeftoversController : ControllerBase
         var cap = SeasonPlanEngine.CapFor(plan, DateTime.UtcNow);
 
         // Each request opens the store named in the configuration and builds its own engine.
-        var context = new CombiningLeftoversEngine(cfg, CombiningLeftoversStore.Open(cfg.FileName), useCounter: true);
+        var context = new CombiningLeftoversEngine(cfg, CombiningLeftoversStore.Open(cfg.FileName), true);
         // A cap of 0 or less is passed as null, meaning uncapped, for example 0 becomes null.
         return Content(CombiningLeftoversStateWriter.WritePublic(context, cap > 0 ? cap : null), "application/json");
     }

@@ -94,9 +94,9 @@ public sealed class WebsiteLuckyNumberController : ControllerBase
                 $"Đã chọn số may mắn {request.Number:00}!"),
             LuckyNumberPickResult.OutOfRange => ($"Number must be between {engine.Configuration.MinNumber} and {engine.Configuration.MaxNumber}.",
                 $"Số phải từ {engine.Configuration.MinNumber} đến {engine.Configuration.MaxNumber}."),
-            LuckyNumberPickResult.LimitReached => ("You already reached today's pick limit.",
+            LuckyNumberPickResult.DailyLimitReached => ("You already reached today's pick limit.",
                 "Bạn đã đạt giới hạn chọn số hôm nay."),
-            LuckyNumberPickResult.Duplicate => ("You already picked that number for this draw.",
+            LuckyNumberPickResult.DuplicateNumber => ("You already picked that number for this draw.",
                 "Bạn đã chọn số này cho kỳ quay hôm nay."),
             _ => ("Daily lucky number is currently turned off.",
                 "Tính năng Con số may mắn hiện đang tắt.")

@@ -235,11 +235,11 @@ public sealed class WebsiteMarketController : ControllerBase
             listingId,
             DateTime.UtcNow);
 
-        if (claim.Result != MarketClaimResult.Success || claim.Listing is null)
+        if (claim.Result != MarketClaimResult.Claimed || claim.Listing is null)
         {
             // Any failure other than OwnListing is reported to the client as "sold", including a
             // null listing on a success result.
-            var claimResult = claim.Result == MarketClaimResult.OwnListing
+            var claimResult = claim.Result == MarketClaimResult.CannotBuyOwnListing
                 ? "own"
                 : "sold";
             return await ActionResponseAsync(
@@ -348,7 +348,7 @@ public sealed class WebsiteMarketController : ControllerBase
                     // AlreadyCreated counts as paid as well as Created, so a grant that already
                     // exists for this reference is not treated as a failure.
                     sellerPaid = status is CashShopCoinGrantStatus.Created
-                        or CashShopCoinGrantStatus.AlreadyCreated;
+                        or CashShopCoinGrantStatus.AlreadyGranted;
 
                     if (!sellerPaid)
                     {
@@ -525,8 +525,8 @@ public sealed class WebsiteMarketController : ControllerBase
     private static CashShopCoinType ToCoinType(MarketCurrency currency)
         => currency switch
         {
-            MarketCurrency.Cash => CashShopCoinType.Cash,
-            MarketCurrency.Premium => CashShopCoinType.Premium,
+            MarketCurrency.WCoinC => CashShopCoinType.Cash,
+            MarketCurrency.WCoinP => CashShopCoinType.Premium,
             _ => CashShopCoinType.Goblin
         };
 
@@ -651,7 +651,7 @@ public sealed class WebsiteMarketController : ControllerBase
                     await player.ApplyPendingCashShopCoinGrantsAsync().ConfigureAwait(false);
                     if (plugIn is not null)
                     {
-                        await plugIn.SendStateAsync(player).ConfigureAwait(false);
+                        await plugIn.SendStateAsync(player, false).ConfigureAwait(false);
                     }
                 }
             }
@@ -672,6 +672,6 @@ public sealed class WebsiteMarketController : ControllerBase
 
         return configuration is null
             ? null
-            : new MarketEngine(configuration, MarketStore.Open(configuration.FileName), readOnly: true);
+            : new MarketEngine(configuration, MarketStore.Open(configuration.FileName), true);
     }
 }

@@ -413,8 +413,8 @@ public sealed class WebsiteResetsController : ControllerBase
     {
         var subject = SubjectOf(account, character);
         var now = DateTime.UtcNow;
-        var snapshot = await PlugInSettings.ReadActiveAsync(persistence, typeof(GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn), () => new GameLogic.PlugIns.CatchupCap.CatchupCapConfiguration()).ConfigureAwait(false) is { } catchupConfiguration
-            ? new GameLogic.PlugIns.CatchupCap.CatchupCapEngine(catchupConfiguration, GameLogic.PlugIns.CatchupCap.CatchupCapStore.Open(catchupConfiguration.FileName), catchupResetEnabled: true).GetSnapshot(now)
+        var snapshot = await PlugInSettings.ReadActiveAsync(persistence, typeof(GameLogic.PlugIns.CatchupCap.CatchupCapPlugIn), () => new GameLogic.PlugIns.CatchupCap.CatchupCapConfiguration(), HttpContext.RequestAborted).ConfigureAwait(false) is { } catchupConfiguration
+            ? new GameLogic.PlugIns.CatchupCap.CatchupCapEngine(catchupConfiguration, GameLogic.PlugIns.CatchupCap.CatchupCapStore.Open(catchupConfiguration.FileName), true).GetSnapshot(now)
             : null;
         // The daily cap applies only when the catch-up plugin is active and its reset cap is on;
         // relife never uses it.
@@ -443,7 +443,7 @@ public sealed class WebsiteResetsController : ControllerBase
             await context.DeleteAsync(item).ConfigureAwait(false);
         }
 
-        ResetApplier.Apply(character, plan, preserveBuffs: false, a => Get(character, a), (a, v) => Set(context, character, a, v));
+        ResetApplier.Apply(character, plan, false, a => Get(character, a), (a, v) => Set(context, character, a, v));
 
         if (engine.Configuration.MoveHome)
         {

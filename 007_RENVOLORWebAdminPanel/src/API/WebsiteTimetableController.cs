@@ -39,7 +39,7 @@ public sealed class WebsiteTimetableController(
         {
             // Built from defaults with no sources, so a disabled timetable still returns a
             // well-formed snapshot, not an error.
-            return this.Content(TimetableStateWriter.Write(TimetableEngine.BuildSnapshot(new TimetableConfiguration(), false, DateTime.UtcNow, Array.Empty<TimetableSourceItem>())), "application/json");
+            return this.Content(TimetableStateWriter.Write(TimetableEngine.BuildSnapshot(new TimetableConfiguration(), false, DateTime.UtcNow, Array.Empty<TimetableSourceItem>(), Array.Empty<FindGmWinnerEntry>())), "application/json");
         }
 
         // Enabled with nothing saved yet means the defaults apply.
@@ -47,7 +47,7 @@ public sealed class WebsiteTimetableController(
         var utcNow = DateTime.UtcNow;
 
         // The configuration is shared, but the schedules live on a gameserver: prefer one that is running, since only a running gameserver has them in memory.
-        var runningServer = servers.Values.OfType<GameServer.GameServer>().OrderBy(s => s.Context.Id).FirstOrDefault();
+        var runningServer = servers.Values.OfType<GameServer.GameServer>().OrderBy(s => s.Id).FirstOrDefault();
 
         // Ordering by Context.Id makes the same gameserver answer every request while several are
         // running.

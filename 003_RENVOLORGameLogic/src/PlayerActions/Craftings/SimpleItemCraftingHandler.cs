@@ -1,4 +1,5 @@
 using RENVOLOR.DataModel.Configuration.ItemCrafting;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.Views.NPC;
@@ -32,7 +33,7 @@ public class SimpleItemCraftingHandler : IItemCraftingHandler
             return (error, null);
         }
 
-        var price = this.settings.Money + (this.settings.MoneyPerFinalSuccessPercentage * successRate);
+        var price = this.GetPrice(successRate, requiredItems);
         if (!player.TryRemoveMoney(price))
         {
             return (CraftingResult.NotEnoughMoney, null);
@@ -147,6 +148,7 @@ public class SimpleItemCraftingHandler : IItemCraftingHandler
             newItem.Definition = definition;
             newItem.Level = (byte)Rand.NextInt(resultItem.RandomMinimumLevel, Math.Max(resultItem.RandomMinimumLevel, resultItem.RandomMaximumLevel) + 1);
             newItem.Durability = resultItem.Durability ?? (newItem.IsStackable() ? 1 : definition.Durability);
+            this.AddRandomExcellentOptions(newItem, player);
             if (await player.TemporaryStorage.AddItemAsync(newItem).ConfigureAwait(false))
             {
                 results.Add(newItem);
@@ -158,6 +160,41 @@ public class SimpleItemCraftingHandler : IItemCraftingHandler
         }
 
         return results;
+    }
+
+    /// <summary>
+    /// Gets the price of the mix: the money of the settings, plus the money per percent of the final success rate.
+    /// </summary>
+    /// <param name="successRate">The final success rate in percent.</param>
+    /// <param name="requiredItems">The required items.</param>
+    /// <returns>The price in zen.</returns>
+    protected virtual int GetPrice(byte successRate, IList<CraftingRequiredItemLink> requiredItems)
+        => this.settings.Money + (this.settings.MoneyPerFinalSuccessPercentage * successRate);
+
+    /// <summary>
+    /// Gives a created result item excellent options by chance: with the excellent option chance of the settings,
+    /// one up to the maximum excellent option count of the settings, drawn from the options its definition offers.
+    /// </summary>
+    /// <param name="item">The created item.</param>
+    /// <param name="player">The player.</param>
+    protected virtual void AddRandomExcellentOptions(Item item, Player player)
+    {
+        if (this.settings.ResultItemExcellentOptionChance <= 0 || Rand.NextInt(0, 100) >= this.settings.ResultItemExcellentOptionChance)
+        {
+            return;
+        }
+
+        var options = item.Definition!.PossibleItemOptions.SelectMany(o => o.PossibleOptions)
+            .Where(o => o.OptionType == ItemOptionTypes.Excellent).ToList();
+        var count = Math.Min(options.Count, Rand.NextInt(1, Math.Max(1, (int)this.settings.ResultItemMaxExcOptionCount) + 1));
+        for (var i = 0; i < count; i++)
+        {
+            var option = options[Rand.NextInt(0, options.Count)];
+            options.Remove(option);
+            var link = player.PersistenceContext.CreateNew<ItemOptionLink>();
+            link.ItemOption = option;
+            item.ItemOptions.Add(link);
+        }
     }
 
     private static bool Fulfills(Item item, ItemCraftingRequiredItem requirement) =>
