@@ -237,6 +237,59 @@ public class DataInitializationTests
         Assert.Equal(hostText, shipped.CustomConfiguration);
     }
 
+    [Fact]
+    public async Task SeasonNineSystemsUpdateAddsTheSeasonNineSkillsOnlyInASeasonNineInstance()
+    {
+        var (store, plugInManager) = CreatePlugInManager();
+        await plugInManager.GetStrategy<string, IDataInitializationPlugIn>(SeasonSix.Id)!.CreateInitialDataAsync(1, false);
+        var gameConfiguration = store.OfType<GameConfiguration>().Single();
+        using var context = new Context(store);
+
+        await plugInManager.GetActivePlugInsOf<IConfigurationUpdatePlugIn>().OfType<RENVOLOR.Persistence.Initialization.Updates.SeasonNine.SeasonNineSystemsUpdatePlugIn>().Single().ApplyUpdateAsync(context, gameConfiguration);
+        Assert.Empty(gameConfiguration.Skills);
+
+        var seasonNine = (IConfigurationUpdatePlugIn)Activator.CreateInstance(
+            typeof(RENVOLOR.Persistence.Initialization.Updates.SeasonNine.SeasonNineSystemsUpdatePlugIn),
+            System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic,
+            null,
+            [new Func<bool>(() => true)],
+            null)!;
+        await seasonNine.ApplyUpdateAsync(context, gameConfiguration);
+
+        Assert.Equal([618, 619, 620, 621], gameConfiguration.Skills.Select(s => (int)s.Number).Order());
+        var restriction = gameConfiguration.Skills.Single(s => s.Number == RENVOLOR.GameLogic.PlayerActions.Skills.SpellOfRestrictionSkillPlugIn.SkillNumber);
+        Assert.Equal(16, restriction.QualifiedCharacters.Count);
+        Assert.Equal(30, Assert.Single(restriction.ConsumeRequirements).MinimumValue);
+    }
+
+    [Fact]
+    public async Task HelperAndVaultUpdatesReplaceOnlyTheOldDefaults()
+    {
+        using var context = new Context([]);
+        var gameConfiguration = context.CreateNew<GameConfiguration>();
+        var helper = context.CreateNew<PlugInConfiguration>();
+        helper.TypeId = typeof(RENVOLOR.GameLogic.MuHelper.MuHelperFeaturePlugIn).GUID;
+        helper.SetConfiguration(new RENVOLOR.GameLogic.MuHelper.MuHelperConfiguration { MinLevel = 1, VipMinLevel = 5 });
+        var vault = context.CreateNew<PlugInConfiguration>();
+        vault.TypeId = typeof(RENVOLOR.GameLogic.PlugIns.GameplayRules.MultiVaultPlugIn).GUID;
+        vault.SetConfiguration(new RENVOLOR.GameLogic.PlugIns.GameplayRules.MultiVaultConfiguration { Enabled = false, DefaultVaultCount = 1, PurchaseExtraVaultCost = 100, MaxVaultsPerAccount = 9 });
+        gameConfiguration.PlugInConfigurations.Add(helper);
+        gameConfiguration.PlugInConfigurations.Add(vault);
+
+        await new MuHelperLevelUpdatePlugIn().ApplyUpdateAsync(context, gameConfiguration);
+        await new VaultPagesDefaultsUpdatePlugIn().ApplyUpdateAsync(context, gameConfiguration);
+
+        var helperConfiguration = helper.GetConfiguration<RENVOLOR.GameLogic.MuHelper.MuHelperConfiguration>()!;
+        Assert.Equal((80, 5), (helperConfiguration.MinLevel, helperConfiguration.VipMinLevel));
+        var vaultConfiguration = vault.GetConfiguration<RENVOLOR.GameLogic.PlugIns.GameplayRules.MultiVaultConfiguration>()!;
+        Assert.Equal((true, 2, 200, 9), (vaultConfiguration.Enabled, vaultConfiguration.DefaultVaultCount, vaultConfiguration.PurchaseExtraVaultCost, vaultConfiguration.MaxVaultsPerAccount));
+
+        helperConfiguration.MinLevel = 50;
+        helper.SetConfiguration(helperConfiguration);
+        await new MuHelperLevelUpdatePlugIn().ApplyUpdateAsync(context, gameConfiguration);
+        Assert.Equal(50, helper.GetConfiguration<RENVOLOR.GameLogic.MuHelper.MuHelperConfiguration>()!.MinLevel);
+    }
+
     private static (List<object> Store, PlugInManager PlugInManager) CreatePlugInManager()
     {
         var store = new List<object>();
