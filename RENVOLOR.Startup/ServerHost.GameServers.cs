@@ -28,6 +28,7 @@ public sealed partial class ServerHost
         var configuration = this.Configuration ?? throw new InvalidOperationException("The game configuration is not loaded.");
         var persistence = this.PersistenceContextProvider!;
         var plugInManager = new PlugInManager(configuration.PlugInConfigurations, this._loggerFactory, this.CreatePlugInServices(configuration));
+        plugInManager.CustomConfigReferenceHandler = new ByDataSourceReferenceHandler(this.ConfigurationSource!);
         plugInManager.DiscoverAndRegisterPlugIns();
         this.PlugInManager = plugInManager;
         configuration = await this.ApplyMandatoryUpdatesAsync(configuration, cancellationToken).ConfigureAwait(false);

@@ -424,18 +424,14 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<IMiniGameEndedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<ICastleSiegeStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); }
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.IllusionTempleAllianceStorageTalkPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.IllusionTempleAllianceStorageTalkPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.IllusionTempleIllusionStorageTalkPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.IllusionTempleIllusionStorageTalkPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn>(); }

@@ -1,12 +1,18 @@
 using RENVOLOR.GameLogic.NPC;
+using RENVOLOR.PlugIns;
 
 namespace RENVOLOR.GameLogic.PlugIns;
 
 /// <summary>
 /// Base class of a talk plug-in which handles the talk to one NPC, identified by its number.
 /// </summary>
-public abstract class NpcTalkPlugInBase : IPlayerTalkToNpcPlugIn
+public abstract class NpcTalkPlugInBase : IPlayerTalkToNpcPlugIn, ISupportCustomConfiguration<NpcTalkConfiguration>
 {
+    /// <summary>
+    /// Gets or sets the configuration: the NPC this plug-in handles, if it names another than <see cref="DefaultNpcNumber"/>.
+    /// </summary>
+    public NpcTalkConfiguration? Configuration { get; set; }
+
     /// <summary>
     /// Gets the number of the NPC this plug-in handles.
     /// </summary>
@@ -16,8 +22,13 @@ public abstract class NpcTalkPlugInBase : IPlayerTalkToNpcPlugIn
     /// Determines whether the specified npc is the one this plug-in handles.
     /// </summary>
     /// <param name="npc">The npc.</param>
-    /// <returns><see langword="true"/> if the npc's definition has the number of this plug-in.</returns>
-    public bool IsConfiguredNpc(NonPlayerCharacter npc) => npc.Definition?.Number == this.DefaultNpcNumber;
+    /// <returns><see langword="true"/> if the npc's definition has the number of the configured NPC, else of <see cref="DefaultNpcNumber"/>.</returns>
+    public bool IsConfiguredNpc(NonPlayerCharacter npc) => npc.Definition?.Number == this.NpcNumber;
+
+    /// <summary>
+    /// Gets the number of the NPC this plug-in handles: the configured one, else <see cref="DefaultNpcNumber"/>.
+    /// </summary>
+    public short NpcNumber => this.Configuration?.NpcDefinition?.Number ?? this.DefaultNpcNumber;
 
     /// <summary>
     /// Creates the default configuration of this plug-in: the NPC definition of <see cref="DefaultNpcNumber"/>

@@ -1,6 +1,7 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic.MiniGames;
 using RENVOLOR.PlugIns;
 
 namespace RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
@@ -18,4 +19,7 @@ public sealed class IllusionTempleStartPlugIn : MiniGameStartBasePlugIn<Illusion
 
     /// <inheritdoc />
     public override object CreateDefaultConfig() => IllusionTempleStartConfiguration.Default;
+
+    /// <inheritdoc />
+    protected override MiniGameContext CreateContext(MiniGameDefinition definition, IGameContext gameContext, GameMap map) => new IllusionTempleContext(definition, gameContext, map);
 }

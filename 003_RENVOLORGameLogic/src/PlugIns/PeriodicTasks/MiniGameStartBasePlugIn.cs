@@ -125,6 +125,15 @@ public abstract class MiniGameStartBasePlugIn<TConfiguration> : IPeriodicMiniGam
 
 
     /// <summary>
+    /// Creates the context of a game of this type.
+    /// </summary>
+    /// <param name="definition">The definition of the game.</param>
+    /// <param name="gameContext">The game context.</param>
+    /// <param name="map">The map of the game.</param>
+    /// <returns>The context.</returns>
+    protected virtual MiniGameContext CreateContext(MiniGameDefinition definition, IGameContext gameContext, GameMap map) => new(definition, gameContext, map);
+
+    /// <summary>
     /// Opens a game for each active definition of the type whose entrance lies on a map of this server.
     /// </summary>
     private async ValueTask OpenEntrancesAsync(IGameContext gameContext)
@@ -134,7 +143,7 @@ public abstract class MiniGameStartBasePlugIn<TConfiguration> : IPeriodicMiniGam
             if (definition.Entrance?.Map is { } mapDefinition
                 && await gameContext.GetMapAsync((ushort)mapDefinition.Number).ConfigureAwait(false) is { } map)
             {
-                await new MiniGameContext(definition, gameContext, map).OpenEntranceAsync().ConfigureAwait(false);
+                await this.CreateContext(definition, gameContext, map).OpenEntranceAsync().ConfigureAwait(false);
             }
         }
 
