@@ -96,9 +96,10 @@ public class DefaultDropGenerator : IDropGenerator
         var level = GetMonsterLevel(monster);
         var items = new List<Item>();
         uint? money = null;
+        var (itemMultiplier, moneyMultiplier) = GetDropMultipliers(player);
         for (var roll = 0; roll < monster.NumberOfMaximumItemDrops; roll++)
         {
-            var group = this.SelectGroup(groups);
+            var group = this.SelectGroup(groups, itemMultiplier);
             if (group is null)
             {
                 continue;
@@ -130,6 +131,11 @@ public class DefaultDropGenerator : IDropGenerator
             money = this.GetMoneyAmount(level, gainedExperience, player);
         }
 
+        if (money is { } amount)
+        {
+            money = (uint)Math.Max(1, amount * moneyMultiplier);
+        }
+
         PlugIns.FixedItemOptions.FixedItemOptionsPlugIn.ApplyToItems(player.GameContext, items, "drop", player.CurrentMap?.Definition.Number, this.randomizer);
         return (items, money);
     }
@@ -141,17 +147,32 @@ public class DefaultDropGenerator : IDropGenerator
             .Distinct()
             .Where(g => IsGroupRelevant(monster, g));
 
-    private DropItemGroup? SelectGroup(IReadOnlyList<DropItemGroup> groups)
+    /// <summary>
+    /// Gets the multipliers of the item drop chances and of the dropped money for the player: the happy hour, the
+    /// running bonus events (the part above the happy hour) and the rules of the player's map; for money also the
+    /// zen rate of the rate tuning.
+    /// </summary>
+    private static (double Item, double Money) GetDropMultipliers(Player player)
+    {
+        var happyHour = PlugIns.PeriodicTasks.HappyHourPlugIn.GetMultiplier(player.GameContext);
+        var (_, eventItem, eventMoney) = PlugIns.GameplayRules.BonusEventsPlugIn.GetDropModifiers(player, DateTime.UtcNow);
+        var (mapItem, mapMoney) = PlugIns.GameplayRules.MapRulesPlugIn.GetDropModifiers(player);
+        return (happyHour * PlugIns.GameplayRules.BonusEventsPlugIn.GetFactorBesideHappyHour(eventItem, happyHour) * mapItem,
+            eventMoney * mapMoney * PlugIns.GameplayRules.RateTuningPlugIn.GetZenDropMultiplier(player));
+    }
+
+    private DropItemGroup? SelectGroup(IReadOnlyList<DropItemGroup> groups, double itemMultiplier)
     {
         var value = this.randomizer.NextDouble();
         foreach (var group in groups)
         {
-            if (value < group.Chance)
+            var chance = group.ItemType == SpecialItemType.Money ? group.Chance : group.Chance * itemMultiplier;
+            if (value < chance)
             {
                 return group;
             }
 
-            value -= group.Chance;
+            value -= chance;
         }
 
         return null;

@@ -158,7 +158,8 @@ public sealed class Monster : AttackableNpcBase, IMovable, ISupportWalk, IDispos
         var player = killer as Player ?? (killer as Monster)?.SummonedBy;
         if (player is not null)
         {
-            await this.DropItemsAsync(player).ConfigureAwait(false);
+            var experience = await player.AddExperienceForKillAsync(this).ConfigureAwait(false);
+            await this.DropItemsAsync(player, experience).ConfigureAwait(false);
         }
 
         await this.CurrentMap.RemoveAsync(this).ConfigureAwait(false);
@@ -180,10 +181,10 @@ public sealed class Monster : AttackableNpcBase, IMovable, ISupportWalk, IDispos
         return ValueTask.CompletedTask;
     }
 
-    private async ValueTask DropItemsAsync(Player killer)
+    private async ValueTask DropItemsAsync(Player killer, long gainedExperience)
     {
         var configuration = killer.GameContext.Configuration;
-        var (items, money) = this.dropGenerator.GenerateItemDrops(this.Definition, 0, killer);
+        var (items, money) = this.dropGenerator.GenerateItemDrops(this.Definition, (int)Math.Min(gainedExperience, int.MaxValue), killer);
         var owners = killer.Party?.PartyList.AsEnumerable() ?? [killer];
         var itemDropping = this.PlugInManager?.GetPlugInPoint<IMonsterItemDropPlugIn>();
         foreach (var item in items)

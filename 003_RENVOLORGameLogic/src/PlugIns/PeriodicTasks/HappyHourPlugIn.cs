@@ -32,6 +32,15 @@ public class HappyHourPlugIn : IPeriodicTaskPlugIn, ISupportCustomConfiguration<
     /// <returns>The element.</returns>
     public IElement GetMultiplierElement(IGameContext gameContext) => this.states.GetOrAdd(gameContext, _ => (new SimpleElement(1), null)).Element;
 
+    /// <summary>
+    /// Gets the multiplier of the happy hour of the game: the bonus factor of the active happy hour plug-in while
+    /// it runs, else 1.
+    /// </summary>
+    /// <param name="gameContext">The game context.</param>
+    /// <returns>The multiplier.</returns>
+    public static double GetMultiplier(IGameContext gameContext) =>
+        gameContext.PlugInManager.GetActivePlugInsOf<IPeriodicTaskPlugIn>().OfType<HappyHourPlugIn>().FirstOrDefault()?.GetMultiplierElement(gameContext).Value ?? 1;
+
     /// <inheritdoc />
     public void ForceStart() => this.forceStart = true;
 

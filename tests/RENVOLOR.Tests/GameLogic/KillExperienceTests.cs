@@ -1,0 +1,45 @@
+using RENVOLOR.AttributeSystem;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.GameLogic.NPC;
+using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
+using BasicModel = RENVOLOR.Persistence.BasicModel;
+
+namespace RENVOLOR.Tests.GameLogic;
+
+public class KillExperienceTests
+{
+    [Fact]
+    public async Task AKillDuringTheHappyHourGivesMultipliedExperienceAndLevelsUp()
+    {
+        var context = new GameLogicTestContext();
+        context.PlugInManager.RegisterPlugIn<IPeriodicTaskPlugIn, HappyHourPlugIn>();
+        var happyHour = context.PlugInManager.GetActivePlugInsOf<IPeriodicTaskPlugIn>().OfType<HappyHourPlugIn>().Single();
+        happyHour.Configuration = new HappyHourConfiguration { TaskDuration = TimeSpan.FromHours(1), ItemDropBonusPercent = 100 };
+        happyHour.ForceStart();
+        await happyHour.ExecuteTaskAsync(context.GameContext);
+        var configuration = context.GameContext.Configuration;
+        configuration.ExperienceRate = 1;
+        configuration.ExperienceFormula = "level * 100";
+        configuration.MaximumLevel = 400;
+        configuration.Maps.Add(new BasicModel.GameMapDefinition { Number = 1 });
+        var definition = new BasicModel.MonsterDefinition { Number = 7 };
+        definition.Attributes.Add(new BasicModel.MonsterAttribute { AttributeDefinition = new AttributeDefinition(Stats.Level.Id, "Level", string.Empty), Value = 20 });
+        definition.Attributes.Add(new BasicModel.MonsterAttribute { AttributeDefinition = new AttributeDefinition(Stats.MaximumHealth.Id, "Maximum Health", string.Empty), Value = 100 });
+        var map = (await context.GameContext.GetMapAsync(1))!;
+        var area = new MonsterSpawnArea { GameMap = map.Definition, MonsterDefinition = definition, SpawnTrigger = SpawnTrigger.OnceAtEventStart, Quantity = 1, X1 = 10, X2 = 10, Y1 = 10, Y2 = 10 };
+        var monster = new Monster(area, definition, map, context.GameContext.DropGenerator, new BasicMonsterIntelligence(), context.PlugInManager, context.GameContext.PathFinderPool);
+        monster.Initialize();
+        await map.AddAsync(monster);
+        var (killer, _) = await context.CreatePlayerAsync("Hunter");
+
+        Assert.True(await monster.ReceiveHitAsync(killer, new HitInfo(150, 0, null)));
+
+        // (20 + 25) * 20 / 3 = 300 for a level 20 monster, doubled by the happy hour.
+        Assert.Equal(600, killer.SelectedCharacter!.Experience);
+        Assert.Equal(6, killer.Level);
+        context.GameContext.Dispose();
+    }
+}
