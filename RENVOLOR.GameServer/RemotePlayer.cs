@@ -1,6 +1,7 @@
 namespace RENVOLOR.GameServer;
 
 using System.Net;
+using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameServer.RemoteView;
 using RENVOLOR.Network;
@@ -11,6 +12,8 @@ using RENVOLOR.Network;
 /// </summary>
 public sealed class RemotePlayer : Player, IHasIpAddress
 {
+    private Character? characterInWorld;
+
     /// <summary>
     /// Initializes a new instance of the <see cref="RemotePlayer"/> class.
     /// </summary>
@@ -21,6 +24,7 @@ public sealed class RemotePlayer : Player, IHasIpAddress
     {
         this.Connection = connection;
         this.ViewPlugIns.Add(new RenvolorStateViews(connection));
+        this.PlayerState.CurrentStateChanged += this.PublishWorldEntryAsync;
     }
 
     /// <summary>Gets the connection of the game client.</summary>
@@ -39,6 +43,29 @@ public sealed class RemotePlayer : Player, IHasIpAddress
         if (this.Connection.Connected)
         {
             await this.Connection.DisconnectAsync().ConfigureAwait(false);
+        }
+    }
+
+    /// <summary>
+    /// Tells the event publisher of the game server when the selected character enters the world, and when it
+    /// leaves it again (to the character selection, the login screen or by disconnecting).
+    /// </summary>
+    private async ValueTask PublishWorldEntryAsync(State previous, State current)
+    {
+        if (this.GameContext is not IGameServerContext server)
+        {
+            return;
+        }
+
+        if (current == GameLogic.PlayerState.EnteredWorld && this.characterInWorld is null && this.SelectedCharacter is { } character)
+        {
+            this.characterInWorld = character;
+            await server.EventPublisher.PlayerEnteredGameAsync(server.Id, character.Id, character.Name).ConfigureAwait(false);
+        }
+        else if ((current == GameLogic.PlayerState.CharacterSelection || current == GameLogic.PlayerState.LoginScreen || current == GameLogic.PlayerState.Disconnected)
+            && Interlocked.Exchange(ref this.characterInWorld, null) is { } left)
+        {
+            await server.EventPublisher.PlayerLeftGameAsync(server.Id, left.Id, left.Name, this.GuildStatus?.GuildId ?? 0).ConfigureAwait(false);
         }
     }
 }
