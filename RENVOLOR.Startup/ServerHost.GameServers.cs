@@ -28,7 +28,7 @@ public sealed partial class ServerHost
         var configuration = this.Configuration ?? throw new InvalidOperationException("The game configuration is not loaded.");
         var persistence = this.PersistenceContextProvider!;
         var plugInManager = new PlugInManager(configuration.PlugInConfigurations, this._loggerFactory, this.CreatePlugInServices(configuration));
-        plugInManager.CustomConfigReferenceHandler = new ByDataSourceReferenceHandler(this.ConfigurationSource!);
+        plugInManager.CustomConfigReferenceHandler = new ConfigurationReferenceHandler(this.ConfigurationSource!);
         plugInManager.DiscoverAndRegisterPlugIns();
         this.PlugInManager = plugInManager;
         configuration = await this.ApplyMandatoryUpdatesAsync(configuration, cancellationToken).ConfigureAwait(false);
@@ -102,5 +102,20 @@ public sealed partial class ServerHost
         services.AddSingleton<ILoginServer>(this.LoginServer);
         services.AddSingleton(TimeProvider.System);
         return services.BuildServiceProvider();
+    }
+
+    /// <summary>
+    /// Resolves the references of the plug-ins' custom configurations (e.g. the NPC of an NPC talk plug-in) to the
+    /// objects of the game configuration; the configuration is loaded again first when the admin panel dropped it
+    /// after a change.
+    /// </summary>
+    private sealed class ConfigurationReferenceHandler(IDataSource<GameConfiguration> source) : ByDataSourceReferenceHandler(source)
+    {
+        /// <inheritdoc />
+        protected override object? ResolveUnknownReference(string referenceId)
+        {
+            source.GetOwnerAsync().AsTask().GetAwaiter().GetResult();
+            return base.ResolveUnknownReference(referenceId);
+        }
     }
 }
