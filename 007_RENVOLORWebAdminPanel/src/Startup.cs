@@ -372,6 +372,8 @@ namespace RENVOLOR.Web.AdminPanel
           );
 
       services.AddAdminPanelControllers();
+      // The public website endpoints keep their snapshots in the memory cache.
+      services.AddMemoryCache();
       services.AddToasts();
       services.AddScoped<RENVOLOR.Web.Shared.Services.ModalService>();
       // IModalService resolves to the same scoped ModalService instance, so both types share state

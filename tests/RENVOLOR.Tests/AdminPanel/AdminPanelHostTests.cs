@@ -10,6 +10,7 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic.CashShop;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
 using RENVOLOR.Launcher;
 using RENVOLOR.Persistence.AdminAuth;
 using RENVOLOR.Persistence.EntityFramework.AdminAuth;
@@ -81,6 +82,25 @@ public class AdminPanelHostTests
         var balance = account.WCoinC;
         Assert.True(account.TryApplyCashShopCoinGrant(Assert.Single(await context.GetPendingCashShopCoinGrantsAsync(account.GetId())), DateTime.UtcNow));
         Assert.Equal(balance + 50, account.WCoinC);
+    });
+
+    [DatabaseFact]
+    public Task TheWebsiteServerGuideAnswersFromTheRunningGameServersConfiguration() => WithServerAsync(async (http, host) =>
+    {
+        var inventory = new PlugInConfiguration { TypeId = typeof(InventoryExtensionDeliveryPlugIn).GUID, IsActive = true };
+        inventory.SetConfiguration(new InventoryExtensionDeliveryConfiguration { MaximumExtensions = 9 });
+        host.PlugInManager!.ConfigurePlugIn(inventory.TypeId, inventory);
+        var helper = new PlugInConfiguration { TypeId = typeof(RENVOLOR.GameLogic.MuHelper.MuHelperFeaturePlugIn).GUID, IsActive = true };
+        helper.SetConfiguration(new RENVOLOR.GameLogic.MuHelper.MuHelperConfiguration { MinLevel = 80, VipMinLevel = 1 });
+        host.PlugInManager.ConfigurePlugIn(helper.TypeId, helper);
+
+        using var guide = JsonDocument.Parse(await http.GetStringAsync("/api/website/server-guide"));
+        var server = guide.RootElement.GetProperty("servers")[0].GetProperty("guide");
+        Assert.Equal(RENVOLOR.DataModel.InventoryConstants.MaximumNumberOfExtensions, server.GetProperty("inventory").GetProperty("maximumAdditionalSets").GetInt32());
+        Assert.Equal(80, server.GetProperty("helper").GetProperty("minLevel").GetInt32());
+        Assert.Equal(1, server.GetProperty("helper").GetProperty("characterLevel").GetInt32());
+        Assert.True(server.GetProperty("classes").GetArrayLength() > 0);
+        Assert.Equal(HttpStatusCode.OK, (await http.GetAsync("/api/website/timetable")).StatusCode);
     });
 
     private static Task<HttpResponseMessage> PostMcpAsync(HttpClient http, string? key, string method, string parameters)
