@@ -785,6 +785,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MultiVaultPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ItemBoxDroppedPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IItemDropPlugIn, global::RENVOLOR.GameLogic.PlugIns.ItemBoxDroppedPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.CashShop.InventoryExtensionDeliveryPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ICashShopProductDeliveryPlugIn, global::RENVOLOR.GameLogic.CashShop.InventoryExtensionDeliveryPlugIn>()
             ),
