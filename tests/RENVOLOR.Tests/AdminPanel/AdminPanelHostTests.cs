@@ -101,6 +101,7 @@ public class AdminPanelHostTests
         Assert.Equal(1, server.GetProperty("helper").GetProperty("characterLevel").GetInt32());
         Assert.True(server.GetProperty("classes").GetArrayLength() > 0);
         Assert.Equal(HttpStatusCode.OK, (await http.GetAsync("/api/website/timetable")).StatusCode);
+        Assert.Equal(HttpStatusCode.OK, (await http.GetAsync("/api/website/item-guide")).StatusCode);
     });
 
     private static Task<HttpResponseMessage> PostMcpAsync(HttpClient http, string? key, string method, string parameters)
