@@ -48,6 +48,7 @@ public sealed partial class ServerHost
             var gameContext = new GameServerContext(definition.ServerID, definition.ServerConfiguration ?? new GameServerConfiguration(), configuration, persistence, plugInManager, this._loggerFactory, guildServer, eventPublisher)
             {
                 JoinRequirements = definition.JoinRequirements,
+                PvpEnabled = definition.PvpEnabled,
                 ServerTimeZone = HostSettings.ResolveTimeZone(this.Settings.TimeZoneId),
             };
             var gameServer = new GameServer(

@@ -97,6 +97,9 @@ public class GameContext : IGameContext, IDisposable
     /// </summary>
     public void RefreshConfiguration() => this.ConfigurationRefreshed?.Invoke(this, EventArgs.Empty);
 
+    /// <summary>Gets the number of players in the game.</summary>
+    public int PlayerCount => this.players.Count;
+
     /// <inheritdoc />
     public ValueTask<IReadOnlyList<Player>> GetPlayersAsync() => ValueTask.FromResult<IReadOnlyList<Player>>(this.players.Keys.ToList());
 

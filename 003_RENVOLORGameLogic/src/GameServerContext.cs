@@ -45,4 +45,7 @@ public class GameServerContext : GameContext, IGameServerContext
 
     /// <inheritdoc />
     public ICollection<AttributeRequirement>? JoinRequirements { get; init; }
+
+    /// <inheritdoc />
+    public bool PvpEnabled { get; init; }
 }

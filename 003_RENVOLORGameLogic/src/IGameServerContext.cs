@@ -33,4 +33,14 @@ public interface IGameServerContext : IGameContext
     /// Gets the requirements a character has to meet to join the game server, e.g. being VIP.
     /// </summary>
     ICollection<AttributeRequirement>? JoinRequirements { get; }
+
+    /// <summary>
+    /// Gets a value indicating whether players may fight each other on this server.
+    /// </summary>
+    bool PvpEnabled { get; }
+
+    /// <summary>
+    /// Gets the number of players on this server.
+    /// </summary>
+    int PlayerCount { get; }
 }

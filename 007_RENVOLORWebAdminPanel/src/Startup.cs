@@ -436,6 +436,8 @@ namespace RENVOLOR.Web.AdminPanel
           _ => WebsiteThemePictures.Resolve()
       );
       services.AddAdminPanelAuth(Configuration);
+      services.AddWebsiteAccountMail();
+      services.AddWebsiteTestTopUps();
     }
 
     // Configure the HTTP request pipeline.

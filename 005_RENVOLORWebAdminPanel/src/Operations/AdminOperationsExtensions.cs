@@ -81,9 +81,9 @@ public static class AdminOperationsExtensions
         services.AddScoped<WorldsOperations>();
         services.AddScoped<CashShopCoinService>();
         services.AddScoped<CashShopCoinDelivery>();
+        services.AddScoped<BankTopUpService>();
 #if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<RenvolorSkillService>();
-        services.AddScoped<BankTopUpService>();
         services.AddScoped<CastleSiegeManagementService>();
         services.AddScoped<MaintenanceToolsOperations>();
 #endif

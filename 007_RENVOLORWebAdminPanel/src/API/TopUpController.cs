@@ -80,9 +80,9 @@ public class TopUpController : Controller
         if (pending == null || config == null)
         {
             string reason = result.ToString();
-            // Only repeated failures map to 429. Every other refusal is a 400 with the result name
+            // Only a full store of open codes maps to 429. Every other refusal is a 400 with the result name
             // as the reason.
-            return result == BankTopUpCreateResult.TooManyFailedAttempts ? StatusCode(429, new { Reason = reason }) : BadRequest(new { Reason = reason });
+            return result == BankTopUpCreateResult.TooMany ? StatusCode(429, new { Reason = reason }) : BadRequest(new { Reason = reason });
         }
 
         return Json(Describe(pending, config));
@@ -143,7 +143,7 @@ public class TopUpController : Controller
             }
 
             BankTopUpResult outcome = await _topUps.CreditAsync(transfer, config, HttpContext.RequestAborted).ConfigureAwait(false);
-            if (outcome != BankTopUpResult.Credited && outcome != BankTopUpResult.Duplicate && outcome != BankTopUpResult.NotTopUp)
+            if (outcome != BankTopUpResult.Credited && outcome != BankTopUpResult.AlreadyCredited && outcome != BankTopUpResult.NoAccountInMessage)
             {
                 anyFailed = true;
             }
@@ -196,7 +196,7 @@ public class TopUpController : Controller
 
         //  Same rule as Casso: any server-side fault rejects the delivery so SePay
         //  retries it, and crediting being idempotent on the real transaction id.
-        return outcome == BankTopUpResult.Credited || outcome == BankTopUpResult.Duplicate || outcome == BankTopUpResult.NotTopUp
+        return outcome == BankTopUpResult.Credited || outcome == BankTopUpResult.AlreadyCredited || outcome == BankTopUpResult.NoAccountInMessage
             ? StatusCode(201, new { Success = true }) : StatusCode(422, new { Success = false });
     }
 

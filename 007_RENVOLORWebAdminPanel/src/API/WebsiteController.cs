@@ -51,7 +51,7 @@ public sealed class WebsiteController(
   {
     // Only concrete GameServer instances are listed here. GetWorlds takes any IGameServer.
     GameServer.GameServer[] gameServers = servers.Values.OfType<GameServer.GameServer>()
-      .OrderBy(static server => server.Context.Id).ToArray();
+      .OrderBy(static server => ((IGameServerContextProvider)server).Context.Id).ToArray();
     if(gameServers.Length is 0)
       return this.StatusCode(503); // unavailable until the game servers are running
     // One timestamp serves both the snapshot and the response field, so the two agree.
@@ -76,7 +76,7 @@ public sealed class WebsiteController(
       worlds,
       servers = gameServers.Select(server =>
       {
-        IGameServerContext context = server.Context;
+        IGameServerContext context = ((IGameServerContextProvider)server).Context;
         RENVOLOR.DataModel.Configuration.GameConfiguration configuration = context.Configuration;
         (float jewelRate, float goldRate) = GameServerRateStore.OpenDefault().GetRates(context.Id);
         // A server missing from the snapshot gets the fallback world values below.

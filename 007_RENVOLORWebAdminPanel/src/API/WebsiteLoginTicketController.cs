@@ -121,7 +121,7 @@ public sealed class WebsiteLoginTicketController : ControllerBase
         var displayRecord = record ?? new BanRecord(string.Empty, BanTargetKind.Account, loginName, loginName,
             state == AccountState.TemporarilyBanned ? "Account is temporarily banned." : "Account is permanently banned.",
             state == AccountState.TemporarilyBanned ? "Tài khoản đang bị tạm khóa." : "Tài khoản đã bị khóa vĩnh viễn.",
-            now, null, "system");
+            now, null, "system", true);
         // Adds error = "blocked" to the notice, overwriting any error key it already had.
         var payload = JsonNode.Parse(BanManagerService.BuildNoticeJson(displayRecord))!.AsObject();
         payload["error"] = "blocked";

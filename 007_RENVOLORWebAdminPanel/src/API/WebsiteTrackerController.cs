@@ -416,18 +416,18 @@ public sealed class WebsiteTrackerController(
     /// </summary>
     private static string? PublicKind(ActivityKind kind) => kind switch
     {
-        ActivityKind.PlayerTrade => "trade",
-        ActivityKind.DropCreated => "drop",
-        ActivityKind.DropPickup => "pickup",
+        ActivityKind.Trade => "trade",
+        ActivityKind.Drop => "drop",
+        ActivityKind.Pickup => "pickup",
         ActivityKind.ChaosMix => "mix",
         ActivityKind.NpcBuy => "npc-buy",
         ActivityKind.NpcSell => "npc-sell",
         ActivityKind.PersonalStore => "personal-store",
         ActivityKind.ItemMarket => "item-market",
-        ActivityKind.MixClaim => "loot",
-        ActivityKind.UpgradeClaim => "upgrade",
-        ActivityKind.ConsumableUse => "consume",
-        ActivityKind.OperatorGrant => "grant",
+        ActivityKind.Loot => "loot",
+        ActivityKind.Upgrade => "upgrade",
+        ActivityKind.Consume => "consume",
+        ActivityKind.Grant => "grant",
         _ => null,
     };
 }

@@ -18,7 +18,7 @@ public sealed class WebsiteTrackerPrivacyStore
     {
         // The state-directory setting moves this anchor's file, so the app must ask the
         // resolver rather than re-pin the default relative to its own base.
-        var path = RENVOLOR.GameLogic.PlugIns.RenvolorStateStore.ResolveStateFilePath(
+        var path = RENVOLOR.GameLogic.RenvolorStateStore.ResolveStateFilePath(
             Path.Combine(AppContext.BaseDirectory, "save", "renvolor-state.json"));
         return new WebsiteTrackerPrivacyStore(RenvolorPlayerStateRowStoreRegistry.GetBackend(path));
     }

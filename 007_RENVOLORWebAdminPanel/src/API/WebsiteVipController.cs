@@ -80,11 +80,11 @@ public sealed class WebsiteVipController(
             var game = await configurations.GetOwnerAsync(Guid.Empty, cancellationToken).ConfigureAwait(false);
             var stored = await PlugInSettings.ReadStoredAsync<VipConfiguration>(
                 persistence, typeof(VipPlugIn), cancellationToken).ConfigureAwait(false);
-            var configuration = stored.Configuration ?? new VipConfiguration();
+            var configuration = stored.Options ?? new VipConfiguration();
 
             // A disabled plug-in forces Enabled off, even when the stored configuration says
             // otherwise.
-            if (!stored.Enabled)
+            if (!stored.IsActive)
                 configuration.Enabled = false;
 
             var wallet = new VipWallet(configuration, _state, game, logger);
@@ -143,7 +143,7 @@ public sealed class WebsiteVipController(
                 persistence, typeof(CashShopFeaturePlugIn), cancellationToken).ConfigureAwait(false);
             // The daily claim receives the cash-shop feature's enabled flag.
             var daily = await new VipDailyCoins(persistence, game, wallet, _state, logger,
-                eventStored.Enabled).ClaimAsync(owned, current, nowUtc, cancellationToken).ConfigureAwait(false);
+                eventStored.IsActive).ClaimAsync(owned, current, nowUtc, cancellationToken).ConfigureAwait(false);
 
             // A failed drain is logged rather than surfaced over a credit that has already published.
             if (daily.Status is "DailyApplied" or "AlreadyClaimed")

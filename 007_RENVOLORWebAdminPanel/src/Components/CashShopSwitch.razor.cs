@@ -46,7 +46,7 @@ public partial class CashShopSwitch : ComponentBase
         try
         {
             // Reads the stored activation of the cash shop PlugIn.
-            var (_, enabled) = await PlugInSettings.ReadStoredAsync<CashShopSettings>(PersistenceContextProvider, typeof(CashShopFeaturePlugIn)).ConfigureAwait(true);
+            var (_, enabled, _) = await PlugInSettings.ReadStoredAsync<CashShopSettings>(PersistenceContextProvider, typeof(CashShopFeaturePlugIn), CancellationToken.None).ConfigureAwait(true);
             _enabled = enabled;
         }
         catch (Exception ex)
@@ -113,13 +113,13 @@ public partial class CashShopSwitch : ComponentBase
         {
             // The PlugIn is addressed by the GUID of its type.
             var id = typeof(CashShopFeaturePlugIn).GUID;
-            var response = await PluginOperations.SetActiveAsync(id, enable).ConfigureAwait(true);
+            var response = await PluginOperations.SetActiveAsync(id, enable, false, null, CancellationToken.None).ConfigureAwait(true);
             // The first call may answer with a confirmationToken. The call is then repeated with
             // the confirmation flag and that token; without a token the first call stands.
             var token = response["confirmationToken"]?.GetValue<string>();
             if (token is not null)
             {
-                await PluginOperations.SetActiveAsync(id, enable, true, token).ConfigureAwait(true);
+                await PluginOperations.SetActiveAsync(id, enable, true, token, CancellationToken.None).ConfigureAwait(true);
             }
 
             // _enabled changes only after both calls succeed. On failure it keeps its old value.

@@ -1,3 +1,4 @@
+using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlugIns;
 
 namespace RENVOLOR.Web.AdminPanel.Pages;
@@ -104,7 +105,8 @@ public class BankTopUps : ComponentBase
         this._isAdministrator = await this.PolicyGuard.IsAuthorizedAsync("RENVOLOR.Administrator").ConfigureAwait(true);
         (var exists, var enabled, this._config) = await PlugInSettings.ReadStoredAsync<BankTopUpConfiguration>(
             this.PersistenceContextProvider,
-            typeof(BankTopUpPlugIn)).ConfigureAwait(true);
+            typeof(BankTopUpPlugIn),
+            CancellationToken.None).ConfigureAwait(true);
         // With nothing stored yet, the page starts from a default configuration.
         this._config ??= new BankTopUpConfiguration();
 
@@ -988,27 +990,29 @@ public class BankTopUps : ComponentBase
                 pluginId,
                 this._config,
                 customConfiguration,
-                false).ConfigureAwait(true);
+                false,
+                null,
+                CancellationToken.None).ConfigureAwait(true);
             var previewToken = preview["confirmationToken"]?.GetValue<string>();
             if (previewToken is not null)
             {
-                await this.PluginOperations.ReplaceFromPanelAsync(pluginId, this._config, customConfiguration, true, previewToken).ConfigureAwait(true);
+                await this.PluginOperations.ReplaceFromPanelAsync(pluginId, this._config, customConfiguration, true, previewToken, CancellationToken.None).ConfigureAwait(true);
             }
 
             // The active flag is stored apart from the configuration. It is reread after the
             // replacement so the activation step runs only when the stored flag differs from the
             // switch on the page.
-            var current = await PlugInSettings.ReadStoredAsync<BankTopUpConfiguration>(this.PersistenceContextProvider, typeof(BankTopUpPlugIn)).ConfigureAwait(true);
-            if (current.Enabled != this._active)
+            var current = await PlugInSettings.ReadStoredAsync<BankTopUpConfiguration>(this.PersistenceContextProvider, typeof(BankTopUpPlugIn), CancellationToken.None).ConfigureAwait(true);
+            if (current.IsActive != this._active)
             {
                 // Activation uses the same two steps as the replacement: a preview with false,
                 // then a commit with true and the returned token, skipped when no token comes
                 // back.
-                var activePreview = await this.PluginOperations.SetActiveAsync(pluginId, this._active, false).ConfigureAwait(true);
+                var activePreview = await this.PluginOperations.SetActiveAsync(pluginId, this._active, false, null, CancellationToken.None).ConfigureAwait(true);
                 var activeToken = activePreview["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
-                    await this.PluginOperations.SetActiveAsync(pluginId, this._active, true, activeToken).ConfigureAwait(true);
+                    await this.PluginOperations.SetActiveAsync(pluginId, this._active, true, activeToken, CancellationToken.None).ConfigureAwait(true);
                 }
             }
 
@@ -1038,8 +1042,8 @@ public class BankTopUps : ComponentBase
         {
             // Confirming uses the stored configuration, not the unsaved edits on this page. When
             // nothing is stored, a default configuration is used.
-            var stored = await PlugInSettings.ReadStoredAsync<BankTopUpConfiguration>(this.PersistenceContextProvider, typeof(BankTopUpPlugIn)).ConfigureAwait(true);
-            var config = stored.Configuration ?? new BankTopUpConfiguration();
+            var stored = await PlugInSettings.ReadStoredAsync<BankTopUpConfiguration>(this.PersistenceContextProvider, typeof(BankTopUpPlugIn), CancellationToken.None).ConfigureAwait(true);
+            var config = stored.Options ?? new BankTopUpConfiguration();
             // The last argument is true only for Credited and AlreadyCredited. Any other result
             // reaches the default branch of the switch below.
             var result = await this.Executor.ExecuteAsync(
@@ -1082,7 +1086,7 @@ public class BankTopUps : ComponentBase
         this._busy = true;
         try
         {
-            // The last argument is true only for RejectedTooLate. RejectPending is synchronous, so
+            // The last argument is true only for Rejected. RejectPending is synchronous, so
             // its result is wrapped in a completed ValueTask.
             var result = await this.Executor.ExecuteAsync(
                 AdminRoles.CashShop,
@@ -1090,7 +1094,7 @@ public class BankTopUps : ComponentBase
                 new { id },
                 actor => ValueTask.FromResult(this.Service.RejectPending(id, actor.Name)),
                 default,
-                value => value == BankTopUpResult.RejectedTooLate).ConfigureAwait(true);
+                value => value == BankTopUpResult.Rejected).ConfigureAwait(true);
             // Only AlreadyCredited gets a message here. A top-up that was credited is left
             // credited, and the other results show no toast.
             if (result == BankTopUpResult.AlreadyCredited)

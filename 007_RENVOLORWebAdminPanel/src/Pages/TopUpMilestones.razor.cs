@@ -1,5 +1,6 @@
 using System.Globalization;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.TopUpMilestones;
 using RENVOLOR.Persistence;
@@ -219,7 +220,7 @@ public class TopUpMilestones : ComponentBase
 
         try
         {
-            var (registered, isActive, configuration) = await PlugInSettings.ReadStoredAsync<TopUpMilestonesConfiguration>(PersistenceContextProvider, typeof(TopUpMilestonesPlugIn));
+            var (registered, isActive, configuration) = await PlugInSettings.ReadStoredAsync<TopUpMilestonesConfiguration>(PersistenceContextProvider, typeof(TopUpMilestonesPlugIn), CancellationToken.None);
             if (!registered)
             {
                 _configuration = null;
@@ -342,7 +343,7 @@ public class TopUpMilestones : ComponentBase
             // Each write is a two-call exchange: the first call returns a preview, and the change
             // is confirmed by a second call carrying the preview's confirmationToken. No
             // confirming call is made when the preview has no token.
-            var configurePreview = await PluginOperations.ReplaceFromPanelAsync(pluginId, _configuration, configuration);
+            var configurePreview = await PluginOperations.ReplaceFromPanelAsync(pluginId, _configuration, configuration, false, null, CancellationToken.None);
             var configureToken = configurePreview["confirmationToken"]?.GetValue<string>();
             if (configureToken is not null)
             {
@@ -350,20 +351,21 @@ public class TopUpMilestones : ComponentBase
                     pluginId,
                     _configuration,
                     configuration,
-                    confirmed: true,
-                    confirmationToken: configureToken);
+                    true,
+                    configureToken,
+                    CancellationToken.None);
             }
 
             // The stored Active flag is read again after the configuration write, and the
             // activation exchange runs only when that stored flag differs from the switch.
-            var (registered, storedIsActive, _) = await PlugInSettings.ReadStoredAsync<TopUpMilestonesConfiguration>(PersistenceContextProvider, typeof(TopUpMilestonesPlugIn));
+            var (registered, storedIsActive, _) = await PlugInSettings.ReadStoredAsync<TopUpMilestonesConfiguration>(PersistenceContextProvider, typeof(TopUpMilestonesPlugIn), CancellationToken.None);
             if (storedIsActive != _isActive)
             {
-                var activePreview = await PluginOperations.SetActiveAsync(pluginId, _isActive);
+                var activePreview = await PluginOperations.SetActiveAsync(pluginId, _isActive, false, null, CancellationToken.None);
                 var activeToken = activePreview["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
-                    await PluginOperations.SetActiveAsync(pluginId, _isActive, confirmed: true, confirmationToken: activeToken);
+                    await PluginOperations.SetActiveAsync(pluginId, _isActive, true, activeToken, CancellationToken.None);
                 }
             }
 

@@ -1,3 +1,5 @@
+using RENVOLOR.GameLogic.PlugIns;
+
 namespace RENVOLOR.Web.AdminPanel.Services;
 
 /// <summary>

@@ -1,3 +1,4 @@
+using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.Persistence;
 using Microsoft.AspNetCore.DataProtection;

@@ -118,9 +118,9 @@ internal sealed class WebsiteTestBankConfirmation
         var (status, grant) = await _coins.GrantAsync(account.LoginName, order.Package.CoinType,
             order.Package.Coins, "Test website top-up",
             reference, channel, cancellationToken).ConfigureAwait(false);
-        // Duplicate counts as success along with Added, but only when the grant matches the
+        // AlreadyGranted counts as success along with Created, but only when the grant matches the
         // package's coin count and type.
-        if (status is not (CashShopCoinGrantStatus.Added or CashShopCoinGrantStatus.Duplicate)
+        if (status is not (CashShopCoinGrantStatus.Created or CashShopCoinGrantStatus.AlreadyGranted)
             || grant?.Amount != order.Package.Coins
             || grant.CoinType != order.Package.CoinType)
         {

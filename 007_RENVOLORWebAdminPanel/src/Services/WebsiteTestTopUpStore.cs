@@ -1,5 +1,6 @@
 using System.Text.Json;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Web.AdminPanel.Operations;

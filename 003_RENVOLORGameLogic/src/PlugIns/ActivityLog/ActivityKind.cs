@@ -19,5 +19,14 @@ public enum ActivityKind
     Upgrade,
     Consume,
     Grant,
-    PvpKill
+    PvpKill,
+
+    /// <summary>Coins bought with money (a top-up).</summary>
+    TopUp,
+
+    /// <summary>Account currency (coins, VIP days) an operator changed.</summary>
+    Currency,
+
+    /// <summary>An escrow contract paid and released.</summary>
+    EscrowSettled,
 }
