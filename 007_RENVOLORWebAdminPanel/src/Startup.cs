@@ -438,6 +438,8 @@ namespace RENVOLOR.Web.AdminPanel
       services.AddAdminPanelAuth(Configuration);
       services.AddWebsiteAccountMail();
       services.AddWebsiteTestTopUps();
+      services.AddDiscordSetup(Configuration);
+      AdminPanelEnvironment.IsHostingEmbedded = services.Any(service => service.ServiceType == typeof(RENVOLOR.Interfaces.IServerProvider));
     }
 
     // Configure the HTTP request pipeline.
