@@ -50,7 +50,8 @@ public sealed record DiscordTestResult(DiscordTestOutcome Outcome, string? Detai
 /// <summary>A text channel of the Discord server.</summary>
 /// <param name="Id">The channel id.</param>
 /// <param name="Name">The channel name.</param>
-public sealed record DiscordChannelOption(ulong Id, string Name);
+/// <param name="CategoryName">The channel category it stands in, if any.</param>
+public sealed record DiscordChannelOption(ulong Id, string Name, string? CategoryName = null);
 
 /// <summary>A Discord server the bot is on.</summary>
 /// <param name="Id">The server id.</param>

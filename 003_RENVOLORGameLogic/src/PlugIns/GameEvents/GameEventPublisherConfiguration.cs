@@ -38,4 +38,20 @@ public class GameEventPublisherConfiguration
     /// <summary>Gets or sets a value indicating whether characters reaching a level milestone are posted.</summary>
     [Display(Name = "Level milestones")]
     public bool PublishLevelMilestones { get; set; }
+
+    /// <summary>Gets or sets a value indicating whether the players' normal chat messages are posted.</summary>
+    [Display(Name = "Chat messages")]
+    public bool PublishChatMessages { get; set; }
+
+    /// <summary>Gets or sets the numbers of the monsters whose kills are posted as boss kills.</summary>
+    [Display(Name = "Boss monster numbers")]
+    public List<short> BossMonsterNumbers { get; set; } = new();
+
+    /// <summary>Gets or sets the levels whose reaching is posted.</summary>
+    [Display(Name = "Levels posted")]
+    public List<int> LevelMilestones { get; set; } = new();
+
+    /// <summary>Gets or sets the master levels whose reaching is posted.</summary>
+    [Display(Name = "Master levels posted")]
+    public List<int> MasterLevelMilestones { get; set; } = new();
 }
