@@ -3,7 +3,7 @@ namespace RENVOLOR.AttributeSystem;
 /// <summary>
 /// A configured, constant value of an attribute, e.g. a base value of a character class.
 /// </summary>
-public class ConstValueAttribute : IAttribute
+public class ConstValueAttribute : IAttribute, IAssignable
 {
     /// <summary>
     /// Initializes a new instance of the <see cref="ConstValueAttribute"/> class.
@@ -40,6 +40,15 @@ public class ConstValueAttribute : IAttribute
 
     /// <inheritdoc/>
     public AggregateType AggregateType { get; set; }
+
+    /// <inheritdoc />
+    public void AssignValuesOf(object other, object? gameConfiguration)
+    {
+        var source = (ConstValueAttribute)other;
+        this.Value = source.Value;
+        this.Definition = source.Definition;
+        this.AggregateType = source.AggregateType;
+    }
 
     /// <inheritdoc/>
     public override string ToString() => $"{this.Definition?.Designation}: {this.Value}";

@@ -3,7 +3,9 @@ namespace RENVOLOR.GameServer;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Microsoft.Extensions.Logging;
+using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.PlugIns.Moderation;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Network;
@@ -110,6 +112,43 @@ public sealed class GameServer : IGameServer, IGameServerContextProvider
     /// <inheritdoc />
     public ValueTask SendGlobalMessageAsync(string message, MessageType messageType)
         => this.Context.ForEachPlayerAsync(player => player.InvokeViewPlugInAsync<IShowMessagePlugIn>(view => view.ShowMessageAsync(message, messageType)).AsTask());
+
+    /// <inheritdoc />
+    public async ValueTask<bool> DisconnectAccountAsync(string loginName)
+    {
+        var players = await this.Context.GetPlayersAsync().ConfigureAwait(false);
+        var player = players.FirstOrDefault(p => string.Equals(p.Account?.LoginName, loginName, StringComparison.OrdinalIgnoreCase));
+        if (player is null)
+        {
+            return false;
+        }
+
+        await player.DisconnectAsync().ConfigureAwait(false);
+        return true;
+    }
+
+    /// <inheritdoc />
+    /// <remarks>The ban is an account ban of the ban manager, so the panel's ban list shows it and lifting it reactivates the account.</remarks>
+    public async ValueTask<bool> BanPlayerAsync(string characterName)
+    {
+        var players = await this.Context.GetPlayersAsync().ConfigureAwait(false);
+        var player = players.FirstOrDefault(p => string.Equals(p.SelectedCharacter?.Name, characterName, StringComparison.OrdinalIgnoreCase));
+        if (player?.Account is not { } account)
+        {
+            return false;
+        }
+
+        account.State = AccountState.Banned;
+        if (!await player.SaveProgressAsync().ConfigureAwait(false))
+        {
+            return false;
+        }
+
+        BanManagerService.Default.Issue(BanTargetKind.AccountBan, account.LoginName, "Banned by an administrator", string.Empty, "admin", DateTime.UtcNow, null);
+        this._logger.LogInformation("Banned the account {Account} of {Character}.", account.LoginName, characterName);
+        await player.DisconnectAsync().ConfigureAwait(false);
+        return true;
+    }
 
     private async ValueTask OnClientAcceptedAsync(IConnection connection)
     {

@@ -426,9 +426,7 @@ namespace RENVOLOR.Web.AdminPanel
       services.AddScoped<RENVOLOR.Web.Shared.Services.IChangeNotificationService,
           RENVOLOR.Web.Shared.Services.ChangeNotificationService>();
       services.AddScoped<AdminUserManagementService>();
-#if LEFT_OUT_OF_THE_BUILD
       services.AddScoped<CastleSiegeManagementService>();
-#endif
       // TryAdd keeps any registration made earlier for the same type.
       services.TryAddSingleton<WorldEditorDataService>();
       services.TryAddSingleton<HostOverviewService>();

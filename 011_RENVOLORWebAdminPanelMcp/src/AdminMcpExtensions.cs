@@ -91,30 +91,18 @@ public static class AdminMcpExtensions
 
         var server = services.AddMcpServer()
             .WithHttpTransport(transport => transport.Stateless = true)
-#if LEFT_OUT_OF_THE_BUILD
             .WithTools<AdminReadTools>()
-#endif
             .WithTools<AdminOperationReadTools>()
-#if LEFT_OUT_OF_THE_BUILD
             .WithTools<ConfigurationReadTools>()
-#endif
             .WithTools<LiveGameReadTools>()
             .WithTools<PluginOperationReadTools>()
-#if LEFT_OUT_OF_THE_BUILD
             .WithTools<VipReadTools>();
-#else
-            ;
-#endif
         // In read-only mode the write tool classes are never registered, so they can be neither
         // listed nor called, whatever the key's permissions.
         if (!options.ReadOnly)
         {
-#if LEFT_OUT_OF_THE_BUILD
             server.WithTools<AdminWriteTools>()
                 .WithTools<ConfigurationWriteTools>()
-#else
-            server
-#endif
                 .WithTools<LiveGameWriteTools>()
                 .WithTools<PluginOperationWriteTools>();
         }

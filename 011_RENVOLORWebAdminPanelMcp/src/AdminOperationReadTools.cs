@@ -50,7 +50,6 @@ public sealed class AdminOperationReadTools
         return AdminToolExecution.ExecuteAsync(() => operations.GetBalanceAsync(loginName, cancellationToken));
     }
 
-#if LEFT_OUT_OF_THE_BUILD
     [McpServerTool(
         Name = "castle_siege_get",
         ReadOnly = true,
@@ -68,7 +67,6 @@ public sealed class AdminOperationReadTools
     {
         return AdminToolExecution.ExecuteAsync(() => operations.GetAsync(serverId, cancellationToken));
     }
-#endif
 
     [McpServerTool(
         Name = "logs_search",

@@ -53,6 +53,10 @@ public enum GiftBoxAudienceKind
     Account,
     List,
     Everyone,
+    Single = Account,
+    SingleAccount = Account,
+    ExplicitAccountList = List,
+    EveryoneExisting = Everyone,
 }
 
 /// <summary>The context one operation runs in.</summary>

@@ -24,17 +24,13 @@ public static class AdminOperationsExtensions
         services.TryAddSingleton(TimeProvider.System);
         // Values must survive the short stay on the confirmation page.
         services.TryAddSingleton<AdminChangeConfirmation>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<ConfigurationWriteOperations>();
-#endif
         services.AddScoped<ShopEditorOperations>();
         services.AddScoped<PluginWriteOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<VipAdminOperations>();
         services.AddScoped<ContentActivationOperations>();
         services.AddScoped<ConfigurationTaskOperations>();
         services.AddScoped<CharacterToolsOperations>();
-#endif
         services.AddScoped<CharacterWriteOperations>();
         services.AddScoped<GmManagerOperations>();
         services.AddScoped<AccountReadOperations>();
@@ -59,16 +55,12 @@ public static class AdminOperationsExtensions
         // Scoped, so the executor uses the same caller context as the request that resolves it.
         services.AddScoped<AdminOperationExecutor>();
         services.AddScoped<ServerWriteOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<PlayerWriteOperations>();
-#endif
         services.AddScoped<LiveGameOperations>();
         services.AddScoped<PluginAdminOperations>();
         services.AddScoped<AccountWriteOperations>();
         services.AddScoped<CashShopOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<CastleSiegeOperations>();
-#endif
         services.AddScoped<LogOperations>();
         services.AddScoped<AuditReadOperations>();
         // Season-matched registry file. A test or host may pre-register the
@@ -81,19 +73,17 @@ public static class AdminOperationsExtensions
         services.AddScoped<WorldsOperations>();
         services.AddScoped<CashShopCoinService>();
         services.AddScoped<CashShopCoinDelivery>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<RenvolorSkillService>();
+#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<BankTopUpService>();
+#endif
         services.AddScoped<CastleSiegeManagementService>();
         services.AddScoped<MaintenanceToolsOperations>();
-#endif
         services.AddScoped<JewelBankOperations>();
         services.AddScoped<EconomyDashboardOperations>();
         services.AddScoped<EventRewardsOperations>();
         services.AddScoped<ServerSettingsOperations>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<GiftBoxAdminOperations>();
-#endif
         services.AddScoped<BanAdminOperations>();
         services.AddScoped<NewsAdminOperations>();
         return services;

@@ -4,6 +4,7 @@ using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
 using static RENVOLOR.GameLogic.Attributes.Stats;
+using RENVOLOR.GameLogic;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.AdminAuth;

@@ -24,7 +24,7 @@ public sealed class GiftBoxAdminOperations(IPersistenceContextProvider persisten
 	private IRenvolorPlayerStateRowBackend _rows = rows;
 
 	[AdminOperation(AdminRole.Administrator, ReadOnly = false), NotExposedToAgents("Gift sends require the interactive host confirmation page.")]
-	public async ValueTask<JsonObject> SendAsync(GiftBoxSendDraft draft, string reason, bool apply, string confirmationToken, CancellationToken cancellationToken)
+	public async ValueTask<JsonObject> SendAsync(GiftBoxSendDraft draft, string reason, bool apply, string? confirmationToken, CancellationToken cancellationToken)
 	{
 		var actor = await AdminChangeExecution.RequireAsync(executor, settings, AdminRoles.Administrator, cancellationToken).ConfigureAwait(false);
 		Validate(draft, reason);

@@ -13,12 +13,12 @@ namespace RENVOLOR.Web.AdminPanel.Operations;
 /// <summary>
 /// Shapes read results as JSON objects using web defaults (camelCase names).
 /// </summary>
-internal static class AdminReadResult
+public static class AdminReadResult
 {
     private static readonly JsonSerializerOptions JsonOptions = new(JsonSerializerDefaults.Web);
     internal const int MaximumRows = 100;
 
-    internal static JsonObject From(object value)
+    public static JsonObject From(object value)
     {
         // AsObject throws if the value serialises to an array or a primitive, so From only accepts
         // object-shaped values.
@@ -37,6 +37,10 @@ internal static class AdminReadResult
             limit
         });
     }
+
+    /// <summary>A page of the items, each one projected to its row.</summary>
+    internal static JsonObject Page<T, TRow>(IEnumerable<T> items, Func<T, TRow> project, int total, int offset, int limit)
+        => Page(items.Select(project), total, offset, limit);
 
     /// <summary>
     /// Offset must be 0 or more, and limit from 1 to 100. Limit 0 or 101 throws.

@@ -14,4 +14,6 @@ public enum RenvolorSkillChangeStatus
     AccountBusy,
     NotInGame,
     ServerUnavailable,
+    Granted = Learned,
+    CharacterNotInGame = NotInGame,
 }

@@ -68,7 +68,7 @@ public partial class GlobalMessageForm : ComponentBase
             // gets its own toast.
             try
             {
-                await Operations.SendMessageAsync(server.Id, message, _messageType).ConfigureAwait(true);
+                await Operations.SendMessageAsync(server.Id, message, _messageType, CancellationToken.None).ConfigureAwait(true);
                 sent++;
             }
             catch (Exception ex)

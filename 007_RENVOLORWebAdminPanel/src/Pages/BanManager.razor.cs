@@ -614,7 +614,7 @@ public class BanManager : ComponentBase, IDisposable
 		try
 		{
 			(IReadOnlyList<BanRecord> records, int total) = await Operations
-				.SearchAsync(_search, null, _activeOnly, 0, 50)
+				.SearchAsync(_search, null, _activeOnly, 0, 50, CancellationToken.None)
 				.ConfigureAwait(true);
 			// Each path checks _disposed after the await, so results that arrive after the page
 			// was left are dropped instead of written to a detached component.
@@ -690,7 +690,8 @@ public class BanManager : ComponentBase, IDisposable
 				_reasonEn,
 				_reasonVi,
 				expires,
-				_auditReason).ConfigureAwait(true);
+				_auditReason,
+				CancellationToken.None).ConfigureAwait(true);
 			// Text fields are cleared only after the call succeeds, so a rejected request leaves
 			// the operator's input in place. Kind, permanence and duration are not cleared, so the
 			// next entry reuses them.
@@ -733,7 +734,7 @@ public class BanManager : ComponentBase, IDisposable
 			// A row whose reason field was never changed sends an empty string. This component
 			// does no check on the reason.
 			string reason = GetUnbanReason(recordId);
-			BanRecord record = await Operations.LiftAsync(recordId, reason).ConfigureAwait(true);
+			BanRecord record = await Operations.LiftAsync(recordId, reason, CancellationToken.None).ConfigureAwait(true);
 			// The entry is removed only after success, so a rejected lift keeps the typed reason
 			// in its row.
 			_unbanReasons.Remove(recordId);

@@ -997,7 +997,7 @@ public class CharacterTools : ComponentBase, IDisposable
             builder.OpenElement(388, "option");
             // Option values must use the same Guid format as the text set in BindSnapshot, or the
             // current class will not appear selected.
-            builder.AddAttribute(389, "value", ObjectExtensions.GetId(characterClass).ToString());
+            builder.AddAttribute(389, "value", IdentifiableExtensions.GetId(characterClass).ToString());
             builder.AddContent(390, characterClass.Name);
             builder.AddContent(391, " (#");
             builder.AddContent(392, characterClass.Number);

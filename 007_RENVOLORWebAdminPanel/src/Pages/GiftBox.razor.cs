@@ -197,7 +197,7 @@ public partial class GiftBox : ComponentBase
         try
         {
             var response = await Operations.SendAsync(
-                BuildDraft(), _reason, confirm: false).ConfigureAwait(true);
+                BuildDraft(), _reason, apply: false, confirmationToken: null, CancellationToken.None).ConfigureAwait(true);
             // A missing token makes the page show the retry button instead of confirm.
             _confirmationToken = response["confirmationToken"]?.GetValue<string>();
             var change = response["change"];
@@ -238,7 +238,7 @@ public partial class GiftBox : ComponentBase
         {
             // Inputs stay disabled while a review exists, so this draft matches the previewed one.
             var response = await Operations.SendAsync(
-                BuildDraft(), _reason, confirm: true, confirmationToken: _confirmationToken).ConfigureAwait(true);
+                BuildDraft(), _reason, apply: true, confirmationToken: _confirmationToken, CancellationToken.None).ConfigureAwait(true);
             var sent = response["count"]?.GetValue<int>() ?? 0;
             _statusMessage = L(
                 $"Queued gift letter to {sent} recipient(s) (SendId: {_sendId:D}).",
@@ -259,7 +259,7 @@ public partial class GiftBox : ComponentBase
             try
             {
                 var response = await Operations.SendAsync(
-                    BuildDraft(), _reason, confirm: false).ConfigureAwait(true);
+                    BuildDraft(), _reason, apply: false, confirmationToken: null, CancellationToken.None).ConfigureAwait(true);
                 _confirmationToken = response["confirmationToken"]?.GetValue<string>();
             }
             catch

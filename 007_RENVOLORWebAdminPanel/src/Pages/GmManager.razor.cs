@@ -184,7 +184,7 @@ public class GmManager : ComponentBase, IDisposable
         try
         {
             var (assignments, requireListed, audits) = await Operations
-                .LoadAsync()
+                .LoadAsync(CancellationToken.None)
                 .ConfigureAwait(true);
 
             // The component may have been disposed while the load was awaited. In that case
@@ -229,7 +229,7 @@ public class GmManager : ComponentBase, IDisposable
         _busy = true;
         try
         {
-            await Operations.SetRequireListedAsync(_requireListed, _policyReason).ConfigureAwait(true);
+            await Operations.SetRequireListedAsync(_requireListed, _policyReason, CancellationToken.None).ConfigureAwait(true);
             // The reload replaces the checkbox value with the stored one. If the reload fails, the
             // success status is still set, but the render shows the load error and stops before
             // the status.
@@ -259,7 +259,8 @@ public class GmManager : ComponentBase, IDisposable
                     _characterName,
                     _selectedPermissions,
                     _promoteOffline,
-                    _assignReason)
+                    _assignReason,
+                    CancellationToken.None)
                 .ConfigureAwait(true);
             await ReloadAsync().ConfigureAwait(true);
             _status = L("Updated GM permissions for " + saved.CharacterName + ".",
@@ -290,7 +291,8 @@ public class GmManager : ComponentBase, IDisposable
             await Operations.RevokeGmAsync(
                     characterName,
                     _promoteOffline,
-                    reason)
+                    reason,
+                    CancellationToken.None)
                 .ConfigureAwait(true);
             await ReloadAsync().ConfigureAwait(true);
             _status = L("Revoked GM permissions for " + characterName + ".",

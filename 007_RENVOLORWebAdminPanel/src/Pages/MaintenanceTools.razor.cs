@@ -76,7 +76,7 @@ public class MaintenanceTools : ComponentBase
     {
         // The flag is set only after the scan returns. A failed scan leaves both the previous list
         // and the previous "previewed" state unchanged.
-        _inactiveCandidates = await Operations.PreviewInactiveAccountsAsync(_minInactiveDays, _emptyOnly).ConfigureAwait(true);
+        _inactiveCandidates = await Operations.PreviewInactiveAccountsAsync(_minInactiveDays, _emptyOnly, CancellationToken.None).ConfigureAwait(true);
         _inactivePreviewed = true;
     }).ConfigureAwait(true);
 
@@ -84,11 +84,11 @@ public class MaintenanceTools : ComponentBase
     {
         // Apply does not receive the previewed rows. It re-evaluates the current day threshold and
         // checkbox. If either was edited after the preview, the deletion follows the new values.
-        int removed = await Operations.PurgeInactiveAccountsAsync(_minInactiveDays, _emptyOnly).ConfigureAwait(true);
+        int removed = await Operations.PurgeInactiveAccountsAsync(_minInactiveDays, _emptyOnly, CancellationToken.None).ConfigureAwait(true);
         // This re-scans with the same inputs so the table and the Apply count show what is left
         // after the purge. If this second scan throws, the deletion has already happened. In that
         // case the success toast is skipped and the error toast is shown instead.
-        _inactiveCandidates = await Operations.PreviewInactiveAccountsAsync(_minInactiveDays, _emptyOnly).ConfigureAwait(true);
+        _inactiveCandidates = await Operations.PreviewInactiveAccountsAsync(_minInactiveDays, _emptyOnly, CancellationToken.None).ConfigureAwait(true);
         // The number shown is the count returned by the purge, not the number of previewed rows.
         // The two can differ if data changed between preview and apply.
         ToastService.ShowSuccess(L($"Deleted {removed} inactive account(s).", $"Đã xóa {removed} tài khoản không hoạt động."));
@@ -97,21 +97,21 @@ public class MaintenanceTools : ComponentBase
     // ---------- Workflow 2: Duplicate items ----------
     private async Task PreviewDuplicatesAsync() => await RunAsync(async () =>
     {
-        _duplicateItems = await Operations.PreviewDuplicateItemIdsAsync().ConfigureAwait(true);
+        _duplicateItems = await Operations.PreviewDuplicateItemIdsAsync(CancellationToken.None).ConfigureAwait(true);
         _dupePreviewed = true;
     }).ConfigureAwait(true);
 
     private async Task RemoveDuplicatesAsync() => await RunAsync(async () =>
     {
-        int removed = await Operations.RemoveDuplicateItemsAsync().ConfigureAwait(true);
-        _duplicateItems = await Operations.PreviewDuplicateItemIdsAsync().ConfigureAwait(true);
+        int removed = await Operations.RemoveDuplicateItemsAsync(CancellationToken.None).ConfigureAwait(true);
+        _duplicateItems = await Operations.PreviewDuplicateItemIdsAsync(CancellationToken.None).ConfigureAwait(true);
         ToastService.ShowSuccess(L($"Removed {removed} duplicate item copy(ies).", $"Đã xóa {removed} bản sao vật phẩm trùng."));
     }).ConfigureAwait(true);
 
     // ---------- Workflow 3: Experience fixer ----------
     private async Task PreviewExpAsync() => await RunAsync(async () =>
     {
-        _expIssues = await Operations.PreviewExperienceIssuesAsync().ConfigureAwait(true);
+        _expIssues = await Operations.PreviewExperienceIssuesAsync(CancellationToken.None).ConfigureAwait(true);
         _expPreviewed = true;
     }).ConfigureAwait(true);
 
@@ -119,8 +119,8 @@ public class MaintenanceTools : ComponentBase
     {
         // As with the other workflows, the fix is recomputed from current data. The preview is
         // re-run afterwards so the list only holds issues still present.
-        int fixedCount = await Operations.FixExperienceIssuesAsync().ConfigureAwait(true);
-        _expIssues = await Operations.PreviewExperienceIssuesAsync().ConfigureAwait(true);
+        int fixedCount = await Operations.FixExperienceIssuesAsync(CancellationToken.None).ConfigureAwait(true);
+        _expIssues = await Operations.PreviewExperienceIssuesAsync(CancellationToken.None).ConfigureAwait(true);
         ToastService.ShowSuccess(L($"Fixed experience on {fixedCount} character(s).", $"Đã sửa kinh nghiệm cho {fixedCount} nhân vật."));
     }).ConfigureAwait(true);
 

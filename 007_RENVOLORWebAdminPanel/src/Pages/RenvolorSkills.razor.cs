@@ -312,14 +312,15 @@ public class RenvolorSkills : ComponentBase
 
         try
         {
-            // The accepts predicate lists the statuses treated as accepted. Unchanged counts too,
+            // The succeeded predicate lists the statuses treated as accepted. Unchanged counts too,
             // which matches the success flag that Describe returns.
             var result = await this.Executor.ExecuteAsync(
                 AdminRoles.Operator,
                 "renvolor_skills_set",
                 new { this.LoginName, CharacterName = characterName, SkillNumber = skill.Number, Learn = learn },
                 _ => this.SkillService.SetSkillAsync(characterName, skill.Number, learn),
-                accepts: value => value.Status is RenvolorSkillChangeStatus.Granted or RenvolorSkillChangeStatus.Removed or RenvolorSkillChangeStatus.Unchanged)
+                CancellationToken.None,
+                succeeded: value => value.Status is RenvolorSkillChangeStatus.Granted or RenvolorSkillChangeStatus.Removed or RenvolorSkillChangeStatus.Unchanged)
                 .ConfigureAwait(true);
 
             // The skill is named as "Name (Number)", for example "Fireball (12)".

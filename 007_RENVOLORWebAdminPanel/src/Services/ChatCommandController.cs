@@ -15,13 +15,17 @@ public sealed class ChatCommandController : IDataService<ChatCommandViewItem>
 {
     private readonly IDataSource<GameConfiguration> _configurations;
 
+    private readonly IReadOnlyDictionary<Guid, Type> _plugInTypes;
+
     /// <summary>
     /// Initializes a new instance of the <see cref="ChatCommandController"/> class.
     /// </summary>
     /// <param name="configurations">The source of the game configuration.</param>
-    public ChatCommandController(IDataSource<GameConfiguration> configurations)
+    /// <param name="plugInManager">The plug-in manager of the game servers.</param>
+    public ChatCommandController(IDataSource<GameConfiguration> configurations, RENVOLOR.PlugIns.PlugInManager plugInManager)
     {
         _configurations = configurations;
+        _plugInTypes = PlugInController.TypesOf(plugInManager);
     }
 
     /// <inheritdoc />
@@ -32,7 +36,7 @@ public sealed class ChatCommandController : IDataService<ChatCommandViewItem>
     {
         var configuration = await _configurations.GetOwnerAsync(default).ConfigureAwait(false);
         return configuration.PlugInConfigurations
-            .Select(c => (Configuration: c, Type: PlugInController.PlugInTypes.GetValueOrDefault(c.TypeId)))
+            .Select(c => (Configuration: c, Type: _plugInTypes.GetValueOrDefault(c.TypeId)))
             .Where(p => p.Type is not null && typeof(IChatCommandPlugIn).IsAssignableFrom(p.Type))
             .Select(p => (p.Configuration, Type: p.Type!, Help: p.Type!.GetCustomAttribute<ChatCommandHelpAttribute>()))
             .Select(p => new ChatCommandViewItem

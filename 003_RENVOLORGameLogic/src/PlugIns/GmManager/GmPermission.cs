@@ -15,5 +15,13 @@ public enum GmPermission
     InspectInventory = 16,
     MuteKick = 32,
     EditCharacter = 64,
-    All = 127
+    All = 127,
+
+    // The panel's names for the same rights.
+    CommandsAccess = MoveSummonGoto,
+    Muting = MuteKick,
+    Characters = EditCharacter,
+    GameEvents = StartEvent,
+    Exp = InspectInventory,
+    ItemSpawn = SpawnMonsterBoss,
 }

@@ -45,6 +45,24 @@ public sealed class VipStateStore
         return Shared.GetOrAdd(store.FilePath, _ => new VipStateStore(store));
     }
 
+    /// <summary>
+    /// Gets the ids of the accounts with a wallet intent whose membership still runs at the given time, ordered by login name.
+    /// </summary>
+    /// <param name="nowUtc">The time.</param>
+    /// <returns>The account ids, each once.</returns>
+    public IReadOnlyList<Guid> KnownAccountIds(DateTime nowUtc)
+    {
+        lock (this.SyncRoot)
+        {
+            return this.Data.WalletIntents.Values
+                .Where(intent => intent.Membership.UntilUtc > nowUtc)
+                .OrderBy(intent => intent.Plan.LoginName, StringComparer.OrdinalIgnoreCase)
+                .Select(intent => intent.AccountId)
+                .Distinct()
+                .ToList();
+        }
+    }
+
     /// <summary>Writes <see cref="Data"/> to the state file.</summary>
     public void Save()
     {
