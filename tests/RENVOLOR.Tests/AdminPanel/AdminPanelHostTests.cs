@@ -101,7 +101,7 @@ public class AdminPanelHostTests
 
     private static Task WithServerAsync(Func<HttpClient, Task> test) => WithServerAsync((http, _) => test(http));
 
-    private static async Task WithServerAsync(Func<HttpClient, ServerHost, Task> test)
+    internal static async Task WithServerAsync(Func<HttpClient, ServerHost, Task> test)
     {
         var database = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName));
         using var free = new TcpListener(IPAddress.Loopback, 0);
