@@ -14,7 +14,7 @@ using RENVOLOR.Network;
 /// A game server: it listens on its port, takes every game client as a <see cref="RemotePlayer"/> of its
 /// game context and hands their packets to the <see cref="PacketHandler"/>.
 /// </summary>
-public sealed class GameServer : IGameServer, IGameServerContextProvider
+public sealed partial class GameServer : IGameServer, IGameServerContextProvider
 {
     private readonly ServerListener _listener;
     private readonly PacketHandler _packetHandler;
