@@ -136,6 +136,12 @@ public partial class Player : IAttackable, IAttacker
     public SkillList? SkillList { get; private set; }
 
     /// <summary>
+    /// Gets the time (UTC) at which this player's session started: the connection, or the take-over of an
+    /// offline player.
+    /// </summary>
+    public DateTime SessionStartedUtc { get; } = DateTime.UtcNow;
+
+    /// <summary>
     /// Gets or sets the party of the player.
     /// </summary>
     public Party? Party { get; set; }

@@ -423,6 +423,13 @@ namespace RENVOLOR.Web.AdminPanel
               serviceProvider.GetService<ChatCommandController>()
       );
       services.AddScoped<CreationPanelService>();
+      services.AddScoped<LoggedInAccountService>();
+      services.AddScoped<RENVOLOR.Web.Shared.Services.IDataService<LoggedInAccount>>(serviceProvider => serviceProvider.GetRequiredService<LoggedInAccountService>());
+      services.AddScoped<OfflineAccountService>();
+      services.AddScoped<RENVOLOR.Web.Shared.Services.IDataService<OfflineAccount>>(serviceProvider => serviceProvider.GetRequiredService<OfflineAccountService>());
+      services.AddScoped<BotAccountService>();
+      services.AddScoped<RENVOLOR.Web.Shared.Services.IDataService<BotAccount>>(serviceProvider => serviceProvider.GetRequiredService<BotAccountService>());
+      services.AddScoped<ApiKeyManagementService>();
       services.AddScoped<RENVOLOR.Web.Shared.Services.IChangeNotificationService,
           RENVOLOR.Web.Shared.Services.ChangeNotificationService>();
       services.AddScoped<AdminUserManagementService>();

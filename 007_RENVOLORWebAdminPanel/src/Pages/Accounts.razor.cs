@@ -104,7 +104,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
         {
             try
             {
-                (_retentionDays, _deleted) = await _accountWriteOps.GetDeletedAccountsAsync().ConfigureAwait(true);
+                (_retentionDays, _deleted) = await _accountWriteOps.GetDeletedAccountsAsync(CancellationToken.None).ConfigureAwait(true);
             }
             catch (AdminOperationException)
             {
@@ -133,7 +133,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                 // ToList passes a copy of the set, so the Clear below does not touch what was
                 // sent. If the call throws, the selection, reason and confirm state are kept so
                 // the user can retry.
-                await _accountWriteOps.SoftDeleteAccountsAsync(_selectedLogins.ToList(), _deleteReason, actor).ConfigureAwait(true);
+                await _accountWriteOps.SoftDeleteAccountsAsync(_selectedLogins.ToList(), _deleteReason, actor, CancellationToken.None).ConfigureAwait(true);
                 _selectedLogins.Clear();
                 _deleteReason = string.Empty;
                 _confirmSoftDelete = false;
@@ -157,7 +157,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
             _busy = true;
             try
             {
-                await _accountWriteOps.RestoreDeletedAccountAsync(loginName).ConfigureAwait(true);
+                await _accountWriteOps.RestoreDeletedAccountAsync(loginName, CancellationToken.None).ConfigureAwait(true);
                 await ReloadDeletedAsync().ConfigureAwait(true);
                 _toastService.ShowSuccess(L($"Restored {loginName}.", $"Đã khôi phục {loginName}."));
             }
@@ -176,7 +176,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
             _busy = true;
             try
             {
-                await _accountWriteOps.PermanentlyDeleteAccountAsync(loginName).ConfigureAwait(true);
+                await _accountWriteOps.PermanentlyDeleteAccountAsync(loginName, CancellationToken.None).ConfigureAwait(true);
                 // The armed row is cleared only on success. After a failure the row stays in
                 // confirm mode.
                 _confirmPermanentLogin = null;
@@ -198,7 +198,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
             _busy = true;
             try
             {
-                await _accountWriteOps.SetDeletionRetentionDaysAsync(_retentionDays).ConfigureAwait(true);
+                await _accountWriteOps.SetDeletionRetentionDaysAsync(_retentionDays, CancellationToken.None).ConfigureAwait(true);
                 // Reloading replaces the typed value with the retention the store returns. It also
                 // refreshes each row's purge time.
                 await ReloadDeletedAsync().ConfigureAwait(true);
@@ -221,7 +221,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
             {
                 // Which records count as expired is decided by the store, not by the countdowns
                 // shown here.
-                await _accountWriteOps.PurgeExpiredDeletedAccountsAsync().ConfigureAwait(true);
+                await _accountWriteOps.PurgeExpiredDeletedAccountsAsync(CancellationToken.None).ConfigureAwait(true);
                 await ReloadDeletedAsync().ConfigureAwait(true);
                 _toastService.ShowSuccess(L("Purged expired accounts.", "Đã xóa vĩnh viễn các tài khoản hết hạn."));
             }

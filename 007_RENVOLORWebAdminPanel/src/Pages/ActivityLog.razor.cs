@@ -192,7 +192,8 @@ public class ActivityLog : ComponentBase
             // stored yet and defaults apply.
             var (_, _, raw) = await PlugInSettings.ReadStoredAsync<ActivityLogConfiguration>(
                 PersistenceContextProvider,
-                typeof(ActivityLogPlugIn));
+                typeof(ActivityLogPlugIn),
+                CancellationToken.None);
 
             var cfg = raw ?? new ActivityLogConfiguration();
             // Serializing and deserializing yields a separate instance, so checkbox and number
@@ -284,13 +285,13 @@ public class ActivityLog : ComponentBase
             var customJson = wrapper.CustomConfiguration ?? "{}";
             // The plug-in is identified by the GUID of its type.
             var assemblyId = typeof(ActivityLogPlugIn).GUID;
-            var body = await PluginOperations.ReplaceFromPanelAsync(assemblyId, cfg, customJson);
+            var body = await PluginOperations.ReplaceFromPanelAsync(assemblyId, cfg, customJson, false, null, CancellationToken.None);
             // Saving may take two calls. When the first response carries a confirmationToken, the
             // same settings are sent again with confirm set and that token. When it carries none,
             // the first call is treated as complete.
             var token = body["confirmationToken"]?.GetValue<string>();
             if (token is not null)
-                await PluginOperations.ReplaceFromPanelAsync(assemblyId, cfg, customJson, confirm: true, confirmationToken: token);
+                await PluginOperations.ReplaceFromPanelAsync(assemblyId, cfg, customJson, true, token, CancellationToken.None);
 
             ToastService.ShowSuccess(L("Saved activity log settings.", "Đã lưu cài đặt nhật ký."));
             // Reloading after a successful save replaces the edited copy with what was stored and

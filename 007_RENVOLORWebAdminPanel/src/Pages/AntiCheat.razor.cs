@@ -141,7 +141,8 @@ public class AntiCheat : ComponentBase
             var (_, isActive, configuration) =
                 await PlugInSettings.ReadStoredAsync<AntiCheatConfiguration>(
                     PersistenceContextProvider,
-                    typeof(AntiCheatPlugIn)).ConfigureAwait(true);
+                    typeof(AntiCheatPlugIn),
+                    CancellationToken.None).ConfigureAwait(true);
             _isActive = isActive;
             var cfg = configuration ?? new AntiCheatConfiguration();
             // Serialising and deserialising the stored settings gives the form its own new
@@ -237,7 +238,8 @@ public class AntiCheat : ComponentBase
                 cfg,
                 customJson,
                 false,
-                null).ConfigureAwait(true);
+                null,
+                CancellationToken.None).ConfigureAwait(true);
             // If the result has no confirmationToken key, the indexer yields null and the second
             // call is skipped.
             var token = previewConfig["confirmationToken"]?.GetValue<string>();
@@ -248,7 +250,8 @@ public class AntiCheat : ComponentBase
                     cfg,
                     customJson,
                     true,
-                    token).ConfigureAwait(true);
+                    token,
+                    CancellationToken.None).ConfigureAwait(true);
             }
 
             // The active flag is read back from storage after the settings are written.
@@ -257,7 +260,8 @@ public class AntiCheat : ComponentBase
             var (_, storedActive, _) =
                 await PlugInSettings.ReadStoredAsync<AntiCheatConfiguration>(
                     PersistenceContextProvider,
-                    typeof(AntiCheatPlugIn)).ConfigureAwait(true);
+                    typeof(AntiCheatPlugIn),
+                    CancellationToken.None).ConfigureAwait(true);
             if (storedActive != _isActive)
             {
                 // This uses the same two-step pattern as the settings write: a preview call
@@ -266,7 +270,8 @@ public class AntiCheat : ComponentBase
                     pluginId,
                     _isActive,
                     false,
-                    null).ConfigureAwait(true);
+                    null,
+                    CancellationToken.None).ConfigureAwait(true);
                 var activeToken = previewActive["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
@@ -274,7 +279,8 @@ public class AntiCheat : ComponentBase
                         pluginId,
                         _isActive,
                         true,
-                        activeToken).ConfigureAwait(true);
+                        activeToken,
+                        CancellationToken.None).ConfigureAwait(true);
                 }
             }
 

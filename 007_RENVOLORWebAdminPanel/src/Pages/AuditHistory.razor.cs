@@ -50,7 +50,7 @@ public class AuditHistory: ComponentBase
 		{
 			// The page size of 50 must match the steps in NextAsync and PreviousAsync and the
 			// Next-button check.
-			var page = await Audit.ListAsync(_offset, 50).ConfigureAwait(true);
+			var page = await Audit.ListAsync(_offset, 50, CancellationToken.None).ConfigureAwait(true);
 			_page        = page;
 			_unavailable = false;
 		}

@@ -78,7 +78,7 @@ public class HostProfile : ComponentBase
         {
             // Runs inside the try, so a listed exception from loading the settings is also caught.
             _publicAddress = SettingsService.Load().PublicAddress;
-            (bool _, bool compiledIn, GameNameConfiguration? stored) = await PlugInSettings.ReadStoredAsync<GameNameConfiguration>(ContextProvider, typeof(GameNamePlugIn));
+            (bool _, bool compiledIn, GameNameConfiguration? stored) = await PlugInSettings.ReadStoredAsync<GameNameConfiguration>(ContextProvider, typeof(GameNamePlugIn), CancellationToken.None);
             // Edits go to a JSON round-trip copy, so typing never touches the instance that was
             // read. If nothing is stored, editing starts from a default configuration. If a stored
             // configuration exists and compiledIn is false, _brand stays null and the public card
@@ -391,9 +391,9 @@ public class HostProfile : ComponentBase
             // reply carries a confirmationToken, the same replacement is sent again with
             // confirmation and that token. If no token comes back, no second call is made and
             // success is still shown.
-            string? token = (await PluginOperations.ReplaceFromPanelAsync(id, brand, json, false, null))["confirmationToken"]?.GetValue<string>();
+            string? token = (await PluginOperations.ReplaceFromPanelAsync(id, brand, json, false, null, CancellationToken.None))["confirmationToken"]?.GetValue<string>();
             if (token is not null)
-                await PluginOperations.ReplaceFromPanelAsync(id, brand, json, true, token);
+                await PluginOperations.ReplaceFromPanelAsync(id, brand, json, true, token, CancellationToken.None);
             ToastService.ShowSuccess(L("Saved. The website shows it within a minute.", "Đã lưu. Website sẽ hiện trong vòng một phút."));
         }
         catch (AdminOperationException ex)

@@ -219,7 +219,7 @@ public partial class Index : ComponentBase, IDisposable
         // A database outage must not prevent the host dashboard from rendering.
         try
         {
-            _accountStatistics = await ReadOperations.ReadAccountStatisticsAsync(7).ConfigureAwait(true);
+            _accountStatistics = await ReadOperations.ReadAccountStatisticsAsync(7, CancellationToken.None).ConfigureAwait(true);
         }
         catch (Exception exception)
         {
@@ -229,7 +229,7 @@ public partial class Index : ComponentBase, IDisposable
         // This is a separate try, so guild statistics still load when the account read fails.
         try
         {
-            _guildStatistics = await ReadOperations.ReadGuildStatisticsAsync().ConfigureAwait(true);
+            _guildStatistics = await ReadOperations.ReadGuildStatisticsAsync(CancellationToken.None).ConfigureAwait(true);
         }
         catch (Exception exception)
         {
@@ -337,7 +337,7 @@ public partial class Index : ComponentBase, IDisposable
             // The state file path, feature key "host.setupChecklist" and scope "default" must
             // match those used in ToggleChecklistItem, or saved progress won't be found.
             var backend = RenvolorPlayerStateRowStoreRegistry.GetBackend(
-                RENVOLOR.GameLogic.PlugIns.RenvolorStateStore.ResolveStateFilePath("renvolor-state.json"));
+                RENVOLOR.GameLogic.RenvolorStateStore.ResolveStateFilePath("renvolor-state.json"));
 
             backend.EnsureSchema();
             var row = backend.LoadAll("host.setupChecklist")
@@ -388,7 +388,7 @@ public partial class Index : ComponentBase, IDisposable
         try
         {
             var backend = RenvolorPlayerStateRowStoreRegistry.GetBackend(
-                RENVOLOR.GameLogic.PlugIns.RenvolorStateStore.ResolveStateFilePath("renvolor-state.json"));
+                RENVOLOR.GameLogic.RenvolorStateStore.ResolveStateFilePath("renvolor-state.json"));
             backend.EnsureSchema();
 
             // The whole checklist is stored as one row, replacing any earlier payload for the same

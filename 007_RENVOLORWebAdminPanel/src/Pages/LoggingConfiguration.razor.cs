@@ -101,7 +101,8 @@ public partial class LoggingConfiguration
                                           .ConfigureAwait(false);
 
                                       return true;
-                                    });
+                                    },
+                                    CancellationToken.None);
       } else {
 
         // Blank sources are rejected, and sources that match after trimming count as duplicates,
@@ -128,7 +129,8 @@ public partial class LoggingConfiguration
                                           .ConfigureAwait(false);
 
                                       return true;
-                                    });
+                                    },
+                                    CancellationToken.None);
       }
 
       ToastService.ShowSuccess(P.LoggingConfigurationSaved);

@@ -120,7 +120,7 @@ public class HostOverviewPanel : ComponentBase, IDisposable
             _overview = await service
                 .LoadAsync(serverProvider.Servers.ToArray(), adminPath, token)
                 .ConfigureAwait(true);
-            _latest = await service.GetLatestAsync(force: false, token).ConfigureAwait(true);
+            _latest = await service.GetLatestAsync(forceRefresh: false, token).ConfigureAwait(true);
         }
         catch (OperationCanceledException) when (token.IsCancellationRequested)
         {
@@ -198,7 +198,7 @@ public class HostOverviewPanel : ComponentBase, IDisposable
         {
             // _service is not null here because the button only exists when Available is true. The
             // result replaces _latest only when the call completes.
-            _latest = await _service!.GetLatestAsync(force: true, token).ConfigureAwait(true);
+            _latest = await _service!.GetLatestAsync(forceRefresh: true, token).ConfigureAwait(true);
         }
         catch (OperationCanceledException) when (token.IsCancellationRequested)
         {

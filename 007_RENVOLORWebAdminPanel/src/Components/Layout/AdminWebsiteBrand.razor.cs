@@ -35,7 +35,7 @@ namespace RENVOLOR.Web.AdminPanel.Components.Layout
 
 			var branding = await PlugInSettings
 				.ReadActiveAsync<GameLogic.PlugIns.GameNameConfiguration>(
-					contextProvider, typeof(GameLogic.PlugIns.GameNamePlugIn));
+					contextProvider, typeof(GameLogic.PlugIns.GameNamePlugIn), CancellationToken.None);
 
 			_name = string.IsNullOrWhiteSpace(branding?.Name)
 				? "ObroRio Mu Online"

@@ -8,6 +8,7 @@ using RENVOLOR.Web.Shared.Components.Form;
 using RENVOLOR.Web.Shared.Components.Toast;
 using RENVOLOR.Web.Shared.Services;
 using RENVOLOR.Web.AdminPanel.Properties;
+using RENVOLOR.Web.AdminPanel.Services;
 
 namespace RENVOLOR.Web.AdminPanel.Components.Layout
 {

@@ -319,7 +319,7 @@ public class LoginDisplay : ComponentBase, IAsyncDisposable
     }
 
     private void OpenUserCreation() =>
-        NavigationManager.NavigateTo(AdminUsers.CreateUserUrl, forceLoad: false);
+        NavigationManager.NavigateTo("team", forceLoad: false);
 
     private async Task LogoutAsync()
     {

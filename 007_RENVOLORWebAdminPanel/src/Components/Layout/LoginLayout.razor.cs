@@ -14,7 +14,6 @@ using BrandingPlugIns = RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.Web.AdminPanel.API;
 using RENVOLOR.Web.Shared.Components.Toast;
 using RENVOLOR.Web.Shared.Services;
-using RENVOLOR.Web.AdminPanel.Services.UI;
 using RENVOLOR.Web.AdminPanel.Properties;
 
 
@@ -45,7 +44,7 @@ public class LoginLayout : LayoutComponentBase
 
 		var branding = await PlugInSettings
 			.ReadActiveAsync<GameNameConfiguration>(
-				contextProvider, typeof(GameNamePlugIn));
+				contextProvider, typeof(GameNamePlugIn), CancellationToken.None);
 
 		// A null, empty or whitespace-only configured name keeps the default. Any other name is
 		// shown trimmed.
