@@ -430,6 +430,7 @@ namespace RENVOLOR.Web.AdminPanel
       services.AddScoped<BotAccountService>();
       services.AddScoped<RENVOLOR.Web.Shared.Services.IDataService<BotAccount>>(serviceProvider => serviceProvider.GetRequiredService<BotAccountService>());
       services.AddScoped<ApiKeyManagementService>();
+      services.AddScoped<AdminNavigationPreferences>();
       services.AddScoped<RENVOLOR.Web.Shared.Services.IChangeNotificationService,
           RENVOLOR.Web.Shared.Services.ChangeNotificationService>();
       services.AddScoped<AdminUserManagementService>();
