@@ -431,6 +431,7 @@ namespace RENVOLOR.Web.AdminPanel
       services.AddScoped<RENVOLOR.Web.Shared.Services.IDataService<BotAccount>>(serviceProvider => serviceProvider.GetRequiredService<BotAccountService>());
       services.AddScoped<ApiKeyManagementService>();
       services.AddScoped<AdminNavigationPreferences>();
+      services.AddLocalization();
       services.AddScoped<RENVOLOR.Web.Shared.Services.IChangeNotificationService,
           RENVOLOR.Web.Shared.Services.ChangeNotificationService>();
       services.AddScoped<AdminUserManagementService>();
@@ -439,6 +440,8 @@ namespace RENVOLOR.Web.AdminPanel
 #endif
       // TryAdd keeps any registration made earlier for the same type.
       services.TryAddSingleton<WorldEditorDataService>();
+      services.TryAddSingleton<IHostSettingsService, HostSettingsService>();
+      services.AddHttpClient();
       services.TryAddSingleton<HostOverviewService>();
       services.TryAddSingleton<WebsiteThemePictures>(
           _ => WebsiteThemePictures.Resolve()
