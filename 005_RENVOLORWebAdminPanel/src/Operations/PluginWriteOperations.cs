@@ -28,14 +28,14 @@ public sealed class PluginWriteOperations
     }
 
     [AdminOperation(AdminRole.Administrator, ReadOnly = false)]
-    public async ValueTask<JsonObject> SetActiveAsync(Guid pluginId, bool active, bool apply, string? confirmationToken, CancellationToken cancellationToken) => await ChangeAsync(pluginId, active, null, apply, confirmationToken, cancellationToken);
+    public async ValueTask<JsonObject> SetActiveAsync(Guid pluginId, bool active, bool apply = false, string? confirmationToken = null, CancellationToken cancellationToken = default) => await ChangeAsync(pluginId, active, null, apply, confirmationToken, cancellationToken);
 
     [AdminOperation(AdminRole.Administrator, ReadOnly = false)]
     public async ValueTask<JsonObject> UpdateConfigurationAsync(Guid pluginId, string patch, bool apply, string? confirmationToken, CancellationToken cancellationToken) => await ChangeAsync(pluginId, null, patch, apply, confirmationToken, cancellationToken);
 
     [AdminOperation(AdminRole.Administrator, ReadOnly = false)]
     [NotExposedToAgents("The graphical editor includes nested settings and credentials. Agents use plugins_update_configuration with a restricted scalar patch.")]
-    public async ValueTask<JsonObject> ReplaceFromPanelAsync(Guid pluginId, object configuration, string serializedConfiguration, bool apply, string? confirmationToken, CancellationToken cancellationToken)
+    public async ValueTask<JsonObject> ReplaceFromPanelAsync(Guid pluginId, object configuration, string serializedConfiguration, bool apply = false, string? confirmationToken = null, CancellationToken cancellationToken = default)
     {
         // SingleOrDefault throws if two installed plugin types share this GUID.
         var type = _plugins.KnownPlugInTypes.SingleOrDefault(t => t.GUID == pluginId)?.GetCustomConfigurationType();

@@ -23,7 +23,7 @@ internal static class PlugInSettings
         }
     };
 
-    public static Task<T?> ReadActiveAsync<T>(IPersistenceContextProvider contextProvider, Type plugInType, CancellationToken cancellationToken)
+    public static Task<T?> ReadActiveAsync<T>(IPersistenceContextProvider contextProvider, Type plugInType, CancellationToken cancellationToken = default)
         where T : class
         => ReadActiveAsync<T>(contextProvider, plugInType, defaults: null, cancellationToken);
 
@@ -68,7 +68,7 @@ internal static class PlugInSettings
     public static async Task<(bool WasFound, bool IsActive, T? Options)> ReadStoredAsync<T>(
         IPersistenceContextProvider contextProvider,
         Type plugInType,
-        CancellationToken cancellationToken)
+        CancellationToken cancellationToken = default)
         where T : class
     {
         using var context = contextProvider.CreateNewTypedContext(typeof(PlugInConfiguration), false, null);

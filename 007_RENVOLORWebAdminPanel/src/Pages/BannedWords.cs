@@ -623,11 +623,11 @@ public class BannedWords : ComponentBase
             // Two-step write: the call with confirm false returns a node that may carry a
             // confirmationToken. Only when a token is returned is the same request sent again with
             // confirm true and that token.
-            var previewNode = await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, confirm: false).ConfigureAwait(true);
+            var previewNode = await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, apply: false).ConfigureAwait(true);
             var token = previewNode["confirmationToken"]?.GetValue<string>();
             if (token is not null)
             {
-                await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, confirm: true, confirmationToken: token).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, apply: true, confirmationToken: token).ConfigureAwait(true);
             }
 
             // Re-reads the stored active flag so the activation call is made only when the toggle
@@ -638,11 +638,11 @@ public class BannedWords : ComponentBase
             {
                 // Same preview-then-confirm sequence as the settings write, driven by its own
                 // token.
-                var toggleNode = await PluginOperations.SetActiveAsync(pluginId, _isActive, confirm: false).ConfigureAwait(true);
+                var toggleNode = await PluginOperations.SetActiveAsync(pluginId, _isActive, apply: false).ConfigureAwait(true);
                 var toggleToken = toggleNode["confirmationToken"]?.GetValue<string>();
                 if (toggleToken is not null)
                 {
-                    await PluginOperations.SetActiveAsync(pluginId, _isActive, confirm: true, confirmationToken: toggleToken).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(pluginId, _isActive, apply: true, confirmationToken: toggleToken).ConfigureAwait(true);
                 }
             }
 

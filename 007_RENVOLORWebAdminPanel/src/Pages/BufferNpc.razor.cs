@@ -220,7 +220,7 @@ public class BufferNpc : ComponentBase
             if (token is not null)
             {
                 await PluginOperations
-                    .ReplaceFromPanelAsync(pluginId, config, json, confirmed: true, confirmationToken: token)
+                    .ReplaceFromPanelAsync(pluginId, config, json, apply: true, confirmationToken: token)
                     .ConfigureAwait(true);
             }
 
@@ -239,7 +239,7 @@ public class BufferNpc : ComponentBase
                 if (activeToken is not null)
                 {
                     await PluginOperations
-                        .SetActiveAsync(pluginId, _isActive, confirmed: true, confirmationToken: activeToken)
+                        .SetActiveAsync(pluginId, _isActive, apply: true, confirmationToken: activeToken)
                         .ConfigureAwait(true);
                 }
             }

@@ -217,11 +217,11 @@ public class Community : ComponentBase
     /// <returns>The caption.</returns>
     internal static string KindCaption(CommunityPostKind kind) => kind switch
     {
-        CommunityPostKind.DropRare => Resources.CommunityKindRareDrop,
-        CommunityPostKind.WorldBoss => Resources.CommunityKindWorldBoss,
-        CommunityPostKind.GuildLevel => Resources.CommunityKindGuildLevel,
-        CommunityPostKind.GuildLadder => Resources.CommunityKindGuildLadder,
-        CommunityPostKind.TopRaceStart => Resources.CommunityKindTopRaceStarted,
+        CommunityPostKind.RareDrop => Resources.CommunityKindRareDrop,
+        CommunityPostKind.WorldBossKill => Resources.CommunityKindWorldBoss,
+        CommunityPostKind.GuildLevelUp => Resources.CommunityKindGuildLevel,
+        CommunityPostKind.GuildLadderWinner => Resources.CommunityKindGuildLadder,
+        CommunityPostKind.TopRaceStarted => Resources.CommunityKindTopRaceStarted,
         CommunityPostKind.TopRaceWinner => Resources.CommunityKindTopRaceWinner,
         _ => Resources.CommunityKindCastleSiege,
     };

@@ -3,6 +3,7 @@ using System.Text.Json.Nodes;
 using RENVOLOR.GameLogic.PlugIns.DuplicateItems;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
 using RENVOLOR.Web.AdminPanel.Components;
 using RENVOLOR.Web.AdminPanel.Operations;
 using RENVOLOR.Web.AdminPanel.Properties;
@@ -540,13 +541,13 @@ public class DuplicateItems : ComponentBase
             // only when the preview hands back a confirmation token. Without a token, only the
             // preview call is made.
             JsonObject? preview = await this.PluginOperations.ReplaceFromPanelAsync(
-                plugInId, this._configuration, config, confirm: false, confirmationToken: null)
+                plugInId, this._configuration, config, apply: false, confirmationToken: null)
                 .ConfigureAwait(true);
             string? token = preview!["confirmationToken"]?.GetValue<string>();
             if (token is not null)
             {
                 await this.PluginOperations.ReplaceFromPanelAsync(
-                    plugInId, this._configuration, config, confirm: true, confirmationToken: token)
+                    plugInId, this._configuration, config, apply: true, confirmationToken: token)
                     .ConfigureAwait(true);
             }
 
@@ -561,13 +562,13 @@ public class DuplicateItems : ComponentBase
             if (stored.active != this._isActive)
             {
                 JsonObject? activePreview = await this.PluginOperations
-                    .SetActiveAsync(plugInId, this._isActive, confirm: false, confirmationToken: null)
+                    .SetActiveAsync(plugInId, this._isActive, apply: false, confirmationToken: null)
                     .ConfigureAwait(true);
                 string? activeToken = activePreview!["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
                     await this.PluginOperations
-                        .SetActiveAsync(plugInId, this._isActive, confirm: true, confirmationToken: activeToken)
+                        .SetActiveAsync(plugInId, this._isActive, apply: true, confirmationToken: activeToken)
                         .ConfigureAwait(true);
                 }
             }

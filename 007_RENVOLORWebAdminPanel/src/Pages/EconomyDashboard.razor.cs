@@ -131,7 +131,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                     System.Text.Json.JsonSerializer.Serialize(snapshot))
                     ?? new EconomyConfiguration();
 
-                _snapshots = await EconomyOperations.LoadHistoryAsync(_configuration.FileName, 30);
+                _snapshots = await EconomyOperations.LoadHistoryAsync(_configuration.FileName, 30, default);
 
                 var (_, _, escrowStored) = await PlugInSettings.ReadStoredAsync<RENVOLOR.GameLogic.PlugIns.Escrow.EscrowConfiguration>(
                     PersistenceContextProvider,
@@ -191,7 +191,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
 
                 // Only the snapshot history is reloaded; the escrow fee data keeps its values from
                 // the last LoadAsync.
-                var updatedHistory = await EconomyOperations.LoadHistoryAsync(cfg.FileName, 30);
+                var updatedHistory = await EconomyOperations.LoadHistoryAsync(cfg.FileName, 30, default);
                 _snapshots = updatedHistory;
 
                 ToastService.ShowSuccess(L("Captured economy snapshot.", "Đã cập nhật thống kê kinh tế."));

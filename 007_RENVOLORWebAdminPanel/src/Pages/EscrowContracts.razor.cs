@@ -3,6 +3,7 @@ using System.Text.Json;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlugIns.Escrow;
 using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
 using RENVOLOR.Web.Shared.Components;
 using RENVOLOR.Web.Shared.Components.Toast;
 using RENVOLOR.Web.AdminPanel.API;
@@ -321,7 +322,7 @@ public class EscrowContracts : ComponentBase
             {
                 Id = $"esc-adm-frz-{Guid.NewGuid():N}",
                 TimestampUtc = DateTime.UtcNow,
-                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.TradeAdmin,
+                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Administration,
                 Account = "ADMIN",
                 ItemSummary = (freeze ? "Froze" : "Unfroze") + " escrow " + contractId,
                 Details = reason
@@ -348,7 +349,7 @@ public class EscrowContracts : ComponentBase
             {
                 Id = $"esc-adm-can-{Guid.NewGuid():N}",
                 TimestampUtc = DateTime.UtcNow,
-                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.TradeAdmin,
+                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Administration,
                 Account = "ADMIN",
                 ItemSummary = "Admin cancelled escrow " + contractId,
                 Details = reason
@@ -410,7 +411,7 @@ public class EscrowContracts : ComponentBase
         {
             Id = $"esc-res-{Guid.NewGuid():N}",
             TimestampUtc = DateTime.UtcNow,
-            Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.TradeAdmin,
+            Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Administration,
             Account = "ADMIN",
             PartnerAccount = result.Item3,
             Details = $"Resolved dispute {contractId} (awardToBuyer={awardToBuyer}, banLoser={_banLosingAccount}): {note}"
@@ -442,7 +443,7 @@ public class EscrowContracts : ComponentBase
             {
                 Id = $"esc-hvman-{Guid.NewGuid():N}",
                 TimestampUtc = DateTime.UtcNow,
-                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.TradeAdmin,
+                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Administration,
                 Account = "ADMIN",
                 PartnerAccount = contract.AcceptedByLogin,
                 Details = $"Admin confirmed host VND payment {contract.ContractId} ({contract.PriceAmount:N0} VND); item released, payout queued."
@@ -475,7 +476,7 @@ public class EscrowContracts : ComponentBase
             {
                 Id = $"esc-hvpout-{Guid.NewGuid():N}",
                 TimestampUtc = DateTime.UtcNow,
-                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.TradeAdmin,
+                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Administration,
                 Account = "ADMIN",
                 PartnerAccount = result.Item2!.SellerLogin,
                 Details = $"Marked Host VND payout paid for {contractId} ({result.Item2!.HostVnd?.NetSellerPayoutVnd:N0} VND, ref={result.Item2!.HostVnd?.PayoutReference})"
@@ -512,7 +513,7 @@ public class EscrowContracts : ComponentBase
         {
             Id = $"esc-hvres-{Guid.NewGuid():N}",
             TimestampUtc = DateTime.UtcNow,
-            Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.TradeAdmin,
+            Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Administration,
             Account = "ADMIN",
             PartnerAccount = result.Item3,
             Details = $"Resolved Host VND dispute {contractId} (releasePayoutToSeller={releasePayoutToSeller}): {reason}"
@@ -563,7 +564,7 @@ public class EscrowContracts : ComponentBase
             {
                 Id = $"esc-tctop-{Guid.NewGuid():N}",
                 TimestampUtc = DateTime.UtcNow,
-                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.TradeAdmin,
+                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Administration,
                 Account = _tcTopUpLogin.Trim(),
                 Details = $"Admin issued {_tcTopUpUnits} Trade Credit top-up units"
             });
@@ -592,7 +593,7 @@ public class EscrowContracts : ComponentBase
             {
                 Id = $"esc-tcout-{Guid.NewGuid():N}",
                 TimestampUtc = DateTime.UtcNow,
-                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.TradeAdmin,
+                Kind = RENVOLOR.GameLogic.PlugIns.ActivityLog.ActivityKind.Administration,
                 Account = result.Item2!.AccountLogin,
                 Details = $"Marked Trade Credit cash-out paid {requestId} ({result.Item2!.NetVnd:N0} VND)"
             });
@@ -1893,7 +1894,7 @@ public class EscrowContracts : ComponentBase
         // PaymentClaimed contracts are listed with their evidence alongside Disputed ones. The
         // ruling buttons further down appear only once a contract is Disputed.
         var directDisputes = _contracts
-            .Where(x => x.DirectVnd != null && x.Status is EscrowContractStatus.PaymentClaimed or EscrowContractStatus.Disputed)
+            .Where(x => x.DirectVnd != null && x.Status is EscrowContractStatus.BuyerMarkedPaid or EscrowContractStatus.Disputed)
             .ToList();
         if (directDisputes.Count == 0)
         {
@@ -2051,7 +2052,7 @@ public class EscrowContracts : ComponentBase
         // remain visible among the 100 loaded contracts.
         var hostPayouts = _contracts
             .Where(x => x.HostVnd != null
-                        && (x.Status is EscrowContractStatus.AwaitingPayment or EscrowContractStatus.Disputed
+                        && (x.Status is EscrowContractStatus.ReservedForPayment or EscrowContractStatus.Disputed
                             || x.HostVnd.PayoutStatus != "None"))
             .ToList();
         if (hostPayouts.Count == 0)
@@ -2147,7 +2148,7 @@ public class EscrowContracts : ComponentBase
                 builder.OpenElement(1154, "td");
                 builder.AddAttribute(1155, "class", "d-flex flex-wrap gap-1");
                 // Manual confirmation is offered only while the contract awaits payment.
-                if (hostContract.Status == EscrowContractStatus.AwaitingPayment)
+                if (hostContract.Status == EscrowContractStatus.ReservedForPayment)
                 {
                     builder.OpenElement(1156, "button");
                     builder.AddAttribute(1157, "type", "button");

@@ -173,12 +173,12 @@ public partial class FixedOptions
             // The first call goes unconfirmed; if it hands back a confirmation token, the same
             // payload is resubmitted with it, and if no token comes back no second call is made.
             var response = await PluginOperations.ReplaceFromPanelAsync(
-                    pluginId, cfg, json, confirmed: false, confirmationToken: null).ConfigureAwait(true);
+                    pluginId, cfg, json, apply: false, confirmationToken: null).ConfigureAwait(true);
             string? token = response["confirmationToken"]?.GetValue<string>();
             if (token is not null)
             {
                 await PluginOperations.ReplaceFromPanelAsync(
-                        pluginId, cfg, json, confirmed: true, confirmationToken: token)
+                        pluginId, cfg, json, apply: true, confirmationToken: token)
                     .ConfigureAwait(true);
             }
 
@@ -190,13 +190,13 @@ public partial class FixedOptions
             if (stored.Item2 != _isActive)
             {
                 var active = await PluginOperations.SetActiveAsync(
-                        pluginId, _isActive, confirmed: false, confirmationToken: null)
+                        pluginId, _isActive, apply: false, confirmationToken: null)
                     .ConfigureAwait(true);
                 string? activeToken = active["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
                     await PluginOperations.SetActiveAsync(
-                            pluginId, _isActive, confirmed: true, confirmationToken: activeToken)
+                            pluginId, _isActive, apply: true, confirmationToken: activeToken)
                         .ConfigureAwait(true);
                 }
             }

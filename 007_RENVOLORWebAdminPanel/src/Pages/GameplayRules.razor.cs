@@ -268,7 +268,7 @@ public class GameplayRules : ComponentBase
             var confirm = await PluginOperations.ReplaceFromPanelAsync(typeId, cfg!, json).ConfigureAwait(true);
             var confirmationToken = confirm["confirmationToken"]?.GetValue<string>();
             if (confirmationToken is not null)
-                await PluginOperations.ReplaceFromPanelAsync(typeId, cfg!, json, true, confirmToken: confirmationToken).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(typeId, cfg!, json, true, confirmationToken: confirmationToken).ConfigureAwait(true);
             // The active flag is re-read from storage after the replace, so activation is only
             // toggled when the stored state differs from the requested one.
             var (_, actualActive, _) = await PlugInSettings.ReadStoredAsync<T>(PersistenceContextProvider, plugInType).ConfigureAwait(true);
@@ -279,7 +279,7 @@ public class GameplayRules : ComponentBase
                 var activeConfirm = await PluginOperations.SetActiveAsync(typeId, isActive).ConfigureAwait(true);
                 var activeInputToken = activeConfirm["confirmationToken"]?.GetValue<string>();
                 if (activeInputToken is not null)
-                    await PluginOperations.SetActiveAsync(typeId, isActive, true, confirmToken: activeInputToken).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(typeId, isActive, true, confirmationToken: activeInputToken).ConfigureAwait(true);
             }
             ToastService.ShowSuccess(successMessage);
             // Reloading shows exactly what was persisted. It also sets _isLoading, so the cards

@@ -592,7 +592,7 @@ public class GiftCodes : ComponentBase
                                 pluginId,
                                 configuration,
                                 customJson,
-                                confirm: false).ConfigureAwait(true);
+                                apply: false).ConfigureAwait(true);
             // Without a token no confirming call is made.
             var token = preview["confirmationToken"]?.GetValue<string>();
             if (token is not null)
@@ -601,7 +601,7 @@ public class GiftCodes : ComponentBase
                     pluginId,
                     configuration,
                     customJson,
-                    confirm: true,
+                    apply: true,
                     confirmationToken: token).ConfigureAwait(true);
             }
 
@@ -611,12 +611,12 @@ public class GiftCodes : ComponentBase
                 PersistenceContextProvider, typeof(GiftCodesPlugIn)).ConfigureAwait(true);
             if (activeNow != _isActive)
             {
-                var activePreview = await PluginOperations.SetActiveAsync(pluginId, _isActive, confirm: false)
+                var activePreview = await PluginOperations.SetActiveAsync(pluginId, _isActive, apply: false)
                     .ConfigureAwait(true);
                 var activeToken = activePreview["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
-                    await PluginOperations.SetActiveAsync(pluginId, _isActive, confirm: true,
+                    await PluginOperations.SetActiveAsync(pluginId, _isActive, apply: true,
                         confirmationToken: activeToken).ConfigureAwait(true);
                 }
             }

@@ -4,6 +4,7 @@ using RENVOLOR.GameLogic.PlugIns.CombiningLeftovers;
 using RENVOLOR.GameLogic.PlugIns.SeasonPlan;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
 using RENVOLOR.Web.AdminPanel.API;
 using RENVOLOR.Web.AdminPanel.Components;
 using RENVOLOR.Web.AdminPanel.Operations;
@@ -133,10 +134,10 @@ public partial class Leftovers
             // The first call only previews and returns a confirmation token; the confirmed
             // replacement runs only when a token comes back.
             var preview = await PluginOperations
-                .ReplaceFromPanelAsync(plugInId, _configuration, json, confirmed: false).ConfigureAwait(true);
+                .ReplaceFromPanelAsync(plugInId, _configuration, json, apply: false).ConfigureAwait(true);
             var token = preview["confirmationToken"]?.GetValue<string?>();
             if (token != null)
-                await PluginOperations.ReplaceFromPanelAsync(plugInId, _configuration, json, confirmed: true, confirmationToken: token)
+                await PluginOperations.ReplaceFromPanelAsync(plugInId, _configuration, json, apply: true, confirmationToken: token)
                     .ConfigureAwait(true);
 
             // Re-read the stored active flag so the on/off change is sent only when it differs
@@ -146,10 +147,10 @@ public partial class Leftovers
                 typeof(CombiningLeftoversPlugIn)).ConfigureAwait(true);
             if (current != _isActive)
             {
-                var activeToken = (await PluginOperations.SetActiveAsync(plugInId, _isActive, confirmed: false).ConfigureAwait(true))
+                var activeToken = (await PluginOperations.SetActiveAsync(plugInId, _isActive, apply: false).ConfigureAwait(true))
                     ["confirmationToken"]?.GetValue<string?>();
                 if (activeToken != null)
-                    await PluginOperations.SetActiveAsync(plugInId, _isActive, confirmed: true, confirmationToken: activeToken)
+                    await PluginOperations.SetActiveAsync(plugInId, _isActive, apply: true, confirmationToken: activeToken)
                         .ConfigureAwait(true);
             }
 

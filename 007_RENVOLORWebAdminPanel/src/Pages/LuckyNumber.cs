@@ -65,14 +65,14 @@ public class LuckyNumber : ComponentBase
     /// </summary>
     private double ExactOddsPercent()
     {
-        var engine = new LuckyNumberEngine(_configuration, LuckyNumberStore.Open(), true);
-        return engine.ComputeOddsPercent().Exact;
+        var engine = new LuckyNumberEngine(_configuration, LuckyNumberStore.Open(_configuration.FileName), true);
+        return engine.ComputeOddsPercent().ExactPercent;
     }
 
     private double LastDigitOddsPercent()
     {
-        var engine = new LuckyNumberEngine(_configuration, LuckyNumberStore.Open(), true);
-        return engine.ComputeOddsPercent().LastDigit;
+        var engine = new LuckyNumberEngine(_configuration, LuckyNumberStore.Open(_configuration.FileName), true);
+        return engine.ComputeOddsPercent().LastDigitPercent;
     }
 
     private async Task LoadAsync()

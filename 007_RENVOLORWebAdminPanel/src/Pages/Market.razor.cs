@@ -109,7 +109,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                 return;
 
             var store = MarketStore.Open(_configuration.FileName);
-            var engine = new MarketEngine(_configuration, store, isServer: true);
+            var engine = new MarketEngine(_configuration, store, enabled: true);
             // A false result leaves the page unchanged, with no toast and no reload.
             if (engine.CancelListing("admin", listingId, true, "admin", DateTime.UtcNow))
             {
@@ -145,13 +145,13 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                 // change is sent again, approved, with that token. If no token comes back, the
                 // first call stands as final.
                 var result = await PluginOperations
-                    .ReplaceFromPanelAsync(typeof(MarketPlugIn).GUID, configuration, json, confirmApproved: false)
+                    .ReplaceFromPanelAsync(typeof(MarketPlugIn).GUID, configuration, json, apply: false)
                     .ConfigureAwait(true);
                 var token = result["confirmationToken"]?.GetValue<string>();
                 if (token is not null)
                 {
                     await PluginOperations
-                        .ReplaceFromPanelAsync(typeof(MarketPlugIn).GUID, configuration, json, confirmApproved: true, confirmationToken: token)
+                        .ReplaceFromPanelAsync(typeof(MarketPlugIn).GUID, configuration, json, apply: true, confirmationToken: token)
                         .ConfigureAwait(true);
                 }
 
@@ -160,16 +160,16 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                 var stored = await PlugInSettings
                     .ReadStoredAsync<MarketConfiguration>(PersistenceContextProvider, typeof(MarketPlugIn))
                     .ConfigureAwait(true);
-                if (stored.Active != _isActive)
+                if (stored.IsActive != _isActive)
                 {
                     var activeResult = await PluginOperations
-                        .SetActiveAsync(typeof(MarketPlugIn).GUID, _isActive, confirmApproved: false)
+                        .SetActiveAsync(typeof(MarketPlugIn).GUID, _isActive, apply: false)
                         .ConfigureAwait(true);
                     token = activeResult["confirmationToken"]?.GetValue<string>();
                     if (token is not null)
                     {
                         await PluginOperations
-                            .SetActiveAsync(typeof(MarketPlugIn).GUID, _isActive, confirmApproved: true, confirmationToken: token)
+                            .SetActiveAsync(typeof(MarketPlugIn).GUID, _isActive, apply: true, confirmationToken: token)
                             .ConfigureAwait(true);
                     }
                 }

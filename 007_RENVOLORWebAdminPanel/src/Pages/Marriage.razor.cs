@@ -5,6 +5,7 @@ using System.Globalization;
 using System.Text.Json;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
 using RENVOLOR.Web.AdminPanel.Operations;
 using RENVOLOR.Web.Shared;
 using RENVOLOR.Web.Shared.Components.Toast;
@@ -117,28 +118,28 @@ public partial class Marriage : ComponentBase
 
             Guid plugInId = typeof(GameLogic.PlugIns.Marriage.MarriagePlugIn).GUID;
 
-            // Each change is a two-step call. The preview (confirm: false) may return a
+            // Each change is a two-step call. The preview (apply: false) may return a
             // confirmation token, and the change is confirmed only when one comes back.
             System.Text.Json.Nodes.JsonNode previewConfigReply =
-                await PluginOperations.ReplaceFromPanelAsync(plugInId, _configuration, json, confirm: false)
+                await PluginOperations.ReplaceFromPanelAsync(plugInId, _configuration, json, apply: false)
                     .ConfigureAwait(true);
             string? configToken = previewConfigReply["confirmationToken"]?.GetValue<string>();
             if (configToken is not null)
             {
                 await PluginOperations.ReplaceFromPanelAsync(
-                        plugInId, _configuration, json, confirm: true, confirmationToken: configToken)
+                        plugInId, _configuration, json, apply: true, confirmationToken: configToken)
                     .ConfigureAwait(true);
             }
 
             // The active switch is sent after the configuration, so if the configuration step
             // throws, the switch is not sent.
             System.Text.Json.Nodes.JsonNode previewActiveReply =
-                await PluginOperations.SetActiveAsync(plugInId, _isActive, confirm: false)
+                await PluginOperations.SetActiveAsync(plugInId, _isActive, apply: false)
                     .ConfigureAwait(true);
             string? activeToken = previewActiveReply["confirmationToken"]?.GetValue<string>();
             if (activeToken is not null)
             {
-                await PluginOperations.SetActiveAsync(plugInId, _isActive, confirm: true, confirmationToken: activeToken)
+                await PluginOperations.SetActiveAsync(plugInId, _isActive, apply: true, confirmationToken: activeToken)
                     .ConfigureAwait(true);
             }
 
@@ -166,9 +167,9 @@ public partial class Marriage : ComponentBase
 
     private void DissolveCouple(string partnerAName)
     {
-        // The engine is built with isEnabled: true whatever the page's switch says.
+        // The engine is built with enabled: true whatever the page's switch says.
         GameLogic.PlugIns.Marriage.MarriageEngine engine =
-            new(_configuration, GameLogic.PlugIns.Marriage.MarriageStore.Open(_configuration.FileName), isEnabled: true);
+            new(_configuration, GameLogic.PlugIns.Marriage.MarriageStore.Open(_configuration.FileName), enabled: true);
         var outcome = engine.Divorce(partnerAName, DateTime.UtcNow, out _);
         // The list is refreshed only on success. Other outcomes leave it and the page unchanged.
         if (outcome == GameLogic.PlugIns.Marriage.MarriageActionResult.Success)

@@ -73,7 +73,7 @@ public partial class MerchantShops : ComponentBase, IDisposable
         // A single point gives "Town (3) · 10,20"; an area from 10,20 to 12,25 gives "Town (3) ·
         // 10,20–12,25".
         var locations = string.Join("; ", spawns.Select(s => $"{s.GameMap?.Name} ({s.GameMap?.Number}) · {s.X1},{s.Y1}{(s.X1 != s.X2 || s.Y1 != s.Y2 ? $"–{s.X2},{s.Y2}" : string.Empty)}"));
-        var maps = spawns.Select(s => s.GameMap?.Name).Where(n => !string.IsNullOrWhiteSpace(n)).Select(n => n!).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
+        var maps = spawns.Select(s => s.GameMap?.Name.ToString()).Where(n => !string.IsNullOrWhiteSpace(n)).Select(n => n!).Distinct(StringComparer.OrdinalIgnoreCase).ToList();
         return new(merchant, locations.Length > 0 ? locations : Properties.Resources.ShopEditorNoSpawn, maps);
     }
 

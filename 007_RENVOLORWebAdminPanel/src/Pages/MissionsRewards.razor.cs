@@ -211,12 +211,12 @@ public class MissionsRewards : ComponentBase
 		if (MissionConfigurationText.TryParsePairs(
 			milestoneLevels, 1000, out var levels))
 			configuration.Milestones.Levels = [.. levels.Select(
-				l => new LevelCoins { Level = l.Number, Coins = l.Coins })];
+				l => new LevelCoins { Level = l.Key, Coins = l.Value })];
 		else
 			errors.Add(Resources.MissionsErrorLevels);
 		if (MissionConfigurationText.TryParsePairs(calendarDays, 31, out var days))
 			configuration.LoginCalendar.Days = [.. days.Select(
-				d => new DayCoins { Day = d.Number, Coins = d.Coins })];
+				d => new DayCoins { Day = d.Key, Coins = d.Value })];
 		else
 			errors.Add(Resources.MissionsErrorDays);
 
@@ -314,7 +314,7 @@ public class MissionsRewards : ComponentBase
 			if ((await RENVOLOR.Web.AdminPanel.API.PlugInSettings
 				.ReadStoredAsync<MissionsConfiguration>(
 					PersistenceContextProvider, typeof(MissionsPlugIn))
-				.ConfigureAwait(true)).Active != _isActive)
+				.ConfigureAwait(true)).IsActive != _isActive)
 			{
 				// The active switch uses the same two-step confirmation as the replace: a returned
 				// token triggers a second call that confirms with it.
@@ -361,12 +361,12 @@ public class MissionsRewards : ComponentBase
 	/// <returns>The caption.</returns>
 	private static string KindCaption(MissionKind kind) => kind switch
 	{
-		MissionKind.Kill => Resources.MissionsKindKill,
+		MissionKind.KillMonsters => Resources.MissionsKindKill,
 		MissionKind.FinishEvent => Resources.MissionsKindFinishEvent,
 		MissionKind.WinEvent => Resources.MissionsKindWinEvent,
-		MissionKind.Mix => Resources.MissionsKindMix,
-		MissionKind.Zen => Resources.MissionsKindZen,
-		MissionKind.Level => Resources.MissionsKindLevel,
+		MissionKind.ChaosMachineMix => Resources.MissionsKindMix,
+		MissionKind.PickUpZen => Resources.MissionsKindZen,
+		MissionKind.LevelUp => Resources.MissionsKindLevel,
 		_ => Resources.MissionsKindMinutes,
 	};
 
@@ -731,7 +731,7 @@ public class MissionsRewards : ComponentBase
 			builder.AddAttribute(227, "min", "0");
 			// The monster and map numbers can be edited only for Kill missions. Values entered
 			// earlier stay stored when the kind changes.
-			builder.AddAttribute(228, "disabled", mission.Kind != MissionKind.Kill);
+			builder.AddAttribute(228, "disabled", mission.Kind != MissionKind.KillMonsters);
 			builder.AddAttribute(229, "aria-label", Resources.MissionsMonster);
 			builder.AddAttribute(230, "value", BindConverter.FormatValue(mission.MonsterNumber, CultureInfo.InvariantCulture));
 			builder.AddAttribute(231, "onchange", EventCallback.Factory.CreateBinder(this, value => mission.MonsterNumber = value, mission.MonsterNumber, CultureInfo.InvariantCulture));
@@ -747,7 +747,7 @@ public class MissionsRewards : ComponentBase
 			builder.AddAttribute(237, "type", "number");
 			// Unlike the other number inputs, the map input allows -1.
 			builder.AddAttribute(238, "min", "-1");
-			builder.AddAttribute(239, "disabled", mission.Kind != MissionKind.Kill);
+			builder.AddAttribute(239, "disabled", mission.Kind != MissionKind.KillMonsters);
 			builder.AddAttribute(240, "aria-label", Resources.MissionsMap);
 			builder.AddAttribute(241, "value", BindConverter.FormatValue(mission.MapNumber, CultureInfo.InvariantCulture));
 			builder.AddAttribute(242, "onchange", EventCallback.Factory.CreateBinder(this, value => mission.MapNumber = value, mission.MapNumber, CultureInfo.InvariantCulture));
