@@ -27,6 +27,7 @@ public sealed partial class ServerHost
     {
         var persistence = new PersistenceContextProvider(new ConfigFileDatabaseConnectionStringProvider(this.Settings));
         this.PersistenceContextProvider = persistence;
+        ItemSerials.Configure(new PostgresItemSerialDatabase(new ConfigFileDatabaseConnectionStringProvider(this.Settings).GetConnectionString(typeof(ItemSerials))));
         var exists = await persistence.DatabaseExistsAsync(cancellationToken).ConfigureAwait(false);
         if (!exists || !await this.HasConfigurationAsync(persistence, cancellationToken).ConfigureAwait(false))
         {
