@@ -35,6 +35,21 @@ public class OfflinePlayer : Player
     public bool StopWhenSoldOut { get; set; }
 
     /// <summary>
+    /// Gets the time at which the offline session ends; <c>null</c> if it has no end. Another name of <see cref="EndsAtUtc"/>.
+    /// </summary>
+    public DateTime? OffTradeExpiresAtUtc => this.EndsAtUtc;
+
+    /// <summary>
+    /// Gets a value indicating whether this offline player keeps a personal shop open (offline trade).
+    /// </summary>
+    public bool IsOffTrade { get; init; }
+
+    /// <summary>
+    /// Gets the time (UTC) at which the offline session started.
+    /// </summary>
+    public DateTime StartTimestamp { get; } = DateTime.UtcNow;
+
+    /// <summary>
     /// Gets or sets the spot where the player hunts, if it was ordered to one.
     /// </summary>
     internal HuntingSpot? HuntingSpot { get; set; }

@@ -61,6 +61,7 @@ public class OfflinePlayerManager
             var offlinePlayer = new OfflinePlayer(this.gameContext, accountLoginName)
             {
                 StopWhenSoldOut = stopWhenSoldOut,
+                IsOffTrade = true,
                 EndsAtUtc = maxDurationHours > 0 ? DateTime.UtcNow.AddHours(maxDurationHours) : null,
             };
             offlinePlayer.Account = await offlinePlayer.PersistenceContext.GetAccountByLoginNameAsync(accountLoginName).ConfigureAwait(false);

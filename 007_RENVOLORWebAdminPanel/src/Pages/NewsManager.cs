@@ -721,7 +721,7 @@ public class NewsManager: ComponentBase
         _isLoading = true;
         try
         {
-            (bool isActive, NewsConfiguration configuration, IReadOnlyList<NewsPost> posts) = await NewsOperations.LoadAsync().ConfigureAwait(true);
+            (bool isActive, NewsConfiguration configuration, IReadOnlyList<NewsPost> posts) = await NewsOperations.LoadAsync(default).ConfigureAwait(true);
             _isActive = isActive;
             _configuration = configuration;
             // Copied into a list the page holds, instead of keeping the read-only list it was
@@ -813,7 +813,7 @@ public class NewsManager: ComponentBase
             Guid plugInId = typeof(NewsPlugIn).GUID;
 
             System.Text.Json.Nodes.JsonObject previewConfig = await PluginOperations
-                .ReplaceFromPanelAsync(plugInId, _configuration, json, false).ConfigureAwait(true);
+                .ReplaceFromPanelAsync(plugInId, _configuration, json, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
             // GetValue<string> throws if the token node is not a string. That exception ends up in
             // the catch below like any other save failure.
             string? confirmationToken = previewConfig["confirmationToken"]?.GetValue<string>();
@@ -821,15 +821,15 @@ public class NewsManager: ComponentBase
             // is sent for this step.
             if (confirmationToken is not null)
             {
-                await PluginOperations.ReplaceFromPanelAsync(plugInId, _configuration, json, true, confirmationToken).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(plugInId, _configuration, json, true, confirmationToken, cancellationToken: default).ConfigureAwait(true);
             }
 
             System.Text.Json.Nodes.JsonObject previewActive = await PluginOperations
-                .SetActiveAsync(plugInId, _isActive, false).ConfigureAwait(true);
+                .SetActiveAsync(plugInId, _isActive, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
             string? activeToken = previewActive["confirmationToken"]?.GetValue<string>();
             if (activeToken is not null)
             {
-                await PluginOperations.SetActiveAsync(plugInId, _isActive, true, activeToken).ConfigureAwait(true);
+                await PluginOperations.SetActiveAsync(plugInId, _isActive, true, activeToken, cancellationToken: default).ConfigureAwait(true);
             }
 
             ToastService.ShowSuccess(L("Saved news settings.", "Đã lưu cài đặt tin tức."));
@@ -877,7 +877,7 @@ public class NewsManager: ComponentBase
                 IsPinned = _isPinned,
                 NotifyInChat = _notifyInChat,
             };
-            (NewsPost saved, int broadcast) = await NewsOperations.SavePostAsync(draft, _publishSydneyLocal).ConfigureAwait(true);
+            (NewsPost saved, int broadcast) = await NewsOperations.SavePostAsync(draft, _publishSydneyLocal, default).ConfigureAwait(true);
             // A positive broadcast count means the save also pushed a chat notice, and the count
             // is the number of servers reached. Zero gives the plain saved message.
             string message = broadcast > 0
@@ -912,7 +912,7 @@ public class NewsManager: ComponentBase
         _isSaving = true;
         try
         {
-            (bool found, int count) = await NewsOperations.BroadcastPostAsync(id).ConfigureAwait(true);
+            (bool found, int count) = await NewsOperations.BroadcastPostAsync(id, default).ConfigureAwait(true);
             // A missing post is reported as an error toast, not thrown. The list is not reloaded
             // either way.
             if (!found)
@@ -942,7 +942,7 @@ public class NewsManager: ComponentBase
         _isSaving = true;
         try
         {
-            await NewsOperations.DeletePostAsync(id).ConfigureAwait(true);
+            await NewsOperations.DeletePostAsync(id, default).ConfigureAwait(true);
             // If the deleted post is open in the editor, the form is cleared. Otherwise a later
             // save would send the id of a post that no longer exists. This runs only after the
             // delete succeeded.

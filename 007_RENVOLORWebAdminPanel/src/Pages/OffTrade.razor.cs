@@ -603,7 +603,7 @@ public class OffTrade : ComponentBase
         {
             var (_, active, configuration) = await PlugInSettings.ReadStoredAsync<OfflineTradeConfiguration>(
                 this.PersistenceContextProvider,
-                typeof(OfflineTradePlugIn)).ConfigureAwait(true);
+                typeof(OfflineTradePlugIn), default).ConfigureAwait(true);
 
             this._isActive = active;
             // With nothing stored, the form starts from a default configuration.
@@ -734,11 +734,11 @@ public class OffTrade : ComponentBase
                 plugInId,
                 configuration,
                 configurationJson,
-                false).ConfigureAwait(true);
+                false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
             var token = replaceJson["confirmationToken"]?.GetValue<string>();
             if (token is not null)
             {
-                await this.PluginOperations.ReplaceFromPanelAsync(plugInId, configuration, configurationJson, true, token).ConfigureAwait(true);
+                await this.PluginOperations.ReplaceFromPanelAsync(plugInId, configuration, configurationJson, true, token, cancellationToken: default).ConfigureAwait(true);
             }
 
             // The active flag is read back from the store after the configuration is replaced, so
@@ -746,7 +746,7 @@ public class OffTrade : ComponentBase
             // earlier.
             var (_, currentActive, _) = await PlugInSettings.ReadStoredAsync<OfflineTradeConfiguration>(
                 this.PersistenceContextProvider,
-                typeof(OfflineTradePlugIn)).ConfigureAwait(true);
+                typeof(OfflineTradePlugIn), default).ConfigureAwait(true);
 
             // SetActiveAsync runs only when the checkbox differs from the stored flag, so saving
             // with an unchanged toggle never touches activation.
@@ -754,11 +754,11 @@ public class OffTrade : ComponentBase
             {
                 // Same two-step pattern as the replace: a reply with a confirmationToken is
                 // followed by a second call with true and that token.
-                var activeJson = await this.PluginOperations.SetActiveAsync(plugInId, this._isActive, false).ConfigureAwait(true);
+                var activeJson = await this.PluginOperations.SetActiveAsync(plugInId, this._isActive, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
                 var activeToken = activeJson["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
-                    await this.PluginOperations.SetActiveAsync(plugInId, this._isActive, true, activeToken).ConfigureAwait(true);
+                    await this.PluginOperations.SetActiveAsync(plugInId, this._isActive, true, activeToken, cancellationToken: default).ConfigureAwait(true);
                 }
             }
 

@@ -61,7 +61,7 @@ public partial class PartyOptions : ComponentBase
         try
         {
             (_, var active, var config) = await PlugInSettings
-                .ReadStoredAsync<PartyOptionsConfiguration>(PersistenceContextProvider, typeof(PartyOptionsPlugIn))
+                .ReadStoredAsync<PartyOptionsConfiguration>(PersistenceContextProvider, typeof(PartyOptionsPlugIn), default)
                 .ConfigureAwait(true);
             _isActive = active;
             config ??= new PartyOptionsConfiguration();
@@ -112,28 +112,28 @@ public partial class PartyOptions : ComponentBase
             // repeats the same arguments with true and that token, and is skipped when no token
             // comes back.
             var preview = await PluginOperations
-                .ReplaceFromPanelAsync(pluginId, cfg, configurationJson, false)
+                .ReplaceFromPanelAsync(pluginId, cfg, configurationJson, false, confirmationToken: null, cancellationToken: default)
                 .ConfigureAwait(true);
             var token = preview["confirmationToken"]?.GetValue<string>();
             if (token is not null)
                 await PluginOperations
-                    .ReplaceFromPanelAsync(pluginId, cfg, configurationJson, true, token)
+                    .ReplaceFromPanelAsync(pluginId, cfg, configurationJson, true, token, cancellationToken: default)
                     .ConfigureAwait(true);
 
             // The active flag is re-read after the replace so SetActiveAsync runs only when the
             // stored flag differs from the switch.
             var stored = await PlugInSettings
-                .ReadStoredAsync<PartyOptionsConfiguration>(PersistenceContextProvider, typeof(PartyOptionsPlugIn))
+                .ReadStoredAsync<PartyOptionsConfiguration>(PersistenceContextProvider, typeof(PartyOptionsPlugIn), default)
                 .ConfigureAwait(true);
 
             if (stored.Item2 != _isActive)
             {
                 var activeToken = (await PluginOperations
-                    .SetActiveAsync(pluginId, _isActive, false)
+                    .SetActiveAsync(pluginId, _isActive, false, confirmationToken: null, cancellationToken: default)
                     .ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                     await PluginOperations
-                        .SetActiveAsync(pluginId, _isActive, true, activeToken)
+                        .SetActiveAsync(pluginId, _isActive, true, activeToken, cancellationToken: default)
                         .ConfigureAwait(true);
             }
 

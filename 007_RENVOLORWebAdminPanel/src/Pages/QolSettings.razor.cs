@@ -83,7 +83,7 @@ public partial class QolSettings : ComponentBase
         _isLoading = true;
         try
         {
-            var (_, isActive, config) = await PlugInSettings.ReadStoredAsync<QolConfiguration>(PersistenceContextProvider, typeof(RENVOLOR.GameLogic.PlugIns.Qol.QolPlugIn)).ConfigureAwait(true);
+            var (_, isActive, config) = await PlugInSettings.ReadStoredAsync<QolConfiguration>(PersistenceContextProvider, typeof(RENVOLOR.GameLogic.PlugIns.Qol.QolPlugIn), default).ConfigureAwait(true);
             _isActive = isActive;
             config ??= new QolConfiguration();
             // The JSON round trip gives the form its own copy, so edits bound to the inputs stay
@@ -142,29 +142,29 @@ public partial class QolSettings : ComponentBase
             // Each write runs in two steps: a preview call returns a confirmation token, and the
             // execute call is made only when that token is present.
             var updatePreview = await PluginOperations
-                .ReplaceFromPanelAsync(pluginIdForUpdate, cfg, declaredJson, executeReplace: false)
+                .ReplaceFromPanelAsync(pluginIdForUpdate, cfg, declaredJson, apply: false, confirmationToken: null, cancellationToken: default)
                 .ConfigureAwait(true);
             var updateToken = updatePreview["confirmationToken"]?.GetValue<string>();
             if (updateToken is not null)
             {
                 await PluginOperations
-                    .ReplaceFromPanelAsync(pluginIdForUpdate, cfg, declaredJson, executeReplace: true, confirmationToken: updateToken)
+                    .ReplaceFromPanelAsync(pluginIdForUpdate, cfg, declaredJson, apply: true, confirmationToken: updateToken, cancellationToken: default)
                     .ConfigureAwait(true);
             }
 
             // The active flag is read back after the config write, so the toggle is sent only when
             // the stored value differs from the switch.
-            var (_, activeInDb, _) = await PlugInSettings.ReadStoredAsync<QolConfiguration>(PersistenceContextProvider, typeof(RENVOLOR.GameLogic.PlugIns.Qol.QolPlugIn)).ConfigureAwait(true);
+            var (_, activeInDb, _) = await PlugInSettings.ReadStoredAsync<QolConfiguration>(PersistenceContextProvider, typeof(RENVOLOR.GameLogic.PlugIns.Qol.QolPlugIn), default).ConfigureAwait(true);
             if (activeInDb != _isActive)
             {
                 var togglePreview = await PluginOperations
-                    .SetActiveAsync(pluginIdForUpdate, _isActive, executeToggle: false)
+                    .SetActiveAsync(pluginIdForUpdate, _isActive, apply: false, confirmationToken: null, cancellationToken: default)
                     .ConfigureAwait(true);
                 var toggleToken = togglePreview["confirmationToken"]?.GetValue<string>();
                 if (toggleToken is not null)
                 {
                     await PluginOperations
-                        .SetActiveAsync(pluginIdForUpdate, _isActive, executeToggle: true, confirmationToken: toggleToken)
+                        .SetActiveAsync(pluginIdForUpdate, _isActive, apply: true, confirmationToken: toggleToken, cancellationToken: default)
                         .ConfigureAwait(true);
                 }
             }

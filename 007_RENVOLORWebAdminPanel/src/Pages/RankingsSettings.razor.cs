@@ -52,7 +52,7 @@ public partial class RankingsSettings
             (bool exists, bool isActive, RENVOLOR.GameLogic.PlugIns.PlayerRanking.PlayerRankingConfiguration? cfg) =
                 await PlugInSettings.ReadStoredAsync<RENVOLOR.GameLogic.PlugIns.PlayerRanking.PlayerRankingConfiguration?>(
                     PersistenceContextProvider,
-                    typeof(RENVOLOR.GameLogic.PlugIns.PlayerRanking.PlayerRankingPlugIn)).ConfigureAwait(true);
+                    typeof(RENVOLOR.GameLogic.PlugIns.PlayerRanking.PlayerRankingPlugIn), default).ConfigureAwait(true);
             _isActive = isActive;
             // The JSON round trip yields a fresh instance for the form to edit. A null stored
             // value or null result falls back to defaults.
@@ -98,31 +98,31 @@ public partial class RankingsSettings
             Guid pluginId = typeof(RENVOLOR.GameLogic.PlugIns.PlayerRanking.PlayerRankingPlugIn).GUID;
 
             System.Text.Json.Nodes.JsonObject stage =
-                await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, apply: false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
             // A returned token means the change needs a confirmed second call. Without one, no
             // second call is made.
             string? confirmationToken = stage["confirmationToken"]?.GetValue<string?>();
             if (confirmationToken is not null)
             {
-                await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, confirmed: true,
-                    confirmationToken: confirmationToken).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, apply: true,
+                    confirmationToken: confirmationToken, cancellationToken: default).ConfigureAwait(true);
             }
 
             (_, bool currentlyActive, _) =
                 await PlugInSettings.ReadStoredAsync<RENVOLOR.GameLogic.PlugIns.PlayerRanking.PlayerRankingConfiguration?>(
                     PersistenceContextProvider,
-                    typeof(RENVOLOR.GameLogic.PlugIns.PlayerRanking.PlayerRankingPlugIn)).ConfigureAwait(true);
+                    typeof(RENVOLOR.GameLogic.PlugIns.PlayerRanking.PlayerRankingPlugIn), default).ConfigureAwait(true);
             // Compared against the stored flag after the configuration write, so the activation
             // step runs only on an actual change.
             if (currentlyActive != _isActive)
             {
                 System.Text.Json.Nodes.JsonObject toggleStage =
-                    await PluginOperations.SetActiveAsync(pluginId, _isActive).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(pluginId, _isActive, apply: false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
                 string? toggleToken = toggleStage["confirmationToken"]?.GetValue<string?>();
                 if (toggleToken is not null)
                 {
-                    await PluginOperations.SetActiveAsync(pluginId, _isActive, confirmed: true,
-                        confirmationToken: toggleToken).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(pluginId, _isActive, apply: true,
+                        confirmationToken: toggleToken, cancellationToken: default).ConfigureAwait(true);
                 }
             }
 

@@ -98,7 +98,7 @@ public partial class RateTuning : ComponentBase
         {
             (_, bool isActive, RateTuningConfiguration? configuration) = await PlugInSettings.ReadStoredAsync<RateTuningConfiguration>(
                 this.PersistenceContextProvider,
-                typeof(RateTuningPlugIn)).ConfigureAwait(true);
+                typeof(RateTuningPlugIn), default).ConfigureAwait(true);
 
             this._isActive = isActive;
             // With nothing stored, the form starts from default values.
@@ -169,22 +169,22 @@ public partial class RateTuning : ComponentBase
             // The write is two-phase. The first call with confirmed false only returns a preview.
             // The change is confirmed with the same id, cfg and json only when that preview
             // carries a confirmationToken.
-            System.Text.Json.Nodes.JsonObject preview = await this.PluginOperations.ReplaceFromPanelAsync(id, cfg, json, confirmed: false).ConfigureAwait(true);
+            System.Text.Json.Nodes.JsonObject preview = await this.PluginOperations.ReplaceFromPanelAsync(id, cfg, json, apply: false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
             string? token = preview["confirmationToken"]?.GetValue<string>();
             if (token is not null)
-                await this.PluginOperations.ReplaceFromPanelAsync(id, cfg, json, confirmed: true, confirmationToken: token).ConfigureAwait(true);
+                await this.PluginOperations.ReplaceFromPanelAsync(id, cfg, json, apply: true, confirmationToken: token, cancellationToken: default).ConfigureAwait(true);
 
             (_, bool currentlyActive, _) = await PlugInSettings.ReadStoredAsync<RateTuningConfiguration>(
                 this.PersistenceContextProvider,
-                typeof(RateTuningPlugIn)).ConfigureAwait(true);
+                typeof(RateTuningPlugIn), default).ConfigureAwait(true);
             if (currentlyActive != this._isActive)
             {
                 // Activation uses the same preview-then-confirm token exchange as the
                 // configuration write.
-                System.Text.Json.Nodes.JsonObject activatePreview = await this.PluginOperations.SetActiveAsync(id, this._isActive, confirmed: false).ConfigureAwait(true);
+                System.Text.Json.Nodes.JsonObject activatePreview = await this.PluginOperations.SetActiveAsync(id, this._isActive, apply: false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
                 string? activateToken = activatePreview["confirmationToken"]?.GetValue<string>();
                 if (activateToken is not null)
-                    await this.PluginOperations.SetActiveAsync(id, this._isActive, confirmed: true, confirmationToken: activateToken).ConfigureAwait(true);
+                    await this.PluginOperations.SetActiveAsync(id, this._isActive, apply: true, confirmationToken: activateToken, cancellationToken: default).ConfigureAwait(true);
             }
 
             this._statusMessage = this.L("Rate tuning settings saved.", "Đã lưu cài đặt tỉ lệ & cân bằng.");

@@ -362,7 +362,7 @@ public partial class ResetsRelife
         try
         {
             (bool isInstalled, bool isActive, ResetOptionsConfiguration? configuration) = await PlugInSettings
-                .ReadStoredAsync<ResetOptionsConfiguration>(PersistenceContextProvider, typeof(ResetOptionsPlugIn)).ConfigureAwait(true);
+                .ReadStoredAsync<ResetOptionsConfiguration>(PersistenceContextProvider, typeof(ResetOptionsPlugIn), default).ConfigureAwait(true);
             // Leaving _configuration null makes the page show the not-installed notice.
             if (!isInstalled)
             {
@@ -427,20 +427,20 @@ public partial class ResetsRelife
             Guid id = typeof(ResetOptionsPlugIn).GUID;
             // If the first call returns a confirmation token, the same call is repeated with
             // confirm set and that token.
-            string? token = (await PluginOperations.ReplaceFromPanelAsync(id, _configuration, customConfiguration).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
+            string? token = (await PluginOperations.ReplaceFromPanelAsync(id, _configuration, customConfiguration, apply: false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
             if (token is not null)
             {
-                await PluginOperations.ReplaceFromPanelAsync(id, _configuration, customConfiguration, true, token).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(id, _configuration, customConfiguration, true, token, cancellationToken: default).ConfigureAwait(true);
             }
 
             (bool _, bool active, _) = await PlugInSettings
-                .ReadStoredAsync<ResetOptionsConfiguration>(PersistenceContextProvider, typeof(ResetOptionsPlugIn)).ConfigureAwait(true);
+                .ReadStoredAsync<ResetOptionsConfiguration>(PersistenceContextProvider, typeof(ResetOptionsPlugIn), default).ConfigureAwait(true);
             if (active != _isActive)
             {
-                string? activeToken = (await PluginOperations.SetActiveAsync(id, _isActive).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
+                string? activeToken = (await PluginOperations.SetActiveAsync(id, _isActive, apply: false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
-                    await PluginOperations.SetActiveAsync(id, _isActive, true, activeToken).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(id, _isActive, true, activeToken, cancellationToken: default).ConfigureAwait(true);
                 }
             }
 

@@ -115,12 +115,12 @@ namespace RENVOLOR.Web.AdminPanel.Pages
             try
             {
                 var stored = await PlugInSettings.ReadStoredAsync<S6EventsConfiguration>(
-                    PersistenceContextProvider, typeof(S6EventsPlugIn));
+                    PersistenceContextProvider, typeof(S6EventsPlugIn), default);
 
                 // The active flag is kept apart from the configuration and is saved through its
                 // own call.
-                _isActive = stored.isActive;
-                var configuration = stored.configuration ?? new S6EventsConfiguration();
+                _isActive = stored.IsActive;
+                var configuration = stored.Options ?? new S6EventsConfiguration();
 
                 // Serializing and deserializing makes a deep copy, so the form edits this copy
                 // rather than the object read from storage until Save writes it back.
@@ -187,25 +187,25 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                 // replace is sent again with confirmation and that token. If no token comes back,
                 // nothing more is sent.
                 var boot1 = await PluginOperations.ReplaceFromPanelAsync(
-                    id, cfg, configurationJson, false, null);
+                    id, cfg, configurationJson, false, null, cancellationToken: default);
                 var token = boot1["confirmationToken"]?.GetValue<string>();
                 if (token != null)
                 {
-                    await PluginOperations.ReplaceFromPanelAsync(id, cfg, configurationJson, true, token);
+                    await PluginOperations.ReplaceFromPanelAsync(id, cfg, configurationJson, true, token, cancellationToken: default);
                 }
 
                 // Stored settings are read again after the replace so the active flag is compared
                 // with what is stored now. The activation call is made only when the checkbox
                 // differs from that.
                 var stored = await PlugInSettings.ReadStoredAsync<S6EventsConfiguration>(
-                    PersistenceContextProvider, typeof(S6EventsPlugIn));
-                if (stored.isActive != _isActive)
+                    PersistenceContextProvider, typeof(S6EventsPlugIn), default);
+                if (stored.IsActive != _isActive)
                 {
-                    var toggle = await PluginOperations.SetActiveAsync(id, _isActive, false, null);
+                    var toggle = await PluginOperations.SetActiveAsync(id, _isActive, false, null, cancellationToken: default);
                     var toggleToken = toggle["confirmationToken"]?.GetValue<string>();
                     if (toggleToken != null)
                     {
-                        await PluginOperations.SetActiveAsync(id, _isActive, true, toggleToken);
+                        await PluginOperations.SetActiveAsync(id, _isActive, true, toggleToken, cancellationToken: default);
                     }
                 }
 

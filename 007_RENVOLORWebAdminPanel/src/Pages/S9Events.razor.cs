@@ -95,7 +95,7 @@ public class S9Events : ComponentBase
         {
             (_, var plugInIsActive, var configuration) = await PlugInSettings.ReadStoredAsync<SeasonNineEventsConfiguration>(
                 PersistenceContextProvider,
-                typeof(SeasonNineEventsPlugIn)).ConfigureAwait(true);
+                typeof(SeasonNineEventsPlugIn), default).ConfigureAwait(true);
 
             _isActive = plugInIsActive;
 
@@ -247,25 +247,25 @@ public class S9Events : ComponentBase
             // The first call passes false. When its reply carries a confirmationToken, the same
             // replacement is sent again with true and that token. A reply without a token ends
             // with the single call.
-            var confirmationToken = (await PluginOperations.ReplaceFromPanelAsync(id, cfg, configurationJson, false).ConfigureAwait(true))
+            var confirmationToken = (await PluginOperations.ReplaceFromPanelAsync(id, cfg, configurationJson, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true))
                 ["confirmationToken"]?.GetValue<string>();
             if (confirmationToken is not null)
             {
-                await PluginOperations.ReplaceFromPanelAsync(id, cfg, configurationJson, true, confirmationToken).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(id, cfg, configurationJson, true, confirmationToken, cancellationToken: default).ConfigureAwait(true);
             }
 
             (_, var storedIsActive, _) = await PlugInSettings.ReadStoredAsync<SeasonNineEventsConfiguration>(
                 PersistenceContextProvider,
-                typeof(SeasonNineEventsPlugIn)).ConfigureAwait(true);
+                typeof(SeasonNineEventsPlugIn), default).ConfigureAwait(true);
 
             if (_isActive != storedIsActive)
             {
                 // Same two-step pattern as the replacement: the call with true and the token is
                 // sent only if the first reply returns a token.
-                var activeToken = (await PluginOperations.SetActiveAsync(id, _isActive, false).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
+                var activeToken = (await PluginOperations.SetActiveAsync(id, _isActive, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
-                    await PluginOperations.SetActiveAsync(id, _isActive, true, activeToken).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(id, _isActive, true, activeToken, cancellationToken: default).ConfigureAwait(true);
                 }
             }
 

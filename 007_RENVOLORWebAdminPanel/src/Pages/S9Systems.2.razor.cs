@@ -107,18 +107,18 @@ public partial class S9Systems : ComponentBase
             var pluginId = typeof(SeasonNineSystemsPlugIn).GUID;
             // The first call only previews the change. The second call confirms it with the
             // returned token, and it runs only when the preview asked for confirmation.
-            var preview = await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, false, null).ConfigureAwait(true);
+            var preview = await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, false, null, cancellationToken: default).ConfigureAwait(true);
             var token = preview["confirmationToken"]?.GetValue<string>();
-            if (token != null) await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, true, token).ConfigureAwait(true);
+            if (token != null) await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, true, token, cancellationToken: default).ConfigureAwait(true);
 
             // The active state is read back after saving. The feature is toggled only when it
             // differs from the checkbox.
-            var (_, wasActive) = await PlugInSettings.ReadStoredAsync<SeasonNineSystemsConfiguration>(PersistenceContextProvider, typeof(SeasonNineSystemsPlugIn)).ConfigureAwait(true);
+            var (_, wasActive, _) = await PlugInSettings.ReadStoredAsync<SeasonNineSystemsConfiguration>(PersistenceContextProvider, typeof(SeasonNineSystemsPlugIn), default).ConfigureAwait(true);
             if (wasActive != _isActive)
             {
-                preview = await PluginOperations.SetActiveAsync(pluginId, _isActive, false, null).ConfigureAwait(true);
+                preview = await PluginOperations.SetActiveAsync(pluginId, _isActive, false, null, cancellationToken: default).ConfigureAwait(true);
                 token = preview["confirmationToken"]?.GetValue<string>();
-                if (token != null) await PluginOperations.SetActiveAsync(pluginId, _isActive, true, token).ConfigureAwait(true);
+                if (token != null) await PluginOperations.SetActiveAsync(pluginId, _isActive, true, token, cancellationToken: default).ConfigureAwait(true);
             }
 
             _statusMessage = T("Season 9 systems settings saved.", "Đã lưu cấu hình hệ thống Season 9.", "Season-9-Systemeinstellungen gespeichert.", "第 9 赛季系统配置已保存。");

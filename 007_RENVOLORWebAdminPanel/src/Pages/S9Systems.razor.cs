@@ -65,7 +65,7 @@ public partial class S9Systems : ComponentBase
         try
         {
             var settings = await PlugInSettings.ReadStoredAsync<SeasonNineSystemsConfiguration>(
-                PersistenceContextProvider, typeof(SeasonNineSystemsPlugIn));
+                PersistenceContextProvider, typeof(SeasonNineSystemsPlugIn), default);
             _isActive = settings.Item2;
             _configuration = settings.Item3 ?? new SeasonNineSystemsConfiguration();
             // The JSON round trip makes a deep copy, so edits on this page never touch the object
@@ -91,7 +91,7 @@ public partial class S9Systems : ComponentBase
             _pentagramGrades = (_configuration.PentagramGrades is { Count: > 0 } ? (IEnumerable<PentagramGradeSetting>)_configuration.PentagramGrades
                 : SeasonNineSystemsCatalog.Pentagrams.Select(p => new PentagramGradeSetting { PentagramNumber = p.ItemNumber, Grade = p.Grade })).Select(g => new PentagramGradeSetting { PentagramNumber = g.PentagramNumber, Grade = g.Grade }).ToList();
 
-            var opts2 = _configuration.ErrtelOptions is { Count: > 0 } ? _configuration.ErrtelOptions : PentagramData.Options();
+            var opts2 = _configuration.ErrtelOptions is { Count: > 0 } ? _configuration.ErrtelOptions : PentagramData.Options(null);
             // Values and MixRates are copied with ToArray so edited rows do not share arrays with
             // the source options.
             _errtelOptions = opts2.Select(o => new ErrtelOptionSetting { Index = o.Index, ErrtelNumber = o.ErrtelNumber, Rank = o.Rank, Rate = o.Rate, ValueLv0 = o.ValueLv0, ValueLv5 = o.ValueLv5, ValueLv10 = o.ValueLv10, Name = o.Name, Values = o.Values?.ToArray(), MixRates = o.MixRates?.ToArray() }).ToList();
@@ -182,7 +182,7 @@ public partial class S9Systems : ComponentBase
         => _pentagramGrades = SeasonNineSystemsCatalog.Pentagrams.Select(p => new PentagramGradeSetting { PentagramNumber = p.ItemNumber, Grade = p.Grade }).ToList();
 
     private void ResetErrtelOptionsToDefault()
-        => _errtelOptions = PentagramData.Options().Select(o => new ErrtelOptionSetting { Index = o.Index, ErrtelNumber = o.ErrtelNumber, Rank = o.Rank, Rate = o.Rate, ValueLv0 = o.ValueLv0, ValueLv5 = o.ValueLv5, ValueLv10 = o.ValueLv10, Name = o.Name, Values = o.Values?.ToArray(), MixRates = o.MixRates?.ToArray() }).ToList();
+        => _errtelOptions = PentagramData.Options(null).Select(o => new ErrtelOptionSetting { Index = o.Index, ErrtelNumber = o.ErrtelNumber, Rank = o.Rank, Rate = o.Rate, ValueLv0 = o.ValueLv0, ValueLv5 = o.ValueLv5, ValueLv10 = o.ValueLv10, Name = o.Name, Values = o.Values?.ToArray(), MixRates = o.MixRates?.ToArray() }).ToList();
 
     private void ResetErrtelExtractionRatesToDefault()
         => _errtelExtractionRates = SeasonNineSystemsCatalog.ErrtelExtractionRates.Select(r => new ErrtelExtractionRateSetting { Rank = r.Rank, Level = r.Level, Rate = r.RateOutOf10000 }).ToList();

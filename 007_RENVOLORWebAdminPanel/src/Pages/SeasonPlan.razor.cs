@@ -71,7 +71,7 @@ public class SeasonPlan : ComponentBase
         try
         {
             (bool, bool, SeasonPlanConfiguration) stored = await Web.AdminPanel.API.PlugInSettings
-                .ReadStoredAsync<SeasonPlanConfiguration>(PersistenceContextProvider, typeof(SeasonPlanPlugIn));
+                .ReadStoredAsync<SeasonPlanConfiguration>(PersistenceContextProvider, typeof(SeasonPlanPlugIn), default);
             _isActive = stored.Item2;
             SeasonPlanConfiguration config = stored.Item3 ?? new SeasonPlanConfiguration();
             // The JSON round-trip builds a separate object graph. Form edits then change this copy
@@ -132,19 +132,19 @@ public class SeasonPlan : ComponentBase
             string customJson = pluginConfiguration.CustomConfiguration ?? "{}";
             System.Guid id = typeof(SeasonPlanPlugIn).GUID;
             // Two-step write: request a confirmation token, then confirm with it.
-            string token = (await PluginOperations.ReplaceFromPanelAsync(id, cfg, customJson, false))["confirmationToken"]?.GetValue<string>();
+            string token = (await PluginOperations.ReplaceFromPanelAsync(id, cfg, customJson, false, confirmationToken: null, cancellationToken: default))["confirmationToken"]?.GetValue<string>();
             if (token is not null)
             {
-                await PluginOperations.ReplaceFromPanelAsync(id, cfg, customJson, true, token);
+                await PluginOperations.ReplaceFromPanelAsync(id, cfg, customJson, true, token, cancellationToken: default);
             }
-            (bool, bool, SeasonPlanConfiguration) stored = await Web.AdminPanel.API.PlugInSettings.ReadStoredAsync<SeasonPlanConfiguration>(PersistenceContextProvider, typeof(SeasonPlanPlugIn));
+            (bool, bool, SeasonPlanConfiguration) stored = await Web.AdminPanel.API.PlugInSettings.ReadStoredAsync<SeasonPlanConfiguration>(PersistenceContextProvider, typeof(SeasonPlanPlugIn), default);
             if (stored.Item2 != _isActive)
             {
                 // Uses the same two-step token handshake as the configuration write above.
-                string activeToken = (await PluginOperations.SetActiveAsync(id, _isActive, false))["confirmationToken"]?.GetValue<string>();
+                string activeToken = (await PluginOperations.SetActiveAsync(id, _isActive, false, confirmationToken: null, cancellationToken: default))["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
-                    await PluginOperations.SetActiveAsync(id, _isActive, true, activeToken);
+                    await PluginOperations.SetActiveAsync(id, _isActive, true, activeToken, cancellationToken: default);
                 }
             }
             ToastService.ShowSuccess(L("Saved Season Plan.", "Đã lưu Lộ trình mùa giải."));

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
 using Microsoft.Extensions.Logging;
+using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
@@ -69,7 +70,7 @@ public partial class StateRetention : ComponentBase
             var (hasStoredConfig, isActive, stored) = await PlugInSettings
                 .ReadStoredAsync<RenvolorStateRetentionConfiguration>(
                     PersistenceContextProvider,
-                    typeof(RenvolorStateRetentionPlugIn))
+                    typeof(RenvolorStateRetentionPlugIn), default)
                 .ConfigureAwait(true);
             // With no stored configuration the page shows the plug-in as enabled, so a first Save
             // activates it unless the switch is turned off.
@@ -115,22 +116,22 @@ public partial class StateRetention : ComponentBase
             var typed = cfg;
             // Each change takes two calls: the first, unconfirmed, may return a confirmation
             // token, and only then is it repeated with that token.
-            var confirm = (await PluginOperations.ReplaceFromPanelAsync(id, typed, json, false, null).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
+            var confirm = (await PluginOperations.ReplaceFromPanelAsync(id, typed, json, false, null, cancellationToken: default).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
             if (confirm != null)
-                await PluginOperations.ReplaceFromPanelAsync(id, typed, json, true, confirm).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(id, typed, json, true, confirm, cancellationToken: default).ConfigureAwait(true);
 
             // The active flag is read back after the configuration is replaced, and SetActiveAsync
             // runs only when it differs from the switch.
             var (_, current, _) = await PlugInSettings
                 .ReadStoredAsync<RenvolorStateRetentionConfiguration>(
                     PersistenceContextProvider,
-                    typeof(RenvolorStateRetentionPlugIn))
+                    typeof(RenvolorStateRetentionPlugIn), default)
                 .ConfigureAwait(true);
             if (current != _isActive)
             {
-                confirm = (await PluginOperations.SetActiveAsync(id, _isActive, false, null).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
+                confirm = (await PluginOperations.SetActiveAsync(id, _isActive, false, null, cancellationToken: default).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
                 if (confirm != null)
-                    await PluginOperations.SetActiveAsync(id, _isActive, true, confirm).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(id, _isActive, true, confirm, cancellationToken: default).ConfigureAwait(true);
             }
 
             ToastService.ShowSuccess(L("Saved retention settings.", "Đã lưu cài đặt lưu trữ."));

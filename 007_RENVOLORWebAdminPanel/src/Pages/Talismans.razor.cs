@@ -93,9 +93,9 @@ public partial class Talismans : ComponentBase
         {
             var data = await PlugInSettings.ReadStoredAsync<TalismanConfiguration>(
                 PersistenceContextProvider,
-                typeof(TalismanPlugIn));
-            _isActive = data.Active;
-            var cfg = data.Config ?? new TalismanConfiguration();
+                typeof(TalismanPlugIn), default);
+            _isActive = data.IsActive;
+            var cfg = data.Options ?? new TalismanConfiguration();
             // Serializing and deserializing produces a separate copy, so form edits change only
             // this copy until Save writes it back.
             _configuration = JsonSerializer.Deserialize<TalismanConfiguration>(
@@ -150,22 +150,22 @@ public partial class Talismans : ComponentBase
 
             // The first call, with false, may return a confirmation token. Only when a token comes
             // back is the call repeated with true and that token, which applies the change.
-            var previewToken = (await PluginOperations.ReplaceFromPanelAsync(plugInId, cfg, json, false).ConfigureAwait(true))[
+            var previewToken = (await PluginOperations.ReplaceFromPanelAsync(plugInId, cfg, json, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true))[
                 "confirmationToken"]?.GetValue<string>();
             if (previewToken != null)
-                await PluginOperations.ReplaceFromPanelAsync(plugInId, cfg, json, true, previewToken).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(plugInId, cfg, json, true, previewToken, cancellationToken: default).ConfigureAwait(true);
 
             // Stored settings are read again after the replace so the active switch is only sent
             // when it differs from what is stored.
             var current = await PlugInSettings.ReadStoredAsync<TalismanConfiguration>(
                 PersistenceContextProvider,
-                typeof(TalismanPlugIn)).ConfigureAwait(true);
-            if (current.Active != _isActive)
+                typeof(TalismanPlugIn), default).ConfigureAwait(true);
+            if (current.IsActive != _isActive)
             {
                 var toggleToken = (await PluginOperations.SetActiveAsync(
-                        plugInId, _isActive, false).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
+                        plugInId, _isActive, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
                 if (toggleToken != null)
-                    await PluginOperations.SetActiveAsync(plugInId, _isActive, true, toggleToken).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(plugInId, _isActive, true, toggleToken, cancellationToken: default).ConfigureAwait(true);
             }
 
             ToastService.ShowSuccess(

@@ -11,6 +11,7 @@ using Microsoft.Extensions.Logging;
 
 using RENVOLOR.GameLogic.PlugIns.TeleportNpc;
 using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
 using RENVOLOR.Web.AdminPanel.Components;
 using RENVOLOR.Web.AdminPanel.Operations;
 using RENVOLOR.Web.AdminPanel.Properties;
@@ -133,7 +134,7 @@ public class TeleportNpc : ComponentBase
         try
         {
             var (found, isActive, configuration) = await AdminApi.ReadStoredAsync<TeleportNpcConfiguration>(
-                    PersistenceContextProvider, typeof(TeleportNpcPlugIn))
+                    PersistenceContextProvider, typeof(TeleportNpcPlugIn), default)
                 .ConfigureAwait(true);
 
             _isActive = isActive;
@@ -206,28 +207,28 @@ public class TeleportNpc : ComponentBase
             // Replacement is a two-step exchange. The first call is sent unconfirmed. If it
             // returns a confirmationToken, the same id, configuration and JSON are sent again with
             // true and that token. With no token, no second call is made.
-            var editResult = await PluginOperations.ReplaceFromPanelAsync(id, cfg, json, false).ConfigureAwait(true);
+            var editResult = await PluginOperations.ReplaceFromPanelAsync(id, cfg, json, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
             var editToken = editResult["confirmationToken"]?.GetValue<string>();
             if (editToken is not null)
             {
-                await PluginOperations.ReplaceFromPanelAsync(id, cfg, json, true, editToken).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(id, cfg, json, true, editToken, cancellationToken: default).ConfigureAwait(true);
             }
 
             // The stored active flag is read again after the replacement, and SetActiveAsync is
             // called only when it differs from the switch. An unchanged on/off state therefore
             // triggers no second confirmation round.
             var (_, currentActive, _) = await AdminApi.ReadStoredAsync<TeleportNpcConfiguration>(
-                    PersistenceContextProvider, typeof(TeleportNpcPlugIn))
+                    PersistenceContextProvider, typeof(TeleportNpcPlugIn), default)
                 .ConfigureAwait(true);
             if (currentActive != _isActive)
             {
                 // This uses the same two-step pattern as the replacement: an unconfirmed call
                 // first, then a confirmed call only when a token comes back.
-                var stateResult = await PluginOperations.SetActiveAsync(id, _isActive, false).ConfigureAwait(true);
+                var stateResult = await PluginOperations.SetActiveAsync(id, _isActive, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
                 var stateToken = stateResult["confirmationToken"]?.GetValue<string>();
                 if (stateToken is not null)
                 {
-                    await PluginOperations.SetActiveAsync(id, _isActive, true, stateToken).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(id, _isActive, true, stateToken, cancellationToken: default).ConfigureAwait(true);
                 }
             }
 

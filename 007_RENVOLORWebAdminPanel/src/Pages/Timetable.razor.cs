@@ -64,7 +64,7 @@ public partial class Timetable : ComponentBase
         try
         {
             (bool configured, bool active, TimetableConfiguration? configuration) =
-                await PlugInSettings.ReadStoredAsync<TimetableConfiguration>(PersistenceContextProvider, typeof(TimetablePlugIn)).ConfigureAwait(true);
+                await PlugInSettings.ReadStoredAsync<TimetableConfiguration>(PersistenceContextProvider, typeof(TimetablePlugIn), default).ConfigureAwait(true);
             _isActive = active;
             TimetableConfiguration source = configuration ?? new TimetableConfiguration();
             // Serializing and deserializing gives the form its own instance, so edits stay off the
@@ -100,7 +100,7 @@ public partial class Timetable : ComponentBase
     private async Task LoadInvasionRowAsync(Type plugInType, string nameEn, string nameVi, PeriodicInvasionConfiguration defaults, bool isDisabledByDefault)
     {
         (bool configured, bool active, PeriodicInvasionConfiguration? configuration) =
-            await PlugInSettings.ReadStoredAsync<PeriodicInvasionConfiguration>(PersistenceContextProvider, plugInType).ConfigureAwait(true);
+            await PlugInSettings.ReadStoredAsync<PeriodicInvasionConfiguration>(PersistenceContextProvider, plugInType, default).ConfigureAwait(true);
         PeriodicInvasionConfiguration effective = configuration ?? defaults;
         // With nothing stored, a row starts enabled unless isDisabledByDefault is set, so Rabbits
         // and Snowmen start off.
@@ -119,7 +119,7 @@ public partial class Timetable : ComponentBase
     private async Task LoadFindGmRowAsync()
     {
         (bool configured, bool active, FindTheGmConfiguration? configuration) =
-            await PlugInSettings.ReadStoredAsync<FindTheGmConfiguration>(PersistenceContextProvider, typeof(FindTheGmInvasionPlugIn)).ConfigureAwait(true);
+            await PlugInSettings.ReadStoredAsync<FindTheGmConfiguration>(PersistenceContextProvider, typeof(FindTheGmInvasionPlugIn), default).ConfigureAwait(true);
         FindTheGmConfiguration effective = configuration ?? new FindTheGmConfiguration();
         _findGmConfig = effective;
         // Find the GM counts as enabled only when it is stored and active, so it is off by
@@ -260,7 +260,7 @@ public partial class Timetable : ComponentBase
             configuration,
             customConfiguration,
             false,
-            null).ConfigureAwait(true);
+            null, cancellationToken: default).ConfigureAwait(true);
         // A returned confirmationToken means the change needs a second call with confirm set to
         // true and that token; without a token the first call is final.
         string? confirmationToken = replaceResult["confirmationToken"]?.GetValue<string>();
@@ -271,16 +271,16 @@ public partial class Timetable : ComponentBase
                 configuration,
                 customConfiguration,
                 true,
-                confirmationToken).ConfigureAwait(true);
+                confirmationToken, cancellationToken: default).ConfigureAwait(true);
         }
 
         // The active state is set only after the configuration has been replaced, using the same
         // two-step confirmation.
-        var activeResult = await PluginOperations.SetActiveAsync(plugInId, isActive, false, null).ConfigureAwait(true);
+        var activeResult = await PluginOperations.SetActiveAsync(plugInId, isActive, false, null, cancellationToken: default).ConfigureAwait(true);
         string? activeToken = activeResult["confirmationToken"]?.GetValue<string>();
         if (activeToken is not null)
         {
-            _ = await PluginOperations.SetActiveAsync(plugInId, isActive, true, activeToken).ConfigureAwait(true);
+            _ = await PluginOperations.SetActiveAsync(plugInId, isActive, true, activeToken, cancellationToken: default).ConfigureAwait(true);
         }
     }
 

@@ -301,7 +301,7 @@ public class TopRaces : ComponentBase
         {
             (var installed, var isActive, var configuration) =
                 await PlugInSettings.ReadStoredAsync<TopRacesConfiguration>(
-                    PersistenceContextProvider, typeof(TopRacesPlugIn));
+                    PersistenceContextProvider, typeof(TopRacesPlugIn), default);
 
             // The page then shows the not-installed notice. Rows and engine from an earlier load
             // are kept but not rendered.
@@ -402,21 +402,21 @@ public class TopRaces : ComponentBase
             // applied only when that preview carries a confirmation token, passed back with the
             // confirming call.
             var preview = await PluginOperations.ReplaceFromPanelAsync(
-                id, _configuration, configurationJson, false, null);
+                id, _configuration, configurationJson, false, null, cancellationToken: default);
             var token = preview["confirmationToken"]?.GetValue<string>();
             if (token is not null)
-                await PluginOperations.ReplaceFromPanelAsync(id, _configuration, configurationJson, true, token);
+                await PluginOperations.ReplaceFromPanelAsync(id, _configuration, configurationJson, true, token, cancellationToken: default);
 
             // Activation is compared with the stored state after the replace and changed only when
             // it differs, again as preview then confirmation. Item2 is the stored active flag.
             var currentState = await PlugInSettings.ReadStoredAsync<TopRacesConfiguration>(
-                PersistenceContextProvider, typeof(TopRacesPlugIn));
+                PersistenceContextProvider, typeof(TopRacesPlugIn), default);
             if (currentState.Item2 != _isActive)
             {
-                preview = await PluginOperations.SetActiveAsync(id, _isActive, false);
+                preview = await PluginOperations.SetActiveAsync(id, _isActive, false, confirmationToken: null, cancellationToken: default);
                 token = preview["confirmationToken"]?.GetValue<string>();
                 if (token is not null)
-                    await PluginOperations.SetActiveAsync(id, _isActive, true, token);
+                    await PluginOperations.SetActiveAsync(id, _isActive, true, token, cancellationToken: default);
             }
 
             Logger.LogInformation("Saved the top races configuration: {Races} races, active: {Active}.",

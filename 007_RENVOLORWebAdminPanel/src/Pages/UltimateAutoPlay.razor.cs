@@ -133,7 +133,7 @@ public partial class UltimateAutoPlay : ComponentBase
         {
             (_, bool isActive, UltimateAutoPlayConfiguration? configuration) =
                 await API.PlugInSettings.ReadStoredAsync<UltimateAutoPlayConfiguration>(
-                    PersistenceContextProvider, typeof(UltimateAutoPlayPlugIn));
+                    PersistenceContextProvider, typeof(UltimateAutoPlayPlugIn), default);
 
             _isActive = isActive;
             // No stored configuration yields defaults rather than an empty page.
@@ -176,29 +176,29 @@ public partial class UltimateAutoPlay : ComponentBase
 
             // Two-step confirmation: prepare, then confirm with the returned token.
             var prepareResult = await PluginOperations.ReplaceFromPanelAsync(
-                pluginId, cfg, json, confirm: false);
+                pluginId, cfg, json, apply: false, confirmationToken: null, cancellationToken: default);
             // Without a returned token the confirm call is skipped and only the prepare call has
             // run.
             string? token = prepareResult["confirmationToken"]?.GetValue<string>();
             if (token is not null)
             {
-                await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, confirm: true,
-                    confirmationToken: token);
+                await PluginOperations.ReplaceFromPanelAsync(pluginId, cfg, json, apply: true,
+                    confirmationToken: token, cancellationToken: default);
             }
 
             // Binding-table isActive is separate from the JSON configuration.
             var (_, persistedActive, _) = await API.PlugInSettings.ReadStoredAsync<UltimateAutoPlayConfiguration>(
-                PersistenceContextProvider, typeof(UltimateAutoPlayPlugIn));
+                PersistenceContextProvider, typeof(UltimateAutoPlayPlugIn), default);
             // Only send the active switch when it differs from what is stored, so an unchanged
             // switch costs no second prepare/confirm round.
             if (persistedActive != _isActive)
             {
-                var activeResult = await PluginOperations.SetActiveAsync(pluginId, _isActive, confirm: false);
+                var activeResult = await PluginOperations.SetActiveAsync(pluginId, _isActive, apply: false, confirmationToken: null, cancellationToken: default);
                 string? activeToken = activeResult["confirmationToken"]?.GetValue<string>();
                 if (activeToken is not null)
                 {
-                    await PluginOperations.SetActiveAsync(pluginId, _isActive, confirm: true,
-                        confirmationToken: activeToken);
+                    await PluginOperations.SetActiveAsync(pluginId, _isActive, apply: true,
+                        confirmationToken: activeToken, cancellationToken: default);
                 }
             }
 

@@ -50,7 +50,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
 		{
 			try
 			{
-				(_, _, _configuration) = await PlugInSettings.ReadStoredAsync<WebsiteConfiguration>(ContextProvider, typeof(WebsitePlugIn)).ConfigureAwait(true);
+				(_, _, _configuration) = await PlugInSettings.ReadStoredAsync<WebsiteConfiguration>(ContextProvider, typeof(WebsitePlugIn), default).ConfigureAwait(true);
 				_configuration = _configuration ?? new WebsiteConfiguration();
 
 				// A stored value not defined in the enum falls back to Classic. Saved and selected
@@ -58,7 +58,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
 				_saved = _selected = Enum.IsDefined(_configuration.Theme) ? _configuration.Theme : WebsiteTheme.Classic;
 
 				// The game name is shown as the title inside the previews.
-				(_, _, var name) = await PlugInSettings.ReadStoredAsync<GameNameConfiguration>(ContextProvider, typeof(GameNamePlugIn)).ConfigureAwait(true);
+				(_, _, var name) = await PlugInSettings.ReadStoredAsync<GameNameConfiguration>(ContextProvider, typeof(GameNamePlugIn), default).ConfigureAwait(true);
 				var gameName = name?.Name.Trim();
 				// A blank or whitespace-only name keeps the default title.
 				if (!string.IsNullOrEmpty(gameName))
@@ -110,12 +110,12 @@ namespace RENVOLOR.Web.AdminPanel.Pages
 				var typeId = typeof(WebsitePlugIn).GUID;
 
 				// Step 1 may return a confirmation token, which step 2 sends back.
-				var first = await PluginOperations.ReplaceFromPanelAsync(typeId, _configuration, json, false, null).ConfigureAwait(true);
+				var first = await PluginOperations.ReplaceFromPanelAsync(typeId, _configuration, json, false, null, cancellationToken: default).ConfigureAwait(true);
 				// Without a token the first call alone counts as accepted.
 				var token = first["confirmationToken"]?.GetValue<string>();
 				if (token is not null)
 				{
-					await PluginOperations.ReplaceFromPanelAsync(typeId, _configuration, json, true, token).ConfigureAwait(true);
+					await PluginOperations.ReplaceFromPanelAsync(typeId, _configuration, json, true, token, cancellationToken: default).ConfigureAwait(true);
 				}
 
 				_saved = _selected;

@@ -1381,7 +1381,7 @@ public class WorldBossesRankings : ComponentBase
         try
         {
             (bool exists, bool active, WorldBossesConfiguration? configuration) = await PlugInSettings
-                .ReadStoredAsync<WorldBossesConfiguration>(PersistenceContextProvider, typeof(WorldBossesPlugIn)).ConfigureAwait(true);
+                .ReadStoredAsync<WorldBossesConfiguration>(PersistenceContextProvider, typeof(WorldBossesPlugIn), default).ConfigureAwait(true);
             // When no stored settings exist, _configuration becomes null and the page shows the
             // "not installed" warning. The rows, rank texts and active flag keep their previous
             // values. The finally block still clears _isLoading.
@@ -1684,22 +1684,22 @@ public class WorldBossesRankings : ComponentBase
             // is read as a preview. Only when that answer carries a confirmationToken is the same
             // request sent again with true and that token. Without a token, no second call is
             // made.
-            var preview = await PluginOperations.ReplaceFromPanelAsync(plugin.GUID, configuration, sent, false).ConfigureAwait(true);
+            var preview = await PluginOperations.ReplaceFromPanelAsync(plugin.GUID, configuration, sent, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
             if (preview["confirmationToken"]?.GetValue<string>() is { } token)
             {
-                await PluginOperations.ReplaceFromPanelAsync(plugin.GUID, configuration, sent, true, token).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(plugin.GUID, configuration, sent, true, token, cancellationToken: default).ConfigureAwait(true);
             }
 
             (bool _, bool activeNow, WorldBossesConfiguration? _) = await PlugInSettings
-                .ReadStoredAsync<WorldBossesConfiguration>(PersistenceContextProvider, typeof(WorldBossesPlugIn)).ConfigureAwait(true);
+                .ReadStoredAsync<WorldBossesConfiguration>(PersistenceContextProvider, typeof(WorldBossesPlugIn), default).ConfigureAwait(true);
             if (activeNow != _isActive)
             {
                 // The toggle uses the same two-step pattern: a first call with false, then a
                 // confirming call only if a confirmationToken comes back.
-                var toggled = await PluginOperations.SetActiveAsync(plugin.GUID, _isActive, false).ConfigureAwait(true);
+                var toggled = await PluginOperations.SetActiveAsync(plugin.GUID, _isActive, false, confirmationToken: null, cancellationToken: default).ConfigureAwait(true);
                 if (toggled["confirmationToken"]?.GetValue<string>() is { } toggleToken)
                 {
-                    await PluginOperations.SetActiveAsync(plugin.GUID, _isActive, true, toggleToken).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(plugin.GUID, _isActive, true, toggleToken, cancellationToken: default).ConfigureAwait(true);
                 }
             }
 

@@ -291,7 +291,7 @@ public partial class WorldEditor : ComponentBase, IAsyncDisposable
         // The context and the owner come from the same source and share the token that
         // DisposeAsync cancels.
         _context = await GameConfigurationSource.GetContextAsync(_disposeCts.Token).ConfigureAwait(true);
-        _config = await GameConfigurationSource.GetOwnerAsync(token: _disposeCts.Token).ConfigureAwait(true);
+        _config = await GameConfigurationSource.GetOwnerAsync(cancellationToken: _disposeCts.Token).ConfigureAwait(true);
 
         _maps = _config.Maps.OrderBy(m => m.Number).ToList();
         _monsters = _config.Monsters.OrderBy(m => m.Number).ToList();
