@@ -102,14 +102,14 @@ public partial class VaultChaosRewards
         {
             (bool chaosExists, bool chaosActive, ChaosRatesConfiguration chaosSaved) = await PlugInSettings.ReadStoredAsync<ChaosRatesConfiguration>(
                 this.PersistenceContextProvider,
-                typeof(ChaosRatesPlugIn)).ConfigureAwait(true);
+                typeof(ChaosRatesPlugIn), default).ConfigureAwait(true);
 
             (bool vaultExists, bool vaultActive, MultiVaultConfiguration vaultSaved) = await PlugInSettings.ReadStoredAsync<MultiVaultConfiguration>(
                 this.PersistenceContextProvider,
-                typeof(MultiVaultPlugIn)).ConfigureAwait(true);
+                typeof(MultiVaultPlugIn), default).ConfigureAwait(true);
 
-            IReadOnlyList<(byte RecipeNumber, string Name)> recipes = await this.RewardsOperations!.LoadChaosRecipesAsync().ConfigureAwait(true);
-            var (definitions, rewards, dropGroups) = await this.RewardsOperations.LoadRewardsAsync().ConfigureAwait(true);
+            IReadOnlyList<(byte RecipeNumber, string Name)> recipes = await this.RewardsOperations!.LoadChaosRecipesAsync(default).ConfigureAwait(true);
+            var (definitions, rewards, dropGroups) = await this.RewardsOperations.LoadRewardsAsync(default).ConfigureAwait(true);
 
             // The page may have been left during the awaits above. Nothing is assigned then.
             if (this._disposed)
@@ -240,7 +240,7 @@ public partial class VaultChaosRewards
         this._isSaving = true;
         try
         {
-            await this.RewardsOperations!.SaveRewardsForDefinitionAsync(this._selectedDefinitionId, this._editableRewards).ConfigureAwait(true);
+            await this.RewardsOperations!.SaveRewardsForDefinitionAsync(this._selectedDefinitionId, this._editableRewards, default).ConfigureAwait(true);
             this.ToastService.ShowSuccess(this.L("Saved event level rewards.", "Đã lưu phần thưởng cấp sự kiện."), null);
             // Reloads so the table shows what was stored rather than the local edits.
             await this.LoadAsync().ConfigureAwait(true);
@@ -270,23 +270,23 @@ public partial class VaultChaosRewards
 
             // The first call only previews. The change is applied by the second call with the
             // returned token, and without a token that call is skipped.
-            var preview = await this.PluginOperations!.ReplaceFromPanelAsync(plugInTypeId, cfg, json, false, null).ConfigureAwait(true);
+            var preview = await this.PluginOperations!.ReplaceFromPanelAsync(plugInTypeId, cfg, json, false, null, cancellationToken: default).ConfigureAwait(true);
             string? token = preview["confirmationToken"]?.GetValue<string?>();
             if (token != null)
             {
-                await this.PluginOperations.ReplaceFromPanelAsync(plugInTypeId, cfg, json, true, token).ConfigureAwait(true);
+                await this.PluginOperations.ReplaceFromPanelAsync(plugInTypeId, cfg, json, true, token, cancellationToken: default).ConfigureAwait(true);
             }
 
-            (bool _, bool storedIsActive, T _) = await PlugInSettings.ReadStoredAsync<T>(this.PersistenceContextProvider, plugInType).ConfigureAwait(true);
+            (bool _, bool storedIsActive, T _) = await PlugInSettings.ReadStoredAsync<T>(this.PersistenceContextProvider, plugInType, default).ConfigureAwait(true);
             // The active flag is stored apart from the configuration. It is toggled through the
             // same preview-then-confirm pair, and only when it differs.
             if (storedIsActive != isActive)
             {
-                var activePreview = await this.PluginOperations.SetActiveAsync(plugInTypeId, isActive, false, null).ConfigureAwait(true);
+                var activePreview = await this.PluginOperations.SetActiveAsync(plugInTypeId, isActive, false, null, cancellationToken: default).ConfigureAwait(true);
                 string? t2 = activePreview["confirmationToken"]?.GetValue<string?>();
                 if (t2 != null)
                 {
-                    await this.PluginOperations.SetActiveAsync(plugInTypeId, isActive, true, t2).ConfigureAwait(true);
+                    await this.PluginOperations.SetActiveAsync(plugInTypeId, isActive, true, t2, cancellationToken: default).ConfigureAwait(true);
                 }
             }
 
