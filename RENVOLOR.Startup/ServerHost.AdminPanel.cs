@@ -42,6 +42,7 @@ public sealed partial class ServerHost
         var services = builder.Services;
         services.AddSingleton<IServerProvider>(this);
         services.AddSingleton(this.GameServers);
+        services.AddSingleton(this.Servers);
         services.AddSingleton<ILoginServer>(this.LoginServer);
         services.AddSingleton<IPersistenceContextProvider>(this.PersistenceContextProvider!);
         if (this.PersistenceContextProvider is IMigratableDatabaseContextProvider migratable)
