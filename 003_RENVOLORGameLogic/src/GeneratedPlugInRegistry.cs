@@ -47,6 +47,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.CashShop.CashShopVersionPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.CashShop.GoblinPointsForPlayTimePlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.CashShop.GoblinPointsForPlayTimePlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeLandOfTrialsGuardTalkPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.CastleSiege.CastleSiegeLandOfTrialsGuardTalkPlugIn>()
             ),
