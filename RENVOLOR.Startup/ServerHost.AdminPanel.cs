@@ -60,6 +60,7 @@ public sealed partial class ServerHost
         services.AddScoped<CircuitHandler>(sp => sp.GetRequiredService<AdminOperationCircuitState>());
         services.AddScoped<IAdminOperationContext, AdminOperationContext>();
         services.AddSingleton(new AdminLogAccess { LocalFilesAvailable = true });
+        AdminPanelEnvironment.IsHostingEmbedded = true;
         var startup = builder.AddAdminPanelWithMcp();
 
         // The panel serves the log files of the working folder's logs folder (/logs).

@@ -439,7 +439,6 @@ namespace RENVOLOR.Web.AdminPanel
       services.AddWebsiteAccountMail();
       services.AddWebsiteTestTopUps();
       services.AddDiscordSetup(Configuration);
-      AdminPanelEnvironment.IsHostingEmbedded = services.Any(service => service.ServiceType == typeof(RENVOLOR.Interfaces.IServerProvider));
     }
 
     // Configure the HTTP request pipeline.
