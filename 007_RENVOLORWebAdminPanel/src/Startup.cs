@@ -372,6 +372,8 @@ namespace RENVOLOR.Web.AdminPanel
           );
 
       services.AddAdminPanelControllers();
+      // The public website endpoints keep their snapshots in the memory cache.
+      services.AddMemoryCache();
       services.AddToasts();
       services.AddScoped<RENVOLOR.Web.Shared.Services.ModalService>();
       // IModalService resolves to the same scoped ModalService instance, so both types share state
@@ -423,14 +425,23 @@ namespace RENVOLOR.Web.AdminPanel
               serviceProvider.GetService<ChatCommandController>()
       );
       services.AddScoped<CreationPanelService>();
+      services.AddScoped<LoggedInAccountService>();
+      services.AddScoped<RENVOLOR.Web.Shared.Services.IDataService<LoggedInAccount>>(serviceProvider => serviceProvider.GetRequiredService<LoggedInAccountService>());
+      services.AddScoped<OfflineAccountService>();
+      services.AddScoped<RENVOLOR.Web.Shared.Services.IDataService<OfflineAccount>>(serviceProvider => serviceProvider.GetRequiredService<OfflineAccountService>());
+      services.AddScoped<BotAccountService>();
+      services.AddScoped<RENVOLOR.Web.Shared.Services.IDataService<BotAccount>>(serviceProvider => serviceProvider.GetRequiredService<BotAccountService>());
+      services.AddScoped<ApiKeyManagementService>();
+      services.AddScoped<AdminNavigationPreferences>();
+      services.AddLocalization();
       services.AddScoped<RENVOLOR.Web.Shared.Services.IChangeNotificationService,
           RENVOLOR.Web.Shared.Services.ChangeNotificationService>();
       services.AddScoped<AdminUserManagementService>();
-#if LEFT_OUT_OF_THE_BUILD
       services.AddScoped<CastleSiegeManagementService>();
-#endif
       // TryAdd keeps any registration made earlier for the same type.
       services.TryAddSingleton<WorldEditorDataService>();
+      services.TryAddSingleton<IHostSettingsService, HostSettingsService>();
+      services.AddHttpClient();
       services.TryAddSingleton<HostOverviewService>();
       services.TryAddSingleton<WebsiteThemePictures>(
           _ => WebsiteThemePictures.Resolve()
