@@ -161,16 +161,16 @@ public partial class VipManager : ComponentBase, IDisposable
 			configurationEnvelope.SetConfiguration(_configuration);
 			Guid plugInId = typeof(VipPlugIn).GUID;
 			string customConfiguration = configurationEnvelope.CustomConfiguration;
-			var preview = await Plugins.ReplaceFromPanelAsync(plugInId, _configuration, customConfiguration, confirm: false, null, token).ConfigureAwait(true);
+			var preview = await Plugins.ReplaceFromPanelAsync(plugInId, _configuration, customConfiguration, false, null, token).ConfigureAwait(true);
 			// Each write is a preview that returns a confirmationToken, then a confirm call that
 			// passes it. A missing token throws and ends in the catch below.
-			await Plugins.ReplaceFromPanelAsync(plugInId, _configuration, customConfiguration, confirm: true, preview["confirmationToken"]!.GetValue<string>(), token).ConfigureAwait(true);
+			await Plugins.ReplaceFromPanelAsync(plugInId, _configuration, customConfiguration, true, preview["confirmationToken"]!.GetValue<string>(), token).ConfigureAwait(true);
 			// Activation is switched only after the configuration is stored, and only when the
 			// wanted state differs from the loaded one.
 			if (_snapshot?.IsActive != _configuration.Enabled)
 			{
-				var activityPreview = await Plugins.SetActiveAsync(plugInId, _configuration.Enabled, confirm: false, null, token).ConfigureAwait(true);
-				await Plugins.SetActiveAsync(plugInId, _configuration.Enabled, confirm: true, activityPreview["confirmationToken"]!.GetValue<string>(), token).ConfigureAwait(true);
+				var activityPreview = await Plugins.SetActiveAsync(plugInId, _configuration.Enabled, false, null, token).ConfigureAwait(true);
+				await Plugins.SetActiveAsync(plugInId, _configuration.Enabled, true, activityPreview["confirmationToken"]!.GetValue<string>(), token).ConfigureAwait(true);
 			}
 			// Reloads with a reset so the editor shows what is now stored.
 			await ReadAsync(resetEditor: true).ConfigureAwait(true);
