@@ -7,7 +7,7 @@ namespace RENVOLOR.Web.AdminPanel.Auth;
 public static class ApiKeyAuthenticationDefaults
 {
     /// <summary>The authentication scheme.</summary>
-    public const string AuthenticationScheme = "ApiKey";
+    public const string AuthenticationScheme = "RENVOLOR.ApiKey";
 
     /// <summary>The request header which carries the raw key.</summary>
     public const string HeaderName = "X-Api-Key";

@@ -102,6 +102,7 @@ public class AdminPanelHostTests
         Assert.True(server.GetProperty("classes").GetArrayLength() > 0);
         Assert.Equal(HttpStatusCode.OK, (await http.GetAsync("/api/website/timetable")).StatusCode);
         Assert.Equal(HttpStatusCode.OK, (await http.GetAsync("/api/website/item-guide")).StatusCode);
+        Assert.Equal(HttpStatusCode.Unauthorized, (await http.PostAsync("/api/players/nobody/disconnect", null)).StatusCode);
     });
 
     private static Task<HttpResponseMessage> PostMcpAsync(HttpClient http, string? key, string method, string parameters)
