@@ -549,7 +549,7 @@ public class ActivityLog : ComponentBase
         builder.AddAttribute(29, "value");
         builder.AddContent(30, L("All types", "Tất cả"));
         builder.CloseElement();
-        foreach (var kind in Enum.GetValues<ActivityKind>())
+        foreach (var kind in Enum.GetValues<ActivityKind>().Distinct())
         {
             builder.OpenElement(31, "option");
             // The option value is the enum name so that BuildQuery can parse it back.

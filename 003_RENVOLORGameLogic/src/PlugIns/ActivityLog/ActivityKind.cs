@@ -19,5 +19,25 @@ public enum ActivityKind
     Upgrade,
     Consume,
     Grant,
-    PvpKill
+    PvpKill,
+    MuunEvolution,
+    MuunMixBeforeExpense,
+    MuunMixFailure,
+    MuunMixSuccess,
+    MuunRankChange,
+
+    /// <summary>A VIP grant or removal, as the panel names it.</summary>
+    VipActivity,
+
+    /// <summary>A change of an account's coins, as the panel names it.</summary>
+    Currency,
+
+    /// <summary>The panel's name of <see cref="NpcBuy"/>.</summary>
+    VendorBought = NpcBuy,
+
+    /// <summary>The panel's name of <see cref="NpcSell"/>.</summary>
+    VendorSold = NpcSell,
+
+    /// <summary>The panel's name of <see cref="PersonalStore"/>.</summary>
+    PersonalShop = PersonalStore,
 }
