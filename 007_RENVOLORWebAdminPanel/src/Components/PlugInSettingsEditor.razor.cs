@@ -159,21 +159,21 @@ public class PlugInSettingsEditor : ComponentBase
             // The first call goes without confirmation. If the response carries a
             // "confirmationToken", the call is repeated with confirmation set and that token.
             // Without a token, the first call counts as done.
-            string? token = (await PluginOperations.ReplaceFromPanelAsync(PlugInType.GUID, configuration, json)
+            string? token = (await PluginOperations.ReplaceFromPanelAsync(PlugInType.GUID, configuration, json, false, null, CancellationToken.None)
                     .ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
             if (token != null)
             {
-                await PluginOperations.ReplaceFromPanelAsync(PlugInType.GUID, configuration, json, true, token).ConfigureAwait(true);
+                await PluginOperations.ReplaceFromPanelAsync(PlugInType.GUID, configuration, json, true, token, CancellationToken.None).ConfigureAwait(true);
             }
 
             // Runs only after the settings call returned. A failure there throws before the active
             // state is touched.
             if (_isActive != _savedActive)
             {
-                token = (await PluginOperations.SetActiveAsync(PlugInType.GUID, _isActive).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
+                token = (await PluginOperations.SetActiveAsync(PlugInType.GUID, _isActive, false, null, CancellationToken.None).ConfigureAwait(true))["confirmationToken"]?.GetValue<string>();
                 if (token != null)
                 {
-                    await PluginOperations.SetActiveAsync(PlugInType.GUID, _isActive, true, token).ConfigureAwait(true);
+                    await PluginOperations.SetActiveAsync(PlugInType.GUID, _isActive, true, token, CancellationToken.None).ConfigureAwait(true);
                 }
             }
 
