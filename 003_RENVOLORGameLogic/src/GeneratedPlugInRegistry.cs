@@ -377,6 +377,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.FixedItemOptions.FixedItemOptionsPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn),
+                static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IMiniGameEntranceOpenedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IMiniGameStartedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IMiniGameEndedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IInvasionStartedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IInvasionEndedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ICastleSiegeStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IChatMessageSentPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IMonsterItemDroppedPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.GameEvents.GameEventPublisherPlugIn>(); }
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.GameNamePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameNamePlugIn>()
             ),
@@ -424,18 +428,14 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<IAttackableGotKilledPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<IMiniGameEndedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<ICastleSiegeStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.Guilds.GuildsPlugIn>(); }
             ),
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.IllusionTempleAllianceStorageTalkPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.IllusionTempleAllianceStorageTalkPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
-#if LEFT_OUT_OF_THE_BUILD // not compiling yet
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.IllusionTempleIllusionStorageTalkPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.IllusionTempleIllusionStorageTalkPlugIn>()
             ),
-#endif // LEFT_OUT_OF_THE_BUILD
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn),
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerTalkToNpcPlugIn, global::RENVOLOR.GameLogic.PlugIns.InvasionEvents.FindTheGmInvasionPlugIn>(); }
@@ -771,6 +771,26 @@ namespace RENVOLOR.GameLogic
             new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.PeriodicTasks.IllusionTempleStartPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.PeriodicTasks.IllusionTempleStartPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.PeriodicTasks.KanturuStartPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.PeriodicTasks.KanturuStartPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.MuHelper.MuHelperFeaturePlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.MuHelper.MuHelperFeaturePlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MultiVaultPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.GameplayRules.MultiVaultPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ItemBoxDroppedPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IItemDropPlugIn, global::RENVOLOR.GameLogic.PlugIns.ItemBoxDroppedPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.CashShop.InventoryExtensionDeliveryPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ICashShopProductDeliveryPlugIn, global::RENVOLOR.GameLogic.CashShop.InventoryExtensionDeliveryPlugIn>()
             ),
         };
     }

@@ -372,6 +372,8 @@ namespace RENVOLOR.Web.AdminPanel
           );
 
       services.AddAdminPanelControllers();
+      // The public website endpoints keep their snapshots in the memory cache.
+      services.AddMemoryCache();
       services.AddToasts();
       services.AddScoped<RENVOLOR.Web.Shared.Services.ModalService>();
       // IModalService resolves to the same scoped ModalService instance, so both types share state
@@ -435,9 +437,7 @@ namespace RENVOLOR.Web.AdminPanel
       services.AddScoped<RENVOLOR.Web.Shared.Services.IChangeNotificationService,
           RENVOLOR.Web.Shared.Services.ChangeNotificationService>();
       services.AddScoped<AdminUserManagementService>();
-#if LEFT_OUT_OF_THE_BUILD
       services.AddScoped<CastleSiegeManagementService>();
-#endif
       // TryAdd keeps any registration made earlier for the same type.
       services.TryAddSingleton<WorldEditorDataService>();
       services.TryAddSingleton<IHostSettingsService, HostSettingsService>();
@@ -447,6 +447,9 @@ namespace RENVOLOR.Web.AdminPanel
           _ => WebsiteThemePictures.Resolve()
       );
       services.AddAdminPanelAuth(Configuration);
+      services.AddWebsiteAccountMail();
+      services.AddWebsiteTestTopUps();
+      services.AddDiscordSetup(Configuration);
     }
 
     // Configure the HTTP request pipeline.

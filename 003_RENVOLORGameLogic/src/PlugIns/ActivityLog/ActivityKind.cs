@@ -20,6 +20,16 @@ public enum ActivityKind
     Consume,
     Grant,
     PvpKill,
+
+    /// <summary>Coins bought with money (a top-up).</summary>
+    TopUp,
+
+    /// <summary>Account currency (coins, VIP days) an operator changed.</summary>
+    Currency,
+
+    /// <summary>An escrow contract paid and released.</summary>
+    EscrowSettled,
+
     MuunEvolution,
     MuunMixBeforeExpense,
     MuunMixFailure,
@@ -28,9 +38,6 @@ public enum ActivityKind
 
     /// <summary>A VIP grant or removal, as the panel names it.</summary>
     VipActivity,
-
-    /// <summary>A change of an account's coins, as the panel names it.</summary>
-    Currency,
 
     /// <summary>The panel's name of <see cref="NpcBuy"/>.</summary>
     VendorBought = NpcBuy,
