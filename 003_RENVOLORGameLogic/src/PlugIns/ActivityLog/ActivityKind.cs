@@ -29,4 +29,22 @@ public enum ActivityKind
 
     /// <summary>An escrow contract paid and released.</summary>
     EscrowSettled,
+
+    MuunEvolution,
+    MuunMixBeforeExpense,
+    MuunMixFailure,
+    MuunMixSuccess,
+    MuunRankChange,
+
+    /// <summary>A VIP grant or removal, as the panel names it.</summary>
+    VipActivity,
+
+    /// <summary>The panel's name of <see cref="NpcBuy"/>.</summary>
+    VendorBought = NpcBuy,
+
+    /// <summary>The panel's name of <see cref="NpcSell"/>.</summary>
+    VendorSold = NpcSell,
+
+    /// <summary>The panel's name of <see cref="PersonalStore"/>.</summary>
+    PersonalShop = PersonalStore,
 }
