@@ -31,6 +31,7 @@ public sealed partial class ServerHost
         plugInManager.DiscoverAndRegisterPlugIns();
         this.PlugInManager = plugInManager;
         configuration = await this.ApplyMandatoryUpdatesAsync(configuration, cancellationToken).ConfigureAwait(false);
+        configuration = await this.InstallPlugInConfigurationsAsync(configuration, cancellationToken).ConfigureAwait(false);
 
         using var context = persistence.CreateNewConfigurationContext();
         var definitions = (await context.GetAsync<GameServerDefinition>(cancellationToken).ConfigureAwait(false)).OrderBy(d => d.ServerID).ToList();
@@ -77,6 +78,34 @@ public sealed partial class ServerHost
         }
 
         await updates.ApplyUpdatesAsync(mandatory).ConfigureAwait(false);
+        await this.ConfigurationSource!.InvalidateAsync().ConfigureAwait(false);
+        return this.Configuration = await this.ConfigurationSource.GetOwnerAsync(default, cancellationToken).ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Stores a configuration for each known plug-in which has none yet, active as the plug-in manager treats it
+    /// without one, so that the admin panel's pages can configure the plug-in.
+    /// </summary>
+    /// <returns>The game configuration, reloaded when configurations were added.</returns>
+    private async Task<GameConfiguration> InstallPlugInConfigurationsAsync(GameConfiguration configuration, CancellationToken cancellationToken)
+    {
+        using var context = this.PersistenceContextProvider!.CreateNewConfigurationContext();
+        var stored = (await context.GetAsync<GameConfiguration>(cancellationToken).ConfigureAwait(false)).First();
+        var missing = this.PlugInManager!.KnownPlugInTypes.DistinctBy(type => type.GUID).Where(type => stored.PlugInConfigurations.All(c => c.TypeId != type.GUID)).ToList();
+        if (missing.Count == 0)
+        {
+            return configuration;
+        }
+
+        foreach (var type in missing)
+        {
+            var plugInConfiguration = context.CreateNew<PlugInConfiguration>();
+            plugInConfiguration.TypeId = type.GUID;
+            plugInConfiguration.IsActive = !typeof(IDisabledByDefault).IsAssignableFrom(type);
+            stored.PlugInConfigurations.Add(plugInConfiguration);
+        }
+
+        await context.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
         await this.ConfigurationSource!.InvalidateAsync().ConfigureAwait(false);
         return this.Configuration = await this.ConfigurationSource.GetOwnerAsync(default, cancellationToken).ConfigureAwait(false);
     }
