@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Net;
 using System.Net.Http.Headers;
+using System.Net.Http.Json;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
@@ -82,6 +83,29 @@ public class AdminPanelHostTests
         Assert.True(account.TryApplyCashShopCoinGrant(Assert.Single(await context.GetPendingCashShopCoinGrantsAsync(account.GetId())), DateTime.UtcNow));
         Assert.Equal(balance + 50, account.WCoinC);
     });
+
+    [DatabaseFact]
+    public async Task TheStartInstallsThePlugInsSoAFeaturePageShowsItsSettings()
+    {
+        Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__LoginName", "host");
+        Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__Password", "Correct-Horse-1");
+        try
+        {
+            await WithServerAsync(async (http, host) =>
+            {
+                Assert.Contains(host.Configuration!.PlugInConfigurations, c => c.TypeId == typeof(RENVOLOR.GameLogic.PlugIns.Arena.ArenaPlugIn).GUID && c.IsActive);
+                (await http.PostAsJsonAsync(AdminAuthenticationDefaults.SignInPath, new { loginName = "host", password = "Correct-Horse-1" })).EnsureSuccessStatusCode();
+                var page = await http.GetStringAsync("/arena");
+                Assert.Contains("RENVOLOR Arena characters", page, StringComparison.Ordinal);
+                Assert.DoesNotContain("start the server once", page, StringComparison.Ordinal);
+            });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__LoginName", null);
+            Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__Password", null);
+        }
+    }
 
     private static Task<HttpResponseMessage> PostMcpAsync(HttpClient http, string? key, string method, string parameters)
     {
