@@ -42,6 +42,7 @@ public sealed partial class ServerHost
         var services = builder.Services;
         services.AddSingleton<IServerProvider>(this);
         services.AddSingleton(this.GameServers);
+        services.AddSingleton(this.Servers);
         services.AddSingleton<ILoginServer>(this.LoginServer);
         services.AddSingleton<IPersistenceContextProvider>(this.PersistenceContextProvider!);
         if (this.PersistenceContextProvider is IMigratableDatabaseContextProvider migratable)
@@ -60,6 +61,7 @@ public sealed partial class ServerHost
         services.AddScoped<CircuitHandler>(sp => sp.GetRequiredService<AdminOperationCircuitState>());
         services.AddScoped<IAdminOperationContext, AdminOperationContext>();
         services.AddSingleton(new AdminLogAccess { LocalFilesAvailable = true });
+        AdminPanelEnvironment.IsHostingEmbedded = true;
         var startup = builder.AddAdminPanelWithMcp();
 
         // The panel serves the log files of the working folder's logs folder (/logs).
