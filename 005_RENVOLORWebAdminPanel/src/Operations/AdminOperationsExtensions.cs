@@ -73,10 +73,8 @@ public static class AdminOperationsExtensions
         services.AddScoped<WorldsOperations>();
         services.AddScoped<CashShopCoinService>();
         services.AddScoped<CashShopCoinDelivery>();
-        services.AddScoped<RenvolorSkillService>();
-#if LEFT_OUT_OF_THE_BUILD
         services.AddScoped<BankTopUpService>();
-#endif
+        services.AddScoped<RenvolorSkillService>();
         services.AddScoped<CastleSiegeManagementService>();
         services.AddScoped<MaintenanceToolsOperations>();
         services.AddScoped<JewelBankOperations>();
