@@ -147,6 +147,9 @@ public class DiscordSetup : ComponentBase, IDisposable
     private IToastService ToastService { get; set; } = null!;
 
     [Inject]
+    private RENVOLOR.PlugIns.PlugInManager PlugInManager { get; set; } = null!;
+
+    [Inject]
     private ILogger<DiscordSetup> Logger { get; set; } = null!;
 
     private bool IsCheckingServer { get; set; }
@@ -2270,6 +2273,7 @@ public class DiscordSetup : ComponentBase, IDisposable
         // against this data source.
         configuration.SetConfiguration(publisherSettings, new RENVOLOR.Persistence.ByDataSourceReferenceHandler(GameConfigurationSource));
         await context.SaveChangesAsync(default).ConfigureAwait(true);
+        PlugInManager.ConfigurePlugIn(configuration.TypeId, configuration);
     }
 
     private void RemoveToken()
