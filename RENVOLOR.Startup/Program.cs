@@ -57,7 +57,7 @@ catch (OperationCanceledException)
 
 logger.LogInformation("The server stops.");
 await host.StopAsync(CancellationToken.None).ConfigureAwait(false);
-return 0;
+return host.RestartRequested ? HostSettingsStore.RestartExitCode : 0;
 
 void Stop(PosixSignalContext context)
 {

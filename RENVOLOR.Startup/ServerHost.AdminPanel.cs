@@ -43,6 +43,7 @@ public sealed partial class ServerHost
         services.AddSingleton<IServerProvider>(this);
         services.AddSingleton(this.GameServers);
         services.AddSingleton(this.Servers);
+        services.AddSingleton<IServerRestartService>(new ServerRestartService(this));
         services.AddSingleton<ILoginServer>(this.LoginServer);
         services.AddSingleton<IPersistenceContextProvider>(this.PersistenceContextProvider!);
         if (this.PersistenceContextProvider is IMigratableDatabaseContextProvider migratable)

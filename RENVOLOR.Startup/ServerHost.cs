@@ -52,6 +52,22 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
     /// </summary>
     public CancellationToken StopRequested => this._stopRequested.Token;
 
+    /// <summary>
+    /// Gets a value indicating whether the server was asked to restart (<see cref="RequestRestart"/>); it then exits
+    /// with <see cref="HostSettingsStore.RestartExitCode"/>.
+    /// </summary>
+    public bool RestartRequested { get; private set; }
+
+    /// <summary>
+    /// Asks the server to stop and to exit with <see cref="HostSettingsStore.RestartExitCode"/>, upon which the
+    /// launcher starts it again.
+    /// </summary>
+    public void RequestRestart()
+    {
+        this.RestartRequested = true;
+        this._stopRequested.Cancel();
+    }
+
     /// <summary>Gets the start options.</summary>
     public ServerStartOptions Options { get; }
 

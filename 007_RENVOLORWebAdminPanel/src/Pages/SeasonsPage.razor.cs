@@ -135,7 +135,7 @@ public class SeasonsPage : ComponentBase
 			return;
 		}
 
-		await SettingsService.SaveAsync(_settings).ConfigureAwait(false);
+		await SettingsService.SaveAsync(_settings, null).ConfigureAwait(false);
 
 		// Servers pick up the season mode at startup, so a running launcher has to restart its servers
 		// for this change to take effect. Ask it to do that directly; fall back to telling the operator
