@@ -46,6 +46,14 @@ public sealed partial class PacketHandler
         this.AddCatchupCapHandler(this._renvolorHandlers);
         this.AddSeasonPlanHandler(this._renvolorHandlers);
         this.AddEscrowHandler(this._renvolorHandlers);
+        this.AddMissionsActionHandler(this._renvolorHandlers);
+        this.AddOnboardingActionHandler(this._renvolorHandlers);
+        this.AddGuildsActionHandler(this._renvolorHandlers);
+        this.AddCommunityActionHandler(this._renvolorHandlers);
+        this.AddGiftCodesActionHandler(this._renvolorHandlers);
+        this.AddResetsActionHandler(this._renvolorHandlers);
+        this.AddTopRacesActionHandler(this._renvolorHandlers);
+        this.AddWorldBossesActionHandler(this._renvolorHandlers);
     }
 
     /// <summary>
@@ -113,6 +121,30 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the escrow command.</summary>
     partial void AddEscrowHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the missions action.</summary>
+    partial void AddMissionsActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the onboarding action.</summary>
+    partial void AddOnboardingActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the guilds action.</summary>
+    partial void AddGuildsActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the community action.</summary>
+    partial void AddCommunityActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the gift codes action.</summary>
+    partial void AddGiftCodesActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the reset options action.</summary>
+    partial void AddResetsActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the top races action.</summary>
+    partial void AddTopRacesActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the world bosses action.</summary>
+    partial void AddWorldBossesActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
