@@ -54,6 +54,11 @@ public sealed partial class PacketHandler
         this.AddResetsActionHandler(this._renvolorHandlers);
         this.AddTopRacesActionHandler(this._renvolorHandlers);
         this.AddWorldBossesActionHandler(this._renvolorHandlers);
+        this.AddMarriageHandler(this._renvolorHandlers);
+        this.AddLuckyNumberHandler(this._renvolorHandlers);
+        this.AddTopUpMilestonesHandler(this._renvolorHandlers);
+        this.AddTimetableHandler(this._renvolorHandlers);
+        this.AddMarketHandler(this._renvolorHandlers);
     }
 
     /// <summary>
@@ -145,6 +150,21 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the world bosses action.</summary>
     partial void AddWorldBossesActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the marriage command.</summary>
+    partial void AddMarriageHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the lucky number command.</summary>
+    partial void AddLuckyNumberHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the top-up milestones command.</summary>
+    partial void AddTopUpMilestonesHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the timetable command.</summary>
+    partial void AddTimetableHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the market command.</summary>
+    partial void AddMarketHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
