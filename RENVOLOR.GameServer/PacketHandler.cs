@@ -59,6 +59,8 @@ public sealed partial class PacketHandler
         this.AddTopUpMilestonesHandler(this._renvolorHandlers);
         this.AddTimetableHandler(this._renvolorHandlers);
         this.AddMarketHandler(this._renvolorHandlers);
+        this.AddGiftCodeRedeemHandler(this._renvolorHandlers);
+        this.AddAccountSafetyHandler(this._renvolorHandlers);
     }
 
     /// <summary>
@@ -165,6 +167,12 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the market command.</summary>
     partial void AddMarketHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the extended gift code redeem.</summary>
+    partial void AddGiftCodeRedeemHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the account safety request and action.</summary>
+    partial void AddAccountSafetyHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
