@@ -61,6 +61,7 @@ public sealed partial class PacketHandler
         this.AddMarketHandler(this._renvolorHandlers);
         this.AddGiftCodeRedeemHandler(this._renvolorHandlers);
         this.AddAccountSafetyHandler(this._renvolorHandlers);
+        this.AddSeasonNineClientHandler(this._renvolorHandlers);
     }
 
     /// <summary>
@@ -173,6 +174,9 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the account safety request and action.</summary>
     partial void AddAccountSafetyHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the season nine client request.</summary>
+    partial void AddSeasonNineClientHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
