@@ -46,6 +46,22 @@ public sealed partial class PacketHandler
         this.AddCatchupCapHandler(this._renvolorHandlers);
         this.AddSeasonPlanHandler(this._renvolorHandlers);
         this.AddEscrowHandler(this._renvolorHandlers);
+        this.AddMissionsActionHandler(this._renvolorHandlers);
+        this.AddOnboardingActionHandler(this._renvolorHandlers);
+        this.AddGuildsActionHandler(this._renvolorHandlers);
+        this.AddCommunityActionHandler(this._renvolorHandlers);
+        this.AddGiftCodesActionHandler(this._renvolorHandlers);
+        this.AddResetsActionHandler(this._renvolorHandlers);
+        this.AddTopRacesActionHandler(this._renvolorHandlers);
+        this.AddWorldBossesActionHandler(this._renvolorHandlers);
+        this.AddMarriageHandler(this._renvolorHandlers);
+        this.AddLuckyNumberHandler(this._renvolorHandlers);
+        this.AddTopUpMilestonesHandler(this._renvolorHandlers);
+        this.AddTimetableHandler(this._renvolorHandlers);
+        this.AddMarketHandler(this._renvolorHandlers);
+        this.AddGiftCodeRedeemHandler(this._renvolorHandlers);
+        this.AddAccountSafetyHandler(this._renvolorHandlers);
+        this.AddSeasonNineClientHandler(this._renvolorHandlers);
     }
 
     /// <summary>
@@ -113,6 +129,54 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the escrow command.</summary>
     partial void AddEscrowHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the missions action.</summary>
+    partial void AddMissionsActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the onboarding action.</summary>
+    partial void AddOnboardingActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the guilds action.</summary>
+    partial void AddGuildsActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the community action.</summary>
+    partial void AddCommunityActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the gift codes action.</summary>
+    partial void AddGiftCodesActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the reset options action.</summary>
+    partial void AddResetsActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the top races action.</summary>
+    partial void AddTopRacesActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the world bosses action.</summary>
+    partial void AddWorldBossesActionHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the marriage command.</summary>
+    partial void AddMarriageHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the lucky number command.</summary>
+    partial void AddLuckyNumberHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the top-up milestones command.</summary>
+    partial void AddTopUpMilestonesHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the timetable command.</summary>
+    partial void AddTimetableHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the market command.</summary>
+    partial void AddMarketHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the extended gift code redeem.</summary>
+    partial void AddGiftCodeRedeemHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the account safety request and action.</summary>
+    partial void AddAccountSafetyHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the season nine client request.</summary>
+    partial void AddSeasonNineClientHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
