@@ -275,7 +275,7 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
 
     /// <inheritdoc />
     public async ValueTask<Guid?> GetAccountIdByLoginNameAsync(string loginName, CancellationToken cancellationToken = default)
-        => await this.Accounts.Where(a => a.LoginName == loginName).Select(a => (Guid?)a.Id).FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
+        => await this.Accounts.Where(a => a.LoginName.ToLower() == loginName.ToLower()).OrderBy(a => a.LoginName != loginName).Select(a => (Guid?)a.Id).FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
 
     /// <inheritdoc />
     public async ValueTask<CharacterStatus?> GetCharacterStatusAsync(string characterName, CancellationToken cancellationToken = default)

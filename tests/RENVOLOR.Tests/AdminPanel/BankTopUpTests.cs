@@ -36,10 +36,10 @@ public class BankTopUpTests
         });
         await configurationContext.SaveChangesAsync();
         using var players = host.PersistenceContextProvider!.CreateNewPlayerContext(gameConfiguration);
-        players.CreateNew<Account>().LoginName = "topup";
+        players.CreateNew<Account>().LoginName = "TopUp";
         await players.SaveChangesAsync();
 
-        var pending = await http.PostAsJsonAsync("/api/topup/pending", new { ticket = "ticket0123456789ab", account = "topup", amount = 50000, bin = "970436", number = "0123456789" });
+        var pending = await http.PostAsJsonAsync("/api/topup/pending", new { ticket = "ticket0123456789ab", account = "TopUp", amount = 50000, bin = "970436", number = "0123456789" });
         Assert.Equal(HttpStatusCode.OK, pending.StatusCode);
         var code = JsonDocument.Parse(await pending.Content.ReadAsStringAsync()).RootElement.GetProperty("code").GetString();
         var transfer = new { id = "tx-1", transferType = "in", transferAmount = 50000, content = "chuyen tien " + code, accountNumber = "0123456789", referenceCode = "FT1" };
@@ -48,7 +48,7 @@ public class BankTopUpTests
         Assert.Equal(HttpStatusCode.Created, (await SepayAsync(http, "sepay-key", transfer)).StatusCode);
         Assert.Equal(HttpStatusCode.Created, (await SepayAsync(http, "sepay-key", transfer)).StatusCode);
 
-        var account = await players.GetAccountByLoginNameAsync("topup");
+        var account = await players.GetAccountByLoginNameAsync("TopUp");
         var grant = Assert.Single(await players.GetPendingCashShopCoinGrantsAsync(account.GetId()));
         Assert.Equal(500, grant.Amount);
         var status = await http.GetStringAsync("/api/topup/status?t=ticket0123456789ab");
