@@ -525,6 +525,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.IFeaturePlugIn, global::RENVOLOR.GameLogic.PlugIns.MonsterAmountPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.MonsterAttributeScaler),
+                static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IObjectAddedToMapPlugIn, global::RENVOLOR.GameLogic.PlugIns.MonsterAttributeScaler>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.MonsterAttributeScaler>(); }
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.MossMerchant.MossGamblePlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.INpcItemPurchasePlugIn, global::RENVOLOR.GameLogic.PlugIns.MossMerchant.MossGamblePlugIn>()
             ),
