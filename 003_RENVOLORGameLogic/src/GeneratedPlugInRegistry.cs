@@ -653,6 +653,10 @@ namespace RENVOLOR.GameLogic
                 static manager => { manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPlayerStateChangedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); manager.RegisterPlugIn<ICharacterLevelUpPlugIn, global::RENVOLOR.GameLogic.PlugIns.SeasonPlan.SeasonPlanPlugIn>(); }
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ServerAnnouncementsPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.IPeriodicTaskPlugIn, global::RENVOLOR.GameLogic.PlugIns.ServerAnnouncementsPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.SymbolOfKundunStackedPlugIn),
                 static manager => manager.RegisterPlugIn<IItemStackedPlugIn, global::RENVOLOR.GameLogic.PlugIns.SymbolOfKundunStackedPlugIn>()
             ),
