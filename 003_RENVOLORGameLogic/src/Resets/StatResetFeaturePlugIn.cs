@@ -8,6 +8,7 @@ using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlugIns.ResetOptions;
 using RENVOLOR.GameLogic.Properties;
 using RENVOLOR.GameLogic.Views.Character;
+using RENVOLOR.GameLogic.Views.Inventory;
 using RENVOLOR.PlugIns;
 
 namespace RENVOLOR.GameLogic.Resets;
@@ -106,6 +107,7 @@ public class StatResetFeaturePlugIn : IFeaturePlugIn, IDisabledByDefault, ISuppo
 
         await player.InvokeViewPlugInAsync<IUpdateCharacterBaseStatsPlugIn>(p => p.UpdateCharacterBaseStatsAsync()).ConfigureAwait(false);
         await player.InvokeViewPlugInAsync<IUpdateCharacterStatsPlugIn>(p => p.UpdateCharacterStatsAsync()).ConfigureAwait(false);
+        await player.InvokeViewPlugInAsync<IUpdateMoneyPlugIn>(p => p.UpdateMoneyAsync()).ConfigureAwait(false);
     }
 
     private static bool IsRequiredItem(Item item, ItemDefinition required) =>
