@@ -25,9 +25,10 @@ public sealed partial class ServerHost
 
     private async Task InitializeDatabaseAsync(CancellationToken cancellationToken)
     {
-        var persistence = new PersistenceContextProvider(new ConfigFileDatabaseConnectionStringProvider(this.Settings));
+        var connections = new ConfigFileDatabaseConnectionStringProvider(this.Settings);
+        var persistence = new PersistenceContextProvider(connections);
         this.PersistenceContextProvider = persistence;
-        ItemSerials.Configure(new PostgresItemSerialDatabase(new ConfigFileDatabaseConnectionStringProvider(this.Settings).GetConnectionString(typeof(ItemSerials))));
+        ItemSerials.Configure(new PostgresItemSerialDatabase(connections.GetConnectionString(typeof(ItemSerials))));
         var exists = await persistence.DatabaseExistsAsync(cancellationToken).ConfigureAwait(false);
         if (!exists || !await this.HasConfigurationAsync(persistence, cancellationToken).ConfigureAwait(false))
         {

@@ -66,7 +66,7 @@ public class NavMenu : ComponentBase, IDisposable
         {
             var entries = group.Entries
                 .Where(e => e.IsShownIn(season) && _isVisible(e.Route))
-                .Select(e => new NavEntry(e.LocalizedTitle, e.Route, e.Icon, e.Route.Length == 0 ? NavLinkMatch.All : NavLinkMatch.Prefix))
+                .Select(ToNavEntry)
                 .Concat(ConfigNavMenu.EntriesFor(group.Id, _gameConfigurationId).Where(e => _isVisible(e.Href)))
                 .ToList();
             if (entries.Count > 0)
@@ -91,7 +91,7 @@ public class NavMenu : ComponentBase, IDisposable
             RenderHeading(builder, "oi-star", "Favourites", null, true);
             foreach (var entry in favourites)
             {
-                RenderEntry(builder, new NavEntry(entry.LocalizedTitle, entry.Route, entry.Icon, entry.Route.Length == 0 ? NavLinkMatch.All : NavLinkMatch.Prefix));
+                RenderEntry(builder, ToNavEntry(entry));
             }
 
             builder.CloseRegion();
@@ -132,6 +132,9 @@ public class NavMenu : ComponentBase, IDisposable
         builder.AddContent(7, caption);
         builder.CloseElement();
     }
+
+    private static NavEntry ToNavEntry(AdminNavEntry entry) =>
+        new(entry.LocalizedTitle, entry.Route, entry.Icon, entry.Route.Length == 0 ? NavLinkMatch.All : NavLinkMatch.Prefix);
 
     private static void RenderEntry(RenderTreeBuilder builder, NavEntry entry)
     {
