@@ -30,10 +30,10 @@ public sealed class MonsterAttributeScaler : IObjectAddedToMapPlugIn, IPeriodicT
     private readonly ConditionalWeakTable<Monster, Scaling> scalings = new();
 
     /// <summary>
-    /// The configuration which the monsters on the maps were last scaled with; <c>null</c> makes the next periodic
-    /// task scale them again.
+    /// The configuration which the monsters on the maps of each game context were last scaled with; a context
+    /// without one gets its monsters scaled again at its next periodic task.
     /// </summary>
-    private MonsterAttributeScalerConfiguration? appliedConfiguration;
+    private readonly ConditionalWeakTable<GameContext, StrongBox<MonsterAttributeScalerConfiguration?>> appliedConfigurations = new();
 
     private PlugInManager? watchedPlugInManager;
 
@@ -65,7 +65,8 @@ public sealed class MonsterAttributeScaler : IObjectAddedToMapPlugIn, IPeriodicT
         }
 
         var configuration = this.Configuration;
-        if (ReferenceEquals(configuration, Interlocked.Exchange(ref this.appliedConfiguration, configuration)))
+        var applied = this.appliedConfigurations.GetValue(gameContext, _ => new StrongBox<MonsterAttributeScalerConfiguration?>());
+        if (ReferenceEquals(configuration, Interlocked.Exchange(ref applied.Value, configuration)))
         {
             return;
         }
@@ -85,7 +86,7 @@ public sealed class MonsterAttributeScaler : IObjectAddedToMapPlugIn, IPeriodicT
     /// </summary>
     public void ForceStart()
     {
-        this.appliedConfiguration = null;
+        this.appliedConfigurations.Clear();
     }
 
     private MonsterAttributeScalerConfiguration.StrengthPercentages GetPercentages(GameMap map) =>
@@ -103,7 +104,7 @@ public sealed class MonsterAttributeScaler : IObjectAddedToMapPlugIn, IPeriodicT
             return;
         }
 
-        this.appliedConfiguration = null;
+        this.appliedConfigurations.Clear();
         foreach (var (monster, scaling) in this.scalings)
         {
             Rescale(monster, scaling, default);

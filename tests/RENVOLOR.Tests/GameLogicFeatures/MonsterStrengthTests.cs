@@ -1,9 +1,12 @@
+using System.Reflection;
+using Microsoft.Extensions.Logging.Abstractions;
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
 using RENVOLOR.Tests.GameLogic;
 using BasicModel = RENVOLOR.Persistence.BasicModel;
@@ -36,12 +39,20 @@ public class MonsterStrengthTests
         Assert.Equal((150, 12), (seasonMonster.Health, (int)seasonMonster.Attributes[Stats.MaximumPhysBaseDmg]));
         Assert.Equal((200, 20), (mapMonster.Health, (int)mapMonster.Attributes[Stats.MaximumPhysBaseDmg]));
 
+        // A second game server of the host shares the plug-in manager; its monsters follow the change as well.
+        var otherServer = new GameContext(context.GameContext.Configuration, DispatchProxy.Create<IPersistenceContextProvider, GameLogicTestContext.UnusedPersistence>(), context.PlugInManager, NullLoggerFactory.Instance);
+        var otherMonster = (await otherServer.GetMapAsync(1))!.GetAttackableNpcs().OfType<Monster>().Single();
+
         Configure(context, new MonsterAttributeScalerConfiguration { AllStatsPercent = 10 });
-        await context.PlugInManager.GetActivePlugInsOf<MonsterAttributeScaler>().Single().ExecuteTaskAsync(context.GameContext);
+        foreach (var gameContext in new[] { context.GameContext, otherServer })
+        {
+            await context.PlugInManager.GetActivePlugInsOf<MonsterAttributeScaler>().Single().ExecuteTaskAsync(gameContext);
+        }
 
         Assert.Equal((110, 11), (seasonMonster.Health, (int)seasonMonster.Attributes[Stats.MaximumPhysBaseDmg]));
-        Assert.Equal(110, mapMonster.Health);
+        Assert.Equal((110, 110), (mapMonster.Health, otherMonster.Health));
         context.GameContext.Dispose();
+        otherServer.Dispose();
     }
 
     private static void Configure(GameLogicTestContext context, MonsterAttributeScalerConfiguration settings)
