@@ -6,6 +6,7 @@ using System.Reflection;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
+using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Persistence;
 using RENVOLOR.Web.Shared.Inputs;
@@ -16,7 +17,9 @@ namespace RENVOLOR.Web.Shared.Components.Form;
 /// Renders an input for each editable property of the model of the cascaded <see cref="EditContext"/>, chosen by the
 /// property's type; captions, descriptions and order come from <see cref="DisplayAttribute"/>. Objects which are
 /// <see cref="MemberOfAggregateAttribute">members of the aggregate</see> get their fields in a group of their own,
-/// other referenced objects a select of the objects in the cascaded persistence context.
+/// other referenced objects a select of the objects in the cascaded persistence context. Plain objects (configuration
+/// objects, not entities of the data model) get a group too, and lists of them or of simple values a group with an
+/// editable entry per element.
 /// </summary>
 public class AutoFields : ComponentBase
 {
@@ -24,6 +27,11 @@ public class AutoFields : ComponentBase
     /// How deep fields of aggregate members are shown, which guards against cycles.
     /// </summary>
     private const int MaximumDepth = 4;
+
+    /// <summary>
+    /// The assemblies of the data model, whose classes are persisted entities and not edited as plain objects.
+    /// </summary>
+    private static readonly Assembly[] DataModelAssemblies = [typeof(MemberOfAggregateAttribute).Assembly, typeof(AttributeDefinition).Assembly];
 
     private static readonly MethodInfo AddInputMethod = typeof(AutoFields).GetMethod(nameof(AddInput), BindingFlags.NonPublic | BindingFlags.Instance)!;
 
@@ -67,6 +75,12 @@ public class AutoFields : ComponentBase
         return underlying.IsPrimitive || underlying.IsEnum || underlying == typeof(string) || underlying == typeof(decimal)
                || underlying == typeof(DateTime) || underlying == typeof(DateTimeOffset) || underlying == typeof(DateOnly)
                || underlying == typeof(TimeSpan) || underlying == typeof(Guid);
+    }
+
+    private static Type? ElementTypeOf(Type type)
+    {
+        return type == typeof(string) ? null : type.GetInterfaces().Append(type)
+            .FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == typeof(ICollection<>))?.GetGenericArguments()[0];
     }
 
     private static Type? InputTypeFor(PropertyInfo property)
@@ -116,17 +130,29 @@ public class AutoFields : ComponentBase
         }
     }
 
-    private void AddField(RenderTreeBuilder builder, object model, PropertyInfo property, int depth)
+    private void AddField(RenderTreeBuilder builder, object model, PropertyInfo property, int depth, string? caption = null)
     {
         var display = property.GetCustomAttribute<DisplayAttribute>();
-        var caption = display?.GetName() ?? property.Name;
+        caption ??= display?.GetName() ?? property.Name;
         var description = display?.GetDescription();
         var type = property.PropertyType;
         var isAggregate = property.GetCustomAttribute<MemberOfAggregateAttribute>() is not null;
 
-        if (!IsSimple(type) && isAggregate)
+        if (ElementTypeOf(type) is { } elementType)
         {
-            // Members of the aggregate are edited in place; collections of them are not shown here.
+            // Lists of simple values or plain objects are edited element by element; other collections are not shown.
+            if (property.SetMethod is { IsPublic: true } && property.GetValue(model) is IList { IsFixedSize: false } list
+                && (IsSimple(elementType) || this.IsPlainObject(elementType)) && depth < MaximumDepth)
+            {
+                this.AddList(builder, model, property, list, elementType, caption, depth);
+            }
+
+            return;
+        }
+
+        if (!IsSimple(type) && (isAggregate || this.IsPlainObject(type)))
+        {
+            // Members of the aggregate and plain objects are edited in place.
             if (typeof(IEnumerable).IsAssignableFrom(type) || property.GetValue(model) is not { } member || depth >= MaximumDepth)
             {
                 return;
@@ -194,6 +220,64 @@ public class AutoFields : ComponentBase
         builder.CloseElement();
     }
 
+    private bool IsPlainObject(Type type)
+    {
+        return type.IsClass && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) is not null && !typeof(IEnumerable).IsAssignableFrom(type)
+               && !DataModelAssemblies.Contains(type.Assembly) && this.PersistenceContext?.IsSupporting(type) != true;
+    }
+
+    private void AddList(RenderTreeBuilder builder, object model, PropertyInfo property, IList list, Type elementType, string caption, int depth)
+    {
+        builder.OpenElement(40, "fieldset");
+        builder.AddAttribute(41, "class", "border rounded p-2 mb-3");
+        builder.OpenElement(42, "legend");
+        builder.AddAttribute(43, "class", "fs-6");
+        builder.AddContent(44, caption);
+        builder.CloseElement();
+        for (var i = 0; i < list.Count; i++)
+        {
+            var index = i;
+            builder.OpenElement(45, "div");
+            builder.SetKey(IsSimple(elementType) ? null : list[index]);
+            builder.AddAttribute(46, "class", "border-bottom mb-2");
+            builder.OpenRegion(47);
+            if (IsSimple(elementType))
+            {
+                var element = Activator.CreateInstance(typeof(ListElement<>).MakeGenericType(elementType), list, index)!;
+                this.AddField(builder, element, element.GetType().GetProperty(nameof(ListElement<>.Value))!, depth + 1, $"{caption} {index + 1}");
+            }
+            else if (list[index] is { } item)
+            {
+                this.AddFields(builder, item, depth + 1);
+            }
+
+            builder.CloseRegion();
+            AddListButton(builder, "Remove", "btn btn-sm btn-outline-danger mb-2", EventCallback.Factory.Create(this, () => this.ChangeList(model, property, () => list.RemoveAt(index))));
+            builder.CloseElement();
+        }
+
+        AddListButton(builder, "Add", "btn btn-sm btn-outline-secondary", EventCallback.Factory.Create(this, () => this.ChangeList(model, property, () => list.Add(elementType == typeof(string) ? string.Empty : Activator.CreateInstance(elementType)))));
+        builder.CloseElement();
+    }
+
+    private static void AddListButton(RenderTreeBuilder builder, string text, string cssClass, EventCallback onClick)
+    {
+        builder.OpenRegion(50);
+        builder.OpenElement(0, "button");
+        builder.AddAttribute(1, "type", "button");
+        builder.AddAttribute(2, "class", cssClass);
+        builder.AddAttribute(3, "onclick", onClick);
+        builder.AddContent(4, text);
+        builder.CloseElement();
+        builder.CloseRegion();
+    }
+
+    private void ChangeList(object model, PropertyInfo property, Action change)
+    {
+        change();
+        this.EditContext?.NotifyFieldChanged(new FieldIdentifier(model, property.Name));
+    }
+
     private static void AddLabel(RenderTreeBuilder builder, string id, string caption, string cssClass)
     {
         builder.OpenRegion(0);
@@ -237,6 +321,19 @@ public class AutoFields : ComponentBase
             builder.AddAttribute(3, "value", name);
             builder.AddContent(4, enumType.GetField(name)?.GetCustomAttribute<DisplayAttribute>()?.GetName() ?? name);
             builder.CloseElement();
+        }
+    }
+
+    /// <summary>
+    /// An element of a list of simple values, as a property which the inputs can edit.
+    /// </summary>
+    /// <typeparam name="T">The type of the elements.</typeparam>
+    private sealed class ListElement<T>(IList list, int index)
+    {
+        public T Value
+        {
+            get => (T)list[index]!;
+            set => list[index] = value;
         }
     }
 }

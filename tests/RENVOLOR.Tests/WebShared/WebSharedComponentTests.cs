@@ -3,6 +3,7 @@ using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
+using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.Web.Shared;
 using RENVOLOR.Web.Shared.Components;
 using RENVOLOR.Web.Shared.Components.Form;
@@ -38,6 +39,34 @@ public class WebSharedComponentTests : BunitContext
     }
 
     [Fact]
+    public void AutoFieldsAddsAndRemovesAnAnnouncementMessage()
+    {
+        var configuration = new ServerAnnouncementsConfiguration();
+        var cut = this.RenderAutoFields(configuration);
+
+        cut.FindAll("button").Single(b => b.TextContent == "Add").Click();
+        cut.Find("input[id^='ServerAnnouncement-TextEn']").Change("Double experience tonight");
+        Assert.Equal("Double experience tonight", Assert.Single(configuration.Messages).TextEn);
+
+        cut.FindAll("button").Single(b => b.TextContent == "Remove").Click();
+        Assert.Empty(configuration.Messages);
+    }
+
+    [Fact]
+    public void AutoFieldsEditsANestedObjectAndAListOfNumbers()
+    {
+        var settings = new NestedSettings();
+        var cut = this.RenderAutoFields(settings);
+
+        cut.Find("input[id^='SmallSettings-Count']").Change("3");
+        cut.FindAll("button").Single(b => b.TextContent == "Add").Click();
+        cut.Find("input[id^='ListElement']").Change("42");
+
+        Assert.Equal(3, settings.Inner.Count);
+        Assert.Equal([42], settings.Numbers);
+    }
+
+    [Fact]
     public void ToastShownThroughTheServiceAppearsInTheContainer()
     {
         this.Services.AddToasts();
@@ -65,6 +94,21 @@ public class WebSharedComponentTests : BunitContext
         cut.FindAll(".pagination button")[1].Click();
         Assert.Equal(["e"], Rows());
         Assert.Contains("disabled", cut.FindAll(".pagination li")[2].ClassName);
+    }
+
+    private IRenderedComponent<EditForm> RenderAutoFields(object model) => this.Render<EditForm>(p => p
+        .Add(f => f.Model, model)
+        .Add(f => f.ChildContent, _ => builder =>
+        {
+            builder.OpenComponent<AutoFields>(0);
+            builder.CloseComponent();
+        }));
+
+    private sealed class NestedSettings
+    {
+        public SmallSettings Inner { get; set; } = new();
+
+        public List<int> Numbers { get; set; } = [];
     }
 
     private sealed class SmallSettings
