@@ -93,6 +93,11 @@ public class EntityDataContext : DbContext
         // The quests a monster gives hold it by their own column, apart from their quest giver.
         modelBuilder.Entity<Model.MonsterDefinition>().HasMany(m => m.RawQuests).WithOne().HasForeignKey("MonsterDefinitionId");
         modelBuilder.Entity<Model.ItemSlotType>().Ignore("ItemSlots");
+
+        // A power-up value keeps its constant element in these columns, through the properties and not the fields of its base.
+        var powerUpValue = modelBuilder.Entity<Model.PowerUpDefinitionValue>();
+        powerUpValue.Property(v => v.Value).UsePropertyAccessMode(PropertyAccessMode.Property);
+        powerUpValue.Property(v => v.AggregateType).UsePropertyAccessMode(PropertyAccessMode.Property);
     }
 
     private static IEnumerable<Type> BaseTypesOf(Type type)

@@ -12,6 +12,20 @@ internal partial class PowerUpDefinitionValue : RENVOLOR.DataModel.Attributes.Po
     /// <summary>Gets or sets the identifier.</summary>
     public Guid Id { get; set; }
 
+    /// <summary>Gets or sets the value of the <see cref="RENVOLOR.DataModel.Attributes.PowerUpDefinitionValue.ConstantValue"/>, which is stored in this column.</summary>
+    public override float Value
+    {
+        get => this.ConstantValue?.Value ?? 0;
+        set => (this.ConstantValue ??= new()).Value = value;
+    }
+
+    /// <summary>Gets or sets the aggregate type of the <see cref="RENVOLOR.DataModel.Attributes.PowerUpDefinitionValue.ConstantValue"/>, which is stored in this column.</summary>
+    public override RENVOLOR.AttributeSystem.AggregateType AggregateType
+    {
+        get => this.ConstantValue?.AggregateType ?? default;
+        set => (this.ConstantValue ??= new()).AggregateType = value;
+    }
+
     /// <summary>Gets the mapped collection behind <see cref="RelatedValues"/>.</summary>
     public ICollection<AttributeRelationship> RawRelatedValues { get; } = new List<AttributeRelationship>();
 

@@ -113,6 +113,10 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
             var map = context.CreateNew<GameMapDefinition>();
             map.Name = "Lorencia";
             configuration.Maps.Add(map);
+            var effect = context.CreateNew<MagicEffectDefinition>();
+            effect.Duration = context.CreateNew<RENVOLOR.DataModel.Attributes.PowerUpDefinitionValue>();
+            effect.Duration.ConstantValue = new RENVOLOR.AttributeSystem.SimpleElement(5, RENVOLOR.AttributeSystem.AggregateType.Multiplicate);
+            configuration.MagicEffects.Add(effect);
             await context.SaveChangesAsync();
         }
 
@@ -121,6 +125,7 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
         var loaded = Assert.Single(await configurationContext.GetAsync<GameConfiguration>());
         Assert.Equal(400, loaded.MaximumLevel);
         Assert.Equal("Lorencia", Assert.Single(loaded.Maps).Name.ToString());
+        Assert.Equal("5 (Multiplicate)", Assert.Single(loaded.MagicEffects).Duration?.ConstantValue?.ToString());
         Assert.Equal(((IIdentifiable)loaded).Id, await configurationContext.GetDefaultGameConfigurationIdAsync(default));
     }
 
