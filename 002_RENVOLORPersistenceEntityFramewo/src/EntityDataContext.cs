@@ -93,6 +93,22 @@ public class EntityDataContext : DbContext
         // The quests a monster gives hold it by their own column, apart from their quest giver.
         modelBuilder.Entity<Model.MonsterDefinition>().HasMany(m => m.RawQuests).WithOne().HasForeignKey("MonsterDefinitionId");
         modelBuilder.Entity<Model.ItemSlotType>().Ignore("ItemSlots");
+
+        // Rows which name their account, guild, character or item definition by its id alone belong to it.
+        modelBuilder.Entity<Model.AccountExternalLink>().HasOne<Model.Account>().WithMany().HasForeignKey(e => e.AccountId);
+        modelBuilder.Entity<Model.AssetOperation>().HasOne<Model.Account>().WithMany().HasForeignKey(e => e.AccountId);
+        modelBuilder.Entity<Model.CashShopCoinGrant>().HasOne<Model.Account>().WithMany().HasForeignKey(e => e.AccountId);
+        modelBuilder.Entity<Model.CashShopStorageItem>().HasOne<Model.Account>().WithMany().HasForeignKey(e => e.AccountId);
+        modelBuilder.Entity<Model.JewelBankBalance>().HasOne<Model.Account>().WithMany().HasForeignKey(e => e.AccountId);
+        modelBuilder.Entity<Model.CastleSiegeData>().HasOne<Model.Guild>().WithMany().HasForeignKey(e => e.OwnerGuildId).OnDelete(DeleteBehavior.SetNull);
+        modelBuilder.Entity<Model.CastleSiegeGuild>().HasOne<Model.Guild>().WithMany().HasForeignKey(e => e.GuildId);
+        modelBuilder.Entity<Model.GuildChatBinding>().HasOne<Model.Guild>().WithMany().HasForeignKey(e => e.GuildId);
+        modelBuilder.Entity<Model.GensAbuse>().HasOne<Model.Character>().WithMany().HasForeignKey(e => e.KillerId);
+        modelBuilder.Entity<Model.GensAbuse>().HasOne<Model.Character>().WithMany().HasForeignKey(e => e.VictimId);
+        modelBuilder.Entity<Model.GensMember>().HasOne<Model.Character>().WithMany().HasForeignKey(e => e.CharacterId);
+        modelBuilder.Entity<Model.CastleSiegePendingReward>().HasOne<Model.Character>().WithMany().HasForeignKey(e => e.CharacterId);
+        modelBuilder.Entity<Model.CastleSiegePendingReward>().HasOne<Model.ItemDefinition>().WithMany().HasForeignKey(e => e.ItemDefinitionId);
+        modelBuilder.Entity<Model.ChatServerEndpoint>().HasOne<Model.ChatServerDefinition>().WithMany().HasForeignKey("ChatServerDefinitionId");
     }
 
     private static IEnumerable<Type> BaseTypesOf(Type type)

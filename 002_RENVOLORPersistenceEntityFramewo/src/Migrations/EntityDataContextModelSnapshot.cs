@@ -172,6 +172,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasKey("Id");
 
+                    b.HasIndex("AccountId");
+
                     b.ToTable("AccountExternalLink", "data");
                 });
 
@@ -293,6 +295,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                         .HasColumnType("text");
 
                     b.HasKey("Id");
+
+                    b.HasIndex("AccountId");
 
                     b.ToTable("AssetOperation", "data");
                 });
@@ -526,6 +530,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasKey("Id");
 
+                    b.HasIndex("AccountId");
+
                     b.ToTable("CashShopCoinGrant", "data");
                 });
 
@@ -664,6 +670,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasKey("Id");
 
+                    b.HasIndex("AccountId");
+
                     b.ToTable("CashShopStorageItem", "data");
                 });
 
@@ -779,6 +787,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasKey("Id");
 
+                    b.HasIndex("OwnerGuildId");
+
                     b.ToTable("CastleSiegeData", "data");
                 });
 
@@ -810,6 +820,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                     b.HasKey("Id");
 
                     b.HasIndex("CastleSiegeDataId");
+
+                    b.HasIndex("GuildId");
 
                     b.ToTable("CastleSiegeGuild", "data");
                 });
@@ -924,6 +936,10 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                         .HasColumnType("uuid");
 
                     b.HasKey("Id");
+
+                    b.HasIndex("CharacterId");
+
+                    b.HasIndex("ItemDefinitionId");
 
                     b.ToTable("CastleSiegePendingReward", "data");
                 });
@@ -1277,6 +1293,9 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                         .ValueGeneratedOnAdd()
                         .HasColumnType("uuid");
 
+                    b.Property<Guid?>("ChatServerDefinitionId")
+                        .HasColumnType("uuid");
+
                     b.Property<Guid?>("ClientId")
                         .HasColumnType("uuid");
 
@@ -1284,6 +1303,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                         .HasColumnType("integer");
 
                     b.HasKey("Id");
+
+                    b.HasIndex("ChatServerDefinitionId");
 
                     b.HasIndex("ClientId");
 
@@ -2074,6 +2095,10 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasKey("Id");
 
+                    b.HasIndex("KillerId");
+
+                    b.HasIndex("VictimId");
+
                     b.ToTable("GensAbuse", "data");
                 });
 
@@ -2108,6 +2133,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                         .HasColumnType("timestamp with time zone");
 
                     b.HasKey("Id");
+
+                    b.HasIndex("CharacterId");
 
                     b.ToTable("GensMember", "data");
                 });
@@ -2182,6 +2209,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                         .HasColumnType("integer");
 
                     b.HasKey("Id");
+
+                    b.HasIndex("GuildId");
 
                     b.ToTable("GuildChatBinding", "data");
                 });
@@ -3273,6 +3302,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                         .HasColumnType("text");
 
                     b.HasKey("Id");
+
+                    b.HasIndex("AccountId");
 
                     b.ToTable("JewelBankBalance", "data");
                 });
@@ -4689,6 +4720,15 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                     b.Navigation("CharacterClass");
                 });
 
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.AccountExternalLink", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Account", null)
+                        .WithMany()
+                        .HasForeignKey("AccountId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.AppearanceData", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CharacterClass", "RawCharacterClass")
@@ -4696,6 +4736,15 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                         .HasForeignKey("CharacterClassId");
 
                     b.Navigation("RawCharacterClass");
+                });
+
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.AssetOperation", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Account", null)
+                        .WithMany()
+                        .HasForeignKey("AccountId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.AttributeDefinition", b =>
@@ -4805,6 +4854,15 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                     b.Navigation("RawMagicEffectDefinition");
                 });
 
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CashShopCoinGrant", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Account", null)
+                        .WithMany()
+                        .HasForeignKey("AccountId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CashShopPackage", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CashShopConfiguration", null)
@@ -4823,6 +4881,15 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                         .HasForeignKey("ItemDefinitionId");
 
                     b.Navigation("RawItemDefinition");
+                });
+
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CashShopStorageItem", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Account", null)
+                        .WithMany()
+                        .HasForeignKey("AccountId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", b =>
@@ -4864,11 +4931,25 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                     b.Navigation("RawSignOfLordItemDefinition");
                 });
 
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeData", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Guild", null)
+                        .WithMany()
+                        .HasForeignKey("OwnerGuildId")
+                        .OnDelete(DeleteBehavior.SetNull);
+                });
+
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeGuild", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeData", null)
                         .WithMany("RawGuilds")
                         .HasForeignKey("CastleSiegeDataId");
+
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Guild", null)
+                        .WithMany()
+                        .HasForeignKey("GuildId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeNpcDefinition", b =>
@@ -4889,6 +4970,21 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeData", null)
                         .WithMany("RawNpcStates")
                         .HasForeignKey("CastleSiegeDataId");
+                });
+
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegePendingReward", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Character", null)
+                        .WithMany()
+                        .HasForeignKey("CharacterId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", null)
+                        .WithMany()
+                        .HasForeignKey("ItemDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeStateScheduleEntry", b =>
@@ -5027,6 +5123,10 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.ChatServerEndpoint", b =>
                 {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ChatServerDefinition", null)
+                        .WithMany()
+                        .HasForeignKey("ChatServerDefinitionId");
+
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameClientDefinition", "RawClient")
                         .WithMany()
                         .HasForeignKey("ClientId");
@@ -5278,6 +5378,30 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                     b.Navigation("RawClient");
                 });
 
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.GensAbuse", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Character", null)
+                        .WithMany()
+                        .HasForeignKey("KillerId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Character", null)
+                        .WithMany()
+                        .HasForeignKey("VictimId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.GensMember", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Character", null)
+                        .WithMany()
+                        .HasForeignKey("CharacterId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
+                });
+
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.Guild", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Guild", "RawAllianceGuild")
@@ -5291,6 +5415,15 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                     b.Navigation("RawAllianceGuild");
 
                     b.Navigation("RawHostility");
+                });
+
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.GuildChatBinding", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Guild", null)
+                        .WithMany()
+                        .HasForeignKey("GuildId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.GuildMember", b =>
@@ -5782,6 +5915,15 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                     b.Navigation("RawAttribute");
 
                     b.Navigation("RawTable");
+                });
+
+            modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.JewelBankBalance", b =>
+                {
+                    b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Account", null)
+                        .WithMany()
+                        .HasForeignKey("AccountId")
+                        .OnDelete(DeleteBehavior.Cascade)
+                        .IsRequired();
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.JewelMix", b =>

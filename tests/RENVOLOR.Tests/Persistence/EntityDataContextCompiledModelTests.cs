@@ -69,6 +69,23 @@ public class EntityDataContextCompiledModelTests
         Assert.Empty(faults);
     }
 
+    // Relationships of the compiled model left out of the context's model, with the reason.
+    private static readonly Dictionary<string, string> LeftOut = new()
+    {
+        ["CastleSiegeGuildRegistration(GuildId) -> Guild"] = "the panel shows registrations of guilds that no longer exist (IsGuildDeleted); its test writes one",
+    };
+
+    [Fact]
+    public void EveryRelationshipOfTheCompiledModelHoldsInTheContextsModel()
+    {
+        using var context = new EntityDataContext(new DbContextOptionsBuilder<EntityDataContext>().UseNpgsql("Host=127.0.0.1").Options);
+        var missing = EntityDataContextModel.Instance.GetEntityTypes().SelectMany(t => t.GetDeclaredForeignKeys())
+            .Where(k => context.Model.FindEntityType(k.DeclaringEntityType.Name)?.GetDeclaredForeignKeys()
+                .Any(o => SameColumns(o, k) && o.PrincipalEntityType.Name == k.PrincipalEntityType.Name) != true)
+            .Select(k => $"{k.DeclaringEntityType.ShortName()}({string.Join(", ", k.Properties.Select(p => p.Name))}) -> {k.PrincipalEntityType.ShortName()}");
+        Assert.Equal(LeftOut.Keys, missing);
+    }
+
     private static bool SameColumns(IReadOnlyForeignKey a, IReadOnlyForeignKey b)
         => a.Properties.Select(p => p.Name).SequenceEqual(b.Properties.Select(p => p.Name));
 }
