@@ -8,15 +8,10 @@ namespace RENVOLOR.Tests.Persistence;
 
 public class AccountAndTradeCompiledModelTests
 {
-    /// <summary>
-    /// The given PowerUpDefinitionValueEntityType files (and TradeContext's ConstValueAttributeEntityType),
-    /// not written here, look these up with DeclaredOnly on the EF class, but its data-model base
-    /// declares them.
-    /// </summary>
-    private static readonly string[] GivenFaults = ["PowerUpDefinitionValue.AggregateType has no member", "PowerUpDefinitionValue.Value has no member"];
-
     [Theory]
     [InlineData(typeof(AccountContextModel), 51)]
+    // The given ConstValueAttributeEntityType of the trade context looks these up with DeclaredOnly on the EF class,
+    // but the attribute-system base declares them.
     [InlineData(typeof(TradeContextModel), 50, "ConstValueAttribute.AggregateType has no property", "ConstValueAttribute.Value has no property")]
     public void CompiledModelFinalizesAndEveryMemberIsBackedByTheEntityClass(Type modelType, int entityTypeCount, params string[] givenFaults)
     {
@@ -60,7 +55,7 @@ public class AccountAndTradeCompiledModelTests
             }
         }
 
-        Assert.Equal(GivenFaults.Concat(givenFaults).Order(), faults.Order());
+        Assert.Equal(givenFaults.Order(), faults.Order());
     }
 
     private static void CheckMemberOf(IReadOnlyEntityType entityType, IReadOnlyPropertyBase property, List<string> faults)
