@@ -110,11 +110,41 @@ public class EntityDataContext : DbContext
         modelBuilder.Entity<Model.CastleSiegePendingReward>().HasOne<Model.ItemDefinition>().WithMany().HasForeignKey(e => e.ItemDefinitionId);
         modelBuilder.Entity<Model.ChatServerEndpoint>().HasOne<Model.ChatServerDefinition>().WithMany().HasForeignKey("ChatServerDefinitionId");
 
+        // A row goes with the one that holds it in a collection or (one-to-one in the compiled model) by one of the
+        // CascadingReferences; the castle siege configuration's maps and items refuse the delete of what they name.
+        foreach (var foreignKey in modelBuilder.Model.GetEntityTypes().SelectMany(t => t.GetDeclaredForeignKeys()).Where(k => !k.IsRequired).ToList())
+        {
+            var reference = $"{foreignKey.DeclaringEntityType.ClrType.Name}.{foreignKey.DependentToPrincipal?.Name}";
+            if (foreignKey.PrincipalToDependent?.IsCollection == true || CascadingReferences.Contains(reference))
+            {
+                foreignKey.DeleteBehavior = DeleteBehavior.Cascade;
+            }
+            else if (reference is "CastleSiegeConfiguration.RawCastleSiegeMapDefinition" or "CastleSiegeConfiguration.RawLandOfTrialsMapDefinition"
+                     or "CastleSiegeConfiguration.RawRewardItemDefinition" or "CastleSiegeConfiguration.RawSignOfLordItemDefinition")
+            {
+                foreignKey.DeleteBehavior = DeleteBehavior.Restrict;
+            }
+        }
+
         // A power-up value keeps its constant element in these columns, through the properties and not the fields of its base.
         var powerUpValue = modelBuilder.Entity<Model.PowerUpDefinitionValue>();
         powerUpValue.Property(v => v.Value).UsePropertyAccessMode(PropertyAccessMode.Property);
         powerUpValue.Property(v => v.AggregateType).UsePropertyAccessMode(PropertyAccessMode.Property);
     }
+
+    /// <summary>
+    /// Gets the references (entity class and navigation) whose target takes the referencing row along when deleted.
+    /// </summary>
+    private static string[] CascadingReferences { get; } =
+    [
+        "BattleZoneDefinition.RawGround", "BattleZoneDefinition.RawLeftGoal", "BattleZoneDefinition.RawRightGoal",
+        "CastleSiegeConfiguration.RawAttackRespawnArea", "CastleSiegeConfiguration.RawDefenseRespawnArea", "CharacterClass.RawComboDefinition",
+        "GameConfiguration.RawCashShopConfiguration", "GameConfiguration.RawCastleSiegeConfiguration", "GameConfiguration.RawDuelConfiguration",
+        "GameMapDefinition.RawBattleZone", "IncreasableItemOption.RawPowerUpDefinition", "ItemCrafting.RawSimpleCraftingSettings",
+        "ItemOption.RawPowerUpDefinition", "ItemOptionCombinationBonus.RawBonus", "ItemOptionOfLevel.RawPowerUpDefinition",
+        "LetterBody.RawSenderAppearance", "MiniGameChangeEvent.RawSpawnArea", "MonsterDefinition.RawMerchantStore", "QuestReward.RawItemReward",
+        "Skill.RawAreaSkillSettings", "Skill.RawMasterDefinition", "MiniGameRankingEntry.RawCharacter", "MiniGameRankingEntry.RawMiniGame",
+    ];
 
     private static IEnumerable<Type> BaseTypesOf(Type type)
     {

@@ -4692,7 +4692,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Account", null)
                         .WithMany("RawAttributeGrants")
-                        .HasForeignKey("AccountId");
+                        .HasForeignKey("AccountId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AttributeDefinition", "RawAttribute")
                         .WithMany()
@@ -4751,18 +4752,21 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawAttributes")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.AttributeRelationship", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CharacterClass", null)
                         .WithMany("RawAttributeCombinations")
-                        .HasForeignKey("CharacterClassId");
+                        .HasForeignKey("CharacterClassId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawGlobalAttributeCombinations")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AttributeDefinition", "RawInputAttribute")
                         .WithMany()
@@ -4774,11 +4778,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.PowerUpDefinitionValue", null)
                         .WithMany("RawRelatedValues")
-                        .HasForeignKey("PowerUpDefinitionValueId");
+                        .HasForeignKey("PowerUpDefinitionValueId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Skill", null)
                         .WithMany("RawAttributeRelationships")
-                        .HasForeignKey("SkillId");
+                        .HasForeignKey("SkillId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AttributeDefinition", "RawTargetAttribute")
                         .WithMany()
@@ -4799,23 +4805,28 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", null)
                         .WithMany("RawMapRequirements")
-                        .HasForeignKey("GameMapDefinitionId");
+                        .HasForeignKey("GameMapDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameServerDefinition", null)
                         .WithMany("RawJoinRequirements")
-                        .HasForeignKey("GameServerDefinitionId");
+                        .HasForeignKey("GameServerDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", null)
                         .WithMany("RawRequirements")
-                        .HasForeignKey("ItemDefinitionId");
+                        .HasForeignKey("ItemDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Skill", null)
                         .WithMany("RawConsumeRequirements")
-                        .HasForeignKey("SkillId");
+                        .HasForeignKey("SkillId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Skill", null)
                         .WithMany("RawRequirements")
-                        .HasForeignKey("SkillId1");
+                        .HasForeignKey("SkillId1")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawAttribute");
                 });
@@ -4824,15 +4835,18 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Rectangle", "RawGround")
                         .WithMany()
-                        .HasForeignKey("GroundId");
+                        .HasForeignKey("GroundId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Rectangle", "RawLeftGoal")
                         .WithMany()
-                        .HasForeignKey("LeftGoalId");
+                        .HasForeignKey("LeftGoalId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Rectangle", "RawRightGoal")
                         .WithMany()
-                        .HasForeignKey("RightGoalId");
+                        .HasForeignKey("RightGoalId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawGround");
 
@@ -4849,7 +4863,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", null)
                         .WithMany("RawBuffs")
-                        .HasForeignKey("MonsterDefinitionId");
+                        .HasForeignKey("MonsterDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawMagicEffectDefinition");
                 });
@@ -4867,14 +4882,16 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CashShopConfiguration", null)
                         .WithMany("RawPackages")
-                        .HasForeignKey("CashShopConfigurationId");
+                        .HasForeignKey("CashShopConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CashShopProduct", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CashShopPackage", null)
                         .WithMany("RawProducts")
-                        .HasForeignKey("CashShopPackageId");
+                        .HasForeignKey("CashShopPackageId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", "RawItemDefinition")
                         .WithMany()
@@ -4896,27 +4913,33 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeZoneDefinition", "RawAttackRespawnArea")
                         .WithMany()
-                        .HasForeignKey("AttackRespawnAreaId");
+                        .HasForeignKey("AttackRespawnAreaId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", "RawCastleSiegeMapDefinition")
                         .WithMany()
-                        .HasForeignKey("CastleSiegeMapDefinitionId");
+                        .HasForeignKey("CastleSiegeMapDefinitionId")
+                        .OnDelete(DeleteBehavior.Restrict);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeZoneDefinition", "RawDefenseRespawnArea")
                         .WithMany()
-                        .HasForeignKey("DefenseRespawnAreaId");
+                        .HasForeignKey("DefenseRespawnAreaId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", "RawLandOfTrialsMapDefinition")
                         .WithMany()
-                        .HasForeignKey("LandOfTrialsMapDefinitionId");
+                        .HasForeignKey("LandOfTrialsMapDefinitionId")
+                        .OnDelete(DeleteBehavior.Restrict);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", "RawRewardItemDefinition")
                         .WithMany()
-                        .HasForeignKey("RewardItemDefinitionId");
+                        .HasForeignKey("RewardItemDefinitionId")
+                        .OnDelete(DeleteBehavior.Restrict);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", "RawSignOfLordItemDefinition")
                         .WithMany()
-                        .HasForeignKey("SignOfLordItemDefinitionId");
+                        .HasForeignKey("SignOfLordItemDefinitionId")
+                        .OnDelete(DeleteBehavior.Restrict);
 
                     b.Navigation("RawAttackRespawnArea");
 
@@ -4943,7 +4966,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeData", null)
                         .WithMany("RawGuilds")
-                        .HasForeignKey("CastleSiegeDataId");
+                        .HasForeignKey("CastleSiegeDataId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Guild", null)
                         .WithMany()
@@ -4956,7 +4980,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", null)
                         .WithMany("RawNpcDefinitions")
-                        .HasForeignKey("CastleSiegeConfigurationId");
+                        .HasForeignKey("CastleSiegeConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", "RawMonsterDefinition")
                         .WithMany()
@@ -4969,7 +4994,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeData", null)
                         .WithMany("RawNpcStates")
-                        .HasForeignKey("CastleSiegeDataId");
+                        .HasForeignKey("CastleSiegeDataId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegePendingReward", b =>
@@ -4991,33 +5017,39 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", null)
                         .WithMany("RawStateSchedule")
-                        .HasForeignKey("CastleSiegeConfigurationId");
+                        .HasForeignKey("CastleSiegeConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeUpgradeDefinition", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", null)
                         .WithMany("RawGateDefenseUpgrades")
-                        .HasForeignKey("CastleSiegeConfigurationId");
+                        .HasForeignKey("CastleSiegeConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", null)
                         .WithMany("RawGateLifeUpgrades")
                         .HasForeignKey("CastleSiegeConfigurationId1")
+                        .OnDelete(DeleteBehavior.Cascade)
                         .HasConstraintName("FK_CastleSiegeUpgradeDefinition_CastleSiegeConfiguration_Cast~1");
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", null)
                         .WithMany("RawStatueDefenseUpgrades")
                         .HasForeignKey("CastleSiegeConfigurationId2")
+                        .OnDelete(DeleteBehavior.Cascade)
                         .HasConstraintName("FK_CastleSiegeUpgradeDefinition_CastleSiegeConfiguration_Cast~2");
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", null)
                         .WithMany("RawStatueLifeUpgrades")
                         .HasForeignKey("CastleSiegeConfigurationId3")
+                        .OnDelete(DeleteBehavior.Cascade)
                         .HasConstraintName("FK_CastleSiegeUpgradeDefinition_CastleSiegeConfiguration_Cast~3");
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", null)
                         .WithMany("RawStatueRegenUpgrades")
                         .HasForeignKey("CastleSiegeConfigurationId4")
+                        .OnDelete(DeleteBehavior.Cascade)
                         .HasConstraintName("FK_CastleSiegeUpgradeDefinition_CastleSiegeConfiguration_Cast~4");
                 });
 
@@ -5025,11 +5057,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", null)
                         .WithMany("RawAttackMachineZones")
-                        .HasForeignKey("CastleSiegeConfigurationId");
+                        .HasForeignKey("CastleSiegeConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", null)
                         .WithMany("RawDefenseMachineZones")
                         .HasForeignKey("CastleSiegeConfigurationId1")
+                        .OnDelete(DeleteBehavior.Cascade)
                         .HasConstraintName("FK_CastleSiegeZoneDefinition_CastleSiegeConfiguration_CastleS~1");
                 });
 
@@ -5037,7 +5071,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Account", null)
                         .WithMany("RawCharacters")
-                        .HasForeignKey("AccountId");
+                        .HasForeignKey("AccountId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CharacterClass", "RawCharacterClass")
                         .WithMany()
@@ -5062,11 +5097,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.SkillComboDefinition", "RawComboDefinition")
                         .WithMany()
-                        .HasForeignKey("ComboDefinitionId");
+                        .HasForeignKey("ComboDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawCharacterClasses")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", "RawHomeMap")
                         .WithMany()
@@ -5110,7 +5147,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Character", null)
                         .WithMany("RawQuestStates")
-                        .HasForeignKey("CharacterId");
+                        .HasForeignKey("CharacterId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.QuestDefinition", "RawLastFinishedQuest")
                         .WithMany()
@@ -5138,7 +5176,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemOptionCombinationBonus", null)
                         .WithMany("RawRequirements")
-                        .HasForeignKey("ItemOptionCombinationBonusId");
+                        .HasForeignKey("ItemOptionCombinationBonusId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemOptionType", "RawOptionType")
                         .WithMany()
@@ -5160,7 +5199,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CharacterClass", "CharacterClass")
                         .WithMany("RawBaseAttributeValues")
-                        .HasForeignKey("CharacterClassId");
+                        .HasForeignKey("CharacterClassId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AttributeDefinition", "RawDefinition")
                         .WithMany()
@@ -5168,7 +5208,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", "GameConfiguration")
                         .WithMany("RawGlobalBaseAttributeValues")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("CharacterClass");
 
@@ -5181,7 +5222,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawDropItemGroups")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", "RawMonster")
                         .WithMany()
@@ -5213,7 +5255,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.DuelConfiguration", null)
                         .WithMany("RawDuelAreas")
-                        .HasForeignKey("DuelConfigurationId");
+                        .HasForeignKey("DuelConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ExitGate", "RawFirstPlayerGate")
                         .WithMany()
@@ -5247,7 +5290,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", null)
                         .WithMany("RawEnterGates")
-                        .HasForeignKey("GameMapDefinitionId");
+                        .HasForeignKey("GameMapDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ExitGate", "RawTargetGate")
                         .WithMany()
@@ -5260,7 +5304,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", "RawMap")
                         .WithMany("RawExitGates")
-                        .HasForeignKey("MapId");
+                        .HasForeignKey("MapId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawMap");
                 });
@@ -5269,15 +5314,18 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CashShopConfiguration", "RawCashShopConfiguration")
                         .WithMany()
-                        .HasForeignKey("CashShopConfigurationId");
+                        .HasForeignKey("CashShopConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CastleSiegeConfiguration", "RawCastleSiegeConfiguration")
                         .WithMany()
-                        .HasForeignKey("CastleSiegeConfigurationId");
+                        .HasForeignKey("CastleSiegeConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.DuelConfiguration", "RawDuelConfiguration")
                         .WithMany()
-                        .HasForeignKey("DuelConfigurationId");
+                        .HasForeignKey("DuelConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawCashShopConfiguration");
 
@@ -5290,11 +5338,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.BattleZoneDefinition", "RawBattleZone")
                         .WithMany()
-                        .HasForeignKey("BattleZoneId");
+                        .HasForeignKey("BattleZoneId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawMaps")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", "RawSafezoneMap")
                         .WithMany()
@@ -5328,7 +5378,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", null)
                         .WithMany("RawTerrainVariants")
-                        .HasForeignKey("GameMapDefinitionId");
+                        .HasForeignKey("GameMapDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.GameServerConfigurationGameMapDefinition", b =>
@@ -5373,7 +5424,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameServerDefinition", null)
                         .WithMany("RawEndpoints")
-                        .HasForeignKey("GameServerDefinitionId");
+                        .HasForeignKey("GameServerDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawClient");
                 });
@@ -5430,7 +5482,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Guild", null)
                         .WithMany("RawMembers")
-                        .HasForeignKey("GuildId");
+                        .HasForeignKey("GuildId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Character", "Character")
                         .WithMany()
@@ -5445,7 +5498,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemOptionDefinition", null)
                         .WithMany("RawPossibleOptions")
-                        .HasForeignKey("ItemOptionDefinitionId");
+                        .HasForeignKey("ItemOptionDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemOptionType", "RawOptionType")
                         .WithMany()
@@ -5453,7 +5507,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.PowerUpDefinition", "RawPowerUpDefinition")
                         .WithMany()
-                        .HasForeignKey("PowerUpDefinitionId");
+                        .HasForeignKey("PowerUpDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawOptionType");
 
@@ -5468,7 +5523,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemStorage", "RawItemStorage")
                         .WithMany("RawItems")
-                        .HasForeignKey("ItemStorageId");
+                        .HasForeignKey("ItemStorageId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", "RawStorePriceItemDefinition")
                         .WithMany()
@@ -5485,7 +5541,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AppearanceData", null)
                         .WithMany("RawEquippedItems")
-                        .HasForeignKey("AppearanceDataId");
+                        .HasForeignKey("AppearanceDataId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", "RawDefinition")
                         .WithMany()
@@ -5521,7 +5578,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", null)
                         .WithMany("RawBasePowerUpAttributes")
-                        .HasForeignKey("ItemDefinitionId");
+                        .HasForeignKey("ItemDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AttributeDefinition", "RawTargetAttribute")
                         .WithMany()
@@ -5536,11 +5594,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", null)
                         .WithMany("RawItemCraftings")
-                        .HasForeignKey("MonsterDefinitionId");
+                        .HasForeignKey("MonsterDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.SimpleCraftingSettings", "RawSimpleCraftingSettings")
                         .WithMany()
-                        .HasForeignKey("SimpleCraftingSettingsId");
+                        .HasForeignKey("SimpleCraftingSettingsId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawSimpleCraftingSettings");
                 });
@@ -5549,7 +5609,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.SimpleCraftingSettings", null)
                         .WithMany("RawRequiredItems")
-                        .HasForeignKey("SimpleCraftingSettingsId");
+                        .HasForeignKey("SimpleCraftingSettingsId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.ItemCraftingRequiredItemItemDefinition", b =>
@@ -5598,7 +5659,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.SimpleCraftingSettings", null)
                         .WithMany("RawResultItems")
-                        .HasForeignKey("SimpleCraftingSettingsId");
+                        .HasForeignKey("SimpleCraftingSettingsId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawItemDefinition");
                 });
@@ -5611,7 +5673,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawItems")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemSlotType", "RawItemSlot")
                         .WithMany()
@@ -5701,7 +5764,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", null)
                         .WithMany("RawDropItems")
-                        .HasForeignKey("ItemDefinitionId");
+                        .HasForeignKey("ItemDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", "RawMonster")
                         .WithMany()
@@ -5752,14 +5816,16 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawItemLevelBonusTables")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.ItemLevelPrice", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemPriceDefinition", null)
                         .WithMany("RawPricePerLevel")
-                        .HasForeignKey("ItemPriceDefinitionId");
+                        .HasForeignKey("ItemPriceDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.ItemOfItemSet", b =>
@@ -5774,7 +5840,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemSetGroup", "RawItemSetGroup")
                         .WithMany("RawItems")
-                        .HasForeignKey("ItemSetGroupId");
+                        .HasForeignKey("ItemSetGroupId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawBonusOption");
 
@@ -5791,7 +5858,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.PowerUpDefinition", "RawPowerUpDefinition")
                         .WithMany()
-                        .HasForeignKey("PowerUpDefinitionId");
+                        .HasForeignKey("PowerUpDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawOptionType");
 
@@ -5802,11 +5870,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.PowerUpDefinition", "RawBonus")
                         .WithMany()
-                        .HasForeignKey("BonusId");
+                        .HasForeignKey("BonusId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawItemOptionCombinationBonuses")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawBonus");
                 });
@@ -5815,14 +5885,16 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawItemOptions")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.ItemOptionLink", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Item", null)
                         .WithMany("RawItemOptions")
-                        .HasForeignKey("ItemId");
+                        .HasForeignKey("ItemId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.IncreasableItemOption", "RawItemOption")
                         .WithMany()
@@ -5835,11 +5907,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.IncreasableItemOption", null)
                         .WithMany("RawLevelDependentOptions")
-                        .HasForeignKey("IncreasableItemOptionId");
+                        .HasForeignKey("IncreasableItemOptionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.PowerUpDefinition", "RawPowerUpDefinition")
                         .WithMany()
-                        .HasForeignKey("PowerUpDefinitionId");
+                        .HasForeignKey("PowerUpDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawPowerUpDefinition");
                 });
@@ -5848,14 +5922,16 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawItemOptionTypes")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.ItemPriceDefinition", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawItemPriceDefinitions")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.ItemRequirementFormula", b =>
@@ -5866,7 +5942,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemStatProfile", null)
                         .WithMany("RawRequirementFormulas")
-                        .HasForeignKey("ItemStatProfileId");
+                        .HasForeignKey("ItemStatProfileId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawAttribute");
                 });
@@ -5875,7 +5952,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawItemSetGroups")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemOptionDefinition", "RawOptions")
                         .WithMany()
@@ -5888,14 +5966,16 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawItemSlotTypes")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.ItemStatProfile", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawItemStatProfiles")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.ItemStatTerms", b =>
@@ -5906,7 +5986,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemStatProfile", null)
                         .WithMany("RawStatTerms")
-                        .HasForeignKey("ItemStatProfileId");
+                        .HasForeignKey("ItemStatProfileId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemLevelBonusTable", "RawTable")
                         .WithMany()
@@ -5930,7 +6011,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawJewelMixes")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", "RawMixedJewel")
                         .WithMany()
@@ -5953,7 +6035,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AppearanceData", "RawSenderAppearance")
                         .WithMany()
-                        .HasForeignKey("SenderAppearanceId");
+                        .HasForeignKey("SenderAppearanceId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawHeader");
 
@@ -5975,7 +6058,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemLevelBonusTable", null)
                         .WithMany("RawBonusPerLevel")
-                        .HasForeignKey("ItemLevelBonusTableId");
+                        .HasForeignKey("ItemLevelBonusTableId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.MagicEffectDefinition", b =>
@@ -5998,7 +6082,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawMagicEffects")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawChance");
 
@@ -6053,18 +6138,21 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawMasterSkillRoots")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.MiniGameChangeEvent", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MiniGameDefinition", null)
                         .WithMany("RawChangeEvents")
-                        .HasForeignKey("MiniGameDefinitionId");
+                        .HasForeignKey("MiniGameDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterSpawnArea", "RawSpawnArea")
                         .WithMany()
-                        .HasForeignKey("SpawnAreaId");
+                        .HasForeignKey("SpawnAreaId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", "RawTargetDefinition")
                         .WithMany()
@@ -6087,7 +6175,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawMiniGameDefinitions")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemDefinition", "RawTicketItem")
                         .WithMany()
@@ -6104,11 +6193,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Character", "RawCharacter")
                         .WithMany()
-                        .HasForeignKey("CharacterId");
+                        .HasForeignKey("CharacterId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MiniGameDefinition", "RawMiniGame")
                         .WithMany()
-                        .HasForeignKey("MiniGameId");
+                        .HasForeignKey("MiniGameId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawCharacter");
 
@@ -6123,7 +6214,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MiniGameDefinition", null)
                         .WithMany("RawRewards")
-                        .HasForeignKey("MiniGameDefinitionId");
+                        .HasForeignKey("MiniGameDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", "RawRequiredKill")
                         .WithMany()
@@ -6138,14 +6230,16 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MiniGameDefinition", null)
                         .WithMany("RawSpawnWaves")
-                        .HasForeignKey("MiniGameDefinitionId");
+                        .HasForeignKey("MiniGameDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.MiniGameTerrainChange", b =>
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MiniGameChangeEvent", null)
                         .WithMany("RawTerrainChanges")
-                        .HasForeignKey("MiniGameChangeEventId");
+                        .HasForeignKey("MiniGameChangeEventId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.MonsterAttribute", b =>
@@ -6156,7 +6250,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", null)
                         .WithMany("RawAttributes")
-                        .HasForeignKey("MonsterDefinitionId");
+                        .HasForeignKey("MonsterDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawAttributeDefinition");
                 });
@@ -6169,11 +6264,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawMonsters")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ItemStorage", "RawMerchantStore")
                         .WithMany()
-                        .HasForeignKey("MerchantStoreId");
+                        .HasForeignKey("MerchantStoreId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawAttackSkill");
 
@@ -6203,7 +6300,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", "RawGameMap")
                         .WithMany("RawMonsterSpawns")
-                        .HasForeignKey("GameMapId");
+                        .HasForeignKey("GameMapId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", "RawMonsterDefinition")
                         .WithMany()
@@ -6218,7 +6316,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawPlugInConfigurations")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
                 });
 
             modelBuilder.Entity("RENVOLOR.Persistence.EntityFramework.Model.PowerUpDefinition", b =>
@@ -6229,20 +6328,24 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameMapDefinition", null)
                         .WithMany("RawCharacterPowerUpDefinitions")
-                        .HasForeignKey("GameMapDefinitionId");
+                        .HasForeignKey("GameMapDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MagicEffectDefinition", null)
                         .WithMany("RawPowerUpDefinitions")
-                        .HasForeignKey("MagicEffectDefinitionId");
+                        .HasForeignKey("MagicEffectDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MagicEffectDefinition", null)
                         .WithMany("RawPowerUpDefinitionsPvp")
                         .HasForeignKey("MagicEffectDefinitionId1")
+                        .OnDelete(DeleteBehavior.Cascade)
                         .HasConstraintName("FK_PowerUpDefinition_MagicEffectDefinition_MagicEffectDefinit~1");
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MasterSkillDefinition", null)
                         .WithMany("RawPassivePowerUps")
-                        .HasForeignKey("MasterSkillDefinitionId");
+                        .HasForeignKey("MasterSkillDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AttributeDefinition", "RawTargetAttribute")
                         .WithMany()
@@ -6257,7 +6360,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MonsterDefinition", null)
                         .WithMany("RawQuests")
-                        .HasForeignKey("MonsterDefinitionId");
+                        .HasForeignKey("MonsterDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CharacterClass", "RawQualifiedCharacter")
                         .WithMany()
@@ -6284,7 +6388,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.QuestDefinition", null)
                         .WithMany("RawRequiredItems")
-                        .HasForeignKey("QuestDefinitionId");
+                        .HasForeignKey("QuestDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawDropItemGroup");
 
@@ -6299,7 +6404,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.QuestDefinition", null)
                         .WithMany("RawRequiredMonsterKills")
-                        .HasForeignKey("QuestDefinitionId");
+                        .HasForeignKey("QuestDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawMonster");
                 });
@@ -6308,7 +6414,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CharacterQuestState", null)
                         .WithMany("RawRequirementStates")
-                        .HasForeignKey("CharacterQuestStateId");
+                        .HasForeignKey("CharacterQuestStateId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.QuestMonsterKillRequirement", "RawRequirement")
                         .WithMany()
@@ -6325,11 +6432,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Item", "RawItemReward")
                         .WithMany()
-                        .HasForeignKey("ItemRewardId");
+                        .HasForeignKey("ItemRewardId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.QuestDefinition", null)
                         .WithMany("RawRewards")
-                        .HasForeignKey("QuestDefinitionId");
+                        .HasForeignKey("QuestDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Skill", "RawSkillReward")
                         .WithMany()
@@ -6346,7 +6455,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AreaSkillSettings", "RawAreaSkillSettings")
                         .WithMany()
-                        .HasForeignKey("AreaSkillSettingsId");
+                        .HasForeignKey("AreaSkillSettingsId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AttributeDefinition", "RawElementalModifierTarget")
                         .WithMany()
@@ -6354,7 +6464,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawSkills")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MagicEffectDefinition", "RawMagicEffectDef")
                         .WithMany()
@@ -6362,7 +6473,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.MasterSkillDefinition", "RawMasterDefinition")
                         .WithMany()
-                        .HasForeignKey("MasterDefinitionId");
+                        .HasForeignKey("MasterDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawAreaSkillSettings");
 
@@ -6396,7 +6508,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.SkillComboDefinition", null)
                         .WithMany("RawSteps")
-                        .HasForeignKey("SkillComboDefinitionId");
+                        .HasForeignKey("SkillComboDefinitionId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Skill", "RawSkill")
                         .WithMany()
@@ -6409,7 +6522,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Character", null)
                         .WithMany("RawLearnedSkills")
-                        .HasForeignKey("CharacterId");
+                        .HasForeignKey("CharacterId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Skill", "RawSkill")
                         .WithMany()
@@ -6422,11 +6536,13 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Account", null)
                         .WithMany("RawAttributes")
-                        .HasForeignKey("AccountId");
+                        .HasForeignKey("AccountId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.Character", null)
                         .WithMany("RawAttributes")
-                        .HasForeignKey("CharacterId");
+                        .HasForeignKey("CharacterId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.AttributeDefinition", "RawDefinition")
                         .WithMany()
@@ -6443,7 +6559,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.CharacterClass", null)
                         .WithMany("RawStatAttributes")
-                        .HasForeignKey("CharacterClassId");
+                        .HasForeignKey("CharacterClassId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.Navigation("RawAttribute");
                 });
@@ -6452,7 +6569,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Migrations
                 {
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.GameConfiguration", null)
                         .WithMany("RawWarpList")
-                        .HasForeignKey("GameConfigurationId");
+                        .HasForeignKey("GameConfigurationId")
+                        .OnDelete(DeleteBehavior.Cascade);
 
                     b.HasOne("RENVOLOR.Persistence.EntityFramework.Model.ExitGate", "RawGate")
                         .WithMany()

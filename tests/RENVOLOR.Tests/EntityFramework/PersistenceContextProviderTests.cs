@@ -104,6 +104,32 @@ public sealed class PersistenceContextProviderTests : IAsyncLifetime
     }
 
     [DatabaseFact]
+    public async Task DeletedAccountTakesItsCharactersAlong()
+    {
+        GameConfiguration configuration;
+        using (var context = this._provider.CreateNewContext())
+        {
+            configuration = context.CreateNew<GameConfiguration>();
+            var account = context.CreateNew<Account>();
+            account.LoginName = "purged";
+            account.PasswordHash = "-";
+            var character = context.CreateNew<Character>();
+            character.Name = "Gone";
+            account.Characters.Add(character);
+            await context.SaveChangesAsync();
+        }
+
+        using (var playerContext = this._provider.CreateNewPlayerContext(configuration))
+        {
+            Assert.True(await playerContext.DeleteAsync(await playerContext.GetAccountByLoginNameAsync("purged")));
+            Assert.True(await playerContext.SaveChangesAsync());
+        }
+
+        await using var check = new EntityDataContext();
+        Assert.Equal(0, await check.Database.SqlQueryRaw<int>("SELECT count(*)::int AS \"Value\" FROM data.\"Character\"").SingleAsync());
+    }
+
+    [DatabaseFact]
     public async Task GameConfigurationIsReadBack()
     {
         using (var context = this._provider.CreateNewContext())
