@@ -78,15 +78,11 @@ public class EntityDataContextCompiledModelTests
     [Fact]
     public void EveryRelationshipOfTheCompiledModelHoldsInTheContextsModel()
     {
-        // A collection takes its rows along, as every one of the given compiled files does; the generated ones repeat
-        // the ClientSetNull that the context's model had for them.
-        static DeleteBehavior DeleteBehaviorOf(IForeignKey key) => key.PrincipalToDependent?.IsCollection == true ? DeleteBehavior.Cascade : key.DeleteBehavior;
-
         using var context = new EntityDataContext(new DbContextOptionsBuilder<EntityDataContext>().UseNpgsql("Host=127.0.0.1").Options);
         var missing = EntityDataContextModel.Instance.GetEntityTypes().SelectMany(t => t.GetDeclaredForeignKeys())
             .Where(k => context.Model.FindEntityType(k.DeclaringEntityType.Name)?.GetDeclaredForeignKeys()
-                .Any(o => SameColumns(o, k) && o.PrincipalEntityType.Name == k.PrincipalEntityType.Name && o.DeleteBehavior == DeleteBehaviorOf(k)) != true)
-            .Select(k => $"{k.DeclaringEntityType.ShortName()}({string.Join(", ", k.Properties.Select(p => p.Name))}) -> {k.PrincipalEntityType.ShortName()} on delete {DeleteBehaviorOf(k)}");
+                .Any(o => SameColumns(o, k) && o.PrincipalEntityType.Name == k.PrincipalEntityType.Name && o.DeleteBehavior == k.DeleteBehavior) != true)
+            .Select(k => $"{k.DeclaringEntityType.ShortName()}({string.Join(", ", k.Properties.Select(p => p.Name))}) -> {k.PrincipalEntityType.ShortName()} on delete {k.DeleteBehavior}");
         Assert.Equal(LeftOut.Keys, missing);
     }
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Microsoft.EntityFrameworkCore;
 using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Metadata;
 using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
@@ -143,7 +144,8 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
         {
             var runtimeForeignKey = declaringEntityType.AddForeignKey(new[] { declaringEntityType.FindProperty("CharacterClassId") },
                 principalEntityType.FindKey(new[] { principalEntityType.FindProperty("Id") }),
-                principalEntityType);
+                principalEntityType,
+                deleteBehavior: DeleteBehavior.Cascade);
 
             var rawAttributeCombinations = principalEntityType.AddNavigation("RawAttributeCombinations",
                 runtimeForeignKey,
@@ -159,7 +161,8 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
         {
             var runtimeForeignKey = declaringEntityType.AddForeignKey(new[] { declaringEntityType.FindProperty("GameConfigurationId") },
                 principalEntityType.FindKey(new[] { principalEntityType.FindProperty("Id") }),
-                principalEntityType);
+                principalEntityType,
+                deleteBehavior: DeleteBehavior.Cascade);
 
             var rawGlobalAttributeCombinations = principalEntityType.AddNavigation("RawGlobalAttributeCombinations",
                 runtimeForeignKey,
@@ -205,7 +208,8 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
         {
             var runtimeForeignKey = declaringEntityType.AddForeignKey(new[] { declaringEntityType.FindProperty("PowerUpDefinitionValueId") },
                 principalEntityType.FindKey(new[] { principalEntityType.FindProperty("Id") }),
-                principalEntityType);
+                principalEntityType,
+                deleteBehavior: DeleteBehavior.Cascade);
 
             var rawRelatedValues = principalEntityType.AddNavigation("RawRelatedValues",
                 runtimeForeignKey,
@@ -221,7 +225,8 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
         {
             var runtimeForeignKey = declaringEntityType.AddForeignKey(new[] { declaringEntityType.FindProperty("SkillId") },
                 principalEntityType.FindKey(new[] { principalEntityType.FindProperty("Id") }),
-                principalEntityType);
+                principalEntityType,
+                deleteBehavior: DeleteBehavior.Cascade);
 
             var rawAttributeRelationships = principalEntityType.AddNavigation("RawAttributeRelationships",
                 runtimeForeignKey,

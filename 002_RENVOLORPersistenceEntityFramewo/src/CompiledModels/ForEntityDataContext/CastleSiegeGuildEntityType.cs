@@ -102,7 +102,8 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
         {
             var runtimeForeignKey = declaringEntityType.AddForeignKey(new[] { declaringEntityType.FindProperty("CastleSiegeDataId") },
                 principalEntityType.FindKey(new[] { principalEntityType.FindProperty("Id") }),
-                principalEntityType);
+                principalEntityType,
+                deleteBehavior: DeleteBehavior.Cascade);
 
             var rawGuilds = principalEntityType.AddNavigation("RawGuilds",
                 runtimeForeignKey,

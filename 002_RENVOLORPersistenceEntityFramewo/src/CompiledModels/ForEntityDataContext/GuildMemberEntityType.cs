@@ -71,7 +71,8 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForEntityDataConte
         {
             var runtimeForeignKey = declaringEntityType.AddForeignKey(new[] { declaringEntityType.FindProperty("GuildId") },
                 principalEntityType.FindKey(new[] { principalEntityType.FindProperty("Id") }),
-                principalEntityType);
+                principalEntityType,
+                deleteBehavior: DeleteBehavior.Cascade);
 
             var rawMembers = principalEntityType.AddNavigation("RawMembers",
                 runtimeForeignKey,
