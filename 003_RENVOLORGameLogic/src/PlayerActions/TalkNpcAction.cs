@@ -6,7 +6,8 @@ using RENVOLOR.GameLogic.Views.NPC;
 namespace RENVOLOR.GameLogic.PlayerActions;
 
 /// <summary>
-/// Action to talk to an NPC: the <see cref="IPlayerTalkToNpcPlugIn"/>s may handle the talk; otherwise the window of the NPC opens.
+/// Action to talk to an NPC: the <see cref="INpcTalkStartedPlugIn"/>s learn of it, the <see cref="IPlayerTalkToNpcPlugIn"/>s may
+/// handle the talk; otherwise the window of the NPC opens.
 /// </summary>
 public class TalkNpcAction
 {
@@ -29,6 +30,11 @@ public class TalkNpcAction
         }
 
         player.OpenedNpc = npc;
+        if (player.GameContext.PlugInManager.GetPlugInPoint<INpcTalkStartedPlugIn>() is { } talkStarted)
+        {
+            await talkStarted.NpcTalkStartedAsync(player, npc).ConfigureAwait(false);
+        }
+
         var eventArgs = new NpcTalkEventArgs();
         if (player.GameContext.PlugInManager.GetPlugInPoint<IPlayerTalkToNpcPlugIn>() is { } plugIn)
         {

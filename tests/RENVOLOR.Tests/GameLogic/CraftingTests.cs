@@ -18,6 +18,7 @@ public class CraftingTests
     {
         var context = new GameLogicTestContext();
         context.PlugInManager.RegisterPlugIn<IItemCraftedPlugIn, CraftRecorder>();
+        context.PlugInManager.RegisterPlugIn<INpcTalkStartedPlugIn, CraftRecorder>();
         var mapDefinition = new BasicModel.GameMapDefinition { Number = 0 };
         context.GameContext.Configuration.Maps.Add(mapDefinition);
         var (player, _) = await context.CreatePlayerAsync("Mixer");
@@ -40,15 +41,25 @@ public class CraftingTests
 
         Assert.Same(npc, player.OpenedNpc);
         Assert.Equal(4, item.Level);
-        Assert.Equal([CraftingResult.Success], context.PlugInManager.GetActivePlugInsOf<CraftRecorder>().Single().Results);
+        var recorder = context.PlugInManager.GetActivePlugInsOf<CraftRecorder>().Single();
+        Assert.Equal([CraftingResult.Success], recorder.Results);
+        Assert.Equal([npc], recorder.TalkedTo);
         context.GameContext.Dispose();
     }
 
     [PlugIn]
     [Guid("9A8B7C6D-5E4F-4A3B-8C2D-1E0F9A8B7C6D")]
-    public sealed class CraftRecorder : IItemCraftedPlugIn
+    public sealed class CraftRecorder : IItemCraftedPlugIn, INpcTalkStartedPlugIn
     {
         public List<CraftingResult> Results { get; } = [];
+
+        public List<NonPlayerCharacter> TalkedTo { get; } = [];
+
+        public ValueTask NpcTalkStartedAsync(Player player, NonPlayerCharacter npc)
+        {
+            this.TalkedTo.Add(npc);
+            return ValueTask.CompletedTask;
+        }
 
         public ValueTask ItemCraftedAsync(Player player, CraftingResult result)
         {
