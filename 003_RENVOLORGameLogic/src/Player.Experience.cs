@@ -62,6 +62,11 @@ public partial class Player
         }
 
         var total = isMaster ? character.MasterExperience += gained : character.Experience += gained;
+        if (this.GameContext.PlugInManager.GetPlugInPoint<IPlayerGainedExperiencePlugIn>() is { } gainedExperience)
+        {
+            await gainedExperience.PlayerGainedExperienceAsync(this, (int)Math.Min(gained, int.MaxValue), killed, isMaster).ConfigureAwait(false);
+        }
+
         var levelAttribute = isMaster ? Stats.MasterLevel : Stats.Level;
         var table = isMaster
             ? MasterExperienceTables.GetValue(configuration, c => GameLogic.GameContext.BuildExperienceTable(c.MasterExperienceFormula, c.MaximumMasterLevel))
