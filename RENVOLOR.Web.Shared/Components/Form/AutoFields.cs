@@ -140,9 +140,10 @@ public class AutoFields : ComponentBase
 
         if (ElementTypeOf(type) is { } elementType)
         {
-            // Lists of simple values or plain objects are edited element by element; other collections are not shown.
+            // Lists of simple values, plain objects or objects of the persistence context are edited element by
+            // element; other collections are not shown.
             if (property.SetMethod is { IsPublic: true } && property.GetValue(model) is IList { IsFixedSize: false } list
-                && (IsSimple(elementType) || this.IsPlainObject(elementType)) && depth < MaximumDepth)
+                && (IsSimple(elementType) || this.IsPlainObject(elementType) || this.PersistenceContext?.IsSupporting(elementType) == true) && depth < MaximumDepth)
             {
                 this.AddList(builder, model, property, list, elementType, caption, depth);
             }
@@ -234,14 +235,19 @@ public class AutoFields : ComponentBase
         builder.AddAttribute(43, "class", "fs-6");
         builder.AddContent(44, caption);
         builder.CloseElement();
+        var isReference = !IsSimple(elementType) && !this.IsPlainObject(elementType);
         for (var i = 0; i < list.Count; i++)
         {
             var index = i;
             builder.OpenElement(45, "div");
-            builder.SetKey(IsSimple(elementType) ? null : list[index]);
+            builder.SetKey(IsSimple(elementType) || isReference ? null : list[index]);
             builder.AddAttribute(46, "class", "border-bottom mb-2");
             builder.OpenRegion(47);
-            if (IsSimple(elementType))
+            if (isReference)
+            {
+                builder.AddContent(48, list[index] is { } referenced ? LookupField<object>.CaptionOf(referenced) : string.Empty);
+            }
+            else if (IsSimple(elementType))
             {
                 var element = Activator.CreateInstance(typeof(ListElement<>).MakeGenericType(elementType), list, index)!;
                 this.AddField(builder, element, element.GetType().GetProperty(nameof(ListElement<>.Value))!, depth + 1, $"{caption} {index + 1}");
@@ -256,7 +262,17 @@ public class AutoFields : ComponentBase
             builder.CloseElement();
         }
 
-        AddListButton(builder, "Add", "btn btn-sm btn-outline-secondary", EventCallback.Factory.Create(this, () => this.ChangeList(model, property, () => list.Add(elementType == typeof(string) ? string.Empty : Activator.CreateInstance(elementType)))));
+        if (isReference)
+        {
+            // Referenced objects are added by choosing one out of the persistence context.
+            var addition = Activator.CreateInstance(typeof(ListAddition<>).MakeGenericType(elementType), list)!;
+            this.AddField(builder, addition, addition.GetType().GetProperty(nameof(ListAddition<>.Value))!, depth + 1, $"Add to {caption}");
+        }
+        else
+        {
+            AddListButton(builder, "Add", "btn btn-sm btn-outline-secondary", EventCallback.Factory.Create(this, () => this.ChangeList(model, property, () => list.Add(elementType == typeof(string) ? string.Empty : Activator.CreateInstance(elementType)))));
+        }
+
         builder.CloseElement();
     }
 
@@ -321,6 +337,26 @@ public class AutoFields : ComponentBase
             builder.AddAttribute(3, "value", name);
             builder.AddContent(4, enumType.GetField(name)?.GetCustomAttribute<DisplayAttribute>()?.GetName() ?? name);
             builder.CloseElement();
+        }
+    }
+
+    /// <summary>
+    /// The object chosen to be added to a list of referenced objects, as a property which the inputs can edit.
+    /// </summary>
+    /// <typeparam name="T">The type of the elements.</typeparam>
+    private sealed class ListAddition<T>(IList list)
+        where T : class
+    {
+        public T? Value
+        {
+            get => null;
+            set
+            {
+                if (value is not null && !list.Contains(value))
+                {
+                    list.Add(value);
+                }
+            }
         }
     }
 

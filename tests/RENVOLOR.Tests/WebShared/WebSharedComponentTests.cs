@@ -1,14 +1,19 @@
 using System.ComponentModel.DataAnnotations;
+using System.Reflection;
 using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.Persistence;
 using RENVOLOR.Web.Shared;
 using RENVOLOR.Web.Shared.Components;
 using RENVOLOR.Web.Shared.Components.Form;
 using RENVOLOR.Web.Shared.Components.Toast;
 using RENVOLOR.Web.Shared.Services;
+
+using BasicModel = RENVOLOR.Persistence.BasicModel;
 
 namespace RENVOLOR.Tests.WebShared;
 
@@ -67,6 +72,32 @@ public class WebSharedComponentTests : BunitContext
     }
 
     [Fact]
+    public void AutoFieldsAddsAndRemovesAReferencedPriceItem()
+    {
+        var configuration = new RENVOLOR.GameLogic.PlayerShopCurrencies.PlayerShopCurrenciesConfiguration();
+        var context = DispatchProxy.Create<IContext, ItemDefinitionContext>();
+        var cut = this.Render<EditForm>(p => p
+            .Add(f => f.Model, configuration)
+            .Add(f => f.ChildContent, _ => builder =>
+            {
+                builder.OpenComponent<CascadingValue<IContext>>(0);
+                builder.AddComponentParameter(1, "Value", context);
+                builder.AddComponentParameter(2, "ChildContent", (RenderFragment)(inner =>
+                {
+                    inner.OpenComponent<AutoFields>(0);
+                    inner.CloseComponent();
+                }));
+                builder.CloseComponent();
+            }));
+
+        cut.Find("select[id^='ListAddition']").Change("1");
+        Assert.Equal("Jewel of Chaos", Assert.Single(configuration.PriceItems).Name.ToString());
+
+        cut.FindAll("button").Single(b => b.TextContent == "Remove").Click();
+        Assert.Empty(configuration.PriceItems);
+    }
+
+    [Fact]
     public void ToastShownThroughTheServiceAppearsInTheContainer()
     {
         this.Services.AddToasts();
@@ -103,6 +134,24 @@ public class WebSharedComponentTests : BunitContext
             builder.OpenComponent<AutoFields>(0);
             builder.CloseComponent();
         }));
+
+    /// <summary>A persistence context which holds two item definitions.</summary>
+    public class ItemDefinitionContext : DispatchProxy
+    {
+        private static readonly List<object> Items = [new BasicModel.ItemDefinition { Name = "Jewel of Bless" }, new BasicModel.ItemDefinition { Name = "Jewel of Chaos" }];
+
+        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args)
+        {
+            if (targetMethod?.Name == nameof(IContext.IsSupporting))
+            {
+                return typeof(ItemDefinition).IsAssignableFrom((Type)args![0]!);
+            }
+
+            var type = targetMethod!.ReturnType.GetGenericArguments()[0].GetGenericArguments()[0];
+            var items = typeof(Enumerable).GetMethod(nameof(Enumerable.OfType))!.MakeGenericMethod(type).Invoke(null, [Items])!;
+            return Activator.CreateInstance(targetMethod.ReturnType, items);
+        }
+    }
 
     private sealed class NestedSettings
     {
