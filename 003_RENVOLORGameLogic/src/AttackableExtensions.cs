@@ -41,6 +41,7 @@ public static class AttackableExtensions
 
         if (target is Player player && attributes[Stats.CurrentHealth] <= 0)
         {
+            (attacker as Player)?.CountPlayerKill(player);
             _ = player.RespawnAfterDeathAsync();
         }
 

@@ -159,6 +159,7 @@ public sealed class Monster : AttackableNpcBase, IMovable, ISupportWalk, IDispos
         if (player is not null)
         {
             var experience = await player.AddExperienceForKillAsync(this).ConfigureAwait(false);
+            player.CountMonsterKill((int)this.Attributes[Stats.Level]);
             await this.DropItemsAsync(player, experience).ConfigureAwait(false);
         }
 

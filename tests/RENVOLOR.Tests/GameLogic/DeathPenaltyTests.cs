@@ -43,4 +43,24 @@ public class DeathPenaltyTests
         Assert.Equal(9700, victim.SelectedCharacter.Inventory.Money);
         Assert.Equal(5000, victim.Account.Vault.Money);
     }
+
+    [Fact]
+    public async Task PlayerWhoKillsAnotherBecomesAnOutlawButNotForKillingAPlayerKiller()
+    {
+        var context = new GameLogicTestContext();
+        var (killer, _) = await context.CreatePlayerAsync("Killer");
+        foreach (var expected in new[] { RENVOLOR.DataModel.Entities.HeroState.Warning, RENVOLOR.DataModel.Entities.HeroState.PlayerKiller1stStage })
+        {
+            var (victim, _) = await context.CreatePlayerAsync("Victim" + expected);
+            victim.Attributes![Stats.CurrentHealth] = 10;
+            await victim.ApplyHitAsync(killer, new HitInfo(20, 0, null), context.PlugInManager);
+            Assert.Equal(expected, killer.SelectedCharacter!.State);
+        }
+
+        var (hunter, _) = await context.CreatePlayerAsync("Hunter");
+        killer.Attributes![Stats.CurrentHealth] = 10;
+        await killer.ApplyHitAsync(hunter, new HitInfo(20, 0, null), context.PlugInManager);
+
+        Assert.Equal((2, 0), (killer.SelectedCharacter!.PlayerKillCount, hunter.SelectedCharacter!.PlayerKillCount));
+    }
 }
