@@ -10,7 +10,8 @@ public partial class Player
 {
     /// <summary>
     /// Counts the kill of another player against this player: its outlaw points rise and with them its hero state,
-    /// unless the two fight a duel, the killed player is a player killer (chosen) or an
+    /// unless it is no field kill (but one of an arena battle, duel, castle siege, mini game or guild war, as the
+    /// activity log tells them apart), the killed player is a player killer (chosen) or an
     /// <see cref="IPlayerKillPenaltyExemptionPlugIn"/> exempts the kill.
     /// </summary>
     /// <param name="killed">The killed player.</param>
@@ -18,7 +19,7 @@ public partial class Player
     {
         if (killed == this || this.SelectedCharacter is not { } character || killed.SelectedCharacter is not { } killedCharacter
             || killedCharacter.State >= HeroState.PlayerKiller1stStage
-            || (this.DuelRoom is { } room && room == killed.DuelRoom && room.IsDuelist(this) && room.IsDuelist(killed)))
+            || PlugIns.ActivityLog.ActivityLogPlugIn.ResolvePvpMode(this, killed) != PlugIns.ActivityLog.ActivityPvpMode.Field)
         {
             return;
         }

@@ -378,7 +378,7 @@ public sealed class ActivityLogPlugIn : IPeriodicTaskPlugIn, ISupportCustomConfi
     /// <summary>
     /// Order decides the mode: arena, duel, siege, mini game, guild war, then field.
     /// </summary>
-    private static ActivityPvpMode ResolvePvpMode(Player killer, Player defeated)
+    internal static ActivityPvpMode ResolvePvpMode(Player killer, Player defeated)
     {
         if (Arena.ArenaPlugIn.Get(defeated.GameContext) is { } arena && arena.IsInBattle(killer) && arena.IsInBattle(defeated))
             return ActivityPvpMode.Arena;
