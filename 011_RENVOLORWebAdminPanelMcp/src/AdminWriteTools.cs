@@ -69,7 +69,7 @@ public sealed class AdminWriteTools
     public static ValueTask<JsonObject> ServerSendMessageAsync(
         [FromServices] ServerWriteOperations operations, CancellationToken cancellationToken,
         [Description("Announcement text, 1-512 characters.")] string message,
-        [Description("GoldenCenter, BlueNormal or SlideNotice.")] MessageType messageType = MessageType.GoldenCenter,
+        [Description("GoldenCenter, BlueNormal or Slide.")] MessageType messageType = MessageType.GoldenCenter,
         [Description("Game server identifier, or null for all game servers.")] int? serverId = null)
         => AdminToolExecution.ExecuteAsync(() => operations.SendMessageAsync(serverId, message, messageType, cancellationToken));
 

@@ -118,6 +118,13 @@ public sealed class CharacterWriteOperations(
     }
   }
 
+  /// <summary>
+  /// An Operator may edit a banned or deleted account, or a normal one which is out of the game.
+  /// </summary>
+  static bool OperatorMayEdit(Account account, bool outOfGame) =>
+    account.State is AccountState.Banned or AccountState.Deleted ||
+    outOfGame && account.State is AccountState.Normal or AccountState.Offline;
+
   async ValueTask<JsonObject> ChangeAsync(
     string characterName, string patch, Guid? itemId, byte level, bool vault,
     bool apply, string? token, CancellationToken cancellationToken)
@@ -138,8 +145,8 @@ public sealed class CharacterWriteOperations(
     var account = await context.GetAccountByCharacterNameAsync(characterName, cancellationToken).ConfigureAwait(false) ??
       throw new AdminOperationException("Character not found.", AdminOperationErrorKind.InvalidInput);
     // Accounts that are not offline, banned or deleted require Administrator before any
-    // reservation is attempted.
-    if (account.State is not (AccountState.Offline or AccountState.Banned or AccountState.Deleted))
+    // reservation is attempted. The login server tells whether the account is in the game.
+    if (!OperatorMayEdit(account, !(await login.GetSnapshotAsync().ConfigureAwait(false)).ContainsKey(account.LoginName)))
       await executor.RequireAsync(AdminRoles.Administrator, cancellationToken).ConfigureAwait(false);
 
     // A fresh random id per call pairs this operation's reserve and release calls, so the release
@@ -161,9 +168,10 @@ public sealed class CharacterWriteOperations(
       account = await edit.GetAccountByCharacterNameAsync(characterName, cancellationToken).ConfigureAwait(false) ??
         throw new AdminOperationException("Character no longer exists.", AdminOperationErrorKind.Conflict);
       var character = account.Characters.Single(c => c.Name == characterName);
-      // Account state may have changed between the two reads, so the role check is repeated.
-      // Game-master characters also need Administrator.
-      if (account.State is not (AccountState.Offline or AccountState.Banned or AccountState.Deleted) ||
+      // Account state may have changed between the two reads, so the role check is repeated; the
+      // held reservation keeps the account out of the game. Game-master characters also need
+      // Administrator.
+      if (!OperatorMayEdit(account, true) ||
           character.CharacterStatus is CharacterStatus.GameMaster)
         await executor.RequireAsync(AdminRoles.Administrator, cancellationToken).ConfigureAwait(false);
 
@@ -194,8 +202,8 @@ public sealed class CharacterWriteOperations(
         var solver = new PreviewStorage(storage);
         var inventory = vault
           ? new Storage((int)InventoryConstants.WarehouseSize, 0, 0, solver)
-          : new Storage((int)InventoryConstants.GetInventorySize(0), (int)InventoryConstants.EquippableSlotsCount, 0,
-            new ItemStorageAdapter(solver, 0, InventoryConstants.GetInventorySize(0)));
+          : new Storage(InventoryConstants.GetInventorySize(0) - InventoryConstants.EquippableSlotsCount, 0,
+            InventoryConstants.EquippableSlotsCount, new ItemStorageAdapter(solver, 0, InventoryConstants.GetInventorySize(0)));
         // The slot is chosen during preview and reused unchanged when the change is applied.
         slot = inventory.CheckInvSpace(new Item { Definition = definition, Level = level });
         if (slot is null)

@@ -316,10 +316,11 @@ namespace RENVOLOR.Web.AdminPanel.Operations {
 
         /// <summary>
         /// Searches only the active configuration, so ids from other configurations are rejected
-        /// rather than edited.
+        /// rather than edited. The configuration itself is its root, which the helper's
+        /// enumerables don't list.
         /// </summary>
         private static object Find(GameConfiguration config, [DynamicallyAccessedMembers(DynamicallyAccessedMemberTypes.PublicProperties)] Type type, Guid id) =>
-            GameConfigurationHelper.Enumerables[type](config).Cast<object>()
+            (type == typeof(GameConfiguration) ? [config] : GameConfigurationHelper.Enumerables[type](config).Cast<object>())
                 .FirstOrDefault(o => o.GetId() == id)
             ?? throw new AdminOperationException("The configuration object is not part of the active game configuration.",
                 AdminOperationErrorKind.InvalidInput);
