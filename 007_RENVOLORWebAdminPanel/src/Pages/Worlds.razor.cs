@@ -74,15 +74,25 @@ public class Worlds : ComponentBase
 
     [Inject] public WorldsOperations Operations { get; set; } = default!;
 
-    protected override async Task OnInitializedAsync()
+    protected override void OnInitialized()
     {
         // Only the two-letter ISO name is compared, case-insensitively. Any "vi" culture selects
         // Vietnamese, and every other culture falls back to English.
         _isVi = CultureInfo.CurrentUICulture.TwoLetterISOLanguageName.Equals(
             "vi", StringComparison.OrdinalIgnoreCase);
-        // Resumes on the renderer's synchronization context, so the loaded lists are in place
-        // there before the first render that shows them.
-        await LoadDataAsync().ConfigureAwait(true);
+    }
+
+    /// <summary>
+    /// Data is loaded after the first render, once the panel circuit is open; the after-render
+    /// hook doesn't re-render by itself, so StateHasChanged follows the load.
+    /// </summary>
+    protected override async Task OnAfterRenderAsync(bool firstRender)
+    {
+        if (firstRender)
+        {
+            await LoadDataAsync().ConfigureAwait(true);
+            StateHasChanged();
+        }
     }
 
     /// <summary>
