@@ -23,7 +23,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages;
 [Authorize]
 [Authorize(Policy = "RENVOLOR.Administrator")]
 [Route("/bug-reports")]
-public class BugReports : ComponentBase
+public partial class BugReports : ComponentBase
 {
     private readonly Dictionary<string, string> _replies = new();
 
