@@ -1,14 +1,21 @@
 // The server program of one season instance, started by the launcher with "-autostart -resolveIP:… -deamon".
 using System.Runtime.InteropServices;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Console;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Startup;
+using RENVOLOR.Web.AdminPanel.Services;
 
 var options = ServerStartOptions.Parse(args, Environment.GetEnvironmentVariables(), AppContext.BaseDirectory);
-using var loggerFactory = LoggerFactory.Create(builder => builder
-    .AddSimpleConsole(console => console.SingleLine = true)
-    .SetMinimumLevel(LogLevel.Information)
-    .AddFilter("Microsoft", LogLevel.Warning));
+// The logging levels come from the server's appsettings.json, which the panel's logging configuration page edits.
+var levels = await new LoggingConfigurationService(Path.Combine(AppContext.BaseDirectory, "appsettings.json")).LoadAsync().ConfigureAwait(false);
+static LogLevel Level(string name) => name switch { "Verbose" => LogLevel.Trace, "Fatal" => LogLevel.Critical, _ => Enum.Parse<LogLevel>(name) };
+using var loggerFactory = LoggerFactory.Create(builder =>
+{
+    builder.AddConsole(console => console.FormatterName = ServerLogFormatter.FormatterName)
+        .AddConsoleFormatter<ServerLogFormatter, ConsoleFormatterOptions>().SetMinimumLevel(Level(levels.DefaultLevel));
+    levels.Overrides.ForEach(o => builder.AddFilter(o.Source, Level(o.Level)));
+});
 var logger = loggerFactory.CreateLogger("RENVOLOR.Startup");
 
 var settings = HostSettingsStore.TryLoad(options.SettingsPath) ?? new HostSettings();

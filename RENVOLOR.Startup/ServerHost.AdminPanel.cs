@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Hosting;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Logging.Console;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
@@ -37,7 +38,8 @@ public sealed partial class ServerHost
             ContentRootPath = AppContext.BaseDirectory,
         });
         builder.WebHost.UseUrls(this.Options.AdminUrl(this.Settings));
-        builder.Logging.AddFilter("Microsoft", LogLevel.Warning);
+        builder.Logging.AddFilter("Microsoft", LogLevel.Warning)
+            .AddConsole(console => console.FormatterName = ServerLogFormatter.FormatterName).AddConsoleFormatter<ServerLogFormatter, ConsoleFormatterOptions>();
 
         var services = builder.Services;
         services.AddSingleton<IServerProvider>(this);
@@ -61,12 +63,13 @@ public sealed partial class ServerHost
         services.AddScoped<AdminOperationCircuitState>();
         services.AddScoped<CircuitHandler>(sp => sp.GetRequiredService<AdminOperationCircuitState>());
         services.AddScoped<IAdminOperationContext, AdminOperationContext>();
-        services.AddSingleton(new AdminLogAccess { LocalFilesAvailable = true });
+        var logAccess = new AdminLogAccess { LocalFilesAvailable = true };
+        services.AddSingleton(logAccess);
         AdminPanelEnvironment.IsHostingEmbedded = true;
         var startup = builder.AddAdminPanelWithMcp();
 
-        // The panel serves the log files of the working folder's logs folder (/logs).
-        Directory.CreateDirectory(Path.Combine(Directory.GetCurrentDirectory(), "logs"));
+        // The panel serves the log files of the logs folder beside the host settings file (/logs).
+        Directory.CreateDirectory(logAccess.DirectoryPath);
         var app = builder.Build();
         app.UseWebsitePrefix();
         app.UseAdminPanelWithMcp(startup);

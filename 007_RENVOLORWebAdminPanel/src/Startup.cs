@@ -481,16 +481,10 @@ namespace RENVOLOR.Web.AdminPanel
 
       // This must come before the /logs file server so the check runs before any file is served.
       app.UseAuthorizedPath("/logs", "RENVOLOR.Administrator");
-      // The logs folder is resolved from the current working directory, not from the app's base
-      // directory.
+      // The logs folder beside the host settings file (save/logs).
       app.UseStaticFiles(new StaticFileOptions
       {
-        FileProvider = new PhysicalFileProvider(
-            System.IO.Path.Combine(
-                System.IO.Directory.GetCurrentDirectory(),
-                "logs"
-            )
-        ),
+        FileProvider = new PhysicalFileProvider(Pages.ServerLog.LogDirectory),
         RequestPath = "/logs"
       });
 

@@ -5,7 +5,7 @@ public sealed class AdminLogAccess
 {
     public bool LocalFilesAvailable { get; set; }
     /// <summary>
-    /// Resolved against the working directory at the time the object is created.
+    /// The logs folder beside the host settings file (save/logs, where the launcher writes the server's log).
     /// </summary>
-    public string DirectoryPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "logs");
+    public string DirectoryPath { get; set; } = Pages.ServerLog.LogDirectory;
 }

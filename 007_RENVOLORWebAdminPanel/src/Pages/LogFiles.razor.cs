@@ -173,7 +173,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
             _files.Clear();
 
             // Read log files via C# System.IO
-            string logsFolder = Path.Combine(Directory.GetCurrentDirectory(), "logs");
+            string logsFolder = ServerLog.LogDirectory;
 
             if (Directory.Exists(logsFolder))
             {

@@ -91,7 +91,7 @@ internal sealed class LauncherFileLoggerProvider : ILoggerProvider
             }
 
             // Single-line timestamp so the file is machine-parsable.
-            var line = $"{TimeZoneInfo.ConvertTime(DateTimeOffset.UtcNow, LauncherFileLoggerProvider.Sydney):yyyy-MM-dd HH:mm:ss} [{logLevel}] {_category}: {formatter(state, exception)}";
+            var line = $"{TimeZoneInfo.ConvertTime(DateTimeOffset.UtcNow, LauncherFileLoggerProvider.Sydney):yyyy-MM-dd HH:mm:ss zzz} [{logLevel}] {_category}: {formatter(state, exception)}";
             // With an exception, the full exception text, including the stack trace, follows on
             // the next lines.
             _provider.Write(exception is null ? line : line + Environment.NewLine + exception);
