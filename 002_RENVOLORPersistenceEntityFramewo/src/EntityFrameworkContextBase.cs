@@ -2,6 +2,7 @@ namespace RENVOLOR.Persistence.EntityFramework;
 
 using System.Collections;
 using Microsoft.EntityFrameworkCore;
+using Nito.AsyncEx;
 using RENVOLOR.DataModel.Configuration;
 
 /// <summary>
@@ -11,6 +12,12 @@ using RENVOLOR.DataModel.Configuration;
 internal class EntityFrameworkContextBase : IContext
 {
     private readonly bool _isOwner;
+
+    /// <summary>
+    /// Lets one load or save run on the database context at a time, as the sessions (and the inputs of one form)
+    /// which share a context would otherwise start a second operation before the first completed.
+    /// </summary>
+    private readonly AsyncLock _lock = new();
 
     /// <summary>
     /// Initializes a new instance of the <see cref="EntityFrameworkContextBase"/> class.
@@ -56,6 +63,7 @@ internal class EntityFrameworkContextBase : IContext
     /// <inheritdoc />
     public async ValueTask<bool> SaveChangesAsync(CancellationToken cancellationToken = default)
     {
+        using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
         await this.Context.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
         return true;
     }
@@ -109,6 +117,7 @@ internal class EntityFrameworkContextBase : IContext
     /// <inheritdoc />
     public async Task<object> GetByIdAsync(Guid id, Type type, CancellationToken cancellationToken = default)
     {
+        using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
         var entity = await this.Context.FindAsync(GetModelType(type), [id], cancellationToken).ConfigureAwait(false);
         if (entity is not null)
         {
@@ -121,7 +130,10 @@ internal class EntityFrameworkContextBase : IContext
     /// <inheritdoc />
     public async ValueTask<IEnumerable<T>> GetAsync<T>(CancellationToken cancellationToken = default)
         where T : class
-        => (await this.GetAsync(typeof(T), cancellationToken).ConfigureAwait(false)).Cast<T>().ToList();
+    {
+        using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
+        return (await this.GetAsync(typeof(T), cancellationToken).ConfigureAwait(false)).Cast<T>().ToList();
+    }
 
     /// <inheritdoc />
     public virtual async ValueTask<IEnumerable> GetAsync(Type type, CancellationToken cancellationToken = default)

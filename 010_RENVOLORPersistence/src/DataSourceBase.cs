@@ -102,7 +102,8 @@ public abstract class DataSourceBase<TOwner> : IDataSource<TOwner>
         using var l = await this._lock.LockAsync().ConfigureAwait(false);
         this._owner = null;
         this._objectsById = null;
-        this._context?.Dispose();
+
+        // The open sessions (pages) keep the context they got; the next access loads into a new one.
         this._context = null;
     }
 
