@@ -50,6 +50,6 @@ public class BankTopUpPending
     /// </summary>
     public bool IsOpen(DateTime nowUtc)
     {
-        return Status == BankTopUpPendingStatus.Open && nowUtc < ExpiresUtc;
+        return Status == BankTopUpPendingStatus.Pending && nowUtc < ExpiresUtc;
     }
 }

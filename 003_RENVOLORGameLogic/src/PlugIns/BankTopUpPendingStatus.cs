@@ -7,17 +7,11 @@ namespace RENVOLOR.GameLogic.PlugIns;
 public enum BankTopUpPendingStatus
 {
     /// <summary>Waiting for the transfer; the status of a new row.</summary>
-    Open,
+    Pending,
 
     /// <summary>The transfer arrived and is credited to the account; final.</summary>
     Credited,
 
     /// <summary>Rejected; it can still be credited later.</summary>
     Rejected,
-
-    /// <summary>The name some callers use for <see cref="Open"/>.</summary>
-    Pending = Open,
-
-    /// <summary>The name some callers use for <see cref="Credited"/>.</summary>
-    CreditedWithTax = Credited,
 }

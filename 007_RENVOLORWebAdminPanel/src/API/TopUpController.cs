@@ -209,7 +209,7 @@ public class TopUpController : Controller
             .FirstOrDefault(a => a.Bin == p.Bin && a.Number.Trim() == p.Number) ?? new BankTopUpAccount { Bin = p.Bin, Number = p.Number };
         // An open code past its expiry is reported as "expired" without changing its stored
         // status.
-        bool expired = p.Status == BankTopUpPendingStatus.Open && !p.IsOpen(now);
+        bool expired = p.Status == BankTopUpPendingStatus.Pending && !p.IsOpen(now);
         return new
         {
             Code = p.Code,

@@ -435,7 +435,7 @@ public class BankTopUps : ComponentBase
         builder.AddAttribute(191, "value", BindConverter.FormatValue(config.CoinType));
         builder.AddAttribute(192, "onchange", EventCallback.Factory.CreateBinder(this, (CashShopCoinType value) => config.CoinType = value, config.CoinType));
         builder.SetUpdatesAttributeName("value");
-        foreach (var coinType in Enum.GetValues<CashShopCoinType>())
+        foreach (var coinType in Enum.GetValues<CashShopCoinType>().Distinct())
         {
             builder.OpenElement(193, "option");
             // The option value is the enum member name, which the binder parses back into

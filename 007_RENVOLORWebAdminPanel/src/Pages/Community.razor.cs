@@ -465,7 +465,7 @@ public class Community : ComponentBase
             builder.AddAttribute(145, "onchange", EventCallback.Factory.CreateBinder<CashShopCoinType>(this, value => reward.CoinType = value, reward.CoinType));
             builder.SetUpdatesAttributeName("value");
 
-            foreach (CashShopCoinType coinType in Enum.GetValues<CashShopCoinType>())
+            foreach (CashShopCoinType coinType in Enum.GetValues<CashShopCoinType>().Distinct())
             {
                 builder.OpenElement(146, "option");
                 // The option values are the enum names, which the typed binder parses back when
@@ -843,7 +843,7 @@ public class Community : ComponentBase
             builder.AddAttribute(398, "onchange", EventCallback.Factory.CreateBinder<CashShopCoinType>(this, value => definition.Reward.CoinType = value, definition.Reward.CoinType));
             builder.SetUpdatesAttributeName("value");
 
-            foreach (CashShopCoinType coinType in Enum.GetValues<CashShopCoinType>())
+            foreach (CashShopCoinType coinType in Enum.GetValues<CashShopCoinType>().Distinct())
             {
                 builder.OpenElement(399, "option");
                 builder.AddAttribute(400, "value", coinType);

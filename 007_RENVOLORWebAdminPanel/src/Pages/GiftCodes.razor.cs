@@ -1040,7 +1040,7 @@ public class GiftCodes : ComponentBase
         builder.AddAttribute(50, "onchange", EventCallback.Factory.CreateBinder<CashShopCoinType>(
             this, value => code.Reward.CoinType = value, code.Reward.CoinType));
         builder.SetUpdatesAttributeName("value");
-        foreach (var coinType in Enum.GetValues<CashShopCoinType>())
+        foreach (var coinType in Enum.GetValues<CashShopCoinType>().Distinct())
         {
             builder.OpenElement(51, "option");
             builder.AddAttribute(52, "value", coinType.ToString());

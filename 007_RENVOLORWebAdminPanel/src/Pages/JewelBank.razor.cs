@@ -376,7 +376,7 @@ public class JewelBank : ComponentBase
         BindValue(builder, 27, cfg.ClearMasterCoinType, value => cfg.ClearMasterCoinType = value, null);
         // Options are rendered for every CashShopCoinType value. The select shows the current
         // choice only when an option value formats the same way as the bound value.
-        foreach (var coinType in Enum.GetValues<CashShopCoinType>())
+        foreach (var coinType in Enum.GetValues<CashShopCoinType>().Distinct())
         {
             builder.OpenElement(29, "option");
             builder.AddAttribute(30, "value", coinType);

@@ -518,7 +518,7 @@ public class LuckyNumber : ComponentBase
         builder.SetUpdatesAttributeName("value");
         // Options use the enum member names for both value and text. The binder maps the selected
         // name back to the enum.
-        foreach (var coinType in Enum.GetValues<CashShopCoinType>())
+        foreach (var coinType in Enum.GetValues<CashShopCoinType>().Distinct())
         {
             builder.OpenElement(9, "option");
             builder.AddAttribute(10, "value", coinType);

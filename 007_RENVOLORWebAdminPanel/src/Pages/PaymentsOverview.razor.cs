@@ -101,11 +101,11 @@ namespace RENVOLOR.Web.AdminPanel.Pages
         };
 
         /// <summary>
-        /// Any status other than CreditedWithTax or Rejected is shown as waiting.
+        /// Any status other than Credited or Rejected is shown as waiting.
         /// </summary>
         private static string StatusName(BankTopUpPendingStatus status) => status switch
         {
-            BankTopUpPendingStatus.CreditedWithTax => L("Credited", "Đã cộng"),
+            BankTopUpPendingStatus.Credited => L("Credited", "Đã cộng"),
             BankTopUpPendingStatus.Rejected => L("Rejected", "Từ chối"),
             _ => L("Waiting", "Đang chờ"),
         };

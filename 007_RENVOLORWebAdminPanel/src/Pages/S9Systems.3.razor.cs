@@ -457,7 +457,7 @@ public partial class S9Systems : ComponentBase
             builder.AddAttribute(23, "value", BindConverter.FormatValue<PentagramElement>(me.Element));
             builder.AddAttribute(24, "onchange", EventCallback.Factory.CreateBinder<PentagramElement>(this, value => me.Element = value, me.Element));
             builder.SetUpdatesAttributeName("value");
-            foreach (var elem in Enum.GetValues<PentagramElement>())
+            foreach (var elem in Enum.GetValues<PentagramElement>().Distinct())
             {
                 builder.OpenElement(25, "option");
                 builder.AddAttribute(26, "value", elem);

@@ -984,7 +984,7 @@ public class TopRaces : ComponentBase
         builder.AddAttribute(11, "onchange", EventCallback.Factory.CreateBinder(this,
             (CashShopCoinType value) => prize.CoinType = value, prize.CoinType));
         builder.SetUpdatesAttributeName("value");
-        foreach (var coinType in Enum.GetValues<CashShopCoinType>())
+        foreach (var coinType in Enum.GetValues<CashShopCoinType>().Distinct())
         {
             builder.OpenElement(12, "option");
             builder.AddAttribute(13, "value", (object)coinType);

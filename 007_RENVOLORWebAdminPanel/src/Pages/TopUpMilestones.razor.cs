@@ -644,7 +644,7 @@ public class TopUpMilestones : ComponentBase
             // Marks the value attribute as updated by the binder, so the rendered selection stays
             // in step with the draft.
             builder.SetUpdatesAttributeName("value");
-            foreach (var coinType in Enum.GetValues<CashShopCoinType>())
+            foreach (var coinType in Enum.GetValues<CashShopCoinType>().Distinct())
             {
                 builder.OpenElement(205, "option");
                 builder.AddAttribute(206, "value", coinType);

@@ -331,7 +331,7 @@ public class AutoFields : ComponentBase
             builder.CloseElement();
         }
 
-        foreach (var name in Enum.GetNames(enumType))
+        foreach (var name in Enum.GetValues(enumType).Cast<Enum>().Distinct().Select(value => value.ToString()))
         {
             builder.OpenElement(2, "option");
             builder.AddAttribute(3, "value", name);

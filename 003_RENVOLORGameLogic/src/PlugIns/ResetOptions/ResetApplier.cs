@@ -64,7 +64,7 @@ public static class ResetApplier
 
     /// <summary>The account's balance of every coin type.</summary>
     public static IReadOnlyDictionary<CashShopCoinType, int> CoinsOf(Account account) =>
-        Enum.GetValues<CashShopCoinType>().ToDictionary(type => type, account.GetCashShopCoins);
+        Enum.GetValues<CashShopCoinType>().Distinct().ToDictionary(type => type, account.GetCashShopCoins);
 
     /// <summary>
     /// Validate and debit the plan's coins from one account. No coin is debited
