@@ -132,7 +132,9 @@ public sealed partial class GameServer : IGameServer, IGameServerContextProvider
     public async ValueTask<bool> BanPlayerAsync(string characterName)
     {
         var players = await this.Context.GetPlayersAsync().ConfigureAwait(false);
-        var player = players.FirstOrDefault(p => string.Equals(p.SelectedCharacter?.Name, characterName, StringComparison.OrdinalIgnoreCase));
+        // Before a character is selected, the player is found by the characters of its account.
+        var player = players.FirstOrDefault(p => string.Equals(p.SelectedCharacter?.Name, characterName, StringComparison.OrdinalIgnoreCase))
+            ?? players.FirstOrDefault(p => p.Account?.Characters.Any(c => string.Equals(c.Name, characterName, StringComparison.OrdinalIgnoreCase)) == true);
         if (player?.Account is not { } account)
         {
             return false;

@@ -14,8 +14,8 @@ namespace RENVOLOR.Web.AdminPanel.Operations;
 
 /// <summary>
 /// Ban and mute operations for the admin panel. Account and character changes are written only
-/// while the account is offline and reserved. Every issue or lift also produces a ban record and an
-/// activity entry.
+/// while the account is offline and reserved; a ban disconnects an online player first. Every issue
+/// or lift also produces a ban record and an activity entry.
 /// </summary>
 public sealed class BanAdminOperations
 {
@@ -28,6 +28,7 @@ public sealed class BanAdminOperations
     private IRenvolorPlayerStateRowBackend _rows;
     private readonly Action<ActivityLogEntry>? activity;
     private readonly AdminWriteSettings? writeSettings;
+    private readonly IServerProvider? servers;
     public BanAdminOperations(
         IPersistenceContextProvider persistence,
         IDataSource<GameConfiguration> configurations,
@@ -36,8 +37,10 @@ public sealed class BanAdminOperations
         TimeProvider clock,
         IRenvolorPlayerStateRowBackend? rows = null,
         Action<ActivityLogEntry>? activity = null,
-        AdminWriteSettings? writeSettings = null)
+        AdminWriteSettings? writeSettings = null,
+        IServerProvider? servers = null)
     {
+        this.servers = servers;
         this.persistence = persistence;
         this.configurations = configurations;
         this.login = login;
@@ -132,7 +135,7 @@ public sealed class BanAdminOperations
                             }
 
                             await context.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
-                        }).ConfigureAwait(false);
+                        }, kind == BanTargetKind.Account).ConfigureAwait(false);
                     }
                     else
                     {
@@ -148,7 +151,7 @@ public sealed class BanAdminOperations
                             {
                                 character.CharacterStatus = CharacterStatus.Blocked;
                                 await context.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
-                            }).ConfigureAwait(false);
+                            }, true).ConfigureAwait(false);
                         }
                     }
                 }
@@ -239,12 +242,22 @@ public sealed class BanAdminOperations
 
     /// <summary>
     /// Runs the mutation only if the login is absent from the online snapshot (case-insensitive)
-    /// and a reservation succeeds. Otherwise it returns silently, and the caller cannot tell the
-    /// mutation was skipped.
+    /// and a reservation succeeds. A ban (<paramref name="disconnect"/>) first disconnects an online
+    /// player through its game server and waits for the logout. Otherwise it returns silently, and
+    /// the caller cannot tell the mutation was skipped.
     /// </summary>
-    private static async ValueTask TryMutateOfflineAccountAsync(ILoginServer login, string loginName, CancellationToken cancellationToken, Func<Task> mutation)
+    private async ValueTask TryMutateOfflineAccountAsync(ILoginServer login, string loginName, CancellationToken cancellationToken, Func<Task> mutation, bool disconnect = false)
     {
-        if ((await login.GetSnapshotAsync().AsTask().WaitAsync(cancellationToken).ConfigureAwait(false)).Keys.Contains(loginName, StringComparer.OrdinalIgnoreCase)) return;
+        var online = (await login.GetSnapshotAsync().AsTask().WaitAsync(cancellationToken).ConfigureAwait(false))
+            .FirstOrDefault(e => string.Equals(e.Key, loginName, StringComparison.OrdinalIgnoreCase));
+        if (online.Key is not null)
+        {
+            if (!disconnect || servers?.Servers.OfType<IGameServer>().FirstOrDefault(s => s.Id == online.Value) is not { } server
+                || !await server.DisconnectAccountAsync(loginName).ConfigureAwait(false)) return;
+            for (var wait = 0; wait < 50 && (await login.GetSnapshotAsync().ConfigureAwait(false)).Keys.Contains(loginName, StringComparer.OrdinalIgnoreCase); wait++)
+                await Task.Delay(100, cancellationToken).ConfigureAwait(false);
+        }
+
         // The reservation id is drawn from 256 up to int.MaxValue - 1, since the upper bound is
         // exclusive.
         var reservationId = RandomNumberGenerator.GetInt32(256, int.MaxValue);
