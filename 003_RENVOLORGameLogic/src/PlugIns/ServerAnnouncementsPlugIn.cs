@@ -11,7 +11,7 @@ namespace RENVOLOR.GameLogic.PlugIns;
 [PlugIn]
 [Display(Name = "Server announcements", Description = "Shows the configured messages to every player in turn, one each interval.")]
 [Guid("15C3337E-2D4A-47E7-A79F-ECFFAE6947C9")]
-public class ServerAnnouncementsPlugIn : IPeriodicTaskPlugIn, ISupportCustomConfiguration<ServerAnnouncementsConfiguration>, ISupportDefaultCustomConfiguration
+public class ServerAnnouncementsPlugIn : IPeriodicTaskPlugIn, IDisabledByDefault, ISupportCustomConfiguration<ServerAnnouncementsConfiguration>, ISupportDefaultCustomConfiguration
 {
     private DateTime _nextUtc = DateTime.MinValue;
     private int _nextIndex;
