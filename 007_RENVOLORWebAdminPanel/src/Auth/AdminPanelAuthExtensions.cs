@@ -139,7 +139,7 @@ public static class AdminPanelAuthExtensions
         });
 
     /// <summary>
-    /// Maps the sign-in and sign-out endpoints and the host setup endpoints.
+    /// Maps the sign-in and sign-out endpoints, the API key's status and the host setup endpoints.
     /// </summary>
     public static IEndpointRouteBuilder MapAdminPanelAuthEndpoints(this IEndpointRouteBuilder endpoints)
     {
@@ -171,6 +171,9 @@ public static class AdminPanelAuthExtensions
             await context.SignOutAsync(AdminAuthenticationDefaults.AuthenticationScheme).ConfigureAwait(false);
             return Results.Ok(new { ok = true });
         }).AllowAnonymous().DisableAntiforgery();
+
+        endpoints.MapGet(ApiKeyAuthenticationDefaults.StatusPath, () => Results.Ok(new { ok = true }))
+            .RequireAuthorization(AdminPolicies.ApiKeyViewer);
 
         endpoints.MapHostSetupEndpoints();
         return endpoints;

@@ -12,6 +12,9 @@ public static class ApiKeyAuthenticationDefaults
     /// <summary>The request header which carries the raw key.</summary>
     public const string HeaderName = "X-Api-Key";
 
+    /// <summary>The endpoint which answers success for an enabled key; the launcher proves the website key with it.</summary>
+    public const string StatusPath = "/api/status";
+
     /// <summary>The claim holding the id of the <see cref="Persistence.AdminAuth.ApiKey"/>.</summary>
     public const string ClientIdClaimType = "renvolor:api-client-id";
 
