@@ -28,7 +28,9 @@ public class AdminSignInPageTests : BunitContext
                 var wrong = script.Setup<Login.SignInAnswer>("signIn", i => ((AdminPanelAuthExtensions.LoginRequest)i.Arguments[0]!).Password == "wrong-password");
                 var right = script.Setup<Login.SignInAnswer>("signIn", i => ((AdminPanelAuthExtensions.LoginRequest)i.Arguments[0]!).Password == "Correct-Horse-1");
                 this.SetRendererInfo(new RendererInfo("Server", true));
-                var page = this.Render<Login>(parameters => parameters.Add(p => p.ReturnUrl, "/team"));
+                var navigation = this.Services.GetRequiredService<NavigationManager>();
+                navigation.NavigateTo("login?ReturnUrl=%2Fteam");
+                var page = this.Render<Login>();
 
                 async Task SignInAsync(JSRuntimeInvocationHandler<Login.SignInAnswer> answer, string password)
                 {
@@ -44,7 +46,7 @@ public class AdminSignInPageTests : BunitContext
                 Assert.Equal(Resources.InvalidCredentials, page.Find("#login-refusal").TextContent);
 
                 await SignInAsync(right, "Correct-Horse-1");
-                Assert.Equal("http://localhost/team", this.Services.GetRequiredService<NavigationManager>().Uri);
+                Assert.Equal("http://localhost/team", navigation.Uri);
                 Assert.Equal(HttpStatusCode.OK, (await http.GetAsync("team")).StatusCode);
             });
         }
