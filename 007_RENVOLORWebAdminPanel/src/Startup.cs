@@ -417,6 +417,8 @@ namespace RENVOLOR.Web.AdminPanel
           serviceProvider =>
               serviceProvider.GetService<PlugInController>()
       );
+      // The configuration grids list any type which has no data service of its own.
+      services.AddScoped(typeof(RENVOLOR.Web.Shared.Services.IDataService<>), typeof(ConfigurationDataService<>));
       services.AddScoped<ChatCommandController>();
       services.AddScoped<RENVOLOR.Web.Shared.Services.IDataService<
           RENVOLOR.Web.Shared.Models.ChatCommandViewItem

@@ -278,9 +278,9 @@ public class HostProfile : ComponentBase
         builder.AddAttribute(28, "class", "mb-0 small");
         RenderLink(builder, 29, "account/security", L("Two-factor sign-in and this account's security", "Đăng nhập hai lớp và bảo mật tài khoản này"));
         builder.AddContent(30, " · ");
-        RenderLink(builder, 31, "api-keys", L("API keys", "Khóa API"));
+        RenderLink(builder, 31, "team", L("API keys", "Khóa API"));
         builder.AddContent(32, " · ");
-        RenderLink(builder, 33, "users", L("Other admin users and their roles", "Người dùng quản trị khác và vai trò"));
+        RenderLink(builder, 33, "team", L("Other admin users and their roles", "Người dùng quản trị khác và vai trò"));
         builder.CloseElement();
     }
 

@@ -1,0 +1,85 @@
+using Microsoft.AspNetCore.Authorization;
+using Microsoft.AspNetCore.Components;
+using RENVOLOR.DataModel;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.Persistence;
+using RENVOLOR.Web.AdminPanel.Services;
+using RENVOLOR.Web.Shared.Components.Toast;
+
+namespace RENVOLOR.Web.AdminPanel.Pages;
+
+/// <summary>
+/// Edits one object of the game configuration (<c>edit-config/{type}/{id}</c>) in the persistence context of the
+/// configuration, with a field for each of its properties. Without an id, it edits the game configuration itself, or
+/// the first object of the type, e.g. the system configuration.
+/// </summary>
+[Authorize("RENVOLOR.Administrator")]
+public partial class EditConfig : ComponentBase
+{
+    private IContext? _context;
+    private object? _model;
+    private string _caption = string.Empty;
+    private string? _message;
+    private bool _loading = true;
+    private bool _saving;
+
+    /// <summary>Gets or sets the full name of the type of the edited object.</summary>
+    [Parameter]
+    public string TypeString { get; set; } = string.Empty;
+
+    /// <summary>Gets or sets the id of the edited object.</summary>
+    [Parameter]
+    public Guid? Id { get; set; }
+
+    [Inject]
+    private IDataSource<GameConfiguration> DataSource { get; set; } = null!;
+
+    [Inject]
+    private IToastService ToastService { get; set; } = null!;
+
+    /// <inheritdoc />
+    protected override async Task OnParametersSetAsync()
+    {
+        _loading = true;
+        _model = null;
+        var type = ConfigurationTypes.Find(TypeString);
+        _caption = type is null ? TypeString : ModelResourceProvider.GetTypeCaption(type);
+        if (type is null)
+        {
+            _message = $"There is no configuration type {TypeString}.";
+            _loading = false;
+            return;
+        }
+
+        var owner = await DataSource.GetOwnerAsync().ConfigureAwait(true);
+        _context = await DataSource.GetContextAsync().ConfigureAwait(true);
+        _model = Id is { } id
+            ? DataSource.Get(id) ?? await _context.GetByIdAsync(id, type).ConfigureAwait(true)
+            : type.IsInstanceOfType(owner) ? owner : (await _context.GetAsync(type).ConfigureAwait(true)).Cast<object>().FirstOrDefault();
+        _message = $"No {_caption} with this id was found.";
+        if (_model is not null)
+        {
+            _caption = $"{_caption}: {RENVOLOR.Web.Shared.Inputs.LookupField<object>.CaptionOf(_model)}";
+        }
+
+        _loading = false;
+    }
+
+    private async Task SaveAsync()
+    {
+        _saving = true;
+        try
+        {
+            await _context!.SaveChangesAsync().ConfigureAwait(true);
+            ToastService.ShowSuccess("Saved.");
+        }
+        catch (Exception ex)
+        {
+            ToastService.ShowError(ex.Message);
+        }
+        finally
+        {
+            _saving = false;
+        }
+    }
+}
