@@ -95,6 +95,8 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
     public async Task StartAsync(CancellationToken cancellationToken)
     {
         this.Print("Creating host...");
+        // The licence's over-limit grace (LicensedPlayerLimit) is remembered beside the settings, so a restart keeps its date.
+        RENVOLOR.GameLogic.DeveloperHub.StateFile = Path.Combine(Path.GetDirectoryName(this.Options.SettingsPath) ?? string.Empty, HubFolderLimits.StateFileName);
         var databaseSteps = new List<Func<CancellationToken, Task>>();
         this.AddDatabaseSteps(databaseSteps);
         var hostSteps = new List<Func<CancellationToken, Task>>();

@@ -101,8 +101,11 @@ public static class ControlOperations
 			.ToArray();
 	}
 
-	/// <summary>Returns the extracted SQL path, if any.</summary>
-	public static string? RestoreBackupZip(string saveDirectory, string backupFileName)
+	/// <summary>
+	/// The path of a backup in the save folder's backups; throws when the name is refused or no
+	/// such backup exists.
+	/// </summary>
+	public static string BackupPath(string saveDirectory, string backupFileName)
 	{
 		// Only a bare file name inside the backups folder is accepted.
 		if (string.IsNullOrWhiteSpace(backupFileName)
@@ -119,6 +122,13 @@ public static class ControlOperations
 			throw new FileNotFoundException("Backup archive not found.", backupPath);
 		}
 
+		return backupPath;
+	}
+
+	/// <summary>Returns the extracted SQL path, if any.</summary>
+	public static string? RestoreBackupZip(string saveDirectory, string backupFileName)
+	{
+		string backupPath = BackupPath(saveDirectory, backupFileName);
 		string? extractedSql = null;
 		string saveRootFull = Path.GetFullPath(saveDirectory);
 		using ZipArchive archive = ZipFile.OpenRead(backupPath);

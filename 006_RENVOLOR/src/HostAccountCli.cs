@@ -145,7 +145,7 @@ internal static class HostAccountCli
         using var request = new HttpRequestMessage(HttpMethod.Post, baseUrl + route)
         {
             Content = new StringContent(
-                JsonSerializer.Serialize(new { Name = parsed.Name, Email = parsed.Email, Password = password, ConfirmPassword = confirmation }),
+                JsonSerializer.Serialize(new { Name = parsed.Name, Email = parsed.Email, Password = password, Confirmation = confirmation }),
                 Encoding.UTF8, "application/json"),
         };
         // The header is added only when a token was read. A create without the file reaches the

@@ -6,6 +6,9 @@ namespace RENVOLOR;
 /// </summary>
 internal sealed class PortalOptions
 {
+    /// <summary>The environment variable which points <see cref="GoogleTokenInfoUrl"/> elsewhere (a stand-in, say).</summary>
+    public const string GoogleTokenInfoVariableName = "RENVOLOR_GOOGLE_TOKEN_INFO";
+
     public string ApiBaseUrl { get; set; } = "http://127.0.0.1:8095";
     public string ApiKeyFile { get; set; } = "../save/api-key.txt";
     public string StartingCoinType { get; set; } = "WCoinC";

@@ -177,10 +177,10 @@ public sealed class WebsiteGiftCodesController : ControllerBase
     /// A missing attribute counts as 0, and the value is cut to an int.
     /// </summary>
     private static int Level(Character character)
-        => (int)(character.Attributes.FirstOrDefault(a => a.Definition == Stats.Level)?.Value ?? 0);
+        => (int)(character.Attributes.FirstOrDefault(a => a.Definition?.Id == Stats.Level.Id)?.Value ?? 0);
 
     private static int Resets(Character character)
-        => (int)(character.Attributes.FirstOrDefault(a => a.Definition == Stats.Resets)?.Value ?? 0);
+        => (int)(character.Attributes.FirstOrDefault(a => a.Definition?.Id == Stats.Resets.Id)?.Value ?? 0);
 
     /// <summary>
     /// Gives what a website code pays in Coins: through the first known game context that

@@ -64,6 +64,19 @@ internal static class HostAccountEndpoints
             return await PassOnAsync(ctx, http, options, string.Empty, websiteKeyPath).ConfigureAwait(false);
         });
 
+        // The website's key pasted on /account.html: written unless the key file holds one the Admin accepts.
+        app.MapPost("/api/control/website-key", (HttpContext ctx, WebsiteKeyRequest request) =>
+        {
+            if (!HostOnly.HasHostToken(ctx, options.HostSetupToken))
+            {
+                return Results.StatusCode(StatusCodes.Status403Forbidden);
+            }
+
+            var outcome = WebsiteKeyFile.SaveIfMissing(websiteKeyPath, request.Key, existing => IsKeyAccepted(http, options, existing));
+            return Results.Json(new { websiteConnection = outcome.ToString().ToLowerInvariant() },
+                statusCode: outcome == WebsiteKeyFile.Outcome.Failed ? StatusCodes.Status400BadRequest : StatusCodes.Status200OK);
+        });
+
         // Reset accepts the setup token only as a header, never as the cookie.
         app.MapPost("/api/control/host-account/reset", async (HttpContext ctx) =>
         {
@@ -182,3 +195,6 @@ internal static class HostAccountEndpoints
         }
     }
 }
+
+/// <summary>The website's key, as the host pastes it.</summary>
+internal sealed record WebsiteKeyRequest(string? Key);
