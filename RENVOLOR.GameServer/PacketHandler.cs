@@ -11,7 +11,8 @@ using RENVOLOR.Persistence;
 
 /// <summary>
 /// Handles the packets of the game clients: the ticket login and the requests of the RENVOLOR features
-/// (code F5, told apart by their sub code). In arena mode only those the arena allows pass.
+/// (code F5, told apart by their sub code; in arena mode only those the arena allows pass), and after the login
+/// the packets of other codes, told apart by code and sub code (characters, chat, NPC talk, duel).
 /// </summary>
 public sealed partial class PacketHandler
 {
@@ -19,6 +20,7 @@ public sealed partial class PacketHandler
     public const byte RenvolorCode = 0xF5;
 
     private readonly Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> _renvolorHandlers = new();
+    private readonly Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> _handlers = new();
     private readonly LoginServer _loginServer;
     private readonly byte _serverId;
     private readonly ILogger<PacketHandler> _logger;
@@ -62,6 +64,14 @@ public sealed partial class PacketHandler
         this.AddGiftCodeRedeemHandler(this._renvolorHandlers);
         this.AddAccountSafetyHandler(this._renvolorHandlers);
         this.AddSeasonNineClientHandler(this._renvolorHandlers);
+        this.AddTeleportNpcHandler(this._renvolorHandlers);
+        this.AddChatCommandListHandler(this._renvolorHandlers);
+        this.AddDiscordInfoHandler(this._renvolorHandlers);
+        this.AddUltimateAutoPlayHandler(this._renvolorHandlers);
+        this.AddAutoErrorReportHandler(this._renvolorHandlers);
+        this.AddCharacterHandlers(this._handlers);
+        this.AddChatHandlers(this._handlers);
+        this.AddDuelHandlers(this._handlers);
     }
 
     /// <summary>
@@ -75,6 +85,13 @@ public sealed partial class PacketHandler
             0xC1 or 0xC3 => (packet.Length > 2 ? packet.Span[2] : (byte)0, 3),
             _ => (packet.Length > 3 ? packet.Span[3] : (byte)0, 4),
         };
+        if (code != RenvolorCode && packet.Length > subCodeIndex && player.Account is not null
+            && this._handlers.TryGetValue((code, packet.Span[subCodeIndex]), out var otherHandler))
+        {
+            await otherHandler(player, packet).ConfigureAwait(false);
+            return;
+        }
+
         if (code != RenvolorCode || packet.Length <= subCodeIndex
             || !this._renvolorHandlers.TryGetValue(packet.Span[subCodeIndex], out var handler))
         {
@@ -177,6 +194,30 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the season nine client request.</summary>
     partial void AddSeasonNineClientHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the teleport NPC command.</summary>
+    partial void AddTeleportNpcHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the chat command list request.</summary>
+    partial void AddChatCommandListHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the Discord integration info request.</summary>
+    partial void AddDiscordInfoHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the ultimate auto-play request.</summary>
+    partial void AddUltimateAutoPlayHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the automatic error report.</summary>
+    partial void AddAutoErrorReportHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handlers of the character list, creation and selection.</summary>
+    partial void AddCharacterHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handlers of the chat message and the NPC talk.</summary>
+    partial void AddChatHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handlers of the duel requests.</summary>
+    partial void AddDuelHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,

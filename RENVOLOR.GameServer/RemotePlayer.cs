@@ -23,7 +23,7 @@ public sealed class RemotePlayer : Player, IHasIpAddress
         : base(gameContext)
     {
         this.Connection = connection;
-        this.ViewPlugIns.Add(new RenvolorStateViews(connection));
+        this.ViewPlugIns.Add(new RenvolorStateViews(connection, this));
         this.PlayerState.CurrentStateChanged += this.PublishWorldEntryAsync;
     }
 

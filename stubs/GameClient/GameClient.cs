@@ -1,6 +1,7 @@
 // Stand-in for the players' game client, which is an outside program: it speaks just enough of the wire
 // protocol (the packets of RENVOLOR.Network.Packets) to ask the connect server for the game servers,
-// connect to one, log in with a ticket, send a feature's request and read the state that comes back.
+// connect to one, log in with a ticket, list, create and select a character, send a feature's request, a chat line
+// or an NPC talk, and read what comes back.
 namespace GameClient;
 
 using System.Buffers;
@@ -10,6 +11,7 @@ using System.Text;
 using System.Threading.Channels;
 using RENVOLOR.Network;
 using RENVOLOR.Network.Packets.ClientToServer;
+using RENVOLOR.Network.Packets.ServerToClient;
 
 /// <summary>
 /// A connection of the stand-in game client to the connect server or a game server.
@@ -114,6 +116,54 @@ public sealed class GameClient : IAsyncDisposable
     /// Sends the request of a feature, see <see cref="FeatureRequests"/>.
     /// </summary>
     public ValueTask RequestFeatureAsync(string feature) => this.SendAsync(FeatureRequests[feature]);
+
+    /// <summary>
+    /// Sends a step of the game: <c>characters</c> (the character list), <c>create:&lt;class number&gt;:&lt;name&gt;</c>,
+    /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>, or a feature's name.
+    /// </summary>
+    public ValueTask SendStepAsync(string step)
+    {
+        var (kind, argument) = step.IndexOf(':') is var colon and > 0 ? (step[..colon], step[(colon + 1)..]) : (step, string.Empty);
+        return kind.ToLowerInvariant() switch
+        {
+            "characters" => this.SendAsync(memory => { _ = new CharacterListRequestRef(memory.Span); return CharacterListRequestRef.Length; }),
+            "create" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                _ = new CharacterCreateRequestRef(memory.Span) { CharacterClass = byte.Parse(parts[0]), Name = parts[1] };
+                return CharacterCreateRequestRef.Length;
+            }),
+            "select" => this.SendAsync(memory => { _ = new CharacterSelectRequestRef(memory.Span) { Name = argument }; return CharacterSelectRequestRef.Length; }),
+            "chat" => this.SendAsync(memory =>
+            {
+                var length = ChatMessageRef.GetRequiredSize(argument);
+                _ = new ChatMessageRef(memory.Span[..length]) { Message = argument };
+                return length;
+            }),
+            "npc" => this.SendAsync(memory => { _ = new NpcTalkRequestRef(memory.Span) { NpcNumber = ushort.Parse(argument) }; return NpcTalkRequestRef.Length; }),
+            _ => this.RequestFeatureAsync(step),
+        };
+    }
+
+    /// <summary>
+    /// Describes a packet of the game server: a state's JSON, a server message, the character list, a creation's
+    /// result or the entered world; else its bytes.
+    /// </summary>
+    public static string Describe(byte[] packet)
+    {
+        var span = packet.AsSpan();
+        return packet switch
+        {
+            [0xC2, _, _, 0xF2, 0x0D, ..] => $"Message ({span[5]}): {((ServerMessageRef)span).Message}",
+            [0xC2, _, _, 0xF3, 0x00, ..] => "Characters: " + ((CharacterListRef)span).Json,
+            [0xC1, _, 0xF3, 0x01, ..] when packet.Length >= CharacterCreateResultRef.Length
+                => $"Character {((CharacterCreateResultRef)span).Name} created: {((CharacterCreateResultRef)span).Success}",
+            [0xC1, _, 0xF3, 0x03, ..] when packet.Length >= EnteredWorldRef.Length
+                => $"{((EnteredWorldRef)span).Name} entered the world: map {((EnteredWorldRef)span).Map} at {((EnteredWorldRef)span).X},{((EnteredWorldRef)span).Y}",
+            _ when StateJson(packet) is { } json => $"State {packet[packet[0] is 0xC2 or 0xC4 ? 4 : 3]:X2}: {json}",
+            _ => "Packet: " + Convert.ToHexString(packet),
+        };
+    }
 
     /// <summary>
     /// Reads the JSON of a RENVOLOR state packet (code F5), or null if the packet is none.

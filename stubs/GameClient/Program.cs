@@ -1,16 +1,18 @@
-// Stand-in for the players' game client. Usage: GameClient <host> <connect server port> <username> <ticket> [feature]
-// It asks the connect server for the game servers, connects to the first, logs in with the ticket, sends the
-// feature's request (missions by default) and prints every state that comes back for a few seconds.
+// Stand-in for the players' game client. Usage: GameClient <host> <connect server port> <username> <ticket> [step...]
+// It asks the connect server for the game servers, connects to the first, logs in with the ticket, sends the steps
+// one after the other (a feature's request, missions by default; characters, create:<class>:<name>, select:<name>,
+// chat:<text>, npc:<NPC number>) and prints everything that comes back, until nothing came for a few seconds.
 using GameClient;
 
 if (args.Length < 4)
 {
-    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [" + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]");
+    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|"
+        + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]...");
     return 2;
 }
 
 var timeout = TimeSpan.FromSeconds(5);
-var feature = args.Length > 4 ? args[4] : "missions";
+var steps = args.Length > 4 ? args[4..] : ["missions"];
 (string Host, int Port) gameServer;
 await using (var connectServer = await GameClient.GameClient.ConnectAsync(args[0], int.Parse(args[1])))
 {
@@ -27,19 +29,28 @@ await using (var connectServer = await GameClient.GameClient.ConnectAsync(args[0
 Console.WriteLine($"Connecting to the game server {gameServer.Host}:{gameServer.Port}");
 await using var client = await GameClient.GameClient.ConnectAsync(gameServer.Host, gameServer.Port);
 await client.LoginWithTicketAsync(args[2], args[3]);
-await client.RequestFeatureAsync(feature);
-while (await ReceiveOrNullAsync() is { } packet)
+foreach (var step in steps)
 {
-    Console.WriteLine(GameClient.GameClient.StateJson(packet) is { } json ? $"State {packet[packet[0] is 0xC2 or 0xC4 ? 4 : 3]:X2}: {json}" : "Packet: " + Convert.ToHexString(packet));
+    Console.WriteLine("> " + step);
+    await client.SendStepAsync(step);
+    while (await ReceiveOrNullAsync(TimeSpan.FromSeconds(1)) is { } answer)
+    {
+        Console.WriteLine(GameClient.GameClient.Describe(answer));
+    }
+}
+
+while (await ReceiveOrNullAsync(timeout) is { } packet)
+{
+    Console.WriteLine(GameClient.GameClient.Describe(packet));
 }
 
 return 0;
 
-async Task<byte[]?> ReceiveOrNullAsync()
+async Task<byte[]?> ReceiveOrNullAsync(TimeSpan wait)
 {
     try
     {
-        return await client.ReceiveAsync(timeout);
+        return await client.ReceiveAsync(wait);
     }
     catch (OperationCanceledException)
     {
