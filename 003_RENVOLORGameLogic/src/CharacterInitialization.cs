@@ -26,7 +26,7 @@ public static class CharacterInitialization
         {
             if (character.Attributes.All(attribute => attribute.Definition != stat.Attribute))
             {
-                character.Attributes.Add(new StatAttribute(stat.Attribute!, stat.BaseValue));
+                character.Attributes.Add(context.CreateNew<StatAttribute>(stat.Attribute!, stat.BaseValue));
             }
         }
 

@@ -70,7 +70,7 @@ public sealed partial class PacketHandler
         {
             name = c.Name,
             @class = c.CharacterClass?.Number,
-            level = c.Attributes.FirstOrDefault(a => a.Definition == Stats.Level)?.Value ?? 0,
+            level = c.Attributes.FirstOrDefault(a => Stats.Level.Equals(a.Definition))?.Value ?? 0,
             map = c.CurrentMap?.Number,
         });
         return player.Connection.SendCharacterListAsync(JsonSerializer.Serialize(characters));

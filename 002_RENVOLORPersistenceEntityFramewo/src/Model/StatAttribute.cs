@@ -9,6 +9,19 @@ using System.ComponentModel.DataAnnotations.Schema;
 [Table(nameof(StatAttribute), Schema = "data")]
 internal partial class StatAttribute : RENVOLOR.AttributeSystem.StatAttribute, IIdentifiable
 {
+    /// <summary>Initializes a new instance of the <see cref="StatAttribute"/> class.</summary>
+    public StatAttribute()
+    {
+    }
+
+    /// <summary>Initializes a new instance of the <see cref="StatAttribute"/> class, as the context creates it for a definition and base value.</summary>
+    /// <param name="definition">The definition.</param>
+    /// <param name="baseValue">The base value.</param>
+    public StatAttribute(RENVOLOR.AttributeSystem.AttributeDefinition definition, float baseValue)
+        : base(definition, baseValue)
+    {
+    }
+
     /// <summary>Gets or sets the identifier.</summary>
     public Guid Id { get; set; }
 

@@ -34,8 +34,8 @@ public class CreateCharacterAction
         var character = player.PersistenceContext.CreateNew<Character>();
         character.Name = name;
         character.CharacterSlot = (byte)Enumerable.Range(0, byte.MaxValue).First(slot => account.Characters.All(c => c.CharacterSlot != slot));
-        account.Characters.Add(character);
         CharacterInitialization.InitializeNewCharacter(player.PersistenceContext, character, characterClass);
+        account.Characters.Add(character);
         foreach (var plugIn in player.GameContext.PlugInManager.GetActivePlugInsOf<ICharacterCreatedPlugIn>())
         {
             plugIn.CharacterCreated(account, character, player.PersistenceContext, configuration, player.Logger);
