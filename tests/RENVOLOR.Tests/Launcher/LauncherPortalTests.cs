@@ -1,5 +1,4 @@
 using System.Collections;
-using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
@@ -77,16 +76,25 @@ public class LauncherPortalTests
     public Task TheGiftCodeCharacterListShowsTheStoredLevel() => WithLauncherAsync(async (launcher, save, host) =>
     {
         (await launcher.PostAsJsonAsync("/portal/register", new { loginName = "leveled", password = "secret123" })).EnsureSuccessStatusCode();
-        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
-        using (var context = host.PersistenceContextProvider!.CreateNewPlayerContext(configuration))
+        using (var context = host.PersistenceContextProvider!.CreateNewPlayerContext(await host.ConfigurationSource!.GetOwnerAsync()))
         {
             var account = await context.GetAccountByLoginNameAsync("leveled");
             var character = context.CreateNew<Character>();
             character.Name = "Leveled";
             character.Inventory = context.CreateNew<ItemStorage>();
-            character.Attributes.Add(context.CreateNew<RENVOLOR.AttributeSystem.StatAttribute>(configuration.Attributes.First(a => a.Id == Stats.Level.Id), 250f));
             account!.Characters.Add(character);
             await context.SaveChangesAsync();
+        }
+
+        // The level as the game stores it: a stat attribute row of the character.
+        var database = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName)) { Database = host.Settings.DatabaseName };
+        await using (var connection = new NpgsqlConnection(database.ConnectionString))
+        {
+            await connection.OpenAsync();
+            await using var insert = new NpgsqlCommand("""INSERT INTO data."StatAttribute" ("Id", "DefinitionId", "CharacterId", "AggregateType", "Value") SELECT @id, @definition, "Id", 0, 250 FROM data."Character" WHERE "Name" = 'Leveled'""", connection);
+            insert.Parameters.AddWithValue("id", Guid.NewGuid());
+            insert.Parameters.AddWithValue("definition", Stats.Level.Id);
+            Assert.Equal(1, await insert.ExecuteNonQueryAsync());
         }
 
         using var panel = new HttpClient { BaseAddress = new Uri(host.Options.AdminUrl(host.Settings)) };
@@ -207,7 +215,9 @@ public class LauncherPortalTests
             if (!File.Exists(portal.ApiKeyFile))
             {
                 var key = ApiKeyGenerator.GenerateKey();
-                await new ApiKeyRepository().AddAsync(new ApiKey { Id = Guid.NewGuid(), Name = "website", KeyHash = ApiKeyGenerator.Hash(key), KeyPrefix = ApiKeyGenerator.GetVisiblePrefix(key), Roles = AdminRoles.Operator + "," + AdminRoles.CashShop });
+                var keys = new ApiKeyRepository();
+                await keys.EnsureStorageAsync();
+                await keys.AddAsync(new ApiKey { Id = Guid.NewGuid(), Name = "website", KeyHash = ApiKeyGenerator.Hash(key), KeyPrefix = ApiKeyGenerator.GetVisiblePrefix(key), Roles = AdminRoles.Operator + "," + AdminRoles.CashShop });
                 File.WriteAllText(portal.ApiKeyFile, key);
             }
 
