@@ -1,0 +1,203 @@
+using System.ComponentModel.DataAnnotations;
+using System.Net.Http.Json;
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Logging.Abstractions;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.Moderation;
+using RENVOLOR.GameLogic.PlugIns.ResetOptions;
+using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.Interfaces;
+using RENVOLOR.Persistence;
+using RENVOLOR.Persistence.AdminAuth;
+using RENVOLOR.Persistence.EntityFramework.AdminAuth;
+using RENVOLOR.Persistence.Initialization.Updates;
+using RENVOLOR.PlugIns;
+using RENVOLOR.Tests.EntityFramework;
+using RENVOLOR.Web.AdminPanel.Auth;
+using RENVOLOR.Web.AdminPanel.Operations;
+using RENVOLOR.Web.AdminPanel.Pages;
+using RENVOLOR.Web.AdminPanel.Services;
+using RENVOLOR.Web.Shared;
+
+namespace RENVOLOR.Tests.AdminPanel;
+
+/// <summary>The admin panel's page faults: the pages, settings, logs, resources, updates, shared context, enums and bans.</summary>
+[Collection(nameof(Server.ServerStartTests))]
+public class PanelPageFaultsTests
+{
+    [DatabaseFact]
+    public Task TheWorldsPageRendersForASignedInUser() => WithSignedInServerAsync(async http =>
+    {
+        var page = await http.GetAsync("/worlds");
+
+        page.EnsureSuccessStatusCode();
+        Assert.Contains("Configured Worlds", await page.Content.ReadAsStringAsync(), StringComparison.Ordinal);
+    });
+
+    [DatabaseFact]
+    public Task TheBugReportsPageShowsItsReportsAndTabs() => WithSignedInServerAsync(async http =>
+    {
+        var page = await http.GetStringAsync("/bug-reports");
+
+        Assert.Contains("Players&#x27; reports", page, StringComparison.Ordinal);
+        Assert.Contains("Automatic reports", page, StringComparison.Ordinal);
+    });
+
+    [Fact]
+    public async Task TheServersSettingsFileGivesItsLoggingLevels()
+    {
+        var settings = await new LoggingConfigurationService(Path.Combine(AppContext.BaseDirectory, "appsettings.json")).LoadAsync();
+
+        Assert.Equal("Information", settings.DefaultLevel);
+        Assert.Equal("Warning", Assert.Single(settings.Overrides, o => o.Source == "Microsoft").Level);
+    }
+
+    [Fact]
+    public void ThePanelReadsTheLogsBesideTheHostSettingsFile()
+    {
+        var save = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"), "save");
+        Environment.SetEnvironmentVariable(HostSettingsStore.EnvironmentVariableName, Path.Combine(save, "renvolor-settings.json"));
+        try
+        {
+            Assert.Equal(Path.Combine(save, "logs"), new AdminLogAccess().DirectoryPath);
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable(HostSettingsStore.EnvironmentVariableName, null);
+        }
+    }
+
+    [Fact]
+    public void TheWebsiteBrandLabelsComeFromTheirResource()
+    {
+        var display = typeof(GameNameConfiguration).GetProperty(nameof(GameNameConfiguration.ShortDescription))!.GetCustomAttributes(typeof(DisplayAttribute), true).OfType<DisplayAttribute>().Single();
+
+        Assert.Equal("Short Description", display.GetName());
+    }
+
+    [DatabaseFact]
+    public Task TheUpdatesComponentAppliesTheSelectedDataUpdate() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var updates = new DataUpdateService(host.PersistenceContextProvider!, host.PlugInManager!, NullLogger<DataUpdateService>.Instance);
+        using (var context = host.PersistenceContextProvider!.CreateNewConfigurationContext())
+        {
+            await context.DeleteAsync((await context.GetAsync<ConfigurationUpdate>()).Single(u => u.Key == typeof(DevilSquarePlayerLimitUpdatePlugIn).GUID));
+            await context.SaveChangesAsync();
+        }
+
+        using var bunit = new BunitContext();
+        bunit.Services.AddToasts();
+        bunit.Services.AddSingleton(updates);
+        bunit.Services.AddSingleton<IDataSource<GameConfiguration>>(host.ConfigurationSource!);
+        var component = bunit.Render<Updates>();
+        component.WaitForElement("input[type=checkbox]").Change(true);
+        component.Find("button").Click();
+
+        component.WaitForAssertion(() => Assert.Empty(component.FindAll("input[type=checkbox]")), TimeSpan.FromSeconds(10));
+        Assert.Empty(await updates.DetermineAvailableUpdatesAsync());
+    });
+
+    [DatabaseFact]
+    public Task ASessionKeepsItsConfigurationContextWhenAnotherPageSaves() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var source = host.ConfigurationSource!;
+        await source.GetOwnerAsync();
+        var context = await source.GetContextAsync();
+
+        // Another page saved, and the inputs of one form load from the context side by side.
+        await source.InvalidateAsync();
+        var maps = context.GetAsync<GameMapDefinition>().AsTask();
+        var classes = context.GetAsync<CharacterClass>().AsTask();
+
+        Assert.NotEmpty(await maps);
+        Assert.NotEmpty(await classes);
+        Assert.True(await context.SaveChangesAsync());
+    });
+
+    [Fact]
+    public void TheResetsListTheAccountsCoinsOncePerBalance()
+    {
+        var coins = ResetApplier.CoinsOf(new Account { WCoinC = 5, WCoinP = 6, GoblinPoints = 7 });
+
+        Assert.Equal([5, 6, 7], coins.Values);
+    }
+
+    [DatabaseFact]
+    public Task BanningAnOnlineAccountOnTheBansPageDisconnectsItsPlayerAndBansTheAccount() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        using (var context = host.PersistenceContextProvider!.CreateNewPlayerContext(configuration))
+        {
+            context.CreateNew<Account>().LoginName = "online1";
+            await context.SaveChangesAsync();
+        }
+
+        var (ticket, _) = await WebLoginTicketStore.Shared.IssueAsync("online1", SharedLoginTicketStore.Current);
+        await using var connectServer = await GameClient.GameClient.ConnectAsync("127.0.0.1", host.ConnectServer!.Port);
+        var server = Assert.Single(await connectServer.RequestServerListAsync(TimeSpan.FromSeconds(5)));
+        var (address, port) = await connectServer.RequestConnectionInfoAsync(server.Id, TimeSpan.FromSeconds(5));
+        await using var client = await GameClient.GameClient.ConnectAsync(address, port);
+        await client.LoginWithTicketAsync("online1", ticket);
+        while (!(await host.LoginServer.GetSnapshotAsync()).ContainsKey("online1"))
+        {
+            await Task.Delay(10);
+        }
+
+        await using var services = new ServiceCollection()
+            .AddLogging()
+            .AddSingleton<IServerProvider>(host)
+            .AddSingleton<ILoginServer>(host.LoginServer)
+            .AddSingleton<IPersistenceContextProvider>(host.PersistenceContextProvider!)
+            .AddSingleton<IDataSource<GameConfiguration>>(host.ConfigurationSource!)
+            .AddSingleton<IAdminOperationContext, Operator>()
+            .AddAdminUserRepository()
+            .AddAdminReadOperations()
+            .BuildServiceProvider();
+        using var scope = services.CreateScope();
+        await scope.ServiceProvider.GetRequiredService<BanAdminOperations>().IssueAsync(BanTargetKind.AccountBan, "online1", "Cheating", null, null, "Cheating seen", default);
+
+        while (await client.ReceiveAsync(TimeSpan.FromSeconds(10)) is not null)
+        {
+        }
+
+        using var check = host.PersistenceContextProvider!.CreateNewPlayerContext(configuration);
+        Assert.Equal(AccountState.Banned, (await check.GetAccountByLoginNameAsync("online1"))!.State);
+    });
+
+    [Fact]
+    public void TheServerAnnouncementsAreOffWithoutAConfiguration()
+    {
+        var manager = new PlugInManager(null, NullLoggerFactory.Instance, null);
+        manager.RegisterPlugIn<IPeriodicTaskPlugIn, ServerAnnouncementsPlugIn>();
+
+        Assert.False(manager.IsPlugInActive(typeof(ServerAnnouncementsPlugIn)));
+    }
+
+    private static async Task WithSignedInServerAsync(Func<HttpClient, Task> test)
+    {
+        Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__LoginName", "host");
+        Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__Password", "Correct-Horse-1");
+        try
+        {
+            await AdminPanelHostTests.WithServerAsync(async (http, _) =>
+            {
+                (await http.PostAsJsonAsync(AdminAuthenticationDefaults.SignInPath, new { loginName = "host", password = "Correct-Horse-1" })).EnsureSuccessStatusCode();
+                await test(http);
+            });
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__LoginName", null);
+            Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__Password", null);
+        }
+    }
+
+    private sealed class Operator : IAdminOperationContext
+    {
+        public ValueTask<AdminActor> GetActorAsync(CancellationToken cancellationToken) => ValueTask.FromResult(new AdminActor("1", "host", "panel", [AdminRoles.Operator]));
+    }
+}
