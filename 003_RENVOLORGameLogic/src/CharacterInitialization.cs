@@ -12,7 +12,7 @@ public static class CharacterInitialization
 {
     /// <summary>
     /// Sets the class, the creation date and the home map of a new character, creates its stat
-    /// attributes with the base values of the class and an empty inventory.
+    /// attributes (created by the context) with the base values of the class and an empty inventory.
     /// </summary>
     /// <param name="context">The persistence context which creates the inventory.</param>
     /// <param name="character">The new character.</param>
@@ -26,7 +26,7 @@ public static class CharacterInitialization
         {
             if (character.Attributes.All(attribute => attribute.Definition != stat.Attribute))
             {
-                character.Attributes.Add(new StatAttribute(stat.Attribute!, stat.BaseValue));
+                character.Attributes.Add(context.CreateNew<StatAttribute>(stat.Attribute!, stat.BaseValue));
             }
         }
 

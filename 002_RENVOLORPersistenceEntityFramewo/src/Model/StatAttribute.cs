@@ -9,6 +9,24 @@ using System.ComponentModel.DataAnnotations.Schema;
 [Table(nameof(StatAttribute), Schema = "data")]
 internal partial class StatAttribute : RENVOLOR.AttributeSystem.StatAttribute, IIdentifiable
 {
+    /// <summary>
+    /// Initializes a new instance of the <see cref="StatAttribute"/> class.
+    /// </summary>
+    public StatAttribute()
+    {
+    }
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="StatAttribute"/> class, as the persistence context creates
+    /// it with the arguments of the data model's constructor.
+    /// </summary>
+    /// <param name="definition">The definition.</param>
+    /// <param name="baseValue">The base value.</param>
+    public StatAttribute(RENVOLOR.AttributeSystem.AttributeDefinition definition, float baseValue)
+        : base(definition, baseValue)
+    {
+    }
+
     /// <summary>Gets or sets the identifier.</summary>
     public Guid Id { get; set; }
 

@@ -122,7 +122,15 @@ public class AutoFields : ComponentBase
 
     private void AddFields(RenderTreeBuilder builder, object model, int depth)
     {
-        foreach (var property in EditablePropertiesOf(model.GetType()))
+        // A persistence layer's subclass of a data model class (e.g. with its raw navigations and foreign keys) is edited
+        // as the data model class.
+        var type = model.GetType();
+        if (!DataModelAssemblies.Contains(type.Assembly) && type.BaseType is { } baseType && DataModelAssemblies.Contains(baseType.Assembly))
+        {
+            type = baseType;
+        }
+
+        foreach (var property in EditablePropertiesOf(type))
         {
             builder.OpenRegion(0);
             this.AddField(builder, model, property, depth);
