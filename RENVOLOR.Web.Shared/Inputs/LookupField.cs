@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -51,17 +50,7 @@ public class LookupField<TValue> : InputBase<TValue?>
         await base.OnInitializedAsync().ConfigureAwait(true);
         if (this.PersistenceContext is { } context)
         {
-            // The fields of one form share the context, which runs one query at a time.
-            var gate = LookupQueryGates.Of(context);
-            await gate.WaitAsync().ConfigureAwait(true);
-            try
-            {
-                this._options = (await context.GetAsync<TValue>().ConfigureAwait(true)).OrderBy(CaptionOf).ToList();
-            }
-            finally
-            {
-                gate.Release();
-            }
+            this._options = (await context.GetAsync<TValue>().ConfigureAwait(true)).OrderBy(CaptionOf).ToList();
         }
 
         // The current value is offered even when the context doesn't hold it.
@@ -118,18 +107,4 @@ public class LookupField<TValue> : InputBase<TValue?>
         validationErrorMessage = $"The {this.DisplayName ?? this.FieldIdentifier.FieldName} field is not valid.";
         return false;
     }
-}
-
-/// <summary>
-/// One gate per persistence context, which the lookup fields of all types pass to query it one at a time.
-/// </summary>
-internal static class LookupQueryGates
-{
-    private static readonly ConditionalWeakTable<IContext, SemaphoreSlim> Gates = new();
-
-    /// <summary>
-    /// Returns the gate of the context.
-    /// </summary>
-    /// <param name="context">The persistence context.</param>
-    public static SemaphoreSlim Of(IContext context) => Gates.GetValue(context, _ => new SemaphoreSlim(1, 1));
 }

@@ -31,6 +31,7 @@ public class ConfigurationEditorPagesTests
         var page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, monster.GetId()));
         page.WaitForElement("input[id^='MonsterDefinition-Designation-']").Change("Goblin King");
         page.Find("#edit-config-save").Click();
+        page.WaitForAssertion(() => Assert.False(page.Find("#edit-config-save").HasAttribute("disabled")));
 
         using var check = host.PersistenceContextProvider!.CreateNewConfigurationContext();
         Assert.Equal("Goblin King", (await check.GetByIdAsync<MonsterDefinition>(monster.GetId())).Designation.ValueInNeutralLanguage);
@@ -72,6 +73,7 @@ public class ConfigurationEditorPagesTests
         page.Find("#edit-account-new-character form").Submit();
 
         page.WaitForAssertion(() => Assert.Contains("Knight", page.Find("#edit-account-characters").TextContent, StringComparison.Ordinal));
+        page.WaitForAssertion(() => Assert.False(page.Find("#edit-account-save").HasAttribute("disabled")));
         using var check = host.PersistenceContextProvider.CreateNewPlayerContext(configuration);
         var character = Assert.Single((await check.GetAccountByLoginNameAsync("hero"))!.Characters);
         Assert.Equal("Knight", character.Name);
