@@ -11,6 +11,7 @@ public class ServerAnnouncementsTests
     {
         var context = new GameLogicTestContext();
         context.PlugInManager.RegisterPlugIn<IPeriodicTaskPlugIn, ServerAnnouncementsPlugIn>();
+        context.PlugInManager.ActivatePlugIn(typeof(ServerAnnouncementsPlugIn).GUID);
         var plugIn = context.PlugInManager.GetActivePlugInsOf<ServerAnnouncementsPlugIn>().Single();
         plugIn.Configuration = new ServerAnnouncementsConfiguration
         {
