@@ -31,6 +31,9 @@ public sealed class GameClient : IAsyncDisposable
         ["giftcodes"] = memory => { _ = new RenvolorGiftCodesRequest(memory); return RenvolorGiftCodesRequest.Length; },
         ["catchupcap"] = memory => { _ = new RenvolorCatchupCapRequest(memory); return RenvolorCatchupCapRequest.Length; },
         ["seasonplan"] = memory => { _ = new RenvolorSeasonPlanRequest(memory); return RenvolorSeasonPlanRequest.Length; },
+        ["chatcommands"] = memory => { _ = new ChatCommandListRequestRef(memory.Span); return ChatCommandListRequestRef.Length; },
+        ["discord"] = memory => { _ = new DiscordIntegrationInfoRequestRef(memory.Span); return DiscordIntegrationInfoRequestRef.Length; },
+        ["autoplay"] = memory => { _ = new RenvolorUltimateAutoPlayRequestRef(memory.Span); return RenvolorUltimateAutoPlayRequestRef.Length; },
     };
 
     private readonly Connection _connection;
