@@ -159,6 +159,10 @@ public sealed class GameClient : IAsyncDisposable
         {
             [0xC2, _, _, 0xF2, 0x0D, ..] => $"Message ({span[5]}): {((ServerMessageRef)span).Message}",
             [0xC2, _, _, 0xF3, 0x00, ..] => "Characters: " + ((CharacterListRef)span).Json,
+            [0xC2, _, _, 0xF5, 0x01, ..] when packet.Length >= AvailableChatCommandRef.GetRequiredSize(0)
+                => $"Chat command {((AvailableChatCommandRef)span).Command}: {((AvailableChatCommandRef)span).Description}",
+            [0xC1, _, 0xF5, 0x03, ..] when packet.Length >= DiscordIntegrationInfoRef.Length
+                => $"Discord: linked {((DiscordIntegrationInfoRef)span).IsAccountLinked}, invitation '{((DiscordIntegrationInfoRef)span).InviteUrl}'",
             [0xC1, _, 0xF3, 0x01, ..] when packet.Length >= CharacterCreateResultRef.Length
                 => $"Character {((CharacterCreateResultRef)span).Name} created: {((CharacterCreateResultRef)span).Success}",
             [0xC1, _, 0xF3, 0x03, ..] when packet.Length >= EnteredWorldRef.Length
