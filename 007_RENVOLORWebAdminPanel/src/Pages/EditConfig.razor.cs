@@ -57,9 +57,9 @@ public partial class EditConfig : ComponentBase
             ? DataSource.Get(id) ?? await _context.GetByIdAsync(id, type).ConfigureAwait(true)
             : type.IsInstanceOfType(owner) ? owner : (await _context.GetAsync(type).ConfigureAwait(true)).Cast<object>().FirstOrDefault();
         _message = $"No {_caption} with this id was found.";
-        if (_model is not null)
+        if (_model is not null && RENVOLOR.Web.Shared.Inputs.LookupField<object>.CaptionOf(_model) is { } name && name != _model.GetType().ToString())
         {
-            _caption = $"{_caption}: {RENVOLOR.Web.Shared.Inputs.LookupField<object>.CaptionOf(_model)}";
+            _caption = $"{_caption}: {name}";
         }
 
         _loading = false;

@@ -21,6 +21,9 @@ namespace RENVOLOR.Web.AdminPanel.Pages
     [Authorize(Policy = "RENVOLOR.Administrator")]
     [Authorize]
     [Route("/team")]
+    // The admin users and API keys of the page catalog are the members and keys of this page.
+    [Route("/users")]
+    [Route("/api-keys")]
     public class TeamPermissions : ComponentBase
     {
         /// <summary>
