@@ -48,10 +48,9 @@ public static class AdminOperationsExtensions
         services.TryAddSingleton<AdminWriteSettings>();
         services.TryAddSingleton<AdminAuditSettings>();
         services.TryAddSingleton<AdminLogAccess>();
-        // The path is fixed at registration from the current working directory. Starting the host
-        // from another directory points the service at a different appsettings.json.
+        // The server's own appsettings.json, which it reads its logging levels from at start.
         services.TryAddSingleton(new LoggingConfigurationService(
-            Path.Combine(Directory.GetCurrentDirectory(), "appsettings.json")));
+            Path.Combine(AppContext.BaseDirectory, "appsettings.json")));
         // Scoped, so the executor uses the same caller context as the request that resolves it.
         services.AddScoped<AdminOperationExecutor>();
         services.AddScoped<ServerWriteOperations>();
