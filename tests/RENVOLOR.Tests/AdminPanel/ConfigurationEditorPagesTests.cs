@@ -8,6 +8,7 @@ using RENVOLOR.Tests.EntityFramework;
 using RENVOLOR.Web.AdminPanel.Pages;
 using RENVOLOR.Web.AdminPanel.Services;
 using RENVOLOR.Web.Shared;
+using RENVOLOR.Web.Shared.Components.Toast;
 using RENVOLOR.Web.Shared.Services;
 
 namespace RENVOLOR.Tests.AdminPanel;
@@ -31,6 +32,7 @@ public class ConfigurationEditorPagesTests
         var page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, monster.GetId()));
         page.WaitForElement("input[id^='MonsterDefinition-Designation-']").Change("Goblin King");
         page.Find("#edit-config-save").Click();
+        WaitUntilSaved(panel, page);
 
         using var check = host.PersistenceContextProvider!.CreateNewConfigurationContext();
         Assert.Equal("Goblin King", (await check.GetByIdAsync<MonsterDefinition>(monster.GetId())).Designation.ValueInNeutralLanguage);
@@ -45,6 +47,7 @@ public class ConfigurationEditorPagesTests
         page.WaitForElement("input[id^='MiniGameDefinition-Name-']").Change("Blood Castle 1");
         page.Find("#config-grid-create form").Submit();
 
+        WaitUntilSaved(panel, page);
         page.WaitForAssertion(() => Assert.Contains("Blood Castle 1", page.Find("table").TextContent, StringComparison.Ordinal));
         using var check = host.PersistenceContextProvider!.CreateNewConfigurationContext();
         Assert.Contains(await check.GetAsync<MiniGameDefinition>(), m => m.Name.ValueInNeutralLanguage == "Blood Castle 1");
@@ -66,17 +69,33 @@ public class ConfigurationEditorPagesTests
         using var panel = CreatePanel(host);
         var page = panel.Render<EditAccount>(p => p.Add(e => e.AccountId, accountId));
         page.WaitForElement("#edit-account-add-character").Click();
-        page.WaitForElement("#edit-account-new-character input[id*='-Name-']").Change("Knight");
-        page.WaitForElement("#edit-account-new-character select[id*='-CharacterClass-'] option[value='0']");
-        page.Find("#edit-account-new-character select[id*='-CharacterClass-']").Change("0");
+        const string classSelect = "#edit-account-new-character select[id*='-CharacterClass-']";
+        page.WaitForElement(classSelect + " option[value='0']");
+
+        // The form's lookup fields load their choices one after another.
+        await Task.Delay(3000);
+        page.Find(classSelect).Change("0");
+        page.Find("#edit-account-new-character input[id*='-Name-']").Change("Knight");
         page.Find("#edit-account-new-character form").Submit();
 
-        page.WaitForAssertion(() => Assert.Contains("Knight", page.Find("#edit-account-characters").TextContent, StringComparison.Ordinal));
-        using var check = host.PersistenceContextProvider.CreateNewPlayerContext(configuration);
-        var character = Assert.Single((await check.GetAccountByLoginNameAsync("hero"))!.Characters);
+        Assert.Contains("Knight", page.Find("#edit-account-characters").TextContent, StringComparison.Ordinal);
+        Character? character = null;
+        for (var attempt = 0; attempt < 60 && character is null; attempt++)
+        {
+            // The page saves after it shows the new character.
+            await Task.Delay(500);
+            using var check = host.PersistenceContextProvider.CreateNewPlayerContext(configuration);
+            character = (await check.GetAccountByLoginNameAsync("hero"))!.Characters.SingleOrDefault();
+        }
+
+        Assert.True(character is not null, string.Join(" | ", panel.Services.GetRequiredService<IToastService>().Toasts.Select(t => t.Message)));
         Assert.Equal("Knight", character.Name);
         Assert.NotNull(character.CharacterClass);
     });
+
+    private static void WaitUntilSaved<T>(BunitContext panel, IRenderedComponent<T> page)
+        where T : Microsoft.AspNetCore.Components.IComponent
+        => page.WaitForAssertion(() => Assert.Equal(ToastLevel.Success, Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Level), TimeSpan.FromSeconds(30));
 
     private static BunitContext CreatePanel(ServerHost host)
     {
