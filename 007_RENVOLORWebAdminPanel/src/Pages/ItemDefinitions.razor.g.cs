@@ -252,6 +252,9 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                 ItemDefinitionStateStore.ApplyToDefinition(existing, model, _gameConfiguration, _persistenceContext);
                 await _persistenceContext.SaveChangesAsync().ConfigureAwait(true);
 
+                // The next load reads the saved item, also when another page's save gave the data source a new context meanwhile.
+                await DataSource.InvalidateAsync().ConfigureAwait(true);
+
                 IReadOnlyList<ItemClientMetadata> merged = ItemDefinitionStateStore.Upsert(model);
                 _overrides = merged.ToDictionary(x => x.Key, StringComparer.Ordinal);
                 _items = _gameConfiguration.Items
