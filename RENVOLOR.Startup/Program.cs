@@ -3,6 +3,8 @@ using System.Runtime.InteropServices;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Console;
 using RENVOLOR.Interfaces;
+using RENVOLOR.Persistence;
+using RENVOLOR.Persistence.EntityFramework;
 using RENVOLOR.Startup;
 using RENVOLOR.Web.AdminPanel.Services;
 
@@ -20,6 +22,10 @@ var logger = loggerFactory.CreateLogger("RENVOLOR.Startup");
 
 var settings = HostSettingsStore.TryLoad(options.SettingsPath) ?? new HostSettings();
 settings.DatabaseName = RenvolorSeasonInstance.DatabaseNameFor(options.Season, settings.DatabaseName);
+
+// The features' player-state rows (onboarding, missions, gift codes, ...) are kept in the server's database.
+var stateRows = new ConfigFileDatabaseConnectionStringProvider(settings).GetConnectionString(typeof(PostgresRenvolorPlayerStateRowBackend));
+RenvolorPlayerStateRowStoreRegistry.ConfigurePostgresFactory(_ => new PostgresRenvolorPlayerStateRowBackend(stateRows));
 
 // Ctrl+C and the TERM signal stop the server in order: the game servers, the connect server, the admin panel.
 using var stopping = new CancellationTokenSource();
