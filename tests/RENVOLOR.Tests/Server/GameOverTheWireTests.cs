@@ -172,6 +172,13 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
             }
         }
 
+        // The server admits three connections of one address (MaximumConnectionsPerIpPlugIn); those of the tests before
+        // may still be leaving.
+        while ((await this.GameServer.Context.GetPlayersAsync()).Count >= 3)
+        {
+            await Task.Delay(50);
+        }
+
         var (ticket, _) = await WebLoginTicketStore.Shared.IssueAsync(login, SharedLoginTicketStore.Current);
         var client = await GameClient.GameClient.ConnectAsync("127.0.0.1", this.GameServer.Port);
         await client.LoginWithTicketAsync(login, ticket);
