@@ -125,7 +125,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
             Assert.Equal("Message (1): Stats reset successfully.", await ReceiveAsync(client, "Message (1)"));
         }
 
-        while ((await this.GameServer.Context.GetPlayersAsync()).Any(p => p.Account?.LoginName == "returner"))
+        while (this.GameServer.CurrentConnections > 0)
         {
             await Task.Delay(50);
         }
@@ -173,8 +173,8 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         }
 
         // The server admits three connections of one address (MaximumConnectionsPerIpPlugIn); those of the tests before
-        // may still be leaving.
-        while ((await this.GameServer.Context.GetPlayersAsync()).Count >= 3)
+        // may still be leaving (a connection counts until its player is saved and logged out).
+        while (this.GameServer.CurrentConnections >= 3)
         {
             await Task.Delay(50);
         }
@@ -201,7 +201,8 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
 
     private async Task UpdateCharacterAsync(string name, Action<Character> update)
     {
-        while ((await this.GameServer.Context.GetPlayersAsync()).Any(p => p.Account?.Characters.Any(c => c.Name == name) == true))
+        // A leaving player is saved after it left the game context; its connection counts until then.
+        while (this.GameServer.CurrentConnections > 0)
         {
             await Task.Delay(50);
         }
@@ -242,6 +243,13 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
             if (this.Host is null)
             {
                 return;
+            }
+
+            // The last clients' leaving (and its save) ends before the server stops.
+            var gameServer = (RENVOLOR.GameServer.GameServer)this.Host.GameServers.Values.Single();
+            for (var wait = 0; wait < 200 && gameServer.CurrentConnections > 0; wait++)
+            {
+                await Task.Delay(50);
             }
 
             await this.Host.DisposeAsync();
