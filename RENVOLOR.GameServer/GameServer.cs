@@ -166,7 +166,15 @@ public sealed partial class GameServer : IGameServer, IGameServerContextProvider
         connection.PacketReceived += packet => this.HandlePacketAsync(player, packet);
         connection.Disconnected += async () =>
         {
-            await player.DisconnectAsync().ConfigureAwait(false);
+            try
+            {
+                await player.DisconnectAsync().ConfigureAwait(false);
+            }
+            catch (Exception ex)
+            {
+                this._logger.LogError(ex, "The leaving of {Player} failed.", player);
+            }
+
             if (player.Account is { } account)
             {
                 this._loginServer.Logout(account.LoginName);

@@ -164,6 +164,10 @@ public sealed class Connection : IConnection
         {
             await Output.CompleteAsync().ConfigureAwait(false);
         }
+        catch (Exception ex) when (ex is IOException or ObjectDisposedException or InvalidOperationException)
+        {
+            // What was still buffered can't reach a peer which has gone; the handlers below still learn of the end.
+        }
         finally
         {
             _sendLock.Release();

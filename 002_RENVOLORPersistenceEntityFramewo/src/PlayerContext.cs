@@ -28,6 +28,7 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
     /// <inheritdoc />
     public async ValueTask<LetterBody> GetLetterBodyByHeaderIdAsync(Guid headerId, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var body = await this.Context.Set<Model.LetterBody>().FirstOrDefaultAsync(b => b.HeaderId == headerId, cancellationToken).ConfigureAwait(false);
         if (body is not null)
         {
@@ -39,11 +40,15 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
 
     /// <inheritdoc />
     public async ValueTask<bool> CanSaveLetterAsync(LetterHeader letterHeader, CancellationToken cancellationToken = default)
-        => await this.Characters.AnyAsync(c => c.Name == letterHeader.ReceiverName, cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Characters.AnyAsync(c => c.Name == letterHeader.ReceiverName, cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<AccountState?> AuthenticateAsync(string loginName, string password, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var account = await this.Accounts.AsNoTracking()
             .Where(a => a.LoginName == loginName)
             .Select(a => new { a.PasswordHash, a.State })
@@ -54,29 +59,40 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
     /// <inheritdoc />
     public async ValueTask<Account> GetAccountByLoginNameAsync(string loginName, string password, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var account = await this.GetAccountByLoginNameAsync(loginName, cancellationToken).ConfigureAwait(false);
         return account is not null && VerifyPassword(password, account.PasswordHash) ? account : null!;
     }
 
     /// <inheritdoc />
     public async ValueTask<Account> GetAccountByLoginNameAsync(string loginName, CancellationToken cancellationToken = default)
-        => await this.LoadAccountAsync(this.Accounts.Where(a => a.LoginName == loginName), cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.LoadAccountAsync(this.Accounts.Where(a => a.LoginName == loginName), cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IEnumerable<Account>> GetAccountsOrderedByLoginNameAsync(int skip, int count, CancellationToken cancellationToken = default)
-        => await this.Accounts.AsNoTracking().OrderBy(a => a.LoginName).Skip(skip).Take(count).ToListAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Accounts.AsNoTracking().OrderBy(a => a.LoginName).Skip(skip).Take(count).ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IEnumerable<Account>> SearchAccountsAsync(string searchTerm, int skip, int count, CancellationToken cancellationToken = default)
-        => await this.Accounts.AsNoTracking()
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Accounts.AsNoTracking()
             .Where(a => EF.Functions.ILike(a.LoginName, "%" + searchTerm + "%"))
             .OrderBy(a => a.LoginName).Skip(skip).Take(count)
             .ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<(IReadOnlyList<Account> accounts, int total)> SearchAccountPageAsync(
         string? text, AccountState? state, int offset, int limit, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var query = this.Accounts.AsNoTracking();
         if (!string.IsNullOrWhiteSpace(text))
         {
@@ -96,6 +112,7 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
     /// <inheritdoc />
     public async ValueTask<AccountStatistics> GetAccountStatisticsAsync(DateTime registeredSince, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var accountCount = await this.Accounts.CountAsync(cancellationToken).ConfigureAwait(false);
         var newAccountCount = await this.Accounts.CountAsync(a => a.RegistrationDate >= registeredSince, cancellationToken).ConfigureAwait(false);
         var bannedAccountCount = await this.Accounts.CountAsync(a => a.State == AccountState.Banned, cancellationToken).ConfigureAwait(false);
@@ -107,6 +124,7 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
     public async ValueTask<IReadOnlyList<MiniGameRankingSummary>> GetMiniGameLeaderboardAsync(
         IReadOnlyCollection<Guid> miniGameIds, DateTime? since, int count, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var entries = this.Context.Set<Model.MiniGameRankingEntry>().AsNoTracking()
             .Where(e => e.MiniGameId != null && miniGameIds.Contains(e.MiniGameId.Value) && e.CharacterId != null);
         if (since is { } start)
@@ -127,6 +145,7 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
     /// <inheritdoc />
     public async ValueTask<Account> GetAccountByCharacterNameAsync(string characterName, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var accountId = await this.GetAccountIdByCharacterNameAsync(characterName, cancellationToken).ConfigureAwait(false);
         return accountId is { } id
             ? await this.LoadAccountAsync(this.Accounts.Where(a => a.Id == id), cancellationToken).ConfigureAwait(false)
@@ -135,47 +154,75 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
 
     /// <inheritdoc />
     public async ValueTask<Guid?> GetAccountIdByCharacterNameAsync(string characterName, CancellationToken cancellationToken = default)
-        => await this.Characters.AsNoTracking()
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Characters.AsNoTracking()
             .Where(c => c.Name == characterName)
             .Select(c => EF.Property<Guid?>(c, "AccountId"))
             .FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<CastleSiegePendingReward>> GetPendingCastleSiegeRewardsAsync(Guid characterId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.CastleSiegePendingReward>().Where(r => r.CharacterId == characterId).ToListAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.CastleSiegePendingReward>().Where(r => r.CharacterId == characterId).ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<CashShopStorageItem>> GetCashShopStorageItemsAsync(Guid accountId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.CashShopStorageItem>().Where(i => i.AccountId == accountId).OrderBy(i => i.AddedAt).ToListAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.CashShopStorageItem>().Where(i => i.AccountId == accountId).OrderBy(i => i.AddedAt).ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<CashShopCoinGrant>> GetPendingCashShopCoinGrantsAsync(Guid accountId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.CashShopCoinGrant>().Where(g => g.AccountId == accountId && g.AppliedAt == null).OrderBy(g => g.CreatedAt).ToListAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.CashShopCoinGrant>().Where(g => g.AccountId == accountId && g.AppliedAt == null).OrderBy(g => g.CreatedAt).ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<CashShopCoinGrant>> GetLatestCashShopCoinGrantsAsync(Guid accountId, int maximumCount, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.CashShopCoinGrant>().AsNoTracking().Where(g => g.AccountId == accountId).OrderByDescending(g => g.CreatedAt).Take(maximumCount).ToListAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.CashShopCoinGrant>().AsNoTracking().Where(g => g.AccountId == accountId).OrderByDescending(g => g.CreatedAt).Take(maximumCount).ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<CashShopCoinGrant>> GetCashShopCoinHistoryAsync(Guid accountId, int offset, int maximumCount, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.CashShopCoinGrant>().AsNoTracking().Where(g => g.AccountId == accountId).OrderByDescending(g => g.CreatedAt).Skip(offset).Take(maximumCount).ToListAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.CashShopCoinGrant>().AsNoTracking().Where(g => g.AccountId == accountId).OrderByDescending(g => g.CreatedAt).Skip(offset).Take(maximumCount).ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyDictionary<string, int>> GetJewelBankBalancesAsync(Guid accountId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.JewelBankBalance>().AsNoTracking().Where(b => b.AccountId == accountId).ToDictionaryAsync(b => b.JewelKey, b => b.Count, cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.JewelBankBalance>().AsNoTracking().Where(b => b.AccountId == accountId).ToDictionaryAsync(b => b.JewelKey, b => b.Count, cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<AssetOperation> GetAssetOperationAsync(Guid operationId, CancellationToken cancellationToken = default)
-        => (await this.Context.Set<Model.AssetOperation>().FirstOrDefaultAsync(o => o.Id == operationId, cancellationToken).ConfigureAwait(false))!;
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return (await this.Context.Set<Model.AssetOperation>().FirstOrDefaultAsync(o => o.Id == operationId, cancellationToken).ConfigureAwait(false))!;
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<AssetOperation>> GetPendingAssetOperationsAsync(Guid accountId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.AssetOperation>().Where(o => o.AccountId == accountId && o.PendingCount > 0).OrderBy(o => o.CreatedAt).ToListAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.AssetOperation>().Where(o => o.AccountId == accountId && o.PendingCount > 0).OrderBy(o => o.CreatedAt).ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<AssetOperationSummary>> GetRecentAssetOperationsAsync(
         int maximumCount, IReadOnlyCollection<string>? kinds = null, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var operations = this.Context.Set<Model.AssetOperation>().AsNoTracking();
         if (kinds is { Count: > 0 })
         {
@@ -193,6 +240,7 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
     /// <inheritdoc />
     public async ValueTask<AssetCommitStatus> SaveChangesWithAssetOperationAsync(AssetOperationRequest request, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         await using var transaction = await this.Context.Database.BeginTransactionAsync(System.Data.IsolationLevel.Serializable, cancellationToken).ConfigureAwait(false);
         var existing = await this.Context.Set<Model.AssetOperation>().AsNoTracking()
             .FirstOrDefaultAsync(o => o.Id == request.OperationId, cancellationToken).ConfigureAwait(false);
@@ -271,29 +319,45 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
 
     /// <inheritdoc />
     public async ValueTask<CashShopCoinGrant?> GetCashShopCoinGrantByReferenceAsync(string reference, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.CashShopCoinGrant>().FirstOrDefaultAsync(g => g.Reference == reference, cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.CashShopCoinGrant>().FirstOrDefaultAsync(g => g.Reference == reference, cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<Guid?> GetAccountIdByLoginNameAsync(string loginName, CancellationToken cancellationToken = default)
-        => await this.Accounts.Where(a => a.LoginName.ToLower() == loginName.ToLower()).OrderBy(a => a.LoginName != loginName).Select(a => (Guid?)a.Id).FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Accounts.Where(a => a.LoginName.ToLower() == loginName.ToLower()).OrderBy(a => a.LoginName != loginName).Select(a => (Guid?)a.Id).FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<CharacterStatus?> GetCharacterStatusAsync(string characterName, CancellationToken cancellationToken = default)
-        => await this.Characters.Where(c => c.Name == characterName).Select(c => (CharacterStatus?)c.CharacterStatus).FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Characters.Where(c => c.Name == characterName).Select(c => (CharacterStatus?)c.CharacterStatus).FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<DateTime?> GetAccountChatBanUntilAsync(Guid accountId, CancellationToken cancellationToken = default)
-        => await this.Accounts.Where(a => a.Id == accountId).Select(a => a.ChatBanUntil).FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Accounts.Where(a => a.Id == accountId).Select(a => a.ChatBanUntil).FirstOrDefaultAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<GuildChatBinding>> GetGuildChatBindingsAsync(Guid guildId, Guid allianceMasterGuildId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.GuildChatBinding>().AsNoTracking()
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.GuildChatBinding>().AsNoTracking()
             .Where(b => b.GuildId == guildId || b.GuildId == allianceMasterGuildId)
             .ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<(Guid accountId, string loginName, string provider)?> TryLinkAccountAsync(string provider, string codeHash, DateTime nowUtc, string externalUserId, string externalUserName, CancellationToken cancellationToken)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var link = await this.Context.Set<Model.AccountExternalLink>()
             .FirstOrDefaultAsync(l => l.Provider == provider && l.CodeHash == codeHash && l.CodeExpiresAt > nowUtc, cancellationToken).ConfigureAwait(false);
         if (link is null)
@@ -318,19 +382,29 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
 
     /// <inheritdoc />
     public async ValueTask<AccountExternalLink?> GetAccountExternalLinkAsync(Guid accountId, string provider, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.AccountExternalLink>().FirstOrDefaultAsync(l => l.AccountId == accountId && l.Provider == provider, cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.AccountExternalLink>().FirstOrDefaultAsync(l => l.AccountId == accountId && l.Provider == provider, cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<AccountExternalLink?> GetAccountExternalLinkByUserAsync(string provider, string externalUserId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.AccountExternalLink>().FirstOrDefaultAsync(l => l.Provider == provider && l.ExternalUserId == externalUserId, cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.AccountExternalLink>().FirstOrDefaultAsync(l => l.Provider == provider && l.ExternalUserId == externalUserId, cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<AccountExternalLink?> GetAccountExternalLinkByCodeAsync(string provider, string codeHash, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.AccountExternalLink>().FirstOrDefaultAsync(l => l.Provider == provider && l.CodeHash == codeHash, cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.AccountExternalLink>().FirstOrDefaultAsync(l => l.Provider == provider && l.CodeHash == codeHash, cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyDictionary<string, Guid>> GetAccountIdsByCharacterNamesAsync(IReadOnlyCollection<string> characterNames, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var rows = await this.Characters.AsNoTracking()
             .Where(c => characterNames.Contains(c.Name) && EF.Property<Guid?>(c, "AccountId") != null)
             .Select(c => new { c.Name, AccountId = EF.Property<Guid?>(c, "AccountId")!.Value })
@@ -340,23 +414,36 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<AccountExternalLink>> GetAccountExternalLinksAsync(string provider, IReadOnlyCollection<Guid> accountIds, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.AccountExternalLink>().AsNoTracking().Where(l => l.Provider == provider && accountIds.Contains(l.AccountId)).ToListAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.AccountExternalLink>().AsNoTracking().Where(l => l.Provider == provider && accountIds.Contains(l.AccountId)).ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<AccountExternalLink>> GetAccountExternalLinksAsync(Guid accountId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.AccountExternalLink>().AsNoTracking().Where(l => l.AccountId == accountId).ToListAsync(cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.AccountExternalLink>().AsNoTracking().Where(l => l.AccountId == accountId).ToListAsync(cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<GensMember?> GetGensMemberAsync(Guid characterId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.GensMember>().FirstOrDefaultAsync(m => m.CharacterId == characterId, cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.GensMember>().FirstOrDefaultAsync(m => m.CharacterId == characterId, cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<GensAbuse?> GetGensAbuseAsync(Guid killerId, Guid victimId, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.GensAbuse>().FirstOrDefaultAsync(a => a.KillerId == killerId && a.VictimId == victimId, cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.GensAbuse>().FirstOrDefaultAsync(a => a.KillerId == killerId && a.VictimId == victimId, cancellationToken).ConfigureAwait(false);
+    }
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<CharacterSummary>> GetCharacterRankingAsync(Guid levelAttributeId, Guid masterLevelAttributeId, Guid resetsAttributeId, int count, CancellationToken cancellationToken = default)
     {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var summaries = await this.SummariesAsync(this.Characters, levelAttributeId, masterLevelAttributeId, resetsAttributeId, cancellationToken).ConfigureAwait(false);
         return summaries.OrderByDescending(s => s.Resets).ThenByDescending(s => s.Level).ThenByDescending(s => s.MasterLevel).ThenBy(s => s.Name, StringComparer.Ordinal)
             .Take(count).ToList();
@@ -364,12 +451,18 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
 
     /// <inheritdoc />
     public async ValueTask<CharacterSummary?> GetCharacterSummaryAsync(string characterName, Guid levelAttributeId, Guid masterLevelAttributeId, Guid resetsAttributeId, CancellationToken cancellationToken = default)
-        => (await this.SummariesAsync(this.Characters.Where(c => c.Name == characterName), levelAttributeId, masterLevelAttributeId, resetsAttributeId, cancellationToken).ConfigureAwait(false))
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return (await this.SummariesAsync(this.Characters.Where(c => c.Name == characterName), levelAttributeId, masterLevelAttributeId, resetsAttributeId, cancellationToken).ConfigureAwait(false))
             .FirstOrDefault();
+    }
 
     /// <inheritdoc />
     public async ValueTask<int> GetLetterCountAsync(string receiverName, CancellationToken cancellationToken = default)
-        => await this.Context.Set<Model.LetterHeader>().CountAsync(h => h.ReceiverName == receiverName, cancellationToken).ConfigureAwait(false);
+    {
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        return await this.Context.Set<Model.LetterHeader>().CountAsync(h => h.ReceiverName == receiverName, cancellationToken).ConfigureAwait(false);
+    }
 
     private static bool VerifyPassword(string password, string passwordHash)
     {
