@@ -37,6 +37,11 @@ public class AdminSignInPageTests : BunitContext
                     page.Find("#login-name").Input("host");
                     page.Find("#login-password").Input(password);
                     var submitted = page.Find("#login-form").SubmitAsync();
+                    for (var wait = 0; answer.Invocations.Count == 0 && wait < 200; wait++)
+                    {
+                        await Task.Delay(50);
+                    }
+
                     var response = await http.PostAsJsonAsync(AdminAuthenticationDefaults.SignInPath, answer.Invocations.Single().Arguments[0]);
                     answer.SetResult((await response.Content.ReadFromJsonAsync<Login.SignInAnswer>())!);
                     await submitted;
