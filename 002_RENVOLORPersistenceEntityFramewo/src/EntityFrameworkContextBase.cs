@@ -20,11 +20,6 @@ internal class EntityFrameworkContextBase : IContext
     private readonly AsyncLock _lock = new();
 
     /// <summary>
-    /// Whether the flow holds <see cref="_lock"/>, so that a load which it calls runs at once.
-    /// </summary>
-    private readonly AsyncLocal<bool> _holding = new();
-
-    /// <summary>
     /// Initializes a new instance of the <see cref="EntityFrameworkContextBase"/> class.
     /// </summary>
     /// <param name="context">The database context.</param>
@@ -68,7 +63,7 @@ internal class EntityFrameworkContextBase : IContext
     /// <inheritdoc />
     public async ValueTask<bool> SaveChangesAsync(CancellationToken cancellationToken = default)
     {
-        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
         await this.Context.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
         return true;
     }
@@ -122,7 +117,7 @@ internal class EntityFrameworkContextBase : IContext
     /// <inheritdoc />
     public async Task<object> GetByIdAsync(Guid id, Type type, CancellationToken cancellationToken = default)
     {
-        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
         var entity = await this.Context.FindAsync(GetModelType(type), [id], cancellationToken).ConfigureAwait(false);
         if (entity is not null)
         {
@@ -136,7 +131,7 @@ internal class EntityFrameworkContextBase : IContext
     public async ValueTask<IEnumerable<T>> GetAsync<T>(CancellationToken cancellationToken = default)
         where T : class
     {
-        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
+        using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
         return (await this.GetAsync(typeof(T), cancellationToken).ConfigureAwait(false)).Cast<T>().ToList();
     }
 
@@ -172,21 +167,11 @@ internal class EntityFrameworkContextBase : IContext
     }
 
     /// <summary>
-    /// Takes the lock of the context for one load or save. A call from the flow which holds it goes on at once, as the
-    /// lock isn't reentrant; the flag is set in the caller's flow (this method isn't async) and ends with it.
+    /// Takes the lock of the context for one load or save; the lock isn't reentrant.
     /// </summary>
     /// <param name="cancellationToken">The cancellation token.</param>
     /// <returns>What releases the lock.</returns>
-    protected Task<IDisposable?> LockAsync(CancellationToken cancellationToken)
-    {
-        if (this._holding.Value)
-        {
-            return Task.FromResult<IDisposable?>(null);
-        }
-
-        this._holding.Value = true;
-        return this._lock.LockAsync(cancellationToken).AsTask()!;
-    }
+    protected AwaitableDisposable<IDisposable> LockAsync(CancellationToken cancellationToken) => this._lock.LockAsync(cancellationToken);
 
     /// <summary>
     /// Loads the data which belongs to the entity: its collections and references, and theirs in

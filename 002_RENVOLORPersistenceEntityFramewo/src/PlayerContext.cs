@@ -59,7 +59,6 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
     /// <inheritdoc />
     public async ValueTask<Account> GetAccountByLoginNameAsync(string loginName, string password, CancellationToken cancellationToken = default)
     {
-        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var account = await this.GetAccountByLoginNameAsync(loginName, cancellationToken).ConfigureAwait(false);
         return account is not null && VerifyPassword(password, account.PasswordHash) ? account : null!;
     }
@@ -145,8 +144,8 @@ internal class PlayerContext : EntityFrameworkContextBase, IPlayerContext
     /// <inheritdoc />
     public async ValueTask<Account> GetAccountByCharacterNameAsync(string characterName, CancellationToken cancellationToken = default)
     {
-        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var accountId = await this.GetAccountIdByCharacterNameAsync(characterName, cancellationToken).ConfigureAwait(false);
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         return accountId is { } id
             ? await this.LoadAccountAsync(this.Accounts.Where(a => a.Id == id), cancellationToken).ConfigureAwait(false)
             : null!;
