@@ -1,23 +1,19 @@
 // The server program of one season instance, started by the launcher with "-autostart -resolveIP:… -deamon".
 using System.Runtime.InteropServices;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
 using Microsoft.Extensions.Logging.Console;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.EntityFramework;
 using RENVOLOR.Startup;
-using RENVOLOR.Web.AdminPanel.Services;
 
 var options = ServerStartOptions.Parse(args, Environment.GetEnvironmentVariables(), AppContext.BaseDirectory);
-// The logging levels come from the server's appsettings.json, which the panel's logging configuration page edits.
-var levels = await new LoggingConfigurationService(Path.Combine(AppContext.BaseDirectory, "appsettings.json")).LoadAsync().ConfigureAwait(false);
-static LogLevel Level(string name) => name switch { "Verbose" => LogLevel.Trace, "Fatal" => LogLevel.Critical, _ => Enum.Parse<LogLevel>(name) };
-using var loggerFactory = LoggerFactory.Create(builder =>
-{
-    builder.AddConsole(console => console.FormatterName = ServerLogFormatter.FormatterName)
-        .AddConsoleFormatter<ServerLogFormatter, ConsoleFormatterOptions>().SetMinimumLevel(Level(levels.DefaultLevel));
-    levels.Overrides.ForEach(o => builder.AddFilter(o.Source, Level(o.Level)));
-});
+// The logging levels come from the server's appsettings.json, which the panel's logging configuration page edits;
+// the loggers follow the file while the server runs.
+var appSettings = new ConfigurationBuilder().AddJsonFile(Path.Combine(AppContext.BaseDirectory, "appsettings.json"), optional: true, reloadOnChange: true).Build();
+using var loggerFactory = LoggerFactory.Create(builder => builder.AddConsole(console => console.FormatterName = ServerLogFormatter.FormatterName)
+    .AddConsoleFormatter<ServerLogFormatter, ConsoleFormatterOptions>().AddServerLogLevels(appSettings));
 var logger = loggerFactory.CreateLogger("RENVOLOR.Startup");
 
 var settings = HostSettingsStore.TryLoad(options.SettingsPath) ?? new HostSettings();

@@ -39,7 +39,7 @@ public sealed partial class ServerHost
         });
         builder.WebHost.UseUrls(this.Options.AdminUrl(this.Settings));
         builder.Logging.AddFilter("Microsoft", LogLevel.Warning)
-            .AddConsole(console => console.FormatterName = ServerLogFormatter.FormatterName).AddConsoleFormatter<ServerLogFormatter, ConsoleFormatterOptions>();
+            .AddConsole(console => console.FormatterName = ServerLogFormatter.FormatterName).AddConsoleFormatter<ServerLogFormatter, ConsoleFormatterOptions>().AddServerLogLevels(builder.Configuration);
 
         var services = builder.Services;
         services.AddSingleton<IServerProvider>(this);

@@ -118,13 +118,6 @@ public sealed class CharacterWriteOperations(
     }
   }
 
-  /// <summary>
-  /// An Operator may edit a banned or deleted account, or a normal one which is out of the game.
-  /// </summary>
-  static bool OperatorMayEdit(Account account, bool outOfGame) =>
-    account.State is AccountState.Banned or AccountState.Deleted ||
-    outOfGame && account.State is AccountState.Normal or AccountState.Offline;
-
   async ValueTask<JsonObject> ChangeAsync(
     string characterName, string patch, Guid? itemId, byte level, bool vault,
     bool apply, string? token, CancellationToken cancellationToken)
@@ -145,8 +138,8 @@ public sealed class CharacterWriteOperations(
     var account = await context.GetAccountByCharacterNameAsync(characterName, cancellationToken).ConfigureAwait(false) ??
       throw new AdminOperationException("Character not found.", AdminOperationErrorKind.InvalidInput);
     // Accounts that are not offline, banned or deleted require Administrator before any
-    // reservation is attempted. The login server tells whether the account is in the game.
-    if (!OperatorMayEdit(account, !(await login.GetSnapshotAsync().ConfigureAwait(false)).ContainsKey(account.LoginName)))
+    // reservation is attempted.
+    if (account.State is not (AccountState.Offline or AccountState.Banned or AccountState.Deleted))
       await executor.RequireAsync(AdminRoles.Administrator, cancellationToken).ConfigureAwait(false);
 
     // A fresh random id per call pairs this operation's reserve and release calls, so the release
@@ -168,10 +161,9 @@ public sealed class CharacterWriteOperations(
       account = await edit.GetAccountByCharacterNameAsync(characterName, cancellationToken).ConfigureAwait(false) ??
         throw new AdminOperationException("Character no longer exists.", AdminOperationErrorKind.Conflict);
       var character = account.Characters.Single(c => c.Name == characterName);
-      // Account state may have changed between the two reads, so the role check is repeated; the
-      // held reservation keeps the account out of the game. Game-master characters also need
-      // Administrator.
-      if (!OperatorMayEdit(account, true) ||
+      // Account state may have changed between the two reads, so the role check is repeated.
+      // Game-master characters also need Administrator.
+      if (account.State is not (AccountState.Offline or AccountState.Banned or AccountState.Deleted) ||
           character.CharacterStatus is CharacterStatus.GameMaster)
         await executor.RequireAsync(AdminRoles.Administrator, cancellationToken).ConfigureAwait(false);
 
