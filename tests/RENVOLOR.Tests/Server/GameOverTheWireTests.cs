@@ -185,7 +185,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         return client;
     }
 
-    private async Task<GameClient.GameClient> EnterWorldAsync(string login, string name, bool create = true)
+    internal async Task<GameClient.GameClient> EnterWorldAsync(string login, string name, bool create = true)
     {
         var client = await this.LogInAsync(login);
         if (create)
