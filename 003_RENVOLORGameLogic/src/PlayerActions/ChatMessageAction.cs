@@ -1,6 +1,7 @@
 using Microsoft.Extensions.Logging;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
+using RENVOLOR.GameLogic.PlugIns.GmManager;
 using RENVOLOR.GameLogic.Views;
 
 namespace RENVOLOR.GameLogic.PlayerActions;
@@ -53,6 +54,14 @@ public class ChatMessageAction
         if (status < plugIn.MinCharacterStatusRequirement)
         {
             sender.Logger.LogWarning("{Player} isn't allowed to run the chat command {Command}.", sender.Name, key);
+            return;
+        }
+
+        // A game master's command needs the permission the panel's GM manager gives him; each attempt is audited.
+        if (plugIn.MinCharacterStatusRequirement >= DataModel.Entities.CharacterStatus.GameMaster
+            && GmPermissionStore.Default.AuthorizeAndAudit(sender.SelectedCharacter?.Name, sender.Account?.LoginName, key, command) is { Allowed: false } denied)
+        {
+            await sender.ShowLocalizedBlueMessageAsync(nameof(Properties.PlayerMessage.GmCommandNotPermitted), denied.Required).ConfigureAwait(false);
             return;
         }
 

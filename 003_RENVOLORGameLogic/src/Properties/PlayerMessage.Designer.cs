@@ -2206,5 +2206,11 @@ namespace RENVOLOR.GameLogic.Properties {
                 return ResourceManager.GetString("AtlansNoRiding", resourceCulture);
             }
         }
+        
+        public static string GmCommandNotPermitted {
+            get {
+                return ResourceManager.GetString("GmCommandNotPermitted", resourceCulture);
+            }
+        }
     }
 }
