@@ -61,7 +61,7 @@ public class ChatMessageAction
         if (plugIn.MinCharacterStatusRequirement >= DataModel.Entities.CharacterStatus.GameMaster
             && GmPermissionStore.Default.AuthorizeAndAudit(sender.SelectedCharacter?.Name, sender.Account?.LoginName, key, command) is { Allowed: false } denied)
         {
-            await sender.ShowLocalizedBlueMessageAsync(nameof(Properties.PlayerMessage.GmCommandNotPermitted), denied.Required).ConfigureAwait(false);
+            await sender.ShowLocalizedBlueMessageAsync(nameof(Properties.PlayerMessage.GmCommandNotPermitted), GmCommandPermissionCatalog.FormatLabel(denied.Required, false)).ConfigureAwait(false);
             return;
         }
 
