@@ -69,6 +69,12 @@ public sealed partial class PacketHandler
         this.AddDiscordInfoHandler(this._renvolorHandlers);
         this.AddUltimateAutoPlayHandler(this._renvolorHandlers);
         this.AddAutoErrorReportHandler(this._renvolorHandlers);
+        this.AddJewelBankHandler(this._renvolorHandlers);
+        this.AddLeftoversHandler(this._renvolorHandlers);
+        this.AddMountChainHandler(this._renvolorHandlers);
+        this.AddMuunHandler(this._renvolorHandlers);
+        this.AddPentagramHandler(this._renvolorHandlers);
+        this.AddRankingHandler(this._renvolorHandlers);
         this.AddCharacterHandlers(this._handlers);
         this.AddChatHandlers(this._handlers);
         this.AddDuelHandlers(this._handlers);
@@ -209,6 +215,24 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the automatic error report.</summary>
     partial void AddAutoErrorReportHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the jewel bank command.</summary>
+    partial void AddJewelBankHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the leftovers command.</summary>
+    partial void AddLeftoversHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the mount chain command.</summary>
+    partial void AddMountChainHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the muun command.</summary>
+    partial void AddMuunHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the pentagram command.</summary>
+    partial void AddPentagramHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the ranking command.</summary>
+    partial void AddRankingHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>Adds the handlers of the character list, creation and selection.</summary>
     partial void AddCharacterHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
