@@ -122,7 +122,10 @@ public sealed class GameClient : IAsyncDisposable
 
     /// <summary>
     /// Sends a step of the game: <c>characters</c> (the character list), <c>create:&lt;class number&gt;:&lt;name&gt;</c>,
-    /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>, or a feature's name.
+    /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>, or a feature's name; the
+    /// commands <c>jewelbank:&lt;action&gt;[:&lt;slot&gt;[:&lt;amount&gt;[:&lt;key&gt;]]]</c>, <c>leftovers:</c>,
+    /// <c>mountchain:</c> or <c>ranking:&lt;action&gt;[:&lt;id or payload&gt;]</c>, <c>muun:&lt;action&gt;[:&lt;slot&gt;]</c>
+    /// and <c>pentagram:&lt;action&gt;[:&lt;slot&gt;[:&lt;index&gt;[:&lt;terms&gt;]]]</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -144,6 +147,53 @@ public sealed class GameClient : IAsyncDisposable
                 return length;
             }),
             "npc" => this.SendAsync(memory => { _ = new NpcTalkRequestRef(memory.Span) { NpcNumber = ushort.Parse(argument) }; return NpcTalkRequestRef.Length; }),
+            "jewelbank" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 4);
+                var key = parts.Length > 3 ? parts[3] : string.Empty;
+                var length = RenvolorJewelBankCommand.GetRequiredSize(key);
+                _ = new RenvolorJewelBankCommand(memory[..length])
+                {
+                    Action = byte.Parse(parts[0]), Slot = parts.Length > 1 ? byte.Parse(parts[1]) : (byte)0, Amount = parts.Length > 2 ? uint.Parse(parts[2]) : 0, Key = key,
+                };
+                return length;
+            }),
+            "leftovers" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                var length = RenvolorLeftoversCommand.GetRequiredSize(parts.ElementAtOrDefault(1) ?? string.Empty);
+                _ = new RenvolorLeftoversCommand(memory[..length]) { Action = byte.Parse(parts[0]), Id = parts.ElementAtOrDefault(1) ?? string.Empty };
+                return length;
+            }),
+            "mountchain" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                var length = RenvolorMountChainCommand.GetRequiredSize(parts.ElementAtOrDefault(1) ?? string.Empty);
+                _ = new RenvolorMountChainCommand(memory[..length]) { Action = byte.Parse(parts[0]), Id = parts.ElementAtOrDefault(1) ?? string.Empty };
+                return length;
+            }),
+            "ranking" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                var length = RenvolorRankingCommandRef.GetRequiredSize(parts.ElementAtOrDefault(1) ?? string.Empty);
+                _ = new RenvolorRankingCommandRef(memory.Span[..length]) { Action = byte.Parse(parts[0]), Payload = parts.ElementAtOrDefault(1) ?? string.Empty };
+                return length;
+            }),
+            "muun" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':');
+                _ = new RenvolorMuunCommand(memory[..RenvolorMuunCommand.Length]) { Action = byte.Parse(parts[0]), Slot = parts.Length > 1 ? byte.Parse(parts[1]) : (byte)0 };
+                return RenvolorMuunCommand.Length;
+            }),
+            "pentagram" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':').Select(uint.Parse).Concat([0u, 0u, 0u]).ToArray();
+                _ = new RenvolorPentagramCommand(memory[..RenvolorPentagramCommand.Length])
+                {
+                    Action = (byte)parts[0], Slot = (byte)parts[1], Index = (byte)parts[2], Terms = parts[3],
+                };
+                return RenvolorPentagramCommand.Length;
+            }),
             _ => this.RequestFeatureAsync(step),
         };
     }
