@@ -146,7 +146,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         this.GameServer.Context.PlugInManager.GetActivePlugInsOf<StatResetFeaturePlugIn>().Single().Configuration = new StatResetConfiguration();
     }
 
-    private static async Task<string> ReceiveAsync(GameClient.GameClient client, string prefix, TimeSpan? timeout = null)
+    internal static async Task<string> ReceiveAsync(GameClient.GameClient client, string prefix, TimeSpan? timeout = null)
     {
         using var cancellation = new CancellationTokenSource(timeout ?? Timeout);
         while (true)
@@ -185,7 +185,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         return client;
     }
 
-    private async Task<GameClient.GameClient> EnterWorldAsync(string login, string name, bool create = true)
+    internal async Task<GameClient.GameClient> EnterWorldAsync(string login, string name, bool create = true)
     {
         var client = await this.LogInAsync(login);
         if (create)
@@ -199,7 +199,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         return client;
     }
 
-    private async Task UpdateCharacterAsync(string name, Action<Character> update)
+    internal async Task UpdateCharacterAsync(string name, Action<Character> update)
     {
         // A leaving player is saved after it left the game context; its connection counts until then.
         while (this.GameServer.CurrentConnections > 0)
