@@ -21,7 +21,7 @@ public class IncreaseStatsAction
         if (player.SelectedCharacter is not { } character
             || player.Attributes is not { } attributes
             || player.PlayerState.CurrentState != PlayerState.EnteredWorld
-            || character.CharacterClass?.StatAttributes.Any(s => s.Attribute == attribute && s.IncreasableByPlayer) is not true)
+            || character.CharacterClass?.GetStatAttribute(attribute)?.IncreasableByPlayer is not true)
         {
             return;
         }
