@@ -50,6 +50,9 @@ public sealed class AdminUserRepository : IAdminUserRepository
         await using var context = new AdminPanelContext();
         context.AdminUsers.Add(user);
         await context.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
+
+        // The roles are read and written through the role assignments, which the user gets from its roles here.
+        await AdminRbacMigration.SeedAndMigrateDataAsync(context, cancellationToken).ConfigureAwait(false);
     }
 
     /// <inheritdoc />

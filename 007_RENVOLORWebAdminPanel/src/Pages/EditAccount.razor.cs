@@ -96,12 +96,17 @@ public partial class EditAccount : ComponentBase, IDisposable
     private async Task AddCharacterAsync()
     {
         var character = _newCharacter!;
-        if (character.CharacterClass is { } characterClass)
+        var missing = new[] { ("name", string.IsNullOrWhiteSpace(character.Name)), ("class", character.CharacterClass is null), ("map", (character.CurrentMap ?? character.CharacterClass?.HomeMap) is null) }
+            .Where(field => field.Item2).Select(field => field.Item1).ToList();
+        if (missing.Count > 0)
         {
-            CharacterInitialization.InitializeNewCharacter(_context!, character, characterClass);
+            ToastService.ShowError($"A character needs a {string.Join(", ", missing)}.");
+            return;
         }
 
-        character.Inventory ??= _context!.CreateNew<ItemStorage>();
+        // A new character gets an inventory of its own, never one of another character.
+        character.Inventory = _context!.CreateNew<ItemStorage>();
+        CharacterInitialization.InitializeNewCharacter(_context!, character, character.CharacterClass!);
         character.CharacterSlot = (byte)_account!.Characters.Count;
         _account.Characters.Add(character);
         _newCharacter = null;

@@ -14,7 +14,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
         private const long LogReadBufferSizeBytes = 100 * 1024; // 100 KB tail buffer
         private const int LiveUpdateIntervalMs = 2000;
         private const string TerminalElementId = "log-terminal";
-        private const string JsModulePath = "./_content/RENVOLOR.Web.AdminPanel/Pages/LogFiles.razor.js";
+        private const string JsModulePath = "./_content/RENVOLOR.Web.AdminPanel/src/Pages/LogFiles.razor.js";
 
         [Inject]
         private ILogger<LogFiles> Logger { get; set; } = null!;

@@ -6,6 +6,7 @@ using RENVOLOR.DataModel.Entities;
 using RENVOLOR.Persistence;
 using RENVOLOR.Web.AdminPanel.Operations;
 using RENVOLOR.Web.Shared.Components.Modal;
+using RENVOLOR.Web.Shared.Components.Toast;
 using RENVOLOR.Web.Shared.Services;
 
 namespace RENVOLOR.Web.AdminPanel;
@@ -19,6 +20,7 @@ public sealed class AccountService : IDataService<Account>
     private readonly IDataSource<GameConfiguration> _configurations;
     private readonly AccountWriteOperations _writeOperations;
     private readonly IModalService _modalService;
+    private readonly IToastService _toastService;
     private string? _searchFilter;
 
     /// <summary>
@@ -28,8 +30,10 @@ public sealed class AccountService : IDataService<Account>
     /// <param name="configurations">The source of the game configuration.</param>
     /// <param name="writeOperations">The account write operations, which create the accounts.</param>
     /// <param name="modalService">The modal service, which shows the creation dialog.</param>
-    public AccountService(IPersistenceContextProvider persistenceContextProvider, IDataSource<GameConfiguration> configurations, AccountWriteOperations writeOperations, IModalService modalService)
+    /// <param name="toastService">The toast service, which shows why a creation was refused.</param>
+    public AccountService(IPersistenceContextProvider persistenceContextProvider, IDataSource<GameConfiguration> configurations, AccountWriteOperations writeOperations, IModalService modalService, IToastService toastService)
     {
+        _toastService = toastService;
         _persistenceContextProvider = persistenceContextProvider;
         _configurations = configurations;
         _writeOperations = writeOperations;
@@ -98,7 +102,17 @@ public sealed class AccountService : IDataService<Account>
             return;
         }
 
-        JsonObject result = await _writeOperations.CreateAsync(loginName, password, email, CancellationToken.None).ConfigureAwait(true);
+        JsonObject result;
+        try
+        {
+            result = await _writeOperations.CreateAsync(loginName, password, email, CancellationToken.None).ConfigureAwait(true);
+        }
+        catch (AdminOperationException ex)
+        {
+            _toastService.ShowError(ex.Message);
+            return;
+        }
+
         if (result["Status"]?.ToString() == "created")
         {
             DataChanged?.Invoke();

@@ -3,6 +3,7 @@ using Microsoft.AspNetCore.Identity;
 using RENVOLOR.Persistence.AdminAuth;
 using RENVOLOR.Web.AdminPanel.Auth;
 using RENVOLOR.Web.Shared.Components.Modal;
+using RENVOLOR.Web.Shared.Components.Toast;
 
 namespace RENVOLOR.Web.AdminPanel.Services;
 
@@ -18,6 +19,7 @@ public sealed class AdminUserManagementService
     private readonly UserManager<AdminUser> _userManager;
     private readonly CurrentAdminUserService _currentUser;
     private readonly IModalService _modalService;
+    private readonly IToastService _toastService;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="AdminUserManagementService"/> class.
@@ -26,8 +28,10 @@ public sealed class AdminUserManagementService
     /// <param name="userManager">The user manager, which hashes passwords and checks 2FA codes.</param>
     /// <param name="currentUser">The service which gives the signed-in user.</param>
     /// <param name="modalService">The modal service, which shows the dialogs.</param>
-    public AdminUserManagementService(IAdminUserRepository users, UserManager<AdminUser> userManager, CurrentAdminUserService currentUser, IModalService modalService)
+    /// <param name="toastService">The toast service, which shows why a user wasn't created.</param>
+    public AdminUserManagementService(IAdminUserRepository users, UserManager<AdminUser> userManager, CurrentAdminUserService currentUser, IModalService modalService, IToastService toastService)
     {
+        _toastService = toastService;
         _users = users;
         _userManager = userManager;
         _currentUser = currentUser;
@@ -66,14 +70,24 @@ public sealed class AdminUserManagementService
             Input("Password", "password", v => password = v);
         };
 
-        if (!await _modalService.ShowAsync("New user", content).ConfigureAwait(true)
-            || string.IsNullOrWhiteSpace(loginName))
+        if (!await _modalService.ShowAsync("New user", content).ConfigureAwait(true))
         {
+            return false;
+        }
+
+        if (string.IsNullOrWhiteSpace(loginName))
+        {
+            _toastService.ShowError("Enter a login name.");
             return false;
         }
 
         var user = new AdminUser { Id = Guid.NewGuid(), LoginName = loginName.Trim(), Roles = AdminRoles.Viewer };
         var result = await _userManager.CreateAsync(user, password).ConfigureAwait(true);
+        if (!result.Succeeded)
+        {
+            _toastService.ShowError(string.Join(" ", result.Errors.Select(e => e.Description)));
+        }
+
         return result.Succeeded;
     }
 
