@@ -97,7 +97,7 @@ public class ConfigurationEditorPagesTests
         where T : Microsoft.AspNetCore.Components.IComponent
         => page.WaitForAssertion(() => Assert.Equal(ToastLevel.Success, Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Level), TimeSpan.FromSeconds(30));
 
-    private static BunitContext CreatePanel(ServerHost host)
+    internal static BunitContext CreatePanel(ServerHost host)
     {
         var panel = new BunitContext();
         panel.Services.AddToasts();
