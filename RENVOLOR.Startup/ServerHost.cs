@@ -11,7 +11,7 @@ using RENVOLOR.Interfaces;
 /// The server of one season instance: its database, game configuration, connect server, game servers and
 /// admin panel, started in this order. On the way it prints the lines which the launcher follows
 /// (see the launcher's LaunchProgress): "Creating host", "Host created", "… is getting (re-)initialized",
-/// "...initialization finished.", "Starting host", "Host started" and "Game Server … initialized".
+/// "...initialization finished.", "Starting host", "Host started" and "Game Server … initialized on port …" (the launcher waits for these ports).
 /// </summary>
 /// <remarks>
 /// The steps of the parts which are joined in other files register themselves through the partial
@@ -97,6 +97,9 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
         this.Print("Creating host...");
         // The licence's over-limit grace (LicensedPlayerLimit) is remembered beside the settings, so a restart keeps its date.
         RENVOLOR.GameLogic.DeveloperHub.StateFile = Path.Combine(Path.GetDirectoryName(this.Options.SettingsPath) ?? string.Empty, HubFolderLimits.StateFileName);
+        // The id this computer signs its requests to the hub with (plan, trial, packages), as the licence is bound to it.
+        RENVOLOR.GameLogic.DeveloperHub.MachineId = RENVOLOR.Integrity.PlayerLicense.MachineId;
+        RENVOLOR.GameLogic.DeveloperHub.LegacyMachineId = RENVOLOR.Integrity.PlayerLicense.LegacyMachineId;
         var databaseSteps = new List<Func<CancellationToken, Task>>();
         this.AddDatabaseSteps(databaseSteps);
         var hostSteps = new List<Func<CancellationToken, Task>>();
@@ -154,7 +157,7 @@ public sealed partial class ServerHost : IServerProvider, INotifyPropertyChanged
             if (gameServer.ServerState == ServerState.Started)
             {
                 this.ConnectServer?.RegisterGameServer((ushort)gameServer.Id, gameServer.Port, () => gameServer.Load);
-                this.Print($"Game Server {gameServer.Id} initialized.");
+                this.Print($"Game Server {gameServer.Id} initialized on port {gameServer.Port}.");
             }
             else if (gameServer.ServerState == ServerState.Stopping)
             {

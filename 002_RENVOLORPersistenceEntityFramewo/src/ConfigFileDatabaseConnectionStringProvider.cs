@@ -5,11 +5,13 @@ using RENVOLOR.Interfaces;
 
 /// <summary>
 /// Takes the database connection from the host settings file (<see cref="HostSettingsStore"/>);
-/// every context type gets the same database.
+/// every context type gets the same database, but the admin panel's, whose accounts are the host's: a season
+/// instance's database ("…_s9", "…_arena") has them in the shared one (<see cref="RenvolorSeasonInstance.SharedDatabaseName"/>).
 /// </summary>
 public class ConfigFileDatabaseConnectionStringProvider : IDatabaseConnectionStringProvider
 {
     private readonly string _connectionString;
+    private readonly string _adminConnectionString;
 
     /// <summary>
     /// Initializes a new instance of the <see cref="ConfigFileDatabaseConnectionStringProvider"/> class
@@ -43,8 +45,10 @@ public class ConfigFileDatabaseConnectionStringProvider : IDatabaseConnectionStr
             Username = settings.DatabaseUser,
             Password = settings.DatabasePassword,
         }.ConnectionString;
+        // The admin accounts are the host's: a season instance's panel keeps them in the shared database.
+        _adminConnectionString = new NpgsqlConnectionStringBuilder(_connectionString) { Database = RenvolorSeasonInstance.SharedDatabaseName(settings.DatabaseName) }.ConnectionString;
     }
 
     /// <inheritdoc />
-    public string GetConnectionString(Type contextType) => _connectionString;
+    public string GetConnectionString(Type contextType) => contextType == typeof(AdminAuth.AdminPanelContext) ? _adminConnectionString : _connectionString;
 }

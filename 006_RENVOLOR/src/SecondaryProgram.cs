@@ -38,6 +38,9 @@ internal sealed class SecondaryProgram
     public string ShutdownToken { get; set; }
     public CancellationTokenSource StopCts { get; set; }
 
+    /// <summary>The game ports which the running process said it opened (guarded by the program's lock).</summary>
+    public List<int> GamePorts { get; } = [];
+
     /// <summary>Set before the host itself asks the program to stop.</summary>
     public volatile bool IntentionalStop;
 

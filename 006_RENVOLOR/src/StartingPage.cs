@@ -72,7 +72,7 @@ internal static class StartingPage
         return new StartingInfo(
             percent,
             status,
-            ready ? "RENVOLOR is ready" : snapshot.Text,
+            ready ? "RENVOLOR is ready" : failed && snapshot.Phase == LaunchPhase.Ready ? "The game server is down" : snapshot.Text,
             Ready: ready,
             Failed: failed,
             firstRun,

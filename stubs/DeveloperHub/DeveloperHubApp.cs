@@ -83,8 +83,8 @@ public static class DeveloperHubApp
             });
         });
 
-        // Licences: every licence, trial and purchase is refused, and no package is on offer.
-        foreach (var path in new[] { "/api/licence", "/api/licence-trial", "/api/licence-checkout" })
+        // Licences: every plan request, licence, trial and purchase is refused, and no package is on offer.
+        foreach (var path in new[] { "/api/licence", "/api/licence-trial", "/api/licence-checkout", "/api/request" })
             app.MapPost(path, () => Results.Json(new { ok = false, error = "The developer hub stand-in grants no licence.", errorVi = "Máy chủ thay thế không cấp giấy phép." },
                 statusCode: StatusCodes.Status403Forbidden));
         app.MapGet("/api/licence-packages", () => Results.Json(new { packages = Array.Empty<object>(), providers = new { } }));

@@ -147,7 +147,8 @@ public class AdminPanelHostTests
 
     private static Task WithServerAsync(Func<HttpClient, Task> test) => WithServerAsync((http, _) => test(http));
 
-    internal static async Task WithServerAsync(Func<HttpClient, ServerHost, Task> test)
+    /// <summary>Starts a server (of the season, whose database is named after the shared one, as the server program names it).</summary>
+    internal static async Task WithServerAsync(Func<HttpClient, ServerHost, Task> test, string? sharedDatabase = null, string season = RenvolorSeasonInstance.SeasonSix)
     {
         var database = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName));
         using var free = new TcpListener(IPAddress.Loopback, 0);
@@ -157,9 +158,9 @@ public class AdminPanelHostTests
         var settings = new HostSettings
         {
             DatabaseHost = database.Host!, DatabasePort = database.Port, DatabaseUser = database.Username!, DatabasePassword = database.Password ?? string.Empty,
-            DatabaseName = "renvolor_panel_" + Guid.NewGuid().ToString("N")[..8], ConnectServerPort = 0, AdminPort = adminPort,
+            DatabaseName = RenvolorSeasonInstance.DatabaseNameFor(season, sharedDatabase ?? "renvolor_panel_" + Guid.NewGuid().ToString("N")[..8]), ConnectServerPort = 0, AdminPort = adminPort,
         };
-        var options = ServerStartOptions.Parse(ServerStartArguments.For(string.Empty), new Hashtable(), AppContext.BaseDirectory);
+        var options = ServerStartOptions.Parse(ServerStartArguments.For(string.Empty), new Hashtable { [RenvolorSeasonInstance.EnvironmentVariableName] = season }, AppContext.BaseDirectory);
         try
         {
             await using var host = new ServerHost(options, settings, NullLoggerFactory.Instance, new StringWriter());
