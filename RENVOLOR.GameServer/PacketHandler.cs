@@ -69,6 +69,13 @@ public sealed partial class PacketHandler
         this.AddDiscordInfoHandler(this._renvolorHandlers);
         this.AddUltimateAutoPlayHandler(this._renvolorHandlers);
         this.AddAutoErrorReportHandler(this._renvolorHandlers);
+
+        // Item stack, bug report, gift box and VIP (issue 28).
+        this.AddItemStackHandler(this._renvolorHandlers);
+        this.AddBugReportHandler(this._renvolorHandlers);
+        this.AddGiftBoxHandler(this._renvolorHandlers);
+        this.AddVipHandler(this._renvolorHandlers);
+
         this.AddCharacterHandlers(this._handlers);
         this.AddChatHandlers(this._handlers);
         this.AddDuelHandlers(this._handlers);
@@ -209,6 +216,18 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the automatic error report.</summary>
     partial void AddAutoErrorReportHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the item stack command.</summary>
+    partial void AddItemStackHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the bug report command.</summary>
+    partial void AddBugReportHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the gift box request.</summary>
+    partial void AddGiftBoxHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the VIP request.</summary>
+    partial void AddVipHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>Adds the handlers of the character list, creation and selection.</summary>
     partial void AddCharacterHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);

@@ -8,6 +8,7 @@ using System.Buffers;
 using System.Buffers.Binary;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Threading.Channels;
 using RENVOLOR.Network;
 using RENVOLOR.Network.Packets.ClientToServer;
@@ -38,6 +39,7 @@ public sealed class GameClient : IAsyncDisposable
 
     private readonly Connection _connection;
     private readonly Channel<byte[]> _received = Channel.CreateUnbounded<byte[]>();
+    private uint _requestId;
 
     private GameClient(Connection connection)
     {
@@ -144,6 +146,12 @@ public sealed class GameClient : IAsyncDisposable
                 return length;
             }),
             "npc" => this.SendAsync(memory => { _ = new NpcTalkRequestRef(memory.Span) { NpcNumber = ushort.Parse(argument) }; return NpcTalkRequestRef.Length; }),
+
+            // Item stack, bug report, gift box and VIP (issue 28): a sub-step and its arguments.
+            "itemstack" => this.SendAsync(memory => WriteItemStack(memory.Span, argument.Split(':'))),
+            "bugreport" => this.SendAsync(memory => WriteBugReport(memory.Span, argument.Split(':', 3))),
+            "giftbox" => this.SendAsync(memory => WriteGiftBox(memory.Span, ++this._requestId, argument.Split(':'))),
+            "vip" => this.SendAsync(memory => WriteVip(memory.Span, ++this._requestId, argument.Split(':'))),
             _ => this.RequestFeatureAsync(step),
         };
     }
@@ -167,6 +175,10 @@ public sealed class GameClient : IAsyncDisposable
                 => $"Character {((CharacterCreateResultRef)span).Name} created: {((CharacterCreateResultRef)span).Success}",
             [0xC1, _, 0xF3, 0x03, ..] when packet.Length >= EnteredWorldRef.Length
                 => $"{((EnteredWorldRef)span).Name} entered the world: map {((EnteredWorldRef)span).Map} at {((EnteredWorldRef)span).X},{((EnteredWorldRef)span).Y}",
+            [0xC2, _, _, 0xF5, 0x26, ..] when packet.Length >= RenvolorVipStateRef.GetRequiredSize(0)
+                => $"VIP state (request {((RenvolorVipStateRef)span).RequestId}): {((RenvolorVipStateRef)span).Json}",
+            [0xC2, _, _, 0xF5, 0x28, ..] when packet.Length >= RenvolorGiftBoxStateRef.GetRequiredSize(0)
+                => $"Gift box state (request {((RenvolorGiftBoxStateRef)span).RequestId}): {((RenvolorGiftBoxStateRef)span).Json}",
             _ when StateJson(packet) is { } json => $"State {packet[packet[0] is 0xC2 or 0xC4 ? 4 : 3]:X2}: {json}",
             _ => "Packet: " + Convert.ToHexString(packet),
         };
@@ -207,6 +219,54 @@ public sealed class GameClient : IAsyncDisposable
             BinaryPrimitives.WriteUInt16LittleEndian(span[4..], id);
         }
 
+        return length;
+    }
+
+    /// <summary>Item stack: <c>split:&lt;inventory|vault&gt;:&lt;slot&gt;:&lt;count&gt;</c> (action 0), <c>unlock:&lt;kind&gt;</c> (1), else the state (2).</summary>
+    private static int WriteItemStack(Span<byte> span, string[] parts)
+    {
+        var (action, kind) = parts[0] switch { "split" => (0, string.Empty), "unlock" => (1, parts[1]), _ => (2, string.Empty) };
+        var length = RenvolorItemStackCommandRef.GetRequiredSize(kind);
+        var command = new RenvolorItemStackCommandRef(span[..length]) { Action = (byte)action, Kind = kind };
+        if (action == 0)
+        {
+            (command.Storage, command.Slot, command.Count) = (parts[1] == "vault" ? (byte)1 : (byte)0, byte.Parse(parts[2]), byte.Parse(parts[3]));
+        }
+
+        return length;
+    }
+
+    /// <summary>Bug report: <c>submit:&lt;category&gt;:&lt;text&gt;</c> (action 0), else the state (1).</summary>
+    private static int WriteBugReport(Span<byte> span, string[] parts)
+    {
+        var json = parts[0] == "submit" ? JsonSerializer.Serialize(new { category = parts[1], text = parts[2] }) : "{}";
+        var length = RenvolorBugReportCommandRef.GetRequiredSize(json);
+        _ = new RenvolorBugReportCommandRef(span[..length]) { Action = parts[0] == "submit" ? (byte)0 : (byte)1, Json = json };
+        return length;
+    }
+
+    /// <summary>Gift box: <c>collect:&lt;letter id&gt;:&lt;character id&gt;</c>, else the state (<c>state[:&lt;offset&gt;]</c>).</summary>
+    private static int WriteGiftBox(Span<byte> span, uint requestId, string[] parts)
+    {
+        var json = parts[0] == "collect"
+            ? JsonSerializer.Serialize(new { action = "collect", letterId = Guid.Parse(parts[1]), characterId = Guid.Parse(parts[2]) })
+            : JsonSerializer.Serialize(new { action = "state", offset = parts.Length > 1 ? int.Parse(parts[1]) : 0 });
+        var length = RenvolorGiftBoxRequestRef.GetRequiredSize(json);
+        _ = new RenvolorGiftBoxRequestRef(span[..length]) { RequestId = requestId, Json = json };
+        return length;
+    }
+
+    /// <summary>VIP: <c>purchase:&lt;level id&gt;:&lt;days&gt;:&lt;offer token&gt;</c>, <c>daily</c>, else the state.</summary>
+    private static int WriteVip(Span<byte> span, uint requestId, string[] parts)
+    {
+        var json = parts[0] switch
+        {
+            "purchase" => JsonSerializer.Serialize(new { action = "purchase", operationId = Guid.NewGuid(), levelId = int.Parse(parts[1]), days = int.Parse(parts[2]), offerToken = parts[3] }),
+            "daily" => """{"action":"daily"}""",
+            _ => """{"action":"state"}""",
+        };
+        var length = RenvolorVipRequestRef.GetRequiredSize(json);
+        _ = new RenvolorVipRequestRef(span[..length]) { RequestId = requestId, Json = json };
         return length;
     }
 
