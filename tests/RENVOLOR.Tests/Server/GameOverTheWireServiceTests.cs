@@ -21,7 +21,8 @@ public sealed class GameOverTheWireServiceTests(GameOverTheWireTests.Server serv
     [DatabaseFact]
     public async Task ItemStackBugReportGiftBoxAndVipAnswerWhatTheirPlugInsComputed()
     {
-        await using var client = await this._wire.EnterWorldAsync("service", "Service");
+        // The VIP, stack unlock and bug report stores outlive a test run; a new login starts them empty.
+        await using var client = await this._wire.EnterWorldAsync("svc" + Guid.NewGuid().ToString("N")[..7], "Service");
         var player = (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == "Service");
 
         await client.SendStepAsync("itemstack:unlock:jewels");
@@ -29,7 +30,7 @@ public sealed class GameOverTheWireServiceTests(GameOverTheWireTests.Server serv
         player.Account!.SetCashShopCoins(CashShopCoinType.WCoinC, 500);
         await client.SendStepAsync("itemstack:unlock:jewels");
         var stacks = await Receive(client, "State 51");
-        Assert.Contains("\"coins\":0,", stacks);
+        Assert.Contains("\"key\":\"jewels\",\"name\":\"Jewels\",\"free\":false,\"unlocked\":true", stacks);
         Assert.Contains("\"success\":true,\"message\":\"Unlocked: Jewels now stack up to 255 in one slot.\"", stacks);
         await client.SendStepAsync("itemstack:split:inventory:20:1");
         Assert.Contains("\"success\":false,\"message\":\"That can\\u0027t be split off this stack.\"", await Receive(client, "State 51"));
