@@ -75,6 +75,10 @@ public sealed partial class PacketHandler
         this.AddMuunHandler(this._renvolorHandlers);
         this.AddPentagramHandler(this._renvolorHandlers);
         this.AddRankingHandler(this._renvolorHandlers);
+        this.AddItemStackHandler(this._renvolorHandlers);
+        this.AddBugReportHandler(this._renvolorHandlers);
+        this.AddGiftBoxHandler(this._renvolorHandlers);
+        this.AddVipHandler(this._renvolorHandlers);
         this.AddCharacterHandlers(this._handlers);
         this.AddChatHandlers(this._handlers);
         this.AddDuelHandlers(this._handlers);
@@ -233,6 +237,18 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the ranking command.</summary>
     partial void AddRankingHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the item stack command.</summary>
+    partial void AddItemStackHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the bug report command.</summary>
+    partial void AddBugReportHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the gift box request.</summary>
+    partial void AddGiftBoxHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the VIP request.</summary>
+    partial void AddVipHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>Adds the handlers of the character list, creation and selection.</summary>
     partial void AddCharacterHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
