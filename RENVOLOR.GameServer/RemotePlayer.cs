@@ -24,6 +24,7 @@ public sealed class RemotePlayer : Player, IHasIpAddress
     {
         this.Connection = connection;
         this.ViewPlugIns.Add(new RenvolorStateViews(connection, this));
+        this.ViewPlugIns.Add(new ChatView(connection));
         this.PlayerState.CurrentStateChanged += this.PublishWorldEntryAsync;
     }
 

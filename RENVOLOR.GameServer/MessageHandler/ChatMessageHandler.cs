@@ -6,7 +6,7 @@ using RENVOLOR.Network.Packets.ClientToServer;
 /// <summary>
 /// The chat line of a player in the world, which goes to the <see cref="ChatMessageAction"/> (a command when it
 /// starts with a slash), and the talk to an NPC: the nearest NPC of the named number on the player's map goes to
-/// the <see cref="TalkNpcAction"/>.
+/// the <see cref="TalkNpcAction"/>. A whisper goes to <see cref="ChatMessageAction.WhisperAsync"/>.
 /// </summary>
 public sealed partial class PacketHandler
 {
@@ -31,6 +31,18 @@ public sealed partial class PacketHandler
                 .Where(n => n.Definition.Number == number)
                 .MinBy(n => n.Position.EuclideanDistanceSquaredTo(player.Position));
             return npc is null ? ValueTask.CompletedTask : new TalkNpcAction().TalkToNpcAsync(player, npc);
+        };
+        handlers[(WhisperMessageRef.Code, WhisperMessageRef.SubCode)] = (player, packet) =>
+        {
+            if (packet.Length <= 14 || player.SelectedCharacter is null)
+            {
+                return ValueTask.CompletedTask;
+            }
+
+            WhisperMessageRef whisper = packet.Span;
+            return whisper.Receiver.Length == 0 || whisper.Message.Length == 0
+                ? ValueTask.CompletedTask
+                : new ChatMessageAction().WhisperAsync(player, whisper.Receiver, whisper.Message);
         };
     }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the players' game client, which is an outside program: it speaks just enough of the wire
 // protocol (the packets of RENVOLOR.Network.Packets) to ask the connect server for the game servers,
-// connect to one, log in with a ticket, list, create and select a character, send a feature's request, a chat line
-// or an NPC talk, and read what comes back.
+// connect to one, log in with a ticket, list, create and select a character, send a feature's request, a chat line,
+// a whisper or an NPC talk, and read what comes back (chat lines among it).
 namespace GameClient;
 
 using System.Buffers;
@@ -122,7 +122,7 @@ public sealed class GameClient : IAsyncDisposable
 
     /// <summary>
     /// Sends a step of the game: <c>characters</c> (the character list), <c>create:&lt;class number&gt;:&lt;name&gt;</c>,
-    /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>, or a feature's name.
+    /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>, <c>whisper:&lt;name&gt;:&lt;text&gt;</c>, or a feature's name.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -144,12 +144,19 @@ public sealed class GameClient : IAsyncDisposable
                 return length;
             }),
             "npc" => this.SendAsync(memory => { _ = new NpcTalkRequestRef(memory.Span) { NpcNumber = ushort.Parse(argument) }; return NpcTalkRequestRef.Length; }),
+            "whisper" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                var length = WhisperMessageRef.GetRequiredSize(parts[1]);
+                _ = new WhisperMessageRef(memory.Span[..length]) { Receiver = parts[0], Message = parts[1] };
+                return length;
+            }),
             _ => this.RequestFeatureAsync(step),
         };
     }
 
     /// <summary>
-    /// Describes a packet of the game server: a state's JSON, a server message, the character list, a creation's
+    /// Describes a packet of the game server: a state's JSON, a server message, a chat line, the character list, a creation's
     /// result or the entered world; else its bytes.
     /// </summary>
     public static string Describe(byte[] packet)
@@ -158,6 +165,8 @@ public sealed class GameClient : IAsyncDisposable
         return packet switch
         {
             [0xC2, _, _, 0xF2, 0x0D, ..] => $"Message ({span[5]}): {((ServerMessageRef)span).Message}",
+            [0xC2, _, _, 0xF2, 0x01, ..] when packet.Length >= ChatLineRef.GetRequiredSize(string.Empty)
+                => $"Chat ({span[5]}) {((ChatLineRef)span).Sender}: {((ChatLineRef)span).Message}",
             [0xC2, _, _, 0xF3, 0x00, ..] => "Characters: " + ((CharacterListRef)span).Json,
             [0xC2, _, _, 0xF5, 0x01, ..] when packet.Length >= AvailableChatCommandRef.GetRequiredSize(0)
                 => $"Chat command {((AvailableChatCommandRef)span).Command}: {((AvailableChatCommandRef)span).Description}",

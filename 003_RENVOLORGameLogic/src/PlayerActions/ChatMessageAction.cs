@@ -1,5 +1,8 @@
+using System.ComponentModel;
 using Microsoft.Extensions.Logging;
 using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.BannedWords;
+using RENVOLOR.GameLogic.PlugIns.Chat;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 using RENVOLOR.GameLogic.Views;
 
@@ -7,7 +10,8 @@ namespace RENVOLOR.GameLogic.PlayerActions;
 
 /// <summary>
 /// Handles a chat message of a player: a message which starts with a slash is a chat command and goes to the
-/// command plug-in of its first word; any other message is shown to the players around.
+/// command plug-in of its first word; any other message is shown to the players around, after the banned-words filter.
+/// A whisper goes to one character (see <see cref="WhisperAsync"/>).
 /// </summary>
 public class ChatMessageAction
 {
@@ -27,15 +31,59 @@ public class ChatMessageAction
             return;
         }
 
+        (var allowed, message) = await BannedWordsPlugIn.FilterChatAsync(sender, message).ConfigureAwait(false);
+        if (!allowed)
+        {
+            return;
+        }
+
         await sender.ForEachWorldObserverAsync<IChatViewPlugIn>(p => p.ChatMessageAsync(message, sender.Name, ChatMessageType.Normal), true).ConfigureAwait(false);
         await OnMessageSentAsync(sender, message, ChatMessageType.Normal).ConfigureAwait(false);
     }
 
-    private static async ValueTask OnMessageSentAsync(Player sender, string message, ChatMessageType type)
+    /// <summary>
+    /// Handles a whisper of a player, after the banned-words filter: a receiver in the world gets it through its chat
+    /// view (unless a <see cref="IWhisperMessageReceivedPlugIn"/> cancels it), else it goes to the receiver playing in
+    /// another season (<see cref="CrossSeasonFriendsPlugIn.TrySendAsync"/>), else it is kept for the offline receiver
+    /// (<see cref="OfflineWhisperPlugIn.StoreAsync"/>), who gets it on entering the world.
+    /// </summary>
+    /// <param name="sender">The sender.</param>
+    /// <param name="receiverName">The name of the receiving character.</param>
+    /// <param name="message">The message.</param>
+    public async ValueTask WhisperAsync(Player sender, string receiverName, string message)
+    {
+        (var allowed, message) = await BannedWordsPlugIn.FilterChatAsync(sender, message).ConfigureAwait(false);
+        if (!allowed)
+        {
+            return;
+        }
+
+        var receiver = sender.GameContext.GetPlayerByCharacterName(receiverName);
+        if (receiver is not null)
+        {
+            var cancel = new CancelEventArgs();
+            sender.GameContext.PlugInManager.GetPlugInPoint<IWhisperMessageReceivedPlugIn>()?.WhisperMessageReceived(sender, receiver, message, cancel);
+            if (cancel.Cancel)
+            {
+                return;
+            }
+
+            await receiver.InvokeViewPlugInAsync<IChatViewPlugIn>(p => p.ChatMessageAsync(message, sender.Name, ChatMessageType.Whisper)).ConfigureAwait(false);
+        }
+        else if (!await CrossSeasonFriendsPlugIn.TrySendAsync(sender, receiverName, message).ConfigureAwait(false)
+            && !(OfflineWhisperPlugIn.Get(sender.GameContext) is { } offline && await offline.StoreAsync(sender, receiverName, message).ConfigureAwait(false)))
+        {
+            return;
+        }
+
+        await OnMessageSentAsync(sender, message, ChatMessageType.Whisper, receiver).ConfigureAwait(false);
+    }
+
+    private static async ValueTask OnMessageSentAsync(Player sender, string message, ChatMessageType type, Player? receiver = null)
     {
         foreach (var plugIn in sender.GameContext.PlugInManager.GetActivePlugInsOf<IChatMessageSentPlugIn>())
         {
-            await plugIn.ChatMessageSentAsync(sender, message, type, null).ConfigureAwait(false);
+            await plugIn.ChatMessageSentAsync(sender, message, type, receiver).ConfigureAwait(false);
         }
     }
 

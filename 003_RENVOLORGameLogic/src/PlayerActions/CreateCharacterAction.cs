@@ -1,6 +1,7 @@
 using System.Text.RegularExpressions;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.BannedWords;
 
 namespace RENVOLOR.GameLogic.PlayerActions;
 
@@ -16,7 +17,7 @@ public class CreateCharacterAction
     /// <param name="player">The player, in the character selection.</param>
     /// <param name="name">The name of the new character.</param>
     /// <param name="classNumber">The number of its class.</param>
-    /// <returns>The new character; <c>null</c> if it can't be created (class, name, or number of characters).</returns>
+    /// <returns>The new character; <c>null</c> if it can't be created (class, name, a banned word in it, or number of characters).</returns>
     public async ValueTask<Character?> CreateCharacterAsync(Player player, string name, byte classNumber)
     {
         var configuration = player.GameContext.Configuration;
@@ -26,6 +27,7 @@ public class CreateCharacterAction
             || (configuration.MaximumCharactersPerAccount > 0 && account.Characters.Count >= configuration.MaximumCharactersPerAccount)
             || string.IsNullOrWhiteSpace(name)
             || (!string.IsNullOrEmpty(configuration.CharacterNameRegex) && !Regex.IsMatch(name, configuration.CharacterNameRegex))
+            || !await BannedWordsPlugIn.IsCharacterNameAllowedAsync(player, name).ConfigureAwait(false)
             || await player.PersistenceContext.GetAccountIdByCharacterNameAsync(name).ConfigureAwait(false) is not null)
         {
             return null;
