@@ -72,6 +72,10 @@ public sealed partial class PacketHandler
         this.AddCharacterHandlers(this._handlers);
         this.AddChatHandlers(this._handlers);
         this.AddDuelHandlers(this._handlers);
+
+        // Issue 28, items 5 and 6: the duel channel join and the arena travel request.
+        this.AddDuelChannelHandler(this._handlers);
+        this.AddArenaTravelHandler(this._renvolorHandlers);
     }
 
     /// <summary>
@@ -218,6 +222,12 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handlers of the duel requests.</summary>
     partial void AddDuelHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the duel channel join.</summary>
+    partial void AddDuelChannelHandler(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the arena travel request.</summary>
+    partial void AddArenaTravelHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,

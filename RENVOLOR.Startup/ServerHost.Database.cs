@@ -2,6 +2,7 @@ namespace RENVOLOR.Startup;
 
 using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.EntityFramework;
 using RENVOLOR.Persistence.Initialization.VersionSeasonSix;
@@ -29,6 +30,12 @@ public sealed partial class ServerHost
         var persistence = new PersistenceContextProvider(connections);
         this.PersistenceContextProvider = persistence;
         ItemSerials.Configure(new PostgresItemSerialDatabase(connections.GetConnectionString(typeof(ItemSerials))));
+
+        // The arena's points, ratings and schedules are shared by the servers of every season, in the season six database.
+        ArenaShared.Current = new PostgresArenaShared(new Npgsql.NpgsqlConnectionStringBuilder(connections.GetConnectionString(typeof(ArenaShared)))
+        {
+            Database = RenvolorSeasonInstance.SharedDatabaseName(this.Settings.DatabaseName),
+        }.ConnectionString);
         var exists = await persistence.DatabaseExistsAsync(cancellationToken).ConfigureAwait(false);
         if (!exists || !await this.HasConfigurationAsync(persistence, cancellationToken).ConfigureAwait(false))
         {
