@@ -122,7 +122,8 @@ public sealed class GameClient : IAsyncDisposable
 
     /// <summary>
     /// Sends a step of the game: <c>characters</c> (the character list), <c>create:&lt;class number&gt;:&lt;name&gt;</c>,
-    /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>, or a feature's name.
+    /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>, <c>duelchannel:&lt;channel&gt;</c>,
+    /// <c>arena:&lt;action&gt;:&lt;index&gt;</c>, or a feature's name.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -144,6 +145,16 @@ public sealed class GameClient : IAsyncDisposable
                 return length;
             }),
             "npc" => this.SendAsync(memory => { _ = new NpcTalkRequestRef(memory.Span) { NpcNumber = ushort.Parse(argument) }; return NpcTalkRequestRef.Length; }),
+
+            // Issue 28, items 5 and 6: duelchannel:<duel area index>, arena:<action>:<index>.
+            "duelchannel" => this.SendAsync(memory => { _ = new DuelChannelJoinRequestRef(memory.Span[..DuelChannelJoinRequestRef.Length]) { ChannelId = byte.Parse(argument) }; return DuelChannelJoinRequestRef.Length; }),
+            "arena" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                _ = new RenvolorArenaTravelRequestRef(memory.Span[..RenvolorArenaTravelRequestRef.Length]) { Action = byte.Parse(parts[0]), Index = byte.Parse(parts[1]) };
+                return RenvolorArenaTravelRequestRef.Length;
+            }),
+
             _ => this.RequestFeatureAsync(step),
         };
     }

@@ -1,12 +1,12 @@
 // Stand-in for the players' game client. Usage: GameClient <host> <connect server port> <username> <ticket> [step...]
 // It asks the connect server for the game servers, connects to the first, logs in with the ticket, sends the steps
 // one after the other (a feature's request, missions by default; characters, create:<class>:<name>, select:<name>,
-// chat:<text>, npc:<NPC number>) and prints everything that comes back, until nothing came for a few seconds.
+// chat:<text>, npc:<NPC number>, duelchannel:<channel>, arena:<action>:<index>) and prints everything that comes back, until nothing came for a few seconds.
 using GameClient;
 
 if (args.Length < 4)
 {
-    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|"
+    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|duelchannel:<channel>|arena:<action>:<index>|"
         + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]...");
     return 2;
 }
