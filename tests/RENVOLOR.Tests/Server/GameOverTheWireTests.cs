@@ -146,7 +146,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         this.GameServer.Context.PlugInManager.GetActivePlugInsOf<StatResetFeaturePlugIn>().Single().Configuration = new StatResetConfiguration();
     }
 
-    private static async Task<string> ReceiveAsync(GameClient.GameClient client, string prefix, TimeSpan? timeout = null)
+    internal static async Task<string> ReceiveAsync(GameClient.GameClient client, string prefix, TimeSpan? timeout = null)
     {
         using var cancellation = new CancellationTokenSource(timeout ?? Timeout);
         while (true)
@@ -160,7 +160,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         }
     }
 
-    private async Task<GameClient.GameClient> LogInAsync(string login)
+    internal async Task<GameClient.GameClient> LogInAsync(string login)
     {
         using (var context = this.GameServer.Context.PersistenceContextProvider.CreateNewPlayerContext(this.GameServer.Context.Configuration))
         {
@@ -185,7 +185,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         return client;
     }
 
-    private async Task<GameClient.GameClient> EnterWorldAsync(string login, string name, bool create = true)
+    internal async Task<GameClient.GameClient> EnterWorldAsync(string login, string name, bool create = true)
     {
         var client = await this.LogInAsync(login);
         if (create)
