@@ -4,6 +4,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlugIns.Arena;
 using RENVOLOR.Persistence;
 using RENVOLOR.Tests.EntityFramework;
@@ -43,13 +44,27 @@ public sealed class GameOverTheWireArenaTests(GameOverTheWireTests.Server server
         await first.SendStepAsync("arena:2:0");
         Assert.Contains("\"left\":true", await ReceiveAsync(first, "State 53"));
         await first.SendStepAsync("arena:1:0");
+        await ReceiveAsync(first, "State 53");
         await second.SendStepAsync("arena:1:0");
         Assert.Contains("\"queued\":true", await ReceiveAsync(second, "State 53"));
         await first.SendStepAsync("arena:1:2");
         Assert.Contains("\"message\":\"No battle royale is planned.\"", await ReceiveAsync(first, "State 53"));
 
+        // Before the duel starts, the channel is refused without an answer: the next answer is the state asked after it.
         await watcher.SendStepAsync("duelchannel:3");
-        await Assert.ThrowsAnyAsync<OperationCanceledException>(() => ReceiveAsync(watcher, "Watcher entered", TimeSpan.FromSeconds(2)));
+        await watcher.SendStepAsync("arena:0:0");
+        string description;
+        do
+        {
+            description = GameClient.GameClient.Describe((await watcher.ReceiveAsync(TimeSpan.FromSeconds(10)))!);
+            Assert.DoesNotContain("entered the world", description);
+        }
+        while (!description.StartsWith("State 53", StringComparison.Ordinal));
+        foreach (var duelist in (await this.GameServer.Context.GetPlayersAsync()).Where(p => p.Name.StartsWith("Duelist", StringComparison.Ordinal)))
+        {
+            duelist.Attributes![Stats.CurrentHealth] = 1; // as the arena gives them on entering the world
+        }
+
         await ArenaPlugIn.Get(this.GameServer.Context)!.Duels.MatchAsync(NullLogger.Instance);
         await watcher.SendStepAsync("duelchannel:3");
 
