@@ -128,7 +128,7 @@ public sealed class GameClient : IAsyncDisposable
     /// commands <c>jewelbank:&lt;action&gt;[:&lt;slot&gt;[:&lt;amount&gt;[:&lt;key&gt;]]]</c>, <c>leftovers:</c>,
     /// <c>mountchain:</c> or <c>ranking:&lt;action&gt;[:&lt;id or payload&gt;]</c>, <c>muun:&lt;action&gt;[:&lt;slot&gt;]</c>
     /// and <c>pentagram:&lt;action&gt;[:&lt;slot&gt;[:&lt;index&gt;[:&lt;terms&gt;]]]</c>;
-    /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>.
+    /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>duelchannel:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -208,6 +208,16 @@ public sealed class GameClient : IAsyncDisposable
                 _ = new WhisperMessageRef(memory.Span[..length]) { Receiver = parts[0], Message = parts[1] };
                 return length;
             }),
+
+            // Issue 28, items 5 and 6: duelchannel:<duel area index>, arena:<action>:<index>.
+            "duelchannel" => this.SendAsync(memory => { _ = new DuelChannelJoinRequestRef(memory.Span[..DuelChannelJoinRequestRef.Length]) { ChannelId = byte.Parse(argument) }; return DuelChannelJoinRequestRef.Length; }),
+            "arena" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                _ = new RenvolorArenaTravelRequestRef(memory.Span[..RenvolorArenaTravelRequestRef.Length]) { Action = byte.Parse(parts[0]), Index = byte.Parse(parts[1]) };
+                return RenvolorArenaTravelRequestRef.Length;
+            }),
+
             _ => this.RequestFeatureAsync(step),
         };
     }
