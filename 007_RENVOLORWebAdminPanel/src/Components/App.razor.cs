@@ -51,7 +51,7 @@ public class App : ComponentBase
         builder.AddAttribute(3, "data-bs-theme", CurrentTheme);
 
         builder.OpenElement(4, "head");
-        builder.AddMarkupContent(5, "<meta charset=\"utf-8\">\n    <meta name=\"viewport\" content=\"width=device-width, initial-scale=1.0\">\n    ");
+        builder.AddMarkupContent(5, "<meta charset=\"utf-8\">\n    <meta name=\"viewport\" content=\"width=device-width, initial-scale=1.0\">\n    <link rel=\"icon\" href=\"data:,\">\n    ");
         builder.OpenElement(6, "title");
         builder.AddContent(7, Resources.RENVOLORAdminPanel);
         builder.CloseElement();

@@ -128,7 +128,9 @@ public class AdminPanelIssueTests
         var monsters = (await before.GetAsync<MonsterDefinition>()).Count();
         using (var panel = ConfigurationEditorPagesTests.CreatePanel(host))
         {
-            panel.Render<EditConfigGrid>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!)).WaitForElement("#config-grid-new").Click();
+            var grid = panel.Render<EditConfigGrid>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!));
+            grid.WaitForElement("#config-grid-new").Click();
+            grid.WaitForElement("#config-grid-create");
         }
 
         var context = await host.ConfigurationSource!.GetContextAsync();

@@ -40,15 +40,15 @@ public sealed class GameOverTheWireFeatureTests(GameOverTheWireTests.Server serv
             await using var client = await this._wire.EnterWorldAsync("featurer", "Featurer", create: false);
 
             await client.SendStepAsync("jewelbank:2:0:1:bless");
-            Assert.Contains("\"result\":\"InsufficientBalance\"", await GameOverTheWireTests.ReceiveAsync(client, "State 3B"));
+            await AnswerAsync(client, "State 3B", "\"result\":\"InsufficientBalance\"");
             await client.SendStepAsync("leftovers:2:ex-rena");
-            Assert.Contains("Missing required unlocked items in your bag.", await GameOverTheWireTests.ReceiveAsync(client, "State 41"));
+            await AnswerAsync(client, "State 41", "Missing required unlocked items in your bag.");
             await client.SendStepAsync("mountchain:2:uniria");
-            Assert.Contains("\"error\"", await GameOverTheWireTests.ReceiveAsync(client, "State 43"));
+            await AnswerAsync(client, "State 43", "\"error\"");
             await client.SendStepAsync("muun:1:12");
-            Assert.Contains("InvalidMuun", await GameOverTheWireTests.ReceiveAsync(client, "State 2C"));
+            await AnswerAsync(client, "State 2C", "InvalidMuun");
             await client.SendStepAsync("pentagram:1:12");
-            Assert.Contains("\"success\":\"InvalidItem\"", await GameOverTheWireTests.ReceiveAsync(client, "State 5C"));
+            await AnswerAsync(client, "State 5C", "\"success\":\"InvalidItem\"");
             await client.SendStepAsync("ranking:1:{\"str\":2}");
             Assert.Equal("Message (1): Added stats: +2 STR. Remaining points: 1.", await GameOverTheWireTests.ReceiveAsync(client, "Message (1): Added"));
             Assert.StartsWith("State 47: {", await GameOverTheWireTests.ReceiveAsync(client, "State 47"));
@@ -61,6 +61,14 @@ public sealed class GameOverTheWireFeatureTests(GameOverTheWireTests.Server serv
             }
 
             File.Delete(stateFile);
+        }
+    }
+
+    /// <summary>Receives the feature's state that holds the answer; the jewel bank and pentagram states sent on entering the world come first.</summary>
+    private static async Task AnswerAsync(GameClient.GameClient client, string prefix, string answer)
+    {
+        while (!(await GameOverTheWireTests.ReceiveAsync(client, prefix)).Contains(answer, StringComparison.Ordinal))
+        {
         }
     }
 }
