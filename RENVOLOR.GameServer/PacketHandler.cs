@@ -6,6 +6,7 @@ using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlugIns.Arena;
+using RENVOLOR.GameLogic.Seasons;
 using RENVOLOR.Network.Packets.ClientToServer;
 using RENVOLOR.Persistence;
 
@@ -261,6 +262,12 @@ public sealed partial class PacketHandler
             this._logger.LogInformation("Ticket login of {Account} refused: the ticket is unknown, used or expired.", username);
             await player.DisconnectAsync().ConfigureAwait(false);
             return;
+        }
+
+        // A season instance takes the account from the shared database into its own.
+        if (SharedAccountStore.Current is { } sharedAccounts)
+        {
+            await SeasonSharedAccounts.MirrorAsync(sharedAccounts, () => player.GameContext.PersistenceContextProvider.CreateNewPlayerContext(player.GameContext.Configuration), username).ConfigureAwait(false);
         }
 
         var account = await player.PersistenceContext.GetAccountByLoginNameAsync(username).ConfigureAwait(false);

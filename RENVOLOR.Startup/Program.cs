@@ -22,6 +22,8 @@ settings.DatabaseName = RenvolorSeasonInstance.DatabaseNameFor(options.Season, s
 // The features' player-state rows (onboarding, missions, gift codes, ...) are kept in the server's database.
 var stateRows = new ConfigFileDatabaseConnectionStringProvider(settings).GetConnectionString(typeof(PostgresRenvolorPlayerStateRowBackend));
 RenvolorPlayerStateRowStoreRegistry.ConfigurePostgresFactory(_ => new PostgresRenvolorPlayerStateRowBackend(stateRows));
+// The login tickets (and, on a season instance, the accounts) are shared with the other instances.
+ServerHost.UseSharedStores(options, settings);
 
 // Ctrl+C and the TERM signal stop the server in order: the game servers, the connect server, the admin panel.
 using var stopping = new CancellationTokenSource();

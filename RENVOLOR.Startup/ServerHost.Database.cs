@@ -2,6 +2,7 @@ namespace RENVOLOR.Startup;
 
 using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.EntityFramework;
 using RENVOLOR.Persistence.Initialization.VersionSeasonSix;
@@ -20,6 +21,19 @@ public sealed partial class ServerHost
 
     /// <summary>Gets the game configuration, once it is loaded.</summary>
     public GameConfiguration? Configuration { get; private set; }
+
+    /// <summary>
+    /// Lets the server program share the login tickets with the other instances through the shared database, and a
+    /// season instance take the accounts from there.
+    /// </summary>
+    /// <param name="options">The start options.</param>
+    /// <param name="settings">The host settings, with the instance's database name.</param>
+    public static void UseSharedStores(ServerStartOptions options, HostSettings settings)
+    {
+        var shared = new ConfigFileDatabaseConnectionStringProvider(settings).GetConnectionString(typeof(RENVOLOR.Persistence.EntityFramework.AdminAuth.AdminPanelContext));
+        SharedLoginTicketStore.Current = new PostgresSharedLoginTicketStore(shared);
+        SharedAccountStore.Current = options.Season == RenvolorSeasonInstance.SeasonSix ? null : new PostgresSharedAccountStore(shared);
+    }
 
     partial void AddDatabaseSteps(List<Func<CancellationToken, Task>> steps) => steps.Add(this.InitializeDatabaseAsync);
 
