@@ -83,8 +83,6 @@ public sealed partial class PacketHandler
         this.AddCharacterHandlers(this._handlers);
         this.AddChatHandlers(this._handlers);
         this.AddDuelHandlers(this._handlers);
-
-        // Issue 28, items 5 and 6: the duel channel join and the arena travel request.
         this.AddDuelChannelHandler(this._handlers);
         this.AddArenaTravelHandler(this._renvolorHandlers);
     }

@@ -208,8 +208,6 @@ public sealed class GameClient : IAsyncDisposable
                 _ = new WhisperMessageRef(memory.Span[..length]) { Receiver = parts[0], Message = parts[1] };
                 return length;
             }),
-
-            // Issue 28, items 5 and 6: duelchannel:<duel area index>, arena:<action>:<index>.
             "duelchannel" => this.SendAsync(memory => { _ = new DuelChannelJoinRequestRef(memory.Span[..DuelChannelJoinRequestRef.Length]) { ChannelId = byte.Parse(argument) }; return DuelChannelJoinRequestRef.Length; }),
             "arena" => this.SendAsync(memory =>
             {
