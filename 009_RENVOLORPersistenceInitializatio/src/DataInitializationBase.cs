@@ -181,7 +181,7 @@ public abstract class DataInitializationBase : IDataInitializationPlugIn
             gameConfiguration.Attributes.Add(attribute);
         }
 
-        // The total values start at the base values; items and effects add to them.
+        // The total values start at the base values, the maximum health at the total vitality; items and effects add to them.
         (AttributeDefinition Total, AttributeDefinition Base)[] totals =
         [
             (Stats.TotalStrength, Stats.BaseStrength),
@@ -190,6 +190,7 @@ public abstract class DataInitializationBase : IDataInitializationPlugIn
             (Stats.TotalEnergy, Stats.BaseEnergy),
             (Stats.TotalLeadership, Stats.BaseLeadership),
             (Stats.TotalLevel, Stats.Level),
+            (Stats.MaximumHealth, Stats.TotalVitality),
         ];
         foreach (var (total, baseValue) in totals)
         {

@@ -128,7 +128,8 @@ public sealed class GameClient : IAsyncDisposable
     /// commands <c>jewelbank:&lt;action&gt;[:&lt;slot&gt;[:&lt;amount&gt;[:&lt;key&gt;]]]</c>, <c>leftovers:</c>,
     /// <c>mountchain:</c> or <c>ranking:&lt;action&gt;[:&lt;id or payload&gt;]</c>, <c>muun:&lt;action&gt;[:&lt;slot&gt;]</c>
     /// and <c>pentagram:&lt;action&gt;[:&lt;slot&gt;[:&lt;index&gt;[:&lt;terms&gt;]]]</c>;
-    /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>duelchannel:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>.
+    /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>duelchannel:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>;
+    /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -216,6 +217,15 @@ public sealed class GameClient : IAsyncDisposable
                 var parts = argument.Split(':', 2);
                 _ = new RenvolorArenaTravelRequestRef(memory.Span[..RenvolorArenaTravelRequestRef.Length]) { Action = byte.Parse(parts[0]), Index = byte.Parse(parts[1]) };
                 return RenvolorArenaTravelRequestRef.Length;
+            }),
+
+            // The duel request and response of 001 (AA 01, AA 02), by the other player's name: duel:<name>, duelresponse:<name>:<0|1>.
+            "duel" => this.SendAsync(memory => { _ = new DuelStartRequestRef(memory.Span[..DuelStartRequestRef.Length]) { PlayerName = argument }; return DuelStartRequestRef.Length; }),
+            "duelresponse" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                _ = new DuelStartResponseRef(memory.Span[..DuelStartResponseRef.Length]) { PlayerName = parts[0], Response = parts[1] == "1" };
+                return DuelStartResponseRef.Length;
             }),
 
             _ => this.RequestFeatureAsync(step),

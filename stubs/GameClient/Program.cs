@@ -7,7 +7,7 @@ using GameClient;
 
 if (args.Length < 4)
 {
-    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|jewelbank:<action>[:<slot>[:<amount>[:<key>]]]|leftovers:<action>[:<id>]|mountchain:<action>[:<id>]|muun:<action>[:<slot>]|pentagram:<action>[:<slot>[:<index>[:<terms>]]]|ranking:<action>[:<payload>]|whisper:<name>:<text>|duelchannel:<channel>|arena:<action>:<index>|"
+    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|jewelbank:<action>[:<slot>[:<amount>[:<key>]]]|leftovers:<action>[:<id>]|mountchain:<action>[:<id>]|muun:<action>[:<slot>]|pentagram:<action>[:<slot>[:<index>[:<terms>]]]|ranking:<action>[:<payload>]|whisper:<name>:<text>|duelchannel:<channel>|arena:<action>:<index>|duel:<name>|duelresponse:<name>:<0|1>|"
         + "itemstack[:split:<inventory|vault>:<slot>:<count>|:unlock:<kind>]|bugreport[:submit:<category>:<text>]|giftbox[:collect:<letter>:<character>]|vip[:daily|:purchase:<level>:<days>:<token>]|"
         + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]...");
     return 2;

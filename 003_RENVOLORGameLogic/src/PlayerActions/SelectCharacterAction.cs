@@ -1,4 +1,5 @@
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic.Attributes;
 
 namespace RENVOLOR.GameLogic.PlayerActions;
 
@@ -24,6 +25,12 @@ public class SelectCharacterAction
         }
 
         await player.SetSelectedCharacterAsync(character).ConfigureAwait(false);
+        if (!player.IsAlive)
+        {
+            // A character without health (its current health isn't kept, or it left dead) enters the world with its maximum health.
+            player.Attributes![Stats.CurrentHealth] = player.Attributes[Stats.MaximumHealth];
+        }
+
         var gate = character.PositionX == 0 && character.PositionY == 0 && map.ExitGates.FirstOrDefault(g => g.IsSpawnGate) is { } spawnGate
             ? spawnGate
             : new ExitGate { Map = map, X1 = character.PositionX, X2 = character.PositionX, Y1 = character.PositionY, Y2 = character.PositionY };

@@ -17,18 +17,21 @@ public static class ConfigurationTypes
         string.IsNullOrWhiteSpace(fullName) ? null : typeof(GameConfiguration).Assembly.GetType(fullName) ?? typeof(AttributeDefinition).Assembly.GetType(fullName);
 
     /// <summary>
-    /// Adds a new object to the collection of the game configuration which holds the objects of its type.
+    /// Adds a new object to the collection of the game configuration which holds the objects of its type; an object
+    /// of a type which the game configuration references once (e.g. its duel configuration) fills the empty reference.
     /// </summary>
     /// <param name="configuration">The game configuration.</param>
     /// <param name="type">The type of the object.</param>
     /// <param name="item">The new object.</param>
-    /// <returns>Whether the game configuration has a collection of the type.</returns>
+    /// <returns>Whether the game configuration has a collection of the type, or an empty reference to it.</returns>
     public static bool AddTo(GameConfiguration configuration, Type type, object item)
     {
         var collectionType = typeof(ICollection<>).MakeGenericType(type);
         if (typeof(GameConfiguration).GetProperties().FirstOrDefault(p => p.PropertyType == collectionType)?.GetValue(configuration) is not { } collection)
         {
-            return false;
+            var reference = typeof(GameConfiguration).GetProperties().FirstOrDefault(p => p.PropertyType == type && p.CanWrite && p.GetValue(configuration) is null);
+            reference?.SetValue(configuration, item);
+            return reference is not null;
         }
 
         collectionType.GetMethod(nameof(ICollection<object>.Add))!.Invoke(collection, [item]);
@@ -36,9 +39,10 @@ public static class ConfigurationTypes
     }
 
     /// <summary>
-    /// Returns whether the game configuration has a collection of the type, to which new objects can be added.
+    /// Returns whether the game configuration has a collection of the type, or a reference to it, to which new objects
+    /// can be added.
     /// </summary>
     /// <param name="type">The type of the objects.</param>
     public static bool IsCollected(Type type) =>
-        typeof(GameConfiguration).GetProperties().Any(p => p.PropertyType == typeof(ICollection<>).MakeGenericType(type));
+        typeof(GameConfiguration).GetProperties().Any(p => p.PropertyType == typeof(ICollection<>).MakeGenericType(type) || p.PropertyType == type);
 }

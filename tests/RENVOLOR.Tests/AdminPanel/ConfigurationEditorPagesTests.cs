@@ -93,7 +93,7 @@ public class ConfigurationEditorPagesTests
         Assert.NotNull(character.CharacterClass);
     });
 
-    private static void WaitUntilSaved<T>(BunitContext panel, IRenderedComponent<T> page)
+    internal static void WaitUntilSaved<T>(BunitContext panel, IRenderedComponent<T> page)
         where T : Microsoft.AspNetCore.Components.IComponent
         => page.WaitForAssertion(() => Assert.Equal(ToastLevel.Success, Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Level), TimeSpan.FromSeconds(30));
 
