@@ -131,6 +131,7 @@ public class AdminPanelIssueTests
             var grid = panel.Render<EditConfigGrid>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!));
             grid.WaitForElement("#config-grid-new").Click();
             grid.WaitForElement("#config-grid-create");
+            await panel.DisposeComponentsAsync();
         }
 
         var context = await host.ConfigurationSource!.GetContextAsync();
