@@ -151,16 +151,17 @@ public class AdminPanelHostTests
     internal static async Task WithServerAsync(Func<HttpClient, ServerHost, Task> test, string? sharedDatabase = null, string season = RenvolorSeasonInstance.SeasonSix)
     {
         var database = new NpgsqlConnectionStringBuilder(Environment.GetEnvironmentVariable(DatabaseFactAttribute.VariableName));
+        var options = ServerStartOptions.Parse(ServerStartArguments.For(string.Empty), new Hashtable { [RenvolorSeasonInstance.EnvironmentVariableName] = season }, AppContext.BaseDirectory);
         using var free = new TcpListener(IPAddress.Loopback, 0);
         free.Start();
-        var adminPort = ((IPEndPoint)free.LocalEndpoint).Port;
+        // A season's panel listens above the configured port: the free port is the one it listens on.
+        var adminPort = ((IPEndPoint)free.LocalEndpoint).Port - new Uri(options.AdminUrl(new HostSettings { AdminPort = 0 })).Port;
         free.Stop();
         var settings = new HostSettings
         {
             DatabaseHost = database.Host!, DatabasePort = database.Port, DatabaseUser = database.Username!, DatabasePassword = database.Password ?? string.Empty,
             DatabaseName = RenvolorSeasonInstance.DatabaseNameFor(season, sharedDatabase ?? "renvolor_panel_" + Guid.NewGuid().ToString("N")[..8]), ConnectServerPort = 0, AdminPort = adminPort,
         };
-        var options = ServerStartOptions.Parse(ServerStartArguments.For(string.Empty), new Hashtable { [RenvolorSeasonInstance.EnvironmentVariableName] = season }, AppContext.BaseDirectory);
         try
         {
             await using var host = new ServerHost(options, settings, NullLoggerFactory.Instance, new StringWriter());
