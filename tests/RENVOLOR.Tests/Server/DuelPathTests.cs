@@ -1,12 +1,14 @@
 namespace RENVOLOR.Tests.Server;
 
 using Bunit;
+using Microsoft.Extensions.DependencyInjection;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.Persistence;
 using RENVOLOR.Tests.AdminPanel;
 using RENVOLOR.Tests.EntityFramework;
 using RENVOLOR.Web.AdminPanel.Pages;
+using RENVOLOR.Web.Shared.Components.Toast;
 
 /// <summary>
 /// What the duel path needs on a server as it starts: the duel configuration, which the panel's Duels grid creates, and
@@ -30,6 +32,13 @@ public sealed class DuelPathTests(GameOverTheWireTests.Server server) : IClassFi
         Assert.Equal(5, this._wire.GameServer.Context.Configuration.DuelConfiguration?.MaximumSpectatorsPerDuelRoom);
         using var check = server.Host!.PersistenceContextProvider!.CreateNewConfigurationContext();
         Assert.Equal(5, (await check.GetAsync<GameConfiguration>()).Single().DuelConfiguration?.MaximumSpectatorsPerDuelRoom);
+
+        // The one it references is there: a second one is refused, not stored beside it.
+        page.WaitForElement("#config-grid-new").Click();
+        page.WaitForElement("#config-grid-create form").Submit();
+        page.WaitForAssertion(() => Assert.Equal(ToastLevel.Error, panel.Services.GetRequiredService<IToastService>().Toasts.Last().Level));
+        using var again = server.Host.PersistenceContextProvider.CreateNewConfigurationContext();
+        Assert.Single(await again.GetAsync<DuelConfiguration>());
     }
 
     [DatabaseFact]
