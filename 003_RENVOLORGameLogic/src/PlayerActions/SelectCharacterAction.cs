@@ -1,11 +1,12 @@
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.GameLogic.CashShop;
 
 namespace RENVOLOR.GameLogic.PlayerActions;
 
 /// <summary>
 /// Action to select a character of the account in the character selection: it enters the world, on its map at its
-/// position (a character which has none yet, at a spawn gate of its map).
+/// position (a character which has none yet, at a spawn gate of its map), and the account's pending coin grants are applied.
 /// </summary>
 public class SelectCharacterAction
 {
@@ -42,6 +43,7 @@ public class SelectCharacterAction
             return false;
         }
 
+        await player.ApplyPendingCashShopCoinGrantsAsync().ConfigureAwait(false);
         return true;
     }
 }

@@ -4,7 +4,7 @@ using RENVOLOR.Web.AdminPanel.Services;
 
 namespace RENVOLOR.Web.AdminPanel.Operations;
 
-public sealed class CashShopOperations(CashShopCoinService coins, AdminOperationExecutor executor)
+public sealed class CashShopOperations(CashShopCoinService coins, CashShopCoinDelivery delivery, AdminOperationExecutor executor)
 {
     [AdminOperation("CashShop")]
     public async ValueTask<JsonObject> GetBalanceAsync(string loginName, CancellationToken cancellationToken)
@@ -33,6 +33,8 @@ public sealed class CashShopOperations(CashShopCoinService coins, AdminOperation
             // difference is a Conflict.
             if (status is CashShopCoinGrantStatus.ReferenceConflict || (status == CashShopCoinGrantStatus.AlreadyGranted && (grant is null || grant.Amount != amount || grant.CoinType != coinType || grant.Reason != reason)))
                 throw new AdminOperationException("The reference was already used with different grant arguments. No additional coins were granted.", AdminOperationErrorKind.Conflict);
+            // A player in the world gets the grant at once, an offline one when entering the game.
+            await delivery.ApplyNowAsync(loginName, cancellationToken).ConfigureAwait(false);
             return AdminReadResult.From(new { status = status.ToString(), grant });
         }, cancellationToken);
 }

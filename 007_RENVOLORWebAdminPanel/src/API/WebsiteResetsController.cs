@@ -193,16 +193,16 @@ public sealed class WebsiteResetsController : ControllerBase
                 {
                     case "reset":
                     case "relife":
-                        (result, plan, postSave) = await ResetAsync(engine, context, account, character, action == "relife", names).ConfigureAwait(false);
+                        (result, plan, postSave) = await ResetAsync(engine, configuration, context, account, character, action == "relife", names).ConfigureAwait(false);
                         break;
                     case "add-stats":
-                        result = AddStats(character, request, (a, v) => Set(context, character, a, v));
+                        result = AddStats(character, request, (a, v) => Set(configuration, context, character, a, v));
                         break;
                     case "clear-master":
                         result = await ClearMasterPaidAsync(engine.Configuration.Website, context, account, character).ConfigureAwait(false);
                         break;
                     default:
-                        result = ClearStatsPaid(engine.Configuration.Website, context, account, character);
+                        result = ClearStatsPaid(engine.Configuration.Website, configuration, context, account, character);
                         break;
                 }
 
@@ -327,14 +327,14 @@ public sealed class WebsiteResetsController : ControllerBase
     static float Get(RENVOLOR.DataModel.Entities.Character character, RENVOLOR.AttributeSystem.AttributeDefinition attribute) => character.Attributes.FirstOrDefault(a => a.Definition?.Id == attribute.Id)?.Value ?? 0f;
 
     /// <summary>
-    /// Creates the attribute when the character doesn't have it yet.
+    /// Creates the attribute when the character doesn't have it yet, with the game configuration's definition.
     /// </summary>
-    static void Set(IContext context, RENVOLOR.DataModel.Entities.Character character, RENVOLOR.AttributeSystem.AttributeDefinition attribute, float value)
+    static void Set(GameConfiguration configuration, IContext context, RENVOLOR.DataModel.Entities.Character character, RENVOLOR.AttributeSystem.AttributeDefinition attribute, float value)
     {
         var stat = character.Attributes.FirstOrDefault(a => a.Definition?.Id == attribute.Id);
 
         if (stat is not null) stat.Value = value;
-        else character.Attributes.Add(context.CreateNew<RENVOLOR.AttributeSystem.StatAttribute>(attribute, value));
+        else character.Attributes.Add(context.CreateNew<RENVOLOR.AttributeSystem.StatAttribute>(configuration.Attributes.First(a => a.Equals(attribute)), value));
     }
 
     /// <summary>
@@ -342,7 +342,7 @@ public sealed class WebsiteResetsController : ControllerBase
     /// and zen is checked before coins, so nothing is left half paid. The changes last only if the
     /// caller's save succeeds.
     /// </summary>
-    static string ClearStatsPaid(WebsiteResetOptions options, IContext context, RENVOLOR.DataModel.Entities.Account account, RENVOLOR.DataModel.Entities.Character character)
+    static string ClearStatsPaid(WebsiteResetOptions options, GameConfiguration configuration, IContext context, RENVOLOR.DataModel.Entities.Account account, RENVOLOR.DataModel.Entities.Character character)
     {
         if (ResetApplier.IncreasableStats(character).All(s => Get(character, s.Attribute) <= s.BaseValue)) return "NothingToClear";
 
@@ -361,7 +361,7 @@ public sealed class WebsiteResetsController : ControllerBase
         // Inventory can't be null here, because Money ?? 0 was at least zen, and zen > 0.
         if (zen > 0) character.Inventory!.Money -= zen;
 
-        ResetApplier.ClearStats(character, a => Get(character, a), (a, v) => Set(context, character, a, v));
+        ResetApplier.ClearStats(character, a => Get(character, a), (a, v) => Set(configuration, context, character, a, v));
 
         return "Ok";
     }
@@ -409,7 +409,7 @@ public sealed class WebsiteResetsController : ControllerBase
     /// Checks the plan, items and zen before TryTakeCoins, the one check that also deducts;
     /// removals follow only once everything is paid.
     /// </summary>
-    async Task<(string Result, object? Plan, Action? PostSave)> ResetAsync(ResetEngine engine, IContext context, RENVOLOR.DataModel.Entities.Account account, RENVOLOR.DataModel.Entities.Character character, bool relife, Func<short, short, string> names)
+    async Task<(string Result, object? Plan, Action? PostSave)> ResetAsync(ResetEngine engine, GameConfiguration configuration, IContext context, RENVOLOR.DataModel.Entities.Account account, RENVOLOR.DataModel.Entities.Character character, bool relife, Func<short, short, string> names)
     {
         var subject = SubjectOf(account, character);
         var now = DateTime.UtcNow;
@@ -443,7 +443,7 @@ public sealed class WebsiteResetsController : ControllerBase
             await context.DeleteAsync(item).ConfigureAwait(false);
         }
 
-        ResetApplier.Apply(character, plan, false, a => Get(character, a), (a, v) => Set(context, character, a, v));
+        ResetApplier.Apply(character, plan, false, a => Get(character, a), (a, v) => Set(configuration, context, character, a, v));
 
         if (engine.Configuration.MoveHome)
         {
