@@ -128,7 +128,7 @@ public sealed class GameClient : IAsyncDisposable
     /// commands <c>jewelbank:&lt;action&gt;[:&lt;slot&gt;[:&lt;amount&gt;[:&lt;key&gt;]]]</c>, <c>leftovers:</c>,
     /// <c>mountchain:</c> or <c>ranking:&lt;action&gt;[:&lt;id or payload&gt;]</c>, <c>muun:&lt;action&gt;[:&lt;slot&gt;]</c>
     /// and <c>pentagram:&lt;action&gt;[:&lt;slot&gt;[:&lt;index&gt;[:&lt;terms&gt;]]]</c>;
-    /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>duelchannel:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>;
+    /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>pin:&lt;PIN&gt;</c> (the account safety's PIN, which unlocks the vault, too); <c>duelchannel:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>;
     /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
@@ -208,6 +208,14 @@ public sealed class GameClient : IAsyncDisposable
                 var length = WhisperMessageRef.GetRequiredSize(parts[1]);
                 _ = new WhisperMessageRef(memory.Span[..length]) { Receiver = parts[0], Message = parts[1] };
                 return length;
+            }),
+            "pin" => this.SendAsync(memory =>
+            {
+                _ = new RenvolorAccountSafetyActionRef(memory.Span[..RenvolorAccountSafetyActionRef.Length])
+                {
+                    Action = RenvolorAccountSafetyAction.RenvolorAccountSafetyActionType.EnterPin, Vault = true, Pin = ushort.Parse(argument),
+                };
+                return RenvolorAccountSafetyActionRef.Length;
             }),
             "duelchannel" => this.SendAsync(memory => { _ = new DuelChannelJoinRequestRef(memory.Span[..DuelChannelJoinRequestRef.Length]) { ChannelId = byte.Parse(argument) }; return DuelChannelJoinRequestRef.Length; }),
             "arena" => this.SendAsync(memory =>

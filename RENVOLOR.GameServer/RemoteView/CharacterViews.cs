@@ -1,0 +1,97 @@
+namespace RENVOLOR.GameServer.RemoteView;
+
+using RENVOLOR.AttributeSystem;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.GameLogic.Views.CashShop;
+using RENVOLOR.GameLogic.Views.Character;
+using RENVOLOR.GameLogic.Views.Inventory;
+using RENVOLOR.GameLogic.Views.NPC;
+using RENVOLOR.GameLogic.Views.Vault;
+using RENVOLOR.Interfaces;
+using RENVOLOR.Network;
+using RENVOLOR.Network.Packets.ServerToClient;
+
+/// <summary>
+/// The views of the character, its inventory and vault, an NPC's window and the cash shop of a player whose game client
+/// is connected over the network. 001 has no packet for any of them, so each goes as a server message: a line about
+/// the change (the level, the stats, a stat increase, the opened window, the items of the inventory or vault, the
+/// vault lock, the coins and the shop's versions).
+/// </summary>
+public sealed class CharacterViews :
+    IOpenNpcWindowPlugIn,
+    IUpdateLevelPlugIn,
+    IUpdateCharacterStatsPlugIn,
+    IUpdateCharacterBaseStatsPlugIn,
+    IStatIncreaseResultPlugIn,
+    IUpdateInventoryListPlugIn,
+    IShowVaultPlugIn,
+    IShowVaultLockChangeResponse,
+    ICashShopViewPlugIn
+{
+    private readonly IConnection _connection;
+    private readonly Player _player;
+
+    /// <summary>
+    /// Initializes a new instance of the <see cref="CharacterViews"/> class.
+    /// </summary>
+    /// <param name="connection">The connection of the player's game client.</param>
+    /// <param name="player">The player whose character the views show.</param>
+    public CharacterViews(IConnection connection, Player player)
+    {
+        this._connection = connection;
+        this._player = player;
+    }
+
+    /// <inheritdoc />
+    public ValueTask OpenNpcWindowAsync(NpcWindow window)
+        => this.SendAsync($"NPC window: {window} (NPC {this._player.OpenedNpc?.Definition.Number})");
+
+    /// <inheritdoc />
+    public ValueTask UpdateLevelAsync()
+        => this.SendAsync($"level: {this.Value(Stats.Level)}, level-up points {this._player.SelectedCharacter?.LevelUpPoints}");
+
+    /// <inheritdoc />
+    public ValueTask UpdateMasterLevelAsync()
+        => this.SendAsync($"master level: {this.Value(Stats.MasterLevel)}, master level-up points {this._player.SelectedCharacter?.MasterLevelUpPoints}");
+
+    /// <inheritdoc />
+    public ValueTask UpdateCharacterStatsAsync()
+        => this.SendAsync($"stats: level {this.Value(Stats.Level)}, experience {this._player.SelectedCharacter?.Experience}, level-up points {this._player.SelectedCharacter?.LevelUpPoints}");
+
+    /// <inheritdoc />
+    public ValueTask UpdateCharacterBaseStatsAsync()
+        => this.SendAsync($"base stats: strength {this.Value(Stats.BaseStrength)}, agility {this.Value(Stats.BaseAgility)}, vitality {this.Value(Stats.BaseVitality)}, energy {this.Value(Stats.BaseEnergy)}, command {this.Value(Stats.BaseLeadership)}");
+
+    /// <inheritdoc />
+    public ValueTask StatIncreaseResultAsync(AttributeDefinition attribute, ushort addedPoints)
+        => this.SendAsync($"stat increased: {attribute.Designation} +{addedPoints} = {this.Value(attribute)}, level-up points {this._player.SelectedCharacter?.LevelUpPoints}");
+
+    /// <inheritdoc />
+    public ValueTask UpdateInventoryListAsync() => this.SendAsync("inventory: " + Describe(this._player.Inventory));
+
+    /// <inheritdoc />
+    public ValueTask ShowVaultAsync() => this.SendAsync("vault: " + Describe(this._player.Vault));
+
+    /// <inheritdoc />
+    public ValueTask ShowResponseAsync(VaultLockChangeResult result) => this.SendAsync($"vault lock: {result}");
+
+    /// <inheritdoc />
+    public ValueTask ShowPointsAsync(Account account)
+        => this.SendAsync($"cash shop points: WCoinC {account.WCoinC}, WCoinP {account.WCoinP}, GoblinPoints {account.GoblinPoints}");
+
+    /// <inheritdoc />
+    public ValueTask ShowVersionsAsync(CashShopConfiguration configuration)
+        => this.SendAsync($"cash shop versions: script {configuration.ScriptSaleZone}.{configuration.ScriptYear}.{configuration.ScriptYearId}, banner {configuration.BannerSaleZone}.{configuration.BannerYear}.{configuration.BannerYearId}");
+
+    private static string Describe(IStorage? storage)
+        => storage?.Items.Any() is true
+            ? string.Join("; ", storage.Items.OrderBy(i => i.ItemSlot).Select(i => $"slot {i.ItemSlot} {i.Definition?.Name.ToString() ?? "?"} +{i.Level}, durability {i.Durability}"))
+            : "empty";
+
+    private float Value(AttributeDefinition attribute) => this._player.Attributes?[attribute] ?? 0;
+
+    private ValueTask SendAsync(string line) => this._connection.SendServerMessageAsync((byte)MessageType.Information, line);
+}
