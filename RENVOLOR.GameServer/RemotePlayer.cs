@@ -25,6 +25,7 @@ public sealed class RemotePlayer : Player, IHasIpAddress
         this.Connection = connection;
         this.ViewPlugIns.Add(new RenvolorStateViews(connection, this));
         this.ViewPlugIns.Add(new ChatView(connection));
+        this.ViewPlugIns.Add(new CastleSiegeViews(connection));
         this.PlayerState.CurrentStateChanged += this.PublishWorldEntryAsync;
     }
 
