@@ -26,6 +26,7 @@ public sealed class RemotePlayer : Player, IHasIpAddress
         this.ViewPlugIns.Add(new RenvolorStateViews(connection, this));
         this.ViewPlugIns.Add(new ChatView(connection));
         this.ViewPlugIns.Add(new CharacterViews(connection, this));
+        this.ViewPlugIns.Add(new CastleSiegeViews(connection));
         this.PlayerState.CurrentStateChanged += this.PublishWorldEntryAsync;
     }
 
