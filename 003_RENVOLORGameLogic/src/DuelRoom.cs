@@ -127,6 +127,25 @@ public class DuelRoom
     }
 
     /// <summary>
+    /// Ends the duel when a duelist leaves the world or the game: the room is completed, so that its area is free for
+    /// another duel, and the duelists are out of it.
+    /// </summary>
+    /// <param name="player">The leaving player.</param>
+    public void Leave(Player player)
+    {
+        if (!this.IsDuelist(player))
+        {
+            return;
+        }
+
+        this.State = DuelState.Completed;
+        foreach (var duelist in new[] { this.Requester, this.Requested }.Where(d => d.DuelRoom == this))
+        {
+            duelist.DuelRoom = null;
+        }
+    }
+
+    /// <summary>
     /// Counts the kill of a duelist. When the killer reaches <see cref="MaximumScore"/>, the duel finishes and
     /// <see cref="Finished"/> is called.
     /// </summary>

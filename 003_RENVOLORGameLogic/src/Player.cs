@@ -496,6 +496,8 @@ public partial class Player : IAttackable, IAttacker
             await party.RemoveAsync(this, true).ConfigureAwait(false);
         }
 
+        this.DuelRoom?.Leave(this);
+
         await this.GameContext.RemovePlayerAsync(this).ConfigureAwait(false);
         if (this.SelectedCharacter is not null)
         {

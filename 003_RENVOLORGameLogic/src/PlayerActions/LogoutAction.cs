@@ -30,6 +30,8 @@ public class LogoutAction
             await party.RemoveAsync(player).ConfigureAwait(false);
         }
 
+        player.DuelRoom?.Leave(player);
+
         await player.SaveProgressAsync().ConfigureAwait(false);
         await player.SetSelectedCharacterAsync(null).ConfigureAwait(false);
     }
