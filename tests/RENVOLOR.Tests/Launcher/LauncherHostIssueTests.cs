@@ -63,6 +63,42 @@ public class LauncherHostIssueTests
         Assert.Contains("exit code", progress.Error, StringComparison.Ordinal);
     });
 
+    [Fact]
+    public Task AServerThatAskedForARestartIsNotReadyUntilItIsUpAgain() => WithFakeServerAsync(false, async (launcher, folder) =>
+    {
+        File.WriteAllText(Path.Combine(folder, "bound"), string.Empty);
+        await launcher.RunAsync(CancellationToken.None);
+        var before = launcher.Server.Process.Id;
+
+        File.WriteAllText(Path.Combine(folder, "restart"), string.Empty);
+        await WaitUntilAsync(() => launcher.Server.Process.Id != before);
+        var progress = StartingPage.Describe(launcher.GetStartupSnapshot(), true);
+        Assert.False(progress.Ready);
+        Assert.Contains("restarting", progress.Error, StringComparison.Ordinal);
+
+        File.Delete(Path.Combine(folder, "restart"));
+        await WaitUntilAsync(() => launcher.Stage == StartupStage.Running);
+    });
+
+    [Fact]
+    public Task ACrashWhileStartingAndAGiveUpAfterARestartShowTheirReason() => WithFakeServerAsync(false, async (launcher, folder) =>
+    {
+        var save = launcher.SaveDirectory;
+        MaintenanceSettings.Save(save, new MaintenanceSettings { CrashRestartDelaySeconds = 1, MaxCrashRestartsPerHour = 60 });
+        var start = launcher.RunAsync(CancellationToken.None);
+        await WaitUntilAsync(() => launcher.GetStartupSnapshot().Text.Contains("Auto-restarting", StringComparison.Ordinal));
+        Assert.Equal(StartupStage.Starting, launcher.Stage);
+        File.WriteAllText(Path.Combine(folder, "bound"), string.Empty);
+        await start;
+        Assert.True(StartingPage.Describe(launcher.GetStartupSnapshot(), true).Ready);
+
+        // The next crash is restarted, and the restart, which fails before it is up, reaches the hourly limit.
+        MaintenanceSettings.Save(save, new MaintenanceSettings { CrashRestartDelaySeconds = 1, MaxCrashRestartsPerHour = CrashWatchStore.ListIncidents(save).Count + 1 });
+        File.Delete(Path.Combine(folder, "bound"));
+        launcher.Server.Process.Kill();
+        await WaitUntilAsync(() => StartingPage.Describe(launcher.GetStartupSnapshot(), true).Error?.Contains("Hourly restart limit", StringComparison.Ordinal) == true);
+    });
+
     [DatabaseFact]
     public async Task APlanRequestOfTheStartedServerReachesTheHubWhichRefusesIt()
     {
@@ -126,7 +162,8 @@ public class LauncherHostIssueTests
 
     /// <summary>
     /// A launcher over a database that runs already and a stand-in server program, which says that it opened its game
-    /// port (which the test holds, beside the connect port) once the file "bound" exists, and else fails. The admin
+    /// port (which the test holds, beside the connect port) once the file "bound" exists, and else fails. The file
+    /// "restart" makes it ask for a restart (exit code 75), and holds the next start while it exists. The admin
     /// port(s) end the program when the launcher asks it to stop; a crash is not restarted.
     /// </summary>
     private static async Task WithFakeServerAsync(bool arena, Func<GameLauncher, string, Task> test)
@@ -142,7 +179,8 @@ public class LauncherHostIssueTests
         int Port(TcpListener listener) => ((IPEndPoint)listener.LocalEndpoint).Port;
         var program = Path.Combine(folder, "server", "RENVOLOR.Startup");
         Directory.CreateDirectory(Path.GetDirectoryName(program)!);
-        File.WriteAllText(program, $"#!/bin/sh\nif [ -f '{folder}/bound' ]; then echo 'Game Server 0 initialized on port {Port(listeners[2])}.'; exec sleep 120; fi\necho 'Host started.'\nexit 1\n");
+        File.WriteAllText(program, $"#!/bin/sh\nwhile [ -f '{folder}/restart' ]; do sleep 0.1; done\nif [ -f '{folder}/bound' ]; then echo 'Game Server 0 initialized on port {Port(listeners[2])}.'; "
+            + $"until [ -f '{folder}/restart' ]; do sleep 0.1; done; exit 75; fi\necho 'Host started.'\nexit 1\n");
         File.SetUnixFileMode(program, UnixFileMode.UserRead | UnixFileMode.UserWrite | UnixFileMode.UserExecute);
 
         var adminPort = FreePortWithArenaBeside();
