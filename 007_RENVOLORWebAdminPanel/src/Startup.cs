@@ -3,6 +3,7 @@ using RENVOLOR.Web.AdminPanel.Services;
 using Microsoft.AspNetCore.Localization;
 using Microsoft.AspNetCore.Mvc.Controllers;
 using Microsoft.AspNetCore.ResponseCompression;
+using Microsoft.AspNetCore.StaticFiles;
 using Microsoft.Extensions.DependencyInjection.Extensions;
 using Microsoft.Extensions.FileProviders;
 using Microsoft.Win32.SafeHandles;
@@ -487,7 +488,9 @@ namespace RENVOLOR.Web.AdminPanel
       app.UseStaticFiles(new StaticFileOptions
       {
         FileProvider = new PhysicalFileProvider(Pages.ServerLog.LogDirectory),
-        RequestPath = "/logs"
+        RequestPath = "/logs",
+        // A .log file has no content type of its own, and files of unknown types aren't served.
+        ContentTypeProvider = new FileExtensionContentTypeProvider { Mappings = { [".log"] = "text/plain" } },
       });
 
       // Antiforgery sits after auth and before the endpoints, the placement ASP.NET Core requires.

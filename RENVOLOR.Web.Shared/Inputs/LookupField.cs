@@ -4,6 +4,7 @@ using System.Reflection;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
+using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 
 namespace RENVOLOR.Web.Shared.Inputs;
@@ -35,7 +36,7 @@ public class LookupField<TValue> : InputBase<TValue?>
         {
             if (value.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance) is { } property
                 && property.GetIndexParameters().Length == 0
-                && property.GetValue(value)?.ToString() is { Length: > 0 } caption)
+                && TextOf(property.GetValue(value)) is { Length: > 0 } caption)
             {
                 return caption;
             }
@@ -43,6 +44,14 @@ public class LookupField<TValue> : InputBase<TValue?>
 
         return value.ToString() ?? string.Empty;
     }
+
+    /// <summary>
+    /// Gets the text of a value; a localized one without neutral text, as a name entered with its translations alone
+    /// (an item's on the item definitions page), gives its English one.
+    /// </summary>
+    private static string? TextOf(object? value) => value is LocalizedString { ValueInNeutralLanguage: null or "" } localized
+        ? localized.GetTranslation(CultureInfo.GetCultureInfo("en"))
+        : value?.ToString();
 
     /// <inheritdoc />
     protected override async Task OnInitializedAsync()

@@ -90,7 +90,11 @@ public partial class EditAccount : ComponentBase, IDisposable
 
     private void CreateCharacter()
     {
+        // The new character stays out of the page's context until its form adds it to the account, so that the
+        // account's Save doesn't write it; without a key, the context takes it as new then.
         _newCharacter = _context!.CreateNew<Character>();
+        _context.Detach(_newCharacter);
+        ((RENVOLOR.Persistence.IIdentifiable)_newCharacter).Id = Guid.Empty;
     }
 
     private async Task AddCharacterAsync()
@@ -115,7 +119,6 @@ public partial class EditAccount : ComponentBase, IDisposable
 
     private void CancelCharacter()
     {
-        _context?.Detach(_newCharacter!);
         _newCharacter = null;
     }
 }

@@ -1,4 +1,5 @@
 using System.Buffers.Binary;
+using System.Net.Http.Json;
 using System.Security.Claims;
 using System.Security.Cryptography;
 using Bunit;
@@ -6,7 +7,9 @@ using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Identity;
 using Microsoft.Extensions.DependencyInjection;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic.ItemDefinitions;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.AdminAuth;
@@ -23,7 +26,7 @@ using RENVOLOR.Web.Shared.Services;
 
 namespace RENVOLOR.Tests.AdminPanel;
 
-/// <summary>The admin panel's faults found when tried as a new user: creations, the cash shop, two-factor set-up and the log viewer.</summary>
+/// <summary>The admin panel's faults found when tried as a new user: creations, the cash shop, item names, two-factor set-up, the log viewer and log downloads.</summary>
 [Collection(nameof(Server.ServerStartTests))]
 public class AdminPanelIssueTests
 {
@@ -122,6 +125,30 @@ public class AdminPanelIssueTests
     });
 
     [DatabaseFact]
+    public Task TheAccountsSaveLeavesOutTheCharacterOfTheOpenNewCharacterForm() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        Guid accountId;
+        using (var context = host.PersistenceContextProvider!.CreateNewPlayerContext(configuration))
+        {
+            var account = context.CreateNew<Account>();
+            account.LoginName = "hero";
+            await context.SaveChangesAsync();
+            accountId = account.GetId();
+        }
+
+        using var panel = ConfigurationEditorPagesTests.CreatePanel(host);
+        var page = panel.Render<EditAccount>(p => p.Add(e => e.AccountId, accountId));
+        page.WaitForElement("#edit-account-add-character").Click();
+        page.WaitForElement("#edit-account-new-character input[id*='-Name-']").Change("Knight");
+        page.Find("#edit-account-form").Submit();
+        ConfigurationEditorPagesTests.WaitUntilSaved(panel, page);
+
+        using var check = host.PersistenceContextProvider.CreateNewPlayerContext(configuration);
+        Assert.Empty(await check.GetAsync<Character>());
+    });
+
+    [DatabaseFact]
     public Task AGridCreateLeftOpenIsNotWrittenByTheNextSave() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
     {
         using var before = host.PersistenceContextProvider!.CreateNewConfigurationContext();
@@ -162,6 +189,46 @@ public class AdminPanelIssueTests
         page.WaitForAssertion(() => Assert.Empty(page.FindAll(".config-grid-remove")), TimeSpan.FromSeconds(30));
         Assert.Empty(await StoredAsync());
     });
+
+    [DatabaseFact]
+    public Task AnItemMadeOnTheItemDefinitionsPageIsChosenByItsNameForACashShopProduct() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        var context = await host.ConfigurationSource.GetContextAsync();
+        var item = context.CreateNew<ItemDefinition>();
+        configuration.Items.Add(item);
+        ItemDefinitionStateStore.ApplyToDefinition(item, new ItemClientMetadata { Group = 0, Number = 1, NameEn = "Test Blade", NameVi = "Kiếm Thử" }, configuration, context);
+        await context.SaveChangesAsync();
+
+        using var panel = ConfigurationEditorPagesTests.CreatePanel(host);
+        var page = panel.Render<CashShopCatalog>();
+        page.WaitForElement("#config-grid-new").Click();
+        page.WaitForAssertion(() => Assert.Contains("Test Blade", page.Find("select[id^='CashShopProduct-ItemDefinition-']").TextContent, StringComparison.Ordinal), TimeSpan.FromSeconds(30));
+    });
+
+    [DatabaseFact]
+    public async Task ALogFileDownloadsFromThePanelsLogsFolder()
+    {
+        Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__LoginName", "host");
+        Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__Password", "Correct-Horse-1");
+        var file = Path.Combine(Path.GetDirectoryName(HostSettingsStore.ResolveDefaultPath(AppContext.BaseDirectory))!, "logs", $"test-{Guid.NewGuid():N}.log");
+        Directory.CreateDirectory(Path.GetDirectoryName(file)!);
+        await File.WriteAllTextAsync(file, "a line");
+        try
+        {
+            await AdminPanelHostTests.WithServerAsync(async (http, _) =>
+            {
+                (await http.PostAsJsonAsync(AdminAuthenticationDefaults.SignInPath, new { loginName = "host", password = "Correct-Horse-1" })).EnsureSuccessStatusCode();
+                Assert.Equal("a line", await http.GetStringAsync("/logs/" + Path.GetFileName(file)));
+            });
+        }
+        finally
+        {
+            File.Delete(file);
+            Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__LoginName", null);
+            Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__Password", null);
+        }
+    }
 
     [Fact]
     public async Task TheSecurityPageTurnsTwoFactorSignInOnWithACheckedCodeAndOff()
