@@ -4,6 +4,7 @@ using System.Reflection;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 
@@ -26,13 +27,13 @@ public class LookupField<TValue> : InputBase<TValue?>
     public IContext? PersistenceContext { get; set; }
 
     /// <summary>
-    /// Gets the caption of an object: its name, designation or description, else its text.
+    /// Gets the caption of an object: its name, designation or description, or that of its item, else its text.
     /// </summary>
     /// <param name="value">The object.</param>
     /// <returns>The caption.</returns>
     public static string CaptionOf(object value)
     {
-        foreach (var name in new[] { "Name", "Designation", "Description" })
+        foreach (var name in new[] { "Name", "Designation", "Description", "ItemDefinition" })
         {
             if (value.GetType().GetProperty(name, BindingFlags.Public | BindingFlags.Instance) is { } property
                 && property.GetIndexParameters().Length == 0
@@ -47,11 +48,14 @@ public class LookupField<TValue> : InputBase<TValue?>
 
     /// <summary>
     /// Gets the text of a value; a localized one without neutral text, as a name entered with its translations alone
-    /// (an item's on the item definitions page), gives its English one.
+    /// (an item's on the item definitions page), gives its English one, and an item its caption.
     /// </summary>
-    private static string? TextOf(object? value) => value is LocalizedString { ValueInNeutralLanguage: null or "" } localized
-        ? localized.GetTranslation(CultureInfo.GetCultureInfo("en"))
-        : value?.ToString();
+    private static string? TextOf(object? value) => value switch
+    {
+        LocalizedString { ValueInNeutralLanguage: null or "" } localized => localized.GetTranslation(CultureInfo.GetCultureInfo("en")),
+        ItemDefinition item => CaptionOf(item),
+        _ => value?.ToString(),
+    };
 
     /// <inheritdoc />
     protected override async Task OnInitializedAsync()

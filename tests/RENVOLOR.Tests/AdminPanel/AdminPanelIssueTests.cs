@@ -191,7 +191,7 @@ public class AdminPanelIssueTests
     });
 
     [DatabaseFact]
-    public Task AnItemMadeOnTheItemDefinitionsPageIsChosenByItsNameForACashShopProduct() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    public Task AnItemMadeOnTheItemDefinitionsPageShowsByItsNameInTheCashShopCatalog() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
     {
         var configuration = await host.ConfigurationSource!.GetOwnerAsync();
         var context = await host.ConfigurationSource.GetContextAsync();
@@ -203,7 +203,11 @@ public class AdminPanelIssueTests
         using var panel = ConfigurationEditorPagesTests.CreatePanel(host);
         var page = panel.Render<CashShopCatalog>();
         page.WaitForElement("#config-grid-new").Click();
-        page.WaitForAssertion(() => Assert.Contains("Test Blade", page.Find("select[id^='CashShopProduct-ItemDefinition-']").TextContent, StringComparison.Ordinal), TimeSpan.FromSeconds(30));
+        const string choice = "select[id^='CashShopProduct-ItemDefinition-']";
+        Assert.Equal("Test Blade", page.WaitForElement(choice + " option[value='0']").TextContent);
+        page.Find(choice).Change("0");
+        page.Find("#config-grid-create form").Submit();
+        page.WaitForAssertion(() => Assert.Contains("Test Blade", page.Find("table").TextContent, StringComparison.Ordinal), TimeSpan.FromSeconds(30));
     });
 
     [DatabaseFact]
