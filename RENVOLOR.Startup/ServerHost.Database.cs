@@ -44,11 +44,9 @@ public sealed partial class ServerHost
         this.PersistenceContextProvider = persistence;
         ItemSerials.Configure(new PostgresItemSerialDatabase(connections.GetConnectionString(typeof(ItemSerials))));
 
-        // The arena's points, ratings and schedules are shared by the servers of every season, in the season six database.
-        ArenaShared.Current = new PostgresArenaShared(new Npgsql.NpgsqlConnectionStringBuilder(connections.GetConnectionString(typeof(ArenaShared)))
-        {
-            Database = RenvolorSeasonInstance.SharedDatabaseName(this.Settings.DatabaseName),
-        }.ConnectionString);
+        // The arena's points, ratings and schedules are shared by the servers of every season, in the shared database
+        // (the season six one), which the provider gives the admin accounts.
+        ArenaShared.Current = new PostgresArenaShared(connections.GetConnectionString(typeof(RENVOLOR.Persistence.EntityFramework.AdminAuth.AdminPanelContext)));
         var exists = await persistence.DatabaseExistsAsync(cancellationToken).ConfigureAwait(false);
         if (!exists || !await this.HasConfigurationAsync(persistence, cancellationToken).ConfigureAwait(false))
         {
