@@ -48,6 +48,12 @@ public class AttributeDefinition
     /// <inheritdoc/>
     public override bool Equals(object? obj) => obj is AttributeDefinition other && other.Id == this.Id;
 
+    /// <summary>Determines whether two definitions are equal, i.e. have the same id.</summary>
+    public static bool operator ==(AttributeDefinition? left, AttributeDefinition? right) => left?.Equals(right) ?? right is null;
+
+    /// <summary>Determines whether two definitions are not equal.</summary>
+    public static bool operator !=(AttributeDefinition? left, AttributeDefinition? right) => !(left == right);
+
     /// <inheritdoc/>
     public override int GetHashCode() => this.Id.GetHashCode();
 
