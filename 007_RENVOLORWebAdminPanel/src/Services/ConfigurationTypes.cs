@@ -1,5 +1,8 @@
+using System.Collections;
 using RENVOLOR.AttributeSystem;
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.Persistence;
 
 namespace RENVOLOR.Web.AdminPanel.Services;
 
@@ -36,6 +39,37 @@ public static class ConfigurationTypes
 
         collectionType.GetMethod(nameof(ICollection<object>.Add))!.Invoke(collection, [item]);
         return true;
+    }
+
+    /// <summary>
+    /// Removes an object from what holds it in the game configuration: a collection or reference of the game
+    /// configuration, or one of an owner which holds it as a member of its aggregate (e.g. a map its spawn areas).
+    /// </summary>
+    /// <param name="configuration">The game configuration.</param>
+    /// <param name="item">The object.</param>
+    /// <returns>Whether a holder of the object was found.</returns>
+    public static bool RemoveFrom(GameConfiguration configuration, object item)
+    {
+        var owners = GameConfigurationHelper.Enumerables.Select(e => (Type: e.Key, Owners: e.Value(configuration))).Prepend((typeof(GameConfiguration), new[] { configuration }));
+        foreach (var (ownerType, owner) in owners.SelectMany(o => o.Owners.Cast<object>().Select(owner => (o.Type, owner))))
+        {
+            foreach (var property in ownerType.GetProperties().Where(p => ownerType == typeof(GameConfiguration) || p.IsDefined(typeof(MemberOfAggregateAttribute), true)))
+            {
+                var value = property.GetValue(owner);
+                if (property.PropertyType.IsGenericType && property.PropertyType.GetGenericTypeDefinition() == typeof(ICollection<>) && value is IEnumerable collection && collection.Cast<object>().Contains(item))
+                {
+                    return (bool)property.PropertyType.GetMethod(nameof(ICollection<object>.Remove))!.Invoke(value, [item])!;
+                }
+
+                if (ReferenceEquals(value, item) && property.CanWrite)
+                {
+                    property.SetValue(owner, null);
+                    return true;
+                }
+            }
+        }
+
+        return false;
     }
 
     /// <summary>

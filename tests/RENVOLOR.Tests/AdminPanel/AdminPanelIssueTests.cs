@@ -169,6 +169,44 @@ public class AdminPanelIssueTests
     });
 
     [DatabaseFact]
+    public Task AGridCreatePressedTwiceAndSavedOnceWritesOneObject() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        using var panel = ConfigurationEditorPagesTests.CreatePanel(host);
+        var page = panel.Render<EditConfigGrid>(p => p.Add(e => e.TypeString, typeof(CastleSiegeConfiguration).FullName!));
+        page.WaitForElement("#config-grid-new").Click();
+
+        // Another page saves the shared context while the first form is open; the form is then left.
+        await (await host.ConfigurationSource!.GetContextAsync()).SaveChangesAsync();
+        page.WaitForElement("#config-grid-create button.btn-secondary").Click();
+        page.WaitForElement("#config-grid-new").Click();
+        page.WaitForElement("#config-grid-create form").Submit();
+        ConfigurationEditorPagesTests.WaitUntilSaved(panel, page);
+
+        using var check = host.PersistenceContextProvider!.CreateNewConfigurationContext();
+        Assert.Single(await check.GetAsync<CastleSiegeConfiguration>());
+    });
+
+    [DatabaseFact]
+    public Task AGenericGridRemovesARowForGood() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        var context = await host.ConfigurationSource.GetContextAsync();
+        var slotType = context.CreateNew<ItemSlotType>();
+        slotType.Description = "Ring slots";
+        configuration.ItemSlotTypes.Add(slotType);
+        await context.SaveChangesAsync();
+
+        using var panel = ConfigurationEditorPagesTests.CreatePanel(host);
+        var page = panel.Render<EditConfigGrid>(p => p.Add(e => e.TypeString, typeof(ItemSlotType).FullName!));
+        page.WaitForElement(".config-grid-remove").Click();
+        ConfigurationEditorPagesTests.WaitUntilSaved(panel, page);
+
+        Assert.DoesNotContain(slotType, configuration.ItemSlotTypes);
+        using var check = host.PersistenceContextProvider!.CreateNewConfigurationContext();
+        Assert.DoesNotContain(await check.GetAsync<ItemSlotType>(), s => s.GetId() == slotType.GetId());
+    });
+
+    [DatabaseFact]
     public Task TheCashShopCatalogAddsAndRemovesAProduct() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
     {
         using var panel = ConfigurationEditorPagesTests.CreatePanel(host);
