@@ -4,6 +4,7 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Interactions;
 using RENVOLOR.GameLogic.Views.Inventory;
+using RENVOLOR.GameLogic.Views.Vault;
 
 namespace RENVOLOR.GameLogic;
 
@@ -45,6 +46,22 @@ public partial class Player
 
             return this.vault;
         }
+    }
+
+    /// <summary>
+    /// Opens the vault, unless it is locked: an account without a vault gets its empty one, kept with the account.
+    /// </summary>
+    /// <returns>The task.</returns>
+    public async ValueTask OpenVaultAsync()
+    {
+        if (this.IsVaultLocked)
+        {
+            await this.ShowBlueMessageAsync("The vault is locked.").ConfigureAwait(false);
+            return;
+        }
+
+        this.Account!.Vault ??= this.PersistenceContext.CreateNew<ItemStorage>();
+        await this.InvokeViewPlugInAsync<IShowVaultPlugIn>(p => p.ShowVaultAsync()).ConfigureAwait(false);
     }
 
     /// <summary>

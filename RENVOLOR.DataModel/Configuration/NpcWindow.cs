@@ -13,4 +13,5 @@ public enum NpcWindow
     ItemShop,
     LegacyQuest,
     Merchant,
+    VaultStorage,
 }

@@ -58,5 +58,9 @@ public class TalkNpcAction
         }
 
         await player.InvokeViewPlugInAsync<IOpenNpcWindowPlugIn>(view => view.OpenNpcWindowAsync(npc.Definition.NpcWindow)).ConfigureAwait(false);
+        if (npc.Definition.NpcWindow is NpcWindow.VaultStorage)
+        {
+            await player.OpenVaultAsync().ConfigureAwait(false);
+        }
     }
 }

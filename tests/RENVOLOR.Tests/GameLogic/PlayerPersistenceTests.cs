@@ -6,6 +6,7 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.NPC;
 using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.EntityFramework;
 using RENVOLOR.PlugIns;
@@ -91,6 +92,43 @@ public sealed class PlayerPersistenceTests : IAsyncLifetime
         var loaded = (await readBack.GetAccountByLoginNameAsync("mover", "secret")).Characters.Single().Inventory!;
         Assert.Equal(1200, loaded.Money);
         Assert.Equal(target, Assert.Single(loaded.Items).ItemSlot);
+    }
+
+    [DatabaseFact]
+    public async Task OpeningTheVaultAtItsNpcGivesANewAccountItsVaultKeptWithTheAccount()
+    {
+        GameConfiguration configuration;
+        using (var context = this._provider.CreateNewContext())
+        {
+            configuration = context.CreateNew<GameConfiguration>();
+            configuration.Maps.Add(context.CreateNew<GameMapDefinition>());
+            var account = context.CreateNew<Account>();
+            account.LoginName = "keeper";
+            account.PasswordHash = BCrypt.Net.BCrypt.HashPassword("secret");
+            var character = context.CreateNew<Character>();
+            character.Name = "Keeper";
+            character.CharacterClass = context.CreateNew<CharacterClass>();
+            character.Inventory = context.CreateNew<ItemStorage>();
+            configuration.CharacterClasses.Add(character.CharacterClass);
+            account.Characters.Add(character);
+            await context.SaveChangesAsync();
+        }
+
+        using var gameContext = new GameContext(configuration, this._provider, new PlugInManager(null, NullLoggerFactory.Instance, null), NullLoggerFactory.Instance);
+        var player = new Player(gameContext);
+        player.Account = await player.PersistenceContext.GetAccountByLoginNameAsync("keeper", "secret");
+        await player.SetSelectedCharacterAsync(player.Account.Characters.Single());
+        await player.WarpToAsync(new RENVOLOR.Persistence.BasicModel.ExitGate { Map = configuration.Maps.Single(), X1 = 10, X2 = 10, Y1 = 10, Y2 = 10 });
+        var map = (await gameContext.GetMapAsync(0))!;
+        var npc = new NonPlayerCharacter(new RENVOLOR.Persistence.BasicModel.MonsterSpawnArea { X1 = 11, X2 = 11, Y1 = 11, Y2 = 11 }, new RENVOLOR.Persistence.BasicModel.MonsterDefinition { NpcWindow = NpcWindow.VaultStorage }, map);
+        npc.Initialize();
+        await map.AddAsync(npc);
+
+        await new RENVOLOR.GameLogic.PlayerActions.TalkNpcAction().TalkToNpcAsync(player, npc);
+        Assert.True(await player.SaveProgressAsync());
+
+        using var readBack = this._provider.CreateNewPlayerContext(configuration);
+        Assert.NotNull((await readBack.GetAccountByLoginNameAsync("keeper", "secret"))!.Vault);
     }
 
     private sealed class FixedConnectionString(string connectionString) : IDatabaseConnectionStringProvider

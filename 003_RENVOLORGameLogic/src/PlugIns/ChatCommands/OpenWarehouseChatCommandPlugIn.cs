@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
 using RENVOLOR.DataModel.Entities;
-using RENVOLOR.GameLogic.Views.Vault;
 using RENVOLOR.PlugIns;
 
 namespace RENVOLOR.GameLogic.PlugIns.ChatCommands;
@@ -25,22 +24,7 @@ public class OpenWarehouseChatCommandPlugIn : ChatCommandPlugInBase<OpenWarehous
     public override CharacterStatus MinCharacterStatusRequirement => CharacterStatus.GameMaster;
 
     /// <inheritdoc />
-    protected override async ValueTask DoHandleCommandAsync(Player player, Arguments arguments)
-    {
-        if (player.Vault is null)
-        {
-            await player.ShowBlueMessageAsync("The account has no vault.").ConfigureAwait(false);
-            return;
-        }
-
-        if (player.IsVaultLocked)
-        {
-            await player.ShowBlueMessageAsync("The vault is locked.").ConfigureAwait(false);
-            return;
-        }
-
-        await player.InvokeViewPlugInAsync<IShowVaultPlugIn>(p => p.ShowVaultAsync()).ConfigureAwait(false);
-    }
+    protected override ValueTask DoHandleCommandAsync(Player player, Arguments arguments) => player.OpenVaultAsync();
 
     /// <summary>
     /// The arguments of the command; it takes none.
