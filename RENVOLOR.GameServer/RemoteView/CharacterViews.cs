@@ -1,5 +1,6 @@
 namespace RENVOLOR.GameServer.RemoteView;
 
+using System.Globalization;
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
@@ -88,7 +89,7 @@ public sealed class CharacterViews :
 
     private static string Describe(IStorage? storage)
         => storage?.Items.Any() is true
-            ? string.Join("; ", storage.Items.OrderBy(i => i.ItemSlot).Select(i => $"slot {i.ItemSlot} {i.Definition?.Name.ToString() ?? "?"} +{i.Level}, durability {i.Durability}"))
+            ? string.Join("; ", storage.Items.OrderBy(i => i.ItemSlot).Select(i => $"slot {i.ItemSlot} {i.Definition?.Name.GetTranslation(CultureInfo.GetCultureInfo("en"), true) ?? "?"} +{i.Level}, durability {i.Durability}"))
             : "empty";
 
     private float Value(AttributeDefinition attribute) => this._player.Attributes?[attribute] ?? 0;
