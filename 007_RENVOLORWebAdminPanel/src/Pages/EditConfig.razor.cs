@@ -11,7 +11,8 @@ namespace RENVOLOR.Web.AdminPanel.Pages;
 /// <summary>
 /// Edits one object of the game configuration (<c>edit-config/{type}/{id}</c>) in the persistence context of the
 /// configuration, with a field for each of its properties. Without an id, it edits the game configuration itself, or
-/// the first object of the type, e.g. the system configuration.
+/// the first object of the type, e.g. the system configuration. Its address ending with <c>/hide-collections</c> leaves
+/// out its lists (the general page of the game configuration).
 /// </summary>
 [Authorize("RENVOLOR.Administrator")]
 public partial class EditConfig : ComponentBase
@@ -22,6 +23,7 @@ public partial class EditConfig : ComponentBase
     private string? _message;
     private bool _loading = true;
     private bool _saving;
+    private bool _hideCollections;
 
     /// <summary>Gets or sets the full name of the type of the edited object.</summary>
     [Parameter]
@@ -37,11 +39,15 @@ public partial class EditConfig : ComponentBase
     [Inject]
     private IToastService ToastService { get; set; } = null!;
 
+    [Inject]
+    private NavigationManager Navigation { get; set; } = null!;
+
     /// <inheritdoc />
     protected override async Task OnParametersSetAsync()
     {
         _loading = true;
         _model = null;
+        _hideCollections = Navigation.Uri.EndsWith("/hide-collections", StringComparison.Ordinal);
         var type = ConfigurationTypes.Find(TypeString);
         _caption = type is null ? TypeString : ModelResourceProvider.GetTypeCaption(type);
         if (type is null)

@@ -19,7 +19,8 @@ namespace RENVOLOR.Web.Shared.Components.Form;
 /// <see cref="MemberOfAggregateAttribute">members of the aggregate</see> get their fields in a group of their own,
 /// other referenced objects a select of the objects in the cascaded persistence context. Plain objects (configuration
 /// objects, not entities of the data model) get a group too, and lists of them or of simple values a group with an
-/// editable entry per element.
+/// editable entry per element. The lists of the data model get such a group as well: members of the aggregate are
+/// edited in place, referenced objects chosen out of the persistence context.
 /// </summary>
 public class AutoFields : ComponentBase
 {
@@ -48,6 +49,18 @@ public class AutoFields : ComponentBase
     /// </summary>
     [CascadingParameter]
     public IContext? PersistenceContext { get; set; }
+
+    /// <summary>
+    /// Gets or sets the names of the properties which are not shown, e.g. a list which the page edits by its own form.
+    /// </summary>
+    [Parameter]
+    public IReadOnlyCollection<string> HiddenProperties { get; set; } = [];
+
+    /// <summary>
+    /// Gets or sets a value indicating whether lists are not shown, e.g. on the general page of the game configuration.
+    /// </summary>
+    [Parameter]
+    public bool HideCollections { get; set; }
 
     /// <inheritdoc />
     protected override void BuildRenderTree(RenderTreeBuilder builder)
@@ -130,7 +143,7 @@ public class AutoFields : ComponentBase
             type = baseType;
         }
 
-        foreach (var property in EditablePropertiesOf(type))
+        foreach (var property in EditablePropertiesOf(type).Where(p => !this.HiddenProperties.Contains(p.Name)))
         {
             builder.OpenRegion(0);
             this.AddField(builder, model, property, depth);
@@ -149,11 +162,15 @@ public class AutoFields : ComponentBase
         if (ElementTypeOf(type) is { } elementType)
         {
             // Lists of simple values, plain objects or objects of the persistence context are edited element by
-            // element; other collections are not shown.
-            if (property.SetMethod is { IsPublic: true } && property.GetValue(model) is IList { IsFixedSize: false } list
-                && (IsSimple(elementType) || this.IsPlainObject(elementType) || this.PersistenceContext?.IsSupporting(elementType) == true) && depth < MaximumDepth)
+            // element, and so are the lists of objects of the persistence context which the data model holds (without
+            // a public setter); other collections are not shown.
+            var isOfContext = this.PersistenceContext?.IsSupporting(elementType) == true;
+            var value = property.GetValue(model);
+            if (((property.SetMethod is { IsPublic: true } && value is IList { IsFixedSize: false } && (IsSimple(elementType) || this.IsPlainObject(elementType) || isOfContext))
+                 || (isOfContext && DataModelAssemblies.Contains(property.DeclaringType!.Assembly) && value is IEnumerable))
+                && !this.HideCollections && depth < MaximumDepth)
             {
-                this.AddList(builder, model, property, list, elementType, caption, depth);
+                this.AddList(builder, model, property, (IEnumerable)value!, elementType, caption, depth, isAggregate && isOfContext);
             }
 
             return;
@@ -235,7 +252,12 @@ public class AutoFields : ComponentBase
                && !DataModelAssemblies.Contains(type.Assembly) && this.PersistenceContext?.IsSupporting(type) != true;
     }
 
-    private void AddList(RenderTreeBuilder builder, object model, PropertyInfo property, IList list, Type elementType, string caption, int depth)
+    private static void ChangeCollection(IEnumerable list, Type elementType, string method, object? element)
+    {
+        typeof(ICollection<>).MakeGenericType(elementType).GetMethod(method)!.Invoke(list, [element]);
+    }
+
+    private void AddList(RenderTreeBuilder builder, object model, PropertyInfo property, IEnumerable list, Type elementType, string caption, int depth, bool isAggregate)
     {
         builder.OpenElement(40, "fieldset");
         builder.AddAttribute(41, "class", "border rounded p-2 mb-3");
@@ -243,30 +265,32 @@ public class AutoFields : ComponentBase
         builder.AddAttribute(43, "class", "fs-6");
         builder.AddContent(44, caption);
         builder.CloseElement();
-        var isReference = !IsSimple(elementType) && !this.IsPlainObject(elementType);
-        for (var i = 0; i < list.Count; i++)
+        var isReference = !isAggregate && !IsSimple(elementType) && !this.IsPlainObject(elementType);
+        var elements = list.Cast<object?>().ToList();
+        for (var i = 0; i < elements.Count; i++)
         {
             var index = i;
             builder.OpenElement(45, "div");
-            builder.SetKey(IsSimple(elementType) || isReference ? null : list[index]);
+            // Entities are not keys: new ones, without an id yet, equal each other.
+            builder.SetKey(this.IsPlainObject(elementType) ? elements[index] : null);
             builder.AddAttribute(46, "class", "border-bottom mb-2");
             builder.OpenRegion(47);
             if (isReference)
             {
-                builder.AddContent(48, list[index] is { } referenced ? LookupField<object>.CaptionOf(referenced) : string.Empty);
+                builder.AddContent(48, elements[index] is { } referenced ? LookupField<object>.CaptionOf(referenced) : string.Empty);
             }
             else if (IsSimple(elementType))
             {
-                var element = Activator.CreateInstance(typeof(ListElement<>).MakeGenericType(elementType), list, index)!;
+                var element = Activator.CreateInstance(typeof(ListElement<>).MakeGenericType(elementType), (IList)list, index)!;
                 this.AddField(builder, element, element.GetType().GetProperty(nameof(ListElement<>.Value))!, depth + 1, $"{caption} {index + 1}");
             }
-            else if (list[index] is { } item)
+            else if (elements[index] is { } item)
             {
                 this.AddFields(builder, item, depth + 1);
             }
 
             builder.CloseRegion();
-            AddListButton(builder, "Remove", "btn btn-sm btn-outline-danger mb-2", EventCallback.Factory.Create(this, () => this.ChangeList(model, property, () => list.RemoveAt(index))));
+            AddListButton(builder, "Remove", "btn btn-sm btn-outline-danger mb-2", EventCallback.Factory.Create(this, () => this.RemoveAsync(model, property, list, elementType, index, elements[index], isAggregate)));
             builder.CloseElement();
         }
 
@@ -278,10 +302,46 @@ public class AutoFields : ComponentBase
         }
         else
         {
-            AddListButton(builder, "Add", "btn btn-sm btn-outline-secondary", EventCallback.Factory.Create(this, () => this.ChangeList(model, property, () => list.Add(elementType == typeof(string) ? string.Empty : Activator.CreateInstance(elementType)))));
+            AddListButton(builder, "Add", "btn btn-sm btn-outline-secondary", EventCallback.Factory.Create(this, () => this.ChangeList(model, property, () => ChangeCollection(list, elementType, nameof(ICollection<>.Add), this.NewElement(elementType, isAggregate)))));
         }
 
         builder.CloseElement();
+    }
+
+    private object? NewElement(Type elementType, bool isAggregate)
+    {
+        if (!isAggregate)
+        {
+            return elementType == typeof(string) ? string.Empty : Activator.CreateInstance(elementType);
+        }
+
+        // A new member of the aggregate is of the context's own type, but stays out of the context until the object is
+        // saved, so that no other save writes it; without a key, the context takes it as new then.
+        var element = this.PersistenceContext!.CreateNew(elementType);
+        this.PersistenceContext.Detach(element);
+        ((IIdentifiable)element).Id = Guid.Empty;
+        return element;
+    }
+
+    private async Task RemoveAsync(object model, PropertyInfo property, IEnumerable list, Type elementType, int index, object? element, bool isAggregate)
+    {
+        this.ChangeList(model, property, () =>
+        {
+            if (list is IList { IsFixedSize: false } plainList)
+            {
+                plainList.RemoveAt(index);
+            }
+            else
+            {
+                ChangeCollection(list, elementType, nameof(ICollection<>.Remove), element);
+            }
+        });
+
+        // A member of the aggregate goes with its list; a new one, without a key, was never in the context.
+        if (isAggregate && element is IIdentifiable { Id: var id } && id != Guid.Empty)
+        {
+            await this.PersistenceContext!.DeleteAsync(element).ConfigureAwait(true);
+        }
     }
 
     private static void AddListButton(RenderTreeBuilder builder, string text, string cssClass, EventCallback onClick)
@@ -352,7 +412,7 @@ public class AutoFields : ComponentBase
     /// The object chosen to be added to a list of referenced objects, as a property which the inputs can edit.
     /// </summary>
     /// <typeparam name="T">The type of the elements.</typeparam>
-    private sealed class ListAddition<T>(IList list)
+    private sealed class ListAddition<T>(ICollection<T> list)
         where T : class
     {
         public T? Value

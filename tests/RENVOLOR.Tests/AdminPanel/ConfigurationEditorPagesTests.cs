@@ -2,6 +2,7 @@ using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.Persistence;
 using RENVOLOR.Startup;
 using RENVOLOR.Tests.EntityFramework;
@@ -91,6 +92,59 @@ public class ConfigurationEditorPagesTests
         Assert.True(character is not null, string.Join(" | ", panel.Services.GetRequiredService<IToastService>().Toasts.Select(t => t.Message)));
         Assert.Equal("Knight", character.Name);
         Assert.NotNull(character.CharacterClass);
+    });
+
+    [DatabaseFact]
+    public Task EditConfigGivesAMonsterItsAttributesAndDropGroupsAndRemovesThem() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        var context = await host.ConfigurationSource.GetContextAsync();
+        var monster = context.CreateNew<MonsterDefinition>();
+        monster.Number = 277;
+        configuration.Monsters.Add(monster);
+        var drops = context.CreateNew<DropItemGroup>();
+        drops.Description = "Jewels";
+        configuration.DropItemGroups.Add(drops);
+        await context.SaveChangesAsync();
+
+        using var panel = CreatePanel(host);
+        var page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, monster.GetId()));
+        AngleSharp.Dom.IElement List(string caption) => page.FindAll("fieldset").First(f => f.QuerySelector("legend")!.TextContent == caption);
+        void Choose(string select, string caption)
+        {
+            page.WaitForAssertion(() => Assert.Contains(page.FindAll(select).Last().QuerySelectorAll("option"), o => o.TextContent == caption), TimeSpan.FromSeconds(30));
+            var last = page.FindAll(select).Last();
+            last.Change(last.QuerySelectorAll("option").First(o => o.TextContent == caption).GetAttribute("value"));
+        }
+
+        foreach (var (attribute, value) in new[] { ("Maximum Health", "1000"), ("Level", "20") })
+        {
+            page.WaitForAssertion(() => List("Attributes").QuerySelectorAll("button").Single(b => b.TextContent == "Add").Click(), TimeSpan.FromSeconds(30));
+            Choose("select[id^='MonsterAttribute-AttributeDefinition-']", attribute);
+            page.FindAll("input[id^='MonsterAttribute-Value-']").Last().Change(value);
+        }
+
+        Choose("select[id^='ListAddition']", "Jewels");
+        page.Find("#edit-config-save").Click();
+        WaitUntilSaved(panel, page);
+
+        using (var check = host.PersistenceContextProvider!.CreateNewConfigurationContext())
+        {
+            var stored = await check.GetByIdAsync<MonsterDefinition>(monster.GetId());
+            Assert.Equal(1000, Assert.Single(stored.Attributes, a => a.AttributeDefinition == Stats.MaximumHealth).Value);
+            Assert.Equal(20, Assert.Single(stored.Attributes, a => a.AttributeDefinition == Stats.Level).Value);
+            Assert.Equal("Jewels", Assert.Single(stored.DropItemGroups).Description);
+        }
+
+        List("Attributes").QuerySelectorAll("button").First(b => b.TextContent == "Remove").Click();
+        List("Attributes").QuerySelectorAll("button").Single(b => b.TextContent == "Remove").Click();
+        List("DropItemGroups").QuerySelectorAll("button").Single(b => b.TextContent == "Remove").Click();
+        page.Find("#edit-config-save").Click();
+        page.WaitForAssertion(() => Assert.Equal(2, panel.Services.GetRequiredService<IToastService>().Toasts.Count(t => t.Level == ToastLevel.Success)), TimeSpan.FromSeconds(30));
+
+        using var reloaded = host.PersistenceContextProvider.CreateNewConfigurationContext();
+        Assert.Empty((await reloaded.GetByIdAsync<MonsterDefinition>(monster.GetId())).DropItemGroups);
+        Assert.Empty(await reloaded.GetAsync<MonsterAttribute>());
     });
 
     internal static void WaitUntilSaved<T>(BunitContext panel, IRenderedComponent<T> page)
