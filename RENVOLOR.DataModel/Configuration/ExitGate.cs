@@ -15,6 +15,11 @@ public partial class ExitGate : Gate
     public virtual RENVOLOR.DataModel.Configuration.GameMapDefinition? Map { get; set; }
 
     /// <summary>
+    /// Gets the map and position of the gate, by which the editors' selects name it.
+    /// </summary>
+    public override string ToString() => $"{this.Map?.Name} {this.X1},{this.Y1}";
+
+    /// <summary>
     /// Creates a copy of this object for the given game configuration.
     /// </summary>
     public override ExitGate Clone(RENVOLOR.DataModel.Configuration.GameConfiguration gameConfiguration)
