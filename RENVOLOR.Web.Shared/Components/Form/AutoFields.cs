@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Linq.Expressions;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.AspNetCore.Components.Rendering;
@@ -216,7 +217,7 @@ public class AutoFields : ComponentBase
             return;
         }
 
-        var id = $"{model.GetType().Name}-{property.Name}-{model.GetHashCode()}";
+        var id = $"{model.GetType().Name}-{property.Name}-{RuntimeHelpers.GetHashCode(model)}";
         var isCheckbox = inputType == typeof(InputCheckbox);
         builder.OpenElement(10, "div");
         builder.AddAttribute(11, "class", isCheckbox ? "form-check mb-3" : "mb-3");

@@ -110,22 +110,28 @@ public class ConfigurationEditorPagesTests
         using var panel = CreatePanel(host);
         var page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, monster.GetId()));
         AngleSharp.Dom.IElement List(string caption) => page.FindAll("fieldset").First(f => f.QuerySelector("legend")!.TextContent == caption);
+
+        // The selects load their choices while the page renders: each input is found and changed in one turn of the renderer.
+        void Act(Action action) => page.InvokeAsync(action).GetAwaiter().GetResult();
         void Choose(string select, string caption)
         {
             page.WaitForAssertion(() => Assert.Contains(page.FindAll(select).Last().QuerySelectorAll("option"), o => o.TextContent == caption), TimeSpan.FromSeconds(30));
-            var last = page.FindAll(select).Last();
-            last.Change(last.QuerySelectorAll("option").First(o => o.TextContent == caption).GetAttribute("value"));
+            Act(() =>
+            {
+                var last = page.FindAll(select).Last();
+                last.Change(last.QuerySelectorAll("option").First(o => o.TextContent == caption).GetAttribute("value"));
+            });
         }
 
         foreach (var (attribute, value) in new[] { ("Maximum Health", "1000"), ("Level", "20") })
         {
-            page.WaitForAssertion(() => List("Attributes").QuerySelectorAll("button").Single(b => b.TextContent == "Add").Click(), TimeSpan.FromSeconds(30));
+            page.WaitForAssertion(() => Act(() => List("Attributes").QuerySelectorAll("button").Single(b => b.TextContent == "Add").Click()), TimeSpan.FromSeconds(30));
             Choose("select[id^='MonsterAttribute-AttributeDefinition-']", attribute);
-            page.FindAll("input[id^='MonsterAttribute-Value-']").Last().Change(value);
+            Act(() => page.FindAll("input[id^='MonsterAttribute-Value-']").Last().Change(value));
         }
 
         Choose("select[id^='ListAddition']", "Jewels");
-        page.Find("#edit-config-save").Click();
+        Act(() => page.Find("#edit-config-save").Click());
         WaitUntilSaved(panel, page);
 
         using (var check = host.PersistenceContextProvider!.CreateNewConfigurationContext())
@@ -136,10 +142,10 @@ public class ConfigurationEditorPagesTests
             Assert.Equal("Jewels", Assert.Single(stored.DropItemGroups).Description);
         }
 
-        List("Attributes").QuerySelectorAll("button").First(b => b.TextContent == "Remove").Click();
-        List("Attributes").QuerySelectorAll("button").Single(b => b.TextContent == "Remove").Click();
-        List("DropItemGroups").QuerySelectorAll("button").Single(b => b.TextContent == "Remove").Click();
-        page.Find("#edit-config-save").Click();
+        Act(() => List("Attributes").QuerySelectorAll("button").First(b => b.TextContent == "Remove").Click());
+        Act(() => List("Attributes").QuerySelectorAll("button").Single(b => b.TextContent == "Remove").Click());
+        Act(() => List("DropItemGroups").QuerySelectorAll("button").Single(b => b.TextContent == "Remove").Click());
+        Act(() => page.Find("#edit-config-save").Click());
         page.WaitForAssertion(() => Assert.Equal(2, panel.Services.GetRequiredService<IToastService>().Toasts.Count(t => t.Level == ToastLevel.Success)), TimeSpan.FromSeconds(30));
 
         using var reloaded = host.PersistenceContextProvider.CreateNewConfigurationContext();
