@@ -91,10 +91,8 @@ public partial class EditAccount : ComponentBase, IDisposable
     private void CreateCharacter()
     {
         // The new character stays out of the page's context until its form adds it to the account, so that the
-        // account's Save doesn't write it; without a key, the context takes it as new then.
-        _newCharacter = _context!.CreateNew<Character>();
-        _context.Detach(_newCharacter);
-        ((RENVOLOR.Persistence.IIdentifiable)_newCharacter).Id = Guid.Empty;
+        // account's Save doesn't write it.
+        _newCharacter = (Character)_context!.CreateNewDetached(typeof(Character));
     }
 
     private async Task AddCharacterAsync()

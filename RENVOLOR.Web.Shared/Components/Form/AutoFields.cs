@@ -317,11 +317,8 @@ public class AutoFields : ComponentBase
         }
 
         // A new member of the aggregate is of the context's own type, but stays out of the context until the object is
-        // saved, so that no other save writes it; without a key, the context takes it as new then.
-        var element = this.PersistenceContext!.CreateNew(elementType);
-        this.PersistenceContext.Detach(element);
-        ((IIdentifiable)element).Id = Guid.Empty;
-        return element;
+        // saved, so that no other save writes it.
+        return this.PersistenceContext!.CreateNewDetached(elementType);
     }
 
     private async Task RemoveAsync(object model, PropertyInfo property, IEnumerable list, Type elementType, int index, object? element, bool isAggregate)
