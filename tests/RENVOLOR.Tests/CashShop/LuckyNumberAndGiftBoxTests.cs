@@ -16,7 +16,8 @@ public class LuckyNumberAndGiftBoxTests
         try
         {
             var engine = new LuckyNumberEngine(new LuckyNumberConfiguration(), LuckyNumberStore.Open(Path.Combine(dir, "state.json")), true);
-            var now = DateTime.UtcNow;
+            // 02:00 UTC is 13:00 in Sydney, before the default 20:00 draw, so the picks key today's round.
+            var now = new DateTime(2026, 12, 19, 2, 0, 0, DateTimeKind.Utc);
             engine.Pick("bob", "Bobby", 7, now, "game");
             engine.Pick("ann", "Anna", 8, now, "game");
 
