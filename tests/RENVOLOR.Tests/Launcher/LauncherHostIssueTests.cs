@@ -44,6 +44,26 @@ public class LauncherHostIssueTests
     });
 
     [Fact]
+    public Task ASeasonsSyncStartsTheArenaServerAfterTheServerItRestartedAndStopsItWhenTurnedOff() => WithFakeServerAsync(false, async (launcher, folder) =>
+    {
+        File.WriteAllText(Path.Combine(folder, "bound"), string.Empty);
+        await launcher.RunAsync(CancellationToken.None);
+        var arena = launcher.Secondaries.Single(p => p.Season == RenvolorSeasonInstance.Arena);
+        var settings = Path.Combine(launcher.SaveDirectory, "renvolor-settings.json");
+        var before = launcher.Server.Process.Id;
+
+        HostSettingsStore.Save(settings, new HostSettings { ArenaEnabled = true });
+        await launcher.SyncSeasonsAsync();
+        Assert.NotEqual(before, launcher.Server.Process.Id);
+        Assert.False(arena.Process.HasExited);
+
+        HostSettingsStore.Save(settings, new HostSettings { ArenaEnabled = false });
+        await launcher.SyncSeasonsAsync();
+        Assert.True(arena.Process.HasExited);
+        Assert.False(launcher.Server.Process.HasExited);
+    });
+
+    [Fact]
     public Task TheServerIsReadyOnlyWithItsGamePortsAndNotOnceItWentDown() => WithFakeServerAsync(false, async (launcher, folder) =>
     {
         // The game port is taken: the server opens its connect and admin ports, then fails and gives up.
