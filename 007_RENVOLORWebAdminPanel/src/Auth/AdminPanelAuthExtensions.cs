@@ -33,6 +33,12 @@ public static class AdminPanelAuthExtensions
                 options.Lockout.MaxFailedAccessAttempts = authOptions.MaxFailedAccessAttempts;
                 options.Lockout.DefaultLockoutTimeSpan = authOptions.LockoutDuration;
                 options.Lockout.AllowedForNewUsers = true;
+                // A password is only as long as FirstHostAccountService wants it.
+                options.Password.RequiredLength = FirstHostAccountService.MinimumPasswordLength;
+                options.Password.RequireDigit = false;
+                options.Password.RequireLowercase = false;
+                options.Password.RequireUppercase = false;
+                options.Password.RequireNonAlphanumeric = false;
             })
             .AddUserStore<AdminUserStore>()
             .AddDefaultTokenProviders();

@@ -226,8 +226,8 @@ public sealed class FirstHostAccountService
                 Roles = AdminRoles.Administrator
             };
 
-            // Identity's own user and password validators still apply here and can fail with codes
-            // that only the log shows.
+            // Identity's own user validators still apply here and can fail with codes that only the
+            // log shows.
             var created = await userManager.CreateAsync(user, password!).ConfigureAwait(false);
             if (!created.Succeeded)
             {

@@ -29,18 +29,24 @@ namespace RENVOLOR.Tests.Launcher;
 public class LauncherPortalTests
 {
     [DatabaseFact]
-    public Task TheCommandsCreateTheAdminAndResetItsPasswordButNotOfAnUnknownName() => WithLauncherAsync(async (_, save, _) =>
+    public Task TheCommandsCreateTheAdminAndResetItsPasswordButNotOfAnUnknownNameOrShort() => WithLauncherAsync(async (_, save, _) =>
     {
-        string Password() => "Correct-Horse-12";
+        // Twelve to a hundred characters of any kind.
+        var password = "correcthorsebatt";
+        string Password() => password;
         var output = new StringWriter();
 
         Assert.Equal(0, await HostAccountCli.RunAsync(["--create-admin", "--email", "host@example.com", "--save", save], TextReader.Null, output, Password));
+        password = "horse123";
+        Assert.Equal(1, await HostAccountCli.RunAsync(["--reset-admin-password", "--name", "admin", "--save", save], TextReader.Null, output, Password));
+        password = "batterystaple";
         Assert.Equal(0, await HostAccountCli.RunAsync(["--reset-admin-password", "--name", "admin", "--save", save], TextReader.Null, output, Password));
         Assert.Equal(1, await HostAccountCli.RunAsync(["--reset-admin-password", "--name", "nobody", "--save", save], TextReader.Null, output, Password));
 
         var lines = output.ToString();
         Assert.Contains("The admin account 'admin' was created.", lines, StringComparison.Ordinal);
         Assert.Contains("The password was changed.", lines, StringComparison.Ordinal);
+        Assert.Contains("The password needs 12 to 100 characters.", lines, StringComparison.Ordinal);
         Assert.Contains("No such Administrator", lines, StringComparison.Ordinal);
     });
 
