@@ -50,6 +50,7 @@ public partial class Account
     public virtual short TimeZone { get; set; }
 
     /// <summary>Gets or sets the Vault.</summary>
+    [MemberOfAggregate]
     public virtual RENVOLOR.DataModel.Entities.ItemStorage? Vault { get; set; }
 
     /// <summary>Gets or sets the VaultPassword.</summary>

@@ -29,6 +29,7 @@ public partial class Character
     public virtual Guid Id { get; set; }
 
     /// <summary>Gets or sets the Inventory.</summary>
+    [MemberOfAggregate]
     public virtual RENVOLOR.DataModel.Entities.ItemStorage? Inventory { get; set; }
 
     /// <summary>Gets or sets the InventoryExtensions.</summary>

@@ -316,8 +316,8 @@ public class AutoFields : ComponentBase
             return elementType == typeof(string) ? string.Empty : Activator.CreateInstance(elementType);
         }
 
-        // A new member of the aggregate is of the context's own type, but stays out of the context until the object is
-        // saved, so that no other save writes it.
+        // A new member of the aggregate is of the context's own type, made outside the context; once in the list it is
+        // written by the next save of the context, this page's or another page's which shares it.
         return this.PersistenceContext!.CreateNewDetached(elementType);
     }
 

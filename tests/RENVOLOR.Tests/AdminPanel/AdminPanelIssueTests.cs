@@ -107,13 +107,11 @@ public class AdminPanelIssueTests
         var page = panel.Render<EditAccount>(p => p.Add(e => e.AccountId, accountId));
         page.WaitForElement("#edit-account-add-character").Click();
         const string form = "#edit-account-new-character ";
-        page.WaitForElement(form + "select[id*='-Inventory-'] option[value='0']");
         page.WaitForElement(form + "select[id*='-CharacterClass-'] option[value='0']");
         page.Find(form + "form").Submit();
         Assert.Equal("A character needs a name, class, map.", Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Message);
 
         page.Find(form + "select[id*='-CharacterClass-']").Change("0");
-        page.Find(form + "select[id*='-Inventory-']").Change("0");
         page.Find(form + "input[id*='-Name-']").Change("Knight");
         page.Find(form + "form").Submit();
         page.WaitForAssertion(() => Assert.Equal(ToastLevel.Success, panel.Services.GetRequiredService<IToastService>().Toasts.Last().Level), TimeSpan.FromSeconds(30));

@@ -1,6 +1,7 @@
 using Bunit;
 using Microsoft.Extensions.DependencyInjection;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.Persistence;
@@ -92,6 +93,59 @@ public class ConfigurationEditorPagesTests
         Assert.True(character is not null, string.Join(" | ", panel.Services.GetRequiredService<IToastService>().Toasts.Select(t => t.Message)));
         Assert.Equal("Knight", character.Name);
         Assert.NotNull(character.CharacterClass);
+    });
+
+    [DatabaseFact]
+    public Task EditAccountShowsTheVaultsItemsAndSavesAnAddedOne() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        var configurationContext = await host.ConfigurationSource.GetContextAsync();
+        foreach (var name in new[] { "Sword", "Shield" })
+        {
+            var definition = configurationContext.CreateNew<ItemDefinition>();
+            definition.Name = name;
+            configuration.Items.Add(definition);
+        }
+
+        await configurationContext.SaveChangesAsync();
+        Guid accountId;
+        using (var context = host.PersistenceContextProvider!.CreateNewPlayerContext(configuration))
+        {
+            var account = context.CreateNew<Account>();
+            account.LoginName = "hero";
+            account.Vault = context.CreateNew<ItemStorage>();
+            var sword = context.CreateNew<Item>();
+            sword.Definition = configuration.Items.Single(i => i.Name.ValueInNeutralLanguage == "Sword");
+            sword.Level = 3;
+            account.Vault.Items.Add(sword);
+            await context.SaveChangesAsync();
+            accountId = account.GetId();
+        }
+
+        using var panel = CreatePanel(host);
+        var page = panel.Render<EditAccount>(p => p.Add(e => e.AccountId, accountId));
+        void Act(Action action) => page.InvokeAsync(action).GetAwaiter().GetResult();
+        AngleSharp.Dom.IElement Vault() => page.FindAll("fieldset").First(f => f.QuerySelector("legend")!.TextContent == "Vault");
+
+        // The vault is the account's own: its items are edited in place, no select offers other storages.
+        page.WaitForAssertion(() => Assert.Equal("3", Vault().QuerySelector("input[id^='Item-Level-']")!.GetAttribute("value")), TimeSpan.FromSeconds(30));
+        Assert.Empty(page.FindAll("select[id*='-Vault-']"));
+        Act(() => Vault().QuerySelectorAll("button").Last(b => b.TextContent == "Add").Click());
+        const string definitions = "select[id^='Item-Definition-']";
+        page.WaitForAssertion(() => Assert.Contains(page.FindAll(definitions).Last().QuerySelectorAll("option"), o => o.TextContent == "Shield"), TimeSpan.FromSeconds(30));
+        Act(() =>
+        {
+            var last = page.FindAll(definitions).Last();
+            last.Change(last.QuerySelectorAll("option").First(o => o.TextContent == "Shield").GetAttribute("value"));
+        });
+        Act(() => page.FindAll("input[id^='Item-ItemSlot-']").Last().Change("2"));
+        Act(() => page.Find("#edit-account-save").Click());
+        WaitUntilSaved(panel, page);
+
+        using var check = host.PersistenceContextProvider.CreateNewPlayerContext(configuration);
+        var items = (await check.GetAccountByLoginNameAsync("hero"))!.Vault!.Items;
+        Assert.Equal(3, items.Single(i => i.Definition!.Name.ValueInNeutralLanguage == "Sword").Level);
+        Assert.Equal(2, items.Single(i => i.Definition!.Name.ValueInNeutralLanguage == "Shield").ItemSlot);
     });
 
     [DatabaseFact]
