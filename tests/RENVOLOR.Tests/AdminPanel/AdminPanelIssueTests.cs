@@ -109,7 +109,7 @@ public class AdminPanelIssueTests
         const string form = "#edit-account-new-character ";
         page.WaitForElement(form + "select[id*='-CharacterClass-'] option[value='0']");
         page.Find(form + "form").Submit();
-        Assert.Equal("A character needs a name, class, map.", Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Message);
+        page.WaitForAssertion(() => Assert.Equal("A character needs a name, class, map.", Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Message), TimeSpan.FromSeconds(30));
 
         page.Find(form + "select[id*='-CharacterClass-']").Change("0");
         page.Find(form + "input[id*='-Name-']").Change("Knight");
