@@ -11,7 +11,8 @@ public static class AttackableExtensions
 {
     /// <summary>
     /// Applies a hit to the target: an NPC receives it itself; of any other target the shield damage lowers the
-    /// shield and the health damage the health, the plug-ins learn about the hit and, at zero health, the kill.
+    /// shield and the health damage the health, the plug-ins learn about the hit and, at zero health, the kill; a
+    /// killed duelist counts for the other's score.
     /// </summary>
     /// <param name="target">The target.</param>
     /// <param name="attacker">The attacker.</param>
@@ -42,6 +43,11 @@ public static class AttackableExtensions
         if (target is Player player && attributes[Stats.CurrentHealth] <= 0)
         {
             (attacker as Player)?.CountPlayerKill(player);
+            if (attacker is Player killer && killer != player && player.DuelRoom is { } duel)
+            {
+                await duel.ScoreAsync(killer).ConfigureAwait(false);
+            }
+
             _ = player.RespawnAfterDeathAsync();
         }
 

@@ -41,4 +41,50 @@ public class DuelActions
             }
         }
     }
+
+    /// <summary>
+    /// Stops the duel on the request of one of its duelists: it ends as when a duelist leaves
+    /// (<see cref="DuelRoom.Leave"/>), and the duelists of a started duel go out through the exit.
+    /// </summary>
+    /// <param name="duelist">The duelist who stops the duel.</param>
+    /// <returns>The duelists who went out through the exit.</returns>
+    public async ValueTask<IReadOnlyList<Player>> StopDuelAsync(Player duelist)
+    {
+        if (duelist.DuelRoom is not { } room || !room.IsDuelist(duelist))
+        {
+            return [];
+        }
+
+        var started = room.State == DuelState.DuelStarted;
+        room.Leave(duelist);
+        if (!started || room.Exit is not { } exit)
+        {
+            return [];
+        }
+
+        var duelists = new[] { room.Requester, room.Requested };
+        foreach (var player in duelists)
+        {
+            await player.WarpToAsync(exit).ConfigureAwait(false);
+        }
+
+        return duelists;
+    }
+
+    /// <summary>
+    /// Takes a spectator out of the duel room it watches, through the exit.
+    /// </summary>
+    /// <param name="spectator">The spectator.</param>
+    /// <param name="room">The duel room.</param>
+    /// <returns><c>true</c> if the spectator left through the exit.</returns>
+    public async ValueTask<bool> QuitChannelAsync(Player spectator, DuelRoom room)
+    {
+        if (!room.RemoveSpectator(spectator) || room.Exit is not { } exit)
+        {
+            return false;
+        }
+
+        await spectator.WarpToAsync(exit).ConfigureAwait(false);
+        return true;
+    }
 }

@@ -72,6 +72,12 @@ public class DuelRoom
     public Func<Player, Player, ValueTask>? Finished { get; set; }
 
     /// <summary>
+    /// Gets the exit of the duel configuration, through which the players leave a finished or stopped duel and a
+    /// spectator the room.
+    /// </summary>
+    public ExitGate? Exit => this.Requester.GameContext.Configuration.DuelConfiguration?.Exit;
+
+    /// <summary>
     /// Gets the spectators.
     /// </summary>
     public IReadOnlyList<Player> Spectators
@@ -93,12 +99,18 @@ public class DuelRoom
     public bool IsDuelist(Player player) => player == this.Requester || player == this.Requested;
 
     /// <summary>
-    /// Gets the gate of the area at which the player spawns: the own gate of a duelist, the spectators' gate otherwise.
+    /// Gets the gate at which the player spawns: the <see cref="Exit"/> once the duel is finishing or completed, else
+    /// the own gate of a duelist in the area, the spectators' gate otherwise.
     /// </summary>
     /// <param name="player">The player.</param>
-    /// <returns>The gate, or <c>null</c> if the area names none.</returns>
+    /// <returns>The gate, or <c>null</c> if none is named.</returns>
     public ExitGate? GetSpawnGate(Player player)
     {
+        if (this.State is DuelState.Finishing or DuelState.Completed)
+        {
+            return this.Exit;
+        }
+
         if (player == this.Requester)
         {
             return this.Area.FirstPlayerGate;
@@ -127,6 +139,19 @@ public class DuelRoom
     }
 
     /// <summary>
+    /// Takes a spectator out of the room.
+    /// </summary>
+    /// <param name="player">The player.</param>
+    /// <returns><c>true</c> if the player watched the duel.</returns>
+    public bool RemoveSpectator(Player player)
+    {
+        lock (this.spectators)
+        {
+            return this.spectators.Remove(player);
+        }
+    }
+
+    /// <summary>
     /// Ends the duel when a duelist leaves the world or the game: the room is completed, so that its area is free for
     /// another duel, and the duelists are out of it.
     /// </summary>
@@ -147,7 +172,8 @@ public class DuelRoom
 
     /// <summary>
     /// Counts the kill of a duelist. When the killer reaches <see cref="MaximumScore"/>, the duel finishes and
-    /// <see cref="Finished"/> is called.
+    /// <see cref="Finished"/> is called; the winner leaves through the <see cref="Exit"/> at once and is free for another
+    /// duel, the loser when it respawns there.
     /// </summary>
     /// <param name="killer">The duelist who killed the other.</param>
     /// <returns>The task.</returns>
@@ -172,5 +198,10 @@ public class DuelRoom
         }
 
         this.State = DuelState.Completed;
+        killer.DuelRoom = null;
+        if (this.Exit is { } exit)
+        {
+            await killer.WarpToAsync(exit).ConfigureAwait(false);
+        }
     }
 }

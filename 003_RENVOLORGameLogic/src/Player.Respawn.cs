@@ -36,6 +36,12 @@ public partial class Player
                 await plugIn.SelectSpawnGateAsync(this, args).ConfigureAwait(false);
             }
 
+            if (this.DuelRoom is { State: DuelState.Completed })
+            {
+                // The loser of a finished duel, who spawns at its exit, is free for another duel.
+                this.DuelRoom = null;
+            }
+
             attributes[Stats.CurrentHealth] = attributes[Stats.MaximumHealth];
             attributes[Stats.CurrentShield] = attributes[Stats.MaximumShield];
             attributes[Stats.CurrentMana] = attributes[Stats.MaximumMana];

@@ -2,10 +2,13 @@ namespace RENVOLOR.GameServer;
 
 using RENVOLOR.GameLogic;
 using RENVOLOR.Network.Packets.ClientToServer;
+using RENVOLOR.Network.Packets.ServerToClient;
 
 /// <summary>
-/// The duel requests of 001: a duel request to a player of the same map takes a free duel room for both, and the
-/// requested player's response goes to the <see cref="DuelActions"/>.
+/// The duel requests of 001: a duel request to a player of the same map takes a free duel room for both when both have
+/// the duel configuration's minimum level, and the requested player's response goes to the <see cref="DuelActions"/>; a
+/// duelist's stop (C3 AA 03) ends the duel, and the clients of the duelists who went out through the exit get the
+/// map and position they entered.
 /// </summary>
 public sealed partial class PacketHandler
 {
@@ -20,6 +23,7 @@ public sealed partial class PacketHandler
 
             DuelStartRequestRef request = packet.Span;
             if (FindPartner(player, request.PlayerId, request.PlayerName) is { DuelRoom: null } requested
+                && Math.Min(player.Level, requested.Level) >= (player.GameContext.Configuration.DuelConfiguration?.MinimumCharacterLevel ?? 0)
                 && await player.GameContext.DuelRoomManager.GetFreeDuelRoomAsync(player, requested).ConfigureAwait(false) is { } room)
             {
                 player.DuelRoom = room;
@@ -38,6 +42,13 @@ public sealed partial class PacketHandler
             return FindPartner(player, response.PlayerId, response.PlayerName) is { } requester
                 ? new DuelActions().HandleDuelResponseAsync(player, requester, accepted)
                 : ValueTask.CompletedTask;
+        };
+        handlers[(DuelStopRequestRef.Code, DuelStopRequestRef.SubCode)] = async (player, _) =>
+        {
+            foreach (var duelist in (await new DuelActions().StopDuelAsync(player).ConfigureAwait(false)).OfType<RemotePlayer>())
+            {
+                await duelist.Connection.SendEnteredWorldAsync(duelist.CurrentMap!.MapId, duelist.Position.X, duelist.Position.Y, duelist.Name).ConfigureAwait(false);
+            }
         };
     }
 

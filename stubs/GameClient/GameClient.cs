@@ -128,8 +128,8 @@ public sealed class GameClient : IAsyncDisposable
     /// commands <c>jewelbank:&lt;action&gt;[:&lt;slot&gt;[:&lt;amount&gt;[:&lt;key&gt;]]]</c>, <c>leftovers:</c>,
     /// <c>mountchain:</c> or <c>ranking:&lt;action&gt;[:&lt;id or payload&gt;]</c>, <c>muun:&lt;action&gt;[:&lt;slot&gt;]</c>
     /// and <c>pentagram:&lt;action&gt;[:&lt;slot&gt;[:&lt;index&gt;[:&lt;terms&gt;]]]</c>;
-    /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>pin:&lt;PIN&gt;</c> (the account safety's PIN, which unlocks the vault, too); <c>duelchannel:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>;
-    /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>.
+    /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>pin:&lt;PIN&gt;</c> (the account safety's PIN, which unlocks the vault, too); <c>duelchannel:&lt;channel&gt;</c>, <c>duelquit:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>;
+    /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>, <c>duelstop</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -218,6 +218,7 @@ public sealed class GameClient : IAsyncDisposable
                 return RenvolorAccountSafetyActionRef.Length;
             }),
             "duelchannel" => this.SendAsync(memory => { _ = new DuelChannelJoinRequestRef(memory.Span[..DuelChannelJoinRequestRef.Length]) { ChannelId = byte.Parse(argument) }; return DuelChannelJoinRequestRef.Length; }),
+            "duelquit" => this.SendAsync(memory => { _ = new DuelChannelQuitRequestRef(memory.Span[..DuelChannelQuitRequestRef.Length]) { ChannelId = byte.Parse(argument) }; return DuelChannelQuitRequestRef.Length; }),
             "arena" => this.SendAsync(memory =>
             {
                 var parts = argument.Split(':', 2);
@@ -225,7 +226,8 @@ public sealed class GameClient : IAsyncDisposable
                 return RenvolorArenaTravelRequestRef.Length;
             }),
 
-            // The duel request and response of 001 (AA 01, AA 02), by the other player's name: duel:<name>, duelresponse:<name>:<0|1>.
+            // The duel request and response of 001 (AA 01, AA 02), by the other player's name: duel:<name>, duelresponse:<name>:<0|1>;
+            // the duel stop (AA 03): duelstop.
             "duel" => this.SendAsync(memory => { _ = new DuelStartRequestRef(memory.Span[..DuelStartRequestRef.Length]) { PlayerName = argument }; return DuelStartRequestRef.Length; }),
             "duelresponse" => this.SendAsync(memory =>
             {
@@ -233,6 +235,7 @@ public sealed class GameClient : IAsyncDisposable
                 _ = new DuelStartResponseRef(memory.Span[..DuelStartResponseRef.Length]) { PlayerName = parts[0], Response = parts[1] == "1" };
                 return DuelStartResponseRef.Length;
             }),
+            "duelstop" => this.SendAsync(memory => { _ = new DuelStopRequestRef(memory.Span[..DuelStopRequestRef.Length]); return DuelStopRequestRef.Length; }),
 
             _ => this.RequestFeatureAsync(step),
         };

@@ -22,20 +22,29 @@ public class PartyAndDuelTests
     }
 
     [Fact]
-    public async Task DuelEndsWhenADuelistReachesTheMaximumScore()
+    public async Task ADuelistKilledByTheOtherCountsForTheKillerUntilTheMaximumScoreEndsTheDuel()
     {
         var context = new GameLogicTestContext();
         var (requester, _) = await context.CreatePlayerAsync("Requester");
         var (requested, _) = await context.CreatePlayerAsync("Requested");
         var room = new DuelRoom(new RENVOLOR.Persistence.BasicModel.DuelArea(), requester, requested, 2, 0) { State = DuelState.DuelStarted };
+        (requester.DuelRoom, requested.DuelRoom) = (room, room);
         (Player Winner, Player Loser)? result = null;
         room.Finished = (winner, loser) => { result = (winner, loser); return ValueTask.CompletedTask; };
 
-        await room.ScoreAsync(requested);
-        Assert.Null(result);
-        await room.ScoreAsync(requested);
+        // Killed by nobody (itself), the duelist counts for no one.
+        await KillRequesterAsync(null);
+        await KillRequesterAsync(requested);
+        Assert.Equal((0, 1, false), (room.ScoreRequester, room.ScoreRequested, result.HasValue));
+        await KillRequesterAsync(requested);
 
         Assert.Equal((requested, requester), result);
-        Assert.Equal(DuelState.Completed, room.State);
+        Assert.Equal((DuelState.Completed, null), (room.State, requested.DuelRoom));
+
+        async Task KillRequesterAsync(Player? killer)
+        {
+            requester.Attributes![RENVOLOR.GameLogic.Attributes.Stats.CurrentHealth] = 10;
+            await requester.KillInstantlyAsync(killer);
+        }
     }
 }

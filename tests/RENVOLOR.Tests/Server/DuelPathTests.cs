@@ -91,13 +91,13 @@ public sealed class DuelPathTests(GameOverTheWireTests.Server server) : IClassFi
         {
             configuration.DuelConfiguration = saved;
         }
+    }
 
-        static async Task WaitAsync(Func<bool> condition)
+    internal static async Task WaitAsync(Func<bool> condition)
+    {
+        for (var wait = 0; wait < 100 && !condition(); wait++)
         {
-            for (var wait = 0; wait < 100 && !condition(); wait++)
-            {
-                await Task.Delay(50);
-            }
+            await Task.Delay(50);
         }
     }
 }

@@ -11,7 +11,8 @@ using RENVOLOR.Tests.EntityFramework;
 
 /// <summary>
 /// The arena travel request (F5 52: queues and shop) and the duel channel join (AA 07) over the wire, with the stand-in
-/// game client against the started server.
+/// game client against the started server; the duel's minimum level, its stop (AA 03) and the channel quit (AA 09),
+/// which leave through the duel configuration's exit, and a ranked duel won through the kill path.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireArenaTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
@@ -72,6 +73,112 @@ public sealed class GameOverTheWireArenaTests(GameOverTheWireTests.Server server
         var players = await this.GameServer.Context.GetPlayersAsync();
         var room = players.Single(p => p.Name == "DuelistOne").DuelRoom!;
         Assert.Equal((DuelState.DuelStarted, "Watcher"), (room.State, Assert.Single(room.Spectators).Name));
+    }
+
+    [DatabaseFact]
+    public async Task ARankedDuelWonThroughTheKillPathRecordsItsResultAndItsDuelistsLeaveThroughTheExit()
+    {
+        var configuration = this.GameServer.Context.Configuration;
+        using (var context = this.GameServer.Context.PersistenceContextProvider.CreateNewContext())
+        {
+            var duels = context.CreateNew<DuelConfiguration>();
+            var lorencia = configuration.Maps.Single(m => m.Number == 0);
+            var area = context.CreateNew<DuelArea>();
+            (area.FirstPlayerGate, area.SecondPlayerGate, duels.Exit) = (Gate(context, lorencia, 120), Gate(context, lorencia, 125), Gate(context, lorencia, 150));
+            duels.DuelAreas.Add(area);
+            configuration.DuelConfiguration = duels;
+        }
+
+        // The arena keeps its ratings in a file beyond this test's database: new logins start even.
+        var run = Guid.NewGuid().ToString("N")[..6];
+        await using var first = await this._wire.EnterWorldAsync("rk1" + run, "RankedOne");
+        await using var second = await this._wire.EnterWorldAsync("rk2" + run, "RankedTwo");
+        foreach (var client in new[] { first, second })
+        {
+            await client.SendStepAsync("arena:1:0");
+            await ReceiveAsync(client, "State 53");
+        }
+
+        var arena = ArenaPlugIn.Get(this.GameServer.Context)!.Duels;
+        await arena.MatchAsync(NullLogger.Instance);
+        var players = await this.GameServer.Context.GetPlayersAsync();
+        var (winner, loser) = (players.Single(p => p.Name == "RankedOne"), players.Single(p => p.Name == "RankedTwo"));
+        var room = winner.DuelRoom!;
+        loser.RespawnDelay = TimeSpan.Zero;
+
+        await loser.ApplyHitAsync(winner, new HitInfo(100, 0, null), this.GameServer.Context.PlugInManager);
+        Assert.Equal((DuelState.DuelStarted, 1, 0), (room.State, room.ScoreRequester, room.ScoreRequested));
+        await DuelPathTests.WaitAsync(() => loser.IsAlive);
+        await loser.ApplyHitAsync(winner, new HitInfo(100, 0, null), this.GameServer.Context.PlugInManager);
+        await DuelPathTests.WaitAsync(() => loser.IsAlive);
+
+        Assert.Equal((1, 1), arena.Store.Read(d => (ArenaRanking.Of(d, "rk1" + run, DateTime.UtcNow).Wins, ArenaRanking.Of(d, "rk2" + run, DateTime.UtcNow).Losses)));
+        Assert.Equal((DuelState.Completed, null, null), (room.State, winner.DuelRoom, loser.DuelRoom));
+        Assert.All(new[] { winner, loser }, p => Assert.Equal((150, 130), ((int)p.Position.X, (int)p.Position.Y)));
+
+        // Both are free for another duel.
+        await first.SendStepAsync("duel:RankedTwo");
+        await DuelPathTests.WaitAsync(() => winner.DuelRoom is not null);
+        await second.SendStepAsync("duelresponse:RankedOne:1");
+        await DuelPathTests.WaitAsync(() => winner.DuelRoom is { State: DuelState.DuelStarted });
+        Assert.Equal(DuelState.DuelStarted, winner.DuelRoom?.State);
+    }
+
+    [DatabaseFact]
+    public async Task ADuelNeedsTheMinimumLevelAndItsSpectatorAndDuelistsLeaveThroughTheExit()
+    {
+        var configuration = this.GameServer.Context.Configuration;
+        DuelArea area;
+        using (var context = this.GameServer.Context.PersistenceContextProvider.CreateNewContext())
+        {
+            var lorencia = configuration.Maps.Single(m => m.Number == 0);
+            var duels = context.CreateNew<DuelConfiguration>();
+            (duels.MinimumCharacterLevel, duels.MaximumSpectatorsPerDuelRoom, duels.Exit) = (10, 1, Gate(context, lorencia, 150));
+            area = context.CreateNew<DuelArea>();
+            (area.FirstPlayerGate, area.SecondPlayerGate, area.SpectatorsGate)
+                = (Gate(context, lorencia, 120), Gate(context, lorencia, 125), Gate(context, lorencia, 140));
+            duels.DuelAreas.Add(area);
+            configuration.DuelConfiguration = duels;
+        }
+
+        await using var fighter = await this._wire.EnterWorldAsync("fighter", "Fighter");
+        await using var rival = await this._wire.EnterWorldAsync("rival", "Rival");
+        await using var viewer = await this._wire.EnterWorldAsync("viewer", "Viewer");
+        var players = (await this.GameServer.Context.GetPlayersAsync()).ToDictionary(p => p.Name);
+
+        // At level 1 the request takes no duel room: the answer to the next request comes first.
+        await fighter.SendStepAsync("duel:Rival");
+        await fighter.SendStepAsync("arena:0:0");
+        await ReceiveAsync(fighter, "State 53");
+        Assert.Null(players["Fighter"].DuelRoom);
+
+        foreach (var player in players.Values)
+        {
+            player.Attributes![Stats.Level] = 10;
+        }
+
+        await fighter.SendStepAsync("duel:Rival");
+        await DuelPathTests.WaitAsync(() => players["Fighter"].DuelRoom is not null);
+        await rival.SendStepAsync("duelresponse:Fighter:1");
+        await DuelPathTests.WaitAsync(() => players["Fighter"].DuelRoom is { State: DuelState.DuelStarted });
+        var room = players["Fighter"].DuelRoom!;
+        await viewer.SendStepAsync("duelchannel:0");
+        Assert.Equal("Viewer entered the world: map 0 at 140,130", await ReceiveAsync(viewer, "Viewer entered"));
+        await viewer.SendStepAsync("duelquit:0");
+        Assert.Equal("Viewer entered the world: map 0 at 150,130", await ReceiveAsync(viewer, "Viewer entered"));
+        Assert.Empty(room.Spectators);
+
+        await fighter.SendStepAsync("duelstop");
+        Assert.Equal("Fighter entered the world: map 0 at 150,130", await ReceiveAsync(fighter, "Fighter entered"));
+        Assert.Equal("Rival entered the world: map 0 at 150,130", await ReceiveAsync(rival, "Rival entered"));
+        Assert.Equal((DuelState.Completed, null, null), (room.State, players["Fighter"].DuelRoom, players["Rival"].DuelRoom));
+
+        // The stop freed the only area for the next pair.
+        await viewer.SendStepAsync("duel:Rival");
+        await DuelPathTests.WaitAsync(() => players["Viewer"].DuelRoom is not null);
+        await rival.SendStepAsync("duelresponse:Viewer:1");
+        await DuelPathTests.WaitAsync(() => players["Viewer"].DuelRoom is { State: DuelState.DuelStarted });
+        Assert.Same(area, players["Viewer"].DuelRoom?.Area);
     }
 
     [DatabaseFact]
