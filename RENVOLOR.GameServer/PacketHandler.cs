@@ -13,7 +13,7 @@ using RENVOLOR.Persistence;
 /// <summary>
 /// Handles the packets of the game clients: the ticket login and the requests of the RENVOLOR features
 /// (code F5, told apart by their sub code; in arena mode only those the arena allows pass), and after the login
-/// the packets of other codes, told apart by code and sub code (characters, chat, NPC talk, duel).
+/// the packets of other codes, told apart by code and sub code (characters, chat, NPC talk, skill, pick-up, duel).
 /// </summary>
 public sealed partial class PacketHandler
 {
@@ -82,6 +82,7 @@ public sealed partial class PacketHandler
         this.AddVipHandler(this._renvolorHandlers);
         this.AddCharacterHandlers(this._handlers);
         this.AddChatHandlers(this._handlers);
+        this.AddSkillAndPickUpHandlers(this._handlers);
         this.AddDuelHandlers(this._handlers);
         this.AddDuelChannelHandler(this._handlers);
         this.AddArenaTravelHandler(this._renvolorHandlers);
@@ -258,6 +259,9 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handlers of the chat message and the NPC talk.</summary>
     partial void AddChatHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handlers of the skill and the pick-up.</summary>
+    partial void AddSkillAndPickUpHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>Adds the handlers of the duel requests.</summary>
     partial void AddDuelHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);

@@ -11,15 +11,16 @@ using RENVOLOR.GameLogic.Views.Character;
 using RENVOLOR.GameLogic.Views.Inventory;
 using RENVOLOR.GameLogic.Views.NPC;
 using RENVOLOR.GameLogic.Views.Vault;
+using RENVOLOR.GameLogic.Views.World;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Network;
 using RENVOLOR.Network.Packets.ServerToClient;
 
 /// <summary>
-/// The views of the character, its inventory and vault, an NPC's window and the cash shop of a player whose game client
-/// is connected over the network. 001 has no packet for any of them, so each goes as a server message: a line about
-/// the change (the level, the stats, a stat increase, the opened window, the items of the inventory or vault, the
-/// vault lock, the coins and the shop's versions).
+/// The views of the character, its inventory and vault, an NPC's window, the cash shop and the skills of a player whose
+/// game client is connected over the network. 001 has no packet for any of them, so each goes as a server message: a
+/// line about the change (the level, the stats, a stat increase, the opened window, the items of the inventory or
+/// vault, the vault lock, the coins, the shop's versions, a skill's animation and a moved object).
 /// </summary>
 public sealed class CharacterViews :
     IOpenNpcWindowPlugIn,
@@ -30,7 +31,9 @@ public sealed class CharacterViews :
     IUpdateInventoryListPlugIn,
     IShowVaultPlugIn,
     IShowVaultLockChangeResponse,
-    ICashShopViewPlugIn
+    ICashShopViewPlugIn,
+    IShowSkillAnimationPlugIn,
+    IObjectMovedPlugIn
 {
     private readonly IConnection _connection;
     private readonly Player _player;
@@ -86,6 +89,14 @@ public sealed class CharacterViews :
     /// <inheritdoc />
     public ValueTask ShowVersionsAsync(CashShopConfiguration configuration)
         => this.SendAsync($"cash shop versions: script {configuration.ScriptSaleZone}.{configuration.ScriptYear}.{configuration.ScriptYearId}, banner {configuration.BannerSaleZone}.{configuration.BannerYear}.{configuration.BannerYearId}");
+
+    /// <inheritdoc />
+    public ValueTask ShowSkillAnimationAsync(IAttacker attacker, IAttackable? target, short skillNumber, bool effectApplied)
+        => this.SendAsync($"skill animation: {skillNumber} of {attacker} at {target}, applied {effectApplied}");
+
+    /// <inheritdoc />
+    public ValueTask ObjectMovedAsync(ILocateable movedObject, MoveType moveType)
+        => this.SendAsync($"moved ({moveType}): {movedObject} to {movedObject.Position.X},{movedObject.Position.Y}");
 
     private static string Describe(IStorage? storage)
         => storage?.Items.Any() is true

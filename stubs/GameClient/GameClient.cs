@@ -1,7 +1,7 @@
 // Stand-in for the players' game client, which is an outside program: it speaks just enough of the wire
 // protocol (the packets of RENVOLOR.Network.Packets) to ask the connect server for the game servers,
 // connect to one, log in with a ticket, list, create and select a character, send a feature's request, a chat line,
-// a whisper or an NPC talk, and read what comes back (chat lines among it).
+// a whisper, an NPC talk, a skill or a pick-up, and read what comes back (chat lines among it).
 namespace GameClient;
 
 using System.Buffers;
@@ -124,7 +124,8 @@ public sealed class GameClient : IAsyncDisposable
 
     /// <summary>
     /// Sends a step of the game: <c>characters</c> (the character list), <c>create:&lt;class number&gt;:&lt;name&gt;</c>,
-    /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>, or a feature's name; the
+    /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>,
+    /// <c>skill:&lt;skill number&gt;:&lt;monster number&gt;</c>, <c>pickup</c>, or a feature's name; the
     /// commands <c>jewelbank:&lt;action&gt;[:&lt;slot&gt;[:&lt;amount&gt;[:&lt;key&gt;]]]</c>, <c>leftovers:</c>,
     /// <c>mountchain:</c> or <c>ranking:&lt;action&gt;[:&lt;id or payload&gt;]</c>, <c>muun:&lt;action&gt;[:&lt;slot&gt;]</c>
     /// and <c>pentagram:&lt;action&gt;[:&lt;slot&gt;[:&lt;index&gt;[:&lt;terms&gt;]]]</c>;
@@ -151,6 +152,13 @@ public sealed class GameClient : IAsyncDisposable
                 return length;
             }),
             "npc" => this.SendAsync(memory => { _ = new NpcTalkRequestRef(memory.Span) { NpcNumber = ushort.Parse(argument) }; return NpcTalkRequestRef.Length; }),
+            "skill" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                _ = new SkillRequestRef(memory.Span) { SkillNumber = ushort.Parse(parts[0]), TargetNumber = ushort.Parse(parts[1]) };
+                return SkillRequestRef.Length;
+            }),
+            "pickup" => this.SendAsync(memory => { _ = new PickUpRequestRef(memory.Span); return PickUpRequestRef.Length; }),
             "jewelbank" => this.SendAsync(memory =>
             {
                 var parts = argument.Split(':', 4);

@@ -4,9 +4,9 @@ using System.Text;
 
 namespace RENVOLOR.Network.Packets.ClientToServer;
 
-// The packets of the character selection, the chat and the NPC talk. No file of the first commit gives them, so
-// their codes were chosen (see the README): code F3 for the characters (as 001's character rename, F3 16),
-// code F2 for the chat, the server messages and the NPC talk.
+// The packets of the character selection, the chat, the NPC talk, the skill and the pick-up. No file of the first
+// commit gives them, so their codes were chosen (see the README): code F3 for the characters (as 001's character
+// rename, F3 16), code F2 for the chat, the server messages, the NPC talk, the skill and the pick-up.
 
 /// <summary>
 /// Asks for the characters of the account: C1 04 F3 00.
@@ -218,4 +218,87 @@ public readonly ref struct NpcTalkRequestRef
 
     public static implicit operator NpcTalkRequestRef(Span<byte> packet) => new NpcTalkRequestRef(packet, false);
     public static implicit operator Span<byte>(NpcTalkRequestRef packet) => packet._data;
+}
+
+/// <summary>
+/// Casts a learned skill at a monster of the player's map: the number of the skill, little-endian at offset 4, and the
+/// number of the monster (its monster definition), little-endian at offset 6.
+/// </summary>
+public readonly ref struct SkillRequestRef
+{
+    private readonly Span<byte> _data;
+
+    public SkillRequestRef(Span<byte> data) : this(data, true) { }
+
+    private SkillRequestRef(Span<byte> data, bool initialize)
+    {
+        _data = data;
+        if (initialize)
+        {
+            Header.Type = HeaderType;
+            Header.Code = Code;
+            Header.Length = (byte)Math.Min(data.Length, Length);
+            Header.SubCode = SubCode;
+        }
+    }
+
+    public static byte HeaderType => 0xC1;
+
+    public static byte Code => 0xF2;
+
+    public static byte SubCode => 0x31;
+
+    public static int Length => 8;
+
+    public C1HeaderWithSubCodeRef Header => new C1HeaderWithSubCodeRef(_data);
+
+    public ushort SkillNumber
+    {
+        get => BinaryPrimitives.ReadUInt16LittleEndian(_data[4..]);
+        set => BinaryPrimitives.WriteUInt16LittleEndian(_data[4..], value);
+    }
+
+    public ushort TargetNumber
+    {
+        get => BinaryPrimitives.ReadUInt16LittleEndian(_data[6..]);
+        set => BinaryPrimitives.WriteUInt16LittleEndian(_data[6..], value);
+    }
+
+    public static implicit operator SkillRequestRef(Span<byte> packet) => new SkillRequestRef(packet, false);
+    public static implicit operator Span<byte>(SkillRequestRef packet) => packet._data;
+}
+
+/// <summary>
+/// Picks up the item or money which lies nearest to the player on its map: C1 04 F2 32.
+/// </summary>
+public readonly ref struct PickUpRequestRef
+{
+    private readonly Span<byte> _data;
+
+    public PickUpRequestRef(Span<byte> data) : this(data, true) { }
+
+    private PickUpRequestRef(Span<byte> data, bool initialize)
+    {
+        _data = data;
+        if (initialize)
+        {
+            Header.Type = HeaderType;
+            Header.Code = Code;
+            Header.Length = (byte)Math.Min(data.Length, Length);
+            Header.SubCode = SubCode;
+        }
+    }
+
+    public static byte HeaderType => 0xC1;
+
+    public static byte Code => 0xF2;
+
+    public static byte SubCode => 0x32;
+
+    public static int Length => 4;
+
+    public C1HeaderWithSubCodeRef Header => new C1HeaderWithSubCodeRef(_data);
+
+    public static implicit operator PickUpRequestRef(Span<byte> packet) => new PickUpRequestRef(packet, false);
+    public static implicit operator Span<byte>(PickUpRequestRef packet) => packet._data;
 }

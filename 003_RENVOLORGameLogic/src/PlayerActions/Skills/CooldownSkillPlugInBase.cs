@@ -40,18 +40,5 @@ public abstract class CooldownSkillPlugInBase : TargetedSkillPluginBase
     /// <param name="skillId">The skill id.</param>
     /// <returns>The task.</returns>
     protected virtual async ValueTask PerformCooledSkillAsync(Player player, IAttackable target, ushort skillId)
-    {
-        if (player.SkillList?.GetSkill(skillId) is not { Skill: { } skill } skillEntry
-            || !target.IsActive()
-            || target.IsAtSafezone()
-            || !target.CheckSkillTargetRestrictions(player, skill)
-            || !player.IsInRange(target.Position, skill.Range + 2)
-            || !await AttackActionValidator.CanAttackAsync(player, skill).ConfigureAwait(false)
-            || !await player.TryConsumeForSkillAsync(skillEntry).ConfigureAwait(false))
-        {
-            return;
-        }
-
-        await SkillAttack.HitAsync(player, target, skillEntry).ConfigureAwait(false);
-    }
+        => await SkillAttack.AttackAsync(player, target, skillId).ConfigureAwait(false);
 }

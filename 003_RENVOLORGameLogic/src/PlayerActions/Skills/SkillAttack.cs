@@ -13,6 +13,30 @@ namespace RENVOLOR.GameLogic.PlayerActions.Skills;
 public static class SkillAttack
 {
     /// <summary>
+    /// Attacks the target with the learned skill of the number, if the target is active, outside of the safezone, a
+    /// target the skill allows and in the range of the skill (plus two), the player can attack and pays the skill's costs.
+    /// </summary>
+    /// <param name="player">The attacking player.</param>
+    /// <param name="target">The target.</param>
+    /// <param name="skillId">The number of the skill.</param>
+    /// <returns>The hit, or <c>null</c> if the target wasn't hit.</returns>
+    public static async ValueTask<HitInfo?> AttackAsync(Player player, IAttackable target, ushort skillId)
+    {
+        if (player.SkillList?.GetSkill(skillId) is not { Skill: { } skill } skillEntry
+            || !target.IsActive()
+            || target.IsAtSafezone()
+            || !target.CheckSkillTargetRestrictions(player, skill)
+            || !player.IsInRange(target.Position, skill.Range + 2)
+            || !await AttackActionValidator.CanAttackAsync(player, skill).ConfigureAwait(false)
+            || !await player.TryConsumeForSkillAsync(skillEntry).ConfigureAwait(false))
+        {
+            return null;
+        }
+
+        return await HitAsync(player, target, skillEntry).ConfigureAwait(false);
+    }
+
+    /// <summary>
     /// Attacks the target with the skill.
     /// </summary>
     /// <param name="player">The attacking player.</param>
