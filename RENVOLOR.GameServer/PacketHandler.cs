@@ -82,6 +82,8 @@ public sealed partial class PacketHandler
         this.AddVipHandler(this._renvolorHandlers);
         this.AddCharacterHandlers(this._handlers);
         this.AddChatHandlers(this._handlers);
+        this.AddItemHandlers(this._handlers);
+        this.AddMiniGameHandler(this._handlers);
         this.AddDuelHandlers(this._handlers);
         this.AddDuelChannelHandler(this._handlers);
         this.AddArenaTravelHandler(this._renvolorHandlers);
@@ -258,6 +260,12 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handlers of the chat message and the NPC talk.</summary>
     partial void AddChatHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handlers of the item move and the mix.</summary>
+    partial void AddItemHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the mini game entry.</summary>
+    partial void AddMiniGameHandler(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>Adds the handlers of the duel requests.</summary>
     partial void AddDuelHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);

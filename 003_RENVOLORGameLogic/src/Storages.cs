@@ -14,4 +14,9 @@ public enum Storages
     /// The chaos machine.
     /// </summary>
     ChaosMachine,
+
+    /// <summary>
+    /// The vault of the account.
+    /// </summary>
+    Vault,
 }

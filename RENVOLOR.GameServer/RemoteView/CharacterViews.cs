@@ -19,10 +19,11 @@ using RENVOLOR.Network.Packets.ServerToClient;
 /// The views of the character, its inventory and vault, an NPC's window and the cash shop of a player whose game client
 /// is connected over the network. 001 has no packet for any of them, so each goes as a server message: a line about
 /// the change (the level, the stats, a stat increase, the opened window, the items of the inventory or vault, the
-/// vault lock, the coins and the shop's versions).
+/// vault lock, the coins and the shop's versions, a mix's result with what the chaos machine holds).
 /// </summary>
 public sealed class CharacterViews :
     IOpenNpcWindowPlugIn,
+    IShowItemCraftingResultPlugIn,
     IUpdateLevelPlugIn,
     IUpdateCharacterStatsPlugIn,
     IUpdateCharacterBaseStatsPlugIn,
@@ -49,6 +50,10 @@ public sealed class CharacterViews :
     /// <inheritdoc />
     public ValueTask OpenNpcWindowAsync(NpcWindow window)
         => this.SendAsync($"NPC window: {window} (NPC {this._player.OpenedNpc?.Definition.Number})");
+
+    /// <inheritdoc />
+    public ValueTask ShowResultAsync(CraftingResult result, Item? createdItem)
+        => this.SendAsync($"crafting result: {result}; chaos machine: {Describe(this._player.TemporaryStorage)}");
 
     /// <inheritdoc />
     public ValueTask UpdateLevelAsync()
@@ -87,7 +92,8 @@ public sealed class CharacterViews :
     public ValueTask ShowVersionsAsync(CashShopConfiguration configuration)
         => this.SendAsync($"cash shop versions: script {configuration.ScriptSaleZone}.{configuration.ScriptYear}.{configuration.ScriptYearId}, banner {configuration.BannerSaleZone}.{configuration.BannerYear}.{configuration.BannerYearId}");
 
-    private static string Describe(IStorage? storage)
+    /// <summary>Describes the items of a storage: slot, name, level and durability of each.</summary>
+    internal static string Describe(IStorage? storage)
         => storage?.Items.Any() is true
             ? string.Join("; ", storage.Items.OrderBy(i => i.ItemSlot).Select(i => $"slot {i.ItemSlot} {i.Definition?.Name.GetTranslation(CultureInfo.GetCultureInfo("en"), true) ?? "?"} +{i.Level}, durability {i.Durability}"))
             : "empty";

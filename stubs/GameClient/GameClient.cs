@@ -130,6 +130,8 @@ public sealed class GameClient : IAsyncDisposable
     /// and <c>pentagram:&lt;action&gt;[:&lt;slot&gt;[:&lt;index&gt;[:&lt;terms&gt;]]]</c>;
     /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>pin:&lt;PIN&gt;</c> (the account safety's PIN, which unlocks the vault, too); <c>duelchannel:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>;
     /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>.
+    /// Items and mini games: <c>move:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;</c>,
+    /// <c>mix:&lt;crafting number&gt;[:&lt;socket slot&gt;]</c>, <c>minigame:&lt;type number&gt;:&lt;game level&gt;</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -151,6 +153,29 @@ public sealed class GameClient : IAsyncDisposable
                 return length;
             }),
             "npc" => this.SendAsync(memory => { _ = new NpcTalkRequestRef(memory.Span) { NpcNumber = ushort.Parse(argument) }; return NpcTalkRequestRef.Length; }),
+
+            // The item move (storages inventory, chaos or vault), the mix and the mini game entry (F2 60, 61, 62).
+            "move" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':');
+                _ = new ItemMoveRequestRef(memory.Span[..ItemMoveRequestRef.Length])
+                {
+                    FromStorage = StorageNumber(parts[0]), FromSlot = byte.Parse(parts[1]), ToStorage = StorageNumber(parts[2]), ToSlot = byte.Parse(parts[3]),
+                };
+                return ItemMoveRequestRef.Length;
+            }),
+            "mix" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':');
+                _ = new ItemMixRequestRef(memory.Span[..ItemMixRequestRef.Length]) { MixType = byte.Parse(parts[0]), SocketSlot = parts.Length > 1 ? byte.Parse(parts[1]) : (byte)0 };
+                return ItemMixRequestRef.Length;
+            }),
+            "minigame" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':');
+                _ = new MiniGameEnterRequestRef(memory.Span[..MiniGameEnterRequestRef.Length]) { GameType = byte.Parse(parts[0]), GameLevel = byte.Parse(parts[1]) };
+                return MiniGameEnterRequestRef.Length;
+            }),
             "jewelbank" => this.SendAsync(memory =>
             {
                 var parts = argument.Split(':', 4);
@@ -257,6 +282,8 @@ public sealed class GameClient : IAsyncDisposable
                 => $"Discord: linked {((DiscordIntegrationInfoRef)span).IsAccountLinked}, invitation '{((DiscordIntegrationInfoRef)span).InviteUrl}'",
             [0xC1, _, 0xF3, 0x01, ..] when packet.Length >= CharacterCreateResultRef.Length
                 => $"Character {((CharacterCreateResultRef)span).Name} created: {((CharacterCreateResultRef)span).Success}",
+            [0xC1, _, 0x9A, ..] when packet.Length >= BloodCastleEnterResult.Length => $"Blood Castle enter result: {((BloodCastleEnterResult)packet.AsMemory()).Result}",
+            [0xC1, _, 0xAF, 0x01, ..] when packet.Length >= ChaosCastleEnterResultRef.Length => $"Chaos Castle enter result: {((ChaosCastleEnterResultRef)span).Result}",
             [0xC1, _, 0xF3, 0x03, ..] when packet.Length >= EnteredWorldRef.Length
                 => $"{((EnteredWorldRef)span).Name} entered the world: map {((EnteredWorldRef)span).Map} at {((EnteredWorldRef)span).X},{((EnteredWorldRef)span).Y}",
             [0xC2, _, _, 0xF5, 0x26, ..] when packet.Length >= RenvolorVipStateRef.GetRequiredSize(0)
@@ -353,6 +380,8 @@ public sealed class GameClient : IAsyncDisposable
         _ = new RenvolorVipRequestRef(span[..length]) { RequestId = requestId, Json = json };
         return length;
     }
+
+    private static byte StorageNumber(string storage) => (byte)Array.IndexOf(["inventory", "chaos", "vault"], storage);
 
     private ValueTask SendAsync(Func<Memory<byte>, int> write)
         => this._connection.SendAsync(() =>

@@ -11,8 +11,9 @@ namespace RENVOLOR.GameLogic.PlayerActions;
 
 /// <summary>
 /// Handles a chat message of a player: a message which starts with a slash is a chat command and goes to the
-/// command plug-in of its first word; any other message is shown to the players around, after the banned-words filter.
-/// A whisper goes to one character (see <see cref="WhisperAsync"/>).
+/// command plug-in of its first word; any other message is shown to the players around, after the spam guard
+/// (<see cref="ChatSpamGuardPlugIn.CheckAsync"/>) and the banned-words filter. A whisper goes to one character (see
+/// <see cref="WhisperAsync"/>).
 /// </summary>
 public class ChatMessageAction
 {
@@ -32,6 +33,11 @@ public class ChatMessageAction
             return;
         }
 
+        if (!await ChatSpamGuardPlugIn.CheckAsync(sender, message).ConfigureAwait(false))
+        {
+            return;
+        }
+
         (var allowed, message) = await BannedWordsPlugIn.FilterChatAsync(sender, message).ConfigureAwait(false);
         if (!allowed)
         {
@@ -43,16 +49,21 @@ public class ChatMessageAction
     }
 
     /// <summary>
-    /// Handles a whisper of a player, after the banned-words filter: a receiver in the world gets it through its chat
-    /// view (unless a <see cref="IWhisperMessageReceivedPlugIn"/> cancels it), else it goes to the receiver playing in
-    /// another season (<see cref="CrossSeasonFriendsPlugIn.TrySendAsync"/>), else it is kept for the offline receiver
-    /// (<see cref="OfflineWhisperPlugIn.StoreAsync"/>), who gets it on entering the world.
+    /// Handles a whisper of a player, after the spam guard and the banned-words filter: a receiver in the world gets it
+    /// through its chat view (unless a <see cref="IWhisperMessageReceivedPlugIn"/> cancels it), else it goes to the
+    /// receiver playing in another season (<see cref="CrossSeasonFriendsPlugIn.TrySendAsync"/>), else it is kept for
+    /// the offline receiver (<see cref="OfflineWhisperPlugIn.StoreAsync"/>), who gets it on entering the world.
     /// </summary>
     /// <param name="sender">The sender.</param>
     /// <param name="receiverName">The name of the receiving character.</param>
     /// <param name="message">The message.</param>
     public async ValueTask WhisperAsync(Player sender, string receiverName, string message)
     {
+        if (!await ChatSpamGuardPlugIn.CheckAsync(sender, message).ConfigureAwait(false))
+        {
+            return;
+        }
+
         (var allowed, message) = await BannedWordsPlugIn.FilterChatAsync(sender, message).ConfigureAwait(false);
         if (!allowed)
         {

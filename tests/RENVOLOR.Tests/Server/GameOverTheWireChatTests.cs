@@ -1,12 +1,13 @@
 namespace RENVOLOR.Tests.Server;
 
+using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.PlugIns.BannedWords;
 using RENVOLOR.Tests.EntityFramework;
 using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 
 /// <summary>
 /// Chat over the wire, with two stand-in game clients in the world on the same map of the started server: chat lines,
-/// whispers (to a character in the world and to an offline one) and the banned-words filter.
+/// whispers (to a character in the world and to an offline one), the banned-words filter and the spam guard.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireChatTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
@@ -75,6 +76,33 @@ public sealed class GameOverTheWireChatTests(GameOverTheWireTests.Server server)
         {
             context.PlugInManager.DeactivatePlugIn(typeof(BannedWordsPlugIn).GUID);
         }
+    }
+
+    [DatabaseFact]
+    public async Task ChatLinesPastTheSpamGuardsLimitDontReachOthersButAGameMastersDo()
+    {
+        await this.PlaceSideBySideAsync(("spammer", "Spammer"), ("gmspam", "GmSpam"), ("spamhearer", "SpamHearer"));
+        await this._wire.UpdateCharacterAsync("GmSpam", character => character.CharacterStatus = CharacterStatus.GameMaster);
+        await using var spammer = await this._wire.EnterWorldAsync("spammer", "Spammer", create: false);
+        await using var master = await this._wire.EnterWorldAsync("gmspam", "GmSpam", create: false);
+        await using var hearer = await this._wire.EnterWorldAsync("spamhearer", "SpamHearer", create: false);
+
+        foreach (var client in new[] { spammer, master })
+        {
+            for (var line = 0; line < 4; line++)
+            {
+                await client.SendStepAsync("chat:buy gold");
+            }
+        }
+
+        Assert.Equal("Message (1): Chat spam warning.", await ReceiveAsync(spammer, "Message (1)"));
+        var heard = new List<string>();
+        for (var line = 0; line < 7; line++)
+        {
+            heard.Add(await ReceiveAsync(hearer, "Chat"));
+        }
+
+        Assert.Equal((3, 4), (heard.Count(h => h == "Chat (0) Spammer: buy gold"), heard.Count(h => h == "Chat (0) GmSpam: buy gold")));
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using RENVOLOR.DataModel.Configuration.ItemCrafting;
 using RENVOLOR.GameLogic.PlayerActions.Craftings;
+using RENVOLOR.GameLogic.PlugIns.ActivityLog;
 using RENVOLOR.GameLogic.Views.NPC;
 
 namespace RENVOLOR.GameLogic.PlayerActions.Items;
@@ -10,7 +11,8 @@ namespace RENVOLOR.GameLogic.PlayerActions.Items;
 public class ItemCraftAction
 {
     /// <summary>
-    /// Mixes the items with the crafting of the number, which the opened NPC offers, and shows the result.
+    /// Mixes the items with the crafting of the number, which the opened NPC offers, shows the result and writes it
+    /// into the activity log (the items before the mix and those left in the temporary storage).
     /// </summary>
     /// <param name="player">The player.</param>
     /// <param name="mixTypeId">The number of the crafting.</param>
@@ -25,7 +27,9 @@ public class ItemCraftAction
             return;
         }
 
+        var before = ActivityLogPlugIn.CaptureItems(player.TemporaryStorage.Items);
         var (result, item) = await handler.DoMixAsync(player, socketSlot).ConfigureAwait(false);
+        ActivityLogPlugIn.Get(player.GameContext)?.RecordCraft(player, result, crafting.Name.ToString(), before, player.TemporaryStorage.Items);
         await player.InvokeViewPlugInAsync<IShowItemCraftingResultPlugIn>(view => view.ShowResultAsync(result, item)).ConfigureAwait(false);
     }
 

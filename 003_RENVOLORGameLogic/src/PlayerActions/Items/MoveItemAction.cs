@@ -61,6 +61,7 @@ public class MoveItemAction
     {
         Storages.Inventory => player.Inventory,
         Storages.ChaosMachine => player.TemporaryStorage,
+        Storages.Vault when !player.IsVaultLocked => player.Vault,
         _ => null,
     };
 }

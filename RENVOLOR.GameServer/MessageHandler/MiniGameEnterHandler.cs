@@ -1,0 +1,50 @@
+namespace RENVOLOR.GameServer;
+
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic.MiniGames;
+using RENVOLOR.GameLogic.Properties;
+using RENVOLOR.Network.Packets.ClientToServer;
+using RENVOLOR.Network.Packets.ServerToClient;
+
+/// <summary>
+/// The mini game entry: the running game of the type and game level lets the player enter
+/// (<see cref="MiniGameContext.TryEnterAsync"/>) while its entrance is open and it has space. Blood Castle and Devil
+/// Square answer with 001's Blood Castle enter result, Chaos Castle with its enter result, another game refuses with
+/// the message that the entry failed; a player who entered gets the map and position it entered, too.
+/// </summary>
+public sealed partial class PacketHandler
+{
+    partial void AddMiniGameHandler(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers)
+        => handlers[(MiniGameEnterRequestRef.Code, MiniGameEnterRequestRef.SubCode)] = async (player, packet) =>
+        {
+            if (packet.Length < MiniGameEnterRequestRef.Length || player.SelectedCharacter is null)
+            {
+                return;
+            }
+
+            var (type, level) = ReadMiniGameEnterRequest(packet.Span);
+            var game = player.GameContext.MiniGames.GetRunningMiniGames(type).FirstOrDefault(g => g.Definition.GameLevel == level);
+            var entered = game is not null && await game.TryEnterAsync(player).ConfigureAwait(false);
+            var result = entered ? 0
+                : game?.State != MiniGameState.Open ? 2
+                : game.Definition.MaximumPlayerCount > 0 && game.PlayerCount >= game.Definition.MaximumPlayerCount ? 5
+                : 1;
+            await (type switch
+            {
+                MiniGameType.BloodCastle or MiniGameType.DevilSquare => player.Connection.SendBloodCastleEnterResultAsync((BloodCastleEnterResult.EnterResult)result),
+                MiniGameType.ChaosCastle => player.Connection.SendChaosCastleEnterResultAsync((ChaosCastleEnterResult.EnterResult)result),
+                _ when !entered => player.ShowLocalizedBlueMessageAsync(nameof(PlayerMessage.MiniGameEnterFailed)),
+                _ => ValueTask.CompletedTask,
+            }).ConfigureAwait(false);
+            if (entered)
+            {
+                await player.Connection.SendEnteredWorldAsync(player.CurrentMap!.MapId, player.Position.X, player.Position.Y, player.Name).ConfigureAwait(false);
+            }
+        };
+
+    private static (MiniGameType Type, byte Level) ReadMiniGameEnterRequest(Span<byte> packet)
+    {
+        MiniGameEnterRequestRef request = packet;
+        return ((MiniGameType)request.GameType, request.GameLevel);
+    }
+}
