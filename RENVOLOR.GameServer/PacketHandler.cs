@@ -83,6 +83,8 @@ public sealed partial class PacketHandler
         this.AddCharacterHandlers(this._handlers);
         this.AddChatHandlers(this._handlers);
         this.AddSkillAndPickUpHandlers(this._handlers);
+        this.AddItemHandlers(this._handlers);
+        this.AddMiniGameHandler(this._handlers);
         this.AddDuelHandlers(this._handlers);
         this.AddDuelChannelHandler(this._handlers);
         this.AddArenaTravelHandler(this._renvolorHandlers);
@@ -262,6 +264,12 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handlers of the skill and the pick-up.</summary>
     partial void AddSkillAndPickUpHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handlers of the item move and the mix.</summary>
+    partial void AddItemHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handler of the mini game entry.</summary>
+    partial void AddMiniGameHandler(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>Adds the handlers of the duel requests.</summary>
     partial void AddDuelHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);

@@ -20,10 +20,12 @@ using RENVOLOR.Network.Packets.ServerToClient;
 /// The views of the character, its inventory and vault, an NPC's window, the cash shop and the skills of a player whose
 /// game client is connected over the network. 001 has no packet for any of them, so each goes as a server message: a
 /// line about the change (the level, the stats, a stat increase, the opened window, the items of the inventory or
-/// vault, the vault lock, the coins, the shop's versions, a skill's animation and a moved object).
+/// vault, the vault lock, the coins, the shop's versions, a skill's animation, a moved object and a mix's result with
+/// what the chaos machine holds).
 /// </summary>
 public sealed class CharacterViews :
     IOpenNpcWindowPlugIn,
+    IShowItemCraftingResultPlugIn,
     IUpdateLevelPlugIn,
     IUpdateCharacterStatsPlugIn,
     IUpdateCharacterBaseStatsPlugIn,
@@ -52,6 +54,10 @@ public sealed class CharacterViews :
     /// <inheritdoc />
     public ValueTask OpenNpcWindowAsync(NpcWindow window)
         => this.SendAsync($"NPC window: {window} (NPC {this._player.OpenedNpc?.Definition.Number})");
+
+    /// <inheritdoc />
+    public ValueTask ShowResultAsync(CraftingResult result, Item? createdItem)
+        => this.SendAsync($"crafting result: {result}; chaos machine: {Describe(this._player.TemporaryStorage)}");
 
     /// <inheritdoc />
     public ValueTask UpdateLevelAsync()
@@ -98,7 +104,8 @@ public sealed class CharacterViews :
     public ValueTask ObjectMovedAsync(ILocateable movedObject, MoveType moveType)
         => this.SendAsync($"moved ({moveType}): {movedObject} to {movedObject.Position.X},{movedObject.Position.Y}");
 
-    private static string Describe(IStorage? storage)
+    /// <summary>Describes the items of a storage: slot, name, level and durability of each.</summary>
+    internal static string Describe(IStorage? storage)
         => storage?.Items.Any() is true
             ? string.Join("; ", storage.Items.OrderBy(i => i.ItemSlot).Select(i => $"slot {i.ItemSlot} {i.Definition?.Name.GetTranslation(CultureInfo.GetCultureInfo("en"), true) ?? "?"} +{i.Level}, durability {i.Durability}"))
             : "empty";
