@@ -4,13 +4,14 @@ using System.Text.Json;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.GameLogic.Views.Inventory;
 using RENVOLOR.Network.Packets.ClientToServer;
 using RENVOLOR.Network.Packets.ServerToClient;
 
 /// <summary>
 /// The character selection after the ticket login: the list of the account's characters, creating a character of
-/// a class, and selecting one, which enters the world on its map. The first of them takes the player from
-/// <see cref="PlayerState.Authenticated"/> to the character selection.
+/// a class, and selecting one, which enters the world on its map and shows the character's inventory. The first of them
+/// takes the player from <see cref="PlayerState.Authenticated"/> to the character selection.
 /// </summary>
 public sealed partial class PacketHandler
 {
@@ -49,6 +50,7 @@ public sealed partial class PacketHandler
             if (await new SelectCharacterAction().SelectCharacterAsync(player, name).ConfigureAwait(false))
             {
                 await player.Connection.SendEnteredWorldAsync(player.CurrentMap!.MapId, player.Position.X, player.Position.Y, name).ConfigureAwait(false);
+                await player.InvokeViewPlugInAsync<IUpdateInventoryListPlugIn>(static p => p.UpdateInventoryListAsync()).ConfigureAwait(false);
             }
         };
     }

@@ -36,6 +36,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         await client.SendStepAsync("select:Newbie");
 
         Assert.StartsWith("Newbie entered the world: map 0 at ", await ReceiveAsync(client, "Newbie entered"));
+        Assert.Equal("Message (4): inventory: empty", await ReceiveAsync(client, "Message (4): inventory"));
         var player = (await this.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == "Newbie");
         Assert.Equal((RENVOLOR.GameLogic.PlayerState.EnteredWorld, (ushort)0), (player.PlayerState.CurrentState, player.CurrentMap!.MapId));
     }
