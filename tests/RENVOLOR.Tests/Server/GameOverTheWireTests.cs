@@ -197,6 +197,7 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
 
         await client.SendStepAsync("select:" + name);
         await ReceiveAsync(client, name + " entered");
+        await ReceiveAsync(client, "Message (4): inventory");
         return client;
     }
 
