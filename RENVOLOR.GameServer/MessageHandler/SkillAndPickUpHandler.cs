@@ -1,6 +1,7 @@
 namespace RENVOLOR.GameServer;
 
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlayerActions.Skills;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.ActivityLog;
@@ -10,9 +11,10 @@ using RENVOLOR.Network.Packets.ClientToServer;
 using RENVOLOR.Network.Packets.ServerToClient;
 
 /// <summary>
-/// The skill and the pick-up of a player in the world. A learned skill is cast at the nearest living monster of the
-/// named number on the player's map: by the <see cref="ITargetedSkillPlugin"/> of the skill, else as an attack
-/// (<see cref="SkillAttack.AttackAsync"/>); the answer is a line with the monster's health and the caster's experience.
+/// The skill and the pick-up of a player in the world. A learned skill is cast at the player of the given name on the
+/// player's map (the caster, too), else at the nearest living monster of the given number there: by the
+/// <see cref="ITargetedSkillPlugin"/> of the skill, else as an attack (<see cref="SkillAttack.AttackAsync"/>); the answer
+/// is a line with the target's health and the caster's experience.
 /// The pick-up takes the item or money which lies nearest to the player on its map.
 /// </summary>
 public sealed partial class PacketHandler
@@ -27,10 +29,12 @@ public sealed partial class PacketHandler
             }
 
             SkillRequestRef request = packet.Span;
-            var (skillNumber, targetNumber) = (request.SkillNumber, request.TargetNumber);
-            var target = map.GetAttackableNpcs()
-                .Where(n => n.IsAlive && n.Definition.Number == targetNumber)
-                .MinBy(n => n.Position.EuclideanDistanceSquaredTo(player.Position));
+            var (skillNumber, targetNumber, targetName) = (request.SkillNumber, request.TargetNumber, request.TargetName);
+            IAttackable? target = targetName.Length > 0
+                ? map.Objects.OfType<Player>().FirstOrDefault(p => p.Name == targetName)
+                : map.GetAttackableNpcs()
+                    .Where(n => n.IsAlive && n.Definition.Number == targetNumber)
+                    .MinBy(n => n.Position.EuclideanDistanceSquaredTo(player.Position));
             if (target is null || player.SkillList?.GetSkill(skillNumber) is null)
             {
                 return;
@@ -47,7 +51,7 @@ public sealed partial class PacketHandler
 
             await player.Connection.SendServerMessageAsync(
                 (byte)MessageType.Information,
-                $"skill {skillNumber} at {target}: health {target.Health}, experience {player.SelectedCharacter?.Experience}").ConfigureAwait(false);
+                $"skill {skillNumber} at {target}: health {(int)target.Attributes[Stats.CurrentHealth]}, experience {player.SelectedCharacter?.Experience}").ConfigureAwait(false);
         };
         handlers[(PickUpRequestRef.Code, PickUpRequestRef.SubCode)] = async (player, _) =>
         {

@@ -125,7 +125,7 @@ public sealed class GameClient : IAsyncDisposable
     /// <summary>
     /// Sends a step of the game: <c>characters</c> (the character list), <c>create:&lt;class number&gt;:&lt;name&gt;</c>,
     /// <c>select:&lt;name&gt;</c>, <c>chat:&lt;text&gt;</c>, <c>npc:&lt;NPC number&gt;</c>,
-    /// <c>skill:&lt;skill number&gt;:&lt;monster number&gt;</c>, <c>pickup</c>, or a feature's name; the
+    /// <c>skill:&lt;skill number&gt;:&lt;monster number&gt;[:&lt;player name&gt;]</c>, <c>pickup</c>, or a feature's name; the
     /// commands <c>jewelbank:&lt;action&gt;[:&lt;slot&gt;[:&lt;amount&gt;[:&lt;key&gt;]]]</c>, <c>leftovers:</c>,
     /// <c>mountchain:</c> or <c>ranking:&lt;action&gt;[:&lt;id or payload&gt;]</c>, <c>muun:&lt;action&gt;[:&lt;slot&gt;]</c>
     /// and <c>pentagram:&lt;action&gt;[:&lt;slot&gt;[:&lt;index&gt;[:&lt;terms&gt;]]]</c>;
@@ -154,8 +154,8 @@ public sealed class GameClient : IAsyncDisposable
             "npc" => this.SendAsync(memory => { _ = new NpcTalkRequestRef(memory.Span) { NpcNumber = ushort.Parse(argument) }; return NpcTalkRequestRef.Length; }),
             "skill" => this.SendAsync(memory =>
             {
-                var parts = argument.Split(':', 2);
-                _ = new SkillRequestRef(memory.Span) { SkillNumber = ushort.Parse(parts[0]), TargetNumber = ushort.Parse(parts[1]) };
+                var parts = argument.Split(':', 3);
+                _ = new SkillRequestRef(memory.Span) { SkillNumber = ushort.Parse(parts[0]), TargetNumber = ushort.Parse(parts[1]), TargetName = parts.ElementAtOrDefault(2) };
                 return SkillRequestRef.Length;
             }),
             "pickup" => this.SendAsync(memory => { _ = new PickUpRequestRef(memory.Span); return PickUpRequestRef.Length; }),

@@ -1,13 +1,13 @@
 // Stand-in for the players' game client. Usage: GameClient <host> <connect server port> <username> <ticket> [step...]
 // It asks the connect server for the game servers, connects to the first, logs in with the ticket, sends the steps
 // one after the other (a feature's request, missions by default; characters, create:<class>:<name>, select:<name>,
-// chat:<text>, npc:<NPC number>, skill:<skill number>:<monster number>, pickup, jewelbank:, leftovers:, mountchain:, muun:, pentagram:, ranking:<action>[:…],
+// chat:<text>, npc:<NPC number>, skill:<skill number>:<monster number>[:<player name>], pickup, jewelbank:, leftovers:, mountchain:, muun:, pentagram:, ranking:<action>[:…],
 // whisper:<name>:<text>, pin:<PIN>, duelchannel:<channel>, duelquit:<channel>, arena:<action>:<index>, duelstop) and prints everything that comes back, until nothing came for a few seconds.
 using GameClient;
 
 if (args.Length < 4)
 {
-    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|skill:<skill>:<monster>|pickup|jewelbank:<action>[:<slot>[:<amount>[:<key>]]]|leftovers:<action>[:<id>]|mountchain:<action>[:<id>]|muun:<action>[:<slot>]|pentagram:<action>[:<slot>[:<index>[:<terms>]]]|ranking:<action>[:<payload>]|whisper:<name>:<text>|pin:<PIN>|duelchannel:<channel>|duelquit:<channel>|arena:<action>:<index>|duel:<name>|duelresponse:<name>:<0|1>|duelstop|"
+    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|skill:<skill>:<monster>[:<player name>]|pickup|jewelbank:<action>[:<slot>[:<amount>[:<key>]]]|leftovers:<action>[:<id>]|mountchain:<action>[:<id>]|muun:<action>[:<slot>]|pentagram:<action>[:<slot>[:<index>[:<terms>]]]|ranking:<action>[:<payload>]|whisper:<name>:<text>|pin:<PIN>|duelchannel:<channel>|duelquit:<channel>|arena:<action>:<index>|duel:<name>|duelresponse:<name>:<0|1>|duelstop|"
         + "itemstack[:split:<inventory|vault>:<slot>:<count>|:unlock:<kind>]|bugreport[:submit:<category>:<text>]|giftbox[:collect:<letter>:<character>]|vip[:daily|:purchase:<level>:<days>:<token>]|"
         + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]...");
     return 2;

@@ -221,8 +221,9 @@ public readonly ref struct NpcTalkRequestRef
 }
 
 /// <summary>
-/// Casts a learned skill at a monster of the player's map: the number of the skill, little-endian at offset 4, and the
-/// number of the monster (its monster definition), little-endian at offset 6.
+/// Casts a learned skill at a monster or a player of the player's map: the number of the skill, little-endian at offset 4,
+/// the number of the monster (its monster definition), little-endian at offset 6, and the name of a player in the 10 bytes
+/// from offset 8 (empty for the monster).
 /// </summary>
 public readonly ref struct SkillRequestRef
 {
@@ -248,7 +249,7 @@ public readonly ref struct SkillRequestRef
 
     public static byte SubCode => 0x31;
 
-    public static int Length => 8;
+    public static int Length => 18;
 
     public C1HeaderWithSubCodeRef Header => new C1HeaderWithSubCodeRef(_data);
 
@@ -262,6 +263,12 @@ public readonly ref struct SkillRequestRef
     {
         get => BinaryPrimitives.ReadUInt16LittleEndian(_data[6..]);
         set => BinaryPrimitives.WriteUInt16LittleEndian(_data[6..], value);
+    }
+
+    public string TargetName
+    {
+        get => _data.ExtractString(8, 10, Encoding.UTF8);
+        set => _data[8..18].WriteString(value, Encoding.UTF8);
     }
 
     public static implicit operator SkillRequestRef(Span<byte> packet) => new SkillRequestRef(packet, false);

@@ -12,7 +12,8 @@ using RENVOLOR.Tests.EntityFramework;
 /// <summary>
 /// The arena travel request (F5 52: queues and shop) and the duel channel join (AA 07) over the wire, with the stand-in
 /// game client against the started server; the duel's minimum level, its stop (AA 03) and the channel quit (AA 09),
-/// which leave through the duel configuration's exit, and a ranked duel won through the kill path.
+/// which leave through the duel configuration's exit, and a ranked duel won through the kill path, and a duel won by a
+/// skill cast at the other duelist over the wire (F2 31).
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireArenaTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
@@ -179,6 +180,39 @@ public sealed class GameOverTheWireArenaTests(GameOverTheWireTests.Server server
         await rival.SendStepAsync("duelresponse:Viewer:1");
         await DuelPathTests.WaitAsync(() => players["Viewer"].DuelRoom is { State: DuelState.DuelStarted });
         Assert.Same(area, players["Viewer"].DuelRoom?.Area);
+    }
+
+    [DatabaseFact]
+    public async Task ADuelistKilledOverTheWireByTheOthersSkillEndsTheDuelForTheKiller()
+    {
+        var configuration = this.GameServer.Context.Configuration;
+        Skill skill;
+        using (var context = this.GameServer.Context.PersistenceContextProvider.CreateNewContext())
+        {
+            var lorencia = configuration.Maps.Single(m => m.Number == 0);
+            var duels = context.CreateNew<DuelConfiguration>();
+            var area = context.CreateNew<DuelArea>();
+            (duels.MaximumScore, duels.Exit, area.FirstPlayerGate, area.SecondPlayerGate) = (1, Gate(context, lorencia, 150), Gate(context, lorencia, 120), Gate(context, lorencia, 125));
+            duels.DuelAreas.Add(area);
+            configuration.DuelConfiguration = duels;
+            skill = context.CreateNew<Skill>();
+            (skill.Number, skill.Range, skill.AttackDamage) = (1, 10, 1000);
+        }
+
+        await using var striker = await this._wire.EnterWorldAsync("striker", "Striker");
+        await using var struck = await this._wire.EnterWorldAsync("struck", "Struck");
+        var players = (await this.GameServer.Context.GetPlayersAsync()).ToDictionary(p => p.Name);
+        await players["Striker"].SkillList!.AddLearnedSkillAsync(skill);
+        await striker.SendStepAsync("duel:Struck");
+        await DuelPathTests.WaitAsync(() => players["Striker"].DuelRoom is not null);
+        await struck.SendStepAsync("duelresponse:Striker:1");
+        await DuelPathTests.WaitAsync(() => players["Striker"].DuelRoom is { State: DuelState.DuelStarted });
+        var room = players["Striker"].DuelRoom!;
+
+        await striker.SendStepAsync("skill:1:0:Struck");
+
+        Assert.Equal("Message (4): skill 1 at Struck: health 0, experience 0", await ReceiveAsync(striker, "Message (4): skill 1"));
+        Assert.Equal((DuelState.Completed, 1, null), (room.State, room.ScoreRequester, players["Striker"].DuelRoom));
     }
 
     [DatabaseFact]

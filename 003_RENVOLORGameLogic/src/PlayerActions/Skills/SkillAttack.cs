@@ -14,7 +14,8 @@ public static class SkillAttack
 {
     /// <summary>
     /// Attacks the target with the learned skill of the number, if the target is active, outside of the safezone, a
-    /// target the skill allows and in the range of the skill (plus two), the player can attack and pays the skill's costs.
+    /// target the skill allows (and, for a player, the player attack restriction plug-ins) and in the range of the skill
+    /// (plus two), the player can attack and pays the skill's costs.
     /// </summary>
     /// <param name="player">The attacking player.</param>
     /// <param name="target">The target.</param>
@@ -26,6 +27,7 @@ public static class SkillAttack
             || !target.IsActive()
             || target.IsAtSafezone()
             || !target.CheckSkillTargetRestrictions(player, skill)
+            || target is Player defender && !defender.B(player)
             || !player.IsInRange(target.Position, skill.Range + 2)
             || !await AttackActionValidator.CanAttackAsync(player, skill).ConfigureAwait(false)
             || !await player.TryConsumeForSkillAsync(skillEntry).ConfigureAwait(false))
