@@ -6,6 +6,7 @@ using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlugIns.Arena;
+using RENVOLOR.GameLogic.PlugIns.GameplayRules;
 using RENVOLOR.Persistence;
 using RENVOLOR.Tests.EntityFramework;
 
@@ -183,7 +184,7 @@ public sealed class GameOverTheWireArenaTests(GameOverTheWireTests.Server server
     }
 
     [DatabaseFact]
-    public async Task ADuelistKilledOverTheWireByTheOthersSkillEndsTheDuelForTheKiller()
+    public async Task ADuelistKilledOverTheWireByTheOthersSkillEndsTheDuelWhereTheMapRulesAllowTheHit()
     {
         var configuration = this.GameServer.Context.Configuration;
         Skill skill;
@@ -203,12 +204,20 @@ public sealed class GameOverTheWireArenaTests(GameOverTheWireTests.Server server
         await using var struck = await this._wire.EnterWorldAsync("struck", "Struck");
         var players = (await this.GameServer.Context.GetPlayersAsync()).ToDictionary(p => p.Name);
         await players["Striker"].SkillList!.AddLearnedSkillAsync(skill);
+
         await striker.SendStepAsync("duel:Struck");
         await DuelPathTests.WaitAsync(() => players["Striker"].DuelRoom is not null);
         await struck.SendStepAsync("duelresponse:Striker:1");
         await DuelPathTests.WaitAsync(() => players["Striker"].DuelRoom is { State: DuelState.DuelStarted });
         var room = players["Striker"].DuelRoom!;
 
+        // Where a map rule forbids hitting players, the cast doesn't hit.
+        var mapRules = MapRulesPlugIn.Get(this.GameServer.Context)!;
+        var rules = mapRules.Configuration;
+        mapRules.Configuration = new MapRulesConfiguration { Enabled = true, Rules = [new MapRuleEntry { MapNumber = 0, PvpEnabled = false }] };
+        await striker.SendStepAsync("skill:1:0:Struck");
+        Assert.DoesNotContain("health 0,", await ReceiveAsync(striker, "Message (4): skill 1"));
+        mapRules.Configuration = rules;
         await striker.SendStepAsync("skill:1:0:Struck");
 
         Assert.Equal("Message (4): skill 1 at Struck: health 0, experience 0", await ReceiveAsync(striker, "Message (4): skill 1"));
