@@ -1,3 +1,4 @@
+using RENVOLOR.DataModel.Composition;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.DataModel.Configuration.ItemCrafting;
@@ -17,6 +18,7 @@ public partial class ItemCrafting
     public virtual byte Number { get; set; }
 
     /// <summary>Gets or sets the SimpleCraftingSettings.</summary>
+    [MemberOfAggregate]
     public virtual RENVOLOR.DataModel.Configuration.ItemCrafting.SimpleCraftingSettings? SimpleCraftingSettings { get; set; }
 
     /// <summary>

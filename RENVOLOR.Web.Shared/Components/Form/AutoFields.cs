@@ -317,8 +317,15 @@ public class AutoFields : ComponentBase
         }
 
         // A new member of the aggregate is of the context's own type, made outside the context; once in the list it is
-        // written by the next save of the context, this page's or another page's which shares it.
-        return this.PersistenceContext!.CreateNewDetached(elementType);
+        // written by the next save of the context, this page's or another page's which shares it. Its own single members
+        // of the aggregate (e.g. a crafting's settings) are made with it, as nothing else offers to make them.
+        var element = this.PersistenceContext!.CreateNewDetached(elementType);
+        foreach (var member in elementType.GetProperties().Where(p => p.IsDefined(typeof(MemberOfAggregateAttribute)) && p.SetMethod is { IsPublic: true } && ElementTypeOf(p.PropertyType) is null && p.GetValue(element) is null))
+        {
+            member.SetValue(element, this.PersistenceContext.CreateNewDetached(member.PropertyType));
+        }
+
+        return element;
     }
 
     private async Task RemoveAsync(object model, PropertyInfo property, IEnumerable list, Type elementType, int index, object? element, bool isAggregate)

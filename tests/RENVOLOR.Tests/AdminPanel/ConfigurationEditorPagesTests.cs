@@ -207,6 +207,42 @@ public class ConfigurationEditorPagesTests
         Assert.Empty(await reloaded.GetAsync<MonsterAttribute>());
     });
 
+    [DatabaseFact]
+    public Task EditConfigGivesANewCraftingOfAnNpcItsRecipe() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        var context = await host.ConfigurationSource.GetContextAsync();
+        var npc = context.CreateNew<MonsterDefinition>();
+        npc.Number = 238;
+        configuration.Monsters.Add(npc);
+        var fruit = context.CreateNew<ItemDefinition>();
+        fruit.Name = "Fruit";
+        configuration.Items.Add(fruit);
+        await context.SaveChangesAsync();
+
+        using var panel = CreatePanel(host);
+        var page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, npc.GetId()));
+        void Act(Action action) => page.InvokeAsync(action).GetAwaiter().GetResult();
+        void Add(string caption) => Act(() => page.FindAll("fieldset").Last(f => f.QuerySelector("legend")!.TextContent == caption).QuerySelectorAll("button").Last(b => b.TextContent == "Add").Click());
+
+        // The new crafting comes with its settings, so its recipe is entered in place.
+        page.WaitForAssertion(() => Add("ItemCraftings"), TimeSpan.FromSeconds(30));
+        Act(() => page.Find("input[id^='SimpleCraftingSettings-SuccessPercent-']").Change("60"));
+        Add("RequiredItems");
+        Add("ResultItems");
+        const string result = "select[id^='ItemCraftingResultItem-ItemDefinition-']";
+        page.WaitForAssertion(() => Assert.Contains(page.Find(result).QuerySelectorAll("option"), o => o.TextContent == "Fruit"), TimeSpan.FromSeconds(30));
+        Act(() => page.Find(result).Change(page.Find(result).QuerySelectorAll("option").First(o => o.TextContent == "Fruit").GetAttribute("value")));
+        Act(() => page.Find("#edit-config-save").Click());
+        WaitUntilSaved(panel, page);
+
+        using var check = host.PersistenceContextProvider!.CreateNewConfigurationContext();
+        var settings = Assert.Single((await check.GetByIdAsync<MonsterDefinition>(npc.GetId())).ItemCraftings).SimpleCraftingSettings!;
+        Assert.Equal(60, settings.SuccessPercent);
+        Assert.Single(settings.RequiredItems);
+        Assert.Equal("Fruit", Assert.Single(settings.ResultItems).ItemDefinition!.Name.ValueInNeutralLanguage);
+    });
+
     internal static void WaitUntilSaved<T>(BunitContext panel, IRenderedComponent<T> page)
         where T : Microsoft.AspNetCore.Components.IComponent
         => page.WaitForAssertion(() => Assert.Equal(ToastLevel.Success, Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Level), TimeSpan.FromSeconds(30));
