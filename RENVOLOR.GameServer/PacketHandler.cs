@@ -8,6 +8,7 @@ using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlugIns.Arena;
 using RENVOLOR.GameLogic.Seasons;
 using RENVOLOR.Network.Packets.ClientToServer;
+using RENVOLOR.Network.Packets.ServerToClient;
 using RENVOLOR.Persistence;
 
 /// <summary>
@@ -340,4 +341,8 @@ public sealed partial class PacketHandler
             this._loginServer.Logout(username);
         }
     }
+
+    /// <summary>Sends the map and position at which the player stands now, as the answer of entering the world.</summary>
+    private static ValueTask SendPositionAsync(RemotePlayer player)
+        => player.Connection.SendEnteredWorldAsync(player.CurrentMap!.MapId, player.Position.X, player.Position.Y, player.Name);
 }

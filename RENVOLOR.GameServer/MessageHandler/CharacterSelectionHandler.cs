@@ -49,7 +49,7 @@ public sealed partial class PacketHandler
             var name = ((CharacterSelectRequestRef)packet.Span).Name;
             if (await new SelectCharacterAction().SelectCharacterAsync(player, name).ConfigureAwait(false))
             {
-                await player.Connection.SendEnteredWorldAsync(player.CurrentMap!.MapId, player.Position.X, player.Position.Y, name).ConfigureAwait(false);
+                await SendPositionAsync(player).ConfigureAwait(false);
                 await player.InvokeViewPlugInAsync<IUpdateInventoryListPlugIn>(static p => p.UpdateInventoryListAsync()).ConfigureAwait(false);
             }
         };

@@ -2,7 +2,6 @@ namespace RENVOLOR.GameServer;
 
 using RENVOLOR.GameLogic;
 using RENVOLOR.Network.Packets.ClientToServer;
-using RENVOLOR.Network.Packets.ServerToClient;
 
 /// <summary>
 /// The duel channel join of 001 (C3 AA 07): the channel is the index of a duel area, and a player who is in no duel
@@ -28,7 +27,7 @@ public sealed partial class PacketHandler
             if (room?.GetSpawnGate(player) is { } gate && room.TryAddSpectator(player))
             {
                 await player.WarpToAsync(gate).ConfigureAwait(false);
-                await player.Connection.SendEnteredWorldAsync(player.CurrentMap!.MapId, player.Position.X, player.Position.Y, player.Name).ConfigureAwait(false);
+                await SendPositionAsync(player).ConfigureAwait(false);
             }
         };
         handlers[(DuelChannelQuitRequestRef.Code, DuelChannelQuitRequestRef.SubCode)] = async (player, packet) =>
@@ -43,7 +42,7 @@ public sealed partial class PacketHandler
                 .Select(p => p.DuelRoom).FirstOrDefault(r => r is not null && r.Area.Index == channel && r.Spectators.Contains(player));
             if (room is not null && await new DuelActions().QuitChannelAsync(player, room).ConfigureAwait(false))
             {
-                await player.Connection.SendEnteredWorldAsync(player.CurrentMap!.MapId, player.Position.X, player.Position.Y, player.Name).ConfigureAwait(false);
+                await SendPositionAsync(player).ConfigureAwait(false);
             }
         };
     }

@@ -2,7 +2,6 @@ namespace RENVOLOR.GameServer;
 
 using RENVOLOR.GameLogic;
 using RENVOLOR.Network.Packets.ClientToServer;
-using RENVOLOR.Network.Packets.ServerToClient;
 
 /// <summary>
 /// The duel requests of 001: a duel request to a player of the same map takes a free duel room for both when both have
@@ -47,7 +46,7 @@ public sealed partial class PacketHandler
         {
             foreach (var duelist in (await new DuelActions().StopDuelAsync(player).ConfigureAwait(false)).OfType<RemotePlayer>())
             {
-                await duelist.Connection.SendEnteredWorldAsync(duelist.CurrentMap!.MapId, duelist.Position.X, duelist.Position.Y, duelist.Name).ConfigureAwait(false);
+                await SendPositionAsync(duelist).ConfigureAwait(false);
             }
         };
     }

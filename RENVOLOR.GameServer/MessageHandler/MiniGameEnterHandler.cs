@@ -38,7 +38,7 @@ public sealed partial class PacketHandler
             }).ConfigureAwait(false);
             if (entered)
             {
-                await player.Connection.SendEnteredWorldAsync(player.CurrentMap!.MapId, player.Position.X, player.Position.Y, player.Name).ConfigureAwait(false);
+                await SendPositionAsync(player).ConfigureAwait(false);
             }
         };
 
