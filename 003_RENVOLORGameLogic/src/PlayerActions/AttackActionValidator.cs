@@ -19,15 +19,16 @@ public static class AttackActionValidator
         player.Attributes is { } attributes && (attributes[Stats.IsStunned] > 0 || attributes[Stats.IsFrozen] > 0);
 
     /// <summary>
-    /// Determines whether the player can attack with the skill: it is alive, can act, is outside of the safezone
-    /// and the speed hack check doesn't reject the attack.
+    /// Determines whether the player can attack with the skill: it is alive, can act, is outside of the safezone, has
+    /// the weapon or pet the skill needs (<see cref="Skills.SkillEquipmentValidator"/>) and the speed hack check doesn't
+    /// reject the attack.
     /// </summary>
     /// <param name="player">The player.</param>
     /// <param name="skill">The skill.</param>
     /// <returns><c>true</c> if the player can attack.</returns>
     public static async ValueTask<bool> CanAttackAsync(Player player, Skill skill)
     {
-        if (!player.IsAlive || IsIncapacitated(player) || player.IsAtSafezone())
+        if (!player.IsAlive || IsIncapacitated(player) || player.IsAtSafezone() || !Skills.SkillEquipmentValidator.HasRequiredEquipment(player, skill))
         {
             return false;
         }
