@@ -311,6 +311,36 @@ public partial class Player : IAttackable, IAttacker
     }
 
     /// <summary>
+    /// Gives the items left in the <see cref="TemporaryStorage"/> (e.g. the chaos machine) back to the inventory, when the
+    /// player leaves the machine or the game; an item for which the inventory has no room stays where it is.
+    /// </summary>
+    /// <returns>The task.</returns>
+    public async ValueTask ReturnTemporaryItemsAsync()
+    {
+        if (this.Inventory is not { } inventory || !this.TemporaryStorage.Items.Any())
+        {
+            return;
+        }
+
+        foreach (var item in this.TemporaryStorage.Items.ToList())
+        {
+            if (inventory.CheckInvSpace(item) is null)
+            {
+                this.Logger.LogWarning("The inventory of {Player} has no room for {Item} of the chaos machine.", this.Name, item);
+                continue;
+            }
+
+            await this.TemporaryStorage.RemoveItemAsync(item).ConfigureAwait(false);
+            await inventory.AddItemAsync(item).ConfigureAwait(false);
+        }
+
+        if (this.IsConnected)
+        {
+            await this.InvokeViewPlugInAsync<Views.Inventory.IUpdateInventoryListPlugIn>(view => view.UpdateInventoryListAsync()).ConfigureAwait(false);
+        }
+    }
+
+    /// <summary>
     /// Saves the progress of the player.
     /// </summary>
     /// <param name="cancellationToken">The cancellation token.</param>
@@ -501,6 +531,7 @@ public partial class Player : IAttackable, IAttacker
         await this.GameContext.RemovePlayerAsync(this).ConfigureAwait(false);
         if (this.SelectedCharacter is not null)
         {
+            await this.ReturnTemporaryItemsAsync().ConfigureAwait(false);
             await this.SaveProgressAsync().ConfigureAwait(false);
         }
 

@@ -32,6 +32,7 @@ public class LogoutAction
 
         player.DuelRoom?.Leave(player);
 
+        await player.ReturnTemporaryItemsAsync().ConfigureAwait(false);
         await player.SaveProgressAsync().ConfigureAwait(false);
         await player.SetSelectedCharacterAsync(null).ConfigureAwait(false);
     }

@@ -7,7 +7,8 @@ namespace RENVOLOR.GameLogic.PlayerActions;
 
 /// <summary>
 /// Action to talk to an NPC: the <see cref="INpcTalkStartedPlugIn"/>s learn of it, the <see cref="IPlayerTalkToNpcPlugIn"/>s may
-/// handle the talk; otherwise the window of the NPC opens.
+/// handle the talk; otherwise the window of the NPC opens. Leaving the dialog of another NPC for it gives the items left
+/// in the chaos machine back to the inventory (<see cref="Player.ReturnTemporaryItemsAsync"/>).
 /// </summary>
 public class TalkNpcAction
 {
@@ -27,6 +28,11 @@ public class TalkNpcAction
         if (npc.CurrentMap != player.CurrentMap || !player.IsInRange(npc.Position, TalkRange))
         {
             return;
+        }
+
+        if (player.OpenedNpc is { } previous && previous != npc)
+        {
+            await player.ReturnTemporaryItemsAsync().ConfigureAwait(false);
         }
 
         player.OpenedNpc = npc;
