@@ -85,6 +85,7 @@ public sealed partial class PacketHandler
         this.AddChatHandlers(this._handlers);
         this.AddSkillAndPickUpHandlers(this._handlers);
         this.AddItemHandlers(this._handlers);
+        this.AddMerchantAndItemUseHandlers(this._handlers);
         this.AddMiniGameHandler(this._handlers);
         this.AddDuelHandlers(this._handlers);
         this.AddDuelChannelHandler(this._handlers);
@@ -268,6 +269,9 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handlers of the item move and the mix.</summary>
     partial void AddItemHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handlers of the purchase from and the sale to a merchant, the use and the drop of an item.</summary>
+    partial void AddMerchantAndItemUseHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>Adds the handler of the mini game entry.</summary>
     partial void AddMiniGameHandler(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);

@@ -80,6 +80,7 @@ public sealed partial class PacketHandler
                 }
 
                 ActivityLogPlugIn.Get(player.GameContext)?.RecordPickup(player, item.Item, map.Definition.Name.ToString() ?? string.Empty, stacks.Contains(picked) ? picked : null);
+                await GameLogic.PlugIns.Talismans.TalismanPlugIn.RefreshAsync(player).ConfigureAwait(false);
             }
         };
     }

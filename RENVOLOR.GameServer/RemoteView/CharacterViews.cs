@@ -19,7 +19,7 @@ using RENVOLOR.Network.Packets.ServerToClient;
 /// <summary>
 /// The views of the character, its inventory and vault, an NPC's window, the cash shop and the skills of a player whose
 /// game client is connected over the network. 001 has no packet for any of them, so each goes as a server message: a
-/// line about the change (the level, the stats, a stat increase, the opened window, the items of the inventory or
+/// line about the change (the level, the stats, a stat increase, the opened window with a merchant's store, the items of the inventory or
 /// vault, the vault lock, the coins, the shop's versions, a skill's animation, a moved object and a mix's result with
 /// what the chaos machine holds).
 /// </summary>
@@ -53,7 +53,8 @@ public sealed class CharacterViews :
 
     /// <inheritdoc />
     public ValueTask OpenNpcWindowAsync(NpcWindow window)
-        => this.SendAsync($"NPC window: {window} (NPC {this._player.OpenedNpc?.Definition.Number})");
+        => this.SendAsync($"NPC window: {window} (NPC {this._player.OpenedNpc?.Definition.Number})"
+            + (this._player.OpenedNpc?.Definition.MerchantStore is { } store ? "; store: " + DescribeStore(store) : string.Empty));
 
     /// <inheritdoc />
     public ValueTask ShowResultAsync(CraftingResult result, Item? createdItem)
@@ -108,6 +109,12 @@ public sealed class CharacterViews :
     internal static string Describe(IStorage? storage)
         => storage?.Items.Any() is true
             ? string.Join("; ", storage.Items.OrderBy(i => i.ItemSlot).Select(i => $"slot {i.ItemSlot} {i.Definition?.Name.GetTranslation(CultureInfo.GetCultureInfo("en"), true) ?? "?"} +{i.Level}, durability {i.Durability}"))
+            : "empty";
+
+    /// <summary>Describes the items of a merchant's store: slot, name, level and price of each.</summary>
+    private static string DescribeStore(ItemStorage store)
+        => store.Items.Any()
+            ? string.Join("; ", store.Items.OrderBy(i => i.ItemSlot).Select(i => $"slot {i.ItemSlot} {i.Definition?.Name.GetTranslation(CultureInfo.GetCultureInfo("en"), true) ?? "?"} +{i.Level}, price {new ItemPriceCalculator().CalculateFinalBuyingPrice(i)}"))
             : "empty";
 
     private float Value(AttributeDefinition attribute) => this._player.Attributes?[attribute] ?? 0;

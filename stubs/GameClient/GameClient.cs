@@ -132,7 +132,8 @@ public sealed class GameClient : IAsyncDisposable
     /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>pin:&lt;PIN&gt;</c> (the account safety's PIN, which unlocks the vault, too); <c>duelchannel:&lt;channel&gt;</c>, <c>duelquit:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>;
     /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>, <c>duelstop</c>.
     /// Items and mini games: <c>move:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;</c>,
-    /// <c>mix:&lt;crafting number&gt;[:&lt;socket slot&gt;]</c>, <c>minigame:&lt;type number&gt;:&lt;game level&gt;</c>.
+    /// <c>mix:&lt;crafting number&gt;[:&lt;socket slot&gt;]</c>, <c>minigame:&lt;type number&gt;:&lt;game level&gt;</c>;
+    /// <c>buy:&lt;store slot&gt;</c>, <c>sell:&lt;inventory slot&gt;</c>, <c>use:&lt;inventory slot&gt;</c>, <c>drop:&lt;inventory slot&gt;</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -184,6 +185,11 @@ public sealed class GameClient : IAsyncDisposable
                 _ = new MiniGameEnterRequestRef(memory.Span[..MiniGameEnterRequestRef.Length]) { GameType = byte.Parse(parts[0]), GameLevel = byte.Parse(parts[1]) };
                 return MiniGameEnterRequestRef.Length;
             }),
+            // The purchase from and the sale to the opened merchant, the use and the drop of an item (F2 40, 41, 42, 43).
+            "buy" => this.SendAsync(memory => { _ = new NpcItemBuyRequestRef(memory.Span[..NpcItemBuyRequestRef.Length]) { Slot = byte.Parse(argument) }; return NpcItemBuyRequestRef.Length; }),
+            "sell" => this.SendAsync(memory => { _ = new NpcItemSellRequestRef(memory.Span[..NpcItemSellRequestRef.Length]) { Slot = byte.Parse(argument) }; return NpcItemSellRequestRef.Length; }),
+            "use" => this.SendAsync(memory => { _ = new ItemConsumeRequestRef(memory.Span[..ItemConsumeRequestRef.Length]) { Slot = byte.Parse(argument) }; return ItemConsumeRequestRef.Length; }),
+            "drop" => this.SendAsync(memory => { _ = new ItemDropRequestRef(memory.Span[..ItemDropRequestRef.Length]) { Slot = byte.Parse(argument) }; return ItemDropRequestRef.Length; }),
             "jewelbank" => this.SendAsync(memory =>
             {
                 var parts = argument.Split(':', 4);

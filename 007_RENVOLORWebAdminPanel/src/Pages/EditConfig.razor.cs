@@ -1,7 +1,9 @@
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Components;
+using Microsoft.AspNetCore.Components.Forms;
 using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Entities;
 using RENVOLOR.Persistence;
 using RENVOLOR.Web.AdminPanel.Services;
 using RENVOLOR.Web.Shared.Components.Toast;
@@ -24,6 +26,7 @@ public partial class EditConfig : ComponentBase
     private bool _loading = true;
     private bool _saving;
     private bool _hideCollections;
+    private EditContext? _storeEditContext;
 
     /// <summary>Gets or sets the full name of the type of the edited object.</summary>
     [Parameter]
@@ -70,6 +73,16 @@ public partial class EditConfig : ComponentBase
 
         _loading = false;
     }
+
+    /// <summary>
+    /// The store of a merchant is edited in place, as a member of the NPC: its items added, edited and removed here and
+    /// written by the page's save. The data model doesn't make it a member of the NPC's aggregate (the store is an
+    /// item storage, as the characters' inventories), so the page does it for the NPC's page only.
+    /// </summary>
+    private EditContext StoreEditContext(ItemStorage store)
+        => _storeEditContext?.Model == store ? _storeEditContext : _storeEditContext = new EditContext(store);
+
+    private void AddStore(MonsterDefinition merchant) => merchant.MerchantStore = _context!.CreateNew<ItemStorage>();
 
     private async Task SaveAsync()
     {

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.Talismans;
 
 namespace RENVOLOR.GameLogic.PlayerActions.Items;
 
@@ -55,6 +56,8 @@ public class MoveItemAction
         {
             await moved.ItemMovedAsync(player, item).ConfigureAwait(false);
         }
+
+        await TalismanPlugIn.RefreshAsync(player).ConfigureAwait(false);
     }
 
     private static IStorage? GetStorage(Player player, Storages storage) => storage switch
