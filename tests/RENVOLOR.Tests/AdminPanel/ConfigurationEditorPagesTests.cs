@@ -243,6 +243,39 @@ public class ConfigurationEditorPagesTests
         Assert.Equal("Fruit", Assert.Single(settings.ResultItems).ItemDefinition!.Name.ValueInNeutralLanguage);
     });
 
+    [DatabaseFact]
+    public Task EditConfigGivesAMerchantAStoreWithItsItems() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        var context = await host.ConfigurationSource.GetContextAsync();
+        var npc = context.CreateNew<MonsterDefinition>();
+        npc.Number = 250;
+        configuration.Monsters.Add(npc);
+        var fruit = context.CreateNew<ItemDefinition>();
+        fruit.Name = "Fruit";
+        configuration.Items.Add(fruit);
+        await context.SaveChangesAsync();
+
+        using var panel = CreatePanel(host);
+        var page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, npc.GetId()));
+        void Act(Action action) => page.InvokeAsync(action).GetAwaiter().GetResult();
+
+        // The store is no select of every item storage: the NPC gets its own, whose items are entered in place.
+        page.WaitForAssertion(() => Assert.Empty(page.FindAll("select[id^='MonsterDefinition-MerchantStore-']")), TimeSpan.FromSeconds(30));
+        Act(() => page.Find("#edit-config-add-store").Click());
+        Act(() => page.Find("#edit-config-merchant-store").QuerySelectorAll("button").Last(b => b.TextContent == "Add").Click());
+        const string definition = "select[id^='Item-Definition-']";
+        page.WaitForAssertion(() => Assert.Contains(page.Find(definition).QuerySelectorAll("option"), o => o.TextContent == "Fruit"), TimeSpan.FromSeconds(30));
+        Act(() => page.Find(definition).Change(page.Find(definition).QuerySelectorAll("option").First(o => o.TextContent == "Fruit").GetAttribute("value")));
+        Act(() => page.Find("input[id^='Item-ItemSlot-']").Change("3"));
+        Act(() => page.Find("#edit-config-save").Click());
+        WaitUntilSaved(panel, page);
+
+        using var check = host.PersistenceContextProvider!.CreateNewConfigurationContext();
+        var item = Assert.Single((await check.GetByIdAsync<MonsterDefinition>(npc.GetId())).MerchantStore!.Items);
+        Assert.Equal(("Fruit", 3), (item.Definition!.Name.ValueInNeutralLanguage, item.ItemSlot));
+    });
+
     internal static void WaitUntilSaved<T>(BunitContext panel, IRenderedComponent<T> page)
         where T : Microsoft.AspNetCore.Components.IComponent
         => page.WaitForAssertion(() => Assert.Equal(ToastLevel.Success, Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Level), TimeSpan.FromSeconds(30));
