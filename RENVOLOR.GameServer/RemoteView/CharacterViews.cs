@@ -19,9 +19,9 @@ using RENVOLOR.Network.Packets.ServerToClient;
 /// <summary>
 /// The views of the character, its inventory and vault, an NPC's window, the cash shop and the skills of a player whose
 /// game client is connected over the network. 001 has no packet for any of them, so each goes as a server message: a
-/// line about the change (the level, the stats, a stat increase, the opened window with a merchant's store, the items of the inventory or
-/// vault, the vault lock, the coins, the shop's versions, a skill's animation, a moved object and a mix's result with
-/// what the chaos machine holds).
+/// line about the change (the level, the stats, a stat increase, the opened window with a merchant's store, the items
+/// of the inventory or vault, the vault lock, the coins, the shop's versions, a skill's animation, a moved object and a
+/// mix's result with what the chaos machine holds).
 /// </summary>
 public sealed class CharacterViews :
     IOpenNpcWindowPlugIn,
@@ -114,7 +114,9 @@ public sealed class CharacterViews :
     /// <summary>Describes the items of a merchant's store: slot, name, level and price of each.</summary>
     private static string DescribeStore(ItemStorage store)
         => store.Items.Any()
-            ? string.Join("; ", store.Items.OrderBy(i => i.ItemSlot).Select(i => $"slot {i.ItemSlot} {i.Definition?.Name.GetTranslation(CultureInfo.GetCultureInfo("en"), true) ?? "?"} +{i.Level}, price {new ItemPriceCalculator().CalculateFinalBuyingPrice(i)}"))
+            ? string.Join("; ", store.Items.OrderBy(i => i.ItemSlot).Select(i => i.Definition is null
+                ? $"slot {i.ItemSlot} ?"
+                : $"slot {i.ItemSlot} {i.Definition.Name.GetTranslation(CultureInfo.GetCultureInfo("en"), true)} +{i.Level}, price {new ItemPriceCalculator().CalculateFinalBuyingPrice(i)}"))
             : "empty";
 
     private float Value(AttributeDefinition attribute) => this._player.Attributes?[attribute] ?? 0;
