@@ -4,8 +4,9 @@ using RENVOLOR.GameLogic.PlugIns.Escrow;
 using RENVOLOR.Network.Packets.ClientToServer;
 
 /// <summary>
-/// The command of the escrow window: opening it (the payload pre-fills the buyer) or acting on the contract
-/// whose id is the payload; the active EscrowContractsPlugIn handles it and answers with the state.
+/// The command of the escrow window: opening it (the payload pre-fills the buyer), creating a contract (the payload is
+/// its JSON) or acting on the contract whose id is the payload; the active EscrowContractsPlugIn handles it and answers
+/// with the state.
 /// </summary>
 public sealed partial class PacketHandler
 {
@@ -19,7 +20,7 @@ public sealed partial class PacketHandler
 
             RenvolorEscrowCommandRef command = packet.Span;
             var (action, payload) = (command.Action, command.Payload);
-            return action == EscrowContractsPlugIn.OpenAction
+            return action is EscrowContractsPlugIn.OpenAction or EscrowContractsPlugIn.CreateAction
                 ? plugIn.HandlePacketAsync(player, action, null, payload)
                 : plugIn.HandlePacketAsync(player, action, payload, null);
         };

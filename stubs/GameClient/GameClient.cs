@@ -133,6 +133,7 @@ public sealed class GameClient : IAsyncDisposable
     /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>, <c>duelstop</c>.
     /// Items and mini games: <c>move:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;</c>,
     /// <c>mix:&lt;crafting number&gt;[:&lt;socket slot&gt;]</c>, <c>minigame:&lt;type number&gt;:&lt;game level&gt;</c>.
+    /// Cash shop and escrow: <c>cashshop:&lt;open|close|buy&gt;[:&lt;package number&gt;]</c>, <c>escrow:&lt;action&gt;[:&lt;payload&gt;]</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -231,6 +232,20 @@ public sealed class GameClient : IAsyncDisposable
                 };
                 return RenvolorPentagramCommand.Length;
             }),
+            // The cash shop (F2 80 open or close, F2 81 buy) and the escrow command (F5 4C): cashshop:<open|close|buy>[:<package>], escrow:<action>[:<payload>].
+            "cashshop" when argument.StartsWith("buy:", StringComparison.Ordinal) => this.SendAsync(memory =>
+            {
+                _ = new CashShopBuyRequestRef(memory.Span[..CashShopBuyRequestRef.Length]) { PackageNumber = int.Parse(argument[4..]) };
+                return CashShopBuyRequestRef.Length;
+            }),
+            "cashshop" => this.SendAsync(memory => { _ = new CashShopOpenRequestRef(memory.Span[..CashShopOpenRequestRef.Length]) { Open = argument != "close" }; return CashShopOpenRequestRef.Length; }),
+            "escrow" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                var length = RenvolorEscrowCommandRef.GetRequiredSize(parts.ElementAtOrDefault(1) ?? string.Empty);
+                _ = new RenvolorEscrowCommandRef(memory.Span[..length]) { Action = byte.Parse(parts[0]), Payload = parts.ElementAtOrDefault(1) ?? string.Empty };
+                return length;
+            }),
             "itemstack" => this.SendAsync(memory => WriteItemStack(memory.Span, argument.Split(':'))),
             "bugreport" => this.SendAsync(memory => WriteBugReport(memory.Span, argument.Split(':', 3))),
             "giftbox" => this.SendAsync(memory => WriteGiftBox(memory.Span, ++this._requestId, argument.Split(':'))),
@@ -294,6 +309,7 @@ public sealed class GameClient : IAsyncDisposable
             [0xC1, _, 0xF3, 0x01, ..] when packet.Length >= CharacterCreateResultRef.Length
                 => $"Character {((CharacterCreateResultRef)span).Name} created: {((CharacterCreateResultRef)span).Success}",
             [0xC1, _, 0x9A, ..] when packet.Length >= BloodCastleEnterResult.Length => $"Blood Castle enter result: {((BloodCastleEnterResult)packet.AsMemory()).Result}",
+            [0xC1, _, 0xD2, _, ..] => $"Cash shop answer D2 {span[3]:X2}",
             [0xC1, _, 0xAF, 0x01, ..] when packet.Length >= ChaosCastleEnterResultRef.Length => $"Chaos Castle enter result: {((ChaosCastleEnterResultRef)span).Result}",
             [0xC1, _, 0xF3, 0x03, ..] when packet.Length >= EnteredWorldRef.Length
                 => $"{((EnteredWorldRef)span).Name} entered the world: map {((EnteredWorldRef)span).Map} at {((EnteredWorldRef)span).X},{((EnteredWorldRef)span).Y}",

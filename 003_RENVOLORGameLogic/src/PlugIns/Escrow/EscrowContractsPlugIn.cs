@@ -2,14 +2,18 @@ using System.ComponentModel.DataAnnotations;
 using System.Runtime.InteropServices;
 using System.Text.Json;
 using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic.PlugIns.GiftCodes;
+using RENVOLOR.GameLogic.PlugIns.ItemMarket;
 using RENVOLOR.GameLogic.Views;
+using RENVOLOR.GameLogic.Views.Inventory;
 
 namespace RENVOLOR.GameLogic.PlugIns.Escrow;
 
 /// <summary>
 /// Escrow contracts in the game: the window with the contracts a player sees and what he is owed,
-/// and the buyer's accept, which pays the price and queues the goods. The state lives in the
-/// <see cref="EscrowStore"/> shared with the website.
+/// the seller's create, which takes the goods out of his bag, the buyer's accept, which pays the price
+/// and queues the goods, and the hand-over of what is owed to a player in the game. The state lives in
+/// the <see cref="EscrowStore"/> shared with the website.
 /// </summary>
 [PlugIn]
 [Display(Name = "RENVOLOR Escrow Contracts", Description = "Escrow contracts between players: goods held until the buyer pays (OFF by default).")]
@@ -27,6 +31,9 @@ public sealed class EscrowContractsPlugIn : IPlayerStateChangedPlugIn, ISupportC
 
     /// <summary>The action which cancels an own contract.</summary>
     public const byte CancelAction = 3;
+
+    /// <summary>The action which creates a contract; its text is the JSON of an <see cref="EscrowCreateRequest"/>.</summary>
+    public const byte CreateAction = 4;
 
     private (EscrowConfiguration Configuration, EscrowEngine Engine)? _engine;
 
@@ -103,6 +110,7 @@ public sealed class EscrowContractsPlugIn : IPlayerStateChangedPlugIn, ISupportC
 
         var engine = this.GetEngine();
         engine.ExpireDueContracts(DateTime.UtcNow);
+        await this.HandOverAsync(player).ConfigureAwait(false);
         var owed = engine.PeekOwedDeliveries(login).Count;
         if (owed > 0)
         {
@@ -116,7 +124,7 @@ public sealed class EscrowContractsPlugIn : IPlayerStateChangedPlugIn, ISupportC
     /// <param name="player">The player.</param>
     /// <param name="action">The action, one of the action constants.</param>
     /// <param name="contractId">The contract the action is about, if any.</param>
-    /// <param name="text">The text of the request: the buyer to pre-fill when opening, a reason when cancelling.</param>
+    /// <param name="text">The text of the request: the buyer to pre-fill when opening, a reason when cancelling, the contract when creating.</param>
     /// <returns>The task.</returns>
     public async ValueTask HandlePacketAsync(Player player, byte action, string? contractId, string? text)
     {
@@ -127,7 +135,7 @@ public sealed class EscrowContractsPlugIn : IPlayerStateChangedPlugIn, ISupportC
 
         var engine = this.GetEngine();
         var now = DateTime.UtcNow;
-        var code = action switch
+        var code = action == CreateAction ? await this.CreateAsync(player, text ?? string.Empty, now).ConfigureAwait(false) : action switch
         {
             OpenAction => null,
             AcceptAction or ConfirmedAcceptAction => engine.AcceptContractAtomic(account.LoginName, player.Name, contractId ?? string.Empty, action == ConfirmedAcceptAction, now, contract => TryPay(player, contract)).Code,
@@ -140,6 +148,14 @@ public sealed class EscrowContractsPlugIn : IPlayerStateChangedPlugIn, ISupportC
             await player.ShowBlueMessageAsync(code == "Ok"
                 ? (IsVietnamese(player) ? "Hợp đồng ký gửi đã xong." : "The escrow contract is done.")
                 : (IsVietnamese(player) ? $"Hợp đồng ký gửi không thực hiện được: {code}." : $"The escrow contract failed: {code}.")).ConfigureAwait(false);
+        }
+
+        if (code == "Ok")
+        {
+            foreach (var other in await player.GameContext.GetPlayersAsync().ConfigureAwait(false))
+            {
+                await this.HandOverAsync(other).ConfigureAwait(false);
+            }
         }
 
         await this.SendStateAsync(player, true, action == OpenAction ? text : null, code).ConfigureAwait(false);
@@ -177,12 +193,145 @@ public sealed class EscrowContractsPlugIn : IPlayerStateChangedPlugIn, ISupportC
         await player.InvokeViewPlugInAsync<IRenvolorEscrowViewPlugIn>(p => p.ShowEscrowAsync(json, requested)).ConfigureAwait(false);
     }
 
-    /// <summary>Takes the buyer's total of a contract from his Zen or his coins; other currencies can't be paid in the game.</summary>
+    /// <summary>
+    /// Hands the player in the game what escrow owes his account, delivery by delivery: the items into his bag, the Zen,
+    /// the coins. A delivery which doesn't fit stays owed, as do jewels, which the game doesn't hand over.
+    /// </summary>
+    /// <param name="player">The player.</param>
+    /// <returns>The task.</returns>
+    public async ValueTask HandOverAsync(Player player)
+    {
+        if (player.Account?.LoginName is not { } login || player.PlayerState.CurrentState != PlayerState.EnteredWorld)
+        {
+            return;
+        }
+
+        var engine = this.GetEngine();
+        foreach (var owed in engine.PeekOwedDeliveries(login).Where(o => o.Jewels.Count == 0))
+        {
+            if (engine.TakeOwedDelivery(owed.DeliveryId) is not { } delivery)
+            {
+                continue;
+            }
+
+            var goods = new GiftCodeOwedReward
+            {
+                Items = delivery.Items.Select(i => new GiftCodeItem
+                {
+                    Group = i.Group, Number = i.Number, Level = i.Level, Durability = i.Durability, Skill = i.Skill, Luck = i.Luck, OptionLevel = i.OptionLevel, ExcellentOptions = i.ExcellentOptions,
+                }).ToList(),
+                Zen = (int)Math.Min(delivery.Zen, int.MaxValue),
+            };
+            if (delivery.Zen > int.MaxValue || !await GiftCodeRewards.GiveGoodsAsync(player, goods).ConfigureAwait(false))
+            {
+                engine.RestoreOwedDelivery(delivery);
+                await player.ShowBlueMessageAsync(IsVietnamese(player) ? "Túi đồ không đủ chỗ cho hàng ký gửi." : "Your bag has no room for the escrow delivery.").ConfigureAwait(false);
+                return;
+            }
+
+            Give(player, delivery.CoinCurrency, delivery.Coins);
+            await player.SaveProgressAsync().ConfigureAwait(false);
+            await player.ShowBlueMessageAsync(IsVietnamese(player) ? $"Đã nhận: {delivery.ReasonVi}." : $"Delivered: {delivery.ReasonEn}.").ConfigureAwait(false);
+        }
+    }
+
+    /// <summary>
+    /// Creates the contract of the request, of the kind which the configuration enables, with the goods of the
+    /// seller's bag slots and Zen, and takes them (and the coins of a direct VND contract's bond and seller fee).
+    /// </summary>
+    private async ValueTask<string> CreateAsync(Player player, string json, DateTime now)
+    {
+        EscrowCreateRequest? request;
+        try
+        {
+            request = JsonSerializer.Deserialize<EscrowCreateRequest>(json, new JsonSerializerOptions(JsonSerializerDefaults.Web));
+        }
+        catch (JsonException)
+        {
+            request = null;
+        }
+
+        if (request is null || player.Account is not { } account || player.Inventory is not { } inventory)
+        {
+            return "InvalidRequest";
+        }
+
+        var engine = this.GetEngine();
+        var configuration = engine.Configuration;
+        var sellerCoins = request.Kind == EscrowDirectVndEngine.ModeName ? request.Bond + EscrowDirectVndEngine.ComputeServiceFeeCoins(configuration, request.Price).SellerFeePaid : 0;
+        if (sellerCoins > 0 && !TryTake(player, configuration.DirectVndServiceFeeCurrency, sellerCoins))
+        {
+            return "NotEnoughCoins";
+        }
+
+        var items = request.Slots.Distinct().Select(inventory.GetItem).ToList();
+        if (items.Any(i => i?.Definition is null) || request.Zen < 0 || request.Zen > player.Money)
+        {
+            Give(player, configuration.DirectVndServiceFeeCurrency, sellerCoins);
+            return "GoodsNotHeld";
+        }
+
+        var snapshots = items.Select(i => MarketPlugIn.SnapshotFromItem(i!)).Select(s => new EscrowItemSnapshot
+        {
+            NameEn = s.NameEn, NameVi = s.NameVi, Group = s.Group, Number = s.Number, Level = s.Level, Durability = s.Durability, Skill = s.Skill, Luck = s.Luck, OptionLevel = s.OptionLevel, ExcellentOptions = s.ExcellentOptions,
+        }).ToList();
+        var (login, name) = (account.LoginName, player.Name);
+        var (code, contract) = request.Kind switch
+        {
+            EscrowDirectVndEngine.ModeName => new EscrowDirectVndEngine(configuration, engine.Store).CreateDirectVndContract(
+                login, name, request.Buyer, snapshots, request.Zen, null, request.Price, request.BankBin, request.BankName, request.BankAccount, request.BankHolder, request.Bond, request.Secret, request.Hours, request.Confirm, now),
+            EscrowHostVndEngine.ModeName => new EscrowHostVndEngine(configuration, engine.Store).CreateHostVndContract(
+                login, name, request.Buyer, snapshots, request.Zen, null, request.Price, request.BankBin, request.BankName, request.BankAccount, request.BankHolder, request.Hours, request.Confirm, now),
+            _ when !configuration.Enabled => ("Disabled", null),
+            _ => engine.CreateContract(login, name, request.Buyer, snapshots, request.Zen, null, request.Currency, request.Price, request.Hours, request.Confirm, now),
+        };
+        if (contract is null)
+        {
+            Give(player, configuration.DirectVndServiceFeeCurrency, sellerCoins);
+            return code;
+        }
+
+        player.TryRemoveMoney((int)request.Zen);
+        foreach (var item in items)
+        {
+            var slot = item!.ItemSlot;
+            await inventory.RemoveItemAsync(item).ConfigureAwait(false);
+            await player.PersistenceContext.DeleteAsync(item).ConfigureAwait(false);
+            await player.InvokeViewPlugInAsync<IItemRemovedPlugIn>(p => p.RemoveItemAsync(slot)).ConfigureAwait(false);
+        }
+
+        if (!await player.SaveProgressAsync().ConfigureAwait(false))
+        {
+            engine.WithdrawUnsavedContract(contract.ContractId);
+            return "NotSaved";
+        }
+
+        await player.InvokeViewPlugInAsync<IUpdateMoneyPlugIn>(p => p.UpdateMoneyAsync()).ConfigureAwait(false);
+        return code;
+    }
+
+    /// <summary>Gives the player an amount of Zen or of his account's coins.</summary>
+    private static void Give(Player player, EscrowCurrency currency, long amount)
+    {
+        var (account, coins) = (player.Account!, (int)Math.Clamp(amount, 0, int.MaxValue));
+        switch (currency)
+        {
+            case EscrowCurrency.Zen when coins > 0: player.TryAddMoney(coins); break;
+            case EscrowCurrency.WCoinC: account.WCoinC += coins; break;
+            case EscrowCurrency.WCoinP: account.WCoinP += coins; break;
+            case EscrowCurrency.GoblinPoints: account.GoblinPoints += coins; break;
+        }
+    }
+
+    /// <summary>Takes the buyer's total of an in-game contract from his Zen or his coins; other currencies can't be paid in the game, a VND contract's price is paid by bank.</summary>
     private static bool TryPay(Player player, EscrowContract contract)
+        => contract.Mode == "InGame" && TryTake(player, contract.PriceCurrency, contract.BuyerTotalDebit);
+
+    /// <summary>Takes an amount of the player's Zen or of his account's coins; other currencies can't be taken in the game.</summary>
+    private static bool TryTake(Player player, EscrowCurrency currency, long total)
     {
         var account = player.Account!;
-        var total = contract.BuyerTotalDebit;
-        switch (contract.PriceCurrency)
+        switch (currency)
         {
             case EscrowCurrency.Zen:
                 return total <= int.MaxValue && player.TryRemoveMoney((int)total);
