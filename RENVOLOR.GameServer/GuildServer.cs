@@ -114,4 +114,29 @@ public sealed class GuildServer : IGuildServer
             await context.SaveChangesAsync().ConfigureAwait(false);
         }
     }
+
+    /// <inheritdoc />
+    public async ValueTask<uint> CreateGuildAsync(string name, Guid masterCharacterId)
+    {
+        Guid persistentId;
+        using (var context = this._persistence.CreateNewGuildContext())
+        {
+            var guild = context.CreateNew<Guild>();
+            (guild.Name, guild.Logo, guild.Notice) = (name, new byte[32], string.Empty);
+            guild.Members.Add(CreateMember(context, masterCharacterId, GuildPosition.GuildMaster));
+            persistentId = guild.Id;
+            await context.SaveChangesAsync().ConfigureAwait(false);
+        }
+
+        return await this.GetGuildIdAsync(persistentId).ConfigureAwait(false);
+    }
+
+    /// <summary>Creates a member of the character's id (a member has the id of its character, which the data model doesn't show).</summary>
+    private static GuildMember CreateMember(IContext context, Guid characterId, GuildPosition position)
+    {
+        var member = context.CreateNew<GuildMember>();
+        member.GetType().GetProperty("Id")!.SetValue(member, characterId);
+        member.Status = position;
+        return member;
+    }
 }

@@ -1,0 +1,25 @@
+namespace RENVOLOR.GameServer;
+
+using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.Network.Packets.ClientToServer;
+
+/// <summary>
+/// The guild requests (001 has no packet for them; codes chosen, F2 50 and on): the creation of a guild goes to the
+/// <see cref="GuildActions"/>, which answer with server message lines.
+/// </summary>
+public sealed partial class PacketHandler
+{
+    partial void AddGuildHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers)
+    {
+        handlers[(GuildRequestRef.Code, GuildRequestRef.CreateSubCode)] = (player, packet) =>
+        {
+            if (packet.Length < GuildRequestRef.Length)
+            {
+                return ValueTask.CompletedTask;
+            }
+
+            GuildRequestRef request = packet.Span;
+            return new GuildActions().CreateGuildAsync(player, request.Name);
+        };
+    }
+}
