@@ -131,6 +131,20 @@ public sealed class GuildServer : IGuildServer
         return await this.GetGuildIdAsync(persistentId).ConfigureAwait(false);
     }
 
+    /// <inheritdoc />
+    public async ValueTask<bool> AddMemberAsync(uint guildId, Guid characterId)
+    {
+        using var context = this._persistence.CreateNewGuildContext();
+        if (!this._guildsById.TryGetValue(guildId, out var persistentId)
+            || await context.GetByIdAsync<Guild>(persistentId).ConfigureAwait(false) is not { } guild)
+        {
+            return false;
+        }
+
+        guild.Members.Add(CreateMember(context, characterId, GuildPosition.NormalMember));
+        return await context.SaveChangesAsync().ConfigureAwait(false);
+    }
+
     /// <summary>Creates a member of the character's id (a member has the id of its character, which the data model doesn't show).</summary>
     private static GuildMember CreateMember(IContext context, Guid characterId, GuildPosition position)
     {

@@ -9,6 +9,11 @@ namespace RENVOLOR.GameLogic;
 public partial class Player
 {
     /// <summary>
+    /// Gets or sets the player who asked this guild master last to join its guild, until the master answers.
+    /// </summary>
+    public Player? LastGuildRequester { get; set; }
+
+    /// <summary>
     /// Loads the guild membership of the selected character and sets <see cref="GuildStatus"/>, with the guild
     /// server's id of the guild; <c>null</c> without guild, character or guild server.
     /// </summary>

@@ -5,7 +5,8 @@ using RENVOLOR.Network.Packets.ClientToServer;
 
 /// <summary>
 /// The guild requests (001 has no packet for them; codes chosen, F2 50 and on): the creation of a guild goes to the
-/// <see cref="GuildActions"/>, which answer with server message lines.
+/// <see cref="GuildActions"/>, which answer with server message lines; so do the request to join the guild of a guild
+/// master (F2 51) and the master's answer (F2 52).
 /// </summary>
 public sealed partial class PacketHandler
 {
@@ -20,6 +21,26 @@ public sealed partial class PacketHandler
 
             GuildRequestRef request = packet.Span;
             return new GuildActions().CreateGuildAsync(player, request.Name);
+        };
+        handlers[(GuildRequestRef.Code, GuildRequestRef.JoinSubCode)] = (player, packet) =>
+        {
+            if (packet.Length < GuildRequestRef.Length)
+            {
+                return ValueTask.CompletedTask;
+            }
+
+            GuildRequestRef request = packet.Span;
+            return new GuildActions().RequestJoinAsync(player, request.Name);
+        };
+        handlers[(GuildRequestRef.Code, GuildRequestRef.JoinAnswerSubCode)] = (player, packet) =>
+        {
+            if (packet.Length < GuildRequestRef.Length)
+            {
+                return ValueTask.CompletedTask;
+            }
+
+            GuildRequestRef request = packet.Span;
+            return new GuildActions().AnswerJoinAsync(player, request.Name, request.Accepted);
         };
     }
 }

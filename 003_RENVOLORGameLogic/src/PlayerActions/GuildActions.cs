@@ -1,12 +1,14 @@
 using System.ComponentModel;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.BannedWords;
+using RENVOLOR.GameLogic.Views.Guild;
 using RENVOLOR.Interfaces;
 
 namespace RENVOLOR.GameLogic.PlayerActions;
 
 /// <summary>
-/// The guild actions of a player: the creation of a guild, kept by the guild server of the game server.
+/// The guild actions of a player: the creation of a guild, kept by the guild server of the game server, and the request to
+/// join a guild master's guild with the master's answer.
 /// </summary>
 public class GuildActions
 {
@@ -53,5 +55,76 @@ public class GuildActions
         var guildId = await guildServer.CreateGuildAsync(name, character.Id).ConfigureAwait(false);
         player.GuildStatus = new GuildMemberStatus(guildId, GuildPosition.GuildMaster);
         await player.ShowBlueMessageAsync($"Guild {name} created.").ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Asks the guild master of the name, who is in the game, to let the player join the guild, unless the player is in a
+    /// guild or an <see cref="IGuildJoinRequestingPlugIn"/> cancels it.
+    /// </summary>
+    /// <param name="player">The player who asks.</param>
+    /// <param name="guildMasterName">The name of the guild master.</param>
+    /// <returns>The task.</returns>
+    public async ValueTask RequestJoinAsync(Player player, string guildMasterName)
+    {
+        if (player.SelectedCharacter is null)
+        {
+            return;
+        }
+
+        if (player.GuildStatus is not null)
+        {
+            await player.ShowBlueMessageAsync("You are in a guild already.").ConfigureAwait(false);
+            return;
+        }
+
+        if (player.GameContext.GetPlayerByCharacterName(guildMasterName) is not { GuildStatus.Position: GuildPosition.GuildMaster } guildMaster)
+        {
+            await player.ShowBlueMessageAsync($"{guildMasterName} is no guild master in the game.").ConfigureAwait(false);
+            return;
+        }
+
+        var eventArgs = new CancelEventArgs();
+        if (player.GameContext.PlugInManager.GetPlugInPoint<IGuildJoinRequestingPlugIn>() is { } plugIn)
+        {
+            await plugIn.GuildJoinRequestingAsync(player, guildMaster, eventArgs).ConfigureAwait(false);
+        }
+
+        if (eventArgs.Cancel)
+        {
+            return;
+        }
+
+        guildMaster.LastGuildRequester = player;
+        await guildMaster.ShowBlueMessageAsync($"{player.Name} asks to join your guild.").ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Answers the request of the player of the name to join the guild master's guild: accepted, the guild server adds
+    /// the player as a member; the player gets the answer through its <see cref="IGuildJoinResponsePlugIn"/>.
+    /// </summary>
+    /// <param name="guildMaster">The guild master who answers.</param>
+    /// <param name="requesterName">The name of the player who asked.</param>
+    /// <param name="accepted">Whether the master accepts.</param>
+    /// <returns>The task.</returns>
+    public async ValueTask AnswerJoinAsync(Player guildMaster, string requesterName, bool accepted)
+    {
+        if (guildMaster.LastGuildRequester is not { } requester || requester.Name != requesterName
+            || guildMaster.GuildStatus is not { Position: GuildPosition.GuildMaster } status
+            || guildMaster.GameContext is not IGameServerContext { GuildServer: { } guildServer })
+        {
+            return;
+        }
+
+        guildMaster.LastGuildRequester = null;
+        var result = GuildRequestAnswerResult.Refused;
+        if (accepted && requester is { GuildStatus: null, SelectedCharacter: { } character }
+            && await guildServer.AddMemberAsync(status.GuildId, character.Id).ConfigureAwait(false))
+        {
+            requester.GuildStatus = new GuildMemberStatus(status.GuildId, GuildPosition.NormalMember);
+            result = GuildRequestAnswerResult.Accepted;
+        }
+
+        await requester.InvokeViewPlugInAsync<IGuildJoinResponsePlugIn>(p => p.ShowGuildJoinResponseAsync(result)).ConfigureAwait(false);
+        await guildMaster.ShowBlueMessageAsync($"{requesterName}'s request to join: {result}.").ConfigureAwait(false);
     }
 }

@@ -9,7 +9,7 @@ using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 
 /// <summary>
 /// Guilds over the wire, as <see cref="GameOverTheWireTests"/> starts the server (issue 54): a guild created by a player
-/// of the guild limits' level.
+/// of the guild limits' level, a player joined by the master's answer.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
@@ -32,6 +32,26 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
         var guildServer = ((IGameServerContext)this._wire.GameServer.Context).GuildServer;
         Assert.Equal(GuildPosition.GuildMaster, player.GuildStatus?.Position);
         Assert.Equal("Dragons", await guildServer.GetPersistentGuildNameAsync((await guildServer.GetPersistentGuildIdAsync(player.GuildStatus!.GuildId))!.Value));
+    }
+
+    [DatabaseFact]
+    public async Task AGuildMasterAcceptsAPlayerIntoTheGuildUntilItIsFull()
+    {
+        this.ConfigureGuildLimits(new GuildLimitsConfiguration { MinimumCreateLevel = 0, MaximumMembers = 2 });
+        await using var master = await this._wire.EnterWorldAsync("master", "Master");
+        await master.SendStepAsync("guildcreate:Wolves");
+        await ReceiveAsync(master, "Message (1): Guild Wolves created.");
+        await using var joiner = await this._wire.EnterWorldAsync("joiner", "Joiner");
+
+        await joiner.SendStepAsync("guildjoin:Master");
+        await ReceiveAsync(master, "Message (1): Joiner asks to join your guild.");
+        await master.SendStepAsync("guildanswer:Joiner:1");
+
+        Assert.Equal("Message (4): guild join: Accepted", await ReceiveAsync(joiner, "Message (4): guild join"));
+        Assert.Equal((await this.PlayerAsync("Master")).GuildStatus!.GuildId, (await this.PlayerAsync("Joiner")).GuildStatus?.GuildId);
+        await using var late = await this._wire.EnterWorldAsync("late", "Late");
+        await late.SendStepAsync("guildjoin:Master");
+        Assert.Equal("Message (4): guild join: GuildFull", await ReceiveAsync(late, "Message (4): guild join"));
     }
 
     private void ConfigureGuildLimits(GuildLimitsConfiguration configuration)
