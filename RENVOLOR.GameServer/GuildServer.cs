@@ -145,6 +145,25 @@ public sealed class GuildServer : IGuildServer
         return await context.SaveChangesAsync().ConfigureAwait(false);
     }
 
+    /// <inheritdoc />
+    public async ValueTask<bool> JoinAllianceAsync(uint guildId, uint allianceGuildId)
+    {
+        using var context = this._persistence.CreateNewGuildContext();
+        if (!this._guildsById.TryGetValue(guildId, out var persistentId) || !this._guildsById.TryGetValue(allianceGuildId, out var alliancePersistentId)
+            || await context.GetByIdAsync<Guild>(persistentId).ConfigureAwait(false) is not { } guild
+            || (await context.GetAlliancesAsync(persistentId).ConfigureAwait(false)).Count > 0
+            || await context.GetByIdAsync<Guild>(alliancePersistentId).ConfigureAwait(false) is not { } allianceGuild)
+        {
+            return false;
+        }
+
+        // The guilds of an alliance refer to its master guild; loading the other guild's alliance shows its master, if
+        // that guild is a member of one.
+        await context.GetAlliancesAsync(alliancePersistentId).ConfigureAwait(false);
+        guild.AllianceGuild = allianceGuild.AllianceGuild ?? allianceGuild;
+        return await context.SaveChangesAsync().ConfigureAwait(false);
+    }
+
     /// <summary>Creates a member of the character's id (a member has the id of its character, which the data model doesn't show).</summary>
     private static GuildMember CreateMember(IContext context, Guid characterId, GuildPosition position)
     {

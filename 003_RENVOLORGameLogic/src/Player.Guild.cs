@@ -14,6 +14,11 @@ public partial class Player
     public Player? LastGuildRequester { get; set; }
 
     /// <summary>
+    /// Gets or sets the guild master who asked this guild master last for an alliance, until this one answers.
+    /// </summary>
+    public Player? LastAllianceRequester { get; set; }
+
+    /// <summary>
     /// Loads the guild membership of the selected character and sets <see cref="GuildStatus"/>, with the guild
     /// server's id of the guild; <c>null</c> without guild, character or guild server.
     /// </summary>

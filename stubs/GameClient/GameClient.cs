@@ -131,7 +131,8 @@ public sealed class GameClient : IAsyncDisposable
     /// and <c>pentagram:&lt;action&gt;[:&lt;slot&gt;[:&lt;index&gt;[:&lt;terms&gt;]]]</c>;
     /// <c>whisper:&lt;name&gt;:&lt;text&gt;</c>; <c>pin:&lt;PIN&gt;</c> (the account safety's PIN, which unlocks the vault, too); <c>duelchannel:&lt;channel&gt;</c>, <c>duelquit:&lt;channel&gt;</c>, <c>arena:&lt;action&gt;:&lt;index&gt;</c>;
     /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>, <c>duelstop</c>.
-    /// Guilds: <c>guildcreate:&lt;guild name&gt;</c>, <c>guildjoin:&lt;guild master&gt;</c>, <c>guildanswer:&lt;name&gt;:&lt;0|1&gt;</c>.
+    /// Guilds: <c>guildcreate:&lt;guild name&gt;</c>, <c>guildjoin:&lt;guild master&gt;</c>, <c>guildanswer:&lt;name&gt;:&lt;0|1&gt;</c>,
+    /// <c>alliance:&lt;guild master&gt;</c>, <c>allianceanswer:&lt;guild master&gt;:&lt;0|1&gt;</c>.
     /// Items and mini games: <c>move:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;</c>,
     /// <c>mix:&lt;crafting number&gt;[:&lt;socket slot&gt;]</c>, <c>minigame:&lt;type number&gt;:&lt;game level&gt;</c>.
     /// </summary>
@@ -272,14 +273,16 @@ public sealed class GameClient : IAsyncDisposable
             "duelstop" => this.SendAsync(memory => { _ = new DuelStopRequestRef(memory.Span[..DuelStopRequestRef.Length]); return DuelStopRequestRef.Length; }),
 
             // The guild requests (F2 50 and on), by a name: guildcreate:<guild name>, guildjoin:<guild master>,
-            // guildanswer:<name>:<0|1>.
-            "guildcreate" or "guildjoin" or "guildanswer" => this.SendAsync(memory =>
+            // guildanswer:<name>:<0|1>, alliance:<guild master>, allianceanswer:<guild master>:<0|1>.
+            "guildcreate" or "guildjoin" or "guildanswer" or "alliance" or "allianceanswer" => this.SendAsync(memory =>
             {
                 var parts = argument.Split(':', 2);
                 var subCode = kind.ToLowerInvariant() switch
                 {
                     "guildjoin" => GuildRequestRef.JoinSubCode,
                     "guildanswer" => GuildRequestRef.JoinAnswerSubCode,
+                    "alliance" => GuildRequestRef.AllianceSubCode,
+                    "allianceanswer" => GuildRequestRef.AllianceAnswerSubCode,
                     _ => GuildRequestRef.CreateSubCode,
                 };
                 _ = new GuildRequestRef(memory.Span[..GuildRequestRef.Length], subCode) { Name = parts[0], Accepted = parts.ElementAtOrDefault(1) == "1" };

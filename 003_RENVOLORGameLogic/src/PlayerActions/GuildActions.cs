@@ -8,7 +8,8 @@ namespace RENVOLOR.GameLogic.PlayerActions;
 
 /// <summary>
 /// The guild actions of a player: the creation of a guild, kept by the guild server of the game server, and the request to
-/// join a guild master's guild with the master's answer.
+/// join a guild master's guild with the master's answer, and the request of a guild master to join the alliance of another
+/// with that one's answer.
 /// </summary>
 public class GuildActions
 {
@@ -126,5 +127,66 @@ public class GuildActions
 
         await requester.InvokeViewPlugInAsync<IGuildJoinResponsePlugIn>(p => p.ShowGuildJoinResponseAsync(result)).ConfigureAwait(false);
         await guildMaster.ShowBlueMessageAsync($"{requesterName}'s request to join: {result}.").ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Asks the guild master of the name, who is in the game, to let the guild of the player, a guild master, join its
+    /// alliance, unless an <see cref="IGuildRelationshipChangingPlugIn"/> cancels it.
+    /// </summary>
+    /// <param name="player">The guild master who asks.</param>
+    /// <param name="guildMasterName">The name of the other guild master.</param>
+    /// <returns>The task.</returns>
+    public async ValueTask RequestAllianceAsync(Player player, string guildMasterName)
+    {
+        if (player.GuildStatus is not { Position: GuildPosition.GuildMaster } status)
+        {
+            await player.ShowBlueMessageAsync("Only a guild master asks for an alliance.").ConfigureAwait(false);
+            return;
+        }
+
+        if (player.GameContext.GetPlayerByCharacterName(guildMasterName) is not { GuildStatus.Position: GuildPosition.GuildMaster } guildMaster
+            || guildMaster.GuildStatus.GuildId == status.GuildId)
+        {
+            await player.ShowBlueMessageAsync($"{guildMasterName} is no master of another guild in the game.").ConfigureAwait(false);
+            return;
+        }
+
+        var eventArgs = new CancelEventArgs();
+        if (player.GameContext.PlugInManager.GetPlugInPoint<IGuildRelationshipChangingPlugIn>() is { } plugIn)
+        {
+            await plugIn.GuildRelationshipChangingAsync(player, guildMaster, GuildRelationshipType.Alliance, GuildRelationshipRequestType.Join, eventArgs).ConfigureAwait(false);
+        }
+
+        if (eventArgs.Cancel)
+        {
+            return;
+        }
+
+        guildMaster.LastAllianceRequester = player;
+        await guildMaster.ShowBlueMessageAsync($"{player.Name} asks for an alliance.").ConfigureAwait(false);
+    }
+
+    /// <summary>
+    /// Answers the alliance request of the guild master of the name: accepted, that one's guild joins the alliance of the
+    /// answering master's guild. Both masters get the answer.
+    /// </summary>
+    /// <param name="guildMaster">The guild master who answers.</param>
+    /// <param name="requesterName">The name of the guild master who asked.</param>
+    /// <param name="accepted">Whether the master accepts.</param>
+    /// <returns>The task.</returns>
+    public async ValueTask AnswerAllianceAsync(Player guildMaster, string requesterName, bool accepted)
+    {
+        if (guildMaster.LastAllianceRequester is not { GuildStatus: { } requesterStatus } requester || requester.Name != requesterName
+            || guildMaster.GuildStatus is not { Position: GuildPosition.GuildMaster } status
+            || guildMaster.GameContext is not IGameServerContext { GuildServer: { } guildServer })
+        {
+            return;
+        }
+
+        guildMaster.LastAllianceRequester = null;
+        var allied = accepted && await guildServer.JoinAllianceAsync(requesterStatus.GuildId, status.GuildId).ConfigureAwait(false);
+        var answer = allied ? $"The alliance of {requesterName} and {guildMaster.Name} is made." : $"The alliance of {requesterName} and {guildMaster.Name} is refused.";
+        await requester.ShowBlueMessageAsync(answer).ConfigureAwait(false);
+        await guildMaster.ShowBlueMessageAsync(answer).ConfigureAwait(false);
     }
 }

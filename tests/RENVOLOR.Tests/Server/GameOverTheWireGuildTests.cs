@@ -9,7 +9,8 @@ using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 
 /// <summary>
 /// Guilds over the wire, as <see cref="GameOverTheWireTests"/> starts the server (issue 54): a guild created by a player
-/// of the guild limits' level, a player joined by the master's answer.
+/// of the guild limits' level, a player joined by the master's answer, an alliance of
+/// two guild masters.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
@@ -38,9 +39,7 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
     public async Task AGuildMasterAcceptsAPlayerIntoTheGuildUntilItIsFull()
     {
         this.ConfigureGuildLimits(new GuildLimitsConfiguration { MinimumCreateLevel = 0, MaximumMembers = 2 });
-        await using var master = await this._wire.EnterWorldAsync("master", "Master");
-        await master.SendStepAsync("guildcreate:Wolves");
-        await ReceiveAsync(master, "Message (1): Guild Wolves created.");
+        await using var master = await this.CreateGuildAsync("master", "Master", "Wolves");
         await using var joiner = await this._wire.EnterWorldAsync("joiner", "Joiner");
 
         await joiner.SendStepAsync("guildjoin:Master");
@@ -52,6 +51,34 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
         await using var late = await this._wire.EnterWorldAsync("late", "Late");
         await late.SendStepAsync("guildjoin:Master");
         Assert.Equal("Message (4): guild join: GuildFull", await ReceiveAsync(late, "Message (4): guild join"));
+    }
+
+    [DatabaseFact]
+    public async Task AnAllianceIsRefusedUnderTheMinimumMembersAndMadeByTheOtherMastersAnswer()
+    {
+        this.ConfigureGuildLimits(new GuildLimitsConfiguration { MinimumCreateLevel = 0 });
+        await using var lion = await this.CreateGuildAsync("lion", "Lion", "Lions");
+        await using var bear = await this.CreateGuildAsync("bear", "Bear", "Bears");
+
+        await lion.SendStepAsync("alliance:Bear");
+        Assert.StartsWith("Message (1): Each guild of an alliance needs at least 10 members.", await ReceiveAsync(lion, "Message (1)"));
+        this.ConfigureGuildLimits(new GuildLimitsConfiguration { MinimumCreateLevel = 0, MinimumAllianceGuildMembers = 1 });
+        await lion.SendStepAsync("alliance:Bear");
+        await ReceiveAsync(bear, "Message (1): Lion asks for an alliance.");
+        await bear.SendStepAsync("allianceanswer:Lion:1");
+
+        Assert.Equal("Message (1): The alliance of Lion and Bear is made.", await ReceiveAsync(lion, "Message (1)"));
+        using var context = this._wire.GameServer.Context.PersistenceContextProvider.CreateNewGuildContext();
+        var lions = await context.GetPersistentGuildIdByNameAsync("Lions");
+        Assert.Equal(["Bears"], (await context.GetAlliancesAsync(lions!.Value)).Select(g => g.Name));
+    }
+
+    private async Task<GameClient.GameClient> CreateGuildAsync(string login, string name, string guild)
+    {
+        var client = await this._wire.EnterWorldAsync(login, name);
+        await client.SendStepAsync("guildcreate:" + guild);
+        await ReceiveAsync(client, $"Message (1): Guild {guild} created.");
+        return client;
     }
 
     private void ConfigureGuildLimits(GuildLimitsConfiguration configuration)
