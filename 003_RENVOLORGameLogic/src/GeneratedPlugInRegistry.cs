@@ -263,6 +263,10 @@ namespace RENVOLOR.GameLogic
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GoToPlayerChatCommandPlugIn>()
             ),
             new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GuildWarChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.GuildWarChatCommandPlugIn>()
+            ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
                 typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.HideChatCommandPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.HideChatCommandPlugIn>()
             ),

@@ -2,6 +2,8 @@ namespace RENVOLOR.Tests.Server;
 
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 using RENVOLOR.GameLogic.PlugIns.GameplayRules;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Tests.EntityFramework;
@@ -10,7 +12,7 @@ using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 /// <summary>
 /// Guilds over the wire, as <see cref="GameOverTheWireTests"/> starts the server (issue 54): a guild created by a player
 /// of the guild limits' level, a player joined by the master's answer, an alliance of
-/// two guild masters.
+/// two guild masters, a kill counted in a guild war started by a guild master's command.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
@@ -73,9 +75,43 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
         Assert.Equal(["Bears"], (await context.GetAlliancesAsync(lions!.Value)).Select(g => g.Name));
     }
 
-    private async Task<GameClient.GameClient> CreateGuildAsync(string login, string name, string guild)
+    [DatabaseFact]
+    public async Task AKillInAGuildWarCountsForTheKillersGuildAndTheWarEndsWithItsResult()
     {
-        var client = await this._wire.EnterWorldAsync(login, name);
+        var context = this._wire.GameServer.Context;
+        this.ConfigureGuildLimits(new GuildLimitsConfiguration { MinimumCreateLevel = 0 });
+        context.PlugInManager.GetActivePlugInsOf<GuildWarChatCommandPlugIn>().Single().Configuration = new GuildWarConfiguration { Duration = TimeSpan.FromSeconds(3) };
+        var noria = context.Configuration.Maps.Single(m => m.Number == 3);
+        Skill skill;
+        using (var configuration = context.PersistenceContextProvider.CreateNewContext())
+        {
+            skill = configuration.CreateNew<Skill>();
+            (skill.Number, skill.Range, skill.AttackDamage) = (1, 10, 1000);
+        }
+
+        // Both stand outside the safe zone, where players may be hit.
+        foreach (var (login, name, x) in new[] { ("red", "Red", 100), ("blue", "Blue", 101) })
+        {
+            await (await this._wire.EnterWorldAsync(login, name)).DisposeAsync();
+            await this._wire.UpdateCharacterAsync(name, character => (character.CurrentMap, character.PositionX, character.PositionY) = (noria, (byte)x, (byte)100));
+        }
+
+        await using var red = await this.CreateGuildAsync("red", "Red", "Reds", create: false);
+        await using var blue = await this.CreateGuildAsync("blue", "Blue", "Blues", create: false);
+        await (await this.PlayerAsync("Red")).SkillList!.AddLearnedSkillAsync(skill);
+
+        await red.SendStepAsync("chat:/guildwar Blues");
+        await ReceiveAsync(blue, "Message (1): The guild war Reds against Blues has started");
+        await red.SendStepAsync("skill:1:0:Blue");
+
+        Assert.StartsWith("Message (4): skill 1 at Blue: health 0,", await ReceiveAsync(red, "Message (4): skill 1"));
+        Assert.Equal("Message (1): The guild war has ended: Reds 2 : 0 Blues, Reds wins.", await ReceiveAsync(blue, "Message (1): The guild war has ended"));
+        Assert.Null((await this.PlayerAsync("Red")).GuildWarContext);
+    }
+
+    private async Task<GameClient.GameClient> CreateGuildAsync(string login, string name, string guild, bool create = true)
+    {
+        var client = await this._wire.EnterWorldAsync(login, name, create);
         await client.SendStepAsync("guildcreate:" + guild);
         await ReceiveAsync(client, $"Message (1): Guild {guild} created.");
         return client;
