@@ -91,6 +91,7 @@ public sealed partial class PacketHandler
         this.AddDuelChannelHandler(this._handlers);
         this.AddArenaTravelHandler(this._renvolorHandlers);
         this.AddCashShopHandlers(this._handlers);
+        this.AddGuildHandlers(this._handlers);
     }
 
     /// <summary>
@@ -288,6 +289,9 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handlers of the cash shop's open, close and buy.</summary>
     partial void AddCashShopHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handlers of the guild requests (F2 50 and on).</summary>
+    partial void AddGuildHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,
