@@ -447,6 +447,11 @@ public partial class Player : IAttackable, IAttacker
             (byte)Rand.NextInt(gate.Y1, gate.Y2 + 1));
         if (targetMap != this.currentMap)
         {
+            if (this.CurrentMiniGame is { } miniGame && miniGame.Map != targetMap)
+            {
+                miniGame.Leave(this);
+            }
+
             this.IsTeleporting = true;
             if (this.currentMap is { } previousMap)
             {
@@ -497,6 +502,7 @@ public partial class Player : IAttackable, IAttacker
         }
 
         this.DuelRoom?.Leave(this);
+        this.CurrentMiniGame?.Leave(this);
 
         await this.GameContext.RemovePlayerAsync(this).ConfigureAwait(false);
         if (this.SelectedCharacter is not null)
@@ -512,11 +518,12 @@ public partial class Player : IAttackable, IAttacker
     }
 
     /// <summary>
-    /// Removes the player from its current map, e.g. when it leaves the world without disconnecting.
+    /// Removes the player from its current map and mini game, e.g. when it leaves the world without disconnecting.
     /// </summary>
     /// <returns>The task.</returns>
     public async ValueTask RemoveFromMapAsync()
     {
+        this.CurrentMiniGame?.Leave(this);
         if (this.currentMap is { } map)
         {
             this.currentMap = null;

@@ -104,6 +104,36 @@ public sealed class GameOverTheWireItemTests(GameOverTheWireTests.Server server)
         await game.EndAsync(null, []);
     }
 
+    [DatabaseFact]
+    public async Task APlayerWhoLogsOutOfARunningGameLeavesItAndEntersOnceAgain()
+    {
+        var gameContext = this._wire.GameServer.Context;
+        var arena = gameContext.Configuration.Maps.Single(m => m.Number == 6);
+        var definition = new BasicModel.MiniGameDefinition
+        {
+            Type = MiniGameType.BloodCastle, GameLevel = 2, Entrance = new BasicModel.ExitGate { Map = arena, X1 = 15, X2 = 15, Y1 = 75, Y2 = 75 },
+        };
+        var game = new MiniGameContext(definition, gameContext, (await gameContext.GetMapAsync(6))!);
+        await game.OpenEntranceAsync();
+        await using (var client = await this._wire.EnterWorldAsync("leaver", "Leaver"))
+        {
+            await client.SendStepAsync("minigame:0:2");
+            Assert.Equal("Blood Castle enter result: Success", await ReceiveAsync(client, "Blood Castle"));
+        }
+
+        while (this._wire.GameServer.CurrentConnections > 0)
+        {
+            await Task.Delay(50);
+        }
+
+        Assert.Empty(game.Players);
+        await using var again = await this._wire.EnterWorldAsync("leaver", "Leaver", create: false);
+        await again.SendStepAsync("minigame:0:2");
+        Assert.Equal("Blood Castle enter result: Success", await ReceiveAsync(again, "Blood Castle"));
+        Assert.Equal("Leaver", game.Players.Single().Name);
+        await game.EndAsync(null, []);
+    }
+
     private async Task<(ItemDefinition Gem, ItemDefinition Prize)> AddItemDefinitionsAsync()
     {
         var configuration = this._wire.GameServer.Context.Configuration;
