@@ -27,6 +27,7 @@ public sealed class RemotePlayer : Player, IHasIpAddress
         this.ViewPlugIns.Add(new ChatView(connection));
         this.ViewPlugIns.Add(new CharacterViews(connection, this));
         this.ViewPlugIns.Add(new CastleSiegeViews(connection));
+        this.ViewPlugIns.Add(new KanturuViews(connection, this));
         this.PlayerState.CurrentStateChanged += this.PublishWorldEntryAsync;
     }
 

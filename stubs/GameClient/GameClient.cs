@@ -276,7 +276,7 @@ public sealed class GameClient : IAsyncDisposable
 
     /// <summary>
     /// Describes a packet of the game server: a state's JSON, a server message, a chat line, the character list, a creation's
-    /// result or the entered world; else its bytes.
+    /// result, the entered world or the Kanturu state; else its bytes.
     /// </summary>
     public static string Describe(byte[] packet)
     {
@@ -295,6 +295,8 @@ public sealed class GameClient : IAsyncDisposable
                 => $"Character {((CharacterCreateResultRef)span).Name} created: {((CharacterCreateResultRef)span).Success}",
             [0xC1, _, 0x9A, ..] when packet.Length >= BloodCastleEnterResult.Length => $"Blood Castle enter result: {((BloodCastleEnterResult)packet.AsMemory()).Result}",
             [0xC1, _, 0xAF, 0x01, ..] when packet.Length >= ChaosCastleEnterResultRef.Length => $"Chaos Castle enter result: {((ChaosCastleEnterResultRef)span).Result}",
+            [0xC1, _, 0xD1, 0x00, ..] when packet.Length >= KanturuRefineryStateRef.Length
+                => $"Kanturu state {((KanturuRefineryStateRef)span).State}, detail {((KanturuRefineryStateRef)span).DetailState}",
             [0xC1, _, 0xF3, 0x03, ..] when packet.Length >= EnteredWorldRef.Length
                 => $"{((EnteredWorldRef)span).Name} entered the world: map {((EnteredWorldRef)span).Map} at {((EnteredWorldRef)span).X},{((EnteredWorldRef)span).Y}",
             [0xC2, _, _, 0xF5, 0x26, ..] when packet.Length >= RenvolorVipStateRef.GetRequiredSize(0)

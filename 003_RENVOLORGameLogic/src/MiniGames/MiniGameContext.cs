@@ -130,7 +130,7 @@ public class MiniGameContext
     /// Starts the game with the players who entered.
     /// </summary>
     /// <returns>The task.</returns>
-    public async ValueTask StartAsync()
+    public virtual async ValueTask StartAsync()
     {
         this.State = MiniGameState.Playing;
         if (this.GameContext.PlugInManager.GetPlugInPoint<IMiniGameStartedPlugIn>() is { } plugIn)
@@ -145,7 +145,7 @@ public class MiniGameContext
     /// <param name="winner">The winner, if there is one.</param>
     /// <param name="finishers">The players who finished the game.</param>
     /// <returns>The task.</returns>
-    public async ValueTask EndAsync(Player? winner, IReadOnlyCollection<Player> finishers)
+    public virtual async ValueTask EndAsync(Player? winner, IReadOnlyCollection<Player> finishers)
     {
         if (this.State == MiniGameState.Ended)
         {

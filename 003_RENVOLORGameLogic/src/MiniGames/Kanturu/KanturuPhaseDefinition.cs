@@ -38,10 +38,10 @@ public class KanturuPhaseDefinition
     /// <summary>
     /// Gets or sets the Nightmare of a <see cref="KanturuPhaseKind.Nightmare"/> phase.
     /// </summary>
-    public KanturuNightmareDefinition? Nightmare { get; set; }
+    public KanturuNightmareDefinition? Nightmare { get; set; } = new();
 
     /// <summary>
     /// Gets or sets the transition of a <see cref="KanturuPhaseKind.Transition"/> phase.
     /// </summary>
-    public KanturuTransitionDefinition? Transition { get; set; }
+    public KanturuTransitionDefinition? Transition { get; set; } = new();
 }

@@ -1,3 +1,5 @@
+using RENVOLOR.GameLogic.MiniGames.Kanturu;
+
 namespace RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
 
 /// <summary>
@@ -5,6 +7,11 @@ namespace RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
 /// </summary>
 public sealed class KanturuStartConfiguration : PeriodicTaskConfiguration
 {
+    /// <summary>
+    /// Gets or sets the phases of a game, in the order in which they are played.
+    /// </summary>
+    public List<KanturuPhaseDefinition> Phases { get; set; } = [];
+
     /// <summary>
     /// Gets a new default configuration: every four hours from 02:00, one hour each.
     /// </summary>
