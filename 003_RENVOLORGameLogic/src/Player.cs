@@ -427,7 +427,7 @@ public partial class Player : IAttackable, IAttacker
     }
 
     /// <summary>
-    /// Warps the player to a random position of the exit gate, on its map.
+    /// Warps the player to a random position of the exit gate, on its map; a player warped off the map of its mini game leaves the game.
     /// </summary>
     /// <param name="gate">The exit gate.</param>
     /// <returns>The task.</returns>
