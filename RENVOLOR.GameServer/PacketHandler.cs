@@ -89,6 +89,8 @@ public sealed partial class PacketHandler
         this.AddDuelHandlers(this._handlers);
         this.AddDuelChannelHandler(this._handlers);
         this.AddArenaTravelHandler(this._renvolorHandlers);
+        this.AddCharacterRenameHandler(this._handlers);
+        this.AddVaultPinHandlers(this._handlers);
     }
 
     /// <summary>

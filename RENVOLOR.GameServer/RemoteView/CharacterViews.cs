@@ -33,6 +33,7 @@ public sealed class CharacterViews :
     IUpdateInventoryListPlugIn,
     IShowVaultPlugIn,
     IShowVaultLockChangeResponse,
+    IUpdateVaultStatePlugIn,
     ICashShopViewPlugIn,
     IShowSkillAnimationPlugIn,
     IObjectMovedPlugIn
@@ -87,6 +88,10 @@ public sealed class CharacterViews :
 
     /// <inheritdoc />
     public ValueTask ShowResponseAsync(VaultLockChangeResult result) => this.SendAsync($"vault lock: {result}");
+
+    /// <inheritdoc />
+    public ValueTask UpdateStateAsync()
+        => this.SendAsync($"vault state: {(this._player.IsVaultLocked ? "locked" : "unlocked")}, PIN {(string.IsNullOrEmpty(this._player.Account?.VaultPassword) ? "none" : "set")}");
 
     /// <inheritdoc />
     public ValueTask ShowPointsAsync(Account account)

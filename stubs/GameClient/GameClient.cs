@@ -270,6 +270,29 @@ public sealed class GameClient : IAsyncDisposable
             }),
             "duelstop" => this.SendAsync(memory => { _ = new DuelStopRequestRef(memory.Span[..DuelStopRequestRef.Length]); return DuelStopRequestRef.Length; }),
 
+            // 001's character rename (C1 F3 16): rename:<old name>:<new name>; the vault's PIN (F2 A0, A1, A2):
+            // vaultpin:<PIN>:<account password>, vaultpinremove:<account password>, vaultunlock:<PIN>.
+            "rename" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                _ = new CharacterRenameRequest(memory[..CharacterRenameRequest.Length]) { OldName = parts[0], NewName = parts[1] };
+                return CharacterRenameRequest.Length;
+            }),
+            "vaultpin" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':', 2);
+                var length = VaultPinSetRequestRef.GetRequiredSize(parts[1]);
+                _ = new VaultPinSetRequestRef(memory.Span[..length]) { Pin = parts[0], Password = parts[1] };
+                return length;
+            }),
+            "vaultpinremove" => this.SendAsync(memory =>
+            {
+                var length = VaultPinRemoveRequestRef.GetRequiredSize(argument);
+                _ = new VaultPinRemoveRequestRef(memory.Span[..length]) { Password = argument };
+                return length;
+            }),
+            "vaultunlock" => this.SendAsync(memory => { _ = new VaultUnlockRequestRef(memory.Span[..VaultUnlockRequestRef.Length]) { Pin = argument }; return VaultUnlockRequestRef.Length; }),
+
             _ => this.RequestFeatureAsync(step),
         };
     }
@@ -293,6 +316,8 @@ public sealed class GameClient : IAsyncDisposable
                 => $"Discord: linked {((DiscordIntegrationInfoRef)span).IsAccountLinked}, invitation '{((DiscordIntegrationInfoRef)span).InviteUrl}'",
             [0xC1, _, 0xF3, 0x01, ..] when packet.Length >= CharacterCreateResultRef.Length
                 => $"Character {((CharacterCreateResultRef)span).Name} created: {((CharacterCreateResultRef)span).Success}",
+            [0xC1, _, 0xF3, 0x16, ..] when packet.Length >= CharacterRenameResultRef.Length
+                => $"Character {((CharacterRenameResultRef)span).OldName} renamed to {((CharacterRenameResultRef)span).NewName}: result {((CharacterRenameResultRef)span).Result}",
             [0xC1, _, 0x9A, ..] when packet.Length >= BloodCastleEnterResult.Length => $"Blood Castle enter result: {((BloodCastleEnterResult)packet.AsMemory()).Result}",
             [0xC1, _, 0xAF, 0x01, ..] when packet.Length >= ChaosCastleEnterResultRef.Length => $"Chaos Castle enter result: {((ChaosCastleEnterResultRef)span).Result}",
             [0xC1, _, 0xF3, 0x03, ..] when packet.Length >= EnteredWorldRef.Length

@@ -25,10 +25,7 @@ public class CreateCharacterAction
             || configuration.CharacterClasses.FirstOrDefault(c => c.Number == classNumber) is not { } characterClass
             || !(characterClass.CanGetCreated || account.UnlockedCharacterClasses.Contains(characterClass))
             || (configuration.MaximumCharactersPerAccount > 0 && account.Characters.Count >= configuration.MaximumCharactersPerAccount)
-            || string.IsNullOrWhiteSpace(name)
-            || (!string.IsNullOrEmpty(configuration.CharacterNameRegex) && !Regex.IsMatch(name, configuration.CharacterNameRegex))
-            || !await BannedWordsPlugIn.IsCharacterNameAllowedAsync(player, name).ConfigureAwait(false)
-            || await player.PersistenceContext.GetAccountIdByCharacterNameAsync(name).ConfigureAwait(false) is not null)
+            || !await IsNameAllowedAsync(player, name).ConfigureAwait(false))
         {
             return null;
         }
@@ -50,5 +47,22 @@ public class CreateCharacterAction
         }
 
         return character;
+    }
+
+    /// <summary>
+    /// Checks the name rules of a new character's name, which a rename follows, too: not empty, matching the
+    /// configuration's <see cref="RENVOLOR.DataModel.Configuration.GameConfiguration.CharacterNameRegex"/>, no banned
+    /// word in it, and no character of that name.
+    /// </summary>
+    /// <param name="player">The player who asks for the name.</param>
+    /// <param name="name">The name.</param>
+    /// <returns><c>true</c> if a character may get the name.</returns>
+    public static async ValueTask<bool> IsNameAllowedAsync(Player player, string name)
+    {
+        var configuration = player.GameContext.Configuration;
+        return !string.IsNullOrWhiteSpace(name)
+            && (string.IsNullOrEmpty(configuration.CharacterNameRegex) || Regex.IsMatch(name, configuration.CharacterNameRegex))
+            && await BannedWordsPlugIn.IsCharacterNameAllowedAsync(player, name).ConfigureAwait(false)
+            && await player.PersistenceContext.GetAccountIdByCharacterNameAsync(name).ConfigureAwait(false) is null;
     }
 }

@@ -70,6 +70,13 @@ public sealed class WebsiteAccountController : ControllerBase
                 : Unauthorized(new { Error = "login" });
         }
 
+        // Repeated wrong passwords lock the login (or the address) for a while, even for the right password.
+        var address = request.Address ?? HttpContext.Connection.RemoteIpAddress?.ToString();
+        if (LoginAttemptGuard.IsLocked(request.LoginName, address))
+        {
+            return StatusCode(StatusCodes.Status429TooManyRequests, new { Error = "locked" });
+        }
+
         var cancellationToken = HttpContext.RequestAborted;
         var configuration = await _configurations.GetOwnerAsync(Guid.Empty, cancellationToken)
             .ConfigureAwait(false);
@@ -102,8 +109,11 @@ public sealed class WebsiteAccountController : ControllerBase
         }, cancellationToken).ConfigureAwait(false);
         if (account is null)
         {
+            LoginAttemptGuard.RecordFailure(request.LoginName, address);
             return Unauthorized(new { Error = "login" });
         }
+
+        LoginAttemptGuard.RecordSuccess(request.LoginName);
 
         // Each balance includes grants not applied yet, clamped to 0..Int32.MaxValue.
         var cWCoinBalance = SumBalanceWithPending(account.WCoinC, pending,

@@ -80,6 +80,10 @@ public sealed class FirstHostAccountService
         return domain.Contains('.', StringComparison.Ordinal) && !domain.StartsWith('.') && !domain.EndsWith('.');
     }
 
+    /// <summary>Checks the length of a password: <see cref="MinimumPasswordLength"/> to <see cref="MaximumPasswordLength"/> characters.</summary>
+    public static bool IsAllowedPassword(string? password) =>
+        password is { Length: >= MinimumPasswordLength and <= MaximumPasswordLength };
+
     /// <summary>Checks the login name.</summary>
     public static bool IsValidName(string? name) =>
         name is { Length: >= 3 and <= MaximumPasswordLength } && name.Trim() == name
@@ -187,7 +191,7 @@ public sealed class FirstHostAccountService
         }
 
         // A null password also lands here, as WeakPassword.
-        if (password is not { Length: >= MinimumPasswordLength and <= MaximumPasswordLength })
+        if (!IsAllowedPassword(password))
         {
             return new HostAccountCreation(HostAccountStatus.WeakPassword);
         }
@@ -299,7 +303,7 @@ public sealed class FirstHostAccountService
             return HostAccountStatus.RateLimited;
         }
 
-        if (password is not { Length: >= MinimumPasswordLength and <= MaximumPasswordLength })
+        if (!IsAllowedPassword(password))
         {
             return HostAccountStatus.WeakPassword;
         }

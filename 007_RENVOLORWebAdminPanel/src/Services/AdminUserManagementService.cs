@@ -81,6 +81,13 @@ public sealed class AdminUserManagementService
             return false;
         }
 
+        // The rule of the first host account and the password resets: 12 to 100 characters.
+        if (!FirstHostAccountService.IsAllowedPassword(password))
+        {
+            _toastService.ShowError($"The password needs {FirstHostAccountService.MinimumPasswordLength} to {FirstHostAccountService.MaximumPasswordLength} characters.");
+            return false;
+        }
+
         var user = new AdminUser { Id = Guid.NewGuid(), LoginName = loginName.Trim(), Roles = AdminRoles.Viewer };
         var result = await _userManager.CreateAsync(user, password).ConfigureAwait(true);
         if (!result.Succeeded)
