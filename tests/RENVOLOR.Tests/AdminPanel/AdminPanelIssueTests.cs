@@ -77,8 +77,8 @@ public class AdminPanelIssueTests
             return await create;
         }
 
-        Assert.False(await CreateAsync("weak"));
-        Assert.Contains("Passwords must be at least", Assert.Single(toasts.Toasts).Message, StringComparison.Ordinal);
+        Assert.False(await CreateAsync(new string('x', 101)));
+        Assert.Equal("The password needs 12 to 100 characters.", Assert.Single(toasts.Toasts).Message);
         Assert.True(await CreateAsync("Strong-Pass-1234"));
 
         var member = Assert.Single(await users.GetAllAsync(), u => u.LoginName == "member");

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
@@ -61,6 +62,25 @@ public class LauncherPortalTests
 
         Assert.Equal("player1", ticket.RootElement.GetProperty("loginName").GetString());
         Assert.False(string.IsNullOrEmpty(ticket.RootElement.GetProperty("ticket").GetString()));
+    });
+
+    [DatabaseFact]
+    public Task AfterFiveWrongPasswordsTheLoginIsLockedButAnotherStillSignsIn() => WithLauncherAsync(async (launcher, _, _) =>
+    {
+        foreach (var name in new[] { "guessed", "neighbour" })
+        {
+            (await launcher.PostAsJsonAsync("/portal/register", new { loginName = name, password = "secret123" })).EnsureSuccessStatusCode();
+        }
+
+        for (var attempt = 0; attempt < 5; attempt++)
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, (await launcher.PostAsJsonAsync("/portal/login", new { loginName = "guessed", password = "wrong" })).StatusCode);
+        }
+
+        using var locked = await launcher.PostAsJsonAsync("/portal/login", new { loginName = "guessed", password = "secret123" });
+        Assert.Equal(HttpStatusCode.TooManyRequests, locked.StatusCode);
+        Assert.Contains("LockedOut", await locked.Content.ReadAsStringAsync(), StringComparison.Ordinal);
+        Assert.Equal(HttpStatusCode.OK, (await launcher.PostAsJsonAsync("/portal/login", new { loginName = "neighbour", password = "secret123" })).StatusCode);
     });
 
     [DatabaseFact]
