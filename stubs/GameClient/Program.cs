@@ -8,9 +8,10 @@ using GameClient;
 
 if (args.Length < 4)
 {
-    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|skill:<skill>:<monster>[:<player name>]|pickup|jewelbank:<action>[:<slot>[:<amount>[:<key>]]]|leftovers:<action>[:<id>]|mountchain:<action>[:<id>]|muun:<action>[:<slot>]|pentagram:<action>[:<slot>[:<index>[:<terms>]]]|ranking:<action>[:<payload>]|whisper:<name>:<text>|pin:<PIN>|duelchannel:<channel>|duelquit:<channel>|arena:<action>:<index>|duel:<name>|duelresponse:<name>:<0|1>|duelstop|rename:<old>:<new>|vaultpin:<PIN>:<password>|vaultpinremove:<password>|vaultunlock:<PIN>|"
+    Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|skill:<skill>:<monster>[:<player name>]|pickup|jewelbank:<action>[:<slot>[:<amount>[:<key>]]]|leftovers:<action>[:<id>]|mountchain:<action>[:<id>]|muun:<action>[:<slot>]|pentagram:<action>[:<slot>[:<index>[:<terms>]]]|ranking:<action>[:<payload>]|whisper:<name>:<text>|pin:<PIN>|duelchannel:<channel>|duelquit:<channel>|arena:<action>:<index>|duel:<name>|duelresponse:<name>:<0|1>|duelstop|"
         + "move:<storage>:<slot>:<storage>:<slot>|mix:<number>[:<socket slot>]|minigame:<type>:<level>|"
         + "itemstack[:split:<inventory|vault>:<slot>:<count>|:unlock:<kind>]|bugreport[:submit:<category>:<text>]|giftbox[:collect:<letter>:<character>]|vip[:daily|:purchase:<level>:<days>:<token>]|"
+        + "rename:<old>:<new>|vaultpin:<PIN>:<password>|vaultpinremove:<password>|vaultunlock:<PIN>|"
         + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]...");
     return 2;
 }
