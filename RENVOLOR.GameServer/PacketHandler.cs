@@ -92,6 +92,8 @@ public sealed partial class PacketHandler
         this.AddArenaTravelHandler(this._renvolorHandlers);
         this.AddCashShopHandlers(this._handlers);
         this.AddGuildHandlers(this._handlers);
+        this.AddCharacterRenameHandler(this._handlers);
+        this.AddVaultPinHandlers(this._handlers);
     }
 
     /// <summary>

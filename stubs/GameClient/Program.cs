@@ -17,6 +17,7 @@ if (args.Length < 4)
         + "cashshop:<open|close|buy:<package>>|escrow:<action>[:<payload>]|"
         + "guildcreate:<guild name>|guildjoin:<guild master>|guildanswer:<name>:<0|1>|alliance:<guild master>|allianceanswer:<guild master>:<0|1>|"
         + "itemstack[:split:<inventory|vault>:<slot>:<count>|:unlock:<kind>]|bugreport[:submit:<category>:<text>]|giftbox[:collect:<letter>:<character>]|vip[:daily|:purchase:<level>:<days>:<token>]|"
+        + "rename:<old>:<new>|vaultpin:<PIN>:<password>|vaultpinremove:<password>|vaultunlock:<PIN>|"
         + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]...");
     return 2;
 }
