@@ -88,6 +88,7 @@ public sealed partial class PacketHandler
         this.AddMiniGameHandler(this._handlers);
         this.AddDuelHandlers(this._handlers);
         this.AddDuelChannelHandler(this._handlers);
+        this.AddTradeAndStoreHandlers(this._handlers);
         this.AddArenaTravelHandler(this._renvolorHandlers);
     }
 

@@ -133,6 +133,9 @@ public sealed class GameClient : IAsyncDisposable
     /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>, <c>duelstop</c>.
     /// Items and mini games: <c>move:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;</c>,
     /// <c>mix:&lt;crafting number&gt;[:&lt;socket slot&gt;]</c>, <c>minigame:&lt;type number&gt;:&lt;game level&gt;</c>.
+    /// Trade and personal store: <c>trade:&lt;name&gt;</c>, <c>tradeanswer:&lt;name&gt;:&lt;0|1&gt;</c>, <c>tradeitem:&lt;slot&gt;</c>,
+    /// <c>trademoney:&lt;amount&gt;</c>, <c>tradeconfirm</c>, <c>tradecancel</c>, <c>store:&lt;open|close&gt;</c>, <c>storeview:&lt;name&gt;</c>,
+    /// <c>buy:&lt;name&gt;:&lt;store slot&gt;</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -270,6 +273,27 @@ public sealed class GameClient : IAsyncDisposable
             }),
             "duelstop" => this.SendAsync(memory => { _ = new DuelStopRequestRef(memory.Span[..DuelStopRequestRef.Length]); return DuelStopRequestRef.Length; }),
 
+            // The trade and the personal store (F2 90 to 97): trade:<name>, tradeanswer:<name>:<0|1>, tradeitem:<inventory slot>,
+            // trademoney:<amount>, tradeconfirm, tradecancel, store:<open|close>, storeview:<name>, buy:<name>:<store slot>.
+            "trade" or "tradeanswer" or "tradeitem" or "trademoney" or "tradeconfirm" or "tradecancel" or "store" or "storeview" or "buy" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':');
+                var (subCode, value, amount, name) = kind.ToLowerInvariant() switch
+                {
+                    "trade" => (TradeAndStoreRequestRef.TradeRequest, 0, 0u, argument),
+                    "tradeanswer" => (TradeAndStoreRequestRef.TradeResponse, int.Parse(parts[1]), 0u, parts[0]),
+                    "tradeitem" => (TradeAndStoreRequestRef.TradeItem, int.Parse(argument), 0u, string.Empty),
+                    "trademoney" => (TradeAndStoreRequestRef.TradeMoney, 0, uint.Parse(argument), string.Empty),
+                    "tradeconfirm" => (TradeAndStoreRequestRef.TradeButton, 1, 0u, string.Empty),
+                    "tradecancel" => (TradeAndStoreRequestRef.TradeButton, 0, 0u, string.Empty),
+                    "store" => (TradeAndStoreRequestRef.StoreOpen, argument == "open" ? 1 : 0, 0u, string.Empty),
+                    "storeview" => (TradeAndStoreRequestRef.StoreView, 0, 0u, argument),
+                    _ => (TradeAndStoreRequestRef.StoreBuy, int.Parse(parts[1]), 0u, parts[0]),
+                };
+                _ = new TradeAndStoreRequestRef(memory.Span[..TradeAndStoreRequestRef.Length], subCode) { Value = (byte)value, Amount = amount, PlayerName = name };
+                return TradeAndStoreRequestRef.Length;
+            }),
+
             _ => this.RequestFeatureAsync(step),
         };
     }
@@ -392,7 +416,7 @@ public sealed class GameClient : IAsyncDisposable
         return length;
     }
 
-    private static byte StorageNumber(string storage) => (byte)Array.IndexOf(["inventory", "chaos", "vault"], storage);
+    private static byte StorageNumber(string storage) => (byte)Array.IndexOf(["inventory", "chaos", "vault", "store"], storage);
 
     private ValueTask SendAsync(Func<Memory<byte>, int> write)
         => this._connection.SendAsync(() =>

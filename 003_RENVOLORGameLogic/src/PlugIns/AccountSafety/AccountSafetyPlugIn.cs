@@ -272,6 +272,23 @@ public sealed class AccountSafetyPlugIn : IPlayerStateChangedPlugIn, ISupportCus
         return true;
     }
 
+    /// <summary>Refuses an action which the configuration guards with the PIN while the player's session is locked.</summary>
+    /// <param name="player">The player.</param>
+    /// <param name="action">The action, e.g. a trade or the opening of a personal store.</param>
+    /// <returns>True when the action is refused (the player is told why).</returns>
+    public async ValueTask<bool> RefuseWithoutPinAsync(Player player, SafetyAction action)
+    {
+        if (!player.IsVaultLocked || !this.GetEngine().IsRequired(action))
+        {
+            return false;
+        }
+
+        await player.ShowBlueMessageAsync(IsVietnamese(player)
+            ? "Hãy nhập mã PIN trước."
+            : "Enter your PIN first.").ConfigureAwait(false);
+        return true;
+    }
+
     /// <summary>Sends the account safety state to the player's client.</summary>
     /// <param name="player">The player.</param>
     /// <param name="eligible">Whether the player asked for it; otherwise it is pushed.</param>

@@ -1,0 +1,83 @@
+namespace RENVOLOR.Tests.Server;
+
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.PlugIns.AccountSafety;
+using RENVOLOR.Tests.EntityFramework;
+using static RENVOLOR.Tests.Server.GameOverTheWireTests;
+
+/// <summary>
+/// The trade between players over the wire, as
+/// <see cref="GameOverTheWireTests"/> starts the server.
+/// </summary>
+[Collection(nameof(ServerStartTests))]
+public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
+{
+    private readonly GameOverTheWireTests _wire = new(server);
+
+    [DatabaseFact]
+    public async Task AnItemIsTradedForMoneyAfterACancelledTradeChangedNothing()
+    {
+        var context = this._wire.GameServer.Context;
+        context.PlugInManager.ActivatePlugIn(typeof(AccountSafetyPlugIn).GUID);
+        AccountSafetyPlugIn.Get(context)!.Configuration = new AccountSafetyConfiguration { FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") };
+        await using var giver = await this._wire.EnterWorldAsync("giver", "Giver");
+        await using var taker = await this._wire.EnterWorldAsync("taker", "Taker");
+        await ReceiveAsync(giver, "Message (4): money"); // the onboarding's starter kit
+        await ReceiveAsync(taker, "Message (4): money");
+        await this.GiveAsync("Giver", 12);
+
+        await giver.SendStepAsync("trade:Taker");
+        Assert.Equal("Message (1): trade: Giver asks to trade", await ReceiveAsync(taker, "Message (1): trade"));
+        await taker.SendStepAsync("tradeanswer:Giver:1");
+        await ReceiveAsync(giver, "Message (1): trade: Giver and Taker trade");
+        await giver.SendStepAsync("tradeitem:12");
+        Assert.Equal("Message (1): trade: Giver puts Gem", await ReceiveAsync(taker, "Message (1): trade: Giver puts"));
+        await taker.SendStepAsync("tradecancel");
+        Assert.Equal("Message (1): trade: cancelled by Taker", await ReceiveAsync(giver, "Message (1): trade: cancelled"));
+
+        await giver.SendStepAsync("trade:Taker");
+        await ReceiveAsync(taker, "Message (1): trade: Giver asks");
+        await taker.SendStepAsync("tradeanswer:Giver:1");
+        await ReceiveAsync(giver, "Message (1): trade: Giver and Taker trade");
+        await giver.SendStepAsync("tradeitem:12");
+        await taker.SendStepAsync("trademoney:1000");
+        await ReceiveAsync(giver, "Message (1): trade: Taker puts 1000 zen");
+        var (giverMoney, takerMoney) = ((await this.PlayerAsync("Giver")).Money, (await this.PlayerAsync("Taker")).Money);
+        await giver.SendStepAsync("tradeconfirm");
+        await taker.SendStepAsync("tradeconfirm");
+
+        Assert.Equal("Message (1): trade: done", await ReceiveAsync(giver, "Message (1): trade: done"));
+        Assert.Equal("Message (4): inventory: empty", await ReceiveAsync(giver, "Message (4): inventory"));
+        Assert.Equal($"Message (4): money: {giverMoney + 1000}", await ReceiveAsync(giver, "Message (4): money"));
+        Assert.Equal("Message (4): inventory: slot 12 Gem +0, durability 1", await ReceiveAsync(taker, "Message (4): inventory"));
+        Assert.Equal($"Message (4): money: {takerMoney - 1000}", await ReceiveAsync(taker, "Message (4): money"));
+        var trade = Assert.Single(AccountSafetyPlugIn.Get(context)!.GetEngine().Trades("taker", 10));
+        Assert.Equal(("Giver", "Gem", 1000L), (trade.Partner, Assert.Single(trade.Got), trade.ZenGave));
+        using var stored = context.PersistenceContextProvider.CreateNewPlayerContext(context.Configuration);
+        Assert.Single((await stored.GetAccountByLoginNameAsync("taker"))!.Characters.Single().Inventory!.Items);
+    }
+
+    private async Task<Player> PlayerAsync(string name) => (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);
+
+    private async Task GiveAsync(string name, byte slot)
+    {
+        var configuration = this._wire.GameServer.Context.Configuration;
+        if (configuration.Items.FirstOrDefault(i => i.Name.ValueInNeutralLanguage == "Gem") is not { } gem)
+        {
+            using var context = this._wire.GameServer.Context.PersistenceContextProvider.CreateNewConfigurationContext();
+            gem = context.CreateNew<ItemDefinition>();
+            (gem.Name, gem.Group, gem.Number, gem.Width, gem.Height, gem.Durability) = ("Gem", 14, 200, 1, 1, 1);
+            (await context.GetAsync<GameConfiguration>()).Single().Items.Add(gem);
+            configuration.Items.Add(gem);
+            await context.SaveChangesAsync();
+        }
+
+        var player = await this.PlayerAsync(name);
+        var item = player.PersistenceContext.CreateNew<Item>();
+        (item.Definition, item.Durability) = (gem, 1);
+        Assert.True(await (slot >= 204 ? player.ShopStorage! : (IStorage)player.Inventory!).AddItemAsync(slot, item));
+    }
+}
