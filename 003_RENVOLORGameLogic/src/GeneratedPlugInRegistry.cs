@@ -812,6 +812,10 @@ namespace RENVOLOR.GameLogic
                 typeof(global::RENVOLOR.GameLogic.CashShop.InventoryExtensionDeliveryPlugIn),
                 static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ICashShopProductDeliveryPlugIn, global::RENVOLOR.GameLogic.CashShop.InventoryExtensionDeliveryPlugIn>()
             ),
+            new global::RENVOLOR.PlugIns.PlugInRegistration(
+                typeof(global::RENVOLOR.GameLogic.PlugIns.ChatCommands.ShopPriceChatCommandPlugIn),
+                static manager => manager.RegisterPlugIn<global::RENVOLOR.GameLogic.PlugIns.ChatCommands.IChatCommandPlugIn, global::RENVOLOR.GameLogic.PlugIns.ChatCommands.ShopPriceChatCommandPlugIn>()
+            ),
         };
     }
 }

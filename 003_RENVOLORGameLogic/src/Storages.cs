@@ -19,4 +19,9 @@ public enum Storages
     /// The vault of the account.
     /// </summary>
     Vault,
+
+    /// <summary>
+    /// The personal store of the character (its inventory slots 204 to 235).
+    /// </summary>
+    PersonalStore,
 }

@@ -34,6 +34,7 @@ public sealed partial class PacketHandler
                     Storages.Inventory => player.InvokeViewPlugInAsync<IUpdateInventoryListPlugIn>(view => view.UpdateInventoryListAsync()),
                     Storages.Vault => player.InvokeViewPlugInAsync<IShowVaultPlugIn>(view => view.ShowVaultAsync()),
                     Storages.ChaosMachine => player.Connection.SendServerMessageAsync((byte)MessageType.Information, "chaos machine: " + CharacterViews.Describe(player.TemporaryStorage)),
+                    Storages.PersonalStore => player.Connection.SendServerMessageAsync((byte)MessageType.Information, "personal store: " + CharacterViews.Describe(player.ShopStorage)),
                     _ => ValueTask.CompletedTask,
                 }).ConfigureAwait(false);
             }

@@ -29,6 +29,7 @@ public sealed partial class PacketHandler
         handlers[(TradeAndStoreRequestRef.Code, TradeAndStoreRequestRef.TradeItem)] = (player, packet) => Read(packet, (value, amount, name) => PutItemAsync(player, value));
         handlers[(TradeAndStoreRequestRef.Code, TradeAndStoreRequestRef.TradeMoney)] = (player, packet) => Read(packet, (value, amount, name) => PutMoneyAsync(player, amount));
         handlers[(TradeAndStoreRequestRef.Code, TradeAndStoreRequestRef.TradeButton)] = (player, packet) => Read(packet, (value, amount, name) => value == 1 ? ConfirmTradeAsync(player) : CancelTradeAsync(player));
+        this.AddStoreHandlers(handlers);
     }
 
     private static ValueTask Read(Memory<byte> packet, Func<byte, uint, string, ValueTask> handle)
@@ -134,7 +135,9 @@ public sealed partial class PacketHandler
 
         trade.Offers[player].Confirmed = true;
         await TellBothAsync(trade, $"trade: {player.Name} confirms").ConfigureAwait(false);
-        if (trade.Offers.Values.All(o => o.Confirmed))
+
+        // Both sides may confirm at once; only the one which takes the trade out of the table exchanges.
+        if (trade.Offers.Values.All(o => o.Confirmed) && Trades.Remove(trade.Requester))
         {
             var done = await ExchangeAsync(trade).ConfigureAwait(false);
             await EndAsync(trade, done ? "trade: done" : "trade: failed, nothing changed").ConfigureAwait(false);

@@ -3,13 +3,16 @@ namespace RENVOLOR.GameServer.RemoteView;
 using System.Globalization;
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.GameLogic.PlayerShopCurrencies;
 using RENVOLOR.GameLogic.Views.CashShop;
 using RENVOLOR.GameLogic.Views.Character;
 using RENVOLOR.GameLogic.Views.Inventory;
 using RENVOLOR.GameLogic.Views.NPC;
+using RENVOLOR.GameLogic.Views.PlayerShop;
 using RENVOLOR.GameLogic.Views.Vault;
 using RENVOLOR.GameLogic.Views.World;
 using RENVOLOR.Interfaces;
@@ -35,7 +38,8 @@ public sealed class CharacterViews :
     IShowVaultLockChangeResponse,
     ICashShopViewPlugIn,
     IShowSkillAnimationPlugIn,
-    IObjectMovedPlugIn
+    IObjectMovedPlugIn,
+    IShowShopCurrenciesPlugIn
 {
     private readonly IConnection _connection;
     private readonly Player _player;
@@ -103,6 +107,10 @@ public sealed class CharacterViews :
     /// <inheritdoc />
     public ValueTask ObjectMovedAsync(ILocateable movedObject, MoveType moveType)
         => this.SendAsync($"moved ({moveType}): {movedObject} to {movedObject.Position.X},{movedObject.Position.Y}");
+
+    /// <inheritdoc />
+    public ValueTask ShowShopCurrenciesAsync(IReadOnlyList<ItemDefinition> priceItems, IReadOnlyList<CashShopCoinType> coinTypes)
+        => this.SendAsync("shop currencies: " + string.Join(", ", ShopPrices.GetAllowedChatNames(this._player.GameContext)));
 
     /// <summary>Describes the items of a storage: slot, name, level and durability of each.</summary>
     internal static string Describe(IStorage? storage)

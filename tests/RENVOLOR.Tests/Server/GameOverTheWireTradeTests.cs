@@ -4,12 +4,13 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.PlayerShopCurrencies;
 using RENVOLOR.GameLogic.PlugIns.AccountSafety;
 using RENVOLOR.Tests.EntityFramework;
 using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 
 /// <summary>
-/// The trade between players over the wire, as
+/// The trade between players and the personal store over the wire, as
 /// <see cref="GameOverTheWireTests"/> starts the server.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
@@ -58,6 +59,36 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         Assert.Equal(("Giver", "Gem", 1000L), (trade.Partner, Assert.Single(trade.Got), trade.ZenGave));
         using var stored = context.PersistenceContextProvider.CreateNewPlayerContext(context.Configuration);
         Assert.Single((await stored.GetAccountByLoginNameAsync("taker"))!.Characters.Single().Inventory!.Items);
+    }
+
+    [DatabaseFact]
+    public async Task TwoStoreItemsPricedInZenAndCoinsAreBoughtAndAPriceInAnotherCoinIsRefused()
+    {
+        var context = this._wire.GameServer.Context;
+        context.PlugInManager.ActivatePlugIn(typeof(PlayerShopCurrenciesFeaturePlugIn).GUID);
+        context.FeaturePlugIns.GetPlugIn<PlayerShopCurrenciesFeaturePlugIn>()!.Configuration = new PlayerShopCurrenciesConfiguration { IsWCoinCAllowed = true };
+        await using var seller = await this._wire.EnterWorldAsync("seller", "Seller");
+        await using var buyer = await this._wire.EnterWorldAsync("buyer", "Buyer");
+        await ReceiveAsync(seller, "Message (4): money");
+        await ReceiveAsync(buyer, "Message (4): money");
+        await this.GiveAsync("Seller", 204);
+        await this.GiveAsync("Seller", 205);
+        var buyerPlayer = await this.PlayerAsync("Buyer");
+        var sellerPlayer = await this.PlayerAsync("Seller");
+        (buyerPlayer.SelectedCharacter!.Inventory!.Money, buyerPlayer.Account!.WCoinC, sellerPlayer.SelectedCharacter!.Inventory!.Money, sellerPlayer.Account!.WCoinC) = (3000, 50, 0, 0);
+
+        await seller.SendStepAsync("chat:/shopprice 0 1000");
+        await seller.SendStepAsync("chat:/shopprice 1 20 wcoinp");
+        Assert.Equal("Message (1): Player shop currency not allowed.", await ReceiveAsync(seller, "Message (1): Player shop currency"));
+        await seller.SendStepAsync("chat:/shopprice 1 20 wcoinc");
+        await seller.SendStepAsync("store:open");
+        Assert.Equal("Message (1): store: open; slot 0 Gem for 1000 zen; slot 1 Gem for 20 WCoinC", await ReceiveAsync(seller, "Message (1): store"));
+        await buyer.SendStepAsync("buy:Seller:0");
+        await buyer.SendStepAsync("buy:Seller:1");
+
+        Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 1000 zen", await ReceiveAsync(buyer, "Message (1): store"));
+        Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 20 WCoinC", await ReceiveAsync(buyer, "Message (1): store"));
+        Assert.Equal((2000, 30, 1000, 20, 2), (buyerPlayer.Money, buyerPlayer.Account.WCoinC, sellerPlayer.Money, sellerPlayer.Account.WCoinC, buyerPlayer.Inventory!.Items.Count()));
     }
 
     private async Task<Player> PlayerAsync(string name) => (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);

@@ -62,6 +62,7 @@ public class MoveItemAction
         Storages.Inventory => player.Inventory,
         Storages.ChaosMachine => player.TemporaryStorage,
         Storages.Vault when !player.IsVaultLocked => player.Vault,
+        Storages.PersonalStore => player.ShopStorage,
         _ => null,
     };
 }
