@@ -6,11 +6,12 @@ using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlayerShopCurrencies;
 using RENVOLOR.GameLogic.PlugIns.AccountSafety;
+using RENVOLOR.GameLogic.PlugIns.OfflineTrade;
 using RENVOLOR.Tests.EntityFramework;
 using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 
 /// <summary>
-/// The trade between players and the personal store over the wire, as
+/// The trade between players, the personal store and the offline trader over the wire, as
 /// <see cref="GameOverTheWireTests"/> starts the server.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
@@ -89,6 +90,39 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 1000 zen", await ReceiveAsync(buyer, "Message (1): store"));
         Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 20 WCoinC", await ReceiveAsync(buyer, "Message (1): store"));
         Assert.Equal((2000, 30, 1000, 20, 2), (buyerPlayer.Money, buyerPlayer.Account.WCoinC, sellerPlayer.Money, sellerPlayer.Account.WCoinC, buyerPlayer.Inventory!.Items.Count()));
+    }
+
+    [DatabaseFact]
+    public async Task AnOfflineTraderStaysInTheWorldAndSellsButNotWithoutAnOpenStore()
+    {
+        var context = this._wire.GameServer.Context;
+        context.PlugInManager.ActivatePlugIn(typeof(OfflineTradePlugIn).GUID);
+        OfflineTradePlugIn.Get(context)!.Configuration = new OfflineTradeConfiguration { MinimumLevel = 1, SafeZoneOnly = false };
+        var trader = await this._wire.EnterWorldAsync("trader", "Trader");
+        await using var customer = await this._wire.EnterWorldAsync("customer", "Customer");
+        await this.GiveAsync("Trader", 204);
+        (await this.PlayerAsync("Customer")).TryAddMoney(500);
+
+        await trader.SendStepAsync("chat:/offtrade");
+        Assert.Equal("Message (1): Open your Personal Store with priced items before typing /offtrade.", await ReceiveAsync(trader, "Message (1): Open"));
+        await trader.SendStepAsync("chat:/shopprice 0 500");
+        await trader.SendStepAsync("store:open");
+        await ReceiveAsync(trader, "Message (1): store: open");
+        await trader.SendStepAsync("chat:/offtrade");
+        while (await trader.ReceiveAsync(TimeSpan.FromSeconds(10)) is not null)
+        {
+        }
+
+        await trader.DisposeAsync();
+        for (var wait = 0; wait < 100 && !context.OfflinePlayerManager.OfflinePlayers.Any(); wait++)
+        {
+            await Task.Delay(50);
+        }
+
+        Assert.Equal("Trader", Assert.Single(context.OfflinePlayerManager.OfflinePlayers).Name);
+        await customer.SendStepAsync("buy:Trader:0");
+
+        Assert.Equal("Message (1): store: Customer bought Gem from Trader for 500 zen", await ReceiveAsync(customer, "Message (1): store"));
     }
 
     private async Task<Player> PlayerAsync(string name) => (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);
