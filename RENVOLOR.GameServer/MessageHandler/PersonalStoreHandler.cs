@@ -110,10 +110,10 @@ public sealed partial class PacketHandler
             }
 
             await store.RemoveItemAsync(item).ConfigureAwait(false);
+            ChangeOwner(seller, buyer, [(item, item.ItemSlot)]);
+            ChangeOwner(buyer, seller, purchase.PaymentItems);
             item.SetStorePrice(null);
             await inventory.AddItemAsync(slot, item).ConfigureAwait(false);
-            ChangeOwner(seller, buyer, [item]);
-            ChangeOwner(buyer, seller, purchase.PaymentItems.Select(p => p.Item));
             await seller.SaveProgressAsync().ConfigureAwait(false);
             await buyer.SaveProgressAsync().ConfigureAwait(false);
 

@@ -198,8 +198,8 @@ public sealed partial class PacketHandler
         b.TryRemoveMoney(offerB.Money);
         a.TryAddMoney(offerB.Money);
         b.TryAddMoney(offerA.Money);
-        ChangeOwner(a, b, offerA.Items);
-        ChangeOwner(b, a, offerB.Items);
+        ChangeOwner(a, b, offerA.Items.Select(i => (i, slots[i])));
+        ChangeOwner(b, a, offerB.Items.Select(i => (i, slots[i])));
         await a.SaveProgressAsync().ConfigureAwait(false);
         await b.SaveProgressAsync().ConfigureAwait(false);
 
@@ -216,13 +216,19 @@ public sealed partial class PacketHandler
         return true;
     }
 
-    /// <summary>The items change their persistence context with their owner, so the new owner's save keeps them.</summary>
-    private static void ChangeOwner(Player from, Player to, IEnumerable<Item> items)
+    /// <summary>
+    /// The items change their persistence context with their owner, so the new owner's save keeps them: each is attached
+    /// with the slot it was saved at, so that its new slot counts as a change.
+    /// </summary>
+    private static void ChangeOwner(Player from, Player to, IEnumerable<(Item Item, byte SavedSlot)> items)
     {
-        foreach (var item in items)
+        foreach (var (item, savedSlot) in items)
         {
+            var slot = item.ItemSlot;
+            item.ItemSlot = savedSlot;
             from.PersistenceContext.Detach(item);
             to.PersistenceContext.Attach(item);
+            item.ItemSlot = slot;
         }
     }
 

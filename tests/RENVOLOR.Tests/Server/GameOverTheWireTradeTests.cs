@@ -90,6 +90,9 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 1000 zen", await ReceiveAsync(buyer, "Message (1): store"));
         Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 20 WCoinC", await ReceiveAsync(buyer, "Message (1): store"));
         Assert.Equal((2000, 30, 1000, 20, 2), (buyerPlayer.Money, buyerPlayer.Account.WCoinC, sellerPlayer.Money, sellerPlayer.Account.WCoinC, buyerPlayer.Inventory!.Items.Count()));
+        using var stored = context.PersistenceContextProvider.CreateNewPlayerContext(context.Configuration);
+        var bought = (await stored.GetAccountByLoginNameAsync("buyer"))!.Characters.Single().Inventory!.Items;
+        Assert.Equal(new (byte?, int?)[] { (12, null), (13, null) }, bought.Select(i => ((byte?)i.ItemSlot, i.StorePrice)).Order());
     }
 
     [DatabaseFact]
