@@ -3,11 +3,13 @@
 // one after the other (a feature's request, missions by default; characters, create:<class>:<name>, select:<name>,
 // chat:<text>, npc:<NPC number>, skill:<skill number>:<monster number>[:<player name>], pickup, jewelbank:, leftovers:, mountchain:, muun:, pentagram:, ranking:<action>[:…],
 // whisper:<name>:<text>, pin:<PIN>, duelchannel:<channel>, duelquit:<channel>, arena:<action>:<index>, duelstop) and prints everything that comes back, until nothing came for a few seconds.
-// An item move, a mix and a mini game entry: move:<inventory|chaos|vault>:<slot>:<…>:<slot>, mix:<number>, minigame:<type>:<level>.
+// An item move, a mix and a mini game entry: move:<inventory|chaos|vault|store>:<slot>:<…>:<slot>, mix:<number>, minigame:<type>:<level>.
 // A purchase from the opened merchant, a sale to it, an item's use and drop: buy:<store slot>, sell:<slot>, use:<slot>, drop:<slot>.
 // The cash shop and escrow: cashshop:<open|close|buy>[:<package>], escrow:<action>[:<payload>].
 // Guilds: guildcreate:<guild name>, guildjoin:<guild master>, guildanswer:<name>:<0|1>, alliance:<guild master>,
 // allianceanswer:<guild master>:<0|1>.
+// Trade and personal store: trade:<name>, tradeanswer:<name>:<0|1>, tradeitem:<slot>, trademoney:<amount>, tradeconfirm, tradecancel,
+// store:<open|close>, storeview:<name>, storebuy:<name>:<store slot>.
 using GameClient;
 
 if (args.Length < 4)
@@ -16,6 +18,7 @@ if (args.Length < 4)
         + "move:<storage>:<slot>:<storage>:<slot>|mix:<number>[:<socket slot>]|minigame:<type>:<level>|buy:<store slot>|sell:<slot>|use:<slot>|drop:<slot>|"
         + "cashshop:<open|close|buy:<package>>|escrow:<action>[:<payload>]|"
         + "guildcreate:<guild name>|guildjoin:<guild master>|guildanswer:<name>:<0|1>|alliance:<guild master>|allianceanswer:<guild master>:<0|1>|"
+        + "trade:<name>|tradeanswer:<name>:<0|1>|tradeitem:<slot>|trademoney:<amount>|tradeconfirm|tradecancel|store:<open|close>|storeview:<name>|storebuy:<name>:<store slot>|"
         + "itemstack[:split:<inventory|vault>:<slot>:<count>|:unlock:<kind>]|bugreport[:submit:<category>:<text>]|giftbox[:collect:<letter>:<character>]|vip[:daily|:purchase:<level>:<days>:<token>]|"
         + "rename:<old>:<new>|vaultpin:<PIN>:<password>|vaultpinremove:<password>|vaultunlock:<PIN>|"
         + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]...");

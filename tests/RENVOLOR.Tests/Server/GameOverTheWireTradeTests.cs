@@ -1,0 +1,151 @@
+namespace RENVOLOR.Tests.Server;
+
+using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
+using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.PlayerShopCurrencies;
+using RENVOLOR.GameLogic.PlugIns.AccountSafety;
+using RENVOLOR.GameLogic.PlugIns.OfflineTrade;
+using RENVOLOR.Tests.EntityFramework;
+using static RENVOLOR.Tests.Server.GameOverTheWireTests;
+
+/// <summary>
+/// The trade between players, the personal store and the offline trader over the wire, as
+/// <see cref="GameOverTheWireTests"/> starts the server.
+/// </summary>
+[Collection(nameof(ServerStartTests))]
+public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
+{
+    private readonly GameOverTheWireTests _wire = new(server);
+
+    [DatabaseFact]
+    public async Task AnItemIsTradedForMoneyAfterACancelledTradeChangedNothing()
+    {
+        var context = this._wire.GameServer.Context;
+        context.PlugInManager.ActivatePlugIn(typeof(AccountSafetyPlugIn).GUID);
+        AccountSafetyPlugIn.Get(context)!.Configuration = new AccountSafetyConfiguration { FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") };
+        await using var giver = await this._wire.EnterWorldAsync("giver", "Giver");
+        await using var taker = await this._wire.EnterWorldAsync("taker", "Taker");
+        await ReceiveAsync(giver, "Message (4): money"); // the onboarding's starter kit
+        await ReceiveAsync(taker, "Message (4): money");
+        await this.GiveAsync("Giver", 12);
+
+        await giver.SendStepAsync("trade:Taker");
+        Assert.Equal("Message (1): trade: Giver asks to trade", await ReceiveAsync(taker, "Message (1): trade"));
+        await taker.SendStepAsync("tradeanswer:Giver:1");
+        await ReceiveAsync(giver, "Message (1): trade: Giver and Taker trade");
+        await giver.SendStepAsync("tradeitem:12");
+        Assert.Equal("Message (1): trade: Giver puts Gem", await ReceiveAsync(taker, "Message (1): trade: Giver puts"));
+        await taker.SendStepAsync("tradecancel");
+        Assert.Equal("Message (1): trade: cancelled by Taker", await ReceiveAsync(giver, "Message (1): trade: cancelled"));
+
+        await giver.SendStepAsync("trade:Taker");
+        await ReceiveAsync(taker, "Message (1): trade: Giver asks");
+        await taker.SendStepAsync("tradeanswer:Giver:1");
+        await ReceiveAsync(giver, "Message (1): trade: Giver and Taker trade");
+        await giver.SendStepAsync("tradeitem:12");
+        await taker.SendStepAsync("trademoney:1000");
+        await ReceiveAsync(giver, "Message (1): trade: Taker puts 1000 zen");
+        var (giverMoney, takerMoney) = ((await this.PlayerAsync("Giver")).Money, (await this.PlayerAsync("Taker")).Money);
+        await giver.SendStepAsync("tradeconfirm");
+        await taker.SendStepAsync("tradeconfirm");
+
+        Assert.Equal("Message (1): trade: done", await ReceiveAsync(giver, "Message (1): trade: done"));
+        Assert.Equal("Message (4): inventory: empty", await ReceiveAsync(giver, "Message (4): inventory"));
+        Assert.Equal($"Message (4): money: {giverMoney + 1000}", await ReceiveAsync(giver, "Message (4): money"));
+        Assert.Equal("Message (4): inventory: slot 12 Gem +0, durability 1", await ReceiveAsync(taker, "Message (4): inventory"));
+        Assert.Equal($"Message (4): money: {takerMoney - 1000}", await ReceiveAsync(taker, "Message (4): money"));
+        var trade = Assert.Single(AccountSafetyPlugIn.Get(context)!.GetEngine().Trades("taker", 10));
+        Assert.Equal(("Giver", "Gem", 1000L), (trade.Partner, Assert.Single(trade.Got), trade.ZenGave));
+        using var stored = context.PersistenceContextProvider.CreateNewPlayerContext(context.Configuration);
+        Assert.Single((await stored.GetAccountByLoginNameAsync("taker"))!.Characters.Single().Inventory!.Items);
+    }
+
+    [DatabaseFact]
+    public async Task TwoStoreItemsPricedInZenAndCoinsAreBoughtAndAPriceInAnotherCoinIsRefused()
+    {
+        var context = this._wire.GameServer.Context;
+        context.PlugInManager.ActivatePlugIn(typeof(PlayerShopCurrenciesFeaturePlugIn).GUID);
+        context.FeaturePlugIns.GetPlugIn<PlayerShopCurrenciesFeaturePlugIn>()!.Configuration = new PlayerShopCurrenciesConfiguration { IsWCoinCAllowed = true };
+        await using var seller = await this._wire.EnterWorldAsync("seller", "Seller");
+        await using var buyer = await this._wire.EnterWorldAsync("buyer", "Buyer");
+        await ReceiveAsync(seller, "Message (4): money");
+        await ReceiveAsync(buyer, "Message (4): money");
+        await this.GiveAsync("Seller", 204);
+        await this.GiveAsync("Seller", 205);
+        var buyerPlayer = await this.PlayerAsync("Buyer");
+        var sellerPlayer = await this.PlayerAsync("Seller");
+        (buyerPlayer.SelectedCharacter!.Inventory!.Money, buyerPlayer.Account!.WCoinC, sellerPlayer.SelectedCharacter!.Inventory!.Money, sellerPlayer.Account!.WCoinC) = (3000, 50, 0, 0);
+
+        await seller.SendStepAsync("chat:/shopprice 0 1000");
+        await seller.SendStepAsync("chat:/shopprice 1 20 wcoinp");
+        Assert.Equal("Message (1): Player shop currency not allowed.", await ReceiveAsync(seller, "Message (1): Player shop currency"));
+        await seller.SendStepAsync("chat:/shopprice 1 20 wcoinc");
+        await seller.SendStepAsync("store:open");
+        Assert.Equal("Message (1): store: open; slot 0 Gem for 1000 zen; slot 1 Gem for 20 WCoinC", await ReceiveAsync(seller, "Message (1): store"));
+        await buyer.SendStepAsync("storebuy:Seller:0");
+        await buyer.SendStepAsync("storebuy:Seller:1");
+
+        Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 1000 zen", await ReceiveAsync(buyer, "Message (1): store"));
+        Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 20 WCoinC", await ReceiveAsync(buyer, "Message (1): store"));
+        Assert.Equal((2000, 30, 1000, 20, 2), (buyerPlayer.Money, buyerPlayer.Account.WCoinC, sellerPlayer.Money, sellerPlayer.Account.WCoinC, buyerPlayer.Inventory!.Items.Count()));
+        using var stored = context.PersistenceContextProvider.CreateNewPlayerContext(context.Configuration);
+        var bought = (await stored.GetAccountByLoginNameAsync("buyer"))!.Characters.Single().Inventory!.Items;
+        Assert.Equal(new (byte?, int?)[] { (12, null), (13, null) }, bought.Select(i => ((byte?)i.ItemSlot, i.StorePrice)).Order());
+    }
+
+    [DatabaseFact]
+    public async Task AnOfflineTraderStaysInTheWorldAndSellsButNotWithoutAnOpenStore()
+    {
+        var context = this._wire.GameServer.Context;
+        context.PlugInManager.ActivatePlugIn(typeof(OfflineTradePlugIn).GUID);
+        OfflineTradePlugIn.Get(context)!.Configuration = new OfflineTradeConfiguration { MinimumLevel = 1, SafeZoneOnly = false };
+        var trader = await this._wire.EnterWorldAsync("trader", "Trader");
+        await using var customer = await this._wire.EnterWorldAsync("customer", "Customer");
+        await this.GiveAsync("Trader", 204);
+        (await this.PlayerAsync("Customer")).TryAddMoney(500);
+
+        await trader.SendStepAsync("chat:/offtrade");
+        Assert.Equal("Message (1): Open your Personal Store with priced items before typing /offtrade.", await ReceiveAsync(trader, "Message (1): Open"));
+        await trader.SendStepAsync("chat:/shopprice 0 500");
+        await trader.SendStepAsync("store:open");
+        await ReceiveAsync(trader, "Message (1): store: open");
+        await trader.SendStepAsync("chat:/offtrade");
+        while (await trader.ReceiveAsync(TimeSpan.FromSeconds(10)) is not null)
+        {
+        }
+
+        await trader.DisposeAsync();
+        for (var wait = 0; wait < 100 && !context.OfflinePlayerManager.OfflinePlayers.Any(); wait++)
+        {
+            await Task.Delay(50);
+        }
+
+        Assert.Equal("Trader", Assert.Single(context.OfflinePlayerManager.OfflinePlayers).Name);
+        await customer.SendStepAsync("storebuy:Trader:0");
+
+        Assert.Equal("Message (1): store: Customer bought Gem from Trader for 500 zen", await ReceiveAsync(customer, "Message (1): store"));
+    }
+
+    private async Task<Player> PlayerAsync(string name) => (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);
+
+    private async Task GiveAsync(string name, byte slot)
+    {
+        var configuration = this._wire.GameServer.Context.Configuration;
+        if (configuration.Items.FirstOrDefault(i => i.Name.ValueInNeutralLanguage == "Gem") is not { } gem)
+        {
+            using var context = this._wire.GameServer.Context.PersistenceContextProvider.CreateNewConfigurationContext();
+            gem = context.CreateNew<ItemDefinition>();
+            (gem.Name, gem.Group, gem.Number, gem.Width, gem.Height, gem.Durability) = ("Gem", 14, 200, 1, 1, 1);
+            (await context.GetAsync<GameConfiguration>()).Single().Items.Add(gem);
+            configuration.Items.Add(gem);
+            await context.SaveChangesAsync();
+        }
+
+        var player = await this.PlayerAsync(name);
+        var item = player.PersistenceContext.CreateNew<Item>();
+        (item.Definition, item.Durability) = (gem, 1);
+        Assert.True(await (slot >= 204 ? player.ShopStorage! : (IStorage)player.Inventory!).AddItemAsync(slot, item));
+    }
+}
