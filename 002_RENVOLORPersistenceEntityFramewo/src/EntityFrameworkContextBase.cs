@@ -31,8 +31,16 @@ internal class EntityFrameworkContextBase : IContext
         this._isOwner = isOwner;
         if (gameConfiguration is not null && context.Model.FindEntityType(gameConfiguration.GetType()) is not null)
         {
-            // References of loaded data to configuration objects resolve to the tracked instances.
-            context.Attach(gameConfiguration);
+            // References of loaded data to configuration objects resolve to the tracked instances. Objects without a key,
+            // which are not saved yet (e.g. added on a page of the panel), are left out: they are not this context's to
+            // write, and a key given here would make the configuration's context take them for stored ones.
+            context.ChangeTracker.TrackGraph(gameConfiguration, node =>
+            {
+                if (node.Entry.IsKeySet)
+                {
+                    node.Entry.State = EntityState.Unchanged;
+                }
+            });
         }
     }
 
@@ -149,6 +157,9 @@ internal class EntityFrameworkContextBase : IContext
 
         return result;
     }
+
+    /// <inheritdoc />
+    public bool IsNew(object item) => this.Context.Entry(item).State is EntityState.Added or EntityState.Detached;
 
     /// <inheritdoc />
     public bool IsSupporting(Type type)

@@ -36,6 +36,11 @@ public interface IContext : IDisposable
     bool IsSupporting(Type type);
 
     /// <summary>
+    /// Determines whether the item is new: not saved through this context (yet).
+    /// </summary>
+    bool IsNew(object item) => item is IIdentifiable { Id: var id } && id == Guid.Empty;
+
+    /// <summary>
     /// The default runs the action with no snapshot, so its reads get no extra isolation unless a
     /// provider overrides this.
     /// </summary>

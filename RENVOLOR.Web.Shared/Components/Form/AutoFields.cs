@@ -23,7 +23,7 @@ namespace RENVOLOR.Web.Shared.Components.Form;
 /// editable entry per element. The lists of the data model get such a group as well: members of the aggregate are
 /// edited in place, referenced objects chosen out of the persistence context.
 /// </summary>
-public class AutoFields : ComponentBase
+public class AutoFields : ComponentBase, IDisposable
 {
     /// <summary>
     /// How deep fields of aggregate members are shown, which guards against cycles.
@@ -38,6 +38,11 @@ public class AutoFields : ComponentBase
     private static readonly MethodInfo AddInputMethod = typeof(AutoFields).GetMethod(nameof(AddInput), BindingFlags.NonPublic | BindingFlags.Instance)!;
 
     private static readonly HashSet<Type> NumberTypes = [typeof(int), typeof(long), typeof(short), typeof(float), typeof(double), typeof(decimal)];
+
+    /// <summary>
+    /// The members of the aggregate which were added here, each with its list and the objects made for it.
+    /// </summary>
+    private readonly List<(IEnumerable List, Type ElementType, List<object> Made)> additions = [];
 
     /// <summary>
     /// Gets or sets the edit context whose model is edited.
@@ -88,7 +93,7 @@ public class AutoFields : ComponentBase
         var underlying = Nullable.GetUnderlyingType(type) ?? type;
         return underlying.IsPrimitive || underlying.IsEnum || underlying == typeof(string) || underlying == typeof(decimal)
                || underlying == typeof(DateTime) || underlying == typeof(DateTimeOffset) || underlying == typeof(DateOnly)
-               || underlying == typeof(TimeSpan) || underlying == typeof(Guid);
+               || underlying == typeof(TimeSpan) || underlying == typeof(TimeOnly) || underlying == typeof(Guid);
     }
 
     private static Type? ElementTypeOf(Type type)
@@ -303,29 +308,51 @@ public class AutoFields : ComponentBase
         }
         else
         {
-            AddListButton(builder, "Add", "btn btn-sm btn-outline-secondary", EventCallback.Factory.Create(this, () => this.ChangeList(model, property, () => ChangeCollection(list, elementType, nameof(ICollection<>.Add), this.NewElement(elementType, isAggregate)))));
+            AddListButton(builder, "Add", "btn btn-sm btn-outline-secondary", EventCallback.Factory.Create(this, () => this.ChangeList(model, property, () => ChangeCollection(list, elementType, nameof(ICollection<>.Add), this.NewElement(list, elementType, isAggregate)))));
         }
 
         builder.CloseElement();
     }
 
-    private object? NewElement(Type elementType, bool isAggregate)
+    private object? NewElement(IEnumerable list, Type elementType, bool isAggregate)
     {
         if (!isAggregate)
         {
             return elementType == typeof(string) ? string.Empty : Activator.CreateInstance(elementType);
         }
 
-        // A new member of the aggregate is of the context's own type, made outside the context; once in the list it is
-        // written by the next save of the context, this page's or another page's which shares it. Its own single members
+        // A new member of the aggregate is of the context's own type, made outside the context; it is written by the
+        // save of this page, and taken out again when the page is left unsaved (see Dispose). Its own single members
         // of the aggregate (e.g. a crafting's settings) are made with it, as nothing else offers to make them.
         var element = this.PersistenceContext!.CreateNewDetached(elementType);
+        var made = new List<object> { element };
         foreach (var member in elementType.GetProperties().Where(p => p.IsDefined(typeof(MemberOfAggregateAttribute)) && p.SetMethod is { IsPublic: true } && ElementTypeOf(p.PropertyType) is null && p.GetValue(element) is null))
         {
-            member.SetValue(element, this.PersistenceContext.CreateNewDetached(member.PropertyType));
+            made.Add(this.PersistenceContext.CreateNewDetached(member.PropertyType));
+            member.SetValue(element, made[^1]);
         }
 
+        this.additions.Add((list, elementType, made));
         return element;
+    }
+
+    /// <inheritdoc />
+    public void Dispose()
+    {
+        // The lists are those of the shared configuration: an element added here and not saved would stay there, to be
+        // written by another page's save. It is taken out of its list and of the context instead.
+        try
+        {
+            foreach (var (list, elementType, made) in this.additions.Where(addition => this.PersistenceContext!.IsNew(addition.Made[0])))
+            {
+                made.ForEach(item => this.PersistenceContext!.Detach(item));
+                ChangeCollection(list, elementType, nameof(ICollection<>.Remove), made[0]);
+            }
+        }
+        catch (ObjectDisposedException)
+        {
+            // The context went with its page (e.g. an account's), and the added elements with it.
+        }
     }
 
     private async Task RemoveAsync(object model, PropertyInfo property, IEnumerable list, Type elementType, int index, object? element, bool isAggregate)

@@ -243,6 +243,43 @@ public class ConfigurationEditorPagesTests
         Assert.Equal("Fruit", Assert.Single(settings.ResultItems).ItemDefinition!.Name.ValueInNeutralLanguage);
     });
 
+    [DatabaseFact]
+    public Task AnAddLeftUnsavedIsGoneAndAfterAnAccountPageASaveOnAnotherPageSucceeds() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        var context = await host.ConfigurationSource.GetContextAsync();
+        var npc = context.CreateNew<MonsterDefinition>();
+        npc.Number = 238;
+        configuration.Monsters.Add(npc);
+        var monster = context.CreateNew<MonsterDefinition>();
+        monster.Number = 901;
+        configuration.Monsters.Add(monster);
+        await context.SaveChangesAsync();
+        Guid accountId;
+        using (var playerContext = host.PersistenceContextProvider!.CreateNewPlayerContext(configuration))
+        {
+            var account = playerContext.CreateNew<Account>();
+            account.LoginName = "hero";
+            await playerContext.SaveChangesAsync();
+            accountId = account.GetId();
+        }
+
+        using var panel = CreatePanel(host);
+        var page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, npc.GetId()));
+        page.WaitForAssertion(() => page.InvokeAsync(() => page.FindAll("fieldset").Last(f => f.QuerySelector("legend")!.TextContent == "ItemCraftings").QuerySelectorAll("button").Last(b => b.TextContent == "Add").Click()).GetAwaiter().GetResult(), TimeSpan.FromSeconds(30));
+        Assert.Single(npc.ItemCraftings);
+        await panel.DisposeComponentsAsync();
+        panel.Render<EditAccount>(p => p.Add(e => e.AccountId, accountId)).WaitForElement("#edit-account-save", TimeSpan.FromSeconds(30));
+        page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, monster.GetId()));
+        page.WaitForElement("input[id^='MonsterDefinition-Designation-']", TimeSpan.FromSeconds(30)).Change("Goblin");
+        page.Find("#edit-config-save").Click();
+        WaitUntilSaved(panel, page);
+
+        Assert.Empty(npc.ItemCraftings);
+        using var check = host.PersistenceContextProvider.CreateNewConfigurationContext();
+        Assert.Empty((await check.GetByIdAsync<MonsterDefinition>(npc.GetId())).ItemCraftings);
+    });
+
     internal static void WaitUntilSaved<T>(BunitContext panel, IRenderedComponent<T> page)
         where T : Microsoft.AspNetCore.Components.IComponent
         => page.WaitForAssertion(() => Assert.Equal(ToastLevel.Success, Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Level), TimeSpan.FromSeconds(30));

@@ -4,9 +4,12 @@ using Bunit;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Forms;
 using Microsoft.Extensions.DependencyInjection;
+using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
 using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
 using RENVOLOR.Web.Shared;
 using RENVOLOR.Web.Shared.Components;
 using RENVOLOR.Web.Shared.Components.Form;
@@ -95,6 +98,26 @@ public class WebSharedComponentTests : BunitContext
 
         cut.FindAll("button").Single(b => b.TextContent == "Remove").Click();
         Assert.Empty(configuration.PriceItems);
+    }
+
+    [Fact]
+    public void AutoFieldsTakesATimetableWhichIsReadBackAndStartsTheMiniGame()
+    {
+        var configuration = new BloodCastleStartConfiguration();
+        var cut = this.RenderAutoFields(configuration);
+        foreach (var time in new[] { "18:40", "10:15" })
+        {
+            cut.FindAll("fieldset").Single(f => f.QuerySelector("legend")!.TextContent == "Timetable").QuerySelectorAll("button").Last(b => b.TextContent == "Add").Click();
+            cut.FindAll("input[id^='ListElement']").Last().Change(time);
+        }
+
+        var row = new PlugInConfiguration();
+        row.SetConfiguration(configuration);
+        var stored = row.GetConfiguration<BloodCastleStartConfiguration>()!;
+        var plugIn = new BloodCastleStartPlugIn { Configuration = stored };
+
+        Assert.Equal(["18:40", "10:15"], this.RenderAutoFields(stored).FindAll("input[id^='ListElement']").Select(i => i.GetAttribute("value")));
+        Assert.Equal(new DateTime(2026, 12, 19, 10, 15, 0, DateTimeKind.Utc), plugIn.GetNextStartUtc(new DateTime(2026, 12, 19, 9, 0, 0, DateTimeKind.Utc), TimeZoneInfo.Utc));
     }
 
     [Fact]
