@@ -89,6 +89,7 @@ public sealed partial class PacketHandler
         this.AddDuelHandlers(this._handlers);
         this.AddDuelChannelHandler(this._handlers);
         this.AddArenaTravelHandler(this._renvolorHandlers);
+        this.AddCastleSiegeHandlers(this._handlers);
     }
 
     /// <summary>
@@ -280,6 +281,9 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handler of the arena travel request.</summary>
     partial void AddArenaTravelHandler(Dictionary<byte, Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+
+    /// <summary>Adds the handlers of the castle siege requests: the gate lever, the defense structures and the siege command.</summary>
+    partial void AddCastleSiegeHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,

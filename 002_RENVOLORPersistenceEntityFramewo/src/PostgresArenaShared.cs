@@ -466,7 +466,7 @@ CREATE TABLE IF NOT EXISTS data."RenvolorCrossWhisper" (
         // are compared case-insensitively. Highest Status wins, then guild name, so the pick is
         // deterministic.
         using var command = new NpgsqlCommand(
-            "SELECT g.\"Id\", g.\"Name\" FROM guild.\"GuildMember\" m\n" +
+            "SELECT g.\"Id\", g.\"Name\" FROM data.\"GuildMember\" m\n" +
             "JOIN guild.\"Guild\" g ON g.\"Id\" = m.\"GuildId\"\n" +
             "JOIN data.\"Character\" c ON c.\"Id\" = m.\"Id\"\n" +
             "JOIN data.\"Account\" a ON a.\"Id\" = c.\"AccountId\"\n" +

@@ -3,6 +3,7 @@ using RENVOLOR.DataModel;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.Interactions;
+using RENVOLOR.GameLogic.PlugIns.Arena;
 using RENVOLOR.GameLogic.Views.Inventory;
 using RENVOLOR.GameLogic.Views.Vault;
 
@@ -49,11 +50,16 @@ public partial class Player
     }
 
     /// <summary>
-    /// Opens the vault, unless it is locked: an account without a vault gets its empty one, kept with the account.
+    /// Opens the vault, unless it is locked or the Arena refuses it: an account without a vault gets its empty one, kept with the account.
     /// </summary>
     /// <returns>The task.</returns>
     public async ValueTask OpenVaultAsync()
     {
+        if (await ArenaRules.RefuseAsync(this, ArenaRules.Action.Vault).ConfigureAwait(false))
+        {
+            return;
+        }
+
         if (this.IsVaultLocked)
         {
             await this.ShowBlueMessageAsync("The vault is locked.").ConfigureAwait(false);

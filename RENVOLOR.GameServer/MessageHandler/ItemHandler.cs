@@ -2,6 +2,7 @@ namespace RENVOLOR.GameServer;
 
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlayerActions.Items;
+using RENVOLOR.GameLogic.PlugIns.Arena;
 using RENVOLOR.GameLogic.Views.Inventory;
 using RENVOLOR.GameLogic.Views.Vault;
 using RENVOLOR.GameServer.RemoteView;
@@ -26,6 +27,11 @@ public sealed partial class PacketHandler
             }
 
             var (from, fromSlot, to, toSlot) = ReadMoveRequest(packet.Span);
+            if ((from == Storages.Vault || to == Storages.Vault) && await ArenaRules.RefuseAsync(player, ArenaRules.Action.Vault).ConfigureAwait(false))
+            {
+                return;
+            }
+
             await new MoveItemAction().MoveItemAsync(player, fromSlot, from, toSlot, to).ConfigureAwait(false);
             foreach (var storage in new[] { from, to }.Distinct())
             {

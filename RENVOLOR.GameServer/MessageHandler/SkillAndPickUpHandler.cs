@@ -5,6 +5,7 @@ using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.PlayerActions.Skills;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.ActivityLog;
+using RENVOLOR.GameLogic.PlugIns.Arena;
 using RENVOLOR.GameLogic.Views.Inventory;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Network.Packets.ClientToServer;
@@ -55,7 +56,7 @@ public sealed partial class PacketHandler
         };
         handlers[(PickUpRequestRef.Code, PickUpRequestRef.SubCode)] = async (player, _) =>
         {
-            if (player.CurrentMap is not { } map || player.Inventory is not { } inventory)
+            if (player.CurrentMap is not { } map || player.Inventory is not { } inventory || await ArenaRules.RefuseAsync(player, ArenaRules.Action.PickUp).ConfigureAwait(false))
             {
                 return;
             }

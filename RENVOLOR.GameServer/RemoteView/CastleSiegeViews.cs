@@ -8,14 +8,18 @@ using RENVOLOR.Network.Packets.ServerToClient;
 /// <summary>
 /// The castle siege views of a player whose game client is connected over the network: 001 has no castle siege
 /// packet, so each goes as a server message line about what the siege shows (the gate at a lever, the hunt zone
-/// guard, the crown switches and the crown, the mini map).
+/// guard, the crown switches and the crown, the mini map, a siege command, the defense structures and the result of
+/// buying or repairing one).
 /// </summary>
 public sealed class CastleSiegeViews :
     ICastleSiegeGateInterfacePlugIn,
     ICastleSiegeHuntZoneGuardInfoPlugIn,
     ICastleSiegeSwitchInfoPlugIn,
     ICastleSiegeCrownStatePlugIn,
-    ICastleSiegeMiniMapPlugIn
+    ICastleSiegeMiniMapPlugIn,
+    ICastleSiegeCommandPlugIn,
+    ICastleSiegeNpcListPlugIn,
+    ICastleSiegeNpcOperationResultPlugIn
 {
     private readonly IConnection _connection;
 
@@ -49,6 +53,22 @@ public sealed class CastleSiegeViews :
     /// <inheritdoc />
     public ValueTask ShowNpcPositionsAsync(IReadOnlyList<CastleSiegeMiniMapNpcInfo> npcs)
         => this.ShowAsync($"mini map, {string.Join(" ", npcs.Select(n => $"{(n.IsGate ? "gate" : "statue")} {n.X},{n.Y}"))}");
+
+    /// <inheritdoc />
+    public ValueTask ShowGuildCommandAsync(byte team, byte positionX, byte positionY, CastleSiegeCommandType command)
+        => this.ShowAsync($"command {command} to group {team} at {positionX},{positionY}");
+
+    /// <inheritdoc />
+    public ValueTask ShowNpcListAsync(IReadOnlyList<CastleSiegeNpcInfo> npcs)
+        => this.ShowAsync($"defense structures: {(npcs.Count == 0 ? "none" : string.Join(", ", npcs.Select(n => $"{n.MonsterNumber}/{n.InstanceId} {(n.IsAlive ? "alive" : "destroyed")} health {n.CurrentHealth}/{n.MaximumHealth} at {n.X},{n.Y}")))}");
+
+    /// <inheritdoc />
+    public ValueTask ShowBuyResultAsync(CastleSiegeNpcOperationResult result, uint npcNumber, uint npcIndex)
+        => this.ShowAsync($"buy of {npcNumber}/{npcIndex}: {result}");
+
+    /// <inheritdoc />
+    public ValueTask ShowRepairResultAsync(CastleSiegeNpcOperationResult result, uint npcNumber, uint npcIndex, int currentHealth, int maximumHealth)
+        => this.ShowAsync($"repair of {npcNumber}/{npcIndex}: {result}, health {currentHealth}/{maximumHealth}");
 
     private ValueTask ShowAsync(string line) => this._connection.SendServerMessageAsync((byte)MessageType.Information, $"castle siege: {line}");
 }

@@ -133,6 +133,9 @@ public sealed class GameClient : IAsyncDisposable
     /// <c>duel:&lt;name&gt;</c>, <c>duelresponse:&lt;name&gt;:&lt;0|1&gt;</c>, <c>duelstop</c>.
     /// Items and mini games: <c>move:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;:&lt;inventory|chaos|vault&gt;:&lt;slot&gt;</c>,
     /// <c>mix:&lt;crafting number&gt;[:&lt;socket slot&gt;]</c>, <c>minigame:&lt;type number&gt;:&lt;game level&gt;</c>.
+    /// Castle siege: <c>gate:&lt;1 open|0 close&gt;</c>, <c>siegebuy:&lt;NPC number&gt;:&lt;index&gt;</c>,
+    /// <c>siegerepair:&lt;NPC number&gt;:&lt;index&gt;</c>, <c>siegelist:&lt;NPC number&gt;</c>,
+    /// <c>siegecommand:&lt;group&gt;:&lt;x&gt;:&lt;y&gt;:&lt;0 attack|1 defend|2 wait&gt;</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -183,6 +186,30 @@ public sealed class GameClient : IAsyncDisposable
                 var parts = argument.Split(':');
                 _ = new MiniGameEnterRequestRef(memory.Span[..MiniGameEnterRequestRef.Length]) { GameType = byte.Parse(parts[0]), GameLevel = byte.Parse(parts[1]) };
                 return MiniGameEnterRequestRef.Length;
+            }),
+            // The castle siege: the gate lever, the defense structures and the siege command (F2 70 to 74).
+            "gate" => this.SendAsync(memory => { _ = new CastleSiegeGateOperateRequestRef(memory.Span[..CastleSiegeGateOperateRequestRef.Length]) { Open = byte.Parse(argument) }; return CastleSiegeGateOperateRequestRef.Length; }),
+            "siegebuy" or "siegerepair" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':');
+                var (number, index) = (ushort.Parse(parts[0]), byte.Parse(parts[1]));
+                if (kind.Equals("siegebuy", StringComparison.OrdinalIgnoreCase))
+                {
+                    _ = new CastleSiegeNpcBuyRequestRef(memory.Span[..CastleSiegeNpcBuyRequestRef.Length]) { NpcNumber = number, NpcIndex = index };
+                }
+                else
+                {
+                    _ = new CastleSiegeNpcRepairRequestRef(memory.Span[..CastleSiegeNpcRepairRequestRef.Length]) { NpcNumber = number, NpcIndex = index };
+                }
+
+                return CastleSiegeNpcBuyRequestRef.Length;
+            }),
+            "siegelist" => this.SendAsync(memory => { _ = new CastleSiegeNpcListRequestRef(memory.Span[..CastleSiegeNpcListRequestRef.Length]) { MonsterNumber = ushort.Parse(argument) }; return CastleSiegeNpcListRequestRef.Length; }),
+            "siegecommand" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':').Select(byte.Parse).ToArray();
+                _ = new CastleSiegeCommandRequestRef(memory.Span[..CastleSiegeCommandRequestRef.Length]) { Team = parts[0], PositionX = parts[1], PositionY = parts[2], Command = parts[3] };
+                return CastleSiegeCommandRequestRef.Length;
             }),
             "jewelbank" => this.SendAsync(memory =>
             {

@@ -4,12 +4,14 @@
 // chat:<text>, npc:<NPC number>, skill:<skill number>:<monster number>[:<player name>], pickup, jewelbank:, leftovers:, mountchain:, muun:, pentagram:, ranking:<action>[:…],
 // whisper:<name>:<text>, pin:<PIN>, duelchannel:<channel>, duelquit:<channel>, arena:<action>:<index>, duelstop) and prints everything that comes back, until nothing came for a few seconds.
 // An item move, a mix and a mini game entry: move:<inventory|chaos|vault>:<slot>:<…>:<slot>, mix:<number>, minigame:<type>:<level>.
+// The castle siege: gate:<1|0>, siegebuy:<NPC number>:<index>, siegerepair:<NPC number>:<index>, siegelist:<NPC number>, siegecommand:<group>:<x>:<y>:<command>.
 using GameClient;
 
 if (args.Length < 4)
 {
     Console.Error.WriteLine("Usage: GameClient <host> <connect server port> <username> <ticket> [characters|create:<class>:<name>|select:<name>|chat:<text>|npc:<number>|skill:<skill>:<monster>[:<player name>]|pickup|jewelbank:<action>[:<slot>[:<amount>[:<key>]]]|leftovers:<action>[:<id>]|mountchain:<action>[:<id>]|muun:<action>[:<slot>]|pentagram:<action>[:<slot>[:<index>[:<terms>]]]|ranking:<action>[:<payload>]|whisper:<name>:<text>|pin:<PIN>|duelchannel:<channel>|duelquit:<channel>|arena:<action>:<index>|duel:<name>|duelresponse:<name>:<0|1>|duelstop|"
         + "move:<storage>:<slot>:<storage>:<slot>|mix:<number>[:<socket slot>]|minigame:<type>:<level>|"
+        + "gate:<1|0>|siegebuy:<number>:<index>|siegerepair:<number>:<index>|siegelist:<number>|siegecommand:<group>:<x>:<y>:<command>|"
         + "itemstack[:split:<inventory|vault>:<slot>:<count>|:unlock:<kind>]|bugreport[:submit:<category>:<text>]|giftbox[:collect:<letter>:<character>]|vip[:daily|:purchase:<level>:<days>:<token>]|"
         + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]...");
     return 2;

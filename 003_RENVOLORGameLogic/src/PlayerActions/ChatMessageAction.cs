@@ -1,6 +1,7 @@
 using System.ComponentModel;
 using Microsoft.Extensions.Logging;
 using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.Arena;
 using RENVOLOR.GameLogic.PlugIns.BannedWords;
 using RENVOLOR.GameLogic.PlugIns.Chat;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
@@ -106,6 +107,13 @@ public class ChatMessageAction
         if (plugIn is null)
         {
             await sender.ShowLocalizedBlueMessageAsync(nameof(Properties.PlayerMessage.CommandDoesNotExist)).ConfigureAwait(false);
+            return;
+        }
+
+        // The Arena refuses the players' commands; its game master commands (e.g. /startguildwar) work there only.
+        if (plugIn.MinCharacterStatusRequirement < DataModel.Entities.CharacterStatus.GameMaster
+            && await ArenaRules.RefuseAsync(sender, ArenaRules.Action.Command).ConfigureAwait(false))
+        {
             return;
         }
 

@@ -6,6 +6,7 @@ using System.Text;
 using System.Text.Json;
 using RENVOLOR.GameLogic.Attributes;
 using RENVOLOR.GameLogic.NPC;
+using RENVOLOR.GameLogic.PlugIns.Arena;
 using RENVOLOR.GameLogic.Views;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
@@ -87,6 +88,9 @@ public sealed class TeleportNpcPlugIn
             await SendStateAsync(player, requested: true).ConfigureAwait(false);
             return;
         }
+
+        if (await ArenaRules.RefuseAsync(player, ArenaRules.Action.Warp).ConfigureAwait(false))
+            return;
 
         var configuration = Configuration ?? new TeleportNpcConfiguration();
         // A missing attribute set counts as 0 resets. Fractional values are truncated.
