@@ -95,6 +95,7 @@ public sealed partial class PacketHandler
         this.AddGuildHandlers(this._handlers);
         this.AddCharacterRenameHandler(this._handlers);
         this.AddVaultPinHandlers(this._handlers);
+        this.AddCastleSiegeHandlers(this._handlers);
     }
 
     /// <summary>
@@ -295,6 +296,8 @@ public sealed partial class PacketHandler
 
     /// <summary>Adds the handlers of the guild requests (F2 50 and on).</summary>
     partial void AddGuildHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
+    /// <summary>Adds the handlers of the castle siege requests: the gate lever, the defense structures and the siege command.</summary>
+    partial void AddCastleSiegeHandlers(Dictionary<(byte Code, byte SubCode), Func<RemotePlayer, Memory<byte>, ValueTask>> handlers);
 
     /// <summary>
     /// Logs the player in with a ticket the website issued for the account: the ticket is used up,

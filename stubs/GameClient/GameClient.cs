@@ -140,6 +140,9 @@ public sealed class GameClient : IAsyncDisposable
     /// Trade and personal store: <c>trade:&lt;name&gt;</c>, <c>tradeanswer:&lt;name&gt;:&lt;0|1&gt;</c>, <c>tradeitem:&lt;slot&gt;</c>,
     /// <c>trademoney:&lt;amount&gt;</c>, <c>tradeconfirm</c>, <c>tradecancel</c>, <c>store:&lt;open|close&gt;</c>, <c>storeview:&lt;name&gt;</c>,
     /// <c>storebuy:&lt;name&gt;:&lt;store slot&gt;</c>.
+    /// Castle siege: <c>gate:&lt;1 open|0 close&gt;</c>, <c>siegebuy:&lt;NPC number&gt;:&lt;index&gt;</c>,
+    /// <c>siegerepair:&lt;NPC number&gt;:&lt;index&gt;</c>, <c>siegelist:&lt;NPC number&gt;</c>,
+    /// <c>siegecommand:&lt;group&gt;:&lt;x&gt;:&lt;y&gt;:&lt;0 attack|1 defend|2 wait&gt;</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -196,6 +199,30 @@ public sealed class GameClient : IAsyncDisposable
             "sell" => this.SendAsync(memory => { _ = new NpcItemSellRequestRef(memory.Span[..NpcItemSellRequestRef.Length]) { Slot = byte.Parse(argument) }; return NpcItemSellRequestRef.Length; }),
             "use" => this.SendAsync(memory => { _ = new ItemConsumeRequestRef(memory.Span[..ItemConsumeRequestRef.Length]) { Slot = byte.Parse(argument) }; return ItemConsumeRequestRef.Length; }),
             "drop" => this.SendAsync(memory => { _ = new ItemDropRequestRef(memory.Span[..ItemDropRequestRef.Length]) { Slot = byte.Parse(argument) }; return ItemDropRequestRef.Length; }),
+            // The castle siege: the gate lever, the defense structures and the siege command (F2 70 to 74).
+            "gate" => this.SendAsync(memory => { _ = new CastleSiegeGateOperateRequestRef(memory.Span[..CastleSiegeGateOperateRequestRef.Length]) { Open = byte.Parse(argument) }; return CastleSiegeGateOperateRequestRef.Length; }),
+            "siegebuy" or "siegerepair" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':');
+                var (number, index) = (ushort.Parse(parts[0]), byte.Parse(parts[1]));
+                if (kind.Equals("siegebuy", StringComparison.OrdinalIgnoreCase))
+                {
+                    _ = new CastleSiegeNpcBuyRequestRef(memory.Span[..CastleSiegeNpcBuyRequestRef.Length]) { NpcNumber = number, NpcIndex = index };
+                }
+                else
+                {
+                    _ = new CastleSiegeNpcRepairRequestRef(memory.Span[..CastleSiegeNpcRepairRequestRef.Length]) { NpcNumber = number, NpcIndex = index };
+                }
+
+                return CastleSiegeNpcBuyRequestRef.Length;
+            }),
+            "siegelist" => this.SendAsync(memory => { _ = new CastleSiegeNpcListRequestRef(memory.Span[..CastleSiegeNpcListRequestRef.Length]) { MonsterNumber = ushort.Parse(argument) }; return CastleSiegeNpcListRequestRef.Length; }),
+            "siegecommand" => this.SendAsync(memory =>
+            {
+                var parts = argument.Split(':').Select(byte.Parse).ToArray();
+                _ = new CastleSiegeCommandRequestRef(memory.Span[..CastleSiegeCommandRequestRef.Length]) { Team = parts[0], PositionX = parts[1], PositionY = parts[2], Command = parts[3] };
+                return CastleSiegeCommandRequestRef.Length;
+            }),
             "jewelbank" => this.SendAsync(memory =>
             {
                 var parts = argument.Split(':', 4);
