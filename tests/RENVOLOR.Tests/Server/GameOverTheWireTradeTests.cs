@@ -27,8 +27,12 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         AccountSafetyPlugIn.Get(context)!.Configuration = new AccountSafetyConfiguration { FileName = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json") };
         await using var giver = await this._wire.EnterWorldAsync("giver", "Giver");
         await using var taker = await this._wire.EnterWorldAsync("taker", "Taker");
-        await ReceiveAsync(giver, "Message (4): money"); // the onboarding's starter kit
-        await ReceiveAsync(taker, "Message (4): money");
+        foreach (var client in new[] { giver, taker })
+        {
+            // The onboarding's starter kit is paid in the background: its money line comes before or after the inventory.
+            try { await ReceiveAsync(client, "Message (4): money", TimeSpan.FromSeconds(3)); } catch (OperationCanceledException) { }
+        }
+
         await this.GiveAsync("Giver", 12);
 
         await giver.SendStepAsync("trade:Taker");
@@ -53,9 +57,9 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
 
         Assert.Equal("Message (1): trade: done", await ReceiveAsync(giver, "Message (1): trade: done"));
         Assert.Equal("Message (4): inventory: empty", await ReceiveAsync(giver, "Message (4): inventory"));
-        Assert.Equal($"Message (4): money: {giverMoney + 1000}", await ReceiveAsync(giver, "Message (4): money"));
+        await ReceiveAsync(giver, $"Message (4): money: {giverMoney + 1000}");
         Assert.Equal("Message (4): inventory: slot 12 Gem +0, durability 1", await ReceiveAsync(taker, "Message (4): inventory"));
-        Assert.Equal($"Message (4): money: {takerMoney - 1000}", await ReceiveAsync(taker, "Message (4): money"));
+        await ReceiveAsync(taker, $"Message (4): money: {takerMoney - 1000}");
         var trade = Assert.Single(AccountSafetyPlugIn.Get(context)!.GetEngine().Trades("taker", 10));
         Assert.Equal(("Giver", "Gem", 1000L), (trade.Partner, Assert.Single(trade.Got), trade.ZenGave));
         using var stored = context.PersistenceContextProvider.CreateNewPlayerContext(context.Configuration);
