@@ -24,7 +24,7 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
     {
         this.ConfigureGuildLimits(new GuildLimitsConfiguration());
         await using var client = await this._wire.EnterWorldAsync("founder", "Founder");
-        var player = await this.PlayerAsync("Founder");
+        var player = await this._wire.PlayerAsync("Founder");
 
         await client.SendStepAsync("guildcreate:Dragons");
         Assert.StartsWith("Message (1): A guild can be created from level 150.", await ReceiveAsync(client, "Message (1)"));
@@ -49,7 +49,7 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
         await master.SendStepAsync("guildanswer:Joiner:1");
 
         Assert.Equal("Message (4): guild join: Accepted", await ReceiveAsync(joiner, "Message (4): guild join"));
-        Assert.Equal((await this.PlayerAsync("Master")).GuildStatus!.GuildId, (await this.PlayerAsync("Joiner")).GuildStatus?.GuildId);
+        Assert.Equal((await this._wire.PlayerAsync("Master")).GuildStatus!.GuildId, (await this._wire.PlayerAsync("Joiner")).GuildStatus?.GuildId);
         await using var late = await this._wire.EnterWorldAsync("late", "Late");
         await late.SendStepAsync("guildjoin:Master");
         Assert.Equal("Message (4): guild join: GuildFull", await ReceiveAsync(late, "Message (4): guild join"));
@@ -98,7 +98,7 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
 
         await using var red = await this.CreateGuildAsync("red", "Red", "Reds", create: false);
         await using var blue = await this.CreateGuildAsync("blue", "Blue", "Blues", create: false);
-        await (await this.PlayerAsync("Red")).SkillList!.AddLearnedSkillAsync(skill);
+        await (await this._wire.PlayerAsync("Red")).SkillList!.AddLearnedSkillAsync(skill);
 
         await red.SendStepAsync("chat:/guildwar Blues");
         await ReceiveAsync(blue, "Message (1): The guild war Reds against Blues has started");
@@ -106,7 +106,7 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
 
         Assert.StartsWith("Message (4): skill 1 at Blue: health 0,", await ReceiveAsync(red, "Message (4): skill 1"));
         Assert.Equal("Message (1): The guild war has ended: Reds 2 : 0 Blues, Reds wins.", await ReceiveAsync(blue, "Message (1): The guild war has ended"));
-        Assert.Null((await this.PlayerAsync("Red")).GuildWarContext);
+        Assert.Null((await this._wire.PlayerAsync("Red")).GuildWarContext);
     }
 
     private async Task<GameClient.GameClient> CreateGuildAsync(string login, string name, string guild, bool create = true)
@@ -119,7 +119,4 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
 
     private void ConfigureGuildLimits(GuildLimitsConfiguration configuration)
         => this._wire.GameServer.Context.PlugInManager.GetActivePlugInsOf<GuildLimitsPlugIn>().Single().Configuration = configuration;
-
-    private async Task<Player> PlayerAsync(string name)
-        => (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);
 }

@@ -24,7 +24,7 @@ public sealed class GameOverTheWireItemTests(GameOverTheWireTests.Server server)
     {
         var (gem, _) = await this.AddItemDefinitionsAsync();
         await using var client = await this._wire.EnterWorldAsync("mover", "Mover");
-        var player = await this.PlayerAsync("Mover");
+        var player = await this._wire.PlayerAsync("Mover");
         await player.OpenVaultAsync();
         await GiveAsync(player, player.Inventory!, 12, gem);
         await GiveAsync(player, player.Vault!, 0, gem);
@@ -68,7 +68,7 @@ public sealed class GameOverTheWireItemTests(GameOverTheWireTests.Server server)
         }
 
         await using var client = await this._wire.EnterWorldAsync("mixer", "Mixer", create: false);
-        var mixer = await this.PlayerAsync("Mixer");
+        var mixer = await this._wire.PlayerAsync("Mixer");
         await GiveAsync(mixer, mixer.Inventory!, 12, gem);
 
         await client.SendStepAsync("npc:238");
@@ -155,8 +155,6 @@ public sealed class GameOverTheWireItemTests(GameOverTheWireTests.Server server)
         await context.SaveChangesAsync();
         return (definitions[0], definitions[1]);
     }
-
-    private async Task<Player> PlayerAsync(string name) => (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);
 
     private static async Task GiveAsync(Player player, IStorage storage, byte slot, ItemDefinition definition)
     {

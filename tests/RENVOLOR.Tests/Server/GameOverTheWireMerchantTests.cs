@@ -46,7 +46,7 @@ public sealed class GameOverTheWireMerchantTests(GameOverTheWireTests.Server ser
         await using var client = await this._wire.EnterWorldAsync("buyer", "Buyer", create: false);
         await client.SendStepAsync("npc:250");
         Assert.Equal("Message (4): NPC window: Merchant (NPC 250); store: slot 0 Apple +0, price 100; slot 1 Sword +0, price 300", await ReceiveAsync(client, "Message (4): NPC window"));
-        (await this.PlayerAsync("Buyer")).SelectedCharacter!.Inventory!.Money = 250; // after the onboarding's reward for the talk
+        (await this._wire.PlayerAsync("Buyer")).SelectedCharacter!.Inventory!.Money = 250; // after the onboarding's reward for the talk
         await client.SendStepAsync("buy:0");
         Assert.Equal("Message (4): item appeared: slot 12, Apple +0, durability 1", await ReceiveAsync(client, "Message (4): item appeared"));
         Assert.Equal("Message (4): money: 150", await ReceiveAsync(client, "Message (4): money"));
@@ -70,7 +70,7 @@ public sealed class GameOverTheWireMerchantTests(GameOverTheWireTests.Server ser
             StatConsumables = [new StatConsumableDefinitionConfig { ItemGroup = 14, ItemNumber = 210, TargetBucket = "str", PointsPerUse = 5 }],
         };
         await using var client = await this._wire.EnterWorldAsync("user", "User");
-        var player = await this.PlayerAsync("User");
+        var player = await this._wire.PlayerAsync("User");
         var strength = player.Attributes![Stats.BaseStrength];
         await GiveAsync(player, 12, apple);
 
@@ -85,7 +85,7 @@ public sealed class GameOverTheWireMerchantTests(GameOverTheWireTests.Server ser
     {
         var (apple, _, box) = await this.AddItemDefinitionsAsync();
         await using var client = await this._wire.EnterWorldAsync("dropper", "Dropper");
-        var player = await this.PlayerAsync("Dropper");
+        var player = await this._wire.PlayerAsync("Dropper");
         await GiveAsync(player, 12, box);
         await GiveAsync(player, 13, apple);
 
@@ -106,7 +106,7 @@ public sealed class GameOverTheWireMerchantTests(GameOverTheWireTests.Server ser
         var (apple, _, _) = await this.AddItemDefinitionsAsync();
         await using (var client = await this._wire.EnterWorldAsync("leaver", "Leaver"))
         {
-            await GiveAsync(await this.PlayerAsync("Leaver"), 12, apple);
+            await GiveAsync(await this._wire.PlayerAsync("Leaver"), 12, apple);
             await client.SendStepAsync("move:inventory:12:chaos:0");
             Assert.Equal("Message (4): chaos machine: slot 0 Apple +0, durability 1", await ReceiveAsync(client, "Message (4): chaos"));
         }
@@ -114,7 +114,7 @@ public sealed class GameOverTheWireMerchantTests(GameOverTheWireTests.Server ser
         await this._wire.UpdateCharacterAsync("Leaver", _ => { });
         await using var again = await this._wire.EnterWorldAsync("leaver", "Leaver", create: false);
 
-        Assert.Equal("Apple", Assert.Single((await this.PlayerAsync("Leaver")).Inventory!.Items).Definition!.Name.ValueInNeutralLanguage);
+        Assert.Equal("Apple", Assert.Single((await this._wire.PlayerAsync("Leaver")).Inventory!.Items).Definition!.Name.ValueInNeutralLanguage);
     }
 
     [DatabaseFact]
@@ -140,7 +140,7 @@ public sealed class GameOverTheWireMerchantTests(GameOverTheWireTests.Server ser
         await (await this._wire.EnterWorldAsync("fencer", "Fencer")).DisposeAsync();
         await this._wire.UpdateCharacterAsync("Fencer", character => (character.CurrentMap, character.PositionX, character.PositionY) = (noria, 100, 100));
         await using var client = await this._wire.EnterWorldAsync("fencer", "Fencer", create: false);
-        await (await this.PlayerAsync("Fencer")).SkillList!.AddLearnedSkillAsync(skill);
+        await (await this._wire.PlayerAsync("Fencer")).SkillList!.AddLearnedSkillAsync(skill);
 
         await client.SendStepAsync("skill:57:7");
 
@@ -172,8 +172,6 @@ public sealed class GameOverTheWireMerchantTests(GameOverTheWireTests.Server ser
         await context.SaveChangesAsync();
         return (definitions[0], definitions[1], definitions[2]);
     }
-
-    private async Task<Player> PlayerAsync(string name) => (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);
 
     private static async Task GiveAsync(Player player, byte slot, ItemDefinition definition)
     {

@@ -23,7 +23,7 @@ public sealed class GameOverTheWireShopTests(GameOverTheWireTests.Server server)
     {
         await this.AddItemDefinitionAsync("Potion", 210, withCashShop: true);
         await using var client = await this._wire.EnterWorldAsync("shopper", "Shopper");
-        var player = await this.PlayerAsync("Shopper");
+        var player = await this._wire.PlayerAsync("Shopper");
         player.Account!.WCoinP = 100;
 
         await client.SendStepAsync("cashshop:open");
@@ -48,11 +48,11 @@ public sealed class GameOverTheWireShopTests(GameOverTheWireTests.Server server)
         (plugIn.Configuration.Enabled, plugIn.Configuration.FileName) = (true, Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json"));
         await using var seller = await this._wire.EnterWorldAsync("seller", "Seller");
         await using var buyer = await this._wire.EnterWorldAsync("buyer", "Buyer");
-        var sellerPlayer = await this.PlayerAsync("Seller");
+        var sellerPlayer = await this._wire.PlayerAsync("Seller");
         var item = sellerPlayer.PersistenceContext.CreateNew<Item>();
         (item.Definition, item.Durability) = (gem, 1);
         Assert.True(await sellerPlayer.Inventory!.AddItemAsync(12, item));
-        var buyerPlayer = await this.PlayerAsync("Buyer");
+        var buyerPlayer = await this._wire.PlayerAsync("Buyer");
         buyerPlayer.Account!.WCoinP = 100;
 
         await seller.SendStepAsync("""escrow:4:{"buyer":"Buyer","slots":[13],"price":50,"currency":"WCoinP"}""");
@@ -97,6 +97,4 @@ public sealed class GameOverTheWireShopTests(GameOverTheWireTests.Server server)
         await context.SaveChangesAsync();
         return definition;
     }
-
-    private async Task<Player> PlayerAsync(string name) => (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);
 }

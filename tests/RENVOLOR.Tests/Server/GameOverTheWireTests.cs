@@ -5,6 +5,7 @@ using Microsoft.Extensions.Logging.Abstractions;
 using Npgsql;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
+using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlugIns.TeleportNpc;
 using RENVOLOR.GameLogic.Resets;
@@ -200,6 +201,8 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         await ReceiveAsync(client, "Message (4): inventory");
         return client;
     }
+
+    internal async Task<Player> PlayerAsync(string name) => (await this.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);
 
     internal async Task UpdateCharacterAsync(string name, Action<Character> update)
     {

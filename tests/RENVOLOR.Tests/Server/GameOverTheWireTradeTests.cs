@@ -51,7 +51,7 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         await giver.SendStepAsync("tradeitem:12");
         await taker.SendStepAsync("trademoney:1000");
         await ReceiveAsync(giver, "Message (1): trade: Taker puts 1000 zen");
-        var (giverMoney, takerMoney) = ((await this.PlayerAsync("Giver")).Money, (await this.PlayerAsync("Taker")).Money);
+        var (giverMoney, takerMoney) = ((await this._wire.PlayerAsync("Giver")).Money, (await this._wire.PlayerAsync("Taker")).Money);
         await giver.SendStepAsync("tradeconfirm");
         await taker.SendStepAsync("tradeconfirm");
 
@@ -78,8 +78,8 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         await ReceiveAsync(buyer, "Message (4): money");
         await this.GiveAsync("Seller", 204);
         await this.GiveAsync("Seller", 205);
-        var buyerPlayer = await this.PlayerAsync("Buyer");
-        var sellerPlayer = await this.PlayerAsync("Seller");
+        var buyerPlayer = await this._wire.PlayerAsync("Buyer");
+        var sellerPlayer = await this._wire.PlayerAsync("Seller");
         (buyerPlayer.SelectedCharacter!.Inventory!.Money, buyerPlayer.Account!.WCoinC, sellerPlayer.SelectedCharacter!.Inventory!.Money, sellerPlayer.Account!.WCoinC) = (3000, 50, 0, 0);
 
         await seller.SendStepAsync("chat:/shopprice 0 1000");
@@ -108,7 +108,7 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         var trader = await this._wire.EnterWorldAsync("trader", "Trader");
         await using var customer = await this._wire.EnterWorldAsync("customer", "Customer");
         await this.GiveAsync("Trader", 204);
-        (await this.PlayerAsync("Customer")).TryAddMoney(500);
+        (await this._wire.PlayerAsync("Customer")).TryAddMoney(500);
 
         await trader.SendStepAsync("chat:/offtrade");
         Assert.Equal("Message (1): Open your Personal Store with priced items before typing /offtrade.", await ReceiveAsync(trader, "Message (1): Open"));
@@ -132,8 +132,6 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         Assert.Equal("Message (1): store: Customer bought Gem from Trader for 500 zen", await ReceiveAsync(customer, "Message (1): store"));
     }
 
-    private async Task<Player> PlayerAsync(string name) => (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == name);
-
     private async Task GiveAsync(string name, byte slot)
     {
         var configuration = this._wire.GameServer.Context.Configuration;
@@ -147,7 +145,7 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
             await context.SaveChangesAsync();
         }
 
-        var player = await this.PlayerAsync(name);
+        var player = await this._wire.PlayerAsync(name);
         var item = player.PersistenceContext.CreateNew<Item>();
         (item.Definition, item.Durability) = (gem, 1);
         Assert.True(await (slot >= 204 ? player.ShopStorage! : (IStorage)player.Inventory!).AddItemAsync(slot, item));
