@@ -45,6 +45,21 @@ public class EscrowContractsPlugInTests
         }
     }
 
+    [Fact]
+    public void AContractMadeWithSettingsWithoutAFileNameIsReadByAnotherEngine()
+    {
+        var context = new GameLogicTestContext();
+        context.PlugInManager.RegisterPlugIn<IPlayerStateChangedPlugIn, EscrowContractsPlugIn>();
+        context.PlugInManager.ActivatePlugIn(typeof(EscrowContractsPlugIn).GUID);
+        var plugIn = EscrowContractsPlugIn.Get(context.GameContext)!;
+        plugIn.Configuration = new EscrowConfiguration { Enabled = true, MaxOpenContractsPerAccount = 5 };
+        var (_, contract) = plugIn.GetEngine().CreateContract(Guid.NewGuid().ToString("N")[..10], "Seller", "Buyer", [new EscrowItemSnapshot { Number = 5 }], 0, null, EscrowCurrency.Zen, 1_000, 0, false, DateTime.UtcNow);
+
+        // An engine over the same settings, as the website builds one for each request, finds the contract (and takes it
+        // away again, as the shared state file outlives the test).
+        Assert.True(new EscrowEngine(plugIn.Configuration, EscrowStore.Open(plugIn.Configuration.FileName)).WithdrawUnsavedContract(contract!.ContractId));
+    }
+
     private static async Task<(EscrowContractsPlugIn PlugIn, RENVOLOR.GameLogic.Player Buyer, string ContractId)> SetUpAsync(string dir, int buyerZen)
     {
         var context = new GameLogicTestContext();

@@ -11,7 +11,7 @@ using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 /// <summary>
 /// The cash shop and escrow contracts over the wire, as <see cref="GameOverTheWireTests"/> starts the server: a package
 /// bought with the account's coins and delivered into the bag, and a contract created by a seller and accepted by its
-/// buyer, whose goods are handed over.
+/// buyer, whose goods are handed over, and whose price less the fee is paid to the seller.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireShopTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
@@ -66,6 +66,8 @@ public sealed class GameOverTheWireShopTests(GameOverTheWireTests.Server server)
         Assert.Equal("Gem", Assert.Single(buyerPlayer.Inventory!.Items).Definition!.Name.ValueInNeutralLanguage);
         Assert.Equal(50, buyerPlayer.Account.WCoinP);
         Assert.Empty(sellerPlayer.Inventory.Items);
+        Assert.Equal($"Message (1): Delivered: Escrow contract {contract.ContractId} WCoinP payout.", await ReceiveAsync(seller, "Message (1): Delivered"));
+        Assert.Equal(50 - 3, sellerPlayer.Account!.WCoinP);
     }
 
     /// <summary>Adds the item definition, and with the cash shop two packages of it: 1 for 30 WCoinP, 2 for 500.</summary>

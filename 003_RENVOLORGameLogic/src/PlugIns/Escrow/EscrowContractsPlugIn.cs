@@ -152,6 +152,7 @@ public sealed class EscrowContractsPlugIn : IPlayerStateChangedPlugIn, ISupportC
 
         if (code == "Ok")
         {
+            await player.InvokeViewPlugInAsync<IUpdateMoneyPlugIn>(p => p.UpdateMoneyAsync()).ConfigureAwait(false);
             foreach (var other in await player.GameContext.GetPlayersAsync().ConfigureAwait(false))
             {
                 await this.HandOverAsync(other).ConfigureAwait(false);
@@ -306,7 +307,6 @@ public sealed class EscrowContractsPlugIn : IPlayerStateChangedPlugIn, ISupportC
             return "NotSaved";
         }
 
-        await player.InvokeViewPlugInAsync<IUpdateMoneyPlugIn>(p => p.UpdateMoneyAsync()).ConfigureAwait(false);
         return code;
     }
 

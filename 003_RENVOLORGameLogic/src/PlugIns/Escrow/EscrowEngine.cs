@@ -335,8 +335,7 @@ namespace RENVOLOR.GameLogic.PlugIns.Escrow
                     }
                 }
 
-                // A seller payout is queued only for Zen and jewel prices. No other price currency
-                // produces a payout delivery here.
+                // A seller payout is queued for Zen, coin and jewel prices, in the price's currency.
                 if (contract.PriceCurrency == EscrowCurrency.Zen && contract.NetSellerProceeds > 0)
                 {
                     data.OwedDeliveries.Add(new EscrowOwedDelivery
@@ -346,6 +345,20 @@ namespace RENVOLOR.GameLogic.PlugIns.Escrow
                         ReasonEn = $"Escrow contract {contract.ContractId} Zen payout",
                         ReasonVi = $"Thanh toán Zen hợp đồng {contract.ContractId}",
                         Zen = contract.NetSellerProceeds,
+                        CreatedAtUtc = utcNow,
+                    });
+                }
+                else if (contract.PriceCurrency is EscrowCurrency.WCoinC or EscrowCurrency.WCoinP or EscrowCurrency.GoblinPoints &&
+                    contract.NetSellerProceeds > 0)
+                {
+                    data.OwedDeliveries.Add(new EscrowOwedDelivery
+                    {
+                        ContractId = contract.ContractId,
+                        RecipientLogin = contract.SellerLogin,
+                        ReasonEn = $"Escrow contract {contract.ContractId} {contract.PriceCurrency} payout",
+                        ReasonVi = $"Thanh toán {contract.PriceCurrency} hợp đồng {contract.ContractId}",
+                        CoinCurrency = contract.PriceCurrency,
+                        Coins = contract.NetSellerProceeds,
                         CreatedAtUtc = utcNow,
                     });
                 }

@@ -17,13 +17,9 @@ public sealed class EscrowStore
 
     private EscrowStore(RenvolorStateStore store) => _store = store;
 
-    /// <summary>Opens the file the configuration names (no file: a fresh temporary file).</summary>
+    /// <summary>Opens the file the configuration names (no file: the shared state file).</summary>
     public static EscrowStore Open(string? filePath)
-    {
-        var store = string.IsNullOrWhiteSpace(filePath) ? null : RenvolorStateStore.Open(filePath);
-        store ??= new RenvolorStateStore(Path.Combine(Path.GetTempPath(), $"renvolor-escrow-{Guid.NewGuid():N}.json"));
-        return new EscrowStore(store);
-    }
+        => new(RenvolorStateStore.Open(string.IsNullOrWhiteSpace(filePath) ? RenvolorStateStore.StateFileName : filePath)!);
 
     /// <summary>Runs <paramref name="reader"/> over the current state.</summary>
     public TResult Read<TResult>(Func<EscrowStoreData, TResult> reader)
