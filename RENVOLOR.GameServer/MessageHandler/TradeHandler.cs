@@ -173,6 +173,8 @@ public sealed partial class PacketHandler
             await owner.RemoveItemAsync(item).ConfigureAwait(false);
         }
 
+        ChangeOwner(a, b, offerA.Items.Select(i => (i, slots[i])));
+        ChangeOwner(b, a, offerB.Items.Select(i => (i, slots[i])));
         var added = new List<(Item Item, IStorage Storage)>();
         foreach (var (item, target) in offerA.Items.Select(i => (i, inventoryB)).Concat(offerB.Items.Select(i => (i, inventoryA))))
         {
@@ -183,6 +185,8 @@ public sealed partial class PacketHandler
                     await storage.RemoveItemAsync(placed).ConfigureAwait(false);
                 }
 
+                ChangeOwner(b, a, offerA.Items.Select(i => (i, slots[i])));
+                ChangeOwner(a, b, offerB.Items.Select(i => (i, slots[i])));
                 foreach (var (back, owner) in offerA.Items.Select(i => (i, inventoryA)).Concat(offerB.Items.Select(i => (i, inventoryB))))
                 {
                     await owner.AddItemAsync(slots[back], back).ConfigureAwait(false);
@@ -198,8 +202,6 @@ public sealed partial class PacketHandler
         b.TryRemoveMoney(offerB.Money);
         a.TryAddMoney(offerB.Money);
         b.TryAddMoney(offerA.Money);
-        ChangeOwner(a, b, offerA.Items.Select(i => (i, slots[i])));
-        ChangeOwner(b, a, offerB.Items.Select(i => (i, slots[i])));
         await a.SaveProgressAsync().ConfigureAwait(false);
         await b.SaveProgressAsync().ConfigureAwait(false);
 
@@ -218,7 +220,8 @@ public sealed partial class PacketHandler
 
     /// <summary>
     /// The items change their persistence context with their owner, so the new owner's save keeps them: each is attached
-    /// with the slot it was saved at, so that its new slot counts as a change.
+    /// with the slot it was saved at, so that its new slot counts as a change, and while it lies in no storage: a context
+    /// which found it in its owner's storage before would take the new owner for the saved one.
     /// </summary>
     private static void ChangeOwner(Player from, Player to, IEnumerable<(Item Item, byte SavedSlot)> items)
     {

@@ -64,6 +64,34 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         Assert.Equal(("Giver", "Gem", 1000L), (trade.Partner, Assert.Single(trade.Got), trade.ZenGave));
         using var stored = context.PersistenceContextProvider.CreateNewPlayerContext(context.Configuration);
         Assert.Single((await stored.GetAccountByLoginNameAsync("taker"))!.Characters.Single().Inventory!.Items);
+
+        // A swap in which each item lands at the slot number it had: after both relog, each holds the other's item.
+        await this.GiveAsync("Giver", 12);
+        (await this._wire.PlayerAsync("Giver")).Inventory!.GetItem(12)!.Level = 1;
+        await giver.SendStepAsync("trade:Taker");
+        await ReceiveAsync(taker, "Message (1): trade: Giver asks");
+        await taker.SendStepAsync("tradeanswer:Giver:1");
+        await ReceiveAsync(giver, "Message (1): trade: Giver and Taker trade");
+        await giver.SendStepAsync("tradeitem:12");
+        await taker.SendStepAsync("tradeitem:12");
+        await ReceiveAsync(taker, "Message (1): trade: Giver puts Gem +1");
+        await ReceiveAsync(giver, "Message (1): trade: Taker puts Gem");
+        await giver.SendStepAsync("tradeconfirm");
+        await taker.SendStepAsync("tradeconfirm");
+        await ReceiveAsync(giver, "Message (1): trade: done");
+        await ReceiveAsync(taker, "Message (1): trade: done");
+        var connections = this._wire.GameServer.CurrentConnections;
+        await giver.DisposeAsync();
+        await taker.DisposeAsync();
+        while (this._wire.GameServer.CurrentConnections > connections - 2)
+        {
+            await Task.Delay(50);
+        }
+
+        await using var giverAgain = await this._wire.EnterWorldAsync("giver", "Giver", create: false);
+        await using var takerAgain = await this._wire.EnterWorldAsync("taker", "Taker", create: false);
+        Assert.Equal([(12, 0)], (await this._wire.PlayerAsync("Giver")).Inventory!.Items.Select(i => ((int)i.ItemSlot, (int)i.Level)));
+        Assert.Equal([(12, 1)], (await this._wire.PlayerAsync("Taker")).Inventory!.Items.Select(i => ((int)i.ItemSlot, (int)i.Level)));
     }
 
     [DatabaseFact]
