@@ -31,8 +31,12 @@ public sealed partial class ServerHost
         plugInManager.CustomConfigReferenceHandler = new ConfigurationReferenceHandler(this.ConfigurationSource!);
         plugInManager.DiscoverAndRegisterPlugIns();
         this.PlugInManager = plugInManager;
-        configuration = await this.ApplyMandatoryUpdatesAsync(configuration, cancellationToken).ConfigureAwait(false);
         configuration = await this.InstallPlugInConfigurationsAsync(configuration, cancellationToken).ConfigureAwait(false);
+        configuration = await this.ApplyMandatoryUpdatesAsync(configuration, cancellationToken).ConfigureAwait(false);
+        foreach (var plugInConfiguration in configuration.PlugInConfigurations)
+        {
+            plugInManager.ConfigurePlugIn(plugInConfiguration.TypeId, plugInConfiguration);
+        }
 
         using var context = persistence.CreateNewConfigurationContext();
         var definitions = (await context.GetAsync<GameServerDefinition>(cancellationToken).ConfigureAwait(false)).OrderBy(d => d.ServerID).ToList();
@@ -86,7 +90,8 @@ public sealed partial class ServerHost
 
     /// <summary>
     /// Stores a configuration for each known plug-in which has none yet, active as the plug-in manager treats it
-    /// without one, so that the admin panel's pages can configure the plug-in.
+    /// without one and with its default settings, so that the admin panel's pages can configure the plug-in; before
+    /// the mandatory updates, which change stored settings only.
     /// </summary>
     /// <returns>The game configuration, reloaded when configurations were added.</returns>
     private async Task<GameConfiguration> InstallPlugInConfigurationsAsync(GameConfiguration configuration, CancellationToken cancellationToken)
@@ -99,11 +104,17 @@ public sealed partial class ServerHost
             return configuration;
         }
 
+        var services = this.CreatePlugInServices(configuration);
         foreach (var type in missing)
         {
             var plugInConfiguration = context.CreateNew<PlugInConfiguration>();
             plugInConfiguration.TypeId = type.GUID;
             plugInConfiguration.IsActive = !typeof(IDisabledByDefault).IsAssignableFrom(type);
+            if (typeof(ISupportDefaultCustomConfiguration).IsAssignableFrom(type))
+            {
+                plugInConfiguration.SetConfiguration(((ISupportDefaultCustomConfiguration)ActivatorUtilities.CreateInstance(services, type)).CreateDefaultConfig());
+            }
+
             stored.PlugInConfigurations.Add(plugInConfiguration);
         }
 

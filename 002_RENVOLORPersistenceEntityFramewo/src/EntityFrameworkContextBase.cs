@@ -173,6 +173,8 @@ internal class EntityFrameworkContextBase : IContext
     {
         if (this._isOwner)
         {
+            // A load of a page which was left ends before its database context does; later loads find it disposed.
+            using var l = this._lock.Lock();
             this.Context.Dispose();
         }
     }

@@ -82,7 +82,7 @@ internal class GuildServerContext : EntityFrameworkContextBase, IGuildServerCont
 
     /// <inheritdoc />
     public async ValueTask<IReadOnlyList<DataModel.Entities.Guild>> SearchGuildsAsync(string searchTerm, int skip, int count, CancellationToken cancellationToken = default)
-        => await this.Guilds.AsNoTracking().Where(g => g.Name.ToLower().Contains(searchTerm.ToLower()))
+        => await this.Guilds.AsNoTracking().Include(g => g.RawAllianceGuild).Where(g => g.Name.ToLower().Contains(searchTerm.ToLower()))
             .OrderBy(g => g.Name).Skip(skip).Take(count).ToListAsync(cancellationToken).ConfigureAwait(false);
 
     /// <inheritdoc />

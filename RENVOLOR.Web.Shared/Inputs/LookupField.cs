@@ -61,9 +61,17 @@ public class LookupField<TValue> : InputBase<TValue?>
     protected override async Task OnInitializedAsync()
     {
         await base.OnInitializedAsync().ConfigureAwait(true);
-        if (this.PersistenceContext is { } context)
+        try
         {
-            this._options = (await context.GetAsync<TValue>().ConfigureAwait(true)).OrderBy(CaptionOf).ToList();
+            if (this.PersistenceContext is { } context)
+            {
+                this._options = (await context.GetAsync<TValue>().ConfigureAwait(true)).OrderBy(CaptionOf).ToList();
+            }
+        }
+        catch (ObjectDisposedException)
+        {
+            // The form's page was left while this loaded, and its context ended with it.
+            return;
         }
 
         // The current value is offered even when the context doesn't hold it.

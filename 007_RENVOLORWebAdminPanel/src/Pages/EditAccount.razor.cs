@@ -55,12 +55,21 @@ public partial class EditAccount : ComponentBase, IDisposable
         _loading = true;
         _newCharacter = null;
         _context?.Dispose();
-        _context = PersistenceContextProvider.CreateNewPlayerContext(await DataSource.GetOwnerAsync().ConfigureAwait(true));
-        _account = await _context.GetByIdAsync<Account>(AccountId).ConfigureAwait(true);
+        var context = _context = PersistenceContextProvider.CreateNewPlayerContext(await DataSource.GetOwnerAsync().ConfigureAwait(true));
         var type = ConfigurationTypes.Find(TypeString) ?? typeof(Account);
-        _model = _account is null || type == typeof(Account) || Id is not { } id
-            ? _account
-            : _account.Characters.FirstOrDefault(c => c.GetId() == id) ?? await _context.GetByIdAsync(id, type).ConfigureAwait(true);
+        try
+        {
+            _account = await context.GetByIdAsync<Account>(AccountId).ConfigureAwait(true);
+            _model = _account is null || type == typeof(Account) || Id is not { } id
+                ? _account
+                : _account.Characters.FirstOrDefault(c => c.GetId() == id) ?? await context.GetByIdAsync(id, type).ConfigureAwait(true);
+        }
+        catch (ObjectDisposedException)
+        {
+            // The page was left, or shows another object, while this loaded: its context ended with it.
+            return;
+        }
+
         _caption = _model switch
         {
             null => "Account",

@@ -15,6 +15,7 @@ using RENVOLOR.Persistence;
 using RENVOLOR.Persistence.AdminAuth;
 using RENVOLOR.Persistence.EntityFramework.AdminAuth;
 using RENVOLOR.Persistence.Initialization.Updates;
+using RENVOLOR.Startup;
 using RENVOLOR.PlugIns;
 using RENVOLOR.Tests.EntityFramework;
 using RENVOLOR.Web.AdminPanel.Auth;
@@ -168,6 +169,43 @@ public class PanelPageFaultsTests
         Assert.Equal(AccountState.Banned, (await check.GetAccountByLoginNameAsync("online1"))!.State);
     });
 
+    [DatabaseFact]
+    public Task AnAccountPageLeftWhileItLoadsLeavesTheNextPageWorking() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        Guid accountId;
+        using (var context = host.PersistenceContextProvider!.CreateNewPlayerContext(await host.ConfigurationSource!.GetOwnerAsync()))
+        {
+            var account = context.CreateNew<Account>();
+            account.LoginName = "hero";
+            await context.SaveChangesAsync();
+            accountId = account.GetId();
+        }
+
+        using var panel = ConfigurationEditorPagesTests.CreatePanel(host);
+        panel.Render<EditAccount>(p => p.Add(e => e.AccountId, accountId));
+        await panel.DisposeComponentsAsync();
+
+        panel.Render<EditAccount>(p => p.Add(e => e.AccountId, accountId)).WaitForElement("#edit-account-save", TimeSpan.FromSeconds(30));
+        Assert.False(panel.Renderer.UnhandledException.IsCompleted);
+    });
+
+    [DatabaseFact]
+    public Task TheGuildListShowsAGuildsAllianceWhoseLinkOpensItsGuild() => WithSignedInServerAsync(async (http, host) =>
+    {
+        using (var context = host.PersistenceContextProvider!.CreateNewGuildContext())
+        {
+            var lions = context.CreateNew<RENVOLOR.DataModel.Entities.Guild>();
+            (lions.Name, lions.Logo, lions.Notice) = ("Lions", new byte[32], string.Empty);
+            var member = context.CreateNew<RENVOLOR.DataModel.Entities.Guild>();
+            (member.Name, member.Logo, member.Notice, member.AllianceGuild) = ("Bears", new byte[32], string.Empty, lions);
+            await context.SaveChangesAsync();
+        }
+
+        var bears = Assert.Single(await new GuildService(host.PersistenceContextProvider).GetAsync(0, 10), g => g.Name == "Bears");
+        Assert.Equal("Lions", bears.AllianceName);
+        Assert.Contains("<h1>Guild: Lions</h1>", await http.GetStringAsync($"/guild/{bears.AllianceGuildId}"), StringComparison.Ordinal);
+    });
+
     [Fact]
     public void TheServerAnnouncementsAreOffWithoutAConfiguration()
     {
@@ -177,16 +215,18 @@ public class PanelPageFaultsTests
         Assert.False(manager.IsPlugInActive(typeof(ServerAnnouncementsPlugIn)));
     }
 
-    private static async Task WithSignedInServerAsync(Func<HttpClient, Task> test)
+    private static async Task WithSignedInServerAsync(Func<HttpClient, Task> test) => await WithSignedInServerAsync((http, _) => test(http));
+
+    private static async Task WithSignedInServerAsync(Func<HttpClient, ServerHost, Task> test)
     {
         Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__LoginName", "host");
         Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__Password", "Correct-Horse-1");
         try
         {
-            await AdminPanelHostTests.WithServerAsync(async (http, _) =>
+            await AdminPanelHostTests.WithServerAsync(async (http, host) =>
             {
                 (await http.PostAsJsonAsync(AdminAuthenticationDefaults.SignInPath, new { loginName = "host", password = "Correct-Horse-1" })).EnsureSuccessStatusCode();
-                await test(http);
+                await test(http, host);
             });
         }
         finally

@@ -6,6 +6,7 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic.PlugIns.ChatCommands;
 using RENVOLOR.GameLogic.PlugIns.GameplayRules;
 using RENVOLOR.Interfaces;
+using RENVOLOR.PlugIns;
 using RENVOLOR.Tests.EntityFramework;
 using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 
@@ -22,7 +23,8 @@ public sealed class GameOverTheWireGuildTests(GameOverTheWireTests.Server server
     [DatabaseFact]
     public async Task APlayerOfTheLevelCreatesAGuildWhichTheGuildServerKeeps()
     {
-        this.ConfigureGuildLimits(new GuildLimitsConfiguration());
+        // The new database holds the plug-in's default settings, which the start stored (other tests change the plug-in's).
+        this.ConfigureGuildLimits(this._wire.GameServer.Context.Configuration.PlugInConfigurations.Single(c => c.TypeId == typeof(GuildLimitsPlugIn).GUID).GetConfiguration<GuildLimitsConfiguration>()!);
         await using var client = await this._wire.EnterWorldAsync("founder", "Founder");
         var player = await this._wire.PlayerAsync("Founder");
 
