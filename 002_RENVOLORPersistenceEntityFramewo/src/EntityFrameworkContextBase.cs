@@ -19,6 +19,8 @@ internal class EntityFrameworkContextBase : IContext
     /// </summary>
     private readonly AsyncLock _lock = new();
 
+    private volatile bool _disposed;
+
     /// <summary>
     /// Initializes a new instance of the <see cref="EntityFrameworkContextBase"/> class.
     /// </summary>
@@ -71,7 +73,7 @@ internal class EntityFrameworkContextBase : IContext
     /// <inheritdoc />
     public async ValueTask<bool> SaveChangesAsync(CancellationToken cancellationToken = default)
     {
-        using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         await this.Context.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
         return true;
     }
@@ -125,7 +127,7 @@ internal class EntityFrameworkContextBase : IContext
     /// <inheritdoc />
     public async Task<object> GetByIdAsync(Guid id, Type type, CancellationToken cancellationToken = default)
     {
-        using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         var entity = await this.Context.FindAsync(GetModelType(type), [id], cancellationToken).ConfigureAwait(false);
         if (entity is not null)
         {
@@ -139,7 +141,7 @@ internal class EntityFrameworkContextBase : IContext
     public async ValueTask<IEnumerable<T>> GetAsync<T>(CancellationToken cancellationToken = default)
         where T : class
     {
-        using var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
+        using var l = await this.LockAsync(cancellationToken).ConfigureAwait(false);
         return (await this.GetAsync(typeof(T), cancellationToken).ConfigureAwait(false)).Cast<T>().ToList();
     }
 
@@ -173,7 +175,8 @@ internal class EntityFrameworkContextBase : IContext
     {
         if (this._isOwner)
         {
-            // A load of a page which was left ends before its database context does; later loads find it disposed.
+            // A load of a page which was left ends before its database context does; the waiting ones find it disposed.
+            this._disposed = true;
             using var l = this._lock.Lock();
             this.Context.Dispose();
         }
@@ -184,7 +187,18 @@ internal class EntityFrameworkContextBase : IContext
     /// </summary>
     /// <param name="cancellationToken">The cancellation token.</param>
     /// <returns>What releases the lock.</returns>
-    protected AwaitableDisposable<IDisposable> LockAsync(CancellationToken cancellationToken) => this._lock.LockAsync(cancellationToken);
+    /// <exception cref="ObjectDisposedException">The context was disposed while this waited.</exception>
+    protected async Task<IDisposable> LockAsync(CancellationToken cancellationToken)
+    {
+        var l = await this._lock.LockAsync(cancellationToken).ConfigureAwait(false);
+        if (this._disposed)
+        {
+            l.Dispose();
+            throw new ObjectDisposedException(this.GetType().Name);
+        }
+
+        return l;
+    }
 
     /// <summary>
     /// Loads the data which belongs to the entity: its collections and references, and theirs in
