@@ -56,5 +56,10 @@ public sealed partial class PacketHandler
             CastleSiegeCommandRequestRef request = packet.Span;
             return CastleSiegeGuildCommandAction.IssueCommandAsync(player, player.GetCastleSiegeContext()!, request.Team, request.PositionX, request.PositionY, (CastleSiegeCommandType)request.Command);
         };
+        handlers[(CastleSiegeRegisterRequestRef.Code, CastleSiegeRegisterRequestRef.SubCode)] = (player, _) => CastleSiegeRegistrationAction.RegisterAsync(player);
+        handlers[(CastleSiegeMarkRequestRef.Code, CastleSiegeMarkRequestRef.SubCode)] = (player, packet) =>
+            packet.Length < CastleSiegeMarkRequestRef.Length
+                ? ValueTask.CompletedTask
+                : CastleSiegeRegistrationAction.HandInMarkAsync(player, ((CastleSiegeMarkRequestRef)packet.Span).Slot);
     }
 }

@@ -142,7 +142,7 @@ public sealed class GameClient : IAsyncDisposable
     /// <c>storebuy:&lt;name&gt;:&lt;store slot&gt;</c>.
     /// Castle siege: <c>gate:&lt;1 open|0 close&gt;</c>, <c>siegebuy:&lt;NPC number&gt;:&lt;index&gt;</c>,
     /// <c>siegerepair:&lt;NPC number&gt;:&lt;index&gt;</c>, <c>siegelist:&lt;NPC number&gt;</c>,
-    /// <c>siegecommand:&lt;group&gt;:&lt;x&gt;:&lt;y&gt;:&lt;0 attack|1 defend|2 wait&gt;</c>.
+    /// <c>siegecommand:&lt;group&gt;:&lt;x&gt;:&lt;y&gt;:&lt;0 attack|1 defend|2 wait&gt;</c>, <c>siegeregister</c>, <c>siegemark:&lt;inventory slot&gt;</c>.
     /// </summary>
     public ValueTask SendStepAsync(string step)
     {
@@ -199,7 +199,7 @@ public sealed class GameClient : IAsyncDisposable
             "sell" => this.SendAsync(memory => { _ = new NpcItemSellRequestRef(memory.Span[..NpcItemSellRequestRef.Length]) { Slot = byte.Parse(argument) }; return NpcItemSellRequestRef.Length; }),
             "use" => this.SendAsync(memory => { _ = new ItemConsumeRequestRef(memory.Span[..ItemConsumeRequestRef.Length]) { Slot = byte.Parse(argument) }; return ItemConsumeRequestRef.Length; }),
             "drop" => this.SendAsync(memory => { _ = new ItemDropRequestRef(memory.Span[..ItemDropRequestRef.Length]) { Slot = byte.Parse(argument) }; return ItemDropRequestRef.Length; }),
-            // The castle siege: the gate lever, the defense structures and the siege command (F2 70 to 74).
+            // The castle siege: the gate lever, the defense structures, the siege command, the registration and its marks (F2 70 to 76).
             "gate" => this.SendAsync(memory => { _ = new CastleSiegeGateOperateRequestRef(memory.Span[..CastleSiegeGateOperateRequestRef.Length]) { Open = byte.Parse(argument) }; return CastleSiegeGateOperateRequestRef.Length; }),
             "siegebuy" or "siegerepair" => this.SendAsync(memory =>
             {
@@ -223,6 +223,8 @@ public sealed class GameClient : IAsyncDisposable
                 _ = new CastleSiegeCommandRequestRef(memory.Span[..CastleSiegeCommandRequestRef.Length]) { Team = parts[0], PositionX = parts[1], PositionY = parts[2], Command = parts[3] };
                 return CastleSiegeCommandRequestRef.Length;
             }),
+            "siegeregister" => this.SendAsync(memory => { _ = new CastleSiegeRegisterRequestRef(memory.Span[..CastleSiegeRegisterRequestRef.Length]); return CastleSiegeRegisterRequestRef.Length; }),
+            "siegemark" => this.SendAsync(memory => { _ = new CastleSiegeMarkRequestRef(memory.Span[..CastleSiegeMarkRequestRef.Length]) { Slot = byte.Parse(argument) }; return CastleSiegeMarkRequestRef.Length; }),
             "jewelbank" => this.SendAsync(memory =>
             {
                 var parts = argument.Split(':', 4);

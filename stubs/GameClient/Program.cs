@@ -10,7 +10,7 @@
 // allianceanswer:<guild master>:<0|1>.
 // Trade and personal store: trade:<name>, tradeanswer:<name>:<0|1>, tradeitem:<slot>, trademoney:<amount>, tradeconfirm, tradecancel,
 // store:<open|close>, storeview:<name>, storebuy:<name>:<store slot>.
-// The castle siege: gate:<1|0>, siegebuy:<NPC number>:<index>, siegerepair:<NPC number>:<index>, siegelist:<NPC number>, siegecommand:<group>:<x>:<y>:<command>.
+// The castle siege: gate:<1|0>, siegebuy:<NPC number>:<index>, siegerepair:<NPC number>:<index>, siegelist:<NPC number>, siegecommand:<group>:<x>:<y>:<command>, siegeregister, siegemark:<slot>.
 using GameClient;
 
 if (args.Length < 4)
@@ -20,7 +20,7 @@ if (args.Length < 4)
         + "cashshop:<open|close|buy:<package>>|escrow:<action>[:<payload>]|"
         + "guildcreate:<guild name>|guildjoin:<guild master>|guildanswer:<name>:<0|1>|alliance:<guild master>|allianceanswer:<guild master>:<0|1>|"
         + "trade:<name>|tradeanswer:<name>:<0|1>|tradeitem:<slot>|trademoney:<amount>|tradeconfirm|tradecancel|store:<open|close>|storeview:<name>|storebuy:<name>:<store slot>|"
-        + "gate:<1|0>|siegebuy:<number>:<index>|siegerepair:<number>:<index>|siegelist:<number>|siegecommand:<group>:<x>:<y>:<command>|"
+        + "gate:<1|0>|siegebuy:<number>:<index>|siegerepair:<number>:<index>|siegelist:<number>|siegecommand:<group>:<x>:<y>:<command>|siegeregister|siegemark:<slot>|"
         + "itemstack[:split:<inventory|vault>:<slot>:<count>|:unlock:<kind>]|bugreport[:submit:<category>:<text>]|giftbox[:collect:<letter>:<character>]|vip[:daily|:purchase:<level>:<days>:<token>]|"
         + "rename:<old>:<new>|vaultpin:<PIN>:<password>|vaultpinremove:<password>|vaultunlock:<PIN>|"
         + string.Join('|', GameClient.GameClient.FeatureRequests.Keys) + "]...");

@@ -3,7 +3,7 @@ using System.Buffers.Binary;
 
 namespace RENVOLOR.Network.Packets.ClientToServer;
 
-// The castle siege's gate lever, defense structures and commands. No file of the first commit gives them, so their
+// The castle siege's gate lever, defense structures, commands and guild registration. No file of the first commit gives them, so their
 // codes were chosen (see the README): code F2, as the NPC talk.
 
 /// <summary>
@@ -239,4 +239,80 @@ public readonly ref struct CastleSiegeCommandRequestRef
 
     public static implicit operator CastleSiegeCommandRequestRef(Span<byte> packet) => new CastleSiegeCommandRequestRef(packet, false);
     public static implicit operator Span<byte>(CastleSiegeCommandRequestRef packet) => packet._data;
+}
+
+/// <summary>
+/// Registers the guild of the guild master who talks to the registration guardsman for the next siege.
+/// </summary>
+public readonly ref struct CastleSiegeRegisterRequestRef
+{
+    private readonly Span<byte> _data;
+
+    public CastleSiegeRegisterRequestRef(Span<byte> data) : this(data, true) { }
+
+    private CastleSiegeRegisterRequestRef(Span<byte> data, bool initialize)
+    {
+        _data = data;
+        if (initialize)
+        {
+            Header.Type = HeaderType;
+            Header.Code = Code;
+            Header.Length = (byte)Math.Min(data.Length, Length);
+            Header.SubCode = SubCode;
+        }
+    }
+
+    public static byte HeaderType => 0xC1;
+
+    public static byte Code => 0xF2;
+
+    public static byte SubCode => 0x75;
+
+    public static int Length => 4;
+
+    public C1HeaderWithSubCodeRef Header => new C1HeaderWithSubCodeRef(_data);
+
+    public static implicit operator CastleSiegeRegisterRequestRef(Span<byte> packet) => new CastleSiegeRegisterRequestRef(packet, false);
+    public static implicit operator Span<byte>(CastleSiegeRegisterRequestRef packet) => packet._data;
+}
+
+/// <summary>
+/// Hands in the Sign of Lord item of the inventory slot (offset 4) as marks of the own registered guild, at the registration guardsman.
+/// </summary>
+public readonly ref struct CastleSiegeMarkRequestRef
+{
+    private readonly Span<byte> _data;
+
+    public CastleSiegeMarkRequestRef(Span<byte> data) : this(data, true) { }
+
+    private CastleSiegeMarkRequestRef(Span<byte> data, bool initialize)
+    {
+        _data = data;
+        if (initialize)
+        {
+            Header.Type = HeaderType;
+            Header.Code = Code;
+            Header.Length = (byte)Math.Min(data.Length, Length);
+            Header.SubCode = SubCode;
+        }
+    }
+
+    public static byte HeaderType => 0xC1;
+
+    public static byte Code => 0xF2;
+
+    public static byte SubCode => 0x76;
+
+    public static int Length => 5;
+
+    public C1HeaderWithSubCodeRef Header => new C1HeaderWithSubCodeRef(_data);
+
+    public byte Slot
+    {
+        get => _data[4];
+        set => _data[4] = value;
+    }
+
+    public static implicit operator CastleSiegeMarkRequestRef(Span<byte> packet) => new CastleSiegeMarkRequestRef(packet, false);
+    public static implicit operator Span<byte>(CastleSiegeMarkRequestRef packet) => packet._data;
 }

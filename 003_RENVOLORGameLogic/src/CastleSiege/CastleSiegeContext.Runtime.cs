@@ -15,6 +15,11 @@ namespace RENVOLOR.GameLogic.CastleSiege;
 /// </summary>
 public sealed class CastleSiegeContext
 {
+    /// <summary>
+    /// The side of the registered guilds which attack the castle; <see cref="CastleSiegeJoinSide"/> has no name for it.
+    /// </summary>
+    public const CastleSiegeJoinSide AttackSide = (CastleSiegeJoinSide)5;
+
     private readonly SemaphoreSlim machineLock = new(1, 1);
 
     private readonly IContext? persistenceContext;
@@ -385,6 +390,15 @@ public sealed class CastleSiegeContext
         {
             var ownerName = await serverContext.GuildServer.GetPersistentGuildNameAsync(ownerId).ConfigureAwait(false);
             guilds.Add((ownerId, ownerName ?? string.Empty, CastleSiegeJoinSide.Defense, true));
+        }
+
+        // The registered guilds with the most marks (the earlier registration first) attack, each on side 5, which has no name.
+        using (var persistence = this.Server.PersistenceContextProvider.CreateNewTypedContext(typeof(CastleSiegeGuildRegistration), false, this.Server.Configuration))
+        {
+            var registrations = await persistence.GetAsync<CastleSiegeGuildRegistration>().ConfigureAwait(false);
+            guilds.AddRange(registrations.Where(r => guilds.All(guild => guild.GuildId != r.GuildId))
+                .OrderByDescending(r => r.Marks).ThenBy(r => r.RegistrationOrder).Take(this.Configuration.MaxAttackingGuilds)
+                .Select(r => (r.GuildId, r.GuildName, AttackSide, true)));
         }
 
         foreach (var guild in guilds)

@@ -1,6 +1,7 @@
 namespace RENVOLOR.Tests.Server;
 
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.Attributes;
@@ -12,7 +13,8 @@ using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 
 /// <summary>
 /// The castle siege requests over the wire (F2 70 to 74), on a siege whose castle the guild of Keeper holds and which
-/// the guild of Raider attacks: the gate lever, the siege command, and the defense structure's buy, list and repair.
+/// the guild of Raider attacks: the gate lever, the siege command, the defense structure's buy, list and repair, and the
+/// registration at the guardsman (F2 75, 76).
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireCastleSiegeTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
@@ -70,6 +72,35 @@ public sealed class GameOverTheWireCastleSiegeTests(GameOverTheWireTests.Server 
         Assert.Equal(10_000 - 5_000 - (600 * 2), player.Money);
     }
 
+    [DatabaseFact]
+    public async Task AMasterBelowTheMinimumLevelIsRefusedARegisteredGuildHandsInMarksAndAttacksAtTheSiegesStart()
+    {
+        var siege = await this.SiegeAsync();
+        await siege.ChangeStateAsync(CastleSiegeState.Remain, DateTime.MaxValue); // the registration is open while the siege isn't running
+        await (await this._wire.EnterWorldAsync("bidder", "Bidder")).DisposeAsync();
+        await this._wire.UpdateCharacterAsync("Bidder", character => (character.CurrentMap, character.PositionX, character.PositionY) = (siege.Configuration.CastleSiegeMapDefinition, 130, 130));
+        await AddGuildAsync(this._wire, "Bidder");
+        await using var bidder = await this._wire.EnterWorldAsync("bidder", "Bidder", create: false);
+        var player = await this._wire.PlayerAsync("Bidder");
+        player.Attributes![Stats.Level] = 1;
+        await bidder.SendStepAsync("npc:224");
+        await bidder.SendStepAsync("siegeregister");
+        Assert.Equal("Message (1): siege registration: refused, level 2 needed", await ReceiveAsync(bidder, "Message (1): siege"));
+        player.Attributes[Stats.Level] = 2;
+        await bidder.SendStepAsync("siegeregister");
+        Assert.Equal("Message (1): siege registration: Bidders registered as number 1", await ReceiveAsync(bidder, "Message (1): siege"));
+        Assert.True(await player.CanReceiveItemAsync(siege.Configuration.SignOfLordItemDefinition!));
+        await bidder.SendStepAsync("siegemark:" + player.Inventory!.Items.Single(i => i.Definition == siege.Configuration.SignOfLordItemDefinition).ItemSlot);
+        Assert.Equal("Message (1): siege registration: Bidders has 1 marks", await ReceiveAsync(bidder, "Message (1): siege"));
+
+        await siege.ForceStartAsync(DateTime.UtcNow);
+        await bidder.SendStepAsync("npc:219");
+        await bidder.SendStepAsync("gate:1");
+        Assert.Equal("Message (1): Only the defense operates the gate.", await ReceiveAsync(bidder, "Message (1)"));
+        await bidder.SendStepAsync("siegecommand:0:131:141:0");
+        Assert.Equal("Message (4): castle siege: command Attack to group 0 at 131,141", await ReceiveAsync(bidder, "Message (4): castle siege: command"));
+    }
+
     /// <summary>Makes the character the master of a new guild, named after it ("Keeper" of "Keepers").</summary>
     internal static async Task<Guid> AddGuildAsync(GameOverTheWireTests wire, string characterName)
     {
@@ -89,7 +120,7 @@ public sealed class GameOverTheWireCastleSiegeTests(GameOverTheWireTests.Server 
 
     /// <summary>
     /// The siege on Lorencia, loaded and running once for the server: a gate (instance 1, at 134,132) and its lever
-    /// next to the characters; the castle held by the guild of Keeper (its master), attacked by that of Raider.
+    /// next to the characters, the registration guardsman (224) too (registering from level 2, one member, one attacker); the castle held by the guild of Keeper (its master), attacked by that of Raider.
     /// </summary>
     private async Task<CastleSiegeContext> SiegeAsync()
     {
@@ -117,14 +148,25 @@ public sealed class GameOverTheWireCastleSiegeTests(GameOverTheWireTests.Server 
             await context.SaveChangesAsync();
         }
 
+        var sign = default(ItemDefinition);
+        using (var context = this.GameServer.Context.PersistenceContextProvider.CreateNewConfigurationContext())
+        {
+            sign = context.CreateNew<ItemDefinition>();
+            (sign.Name, sign.Group, sign.Number, sign.Width, sign.Height, sign.Durability) = ("Sign of Lord", 14, 21, 1, 1, 255);
+            (await context.GetAsync<GameConfiguration>()).Single().Items.Add(sign);
+            this.GameServer.Context.Configuration.Items.Add(sign);
+            await context.SaveChangesAsync();
+        }
+
         using (var context = this.GameServer.Context.PersistenceContextProvider.CreateNewConfigurationContext())
         {
             var configuration = context.CreateNew<CastleSiegeConfiguration>();
             (configuration.Enabled, configuration.CastleSiegeMapDefinition, configuration.GateBuyPrice, configuration.GateRepairCostPerHealthPoint) = (true, lorencia, 5_000, 2);
+            (configuration.RegisterMinLevel, configuration.RegisterMinMembers, configuration.SignOfLordItemDefinition, configuration.MaxAttackingGuilds) = (2, 1, sign, 1);
             var life = context.CreateNew<CastleSiegeUpgradeDefinition>();
             (life.Level, life.Value) = (0, 1000);
             configuration.GateLifeUpgrades.Add(life);
-            foreach (var (number, x, y) in new[] { (CastleSiegeGate.MonsterNumber, 134, 132), (CastleSiegeLever.MonsterNumber, 132, 130) })
+            foreach (var (number, x, y) in new[] { (CastleSiegeGate.MonsterNumber, 134, 132), (CastleSiegeLever.MonsterNumber, 132, 130), ((short)224, 128, 130) })
             {
                 var monster = context.CreateNew<MonsterDefinition>();
                 (monster.Number, monster.Designation) = (number, "Siege " + number);
@@ -138,6 +180,7 @@ public sealed class GameOverTheWireCastleSiegeTests(GameOverTheWireTests.Server 
 
         this.GameServer.Context.PlugInManager.ActivatePlugIn(typeof(CastleSiegePlugIn).GUID);
         this.GameServer.Context.PlugInManager.ActivatePlugIn(typeof(CastleSiegeLeverTalkPlugIn).GUID);
+        this.GameServer.Context.PlugInManager.ActivatePlugIn(typeof(CastleSiegeRegistrationGuardsmanTalkPlugIn).GUID);
 
         // The periodic task loads the siege and spawns its NPCs; the panel's force start begins the siege.
         await DuelPathTests.WaitAsync(() => this.GameServer.Context.GetCastleSiegeContext()?.NpcController.Npcs.All(npc => npc.SpawnedInstance is not null) == true);
