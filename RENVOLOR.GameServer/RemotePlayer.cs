@@ -29,6 +29,7 @@ public sealed class RemotePlayer : Player, IHasIpAddress
         this.ViewPlugIns.Add(new CastleSiegeViews(connection));
         this.ViewPlugIns.Add(new GuildViews(connection));
         this.ViewPlugIns.Add(new KanturuViews(connection, this));
+        this.ViewPlugIns.Add(new MiniGameViews(connection));
         this.PlayerState.CurrentStateChanged += this.PublishWorldEntryAsync;
     }
 

@@ -43,6 +43,11 @@ public static class AttackableExtensions
         if (target is Player player && attributes[Stats.CurrentHealth] <= 0)
         {
             (attacker as Player)?.CountPlayerKill(player);
+            if (attacker is Player { CurrentMiniGame: { } miniGame } playerKiller)
+            {
+                await miniGame.CountKillAsync(playerKiller, player).ConfigureAwait(false);
+            }
+
             if (attacker is Player killer && killer != player && player.DuelRoom is { } duel)
             {
                 await duel.ScoreAsync(killer).ConfigureAwait(false);

@@ -56,7 +56,7 @@ public partial class Player
         }
     }
 
-    private ExitGate? GetDefaultSpawnGate()
+    internal ExitGate? GetDefaultSpawnGate()
     {
         var map = this.CurrentMap?.Definition;
         return (map?.SafezoneMap ?? map)?.ExitGates.FirstOrDefault(gate => gate.IsSpawnGate);

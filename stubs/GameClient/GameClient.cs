@@ -408,6 +408,8 @@ public sealed class GameClient : IAsyncDisposable
             [0xC1, _, 0xF3, 0x16, ..] when packet.Length >= CharacterRenameResultRef.Length
                 => $"Character {((CharacterRenameResultRef)span).OldName} renamed to {((CharacterRenameResultRef)span).NewName}: result {((CharacterRenameResultRef)span).Result}",
             [0xC1, _, 0x9A, ..] when packet.Length >= BloodCastleEnterResult.Length => $"Blood Castle enter result: {((BloodCastleEnterResult)packet.AsMemory()).Result}",
+            [0xC1, _, 0x9B, ..] when packet.Length >= BloodCastleState.Length
+                => $"Mini game state {((BloodCastleState)packet.AsMemory()).State}: {((BloodCastleState)packet.AsMemory()).RemainSecond} s left, {((BloodCastleState)packet.AsMemory()).CurMonster}/{((BloodCastleState)packet.AsMemory()).MaxMonster} killed",
             [0xC1, _, 0xD2, _, ..] => $"Cash shop answer D2 {span[3]:X2}",
             [0xC1, _, 0xAF, 0x01, ..] when packet.Length >= ChaosCastleEnterResultRef.Length => $"Chaos Castle enter result: {((ChaosCastleEnterResultRef)span).Result}",
             [0xC1, _, 0xD1, 0x00, ..] when packet.Length >= KanturuRefineryStateRef.Length

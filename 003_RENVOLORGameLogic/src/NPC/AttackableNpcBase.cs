@@ -133,6 +133,11 @@ public abstract class AttackableNpcBase : NonPlayerCharacter, IAttackable, IAtta
             await plugIn.AttackableGotKilledAsync(this, killer).ConfigureAwait(false);
         }
 
+        if (killer is Player { CurrentMiniGame: { } miniGame } player)
+        {
+            await miniGame.CountKillAsync(player, this).ConfigureAwait(false);
+        }
+
         await this.OnDeathAsync(killer).ConfigureAwait(false);
     }
 

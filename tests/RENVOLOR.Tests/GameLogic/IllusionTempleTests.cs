@@ -32,7 +32,7 @@ public class IllusionTempleTests
 
         var temple = new IllusionTempleContext(new BasicModel.MiniGameDefinition(), gameContext, map);
         await temple.OpenEntranceAsync();
-        Assert.True(await temple.TryEnterAsync(player));
+        Assert.Equal(MiniGameEnterResult.Success, await temple.TryEnterAsync(player));
         await temple.StartAsync();
         var allianceStorage = new NonPlayerCharacter(new BasicModel.MonsterSpawnArea { X1 = 11, X2 = 11, Y1 = 11, Y2 = 11 }, new BasicModel.MonsterDefinition { Number = 383 }, map);
         allianceStorage.Initialize();

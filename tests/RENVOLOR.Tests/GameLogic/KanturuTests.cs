@@ -25,7 +25,7 @@ public class KanturuTests
             new() { Kind = KanturuPhaseKind.Nightmare, TimeLimit = TimeSpan.FromHours(1), TimeLimitGroup = group },
         ]);
         await game.OpenEntranceAsync();
-        Assert.True(await game.TryEnterAsync(player));
+        Assert.Equal(MiniGameEnterResult.Success, await game.TryEnterAsync(player));
 
         await game.StartAsync();
         for (var wait = 0; wait < 100 && game.State != MiniGameState.Ended; wait++)

@@ -18,7 +18,7 @@ public class MiniGameTests
         var miniGame = new MiniGameContext(new BasicModel.MiniGameDefinition { MaximumPlayerCount = 1 }, context.GameContext, new GameMap(new BasicModel.GameMapDefinition()));
 
         await miniGame.OpenEntranceAsync();
-        Assert.True(await miniGame.TryEnterAsync(player));
+        Assert.Equal(MiniGameEnterResult.Success, await miniGame.TryEnterAsync(player));
         Assert.Same(miniGame, player.CurrentMiniGame);
         await miniGame.StartAsync();
         await miniGame.EndAsync(player, [player]);

@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using Microsoft.Extensions.Logging;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.GameLogic.MiniGames.EventDirector;
@@ -24,7 +23,6 @@ public class KanturuContext : MiniGameContext
     private static readonly TimeSpan CheckInterval = TimeSpan.FromMilliseconds(100);
 
     private readonly IReadOnlyList<KanturuPhaseDefinition> phases;
-    private readonly ConcurrentQueue<Monster> monsters = new();
     private readonly CancellationTokenSource ending = new();
     private readonly ActiveWaveSequence waves = new();
     private readonly TransitionBlockAdapter transition;
@@ -60,26 +58,16 @@ public class KanturuContext : MiniGameContext
     }
 
     /// <inheritdoc />
-    /// <remarks>The phases are played from now on.</remarks>
-    public override async ValueTask StartAsync()
-    {
-        await base.StartAsync().ConfigureAwait(false);
-        _ = Task.Run(this.PlayAsync);
-    }
-
-    /// <inheritdoc />
-    /// <remarks>The phase which is played stops, and the monsters of the game leave the map.</remarks>
+    /// <remarks>The phase which is played stops.</remarks>
     public override async ValueTask EndAsync(Player? winner, IReadOnlyCollection<Player> finishers)
     {
         await this.ending.CancelAsync().ConfigureAwait(false);
         await base.EndAsync(winner, finishers).ConfigureAwait(false);
-        while (this.monsters.TryDequeue(out var monster))
-        {
-            await monster.DisposeAsync().ConfigureAwait(false);
-        }
     }
 
-    private async Task PlayAsync()
+    /// <inheritdoc />
+    /// <remarks>The phases are played instead of the spawn waves' times.</remarks>
+    protected override async Task PlayAsync()
     {
         var won = true;
         try
@@ -132,33 +120,6 @@ public class KanturuContext : MiniGameContext
     private async Task<IReadOnlyList<Monster>> SpawnPhaseWaveAsync()
         => this.phaseMonsters = await this.SpawnWaveAsync(this.phaseNumber).ConfigureAwait(false);
 
-    private async Task<IReadOnlyList<Monster>> SpawnWaveAsync(byte waveNumber)
-    {
-        var spawned = new List<Monster>();
-        var areas = this.Map.Definition.MonsterSpawns?
-            .Where(a => a.SpawnTrigger == SpawnTrigger.Event && a.WaveNumber == waveNumber && a.MonsterDefinition is { IsActive: true, ObjectKind: NpcObjectKind.Monster })
-            .ToList() ?? [];
-        foreach (var area in areas)
-        {
-            for (var i = 0; i < Math.Max((short)1, area.Quantity); i++)
-            {
-                var monster = new Monster(area, area.MonsterDefinition!, this.Map, this.GameContext.DropGenerator, new BasicMonsterIntelligence(), this.GameContext.PlugInManager, this.GameContext.PathFinderPool);
-                monster.Initialize();
-                await this.Map.AddAsync(monster).ConfigureAwait(false);
-                monster.OnSpawn();
-                spawned.Add(monster);
-                this.monsters.Enqueue(monster);
-            }
-        }
-
-        if (this.Definition.SpawnWaves?.FirstOrDefault(w => w.WaveNumber == waveNumber)?.Message.ToString() is { Length: > 0 } message)
-        {
-            await this.ForAllPlayersAsync(player => player.InvokeViewPlugInAsync<IShowMessagePlugIn>(p => p.ShowMessageAsync(message, MessageType.GoldenCenter)).AsTask()).ConfigureAwait(false);
-        }
-
-        return spawned;
-    }
-
     private async Task<bool> WaitForNightmareAsync(KanturuPhaseDefinition phase, CancellationToken cancellationToken)
         => await this.WaitUntilKilledAsync(this.phaseMonsters.Take(1).ToList(), cancellationToken).ConfigureAwait(false);
 
@@ -185,15 +146,7 @@ public class KanturuContext : MiniGameContext
 
     private async ValueTask ShowMonsterCountAsync()
     {
-        var count = this.monsters.Count(monster => monster.IsAlive);
+        var count = this.Monsters.Count(monster => monster.IsAlive);
         await this.ForAllPlayersAsync(player => player.ShowBlueMessageAsync($"Kanturu monsters left: {count}").AsTask()).ConfigureAwait(false);
-    }
-
-    private async ValueTask ForAllPlayersAsync(Func<Player, Task> action)
-    {
-        foreach (var player in this.Players)
-        {
-            await action(player).ConfigureAwait(false);
-        }
     }
 }
