@@ -7,10 +7,13 @@ using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlayerActions;
+using RENVOLOR.GameLogic.PlugIns;
+using RENVOLOR.GameLogic.PlugIns.PeriodicTasks;
 using RENVOLOR.GameLogic.PlugIns.TeleportNpc;
 using RENVOLOR.GameLogic.Resets;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
+using RENVOLOR.PlugIns;
 using RENVOLOR.Startup;
 using RENVOLOR.Tests.EntityFramework;
 
@@ -241,6 +244,15 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
             var options = ServerStartOptions.Parse(ServerStartArguments.For(string.Empty), new Hashtable(), AppContext.BaseDirectory);
             this.Host = new ServerHost(options, this._settings, NullLoggerFactory.Instance, TextWriter.Null);
             await this.Host.StartAsync(CancellationToken.None);
+
+            // The tests run at any hour: the plug-ins that start by a timetable (the happy hour, the mini games and
+            // invasions) would put their messages among a test's answers, so a test starts those it plays itself.
+            var plugIns = ((RENVOLOR.GameServer.GameServer)this.Host.GameServers.Values.Single()).Context.PlugInManager;
+            foreach (var plugIn in plugIns.GetActivePlugInsOf<IPeriodicTaskPlugIn>().Where(p => p.GetType().GetInterfaces().Any(i => i.IsGenericType
+                && i.GetGenericTypeDefinition() == typeof(ISupportCustomConfiguration<>) && i.GenericTypeArguments[0].IsAssignableTo(typeof(PeriodicTaskConfiguration)))).ToList())
+            {
+                plugIns.DeactivatePlugIn(plugIn.GetType().GUID);
+            }
         }
 
         public async Task DisposeAsync()
