@@ -1,3 +1,5 @@
+using Bunit;
+using Microsoft.Extensions.DependencyInjection;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
 using RENVOLOR.GameLogic.CastleSiege;
@@ -12,7 +14,7 @@ namespace RENVOLOR.Tests.AdminPanel;
 public class CastleSiegeManagementServiceTests
 {
     [DatabaseFact]
-    public Task TaxesAndRegistrationsOfTheRunningSiegeAreChanged() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    public Task TaxesAndRegistrationsOfTheRunningSiegeAreChangedAndThePageListsTheRegistrations() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
     {
         var server = host.GameServers.Values.OfType<RENVOLOR.GameServer.GameServer>().First();
         using (var context = host.PersistenceContextProvider!.CreateNewConfigurationContext())
@@ -30,6 +32,7 @@ public class CastleSiegeManagementServiceTests
             var registration = context.CreateNew<CastleSiegeGuildRegistration>();
             registration.GuildId = guildId;
             registration.GuildName = "Gone";
+            registration.Marks = 7;
             await context.SaveChangesAsync();
         }
 
@@ -39,6 +42,12 @@ public class CastleSiegeManagementServiceTests
         var snapshot = (await siege.GetSnapshotAsync(server.Id)).Snapshot!;
         Assert.Equal(((byte)3, (byte)4, 1000), (snapshot.ChaosTax, snapshot.StoreTax, snapshot.HuntTax));
         Assert.True(Assert.Single(snapshot.Registrations).IsGuildDeleted);
+        using (var panel = new BunitContext())
+        {
+            panel.Services.AddSingleton(siege);
+            var page = panel.Render<Web.AdminPanel.Pages.CastleSiege>();
+            page.WaitForAssertion(() => Assert.Equal(["0", "Gone", "7"], page.FindAll("#castle-siege-registrations td").Take(3).Select(td => td.TextContent)));
+        }
 
         Assert.True((await siege.RemoveRegistrationAsync(server.Id, guildId)).IsSuccess);
         Assert.Equal(CastleSiegeAdministrationError.GuildNotFound, (await siege.RemoveRegistrationAsync(server.Id, guildId)).Error);
