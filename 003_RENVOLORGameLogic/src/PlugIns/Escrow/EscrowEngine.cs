@@ -336,29 +336,19 @@ namespace RENVOLOR.GameLogic.PlugIns.Escrow
                 }
 
                 // A seller payout is queued for Zen, coin and jewel prices, in the price's currency.
-                if (contract.PriceCurrency == EscrowCurrency.Zen && contract.NetSellerProceeds > 0)
-                {
-                    data.OwedDeliveries.Add(new EscrowOwedDelivery
-                    {
-                        ContractId = contract.ContractId,
-                        RecipientLogin = contract.SellerLogin,
-                        ReasonEn = $"Escrow contract {contract.ContractId} Zen payout",
-                        ReasonVi = $"Thanh toán Zen hợp đồng {contract.ContractId}",
-                        Zen = contract.NetSellerProceeds,
-                        CreatedAtUtc = utcNow,
-                    });
-                }
-                else if (contract.PriceCurrency is EscrowCurrency.WCoinC or EscrowCurrency.WCoinP or EscrowCurrency.GoblinPoints &&
+                if (contract.PriceCurrency is EscrowCurrency.Zen or EscrowCurrency.WCoinC or EscrowCurrency.WCoinP or EscrowCurrency.GoblinPoints &&
                     contract.NetSellerProceeds > 0)
                 {
+                    var zen = contract.PriceCurrency == EscrowCurrency.Zen;
                     data.OwedDeliveries.Add(new EscrowOwedDelivery
                     {
                         ContractId = contract.ContractId,
                         RecipientLogin = contract.SellerLogin,
                         ReasonEn = $"Escrow contract {contract.ContractId} {contract.PriceCurrency} payout",
                         ReasonVi = $"Thanh toán {contract.PriceCurrency} hợp đồng {contract.ContractId}",
+                        Zen = zen ? contract.NetSellerProceeds : 0,
                         CoinCurrency = contract.PriceCurrency,
-                        Coins = contract.NetSellerProceeds,
+                        Coins = zen ? 0 : contract.NetSellerProceeds,
                         CreatedAtUtc = utcNow,
                     });
                 }
