@@ -174,6 +174,13 @@ public sealed class CastleSiegeContext
     public CastleSiegeSchedule GetSchedule() => new(this.Configuration.StateSchedule ?? [], this.Server.ServerTimeZone);
 
     /// <summary>
+    /// Creates a persistence context for the guild registrations of the siege.
+    /// </summary>
+    /// <returns>The context.</returns>
+    public IContext CreateRegistrationContext()
+        => this.Server.PersistenceContextProvider.CreateNewTypedContext(typeof(CastleSiegeGuildRegistration), false, this.Server.Configuration);
+
+    /// <summary>
     /// Gets the players on the siege map.
     /// </summary>
     /// <returns>The players.</returns>
@@ -393,7 +400,7 @@ public sealed class CastleSiegeContext
         }
 
         // The registered guilds with the most marks (the earlier registration first) attack, each on side 5, which has no name.
-        using (var persistence = this.Server.PersistenceContextProvider.CreateNewTypedContext(typeof(CastleSiegeGuildRegistration), false, this.Server.Configuration))
+        using (var persistence = this.CreateRegistrationContext())
         {
             var registrations = await persistence.GetAsync<CastleSiegeGuildRegistration>().ConfigureAwait(false);
             guilds.AddRange(registrations.Where(r => guilds.All(guild => guild.GuildId != r.GuildId))

@@ -170,8 +170,7 @@ public sealed class CastleSiegeManagementService
 
     private static async ValueTask<IReadOnlyList<CastleSiegeRegistrationSnapshot>> GetRegistrationsAsync(CastleSiegeContext context)
     {
-        var provider = context.Server.PersistenceContextProvider;
-        using var persistence = provider.CreateNewTypedContext(typeof(CastleSiegeGuildRegistration), false, context.Server.Configuration);
+        using var persistence = context.CreateRegistrationContext();
         var registrations = (await persistence.GetAsync<CastleSiegeGuildRegistration>().ConfigureAwait(false))
             .OrderBy(registration => registration.RegistrationOrder).ToList();
         if (registrations.Count == 0)
@@ -179,7 +178,7 @@ public sealed class CastleSiegeManagementService
             return [];
         }
 
-        using var guildContext = provider.CreateNewGuildContext();
+        using var guildContext = context.Server.PersistenceContextProvider.CreateNewGuildContext();
         var existing = await guildContext.GetPersistentGuildNamesAsync(registrations.Select(r => r.GuildId).ToList()).ConfigureAwait(false);
         return registrations
             .Select(r => new CastleSiegeRegistrationSnapshot(r.GuildId, existing.GetValueOrDefault(r.GuildId, r.GuildName), r.Marks, r.RegistrationOrder, !existing.ContainsKey(r.GuildId)))
@@ -188,7 +187,7 @@ public sealed class CastleSiegeManagementService
 
     private static async ValueTask<int> RemoveRegistrationsAsync(CastleSiegeContext context, Func<CastleSiegeGuildRegistration, bool> predicate)
     {
-        using var persistence = context.Server.PersistenceContextProvider.CreateNewTypedContext(typeof(CastleSiegeGuildRegistration), false, context.Server.Configuration);
+        using var persistence = context.CreateRegistrationContext();
         var removed = (await persistence.GetAsync<CastleSiegeGuildRegistration>().ConfigureAwait(false)).Where(predicate).ToList();
         foreach (var registration in removed)
         {

@@ -30,7 +30,7 @@ public static class CastleSiegeRegistrationAction
             : members.Count < configuration.RegisterMinMembers ? $"{configuration.RegisterMinMembers} guild members needed"
             : context.SiegeData.OwnerGuildId == guildId ? "the guild holds the castle"
             : null;
-        using var persistence = CreateContext(context);
+        using var persistence = context.CreateRegistrationContext();
         var registrations = (await persistence.GetAsync<CastleSiegeGuildRegistration>().ConfigureAwait(false)).ToList();
         refusal ??= registrations.Any(r => r.GuildId == guildId) ? "the guild is registered already" : null;
         if (refusal is not null)
@@ -69,7 +69,7 @@ public static class CastleSiegeRegistrationAction
             return;
         }
 
-        using var persistence = CreateContext(context);
+        using var persistence = context.CreateRegistrationContext();
         if ((await persistence.GetAsync<CastleSiegeGuildRegistration>().ConfigureAwait(false)).FirstOrDefault(r => r.GuildId == guildId) is not { } registration)
         {
             await player.ShowBlueMessageAsync("siege registration: refused, the guild isn't registered").ConfigureAwait(false);
@@ -106,7 +106,4 @@ public static class CastleSiegeRegistrationAction
 
         return (context, guildId!.Value, serverContext);
     }
-
-    private static RENVOLOR.Persistence.IContext CreateContext(CastleSiegeContext context) =>
-        context.Server.PersistenceContextProvider.CreateNewTypedContext(typeof(CastleSiegeGuildRegistration), false, context.Server.Configuration);
 }
