@@ -39,6 +39,8 @@ public sealed class GameOverTheWireArenaRulesTests
     {
         await using var client = await wire.EnterWorldAsync("arenist", "Arenist");
         var player = (await wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == "Arenist");
+        await GameOverTheWireTests.WaitForStarterKitAsync(client);
+        var money = player.Money;
         await player.CurrentMap!.AddAsync(new DroppedMoney(300, player.Position, player.CurrentMap));
 
         await client.SendStepAsync("pickup");
@@ -47,7 +49,7 @@ public sealed class GameOverTheWireArenaRulesTests
 
         if (!ArenaRules.Active)
         {
-            Assert.Equal("Message (4): money: 300", await ReceiveAsync(client, "Message (4): money"));
+            Assert.Equal($"Message (4): money: {money + 300}", await ReceiveAsync(client, "Message (4): money"));
             Assert.DoesNotContain("in the Arena", await ReceiveAsync(client, "Message (1)"));
             Assert.Equal("Message (4): vault: empty", await ReceiveAsync(client, "Message (4): vault"));
             return;

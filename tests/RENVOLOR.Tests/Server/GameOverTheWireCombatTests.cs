@@ -75,13 +75,14 @@ public sealed class GameOverTheWireCombatTests(GameOverTheWireTests.Server serve
     {
         await using var client = await this._wire.EnterWorldAsync("picker", "Picker");
         var player = (await this._wire.GameServer.Context.GetPlayersAsync()).Single(p => p.Name == "Picker");
-        var map = player.CurrentMap!;
+        await GameOverTheWireTests.WaitForStarterKitAsync(client);
+        var (map, money) = (player.CurrentMap!, player.Money);
         await map.AddAsync(new DroppedMoney(500, new Pathfinding.Point((byte)(player.Position.X + 5), player.Position.Y), map));
         await map.AddAsync(new DroppedMoney(300, new Pathfinding.Point((byte)(player.Position.X + 1), player.Position.Y), map));
 
         await client.SendStepAsync("pickup");
 
-        Assert.Equal("Message (4): money: 300", await ReceiveAsync(client, "Message (4): money"));
+        Assert.Equal($"Message (4): money: {money + 300}", await ReceiveAsync(client, "Message (4): money"));
         Assert.Single(map.Objects.OfType<DroppedMoney>());
     }
 }

@@ -165,6 +165,12 @@ public sealed class GameOverTheWireTests(GameOverTheWireTests.Server server) : I
         }
     }
 
+    /// <summary>Waits for the onboarding's starter kit, paid in the background: its money line comes before or after the inventory.</summary>
+    internal static async Task WaitForStarterKitAsync(GameClient.GameClient client)
+    {
+        try { await ReceiveAsync(client, "Message (4): money", TimeSpan.FromSeconds(3)); } catch (OperationCanceledException) { }
+    }
+
     internal async Task<GameClient.GameClient> LogInAsync(string login)
     {
         using (var context = this.GameServer.Context.PersistenceContextProvider.CreateNewPlayerContext(this.GameServer.Context.Configuration))

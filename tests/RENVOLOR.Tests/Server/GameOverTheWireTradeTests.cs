@@ -29,8 +29,7 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         await using var taker = await this._wire.EnterWorldAsync("taker", "Taker");
         foreach (var client in new[] { giver, taker })
         {
-            // The onboarding's starter kit is paid in the background: its money line comes before or after the inventory.
-            try { await ReceiveAsync(client, "Message (4): money", TimeSpan.FromSeconds(3)); } catch (OperationCanceledException) { }
+            await GameOverTheWireTests.WaitForStarterKitAsync(client);
         }
 
         await this.GiveAsync("Giver", 12);
