@@ -23,7 +23,7 @@ public interface IStorage
     IEnumerable<Item> Items { get; }
 
     /// <summary>
-    /// Gets the slots of the storage which are free.
+    /// Gets the free slots of the storage's grid, e.g. those of the inventory's bag.
     /// </summary>
     IEnumerable<byte> FreeSlots { get; }
 

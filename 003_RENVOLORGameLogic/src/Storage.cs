@@ -56,7 +56,7 @@ public class Storage : IStorage
         get
         {
             var occupied = this.GetOccupiedSlots();
-            for (var slot = this.firstSlotOffset; slot < this.itemSlotStart + this.size; slot++)
+            for (var slot = this.itemSlotStart; slot < this.itemSlotStart + this.size; slot++)
             {
                 if (!occupied.Contains(slot))
                 {

@@ -90,8 +90,8 @@ public sealed partial class PacketHandler
             await seller.SaveProgressAsync().ConfigureAwait(false);
             await buyer.SaveProgressAsync().ConfigureAwait(false);
             var exchange = ShopPrices.GetExchange(price.Kind);
-            using var tradeContext = buyer.GameContext.PersistenceContextProvider.CreateNewTradeContext();
-            var purchase = new ShopPurchase(buyer, seller, price, tradeContext);
+            // Payment items are moved into the seller's persistence context while they lie in no storage, as by ChangeOwner.
+            var purchase = new ShopPurchase(buyer, seller, price, seller.PersistenceContext);
             var result = exchange.CheckFunds(buyer, price);
             if (result == ShopPaymentResult.Success)
             {
@@ -111,7 +111,6 @@ public sealed partial class PacketHandler
 
             await store.RemoveItemAsync(item).ConfigureAwait(false);
             ChangeOwner(seller, buyer, [(item, item.ItemSlot)]);
-            ChangeOwner(buyer, seller, purchase.PaymentItems);
             item.SetStorePrice(null);
             await inventory.AddItemAsync(slot, item).ConfigureAwait(false);
             await seller.SaveProgressAsync().ConfigureAwait(false);

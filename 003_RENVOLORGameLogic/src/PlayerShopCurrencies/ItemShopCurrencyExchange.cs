@@ -47,16 +47,18 @@ public sealed class ItemShopCurrencyExchange : IShopCurrencyExchange {
 		for (int i = 0; i < items.Count; i++) {
 			var item = items[i].Item;
 			byte oldSlot = item.ItemSlot;
-			purchase.TradeContext.Attach(item);
 			await buyerInventory.RemoveItemAsync(item).ConfigureAwait(false);
+			purchase.Buyer.PersistenceContext.Detach(item);
+			purchase.TradeContext.Attach(item);
 			item.ItemSlot = indices[i];
 			if (!await sellerInventory.AddItemAsync(indices[i], item).ConfigureAwait(false)) {
 				// This item is not yet in PaymentItems, so it is restored here; the rollback only
 				// covers earlier items.
 				item.ItemSlot = oldSlot;
+				purchase.TradeContext.Detach(item);
+				purchase.Buyer.PersistenceContext.Attach(item);
 				await buyerInventory.AddItemAsync(oldSlot, item).ConfigureAwait(false);
 				await RollBackPaymentAsync(purchase, buyerInventory, sellerInventory).ConfigureAwait(false);
-				purchase.TradeContext.Detach(item);
 				purchase.Buyer.Logger.LogError("Couldn't move {item} to the free slot {slot} of the inventory of {seller}.",
 					item, indices[i], purchase.Seller);
 				return ShopPaymentResult.Failed;
@@ -137,8 +139,9 @@ public sealed class ItemShopCurrencyExchange : IShopCurrencyExchange {
 		foreach (var (item, slot) in purchase.PaymentItems) {
 			await sellerStorage.RemoveItemAsync(item).ConfigureAwait(false);
 			item.ItemSlot = slot;
-			await buyerStorage.AddItemAsync(slot, item).ConfigureAwait(false);
 			purchase.TradeContext.Detach(item);
+			purchase.Buyer.PersistenceContext.Attach(item);
+			await buyerStorage.AddItemAsync(slot, item).ConfigureAwait(false);
 		}
 		// Cleared so that no notifications go out for a payment that was undone.
 		purchase.PaymentItems.Clear();

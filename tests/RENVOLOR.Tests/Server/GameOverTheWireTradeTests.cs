@@ -94,7 +94,7 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
     }
 
     [DatabaseFact]
-    public async Task TwoStoreItemsPricedInZenAndCoinsAreBoughtAndAPriceInAnotherCoinIsRefused()
+    public async Task StoreItemsPricedInZenCoinsAndItemsAreBoughtAndAPriceInAnotherCoinIsRefused()
     {
         var context = this._wire.GameServer.Context;
         context.PlugInManager.ActivatePlugIn(typeof(PlayerShopCurrenciesFeaturePlugIn).GUID);
@@ -105,6 +105,10 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         await ReceiveAsync(buyer, "Message (4): money");
         await this.GiveAsync("Seller", 204);
         await this.GiveAsync("Seller", 205);
+        await this.GiveAsync("Seller", 206);
+        var gem = context.Configuration.Items.Single(i => i.Name.ValueInNeutralLanguage == "Gem");
+        gem.IsTradable = true;
+        context.FeaturePlugIns.GetPlugIn<PlayerShopCurrenciesFeaturePlugIn>()!.Configuration!.PriceItems.Add(gem);
         var buyerPlayer = await this._wire.PlayerAsync("Buyer");
         var sellerPlayer = await this._wire.PlayerAsync("Seller");
         (buyerPlayer.SelectedCharacter!.Inventory!.Money, buyerPlayer.Account!.WCoinC, sellerPlayer.SelectedCharacter!.Inventory!.Money, sellerPlayer.Account!.WCoinC) = (3000, 50, 0, 0);
@@ -113,8 +117,9 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         await seller.SendStepAsync("chat:/shopprice 1 20 wcoinp");
         Assert.Equal("Message (1): Player shop currency not allowed.", await ReceiveAsync(seller, "Message (1): Player shop currency"));
         await seller.SendStepAsync("chat:/shopprice 1 20 wcoinc");
+        await seller.SendStepAsync("chat:/shopprice 2 2 14/200");
         await seller.SendStepAsync("store:open");
-        Assert.Equal("Message (1): store: open; slot 0 Gem for 1000 zen; slot 1 Gem for 20 WCoinC", await ReceiveAsync(seller, "Message (1): store"));
+        Assert.Equal("Message (1): store: open; slot 0 Gem for 1000 zen; slot 1 Gem for 20 WCoinC; slot 2 Gem for 2 Gem", await ReceiveAsync(seller, "Message (1): store"));
         await buyer.SendStepAsync("storebuy:Seller:0");
         await buyer.SendStepAsync("storebuy:Seller:1");
 
@@ -124,6 +129,24 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         using var stored = context.PersistenceContextProvider.CreateNewPlayerContext(context.Configuration);
         var bought = (await stored.GetAccountByLoginNameAsync("buyer"))!.Characters.Single().Inventory!.Items;
         Assert.Equal(new (byte?, int?)[] { (12, null), (13, null) }, bought.Select(i => ((byte?)i.ItemSlot, i.StorePrice)).Order());
+
+        // Paid with two of the buyer's four Gems: after both relog, the seller holds them in his bag, the buyer the rest.
+        await this.GiveAsync("Buyer", 14);
+        await this.GiveAsync("Buyer", 15);
+        await buyer.SendStepAsync("storebuy:Seller:2");
+        Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 2 Gem", await ReceiveAsync(buyer, "Message (1): store"));
+        var connections = this._wire.GameServer.CurrentConnections;
+        await seller.DisposeAsync();
+        await buyer.DisposeAsync();
+        while (this._wire.GameServer.CurrentConnections > connections - 2)
+        {
+            await Task.Delay(50);
+        }
+
+        await using var sellerAgain = await this._wire.EnterWorldAsync("seller", "Seller", create: false);
+        await using var buyerAgain = await this._wire.EnterWorldAsync("buyer", "Buyer", create: false);
+        Assert.Equal([12, 13], (await this._wire.PlayerAsync("Seller")).Inventory!.Items.Select(i => (int)i.ItemSlot).Order());
+        Assert.Equal(3, (await this._wire.PlayerAsync("Buyer")).Inventory!.Items.Count());
     }
 
     [DatabaseFact]
