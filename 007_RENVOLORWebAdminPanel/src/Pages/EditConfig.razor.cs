@@ -17,7 +17,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages;
 /// out its lists (the general page of the game configuration).
 /// </summary>
 [Authorize("RENVOLOR.Administrator")]
-public partial class EditConfig : ComponentBase
+public partial class EditConfig : ComponentBase, IDisposable
 {
     private IContext? _context;
     private object? _model;
@@ -48,6 +48,7 @@ public partial class EditConfig : ComponentBase
     /// <inheritdoc />
     protected override async Task OnParametersSetAsync()
     {
+        TakeOutNewStore();
         _loading = true;
         _model = null;
         _hideCollections = Navigation.Uri.EndsWith("/hide-collections", StringComparison.Ordinal);
@@ -83,6 +84,23 @@ public partial class EditConfig : ComponentBase
         => _storeEditContext?.Model == store ? _storeEditContext : _storeEditContext = new EditContext(store);
 
     private void AddStore(MonsterDefinition merchant) => merchant.MerchantStore = _context!.CreateNew<ItemStorage>();
+
+    /// <inheritdoc />
+    public void Dispose() => TakeOutNewStore();
+
+    /// <summary>
+    /// The store is added to the shared configuration: added here and not saved, it would stay there, to be written by
+    /// another page's save. As the members which <see cref="RENVOLOR.Web.Shared.Components.Form.AutoFields"/> added, it
+    /// is taken out of the NPC and of the context instead when the page is left or shows another object.
+    /// </summary>
+    private void TakeOutNewStore()
+    {
+        if (_model is MonsterDefinition { MerchantStore: { } store } merchant && _context!.IsNew(store))
+        {
+            _context.Detach(store);
+            merchant.MerchantStore = null;
+        }
+    }
 
     private async Task SaveAsync()
     {

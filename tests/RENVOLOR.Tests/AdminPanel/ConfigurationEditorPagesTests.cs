@@ -301,6 +301,7 @@ public class ConfigurationEditorPagesTests
         var page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, npc.GetId()));
         page.WaitForAssertion(() => page.InvokeAsync(() => page.FindAll("fieldset").Last(f => f.QuerySelector("legend")!.TextContent == "ItemCraftings").QuerySelectorAll("button").Last(b => b.TextContent == "Add").Click()).GetAwaiter().GetResult(), TimeSpan.FromSeconds(30));
         Assert.Single(npc.ItemCraftings);
+        await page.InvokeAsync(() => page.Find("#edit-config-add-store").Click());
         await panel.DisposeComponentsAsync();
         panel.Render<EditAccount>(p => p.Add(e => e.AccountId, accountId)).WaitForElement("#edit-account-save", TimeSpan.FromSeconds(30));
         page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, monster.GetId()));
@@ -310,7 +311,9 @@ public class ConfigurationEditorPagesTests
 
         Assert.Empty(npc.ItemCraftings);
         using var check = host.PersistenceContextProvider.CreateNewConfigurationContext();
-        Assert.Empty((await check.GetByIdAsync<MonsterDefinition>(npc.GetId())).ItemCraftings);
+        var stored = await check.GetByIdAsync<MonsterDefinition>(npc.GetId());
+        Assert.Empty(stored.ItemCraftings);
+        Assert.Null(stored.MerchantStore);
     });
 
     internal static void WaitUntilSaved<T>(BunitContext panel, IRenderedComponent<T> page)
