@@ -316,6 +316,27 @@ public class ConfigurationEditorPagesTests
         Assert.Null(stored.MerchantStore);
     });
 
+    [DatabaseFact]
+    public Task AStoreLeftUnsavedIsGoneWhenThePageShowsAnotherObject() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        var context = await host.ConfigurationSource.GetContextAsync();
+        var npc = context.CreateNew<MonsterDefinition>();
+        npc.Number = 250;
+        configuration.Monsters.Add(npc);
+        await context.SaveChangesAsync();
+
+        using var panel = CreatePanel(host);
+        var page = panel.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, npc.GetId()));
+        page.WaitForElement("#edit-config-add-store", TimeSpan.FromSeconds(30)).Click();
+        page.Render(p => p.Add(e => e.TypeString, typeof(GameConfiguration).FullName!).Add(e => e.Id, configuration.GetId()));
+        page.WaitForElement("#edit-config-save", TimeSpan.FromSeconds(30)).Click();
+        WaitUntilSaved(panel, page);
+
+        using var check = host.PersistenceContextProvider!.CreateNewConfigurationContext();
+        Assert.Null((await check.GetByIdAsync<MonsterDefinition>(npc.GetId())).MerchantStore);
+    });
+
     internal static void WaitUntilSaved<T>(BunitContext panel, IRenderedComponent<T> page)
         where T : Microsoft.AspNetCore.Components.IComponent
         => page.WaitForAssertion(() => Assert.Equal(ToastLevel.Success, Assert.Single(panel.Services.GetRequiredService<IToastService>().Toasts).Level), TimeSpan.FromSeconds(30));
