@@ -27,11 +27,12 @@ public sealed partial class ServerHost
     {
         var configuration = this.Configuration ?? throw new InvalidOperationException("The game configuration is not loaded.");
         var persistence = this.PersistenceContextProvider!;
-        var plugInManager = new PlugInManager(configuration.PlugInConfigurations, this._loggerFactory, this.CreatePlugInServices(configuration));
+        var services = this.CreatePlugInServices(configuration);
+        var plugInManager = new PlugInManager(configuration.PlugInConfigurations, this._loggerFactory, services);
         plugInManager.CustomConfigReferenceHandler = new ConfigurationReferenceHandler(this.ConfigurationSource!);
         plugInManager.DiscoverAndRegisterPlugIns();
         this.PlugInManager = plugInManager;
-        configuration = await this.InstallPlugInConfigurationsAsync(configuration, cancellationToken).ConfigureAwait(false);
+        configuration = await this.InstallPlugInConfigurationsAsync(configuration, services, cancellationToken).ConfigureAwait(false);
         configuration = await this.ApplyMandatoryUpdatesAsync(configuration, cancellationToken).ConfigureAwait(false);
         foreach (var plugInConfiguration in configuration.PlugInConfigurations)
         {
@@ -90,11 +91,11 @@ public sealed partial class ServerHost
 
     /// <summary>
     /// Stores a configuration for each known plug-in which has none yet, active as the plug-in manager treats it
-    /// without one and with its default settings, so that the admin panel's pages can configure the plug-in; before
-    /// the mandatory updates, which change stored settings only.
+    /// without one and with its default settings (of the plug-in made from the services), so that the admin panel's pages
+    /// can configure the plug-in; before the mandatory updates, which change stored settings only.
     /// </summary>
     /// <returns>The game configuration, reloaded when configurations were added.</returns>
-    private async Task<GameConfiguration> InstallPlugInConfigurationsAsync(GameConfiguration configuration, CancellationToken cancellationToken)
+    private async Task<GameConfiguration> InstallPlugInConfigurationsAsync(GameConfiguration configuration, IServiceProvider services, CancellationToken cancellationToken)
     {
         using var context = this.PersistenceContextProvider!.CreateNewConfigurationContext();
         var stored = (await context.GetAsync<GameConfiguration>(cancellationToken).ConfigureAwait(false)).First();
@@ -104,7 +105,6 @@ public sealed partial class ServerHost
             return configuration;
         }
 
-        var services = this.CreatePlugInServices(configuration);
         foreach (var type in missing)
         {
             var plugInConfiguration = context.CreateNew<PlugInConfiguration>();

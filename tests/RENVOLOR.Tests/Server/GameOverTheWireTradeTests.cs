@@ -79,13 +79,7 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         await taker.SendStepAsync("tradeconfirm");
         await ReceiveAsync(giver, "Message (1): trade: done");
         await ReceiveAsync(taker, "Message (1): trade: done");
-        var connections = this._wire.GameServer.CurrentConnections;
-        await giver.DisposeAsync();
-        await taker.DisposeAsync();
-        while (this._wire.GameServer.CurrentConnections > connections - 2)
-        {
-            await Task.Delay(50);
-        }
+        await this.LeaveAsync(giver, taker);
 
         await using var giverAgain = await this._wire.EnterWorldAsync("giver", "Giver", create: false);
         await using var takerAgain = await this._wire.EnterWorldAsync("taker", "Taker", create: false);
@@ -135,13 +129,7 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         await this.GiveAsync("Buyer", 15);
         await buyer.SendStepAsync("storebuy:Seller:2");
         Assert.Equal("Message (1): store: Buyer bought Gem from Seller for 2 Gem", await ReceiveAsync(buyer, "Message (1): store"));
-        var connections = this._wire.GameServer.CurrentConnections;
-        await seller.DisposeAsync();
-        await buyer.DisposeAsync();
-        while (this._wire.GameServer.CurrentConnections > connections - 2)
-        {
-            await Task.Delay(50);
-        }
+        await this.LeaveAsync(seller, buyer);
 
         await using var sellerAgain = await this._wire.EnterWorldAsync("seller", "Seller", create: false);
         await using var buyerAgain = await this._wire.EnterWorldAsync("buyer", "Buyer", create: false);
@@ -180,6 +168,21 @@ public sealed class GameOverTheWireTradeTests(GameOverTheWireTests.Server server
         await customer.SendStepAsync("storebuy:Trader:0");
 
         Assert.Equal("Message (1): store: Customer bought Gem from Trader for 500 zen", await ReceiveAsync(customer, "Message (1): store"));
+    }
+
+    /// <summary>The clients leave; a leaving player is saved before its connection stops counting.</summary>
+    private async Task LeaveAsync(params GameClient.GameClient[] clients)
+    {
+        var connections = this._wire.GameServer.CurrentConnections;
+        foreach (var client in clients)
+        {
+            await client.DisposeAsync();
+        }
+
+        while (this._wire.GameServer.CurrentConnections > connections - clients.Length)
+        {
+            await Task.Delay(50);
+        }
     }
 
     private async Task GiveAsync(string name, byte slot)
