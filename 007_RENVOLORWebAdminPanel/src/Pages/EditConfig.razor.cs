@@ -27,6 +27,7 @@ public partial class EditConfig : ComponentBase, IDisposable
     private bool _saving;
     private bool _hideCollections;
     private EditContext? _storeEditContext;
+    private ItemStorage? _addedStore;
 
     /// <summary>Gets or sets the full name of the type of the edited object.</summary>
     [Parameter]
@@ -83,7 +84,7 @@ public partial class EditConfig : ComponentBase, IDisposable
     private EditContext StoreEditContext(ItemStorage store)
         => _storeEditContext?.Model == store ? _storeEditContext : _storeEditContext = new EditContext(store);
 
-    private void AddStore(MonsterDefinition merchant) => merchant.MerchantStore = _context!.CreateNew<ItemStorage>();
+    private void AddStore(MonsterDefinition merchant) => merchant.MerchantStore = _addedStore = _context!.CreateNew<ItemStorage>();
 
     /// <inheritdoc />
     public void Dispose() => TakeOutNewStore();
@@ -91,11 +92,12 @@ public partial class EditConfig : ComponentBase, IDisposable
     /// <summary>
     /// The store is added to the shared configuration: added here and not saved, it would stay there, to be written by
     /// another page's save. As the members which <see cref="RENVOLOR.Web.Shared.Components.Form.AutoFields"/> added, it
-    /// is taken out of the NPC and of the context instead when the page is left or shows another object.
+    /// is taken out of the NPC and of the context instead when the page is left or shows another object. Only the store
+    /// which this page added: another session's page of the same NPC may hold one that it hasn't saved yet.
     /// </summary>
     private void TakeOutNewStore()
     {
-        if (_model is MonsterDefinition { MerchantStore: { } store } merchant && _context!.IsNew(store))
+        if (_model is MonsterDefinition { MerchantStore: { } store } merchant && store == _addedStore && _context!.IsNew(store))
         {
             _context.Detach(store);
             merchant.MerchantStore = null;

@@ -268,6 +268,14 @@ public class ConfigurationEditorPagesTests
         page.WaitForAssertion(() => Assert.Contains(page.Find(definition).QuerySelectorAll("option"), o => o.TextContent == "Fruit"), TimeSpan.FromSeconds(30));
         Act(() => page.Find(definition).Change(page.Find(definition).QuerySelectorAll("option").First(o => o.TextContent == "Fruit").GetAttribute("value")));
         Act(() => page.Find("input[id^='Item-ItemSlot-']").Change("3"));
+
+        // Another session's page of the NPC, left before this one saves, leaves this page's store alone.
+        using (var other = CreatePanel(host))
+        {
+            other.Render<EditConfig>(p => p.Add(e => e.TypeString, typeof(MonsterDefinition).FullName!).Add(e => e.Id, npc.GetId())).WaitForElement("#edit-config-save", TimeSpan.FromSeconds(30));
+            await other.DisposeComponentsAsync();
+        }
+
         Act(() => page.Find("#edit-config-save").Click());
         WaitUntilSaved(panel, page);
 
