@@ -291,6 +291,23 @@ public sealed class AdminRbacService : IAdminRbacService
         if (role.IsBuiltIn)
             return new RbacMutationResult(RbacMutationStatus.ValidationError, "Built-in roles cannot be deleted.");
 
+        var affectedUserIds = await ctx.UserRoles.Where(ur => ur.RoleId == roleId)
+            .Select(ur => ur.UserId).ToListAsync(cancellationToken).ConfigureAwait(false);
+        // Each user holding the role loses it, so their CSV roles drop its name and they get a
+        // new security stamp.
+        if (affectedUserIds.Count > 0)
+        {
+            var operators = await ctx.AdminUsers.Where(u => affectedUserIds.Contains(u.Id)).ToListAsync(cancellationToken)
+                .ConfigureAwait(false);
+            foreach (var op in operators)
+            {
+                op.Roles = string.Join(',', op.Roles
+                    .Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries)
+                    .Where(r => !string.Equals(r, role.Name, StringComparison.OrdinalIgnoreCase)));
+                op.SecurityStamp = Guid.NewGuid().ToString("N");
+            }
+        }
+
         ctx.Roles.Remove(role);
         AddAudit(ctx, actorId, actorName, "rbac_role_delete", new { RoleId = roleId, role.Name });
         await ctx.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
