@@ -10,9 +10,7 @@ public class AccountAndTradeCompiledModelTests
 {
     [Theory]
     [InlineData(typeof(AccountContextModel), 51)]
-    // The given ConstValueAttributeEntityType of the trade context looks these up with DeclaredOnly on the EF class,
-    // but the attribute-system base declares them.
-    [InlineData(typeof(TradeContextModel), 50, "ConstValueAttribute.AggregateType has no property", "ConstValueAttribute.Value has no property")]
+    [InlineData(typeof(TradeContextModel), 50)]
     public void CompiledModelFinalizesAndEveryMemberIsBackedByTheEntityClass(Type modelType, int entityTypeCount, params string[] givenFaults)
     {
         // Reading Instance runs the static constructor: Initialize and FinalizeModel.

@@ -55,7 +55,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
             var aggregateType = runtimeEntityType.AddProperty(
                 "AggregateType",
                 typeof(RENVOLOR.AttributeSystem.AggregateType),
-                propertyInfo: typeof(RENVOLOR.Persistence.EntityFramework.Model.ConstValueAttribute).GetProperty("AggregateType", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly),
+                propertyInfo: typeof(RENVOLOR.AttributeSystem.ConstValueAttribute).GetProperty("AggregateType", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly),
                 fieldInfo: typeof(RENVOLOR.AttributeSystem.ConstValueAttribute).GetField("<AggregateType>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly),
                 propertyAccessMode: PropertyAccessMode.PreferField);
 
@@ -97,7 +97,7 @@ namespace RENVOLOR.Persistence.EntityFramework.CompiledModels.ForTradeContext
             var value = runtimeEntityType.AddProperty(
                 "Value",
                 typeof(float),
-                propertyInfo: typeof(RENVOLOR.Persistence.EntityFramework.Model.ConstValueAttribute).GetProperty("Value", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly),
+                propertyInfo: typeof(RENVOLOR.AttributeSystem.ConstValueAttribute).GetProperty("Value", BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly),
                 fieldInfo: typeof(RENVOLOR.AttributeSystem.ConstValueAttribute).GetField("<Value>k__BackingField", BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly),
                 propertyAccessMode: PropertyAccessMode.PreferField,
                 sentinel: 0f);
