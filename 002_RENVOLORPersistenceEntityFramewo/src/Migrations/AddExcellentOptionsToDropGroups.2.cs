@@ -14,8 +14,6 @@ using Npgsql.EntityFrameworkCore.PostgreSQL.Metadata;
 namespace RENVOLOR.Persistence.EntityFramework.Migrations
 {
     /// <inheritdoc />
-    [DbContext(typeof(EntityDataContext))]
-    [Migration("20261104173854_AddExcellentOptionsToDropGroups")]
     public partial class AddExcellentOptionsToDropGroups : Migration
     {
         /// <inheritdoc />
