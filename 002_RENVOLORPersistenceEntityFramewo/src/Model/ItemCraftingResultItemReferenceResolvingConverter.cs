@@ -27,7 +27,7 @@ target.ItemDefinitionId = value;
 return;
 }
 
-break;
+return;
 }
 case 2:
 {
@@ -38,7 +38,7 @@ target.RawItemDefinition = value;
 return;
 }
 
-break;
+return;
 }
 case 3:
 {
@@ -49,7 +49,7 @@ target.ItemDefinition = value;
 return;
 }
 
-break;
+return;
 }
 case 4:
 {
@@ -72,7 +72,7 @@ target.Durability = value;
 return;
 }
 
-break;
+return;
 }
 case 7:
 {
