@@ -27,7 +27,7 @@ target.ItemSlotId = value;
 return;
 }
 
-break;
+return;
 }
 case 5:
 {
@@ -38,7 +38,7 @@ target.RawItemSlot = value;
 return;
 }
 
-break;
+return;
 }
 case 6:
 {
@@ -49,7 +49,7 @@ target.ItemSlot = value;
 return;
 }
 
-break;
+return;
 }
 case 7:
 {
@@ -60,7 +60,7 @@ target.StatProfileId = value;
 return;
 }
 
-break;
+return;
 }
 case 8:
 {
@@ -71,7 +71,7 @@ target.RawStatProfile = value;
 return;
 }
 
-break;
+return;
 }
 case 9:
 {
@@ -82,7 +82,7 @@ target.StatProfile = value;
 return;
 }
 
-break;
+return;
 }
 case 10:
 {
@@ -93,7 +93,7 @@ target.PriceDefinitionId = value;
 return;
 }
 
-break;
+return;
 }
 case 11:
 {
@@ -104,7 +104,7 @@ target.RawPriceDefinition = value;
 return;
 }
 
-break;
+return;
 }
 case 12:
 {
@@ -115,7 +115,7 @@ target.PriceDefinition = value;
 return;
 }
 
-break;
+return;
 }
 case 13:
 {
@@ -126,7 +126,7 @@ target.ConsumeEffectId = value;
 return;
 }
 
-break;
+return;
 }
 case 14:
 {
@@ -137,7 +137,7 @@ target.RawConsumeEffect = value;
 return;
 }
 
-break;
+return;
 }
 case 15:
 {
@@ -148,7 +148,7 @@ target.ConsumeEffect = value;
 return;
 }
 
-break;
+return;
 }
 case 16:
 {
@@ -159,7 +159,7 @@ target.SkillId = value;
 return;
 }
 
-break;
+return;
 }
 case 17:
 {
@@ -170,7 +170,7 @@ target.RawSkill = value;
 return;
 }
 
-break;
+return;
 }
 case 18:
 {
@@ -181,7 +181,7 @@ target.Skill = value;
 return;
 }
 
-break;
+return;
 }
 case 22:
 {
@@ -312,7 +312,7 @@ target.MaximumDropLevel = value;
 return;
 }
 
-break;
+return;
 }
 case 43:
 {
@@ -347,7 +347,7 @@ target.PetExperienceFormula = value;
 return;
 }
 
-break;
+return;
 }
 case 48:
 {
@@ -377,7 +377,7 @@ return;
 }
 }
 
-break;
+return;
 }
 case 2:
 {
@@ -392,7 +392,7 @@ return;
 }
 }
 
-break;
+return;
 }
 case 3:
 {
@@ -407,7 +407,7 @@ return;
 }
 }
 
-break;
+return;
 }
 case 19:
 {
@@ -422,7 +422,7 @@ return;
 }
 }
 
-break;
+return;
 }
 case 20:
 {
@@ -437,7 +437,7 @@ return;
 }
 }
 
-break;
+return;
 }
 case 21:
 {
@@ -452,7 +452,7 @@ return;
 }
 }
 
-break;
+return;
 }
 }
 
