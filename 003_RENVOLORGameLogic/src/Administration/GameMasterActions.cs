@@ -205,7 +205,7 @@ public static class GameMasterActions
             .GetActiveEffectsSnapshot()
             .Where(effect =>
                 effect.Duration > TimeSpan.Zero &&
-                effect.Duration < Timeout.InfiniteTimeSpan)
+                effect.Duration != Timeout.InfiniteTimeSpan)
             .ToList();
         foreach (MagicEffect effect in temporaryEffects)
         {
