@@ -308,7 +308,8 @@ public sealed class GameServerAdministration : IGameServerAdministration, IGameS
     {
         // The limit counts UTF-16 characters: 16 * 1024 = 16384. Input that is valid JSON but not
         // an object, such as an array or a number, ends in the ArgumentException below.
-        if (arguments!.Length > 16 * 1024) throw new ArgumentException("Plugin input exceeds 16 KiB.", nameof(arguments));
+        arguments ??= "{}";
+        if (arguments.Length > 16 * 1024) throw new ArgumentException("Plugin input exceeds 16 KiB.", nameof(arguments));
         try
         {
             return JsonNode.Parse(arguments, documentOptions: new() { MaxDepth = 16 }) as JsonObject
