@@ -348,9 +348,9 @@ internal static class ChatCommandSettings
         }
 
         var requirements = skill.Requirements;
-        // A skill without its own requirements fails, although those requirements are not
-        // evaluated here. Only the item requirements are checked, and one matching item suffices.
-        if (requirements is null || requirements.Count <= 0)
+        // The skill's own requirements are checked when it has any. Then the item requirements
+        // are checked, and one matching item suffices.
+        if (requirements is not null && requirements.Count > 0 && !AreSkillRequirementsFulfilled(skill, getStat))
         {
             return false;
         }
