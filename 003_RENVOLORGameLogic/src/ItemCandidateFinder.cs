@@ -92,6 +92,7 @@ internal static class ItemCandidateFinder
                 chosenCandidates.Add(chosenCandidate);
                 // Later groups are measured against the plan including this choice.
                 planned2 = chosenPlanned;
+                plannedRequired = GetPlannedRequirement(planned2);
             }
         }
         return chosenCandidates;
@@ -159,7 +160,8 @@ internal static class ItemCandidateFinder
         var key = (characterClass, monsterName.GetSumOfChars());
         // Shields are excluded here. Weapons also need group access for this class, while armor
         // does not.
-        return cache.GetOrAdd(key, _ => config.Items.Where(item => item.DropsFromMonsters && item.QualifiedCharacters.Contains(characterClass) && IsValid(item, false) && (item.Group > MaximumWeaponGroup || characterClass.HasGroupAccess(monsterName, item.Group))).Select(item => CreateCandidate(item, config, characterClass)).ToArray());
+        return cache.GetOrAdd(key, _ => config.Items.Where(item => item.DropsFromMonsters && item.QualifiedCharacters.Contains(characterClass) && IsValid(item, false)).Select(item => CreateCandidate(item, config, characterClass)).ToArray())
+            .Where(c => c.Definition.Group > MaximumWeaponGroup || characterClass.HasGroupAccess(monsterName, c.Definition.Group)).ToArray();
     }
 
     static Candidate CreateCandidate(ItemDefinition itemDef, GameConfiguration config, CharacterClass characterClass)
