@@ -318,7 +318,7 @@ public static class ItemClientDataSync
         {
             entry = new JsonObject
             {
-                ["number"] = item.Number
+                ["number"] = (int)item.Number
             };
             items.Add(entry);
         }
@@ -433,7 +433,7 @@ public static class ItemClientDataSync
                 // parent, so adding the source node itself would throw. Only the number changes;
                 // every other model property is copied as is.
                 target = sourceTarget.DeepClone().AsObject();
-                target["number"] = item.Number;
+                target["number"] = (int)item.Number;
                 models.Add(target);
                 targetCreated = true;
             }
