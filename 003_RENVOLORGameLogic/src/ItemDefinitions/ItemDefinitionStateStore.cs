@@ -87,7 +87,7 @@ public static class ItemDefinitionStateStore
 
         lock (Gate)
         {
-            var store = OpenStore();
+            var store = OpenStoreForWrite();
             var items = store.ReadSection<List<ItemClientMetadata>>(SectionName, JsonOptions) ?? [];
             // Dropping every row with the same group and number before adding keeps that pair
             // unique in the file, even if duplicates were saved earlier.
@@ -105,7 +105,7 @@ public static class ItemDefinitionStateStore
     {
         lock (Gate)
         {
-            var store = OpenStore();
+            var store = OpenStoreForWrite();
             var items = store.ReadSection<List<ItemClientMetadata>>(SectionName, JsonOptions) ?? [];
             var removed = items.RemoveAll(x => x.Group == group && x.Number == number) > 0;
 
@@ -286,11 +286,18 @@ public static class ItemDefinitionStateStore
 
     /// <summary>
     /// If the shared file cannot be opened, a new store on a unique temp file is used instead.
-    /// Reads then see no rows, and writes land in that temp file, never in the shared one.
+    /// Reads then see no rows.
     /// </summary>
     private static RenvolorStateStore OpenStore() =>
         RenvolorStateStore.Open(_filePath)
         ?? new RenvolorStateStore(Path.Combine(Path.GetTempPath(), $"renvolor-items-{Guid.NewGuid():N}.json"));
+
+    /// <summary>
+    /// Opens the shared file for a change, and throws when it cannot be opened.
+    /// </summary>
+    private static RenvolorStateStore OpenStoreForWrite() =>
+        RenvolorStateStore.Open(_filePath)
+        ?? throw new IOException($"The state file '{_filePath}' could not be opened.");
 
     private static List<ItemClientMetadata> Sorted(IEnumerable<ItemClientMetadata> source) =>
         source.OrderBy(i => i.Group).ThenBy(i => i.Number).ToList();
