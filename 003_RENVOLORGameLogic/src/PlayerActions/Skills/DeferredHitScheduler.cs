@@ -547,7 +547,14 @@ public sealed class DeferredHitScheduler
                 continue;
             }
 
-            if (!IsTargetValid(target, skill, 0))
+            // The sweep covers every projectile lane, so a target in any lane is accepted.
+            var isInAnyLane = false;
+            for (var lane = 0; lane <= _extraProjectiles && !isInAnyLane; lane++)
+            {
+                isInAnyLane = IsTargetValid(target, skill, lane);
+            }
+
+            if (!isInAnyLane)
             {
                 continue;
             }
