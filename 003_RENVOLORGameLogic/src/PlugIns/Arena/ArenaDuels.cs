@@ -23,6 +23,7 @@ public sealed class ArenaDuels
     private volatile ArenaConfiguration _configuration;
     private readonly object _gate = new();
     private readonly List<(Player Player, DateTime Since)> _queue = new();
+    private readonly HashSet<Player> _starting = new();
     private int _matching;
 
     public ArenaDuels(string fileName, ArenaConfiguration? configuration = null)
@@ -96,7 +97,11 @@ public sealed class ArenaDuels
 
     public bool Leave(Player player)
     {
-        lock (_gate) return _queue.RemoveAll(e => ReferenceEquals(e.Player, player)) > 0;
+        lock (_gate)
+        {
+            _starting.Remove(player);
+            return _queue.RemoveAll(e => ReferenceEquals(e.Player, player)) > 0;
+        }
     }
 
     /// <summary>Pairs queued players on the same map whose rating gap is within what the
@@ -147,6 +152,7 @@ public sealed class ArenaDuels
                 // Matched players leave the queue while the lock is held. Rooms are started after
                 // the lock is released because starting awaits.
                 _queue.RemoveAll(e => taken.Contains(e.Player));
+                _starting.UnionWith(taken);
             }
             foreach (var (a, b) in pairs) await StartAsync(a, b, logger).ConfigureAwait(false);
         }
@@ -247,11 +253,16 @@ public sealed class ArenaDuels
             {
                 // b goes in first and a then ahead of it, so the pair keeps its order at the head
                 // of the queue. Their wait restarts now, so the allowed gap starts over from zero
-                // wait.
-                _queue.Insert(0, (b, DateTime.UtcNow));
-                _queue.Insert(0, (a, DateTime.UtcNow));
+                // wait. A fighter who left or queued again meanwhile is not added.
+                if (_starting.Remove(b) && _queue.All(e => !ReferenceEquals(e.Player, b))) _queue.Insert(0, (b, DateTime.UtcNow));
+                if (_starting.Remove(a) && _queue.All(e => !ReferenceEquals(e.Player, a))) _queue.Insert(0, (a, DateTime.UtcNow));
             }
             return;
+        }
+        lock (_gate)
+        {
+            _starting.Remove(a);
+            _starting.Remove(b);
         }
         // Best of three: the first fighter to win two rounds takes the duel.
         room.MaximumScore = RoundsToWin;
