@@ -105,7 +105,7 @@ public static class ArenaGuildWarEngine
 
 			var moment = times
 				.Select(t => WorldBossSchedule.ToUtc(date, t, timeZone))
-				.Where(t => t >= afterUtc)
+				.Where(t => t > afterUtc)
 				.OrderBy(t => t)
 				.FirstOrDefault();
 			// A default value means no time on that date was left.
