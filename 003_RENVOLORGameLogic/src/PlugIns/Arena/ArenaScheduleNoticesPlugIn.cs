@@ -7,7 +7,7 @@ using RENVOLOR.Persistence;
 
 namespace RENVOLOR.GameLogic.PlugIns.Arena;
 
-/// <summary>Periodic notices to every player for the arena battles (outside arena mode only): ten minutes ahead and at kick-off.</summary>
+/// <summary>Periodic notices to every player for the arena battles (outside arena mode only): ten minutes ahead (of the sign-up close for guild wars) and at kick-off.</summary>
 [PlugIn]
 [Display(Name = "ArenaScheduleNoticesPlugIn_Name", Description = "ArenaScheduleNoticesPlugIn_Description", ResourceType = typeof(PlugInResources))]
 [Guid("C5A1E923-4F7B-4D86-9E2A-61B3D0F8A7C4")]
@@ -22,6 +22,9 @@ public sealed class ArenaScheduleNoticesPlugIn : IPeriodicTaskPlugIn
 
     /// <summary>How far ahead of kick-off the notice goes out.</summary>
     public static readonly TimeSpan NoticeBefore = TimeSpan.FromMinutes(10);
+
+    /// <summary>How far ahead of kick-off the guild-war sign-up closes, as the notice text states.</summary>
+    private static readonly TimeSpan SignUpCloseBefore = TimeSpan.FromMinutes(10);
 
     /// <inheritdoc/>
     public async ValueTask ExecuteTaskAsync(GameContext gameContext)
@@ -38,7 +41,8 @@ public sealed class ArenaScheduleNoticesPlugIn : IPeriodicTaskPlugIn
             // The two-minute kick-off window spans several 20-second polls; the sent key keeps it
             // to one notice.
             var starts = now >= start && now < start + TimeSpan.FromMinutes(2);
-            var warns = now >= start - NoticeBefore && now < start;
+            var lead = entry.Kind == "royale" ? NoticeBefore : NoticeBefore + SignUpCloseBefore;
+            var warns = now >= start - lead && now < start;
             if (!starts && !warns) continue;
             // Including the state in the key lets the warning and the kick-off notice for the same
             // start each send once.
@@ -87,7 +91,7 @@ public sealed class ArenaScheduleNoticesPlugIn : IPeriodicTaskPlugIn
 
     /// <summary>The notice text of a schedule entry, either language, by kind and state.</summary>
     /// <param name="entry">the entry.</param>
-    /// <param name="starting">true at kick-off, false ten minutes ahead.</param>
+    /// <param name="starting">true at kick-off, false for the advance notice.</param>
     /// <returns>the text pair.</returns>
     public static (string En, string Vi) NoticeOf(ArenaScheduleEntry entry, bool starting)
     {
