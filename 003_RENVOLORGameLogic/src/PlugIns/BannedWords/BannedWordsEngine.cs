@@ -344,6 +344,12 @@ namespace RENVOLOR.GameLogic.PlugIns.BannedWords
 					continue;
 				}
 
+				if (char.IsSurrogate(ch))
+				{
+					builder.Append(ch);
+					continue;
+				}
+
 				// Each input char yields exactly one output char: the first non-mark char of its
 				// decomposition, e.g. "ế" becomes "e".
 				string normalized = ch.ToString().Normalize(NormalizationForm.FormD);
