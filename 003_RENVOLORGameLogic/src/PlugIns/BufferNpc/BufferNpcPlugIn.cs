@@ -170,6 +170,16 @@ namespace RENVOLOR.GameLogic.PlugIns.BufferNpc
                         : $"Buffer NPC granted {appliedCount} buff(s) for {minutes} min.");
                 await player.ShowBlueMessageAsync(summary).ConfigureAwait(false);
             }
+            else
+            {
+                if (decision.ZenCost > 0)
+                    player.TryAddMoney(decision.ZenCost);
+
+                await player.ShowBlueMessageAsync(
+                    isVi
+                        ? "NPC Buffer hiện chưa được cấu hình bùa hỗ trợ hợp lệ."
+                        : "The Buffer NPC has no valid buffs configured.").ConfigureAwait(false);
+            }
 
             return true;
         }
