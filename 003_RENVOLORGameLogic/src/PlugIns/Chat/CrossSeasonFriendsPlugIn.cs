@@ -309,6 +309,9 @@ public sealed class CrossSeasonFriendsPlugIn : IPeriodicTaskPlugIn
                         && OnlineCharacters.Get(f) is null)
                     .ToList();
                 var shown = Shown.GetOrCreateValue(player);
+                foreach (var friend in friends.Except(notHere))
+                    shown.Remove(friend);
+
                 foreach (var friend in notHere)
                 {
                     var login = await LoginOfAsync(gameContext, friend).ConfigureAwait(false);
