@@ -635,7 +635,12 @@ public class CommunityPlugIn : IPeriodicTaskPlugIn, IMonsterItemDroppedPlugIn, I
 
         foreach (CoinGrant grant in engine.ZaloToPay())
         {
-            await MissionCoinGranter.GrantRewardAsync(gameContext, grant, GrantedBy).ConfigureAwait(false);
+            if (!await MissionCoinGranter.GrantRewardAsync(gameContext, grant, GrantedBy).ConfigureAwait(false))
+            {
+                // The grant stays unpaid, so a later tick tries it again.
+                continue;
+            }
+
             // Each grant is marked paid right after it goes through. A grant that throws ends the
             // pass, and the rest wait for a later tick.
             engine.MarkZaloPaid(grant.LoginName, now);
@@ -704,11 +709,13 @@ public class CommunityPlugIn : IPeriodicTaskPlugIn, IMonsterItemDroppedPlugIn, I
         foreach ((CommunityEventEntry entry, CoinGrant grant) in engine.CoinsToPay())
         {
             bool moneyWent = await MissionCoinGranter.GrantRewardAsync(gameContext, grant, GrantedBy).ConfigureAwait(false);
-            if (moneyWent)
+            if (!moneyWent)
             {
-                paid++;
+                // The entry stays unpaid, so a later tick tries the grant again.
+                continue;
             }
 
+            paid++;
             engine.MarkCoinsPaid(entry);
 
             // Only winner entries send a message, and only when the character is found online.
