@@ -19,7 +19,7 @@ public static class CommunityStateWriter
         => JsonSerializer.Serialize(new
         {
             v = 1,
-            logged = true,
+            logged = false,
             nowMs = Ms(nowUtc),
             timeZone = engine.Configuration.TimeZone,
             discord = new
