@@ -554,8 +554,8 @@ public sealed class EscrowTradeCreditEngine
         string note,
         DateTime utcNow)
     {
-        // Entries go to the front, so the ledger is newest first. Trimming keeps only the newest
-        // MaxLedgerEntries.
+        // Entries go to the front, so the ledger is newest first. Trimming folds the oldest
+        // entries into carried-forward totals per reconciled kind, within MaxLedgerEntries.
         data.TradeCreditLedger.Insert(0, new TradeCreditLedgerEntry
         {
             TimestampUtc = utcNow,
@@ -568,7 +568,32 @@ public sealed class EscrowTradeCreditEngine
             Note = note
         });
         if (data.TradeCreditLedger.Count > MaxLedgerEntries)
-            data.TradeCreditLedger = data.TradeCreditLedger.Take(MaxLedgerEntries).ToList();
+            data.TradeCreditLedger = TrimLedgerKeepingTotals(data.TradeCreditLedger);
+    }
+
+    private static List<TradeCreditLedgerEntry> TrimLedgerKeepingTotals(IEnumerable<TradeCreditLedgerEntry> ledger)
+    {
+        string[] kinds = ["TopUp", "ConvertToCoins", "CashOutPaid", "Fee"];
+        var all = ledger.ToList();
+        var keep = all.Take(MaxLedgerEntries - kinds.Length).ToList();
+        var dropped = all.Skip(keep.Count).ToList();
+        foreach (var kind in kinds)
+        {
+            var entries = dropped.Where(l => l.Kind == kind).ToList();
+            if (entries.Count == 0) continue;
+            keep.Add(new TradeCreditLedgerEntry
+            {
+                TimestampUtc = entries[0].TimestampUtc,
+                TimestampSydney = entries[0].TimestampSydney,
+                AccountLogin = "ALL",
+                Kind = kind,
+                Units = entries.Sum(l => l.Units),
+                VndAmount = entries.Sum(l => l.VndAmount),
+                Reference = null,
+                Note = "Carried-forward total of older entries"
+            });
+        }
+        return keep;
     }
 
     private static string CsvCell(string value)
