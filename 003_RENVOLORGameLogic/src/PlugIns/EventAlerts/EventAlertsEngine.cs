@@ -129,9 +129,14 @@ public static class EventAlertsEngine
             {
                 DateTime start = entry.NextStartUtc ?? utcNow;
                 // An active occurrence is keyed by its start minute, so it gets a single start
-                // notice no matter how many ticks see it active.
-                string sentKey = $"{entry.Id}:{ToEpochMinute(start)}:start";
-                if (!store.HasSent(sentKey))
+                // notice no matter how many ticks see it active. Without a known start it is keyed
+                // by id alone, and a notice sent within the entry's duration counts as its own.
+                string sentKey = entry.NextStartUtc.HasValue ? $"{entry.Id}:{ToEpochMinute(start)}:start" : $"{entry.Id}:start";
+                TimeSpan run = TimeSpan.FromMinutes(entry.DurationMinutes > 0 ? entry.DurationMinutes : 15);
+                bool sent = entry.NextStartUtc.HasValue
+                    ? store.HasSent(sentKey)
+                    : store.ListLogs().Any(l => string.Equals(l.SentKey, sentKey, StringComparison.Ordinal) && utcNow - l.SentAtUtc < run);
+                if (!sent)
                 {
                     string sydneyTime = FormatSydneyTime(utcNow, sydney);
                     results.Add(new EventAlertCandidate(
