@@ -150,7 +150,7 @@ public sealed class EventAlertsPlugIn : IPlayerStateChangedPlugIn, IPeriodicTask
                     }
                 }
             }
-            catch (Exception ex) when (ex is HttpRequestException or OperationCanceledException or System.Security.Cryptography.CryptographicException)
+            catch (Exception ex) when (ex is HttpRequestException or OperationCanceledException or System.Security.Cryptography.CryptographicException or FormatException)
             {
                 failCount++;
                 logger?.LogDebug("Web Push delivery skipped/failed for subscriber batch ({Reason}).", ex.GetType().Name);
