@@ -145,9 +145,9 @@ namespace RENVOLOR.GameLogic.PlugIns.FixedItemOptions
 
             foreach (var opt in excellentPool)
             {
-                // Each excellent option's Number is tested as a bit against the mask: a mask of 5
-                // selects options numbered 1 and 4 but not 2. Non-positive numbers never match.
-                if (opt.Number <= 0 || (bitmask & opt.Number) == 0)
+                // Each excellent option's Number selects bit (Number - 1) of the mask: a mask of 5
+                // selects options numbered 1 and 3 but not 2. Non-positive numbers never match.
+                if (opt.Number <= 0 || (bitmask & (1 << (opt.Number - 1))) == 0)
                     continue;
                 if (item.ItemOptions.Any(link => SameOption(link.ItemOption, opt)))
                     continue;
