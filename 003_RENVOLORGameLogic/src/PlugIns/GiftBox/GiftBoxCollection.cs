@@ -166,13 +166,13 @@ public sealed class GiftBoxCollection
                     item.ItemSlot = packedValue.ItemSlot;
                 }
                 completed = new(ReceiptKind, account.GetId(), letterId, characterId,
-                    items.Select(item => item.GetId()).ToArray(), reward.Zen, reward.Coins,
+                    items.Select(item => item.GetId()).ToArray(), reward.Zen, _coinRewardsAllowed ? reward.Coins : 0,
                     reward.CoinType, letter.TitleEn, letter.TitleVi);
                 next.AccountId = account.GetId();
                 next.Reference = Reference(account.GetId(), letterId);
                 next.GrantedBy = GrantedBy;
                 next.CoinType = reward.CoinType;
-                next.Amount = reward.Coins;
+                next.Amount = _coinRewardsAllowed ? reward.Coins : 0;
                 next.Reason = JsonSerializer.Serialize(completed);
                 next.CreatedAt = nowUtc;
                 next.AppliedAt = nowUtc;
