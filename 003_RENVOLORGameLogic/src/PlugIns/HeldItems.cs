@@ -87,15 +87,20 @@ public static class HeldItems
             return;
         }
 
-        // Order: the item leaves the storage, the storage is deleted, and the item goes back to
-        // its old cell. The view hears of it only when AddItemAsync reports true.
+        // Order: the item leaves the storage and goes back to its old cell, and only then is the
+        // storage deleted. The view hears of it only when AddItemAsync reports true.
         held.Storage.Items.Remove(held.Item);
-        await player.PersistenceContext.DeleteAsync(held.Storage).ConfigureAwait(false);
         if (await inventory.AddItemAsync(held.Slot, held.Item).ConfigureAwait(false))
         {
+            await player.PersistenceContext.DeleteAsync(held.Storage).ConfigureAwait(false);
             await player
                 .InvokeViewPlugInAsync<IItemAppearPlugIn>(p => p.ItemAppearAsync(held.Item))
                 .ConfigureAwait(false);
+        }
+        else
+        {
+            // The old cell didn't take the item: it goes back to the storage and stays held.
+            held.Storage.Items.Add(held.Item);
         }
     }
 
