@@ -8,7 +8,7 @@ using RENVOLOR.PlugIns;
 namespace RENVOLOR.GameLogic.PlugIns.InvasionEvents;
 
 /// <summary>
-/// A timed invasion that spawns the Transformed Snowman (Monster 476) and the Cursed Santa Claus
+/// A timed invasion that spawns the Cursed Santa Claus (Monster 476) and the Cursed Goblins
 /// (Monster 466) on a configurable schedule. The plugin is disabled by default.
 /// </summary>
 [PlugIn]
@@ -19,7 +19,7 @@ namespace RENVOLOR.GameLogic.PlugIns.InvasionEvents;
 public sealed class SnowmanInvasionPlugIn : BaseInvasionPlugIn<PeriodicInvasionConfiguration>, ISupportDefaultCustomConfiguration, IDisabledByDefault
 {
     /// <summary>
-    /// The monster named in the spawn announcement: the Transformed Snowman.
+    /// The monster named in the spawn announcement: the Cursed Santa Claus.
     /// </summary>
     protected override ushort? AnnouncedMonsterId => 476;
 
@@ -51,10 +51,10 @@ public sealed class SnowmanInvasionPlugIn : BaseInvasionPlugIn<PeriodicInvasionC
             return baseDefinition;
         }
 
-        // Only 476 and 466 get their own values. Any other id takes the last branch of each
+        // Only 477 and 476 get their own values. Any other id takes the last branch of each
         // choice, which gives the weakest stats and one drop.
-        var isTransformed = monsterId == 476;
-        var isSanta = monsterId == 466;
+        var isTransformed = monsterId == 477;
+        var isSanta = monsterId == 476;
         // A new definition is built so the base definition is never modified. It keeps the base
         // number and designation.
         var definition = new MonsterDefinition
