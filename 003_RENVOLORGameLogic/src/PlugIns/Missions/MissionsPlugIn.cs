@@ -180,8 +180,8 @@ public class MissionsPlugIn
             // tick or on entering the world, and here the board shows 0 with "capped".
             if (engine.ReserveOrOwe(grant, now))
             {
-                await MissionCoinGranter.GrantRewardAsync(player.GameContext, grant).ConfigureAwait(false);
-                given = grant.Amount;
+                if (await MissionCoinGranter.GrantRewardAsync(player.GameContext, grant).ConfigureAwait(false))
+                    given = grant.Amount;
             }
             else
             {
@@ -500,16 +500,25 @@ public class MissionsPlugIn
             return MissionClaimResult.ZenFull;
         }
 
-        // The client is told about items only after items and zen have both succeeded, so it never
-        // sees items that get rolled back.
+        // Coins come after items and zen. When the granter fails, the zen and the items are rolled back.
+        if (reward.Coins > 0 && !await MissionCoinGranter.GrantRewardAsync(player.GameContext, new CoinGrant(login, reward.CoinType, reward.Coins, reason, reference)).ConfigureAwait(false))
+        {
+            if (reward.Zen > 0)
+                player.TryRemoveMoney(reward.Zen);
+            foreach (var item in added)
+            {
+                await inventory.RemoveItemAsync(item).ConfigureAwait(false);
+                await player.PersistenceContext.DeleteAsync(item).ConfigureAwait(false);
+            }
+            return MissionClaimResult.Unknown;
+        }
+
+        // The client is told about items only after items, zen and coins have all succeeded, so it
+        // never sees items that get rolled back.
         foreach (var item in added)
             await player.InvokeViewPlugInAsync<IItemAppearPlugIn>(p => p.ItemAppearAsync(item)).ConfigureAwait(false);
         if (reward.Zen > 0)
             await player.InvokeViewPlugInAsync<IUpdateMoneyPlugIn>(p => p.UpdateMoneyAsync()).ConfigureAwait(false);
-
-        // Coins come last, after nothing else can fail. The granter's result isn't checked here.
-        if (reward.Coins > 0)
-            await MissionCoinGranter.GrantRewardAsync(player.GameContext, new CoinGrant(login, reward.CoinType, reward.Coins, reason, reference)).ConfigureAwait(false);
 
         player.Logger.LogInformation("Missions: {Player} got the reward of {Reference}.", player, reference);
         return MissionClaimResult.Ok;
