@@ -196,12 +196,12 @@ public sealed class OnboardingEngine(OnboardingConfiguration configuration, Onbo
 
             List<OnboardingStep> steps = [];
             bool finished = false;
-            if (state.Status == OnboardingStatus.Active)
+            if (state.Status == OnboardingStatus.Active && Configuration.GuideEnabled)
             {
                 // ReachLevel steps are completed as soon as the level allows, even when they sit
                 // ahead of the current step. Skipped ones are left alone. If one of them ends the
                 // guide, the ordered pass below is not run.
-                foreach (OnboardingStep rule in Configuration.Steps.Where(s =>
+                foreach (OnboardingStep rule in Configuration.EnabledSteps().Where(s =>
                     s.Kind == OnboardingStepKind.ReachLevel
                     && !state.Completed.Contains(s.Id)
                     && !state.SkippedSteps.Contains(s.Id)
@@ -509,9 +509,12 @@ public sealed class OnboardingEngine(OnboardingConfiguration configuration, Onbo
     private bool Complete(OnboardingCharacterState state, string characterId, OnboardingStep step, DateTime nowUtc, List<OnboardingStep> completed, bool rewarded)
     {
         state.Completed.Add(step.Id);
-        state.StepId = null;
-        state.Value = 0;
-        state.Baseline = null;
+        if (state.StepId == step.Id)
+        {
+            state.StepId = null;
+            state.Value = 0;
+            state.Baseline = null;
+        }
         Store.Changed();
         if (rewarded)
         {
