@@ -69,7 +69,7 @@ public sealed class PartyOptionsEngine {
         if (hasParty)
             return PartyJoinCheckResult.AlreadyInParty;
 
-        string trimmed = password?.Trim() ?? string.Empty;
+        string trimmed = ClampPassword(password?.Trim() ?? string.Empty);
         if (trimmed.Length == 0)
             return PartyJoinCheckResult.NotFound;
 
@@ -108,11 +108,14 @@ public sealed class PartyOptionsEngine {
             return PartyJoinCheckResult.NotFound;
 
         // An empty supplied password passes only ads that have no password.
-        PartyJoinCheckResult result = CheckEligibility(ad, playerLevel, password?.Trim() ?? string.Empty);
+        PartyJoinCheckResult result = CheckEligibility(ad, playerLevel, ClampPassword(password?.Trim() ?? string.Empty));
         if (result == PartyJoinCheckResult.Ok)
             match = ad;
         return result;
     }
+
+    private string ClampPassword(string text) =>
+        text.Length > Configuration.MaxPasswordLength ? text[..Configuration.MaxPasswordLength] : text;
 
     private static PartyJoinCheckResult CheckEligibility(PartyAdvertisement ad, int playerLevel, string suppliedPassword) {
         // Check order decides the result: a full party reports PartyFull even when level or
