@@ -118,9 +118,9 @@ public sealed class RenvolorSaveFolder
                 continue;
             }
 
-            // A relative path or a state file in an older folder goes to the new folder;
-            // any other absolute path isn't moved.
-            if (!pathIsRooted || IsStateFileName(fileName))
+            // A relative path, a state file or the worlds file in an older folder goes to the new
+            // folder; any other absolute path isn't moved.
+            if (!pathIsRooted || IsStateFileName(fileName) || string.Equals(fileName, WorldsFileName, PathComparison))
             {
                 // Only the file name is kept: "/app/renvolor-state.json" becomes
                 // "<Directory>/renvolor-state.json".
