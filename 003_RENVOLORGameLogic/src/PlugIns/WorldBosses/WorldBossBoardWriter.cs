@@ -51,7 +51,7 @@ public static class WorldBossBoardWriter
                     spawnTime = ToMs(a.SpawnedAtUtc),
                     timeToLive = ToMs(a.DespawnAtUtc),
                     maxHealth = a.MaximumHealth,
-                    health = ranking.Sum(r => r.Entry.Damage),
+                    health = Math.Max(0L, a.MaximumHealth - ranking.Sum(r => r.Entry.Damage)),
                     entryCount = ranking.Count,
                     damage = mine.Entry?.Damage ?? 0L,
                     // 0 = not listed.
