@@ -755,15 +755,27 @@ public class WorldBossesPlugIn : IPeriodicTaskPlugIn,
 
         foreach (var reward in owed)
         {
-            if (!reward.CoinsGiven && reward.Reward.Coins > 0)
+            try
             {
-                await MissionCoinGranter.GrantRewardAsync(gameContext,
-                    new CoinGrant(reward.Login, reward.Reward.CoinType, reward.Reward.Coins, reward.Reason, reward.Reference),
-                    GrantedBy).ConfigureAwait(false);
+                if (!reward.CoinsGiven && reward.Reward.Coins > 0)
+                {
+                    await MissionCoinGranter.GrantRewardAsync(gameContext,
+                        new CoinGrant(reward.Login, reward.Reward.CoinType, reward.Reward.Coins, reward.Reason, reward.Reference),
+                        GrantedBy).ConfigureAwait(false);
 
-                // Marked so the later delivery of the items and zen doesn't pay the coins a second
-                // time.
-                reward.CoinsGiven = true;
+                    // Marked so the later delivery of the items and zen doesn't pay the coins a second
+                    // time.
+                    reward.CoinsGiven = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                gameContext.LoggerFactory.CreateLogger<WorldBossesPlugIn>()
+                    .LogWarning(ex, "World bosses: the coins of the reward {Reference} weren't paid; it waits.", reward.Reference);
+
+                keep.Add(reward);
+
+                continue;
             }
 
             // Zen or items are left, so the reward stays owed with its coins marked as paid.
