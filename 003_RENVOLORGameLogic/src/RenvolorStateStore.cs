@@ -130,7 +130,14 @@ public sealed class RenvolorStateStore
     {
         string? path = ResolveStateFilePath(filePath);
         if (path is null) return null;
-        return Shared.GetOrAdd(path, _ => new Lazy<RenvolorStateStore>(() => new RenvolorStateStore(_, legacySectionKey), LazyThreadSafetyMode.ExecutionAndPublication)).Value;
+        var lazy = Shared.GetOrAdd(path, _ => new Lazy<RenvolorStateStore>(() => new RenvolorStateStore(_, legacySectionKey), LazyThreadSafetyMode.ExecutionAndPublication));
+        try { return lazy.Value; }
+        catch
+        {
+            // A failed construction is dropped from the map so a later open can try again.
+            Shared.TryRemove(new KeyValuePair<string, Lazy<RenvolorStateStore>>(path, lazy));
+            throw;
+        }
     }
 
     public static TimeZoneInfo ResolveTimeZone(string? timeZoneId)
