@@ -178,6 +178,13 @@ public static partial class LegacyServerImportEngine
                     }
                     resolved.Add(item);
                 }
+                if (resolved.Count == 0)
+                {
+                    skipped++;
+                    claimedNpcs.Remove(shop.NpcNumber);
+                    preview.UnmappedWarnings.Add($"Shop NPC #{shop.NpcNumber} (map {shop.MapNumber}) skipped: none of its items can be mapped, RENVOLOR's store is kept.");
+                    continue;
+                }
                 preview.Shops.Add(new LegacyShopDefinition { NpcNumber = shop.NpcNumber, MapNumber = shop.MapNumber, Items = resolved });
                 mapped++;
             }
