@@ -98,7 +98,8 @@ public sealed class MssqlLegacyDatabaseReader : ILegacyDatabaseReader
         var scriptPath = Path.Combine(Path.GetTempPath(), $"renvolor-sql-read-{Guid.NewGuid():N}.ps1");
 
         // Each table is read in its own try/catch, so a missing table or failed query yields an
-        // empty list while the other tables still load. In Read-Rows, "return ,$list" stops
+        // empty list while the other tables still load. A failed Character read is rethrown
+        // instead, so the script exits non-zero. In Read-Rows, "return ,$list" stops
         // PowerShell from unrolling the array, so even a one-row result serializes as a JSON
         // array.
         await File.WriteAllTextAsync(scriptPath, """
@@ -159,7 +160,7 @@ try {
                 inventoryBase64 = $inv
             }
         }
-    } catch {}
+    } catch { throw }
 
     $vaults = @()
     try {
