@@ -68,8 +68,8 @@ public static class HostSettingsStore
 			}
 			catch (Exception ex) when (ex is JsonException or IOException or UnauthorizedAccessException)
 			{
-				// Malformed JSON also returns null, and LoadOrMigrate then overwrites the file
-				// with migrated defaults.
+				// Malformed JSON also returns null, and LoadOrMigrate then leaves the existing
+				// file in place and throws.
 				return null;
 			}
 		}
@@ -84,6 +84,9 @@ public static class HostSettingsStore
 		var loaded = TryLoad(settingsPath);
 		if (loaded != null)
 			return loaded;
+
+		if (File.Exists(settingsPath))
+			throw new InvalidDataException($"Settings file '{settingsPath}' exists but could not be read.");
 
 		var settings = new HostSettings();
 
