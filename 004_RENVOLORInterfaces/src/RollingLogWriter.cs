@@ -317,7 +317,13 @@ public sealed class RollingLogWriter : IDisposable
 
         File.Move(temp, archive, overwrite: true);
         // The active file is deleted only after its archive is in place.
-        File.Delete(activePath);
+        try { File.Delete(activePath); }
+        catch (IOException)
+        {
+            // A reader without delete sharing keeps the file alive; empty it in place instead.
+            using FileStream stale = new(activePath, FileMode.Open, FileAccess.Write, FileShare.ReadWrite);
+            stale.SetLength(0);
+        }
     }
 
     private static void TryDeleteFile(string path)
@@ -330,10 +336,16 @@ public sealed class RollingLogWriter : IDisposable
     {
         // The writer is closed first so the file is complete before it is compressed.
         _writer.Dispose();
-        CompressFileToArchive(_activeFilePath, _logDirectory, _baseName, archiveDay);
-        EnforceRetention(_logDirectory, MaxDays, MaxTotalBytes, now);
-        // The active file was deleted, so this recreates it empty and resets _currentBytes to 0.
-        _writer = OpenAppendWriter(_activeFilePath, out _currentBytes);
+        try
+        {
+            CompressFileToArchive(_activeFilePath, _logDirectory, _baseName, archiveDay);
+            EnforceRetention(_logDirectory, MaxDays, MaxTotalBytes, now);
+        }
+        finally
+        {
+            // The active file was deleted or emptied, so this reopens it empty and resets _currentBytes to 0.
+            _writer = OpenAppendWriter(_activeFilePath, out _currentBytes);
+        }
     }
 
     public void Dispose()
