@@ -200,7 +200,9 @@ public sealed class ConfigurationReadOperations
         var property = Properties(type).FirstOrDefault(p => p.Name == field && IsScalar(p.PropertyType)) ?? throw new ArgumentException("Field must be a scalar configuration field. Use config_describe to select one.", nameof(field));
         // Non-contains operators convert the text with the invariant culture. A null value is
         // converted from an empty string.
-        object? expected = op == "contains" ? value : TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString(value ?? string.Empty);
+        object? expected = op == "contains" ? value
+            : (Nullable.GetUnderlyingType(property.PropertyType) ?? property.PropertyType) == typeof(LocalizedString) ? value ?? string.Empty
+            : TypeDescriptor.GetConverter(property.PropertyType).ConvertFromInvariantString(value ?? string.Empty);
         return item =>
         {
             var raw = property.GetValue(item);
