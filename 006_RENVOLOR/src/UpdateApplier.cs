@@ -334,8 +334,8 @@ internal static class UpdateApplier
         {
             // A missing backup means the move never happened or was already undone, so the target
             // is left as it is.
-            if (backup is not null && File.Exists(backup)) File.Move(backup, target, overwrite: true);
-            else if (backup is null && File.Exists(target)) File.Delete(target);
+            if (backup is not null && File.Exists(backup)) Retry(() => File.Move(backup, target, overwrite: true));
+            else if (backup is null && File.Exists(target)) Retry(() => File.Delete(target));
         }
     }
 
