@@ -135,8 +135,8 @@ public sealed class WebsiteEventAlertsController(IPersistenceContextProvider per
         string Endpoint,
         string P256dh,
         string Auth,
-        string Language,
-        List<string> Events);
+        string? Language,
+        List<string>? Events);
 
     public sealed record UnsubscribeAlertRequest(string Endpoint);
 }
