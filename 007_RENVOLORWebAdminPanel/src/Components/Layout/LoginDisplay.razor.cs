@@ -189,6 +189,10 @@ public class LoginDisplay : ComponentBase, IAsyncDisposable
                     RenderCreateFirstUser(content);
                 }
             }));
+        builder.AddAttribute(
+            2,
+            nameof(AuthorizeView.NotAuthorized),
+            (RenderFragment<AuthenticationState>)(context => content => RenderCreateFirstUser(content)));
         builder.CloseComponent();
     }
 
