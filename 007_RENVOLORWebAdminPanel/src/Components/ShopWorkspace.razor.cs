@@ -724,6 +724,12 @@ public class ShopWorkspace : ComponentBase
             return;
         }
 
+        if (target.Canceled)
+        {
+            EndDrag();
+            return;
+        }
+
         // The drop reports the cell under the pointer, not the item's top-left cell, so the grab
         // offsets are taken away. For example, dropping on slot 20 after grabbing one row down and
         // two columns in gives 20 - RowSize - 2. The result can be negative or past the grid when
