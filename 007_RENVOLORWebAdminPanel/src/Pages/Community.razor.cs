@@ -1383,15 +1383,17 @@ public class Community : ComponentBase
 
     private void AddEvent()
     {
-        // The number starts at the row count plus one and goes up until no row on the form uses
-        // that id, compared without regard to case as in Apply. For example, with rows "event1"
-        // and "event3", "event3" is taken and "event4" is chosen. Only the rows now on the form
-        // are checked.
+        // The number starts at the row count plus one and goes up until no row on the form, no
+        // loaded event and no stored entry uses that id, compared without regard to case as in
+        // Apply. For example, with rows "event1" and "event3", "event3" is taken and "event4" is
+        // chosen. Removed rows still count while their loaded event or stored entries remain.
         int number = _events.Count + 1;
         string id = $"event{number}";
 
         // The id is the permanent key of the claims; it must never repeat.
-        while (_events.Any(e => string.Equals(e.Definition.Id, id, StringComparison.OrdinalIgnoreCase)))
+        while (_events.Any(e => string.Equals(e.Definition.Id, id, StringComparison.OrdinalIgnoreCase))
+            || _configuration?.Events.Any(e => string.Equals(e.Id, id, StringComparison.OrdinalIgnoreCase)) == true
+            || _engine?.EntriesOf(id).Count > 0)
             id = $"event{++number}";
 
         // Local midnight of today. The engine converts it when a configuration is loaded;
