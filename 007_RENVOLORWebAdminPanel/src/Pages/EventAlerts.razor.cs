@@ -196,6 +196,11 @@ namespace RENVOLOR.Web.AdminPanel.Pages
 
         private async Task SaveAsync()
         {
+            if (!await EnsureAdministratorAsync())
+            {
+                return;
+            }
+
             EventAlertsConfiguration? cfg = _configuration;
             if (cfg is null)
             {
