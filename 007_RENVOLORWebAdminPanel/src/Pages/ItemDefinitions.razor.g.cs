@@ -222,6 +222,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                 return;
             }
 
+            RENVOLOR.DataModel.Configuration.Items.ItemDefinition? created = null;
             _isSaving = true;
             try
             {
@@ -241,6 +242,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                     existing.Group = model.Group;
                     existing.Number = model.Number;
                     _gameConfiguration.Items.Add(existing);
+                    created = existing;
                 }
                 else if (existing is null)
                 {
@@ -251,6 +253,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
 
                 ItemDefinitionStateStore.ApplyToDefinition(existing, model, _gameConfiguration, _persistenceContext);
                 await _persistenceContext.SaveChangesAsync().ConfigureAwait(true);
+                created = null;
 
                 // The next load reads the saved item, also when another page's save gave the data source a new context meanwhile.
                 await DataSource.InvalidateAsync().ConfigureAwait(true);
@@ -281,6 +284,19 @@ namespace RENVOLOR.Web.AdminPanel.Pages
             catch (Exception ex)
             {
                 Logger.LogError(ex, "Error saving item definition {Group}:{Number}.", model.Group, model.Number);
+                if (created is not null)
+                {
+                    // Removed from the context too, with the requirements made for it, so that a
+                    // later save does not insert them.
+                    _gameConfiguration?.Items.Remove(created);
+                    foreach (var requirement in created.Requirements)
+                    {
+                        _persistenceContext?.Detach(requirement);
+                    }
+
+                    _persistenceContext?.Detach(created);
+                }
+
                 _statusIsError = true;
                 _statusMessage = ex.Message;
                 ToastService.ShowError(ex.Message);
