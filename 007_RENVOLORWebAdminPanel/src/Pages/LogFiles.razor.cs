@@ -251,7 +251,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                     var fi = new FileInfo(_selectedFile.FullName);
                     // Compares against what RefreshLogLines stored last. If neither size nor write
                     // time changed, no read and no re-render take place.
-                    if (fi.Length == _lastFileLength && fi.LastWriteTimeUtc == _lastFileWriteTime)
+                    if ((fi.Exists ? fi.Length : 0) == _lastFileLength && fi.LastWriteTimeUtc == _lastFileWriteTime)
                     {
                         return;
                     }
@@ -286,7 +286,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
             // FileInfo caches its properties. A fresh instance picks up the current length and
             // write time, and the stored one is replaced.
             _selectedFile = fi;
-            _lastFileLength = fi.Length;
+            _lastFileLength = fi.Exists ? fi.Length : 0;
             _lastFileWriteTime = fi.LastWriteTimeUtc;
 
             _logLines = ReadLastLines(fi.FullName, MaxLogLinesToRead);
