@@ -181,35 +181,43 @@ public class LuckyNumber : ComponentBase
 
     private async Task DrawNowAsync()
     {
-        // The draw uses the page's current values, including _isActive and any edits not yet
-        // saved. It does not use the stored configuration.
-        var engine = new LuckyNumberEngine(_configuration, LuckyNumberStore.Open(_configuration.FileName), _isActive);
-        var outcome = engine.DrawNow(DateTime.UtcNow);
-        // A null outcome means nothing was drawn, and no payment is attempted.
-        if (outcome is null)
+        try
         {
-            ToastService.ShowInfo(L("Today's round is already drawn or disabled.", "Kỳ hôm nay đã quay rồi hoặc đang tắt."));
-        }
-        else
-        {
-            // Payment runs only when a configuration source is present. The success toast below is
-            // shown in either case.
-            if (ConfigurationSource is not null)
+            // The draw uses the page's current values, including _isActive and any edits not yet
+            // saved. It does not use the stored configuration.
+            var engine = new LuckyNumberEngine(_configuration, LuckyNumberStore.Open(_configuration.FileName), _isActive);
+            var outcome = engine.DrawNow(DateTime.UtcNow);
+            // A null outcome means nothing was drawn, and no payment is attempted.
+            if (outcome is null)
             {
-                var conf = await ConfigurationSource.GetOwnerAsync(Guid.Empty).ConfigureAwait(true);
-                // Only servers that expose a game context take part. A null ServerProvider leaves
-                // the list empty.
-                var contexts = (ServerProvider?.Servers ?? [])
-                    .OfType<RENVOLOR.GameLogic.IGameServerContextProvider>()
-                    .Select(s => s.Context)
-                    .Cast<RENVOLOR.GameLogic.IGameContext>()
-                    .ToList();
-                await LuckyNumberPlugIn.PayAndAnnounceAsync(PersistenceContextProvider, conf, contexts, engine, outcome).ConfigureAwait(true);
+                ToastService.ShowInfo(L("Today's round is already drawn or disabled.", "Kỳ hôm nay đã quay rồi hoặc đang tắt."));
             }
+            else
+            {
+                // Payment runs only when a configuration source is present. The success toast below is
+                // shown in either case.
+                if (ConfigurationSource is not null)
+                {
+                    var conf = await ConfigurationSource.GetOwnerAsync(Guid.Empty).ConfigureAwait(true);
+                    // Only servers that expose a game context take part. A null ServerProvider leaves
+                    // the list empty.
+                    var contexts = (ServerProvider?.Servers ?? [])
+                        .OfType<RENVOLOR.GameLogic.IGameServerContextProvider>()
+                        .Select(s => s.Context)
+                        .Cast<RENVOLOR.GameLogic.IGameContext>()
+                        .ToList();
+                    await LuckyNumberPlugIn.PayAndAnnounceAsync(PersistenceContextProvider, conf, contexts, engine, outcome).ConfigureAwait(true);
+                }
 
-            ToastService.ShowSuccess(L(
-                $"Drew number {outcome.DrawnNumber:00} ({outcome.Winners.Count} winners)!",
-                $"Đã quay số {outcome.DrawnNumber:00} ({outcome.Winners.Count} người thắng)!"));
+                ToastService.ShowSuccess(L(
+                    $"Drew number {outcome.DrawnNumber:00} ({outcome.Winners.Count} winners)!",
+                    $"Đã quay số {outcome.DrawnNumber:00} ({outcome.Winners.Count} người thắng)!"));
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.LogError(ex, "Error drawing Daily Lucky Number round.");
+            ToastService.ShowError(string.Format(Resources.UnexpectedErrorOccurred, ex.Message));
         }
         // The page reloads in both branches so the rounds table reflects the new or existing
         // round.
