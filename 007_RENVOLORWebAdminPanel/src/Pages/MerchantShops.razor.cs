@@ -141,8 +141,10 @@ public partial class MerchantShops : ComponentBase, IDisposable
         var target = _rows.FirstOrDefault(r => r.Merchant.GetId() == _copyTarget);
         var source = _copySource;
         if (source is null || target is null || !await JavaScript.InvokeAsync<bool>("window.confirm", string.Format(Properties.Resources.ShopEditorCopyConfirm, target.Name, source.Count, source.Name)).ConfigureAwait(true)) return;
+        var previous = _draft;
         await OpenAsync(target).ConfigureAwait(true);
-        _draft!.CopyFrom(source.Merchant.MerchantStore!);
+        if (_draft is null || ReferenceEquals(_draft, previous) || _selected != target) return;
+        _draft.CopyFrom(source.Merchant.MerchantStore!);
     }
     private async Task DiscardAsync()
     {
