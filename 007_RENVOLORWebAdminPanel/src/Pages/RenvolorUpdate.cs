@@ -136,6 +136,7 @@ public partial class RenvolorUpdate : IDisposable
             {
                 // The launcher's response body is shown to the admin as the error text.
                 _error = await response.Content.ReadAsStringAsync(_stop.Token);
+                return;
             }
         }
         catch (Exception ex) when (ex is HttpRequestException or TaskCanceledException)
