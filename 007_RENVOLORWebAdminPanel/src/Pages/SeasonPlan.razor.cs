@@ -59,11 +59,15 @@ public class SeasonPlan : ComponentBase
     private static TimeZoneInfo ResolveSydneyZone() => HostSettings.CurrentTimeZone();
 
     /// <summary>
-    /// Ids and names come from the current row count. After a removal, a new row can get an id that
-    /// an existing row already uses. Removing the first of three rows and then adding one gives a
-    /// second "stage-3".
+    /// Ids and names start from the current row count and move up past any number whose id an
+    /// existing row already uses.
     /// </summary>
-    private void AddStage() => _rows.Add(new StageRow(new SeasonStageDefinition { Id = $"stage-{_rows.Count + 1}", NameEn = $"Stage {_rows.Count + 1}", NameVi = $"Giai đoạn {_rows.Count + 1}" }));
+    private void AddStage()
+    {
+        int n = _rows.Count + 1;
+        while (_rows.Any(r => string.Equals(r.Stage.Id, $"stage-{n}", StringComparison.OrdinalIgnoreCase))) { n++; }
+        _rows.Add(new StageRow(new SeasonStageDefinition { Id = $"stage-{n}", NameEn = $"Stage {n}", NameVi = $"Giai đoạn {n}" }));
+    }
 
     private async Task LoadAsync()
     {
