@@ -141,12 +141,14 @@ namespace RENVOLOR.Web.AdminPanel.Pages
 
         /// <summary>
         /// Sends the complete target set of role ids for the user rather than a single add or
-        /// remove. The set is built from the user's _userRoles rows, and the clicked role is
+        /// remove. The set is built from the roles shown as assigned to the user, and the clicked role is
         /// flipped within it.
         /// </summary>
         private async Task ToggleUserRoleAsync(AdminUser user, AdminRbacRole role)
         {
-            var currentIds = _userRoles.Where(ur => ur.UserId == user.Id).Select(ur => ur.RoleId).ToHashSet();
+            var currentIds = _userRoles.Where(ur => ur.UserId == user.Id).Select(ur => ur.RoleId)
+                .Concat(_roles.Where(r => UserHasRole(user.Id, r.Role.Id, user.Roles, r.Role.Name)).Select(r => r.Role.Id))
+                .ToHashSet();
             var wasAssigned = currentIds.Contains(role.Id);
             // Remove returns false when the id was absent, so one call both removes and decides
             // whether to add. For example, {A,B} with B clicked becomes {A}, and with C clicked
@@ -156,7 +158,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                 currentIds.Add(role.Id);
             }
 
-            var adminChangeAuthorized = true;
+            var adminChangeAuthorized = false;
             // Re-authentication is needed when the clicked role is named Administrator, or when
             // this click removes any role from a user whose comma-separated Roles already include
             // Administrator. For example, a user with "Administrator,Editor" who loses Editor
@@ -175,6 +177,8 @@ namespace RENVOLOR.Web.AdminPanel.Pages
                     _statusMessage = L("Invalid or missing password / 2FA code for Administrator change.", "Mật khẩu hoặc mã 2FA không đúng hoặc bị thiếu khi đổi quyền Quản trị viên.");
                     return;
                 }
+
+                adminChangeAuthorized = true;
             }
 
             // The actor is looked up only after the re-authentication check passes. That check
