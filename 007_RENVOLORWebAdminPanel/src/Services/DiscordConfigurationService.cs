@@ -104,20 +104,20 @@ public class DiscordConfigurationService(string filePath, IConfiguration configu
 
         // Providers are inspected from highest to lowest precedence; the first one that defines the key decides.
         var providers = root.Providers.Reverse();
-        return providers.Any(provider =>
+        return providers.Select(provider =>
         {
             // A key counts as present if it has a value, a first array element (lists are stored
             // as "key:0", "key:1"), or any child key, as objects and dictionaries have.
             if (!provider.TryGet(path, out _) && !provider.TryGet(ConfigurationPath.Combine(path, "0"), out _)
                                               && !provider.GetChildKeys([], path).Any())
-                return false;
+                return (bool?)null;
             // Any provider other than a JSON file of the same file name counts; the match ignores
             // directory and letter case.
             return provider is not JsonConfigurationProvider jsonProvider
                 || !string.Equals(Path.GetFileName(jsonProvider.Source?.Path),
                     expectedFile,
                     StringComparison.OrdinalIgnoreCase);
-        });
+        }).FirstOrDefault(result => result is not null) ?? false;
     }
 
     /// <summary>
