@@ -87,8 +87,8 @@ namespace RENVOLOR.Web.AdminPanel
               return;
             }
 
-            // Loose files get no ETag and a one-day cache. Archive entries get a one-year
-            // immutable cache.
+            // Loose files get no ETag and a one-day cache. Archive entries are revalidated by
+            // ETag on each use.
             context.Response.ContentType = "image/png";
             // fallback if items.zip not in folder properly.
             context.Response.Headers.CacheControl =
@@ -285,7 +285,7 @@ namespace RENVOLOR.Web.AdminPanel
         // them too.
         context.Response.Headers.ETag = entry.ETag;
         context.Response.Headers.CacheControl =
-            "public, max-age=31536000, immutable";
+            "public, no-cache";
 
         var ifNoneMatch = context.Request.Headers.IfNoneMatch;
         for (var i = 0; i < ifNoneMatch.Count; i++)
