@@ -1,6 +1,6 @@
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.DataModel.Configuration;
-using RENVOLOR.GameLogic.Attributes.Stats;
+using static RENVOLOR.GameLogic.Attributes.Stats;
 using RENVOLOR.Persistence.Initialization.Skills;
 using RENVOLOR.Persistence.Initialization.VersionSeasonSix;
 using RENVOLOR.PlugIns;
