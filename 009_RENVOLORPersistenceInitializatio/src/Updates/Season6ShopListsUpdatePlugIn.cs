@@ -114,7 +114,7 @@ public class Season6ShopListsUpdatePlugIn : UpdatePlugInBase
     }
 
     /// <summary>
-    /// Adds a +6 item of the given definition at the given slot, when the store already sells that item +6
+    /// Adds a +6 item of the given definition at the given slot, when the store does not yet sell that item +6
     /// and the slot is still free.
     /// </summary>
     private static void AddItemToSlot(
@@ -126,7 +126,7 @@ public class Season6ShopListsUpdatePlugIn : UpdatePlugInBase
         short number)
     {
         // An occupied slot is never overwritten.
-        if (!store.Items.Any(i => i.Definition?.Group == group && i.Definition.Number == number
+        if (store.Items.Any(i => i.Definition?.Group == group && i.Definition.Number == number
                                   && i.Level == 6)
             || store.Items.Any(i => i.ItemSlot == slot))
         {
