@@ -361,7 +361,6 @@ public class SeasonNineOnlyItemsUpdatePlugIn : SeasonNineUpdatePlugInBase
                     AddPowerUp(context, config, item, GameLogic.Attributes.Stats.AttackSpeedAny, spec.SpeedBonus, AttributeSystem.AggregateType.AddRaw);
                 }
 
-                AddPowerUp(context, config, item, GameLogic.Attributes.Stats.MovementSpeedUnderwater, 0, AttributeSystem.AggregateType.BitSet, FindBonusTable(config, "RunningMovementSpeed"));
                 break;
             case 11:
                 if (spec.SpeedBonus > 0)
