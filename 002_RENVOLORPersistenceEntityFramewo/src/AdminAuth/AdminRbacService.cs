@@ -389,12 +389,12 @@ public sealed class AdminRbacService : IAdminRbacService
                 .ToListAsync(cancellationToken).ConfigureAwait(false)).ToHashSet();
             var remainingAdmins = allUsers.Count(u =>
                 !u.IsDisabled
-                && u.Id != AdminRoles.BootstrapUserId
+                && (u.Id == targetUserId || u.Id != AdminRoles.BootstrapUserId)
                 && (AdminRoles.HasAdministrator(u.Roles) || adminUserIdsFromLinks.Contains(u.Id)));
-            // remainingAdmins still counts the target, so at least two active Administrators other
-            // than the bootstrap user must exist before one loses the role. For example, two
-            // active admins including the target give 2 and the change is allowed, while the
-            // target alone gives 1 and it is refused.
+            // remainingAdmins still counts the target (the bootstrap user too), so at least one
+            // active Administrator other than the target and the bootstrap user must exist before
+            // the target loses the role. For example, two active admins including the target give
+            // 2 and the change is allowed, while the target alone gives 1 and it is refused.
             if (remainingAdmins <= 1)
                 return new RbacMutationResult(RbacMutationStatus.ValidationError,
                     "Cannot remove the last active Administrator.");

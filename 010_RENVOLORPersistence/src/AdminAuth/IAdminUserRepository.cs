@@ -59,11 +59,12 @@ public interface IAdminUserRepository
         if (wasEnabledAdministrator && !willBeEnabledAdministrator)
         {
             IList<AdminUser> all = await this.GetAllAsync(cancellationToken).ConfigureAwait(false);
-            // The bootstrap account is left out, so it can never be the administrator that
-            // remains. The count includes the user being changed, e.g. two enabled administrators
+            // The bootstrap account is left out unless it is the user being changed, so it can
+            // never be the administrator that remains. The count includes the user being changed,
+            // even the bootstrap account, e.g. two enabled administrators
             // give 2 and the change is allowed; one gives 1 and it is refused.
             int enabledAdministrators = all.Count(u =>
-                !u.IsDisabled && u.Id != AdminRoles.BootstrapUserId && AdminRoles.HasAdministrator(u.Roles));
+                !u.IsDisabled && (u.Id == user.Id || u.Id != AdminRoles.BootstrapUserId) && AdminRoles.HasAdministrator(u.Roles));
 
             if (enabledAdministrators <= 1)
             {
@@ -98,7 +99,7 @@ public interface IAdminUserRepository
         {
             IList<AdminUser> all = await this.GetAllAsync(cancellationToken).ConfigureAwait(false);
             int enabledAdministrators = all.Count(u =>
-                !u.IsDisabled && u.Id != AdminRoles.BootstrapUserId && AdminRoles.HasAdministrator(u.Roles));
+                !u.IsDisabled && (u.Id == user.Id || u.Id != AdminRoles.BootstrapUserId) && AdminRoles.HasAdministrator(u.Roles));
 
             // Checked before self-deletion, so a sole administrator deleting itself gets
             // LastAdministrator rather than CannotDeleteSelf.
