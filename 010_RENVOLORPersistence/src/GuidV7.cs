@@ -42,6 +42,10 @@ public static class GuidV7
         // Sets the high nibble to 7 (version 7), e.g. 0xA3 becomes 0x73.
         tsBytes[6] |= 0x70;
 
+        // バリアント2ビットの強制上書き (tsBytes[8] の上位2ビットを 10 に)
+        tsBytes[8] &= 0x3F;
+        tsBytes[8] |= 0x80;
+
         // 5. Guidへの変換 (ReadOnlySpan<byte> を使用)
         return new Guid(tsBytes, true);	// UUID v7はビッグエンディアン
     }
