@@ -77,7 +77,6 @@ public sealed class RenvolorFeatureRowSync<T>
 		    var scopeId = kvp.Key;
 		    var value = kvp.Value;
 		    var json = JsonSerializer.Serialize(value, options);
-		    lastPersistedJson[scopeId] = json;
 		    upserts.Add(new RenvolorFeatureRow(
 			    feature,
 			    scopeId,
@@ -87,6 +86,8 @@ public sealed class RenvolorFeatureRowSync<T>
 	    }
 
 	    backend.UpsertBatch(upserts, Array.Empty<(string Feature, string ScopeId)>());
+	    foreach (var row in upserts)
+		    lastPersistedJson[row.ScopeId] = row.PayloadJson;
 	    return true;
     }
 
