@@ -32,6 +32,18 @@ public class BasicModelJsonTests
         Assert.Equal(5, readSpawn.Quantity);
     }
 
+    [Theory]
+    [InlineData("ItemDefinition")]
+    [InlineData("ItemCraftingResultItem")]
+    public void EntityFrameworkModelWithUnsetOptionalReferencesRoundTrips(string typeName)
+    {
+        // The written JSON holds null for each unset optional reference, e.g. no skill or no item slot.
+        var type = typeof(RENVOLOR.Persistence.EntityFramework.EntityDataContext).Assembly.GetType("RENVOLOR.Persistence.EntityFramework.Model." + typeName)!;
+        var json = JsonSerializer.Serialize(Activator.CreateInstance(type), type, Options());
+
+        Assert.IsType(type, JsonSerializer.Deserialize(json, type, Options()));
+    }
+
     private static JsonSerializerOptions Options() => new()
     {
         TypeInfoResolver = new ReferenceResolvingTypeInfoResolver(),
