@@ -44,6 +44,20 @@ public class CoreAdminTests
     }
 
     [Fact]
+    public async Task ClearBuffsEndsTheTimedEffectsAndKeepsTheEndlessOnes()
+    {
+        var context = new GameLogicTestContext();
+        var (player, _) = await context.CreatePlayerAsync("Buffed");
+        var endless = new MagicEffect(Timeout.InfiniteTimeSpan, new BasicModel.MagicEffectDefinition { Number = 1 }, []);
+        await player.MagicEffectList.AddEffectAsync(new MagicEffect(TimeSpan.FromMinutes(5), new BasicModel.MagicEffectDefinition { Number = 2 }, []));
+        await player.MagicEffectList.AddEffectAsync(endless);
+
+        Assert.True((await GameMasterActions.ClearBuffsAsync(player)).Succeeded);
+
+        Assert.Equal([endless], player.MagicEffectList.GetActiveEffectsSnapshot());
+    }
+
+    [Fact]
     public async Task ItemMovingPlugInCancelsTheMove()
     {
         var context = new GameLogicTestContext();

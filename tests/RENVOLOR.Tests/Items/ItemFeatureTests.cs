@@ -1,9 +1,11 @@
 using System.Reflection;
+using System.Text.Json.Nodes;
 using Microsoft.Extensions.Logging.Abstractions;
 using RENVOLOR.DataModel.Configuration.Items;
 using RENVOLOR.AttributeSystem;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.Attributes;
+using RENVOLOR.GameLogic.ItemDefinitions;
 using RENVOLOR.GameLogic.PlayerActions;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.BuildCalculator;
@@ -120,6 +122,29 @@ public class ItemFeatureTests
 
         Assert.Equal((19, 5), (result.MinPhysDmg, result.DefenseBase));
         Assert.Equal((10, 0), (belowSetLevel.MinPhysDmg, belowSetLevel.DefenseBase));
+    }
+
+    [Fact]
+    public void ClientDataPatchAddsSeveralNewItemsOfOneGroupWithTheirCopiedModels()
+    {
+        var dataRoot = Directory.CreateTempSubdirectory().FullName;
+        try
+        {
+            Directory.CreateDirectory(Path.Combine(dataRoot, "Items", "Models"));
+            File.WriteAllText(Path.Combine(dataRoot, "Items", "Group00_Sword.json"), "{\"items\":[]}");
+            File.WriteAllText(Path.Combine(dataRoot, "Items", "Models", "Group00_Sword.json"), "{\"models\":[{\"number\":5,\"mesh\":\"blade\"}]}");
+            ItemClientMetadata NewSword(short number) => new() { Group = 0, Number = number, NameEn = $"Sword {number}", ModelSourceGroup = 0, ModelSourceNumber = 5 };
+
+            var files = ItemClientDataSync.BuildPatchedFiles(dataRoot, [NewSword(1), NewSword(2)]);
+
+            int[] Numbers(string file, string array) => JsonNode.Parse(files[file])![array]!.AsArray().Select(n => (int)n!["number"]!).ToArray();
+            Assert.Equal([1, 2], Numbers("Items/Group00_Sword.json", "items"));
+            Assert.Equal([5, 1, 2], Numbers("Items/Models/Group00_Sword.json", "models"));
+        }
+        finally
+        {
+            Directory.Delete(dataRoot, true);
+        }
     }
 
     private static BasicModel.ItemDefinition CreateSword()
