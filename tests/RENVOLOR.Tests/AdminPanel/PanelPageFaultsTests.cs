@@ -1,10 +1,13 @@
 using System.ComponentModel.DataAnnotations;
 using System.Net.Http.Json;
+using System.Reflection;
 using Bunit;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Logging.Abstractions;
 using RENVOLOR.DataModel.Configuration;
 using RENVOLOR.DataModel.Entities;
+using RENVOLOR.Discord;
 using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.PlugIns;
 using RENVOLOR.GameLogic.PlugIns.Moderation;
@@ -215,6 +218,56 @@ public class PanelPageFaultsTests
         Assert.False(manager.IsPlugInActive(typeof(ServerAnnouncementsPlugIn)));
     }
 
+    [Fact]
+    public async Task TheDiscordSettingsFileKeepsAnEditedValueWhichOnlyASourceBelowItAlsoGives()
+    {
+        var directory = Directory.CreateTempSubdirectory().FullName;
+        try
+        {
+            var file = Path.Combine(directory, "Settings.json");
+            await File.WriteAllTextAsync(file, """{ "Discord": { "Bot": { "Token": "old" } } }""");
+            var configuration = new ConfigurationBuilder()
+                .AddInMemoryCollection(new Dictionary<string, string?> { ["Discord:Bot:Token"] = "default" })
+                .AddJsonFile(file)
+                .Build();
+            var service = new DiscordConfigurationService(file, configuration);
+            var settings = await service.LoadForEditingAsync();
+            settings.Bot.Token = "new";
+
+            await service.SaveAsync(settings);
+
+            Assert.False(service.IsDefinedElsewhere("Bot:Token"));
+            Assert.Equal("new", (await service.LoadAsync()).Bot.Token);
+        }
+        finally
+        {
+            Directory.Delete(directory, true);
+        }
+    }
+
+    [Fact]
+    public void AMemberWithOnlyListedRolesKeepsThemWhenGivenAnotherAndAdministratorIsNotPassedAsReauthenticated()
+    {
+        var roles = new[] { AdminRoles.Administrator, AdminRoles.Viewer, AdminRoles.Operator }.Select(n => new AdminRbacRole { Id = Guid.NewGuid(), Name = n, IsBuiltIn = true }).ToList();
+        var users = new MemoryAdminUsers();
+        _ = users.AddAsync(new AdminUser { Id = Guid.NewGuid(), LoginName = "member", Roles = AdminRoles.Administrator + "," + AdminRoles.Viewer });
+        var team = DispatchProxy.Create<IAdminRbacService, TeamStore>();
+        ((TeamStore)(object)team).Roles = roles;
+        using var panel = new BunitContext();
+        panel.Services.AddSingleton(team)
+            .AddSingleton(new AdminUserManagementService(users, null!, null!, null!, null!))
+            .AddSingleton(new ApiKeyManagementService(DispatchProxy.Create<IApiKeyRepository, TeamStore>(), null!));
+        panel.AddAuthorization().SetAuthorized("host").SetRoles(AdminRoles.Administrator);
+        var page = panel.Render<TeamPermissions>();
+
+        page.FindAll("button").Single(b => b.TextContent == AdminRoles.Operator).Click();
+
+        page.WaitForAssertion(() => Assert.Single(((TeamStore)(object)team).Assignments));
+        var (roleIds, adminChangeAuthorized) = ((TeamStore)(object)team).Assignments[0];
+        Assert.Equal(roles.Select(r => r.Id).Order(), roleIds.Order());
+        Assert.False(adminChangeAuthorized);
+    }
+
     private static async Task WithSignedInServerAsync(Func<HttpClient, Task> test) => await WithSignedInServerAsync((http, _) => test(http));
 
     private static async Task WithSignedInServerAsync(Func<HttpClient, ServerHost, Task> test)
@@ -233,6 +286,29 @@ public class PanelPageFaultsTests
         {
             Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__LoginName", null);
             Environment.SetEnvironmentVariable("AdminPanel__Auth__BootstrapUser__Password", null);
+        }
+    }
+
+    /// <summary>The roles and keys of the team page, which keep the role assignments sent to them.</summary>
+    public class TeamStore : DispatchProxy
+    {
+        public List<AdminRbacRole> Roles { get; set; } = [];
+
+        public List<(IReadOnlyList<Guid> RoleIds, bool AdminChangeAuthorized)> Assignments { get; } = [];
+
+        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args) => targetMethod?.Name switch
+        {
+            nameof(IAdminRbacService.GetRolesAsync) => ValueTask.FromResult<IReadOnlyList<AdminRbacRoleSummary>>(this.Roles.Select(r => new AdminRbacRoleSummary(r, new Dictionary<string, AdminPermissionLevel>(), 0)).ToList()),
+            nameof(IAdminRbacService.GetUserRolesAsync) => ValueTask.FromResult<IReadOnlyList<AdminUserRole>>([]),
+            nameof(IApiKeyRepository.GetAllAsync) => ValueTask.FromResult<IList<ApiKey>>([]),
+            nameof(IAdminRbacService.AssignUserRolesAsync) => this.Assign((IReadOnlyList<Guid>)args![1]!, (bool)args[6]!),
+            _ => throw new NotSupportedException(targetMethod?.Name),
+        };
+
+        private ValueTask<RbacMutationResult> Assign(IReadOnlyList<Guid> roleIds, bool adminChangeAuthorized)
+        {
+            this.Assignments.Add((roleIds, adminChangeAuthorized));
+            return ValueTask.FromResult(new RbacMutationResult(RbacMutationStatus.Success));
         }
     }
 
