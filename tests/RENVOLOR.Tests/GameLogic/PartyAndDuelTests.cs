@@ -1,4 +1,5 @@
 using RENVOLOR.GameLogic;
+using RENVOLOR.GameLogic.PlugIns.PartyOptions;
 
 namespace RENVOLOR.Tests.GameLogic;
 
@@ -19,6 +20,16 @@ public class PartyAndDuelTests
         Assert.False(await party.AddAsync(third));
         Assert.Null(third.Party);
         Assert.Equal([first, second], party.PartyList);
+    }
+
+    [Fact]
+    public void APasswordLongerThanTheLimitStillJoinsThePartyItWasSetFor()
+    {
+        var engine = new PartyOptionsEngine(new PartyOptionsConfiguration { MaxPasswordLength = 8 }, PartyOptionsStore.Open(string.Empty), true);
+        engine.SetAdvertisement(new PartyAdvertisement { LeaderName = "Leader", Password = "abcdefghij", MaxSize = 5 });
+
+        Assert.Equal(PartyJoinCheckResult.Ok, engine.FindByPassword("abcdefghij", 10, false, out _));
+        Assert.Equal(PartyJoinCheckResult.Ok, engine.PlanSpotJoin("Leader", "abcdefghij", 10, false, out _));
     }
 
     [Fact]

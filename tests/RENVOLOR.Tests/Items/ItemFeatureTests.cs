@@ -84,6 +84,21 @@ public class ItemFeatureTests
     }
 
     [Fact]
+    public void ForcedExcellentBitmaskAddsTheOptionsOfItsBits()
+    {
+        var sword = CreateSword();
+        var excellentType = new BasicModel.ItemOptionType { Id = ItemOptionTypes.Excellent.GetId() };
+        foreach (var number in new[] { 3, 4, 5, 6 })
+            sword.PossibleItemOptions.Single().PossibleOptions.Add(new BasicModel.IncreasableItemOption { OptionType = excellentType, Number = number });
+        var item = new TemporaryItem { Definition = sword };
+        var config = new FixedItemOptionsConfiguration { Rules = [new FixedItemOptionRule { ForcedExcellentBits = 5, PinLuck = false }] };
+
+        FixedItemOptionsEngine.ApplyRules(item, config, true, "drop", null);
+
+        Assert.Equal([1, 3], item.ItemOptions.Select(link => link.ItemOption!.Number).Order());
+    }
+
+    [Fact]
     public async Task WornOutTransformationRingIsDestroyedWhileAnotherRingOnlyWears()
     {
         var (context, player) = await CreatePlayerAsync();
