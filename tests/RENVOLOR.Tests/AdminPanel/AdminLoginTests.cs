@@ -59,4 +59,20 @@ public class AdminLoginTests
         Assert.Equal(AdminLoginStatus.LockedOut, (await login.LoginAsync("host", "wrong")).Status);
         Assert.Equal(AdminLoginStatus.LockedOut, (await login.LoginAsync("host", "Correct-Horse-1")).Status);
     }
+
+    [Fact]
+    public async Task TheBootstrapAdminMayLoseTheRoleOrGoWhileAnotherAdministratorRemains()
+    {
+        IAdminUserRepository users = new MemoryAdminUsers();
+        var bootstrap = new AdminUser { Id = AdminRoles.BootstrapUserId, LoginName = "host", Roles = AdminRoles.Administrator };
+        var other = new AdminUser { Id = Guid.NewGuid(), LoginName = "other", Roles = AdminRoles.Administrator };
+        await users.AddAsync(bootstrap);
+        await users.AddAsync(other);
+
+        Assert.Equal(AdminUserMutationResult.LastAdministrator, await users.TrySetRoleAsync(other.Id, AdminRoles.Viewer));
+        Assert.Equal(AdminUserMutationResult.Succeeded, await users.TrySetRoleAsync(bootstrap.Id, AdminRoles.Viewer));
+        Assert.Equal(AdminUserMutationResult.Succeeded, await users.TrySetRoleAsync(bootstrap.Id, AdminRoles.Administrator));
+        Assert.Equal(AdminUserMutationResult.Succeeded, await users.TryDeleteAsync(bootstrap.Id, other.Id));
+        Assert.Equal(AdminUserMutationResult.LastAdministrator, await users.TrySetRoleAsync(other.Id, AdminRoles.Viewer));
+    }
 }

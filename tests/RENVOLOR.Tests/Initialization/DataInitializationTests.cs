@@ -212,6 +212,31 @@ public class DataInitializationTests
     }
 
     [Fact]
+    public async Task ShopListsUpdateAddsTheTicketsPlusSixOnceToTheShopOfNpc255()
+    {
+        using var context = new Context([]);
+        var gameConfiguration = context.CreateNew<GameConfiguration>();
+        var shop = context.CreateNew<MonsterDefinition>();
+        shop.Number = 255;
+        shop.MerchantStore = context.CreateNew<RENVOLOR.DataModel.Entities.ItemStorage>();
+        gameConfiguration.Monsters.Add(shop);
+        foreach (short number in new short[] { 49, 50 })
+        {
+            var definition = context.CreateNew<ItemDefinition>();
+            (definition.Group, definition.Number) = (13, number);
+            gameConfiguration.Items.Add(definition);
+            var item = context.CreateNew<RENVOLOR.DataModel.Entities.Item>();
+            (item.Definition, item.Level, item.ItemSlot) = (definition, 5, (byte)number);
+            shop.MerchantStore.Items.Add(item);
+        }
+
+        await new Season6ShopListsUpdatePlugIn().ApplyUpdateAsync(context, gameConfiguration);
+        await new Season6ShopListsUpdatePlugIn().ApplyUpdateAsync(context, gameConfiguration);
+
+        Assert.Equal([(58, (short)50), (63, (short)49)], shop.MerchantStore.Items.Where(i => i.Level == 6).Select(i => ((int)i.ItemSlot, i.Definition!.Number)).OrderBy(s => s.Item1));
+    }
+
+    [Fact]
     public async Task ExperienceLossUpdateReplacesOnlyTheOldDefaultTable()
     {
         static RENVOLOR.GameLogic.PlugIns.PlayerLosesExperienceAfterDeathPlugInConfiguration OldDefaults() =>

@@ -27,4 +27,23 @@ public class HostSettingsStoreTests
             Directory.Delete(dir, true);
         }
     }
+
+    [Fact]
+    public void LoadOrMigrateLeavesAnUnreadableSettingsFileAsItIs()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        try
+        {
+            var path = Path.Combine(dir, HostSettingsStore.FileName);
+            const string text = """{ "WebPort": 8181, """;
+            File.WriteAllText(path, text);
+
+            Assert.Throws<InvalidDataException>(() => HostSettingsStore.LoadOrMigrate(path));
+            Assert.Equal(text, File.ReadAllText(path));
+        }
+        finally
+        {
+            Directory.Delete(dir, true);
+        }
+    }
 }
