@@ -30,4 +30,36 @@ public class EscrowTests
             Directory.Delete(dir, true);
         }
     }
+
+    [Fact]
+    public void TradeCreditBooksStayBalancedOnceTheLedgerIsFull()
+    {
+        var dir = Directory.CreateTempSubdirectory().FullName;
+        try
+        {
+            var store = EscrowStore.Open(Path.Combine(dir, "escrow.json"));
+            var configuration = new EscrowConfiguration { Enabled = true, TradeCreditEnabled = true, TradeCreditComplianceAcknowledged = true, TradeCreditVndPerUnit = 1000 };
+            var now = DateTime.UtcNow;
+            store.Mutate(data =>
+            {
+                data.TradeCreditAccounts["anna"] = new TradeCreditAccountState { LoginName = "anna", GeneralUnits = 5000 };
+                data.TradeCreditLedger = Enumerable.Range(0, 5000)
+                    .Select(i => new TradeCreditLedgerEntry { AccountLogin = "anna", Kind = "TopUp", Units = 1, VndAmount = 1000, TimestampUtc = now.AddMinutes(-i) })
+                    .ToList();
+                return (true, 0);
+            });
+            var engine = new EscrowTradeCreditEngine(configuration, store);
+
+            Assert.Equal("Ok", engine.TopUpCredit("anna", 10, "TOPUP-1", now).Result);
+
+            var report = engine.Reconcile(now);
+            Assert.True(report.IsBalanced, $"variance {report.VarianceUnits}");
+            Assert.Equal(5010, report.TotalTopUpUnits);
+            Assert.True(store.Read(d => d.TradeCreditLedger.Count) <= 5000);
+        }
+        finally
+        {
+            Directory.Delete(dir, true);
+        }
+    }
 }

@@ -79,6 +79,28 @@ public sealed class GameOverTheWireChatTests(GameOverTheWireTests.Server server)
     }
 
     [DatabaseFact]
+    public async Task AChatLineWithAnEmojiIsCensoredWhenDiacriticsAreIgnored()
+    {
+        var context = this._wire.GameServer.Context;
+        context.PlugInManager.ActivatePlugIn(typeof(BannedWordsPlugIn).GUID);
+        var filter = BannedWordsPlugIn.Get(context);
+        filter.Configuration = new BannedWordsConfiguration { EnglishWords = ["pszorkword"], VietnameseWords = [], IgnoreVietnameseDiacritics = true };
+        try
+        {
+            await this.PlaceSideBySideAsync(("smiler", "Smiler"), ("smilehear", "SmileHear"));
+            await using var smiler = await this._wire.EnterWorldAsync("smiler", "Smiler", create: false);
+            await using var hearer = await this._wire.EnterWorldAsync("smilehear", "SmileHear", create: false);
+
+            await smiler.SendStepAsync("chat:hi \U0001F600 pszorkword");
+            Assert.Equal("Chat (0) Smiler: hi \U0001F600 **********", await ReceiveAsync(hearer, "Chat"));
+        }
+        finally
+        {
+            context.PlugInManager.DeactivatePlugIn(typeof(BannedWordsPlugIn).GUID);
+        }
+    }
+
+    [DatabaseFact]
     public async Task ChatLinesPastTheSpamGuardsLimitDontReachOthersButAGameMastersDo()
     {
         await this.PlaceSideBySideAsync(("spammer", "Spammer"), ("gmspam", "GmSpam"), ("spamhearer", "SpamHearer"));
