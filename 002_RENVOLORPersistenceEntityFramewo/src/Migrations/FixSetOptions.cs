@@ -1,24 +1,20 @@
-using RENVOLOR.Persistence.EntityFramework;
-using Microsoft.EntityFrameworkCore;
-using Microsoft.EntityFrameworkCore.Infrastructure;
 using Microsoft.EntityFrameworkCore.Migrations;
-using Microsoft.EntityFrameworkCore.Migrations.Operations;
-using Microsoft.EntityFrameworkCore.Storage.ValueConversion;
 
 #nullable disable
 
 namespace RENVOLOR.Persistence.EntityFramework.Migrations;
 
-[DbContext(typeof(EntityDataContext))]
-[Migration("20240714154210_FixSetOptions")]
-public partial class FixSetOptions : Migration
+/// <summary>
+/// Lets several item set groups share one option definition: the index on the set group's
+/// options key is an ordinary (non-unique) one, as the model has it.
+/// </summary>
+public partial class FixSetOptions
 {
-    /// <summary>
-    /// EF Core instantiates migrations through reflection, so this public parameterless constructor
-    /// must remain available.
-    /// </summary>
-    public FixSetOptions()
+    /// <inheritdoc />
+    /// <remarks>A database whose schema was created from the model has the non-unique index already; it is made again the same.</remarks>
+    protected override void Up(MigrationBuilder migrationBuilder)
     {
-
+        migrationBuilder.Sql("""DROP INDEX IF EXISTS config."IX_ItemSetGroup_OptionsId";""");
+        migrationBuilder.Sql("""CREATE INDEX "IX_ItemSetGroup_OptionsId" ON config."ItemSetGroup" ("OptionsId");""");
     }
 }
