@@ -23,7 +23,7 @@ using Microsoft.Extensions.Logging;
 namespace RENVOLOR.Web.AdminPanel.Pages;
 
 /// <summary>
-/// Admin page for the periodical contests (#399): the races, the displayed texts, the current
+/// Admin page for the periodical contests: the races, the displayed texts, the current
 /// standings and the permanent history.
 /// </summary>
 [Authorize]

@@ -17,7 +17,7 @@ using RENVOLOR.Web.AdminPanel.Services;
 namespace RENVOLOR.Tests.AdminPanel;
 
 /// <summary>
-/// Issue 31 against the server as it starts: an Operator's live change of an ordinary player (not of a game master),
+/// Against the server as it starts: an Operator's live change of an ordinary player (not of a game master),
 /// a content restriction to Season 6 keeping the older versions, and the server's loggers following appsettings.json.
 /// </summary>
 [Collection(nameof(ServerStartTests))]

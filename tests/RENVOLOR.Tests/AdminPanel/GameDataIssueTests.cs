@@ -18,7 +18,7 @@ using RENVOLOR.Web.AdminPanel.API;
 using RENVOLOR.Web.AdminPanel.Operations;
 
 /// <summary>
-/// Issue 35 against the server as it starts: a website reset that the character enters the world with, and coin grants
+/// Against the server as it starts: a website reset that the character enters the world with, and coin grants
 /// that reach the balance of a player in the world at once and of an offline one when it enters the game.
 /// </summary>
 [Collection(nameof(ServerStartTests))]

@@ -6,7 +6,7 @@ using RENVOLOR.Tests.EntityFramework;
 
 /// <summary>
 /// The game over the wire, as <see cref="GameOverTheWireTests"/> starts it: what the views of the character, an NPC's
-/// window and the vault send the client (issue 35).
+/// window and the vault send the client.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireCharacterTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>

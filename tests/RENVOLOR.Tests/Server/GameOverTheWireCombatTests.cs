@@ -8,7 +8,7 @@ using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 
 /// <summary>
 /// The game over the wire, as <see cref="GameOverTheWireTests"/> starts it: a learned skill cast at a monster, and the
-/// pick-up of what lies on the ground (issue 47).
+/// pick-up of what lies on the ground.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireCombatTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>

@@ -11,7 +11,7 @@ using RENVOLOR.Tests.EntityFramework;
 using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 
 /// <summary>
-/// Guilds over the wire, as <see cref="GameOverTheWireTests"/> starts the server (issue 54): a guild created by a player
+/// Guilds over the wire, as <see cref="GameOverTheWireTests"/> starts the server: a guild created by a player
 /// of the guild limits' level, a player joined by the master's answer, an alliance of
 /// two guild masters, a kill counted in a guild war started by a guild master's command.
 /// </summary>

@@ -9,7 +9,7 @@ using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 using BasicModel = RENVOLOR.Persistence.BasicModel;
 
 /// <summary>
-/// A Kanturu game over the wire, as <see cref="GameOverTheWireTests"/> starts the server (issue 57).
+/// A Kanturu game over the wire, as <see cref="GameOverTheWireTests"/> starts the server.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireKanturuTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>

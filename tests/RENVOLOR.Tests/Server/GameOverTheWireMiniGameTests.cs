@@ -10,7 +10,7 @@ using static RENVOLOR.Tests.Server.GameOverTheWireTests;
 using BasicModel = RENVOLOR.Persistence.BasicModel;
 
 /// <summary>
-/// A mini game's definition played over the wire, as <see cref="GameOverTheWireTests"/> starts the server (issue 65).
+/// A mini game's definition played over the wire, as <see cref="GameOverTheWireTests"/> starts the server.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireMiniGameTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>

@@ -4,8 +4,7 @@ using RENVOLOR.GameLogic.PlugIns.AccountSafety;
 using RENVOLOR.Tests.EntityFramework;
 
 /// <summary>
-/// The game over the wire, as <see cref="GameOverTheWireTests"/> starts it: a character's rename and the vault's PIN
-/// (issue 56).
+/// The game over the wire, as <see cref="GameOverTheWireTests"/> starts it: a character's rename and the vault's PIN.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
 public sealed class GameOverTheWireRenameAndVaultTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>

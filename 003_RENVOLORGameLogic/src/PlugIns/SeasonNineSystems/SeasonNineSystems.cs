@@ -62,7 +62,7 @@ public sealed class SeasonNineSystemsConfiguration
     public System.Collections.Generic.List<ErrtelExtractionRateSetting> ErrtelExtractionRates { get; set; } = new(ErrtelExtractionRateTable.GetDefaults());
     public System.Collections.Generic.List<PentagramGradeSetting> PentagramGrades { get; set; } = new(PentagramGradeCatalog.Defaults);
 
-    // Phase 4: Season 9 Skills & UIs
+    // Season 9 Skills & UIs
     public bool SeasonNineSkillsEnabled { get; set; } = true;
     public int ShieldBurnSdPercent { get; set; } = 30;
     public int SpellOfProtectionDefensePct { get; set; } = 15;
