@@ -34,7 +34,7 @@ internal sealed class BotNameGenerator {
 			// Attempts from 400 on skip the similarity checks, so the loop can still find a name
 			// when the registered set crowds out most candidates. Only the account check remains
 			// for them.
-			bool acceptable = attempt >= 400 || !this.IsTooSimilar(name);
+			bool acceptable = attempt >= SimilarityCheckAttempts || !this.IsTooSimilar(name);
 			// Add mutates the caller's set and reserves the name before the account lookup. A name
 			// found in the store stays reserved and is not tried again.
 			if (acceptable && takenNames.Add(name)) {
@@ -80,7 +80,7 @@ internal sealed class BotNameGenerator {
 	internal string GenerateCandidate(int attempt) {
 		// Attempts 0 to 30 use a weighted style. Later ones add a non-empty middle and an ending
 		// for longer, less crowded fantasy names.
-		return attempt <= 30 ? this.Generate(this.PickStyle()) : this.CreateExtendedFantasyName();
+		return attempt <= ExtendedNameAttemptThreshold ? this.Generate(this.PickStyle()) : this.CreateExtendedFantasyName();
 	}
 
 	internal string Generate(NameStyle style) {
@@ -172,8 +172,8 @@ internal sealed class BotNameGenerator {
 	private static string Capitalize(string name) {
 		// Cuts to MaxNameLength: "Draiaellais" (11) becomes "Draiaellai". The name must not be
 		// empty.
-		if (name.Length > 10) {
-			name = name.Substring(0, 10);
+		if (name.Length > MaxNameLength) {
+			name = name.Substring(0, MaxNameLength);
 		}
 		char first = char.ToUpperInvariant(name[0]);
 		return first + name[1..].ToLowerInvariant();
@@ -195,7 +195,7 @@ internal sealed class BotNameGenerator {
 		string adjective = this.Pick(BotNameGenerator.CompoundAdjectives);
 		// Keeps adjective plus noun within ten letters and avoids words that are in both lists,
 		// such as "StormStorm". Three-letter nouns keep this non-empty even for "Thunder".
-		string[] nouns = BotNameGenerator.CompoundNouns.Where((string noun) => adjective.Length + noun.Length <= 10 && noun != adjective).ToArray();
+		string[] nouns = BotNameGenerator.CompoundNouns.Where((string noun) => adjective.Length + noun.Length <= MaxNameLength && noun != adjective).ToArray();
 		return adjective + this.Pick(nouns);
 	}
 
@@ -235,7 +235,7 @@ internal sealed class BotNameGenerator {
 			break;
 		}
 		// A decorated tag over ten letters falls back to the bare base name.
-		return tag.Length > 10 ? baseName : tag;
+		return tag.Length > MaxNameLength ? baseName : tag;
 	}
 
 	private void RegisterName(string name) {

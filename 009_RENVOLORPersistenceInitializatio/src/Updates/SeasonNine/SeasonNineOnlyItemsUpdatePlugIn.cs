@@ -469,7 +469,7 @@ public class SeasonNineOnlyItemsUpdatePlugIn : SeasonNineUpdatePlugInBase
             item.ItemSlot = config.ItemSlotTypes.FirstOrDefault(st => st.ItemSlots.Contains(spec.Slot));
             if (item.ItemSlot is not null)
             {
-                item.MaximumItemLevel = 15;
+                item.MaximumItemLevel = EquipmentMaximumLevel;
             }
         }
 
