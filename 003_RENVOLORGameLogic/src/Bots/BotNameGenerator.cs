@@ -102,8 +102,7 @@ internal sealed class BotNameGenerator {
 	internal NameStyle PickStyle() {
 		int roll = this.randomizer.NextInt(0, 100);
 		// Rolls below 40 give Fantasy, 40 to 69 Compound, the rest GamerTag.
-		NameStyle result = roll < 40 ? NameStyle.Fantasy : roll < 70 ? NameStyle.Compound : NameStyle.GamerTag;
-		return result;
+		return roll < 40 ? NameStyle.Fantasy : roll < 70 ? NameStyle.Compound : NameStyle.GamerTag;
 	}
 
 	internal bool IsTooSimilar(string name) {

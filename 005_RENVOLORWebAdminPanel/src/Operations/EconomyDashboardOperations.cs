@@ -79,7 +79,7 @@ public sealed class EconomyDashboardOperations
         // Settings may be missing, so a null zone id can reach ResolveTimeZone.
         var operatorZone = RENVOLOR.Interfaces.HostSettings.ResolveTimeZone(hostSettings?.TimeZoneId);
         var store = EconomyStore.Open(config.FileName);
-        var row = store.CaptureSnapshot(
+        return store.CaptureSnapshot(
             accounts,
             externalTotals,
             config,
@@ -88,7 +88,6 @@ public sealed class EconomyDashboardOperations
             jewelBank,
             bankJewels,
             operatorZone);
-        return row;
     }
     private static async System.Threading.Tasks.ValueTask<System.Collections.Generic.List<RENVOLOR.DataModel.Entities.Account>> LoadAllAccountsAsync(IPlayerContext context, System.Threading.CancellationToken cancellationToken)
     {

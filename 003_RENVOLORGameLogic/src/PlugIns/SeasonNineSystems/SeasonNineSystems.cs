@@ -179,14 +179,13 @@ public static class SeasonNineSystemsEngine
         // Outside the date period the base value is returned without the add-option bonus.
         if (enforceDatePeriod && !IsMuunDateActive(muun, localNow)) return baseVal;
 
-        int bonus = muun.AddOptionType switch
+        return muun.AddOptionType switch
         {
             1 => baseVal * Math.Max(1, muun.AddOptionValue) / 10 + baseVal,
             2 => baseVal + muun.AddOptionValue,
             3 => baseVal * Math.Max(1, muun.AddOptionValue),
             _ => baseVal,
         };
-        return bonus;
     }
 
     public static int CalculateMuunEnergyConversionPoints(int rank, int level, double multiplier)
