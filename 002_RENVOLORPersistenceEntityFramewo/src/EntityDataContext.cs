@@ -81,7 +81,7 @@ public class EntityDataContext : DbContext
             if (id?.PropertyType == typeof(Guid))
             {
                 entity.HasKey(id.Name);
-                entity.Property(id.Name).ValueGeneratedOnAdd().HasValueGenerator((p, t) => idGenerator.Create((Microsoft.EntityFrameworkCore.Metadata.IProperty)p, t));
+                entity.Property(id.Name).ValueGeneratedOnAdd().HasValueGenerator((p, t) => idGenerator.Create(p, t));
             }
             else
             {

@@ -18,7 +18,7 @@ namespace RENVOLOR.GameLogic
         /// if the character has no Inventory.
         /// </summary>
         public ShopStorage(Character character)
-            : base(size: (int)InventoryConstants.StoreSize, firstSlotOffset: 0, itemSlotStart: (int)InventoryConstants.FirstStoreItemSlotIndex, storage: new ItemStorageAdapter(character.Inventory ?? throw Error.NotInitializedProperty(character, nameof(character.Inventory)), InventoryConstants.FirstStoreItemSlotIndex, InventoryConstants.StoreSize))
+            : base(size: InventoryConstants.StoreSize, firstSlotOffset: 0, itemSlotStart: InventoryConstants.FirstStoreItemSlotIndex, storage: new ItemStorageAdapter(character.Inventory ?? throw Error.NotInitializedProperty(character, nameof(character.Inventory)), InventoryConstants.FirstStoreItemSlotIndex, InventoryConstants.StoreSize))
         {
             this.character = character;
         }

@@ -20,7 +20,7 @@ static class PortOwner
                 : OperatingSystem.IsLinux() ? ListeningPidFromProc(port)
                 // macOS (and the rest): lsof names the listener itself.
                 : Run("lsof", $"-nP -iTCP:{port} -sTCP:LISTEN -t").Split('\n')[0].Trim() is var t &&
-                  int.TryParse(t, out var p) ? p : (int?)null;
+                  int.TryParse(t, out var p) ? p : null;
             if (pid is not { } id) return null;
 
             // Throws ArgumentException if the process exited after the lookup; the outer catch

@@ -16,7 +16,7 @@ public class ListAdapter<TClass, TEfCore> : CollectionAdapter<TClass, TEfCore>, 
 
     public TClass this[int index]
     {
-        get => (TClass)m_list[index];
+        get => m_list[index];
         // Values must be TEfCore instances; a plain TClass fails the cast with
         // InvalidCastException.
         set => m_list[index] = (TEfCore)value;

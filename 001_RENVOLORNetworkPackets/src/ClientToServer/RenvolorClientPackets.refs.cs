@@ -42,15 +42,15 @@ public readonly ref struct RenvolorPentagramCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)91;
+    public static byte SubCode => 91;
     /// <summary>
     /// Gets the packet length.
     /// </summary>
@@ -79,7 +79,7 @@ public readonly ref struct RenvolorPentagramCommandRef
     public uint Terms
     {
         get => System.Buffers.Binary.BinaryPrimitives.ReadUInt32LittleEndian(_data[7..]);
-        set => System.Buffers.Binary.BinaryPrimitives.WriteUInt32LittleEndian(_data[7..], (uint)value);
+        set => System.Buffers.Binary.BinaryPrimitives.WriteUInt32LittleEndian(_data[7..], value);
     }
     /// <summary>
     /// Wrapping received or prebuilt bytes skips initialization, so an existing header is read as
@@ -125,15 +125,15 @@ public readonly ref struct RenvolorJewelBankCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)58;
+    public static byte SubCode => 58;
 
     public C1HeaderWithSubCodeRef Header => new(_data);
     public byte Action
@@ -151,7 +151,7 @@ public readonly ref struct RenvolorJewelBankCommandRef
         // Amount occupies offsets 6 to 9 in little-endian order, so the key text starts right
         // after it at 10.
         get => System.Buffers.Binary.BinaryPrimitives.ReadUInt32LittleEndian(_data[6..]);
-        set => System.Buffers.Binary.BinaryPrimitives.WriteUInt32LittleEndian(_data[6..], (uint)value);
+        set => System.Buffers.Binary.BinaryPrimitives.WriteUInt32LittleEndian(_data[6..], value);
     }
     public string Key
     {
@@ -205,15 +205,15 @@ public readonly ref struct RenvolorMuunCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)43;
+    public static byte SubCode => 43;
     /// <summary>
     /// Gets the packet length.
     /// </summary>
@@ -261,15 +261,15 @@ public readonly ref struct RenvolorCatchupCapRequestRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)60;
+    public static byte SubCode => 60;
     /// <summary>
     /// Gets the packet length.
     /// </summary>
@@ -306,15 +306,15 @@ public readonly ref struct RenvolorSeasonNineClientRequestRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)88;
+    public static byte SubCode => 88;
     /// <summary>
     /// Gets the packet length.
     /// </summary>
@@ -351,15 +351,15 @@ public readonly ref struct RenvolorSeasonPlanRequestRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)62;
+    public static byte SubCode => 62;
     /// <summary>
     /// Gets the packet length.
     /// </summary>
@@ -401,15 +401,15 @@ public readonly ref struct RenvolorLeftoversCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)64;
+    public static byte SubCode => 64;
 
     public C1HeaderWithSubCodeRef Header => new(_data);
     public byte Action
@@ -462,15 +462,15 @@ public readonly ref struct RenvolorMountChainCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)66;
+    public static byte SubCode => 66;
 
     public C1HeaderWithSubCodeRef Header => new(_data);
     public byte Action
@@ -519,15 +519,15 @@ public readonly ref struct RenvolorPartyOptionsCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)68;
+    public static byte SubCode => 68;
 
     public C1HeaderWithSubCodeRef Header => new(_data);
     public byte Action
@@ -576,15 +576,15 @@ public readonly ref struct RenvolorRankingCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)70;
+    public static byte SubCode => 70;
 
     public C1HeaderWithSubCodeRef Header => new(_data);
     public byte Action
@@ -633,15 +633,15 @@ public readonly ref struct RenvolorCustomRanksCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)72;
+    public static byte SubCode => 72;
 
     public C1HeaderWithSubCodeRef Header => new(_data);
     public byte Action
@@ -690,15 +690,15 @@ public readonly ref struct RenvolorTeleportNpcCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)74;
+    public static byte SubCode => 74;
 
     public C1HeaderWithSubCodeRef Header => new(_data);
     public byte Action
@@ -750,15 +750,15 @@ public readonly ref struct RenvolorEscrowCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)76;
+    public static byte SubCode => 76;
 
     public C1HeaderWithSubCodeRef Header => new(_data);
     public byte Action
@@ -807,15 +807,15 @@ public readonly ref struct RenvolorVaultPageCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)78;
+    public static byte SubCode => 78;
     /// <summary>
     /// Gets the packet length.
     /// </summary>
@@ -865,15 +865,15 @@ public readonly ref struct RenvolorUltimateAutoPlayRequestRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)86;
+    public static byte SubCode => 86;
     /// <summary>
     /// Gets the packet length.
     /// </summary>
@@ -915,15 +915,15 @@ public readonly ref struct RenvolorBugReportCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)194;
+    public static byte HeaderType => 194;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)84;
+    public static byte SubCode => 84;
 
     /// <summary>
     /// With this header the fields begin at offset 5, one byte later than in the C1 packets, so
@@ -980,15 +980,15 @@ public readonly ref struct RenvolorAutoErrorReportRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)194;
+    public static byte HeaderType => 194;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)96;
+    public static byte SubCode => 96;
 
     public C2HeaderWithSubCodeRef Header => new(_data);
     public string Json
@@ -1037,15 +1037,15 @@ public readonly ref struct RenvolorArenaTravelRequestRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)82;
+    public static byte SubCode => 82;
     /// <summary>
     /// Gets the packet length.
     /// </summary>
@@ -1095,15 +1095,15 @@ public readonly ref struct RenvolorItemStackCommandRef
     /// <summary>
     /// Gets the type value.
     /// </summary>
-    public static byte HeaderType => (byte)193;
+    public static byte HeaderType => 193;
     /// <summary>
     /// Gets the code value.
     /// </summary>
-    public static byte Code => (byte)245;
+    public static byte Code => 245;
     /// <summary>
     /// Gets the subcode value.
     /// </summary>
-    public static byte SubCode => (byte)80;
+    public static byte SubCode => 80;
 
     public C1HeaderWithSubCodeRef Header => new(_data);
     public byte Action

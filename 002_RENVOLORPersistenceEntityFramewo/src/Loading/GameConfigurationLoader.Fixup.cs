@@ -1465,8 +1465,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                     // the cast throws InvalidCastException. Contains uses ItemDefinition's
                     // equality, so the duplicate check is by reference unless that type overrides
                     // Equals.
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemDefinition>)_ref_DropItemGroup.PossibleItems).Contains(_elem_DropItemGroupPossibleItems))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemDefinition>)_ref_DropItemGroup.PossibleItems).Add(_elem_DropItemGroupPossibleItems);
+                    if (!_ref_DropItemGroup.PossibleItems.Contains(_elem_DropItemGroupPossibleItems))
+                        _ref_DropItemGroup.PossibleItems.Add(_elem_DropItemGroupPossibleItems);
                 }
             }
             // ItemDefinition to ItemOptionDefinition join: the first id is the item, the second
@@ -1478,8 +1478,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_ItemDefinition.TryGetValue(RawPossibleItemOptions_ItemDefinition, out var _ref_ItemDefinition))
                 {
                     var _elem_ItemDefinitionPossibleItemOptions = GetItemOptionDefinition(ItemDefinition_PossibleItemOptions);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemOptionDefinition>)_ref_ItemDefinition.PossibleItemOptions).Contains(_elem_ItemDefinitionPossibleItemOptions))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemOptionDefinition>)_ref_ItemDefinition.PossibleItemOptions).Add(_elem_ItemDefinitionPossibleItemOptions);
+                    if (!_ref_ItemDefinition.PossibleItemOptions.Contains(_elem_ItemDefinitionPossibleItemOptions))
+                        _ref_ItemDefinition.PossibleItemOptions.Add(_elem_ItemDefinitionPossibleItemOptions);
                 }
             }
             // ItemDefinition to ItemSetGroup join: a row whose item id is missing from
@@ -1491,8 +1491,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_ItemDefinition.TryGetValue(RawPossibleItemSetGroups_ItemDefinition, out var _ref_ItemDefinition2))
                 {
                     var _elem_ItemDefinitionPossibleItemSetGroups = GetItemSetGroup(ItemDefinition_PossibleItemSetGroups);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemSetGroup>)_ref_ItemDefinition2.PossibleItemSetGroups).Contains(_elem_ItemDefinitionPossibleItemSetGroups))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemSetGroup>)_ref_ItemDefinition2.PossibleItemSetGroups).Add(_elem_ItemDefinitionPossibleItemSetGroups);
+                    if (!_ref_ItemDefinition2.PossibleItemSetGroups.Contains(_elem_ItemDefinitionPossibleItemSetGroups))
+                        _ref_ItemDefinition2.PossibleItemSetGroups.Add(_elem_ItemDefinitionPossibleItemSetGroups);
                 }
             }
             // Item qualified characters come from this join table. Skills use their own table
@@ -1504,8 +1504,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_ItemDefinition.TryGetValue(RawQualifiedCharacters_ItemDefinition, out var _ref_ItemDefinition3))
                 {
                     var _elem_ItemDefinitionQualifiedCharacters = GetCharacterClass(ItemDefinition_QualifiedCharacters);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.CharacterClass>)_ref_ItemDefinition3.QualifiedCharacters).Contains(_elem_ItemDefinitionQualifiedCharacters))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.CharacterClass>)_ref_ItemDefinition3.QualifiedCharacters).Add(_elem_ItemDefinitionQualifiedCharacters);
+                    if (!_ref_ItemDefinition3.QualifiedCharacters.Contains(_elem_ItemDefinitionQualifiedCharacters))
+                        _ref_ItemDefinition3.QualifiedCharacters.Add(_elem_ItemDefinitionQualifiedCharacters);
                 }
             }
             // ItemDropItemGroup to ItemDefinition join: the first id is the group, the second the
@@ -1520,8 +1520,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                     // The stored ItemDropItemGroup is cast to DropItemGroup before PossibleItems
                     // is read. Every value in _ItemDropItemGroup must therefore be a DropItemGroup
                     // or derive from it, or the cast throws InvalidCastException at run time.
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemDefinition>)((global::RENVOLOR.DataModel.Configuration.DropItemGroup)_ref_ItemDropItemGroup).PossibleItems).Contains(_elem_ItemDropItemGroupPossibleItems))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemDefinition>)((global::RENVOLOR.DataModel.Configuration.DropItemGroup)_ref_ItemDropItemGroup).PossibleItems).Add(_elem_ItemDropItemGroupPossibleItems);
+                    if (!_ref_ItemDropItemGroup.PossibleItems.Contains(_elem_ItemDropItemGroupPossibleItems))
+                        _ref_ItemDropItemGroup.PossibleItems.Add(_elem_ItemDropItemGroupPossibleItems);
                 }
             }
             // Map drop groups come from this join table, separate from the monster drop groups
@@ -1533,8 +1533,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_GameMapDefinition.TryGetValue(RawDropItemGroups_GameMapDefinition, out var _ref_GameMapDefinition))
                 {
                     var _elem_GameMapDefinitionDropItemGroups = GetDropItemGroup(GameMapDefinition_DropItemGroups);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.DropItemGroup>)_ref_GameMapDefinition.DropItemGroups).Contains(_elem_GameMapDefinitionDropItemGroups))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.DropItemGroup>)_ref_GameMapDefinition.DropItemGroups).Add(_elem_GameMapDefinitionDropItemGroups);
+                    if (!_ref_GameMapDefinition.DropItemGroups.Contains(_elem_GameMapDefinitionDropItemGroups))
+                        _ref_GameMapDefinition.DropItemGroups.Add(_elem_GameMapDefinitionDropItemGroups);
                 }
             }
             // Monster drop groups come from their own join table. A group can be listed under
@@ -1546,8 +1546,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_MonsterDefinition.TryGetValue(RawDropItemGroups_MonsterDefinition, out var _ref_MonsterDefinition))
                 {
                     var _elem_MonsterDefinitionDropItemGroups = GetDropItemGroup(MonsterDefinition_DropItemGroups);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.DropItemGroup>)_ref_MonsterDefinition.DropItemGroups).Contains(_elem_MonsterDefinitionDropItemGroups))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.DropItemGroup>)_ref_MonsterDefinition.DropItemGroups).Add(_elem_MonsterDefinitionDropItemGroups);
+                    if (!_ref_MonsterDefinition.DropItemGroups.Contains(_elem_MonsterDefinitionDropItemGroups))
+                        _ref_MonsterDefinition.DropItemGroups.Add(_elem_MonsterDefinitionDropItemGroups);
                 }
             }
             // Each required item's possible definitions come from this join table, first id the
@@ -1559,8 +1559,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_ItemCraftingRequiredItem.TryGetValue(RawPossibleItems_ItemCraftingRequiredItem, out var _ref_ItemCraftingRequiredItem))
                 {
                     var _elem_ItemCraftingRequiredItemPossibleItems = GetItemDefinition(ItemCraftingRequiredItem_PossibleItems);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemDefinition>)_ref_ItemCraftingRequiredItem.PossibleItems).Contains(_elem_ItemCraftingRequiredItemPossibleItems))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemDefinition>)_ref_ItemCraftingRequiredItem.PossibleItems).Add(_elem_ItemCraftingRequiredItemPossibleItems);
+                    if (!_ref_ItemCraftingRequiredItem.PossibleItems.Contains(_elem_ItemCraftingRequiredItemPossibleItems))
+                        _ref_ItemCraftingRequiredItem.PossibleItems.Add(_elem_ItemCraftingRequiredItemPossibleItems);
                 }
             }
             // Required item options are ItemOptionType objects, so the second id is resolved with
@@ -1572,8 +1572,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_ItemCraftingRequiredItem.TryGetValue(RawRequiredItemOptions_ItemCraftingRequiredItem, out var _ref_ItemCraftingRequiredItem2))
                 {
                     var _elem_ItemCraftingRequiredItemRequiredItemOptions = GetItemOptionType(ItemCraftingRequiredItem_RequiredItemOptions);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemOptionType>)_ref_ItemCraftingRequiredItem2.RequiredItemOptions).Contains(_elem_ItemCraftingRequiredItemRequiredItemOptions))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemOptionType>)_ref_ItemCraftingRequiredItem2.RequiredItemOptions).Add(_elem_ItemCraftingRequiredItemRequiredItemOptions);
+                    if (!_ref_ItemCraftingRequiredItem2.RequiredItemOptions.Contains(_elem_ItemCraftingRequiredItemRequiredItemOptions))
+                        _ref_ItemCraftingRequiredItem2.RequiredItemOptions.Add(_elem_ItemCraftingRequiredItemRequiredItemOptions);
                 }
             }
             // An Item's ItemSetGroups collection holds ItemOfItemSet objects, so the second id is
@@ -1585,8 +1585,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_Item.TryGetValue(RawItemSetGroups_Item, out var _ref_Item))
                 {
                     var _elem_ItemItemSetGroups = GetItemOfItemSet(Item_ItemSetGroups);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemOfItemSet>)_ref_Item.ItemSetGroups).Contains(_elem_ItemItemSetGroups))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Items.ItemOfItemSet>)_ref_Item.ItemSetGroups).Add(_elem_ItemItemSetGroups);
+                    if (!_ref_Item.ItemSetGroups.Contains(_elem_ItemItemSetGroups))
+                        _ref_Item.ItemSetGroups.Add(_elem_ItemItemSetGroups);
                 }
             }
             // Skill qualified characters: the first id is the skill, the second the class,
@@ -1598,8 +1598,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_Skill.TryGetValue(RawQualifiedCharacters_Skill, out var _ref_Skill))
                 {
                     var _elem_SkillQualifiedCharacters = GetCharacterClass(Skill_QualifiedCharacters);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.CharacterClass>)_ref_Skill.QualifiedCharacters).Contains(_elem_SkillQualifiedCharacters))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.CharacterClass>)_ref_Skill.QualifiedCharacters).Add(_elem_SkillQualifiedCharacters);
+                    if (!_ref_Skill.QualifiedCharacters.Contains(_elem_SkillQualifiedCharacters))
+                        _ref_Skill.QualifiedCharacters.Add(_elem_SkillQualifiedCharacters);
                 }
             }
             // RequiredMasterSkills holds Skill objects, so the second id of each row names a Skill
@@ -1611,8 +1611,8 @@ namespace RENVOLOR.Persistence.EntityFramework.Loading
                 if (_MasterSkillDefinition.TryGetValue(RawRequiredMasterSkills_MasterSkillDefinition, out var _ref_MasterSkillDefinition))
                 {
                     var _elem_MasterSkillDefinitionRequiredMasterSkills = GetSkill(MasterSkillDefinition_RequiredMasterSkills);
-                    if (!((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Skill>)_ref_MasterSkillDefinition.RequiredMasterSkills).Contains(_elem_MasterSkillDefinitionRequiredMasterSkills))
-                        ((global::System.Collections.Generic.ICollection<global::RENVOLOR.DataModel.Configuration.Skill>)_ref_MasterSkillDefinition.RequiredMasterSkills).Add(_elem_MasterSkillDefinitionRequiredMasterSkills);
+                    if (!_ref_MasterSkillDefinition.RequiredMasterSkills.Contains(_elem_MasterSkillDefinitionRequiredMasterSkills))
+                        _ref_MasterSkillDefinition.RequiredMasterSkills.Add(_elem_MasterSkillDefinitionRequiredMasterSkills);
                 }
             }
         }

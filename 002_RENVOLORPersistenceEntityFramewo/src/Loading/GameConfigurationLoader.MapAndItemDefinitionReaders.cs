@@ -44,7 +44,7 @@ internal sealed partial class GameConfigurationLoader
             _GameMapDefinition[r_0.Id] = r_0;
             // NULL foreign-key columns become null rather than Guid.Empty, so an absent reference
             // stays distinguishable from a real id.
-            _GameMapDefinitionRows.Add(((GameMapDefinition)r_0, reader.IsDBNull(1) ? default : (Guid?)reader.GetGuid(1), reader.IsDBNull(9) ? default : (Guid?)reader.GetGuid(9), reader.IsDBNull(4) ? default : (Guid?)reader.GetGuid(4)));
+            _GameMapDefinitionRows.Add((r_0, reader.IsDBNull(1) ? default : (Guid?)reader.GetGuid(1), reader.IsDBNull(9) ? default : (Guid?)reader.GetGuid(9), reader.IsDBNull(4) ? default : (Guid?)reader.GetGuid(4)));
         }
     }
     /// <summary>
@@ -64,7 +64,7 @@ internal sealed partial class GameConfigurationLoader
                         r_0.Number = (byte)reader.GetInt16(4);
                         if (!reader.IsDBNull(5)) r_0.SimpleCraftingSettingsId = reader.GetGuid(5);
             _ItemCrafting[r_0.Id] = r_0;
-            _ItemCraftingRows.Add(((ItemCrafting)r_0, reader.IsDBNull(5) ? default : (Guid?)reader.GetGuid(5), reader.IsDBNull(2) ? default : (Guid?)reader.GetGuid(2)));
+            _ItemCraftingRows.Add((r_0, reader.IsDBNull(5) ? default : (Guid?)reader.GetGuid(5), reader.IsDBNull(2) ? default : (Guid?)reader.GetGuid(2)));
         }
     }
     /// <summary>
@@ -112,7 +112,7 @@ internal sealed partial class GameConfigurationLoader
                         r_0.Value = reader.GetInt32(32);
                         r_0.Width = (byte)reader.GetInt16(33);
             _ItemDefinition[r_0.Id] = r_0;
-            _ItemDefinitionRows.Add(((ItemDefinition)r_0, reader.IsDBNull(1) ? default : (Guid?)reader.GetGuid(1), reader.IsDBNull(21) ? default : (Guid?)reader.GetGuid(21), reader.IsDBNull(28) ? default : (Guid?)reader.GetGuid(28), reader.IsDBNull(29) ? default : (Guid?)reader.GetGuid(29), reader.IsDBNull(30) ? default : (Guid?)reader.GetGuid(30), reader.IsDBNull(7) ? default : (Guid?)reader.GetGuid(7)));
+            _ItemDefinitionRows.Add((r_0, reader.IsDBNull(1) ? default : (Guid?)reader.GetGuid(1), reader.IsDBNull(21) ? default : (Guid?)reader.GetGuid(21), reader.IsDBNull(28) ? default : (Guid?)reader.GetGuid(28), reader.IsDBNull(29) ? default : (Guid?)reader.GetGuid(29), reader.IsDBNull(30) ? default : (Guid?)reader.GetGuid(30), reader.IsDBNull(7) ? default : (Guid?)reader.GetGuid(7)));
         }
     }
     /// <summary>
@@ -124,25 +124,25 @@ internal sealed partial class GameConfigurationLoader
         {
             var r_0 = new ItemDropItemGroup();
                         r_0.Id = reader.GetGuid(0);
-                        ((DropItemGroup)r_0).Chance = reader.GetDouble(1);
-                        ((DropItemGroup)r_0).Description = reader.IsDBNull(2) ? default : new LocalizedString(reader.GetString(2));
+                        r_0.Chance = reader.GetDouble(1);
+                        r_0.Description = reader.IsDBNull(2) ? default : new LocalizedString(reader.GetString(2));
                         r_0.DropEffect = (ItemDropEffect)reader.GetInt32(3);
                         // This is read with GetFloat, so the column must come back as a
                         // single-precision value.
-                        if (!reader.IsDBNull(4)) ((DropItemGroup)r_0).ExcellentOptionsAddChance = reader.GetFloat(4);
-                        if (!reader.IsDBNull(5)) ((DropItemGroup)r_0).ExcellentOptionsMaximumOptionsPerItem = reader.GetInt32(5);
-                        if (!reader.IsDBNull(7)) ((DropItemGroup)r_0).ItemLevel = (byte)reader.GetInt16(7);
-                        ((DropItemGroup)r_0).ItemType = (SpecialItemType)reader.GetInt32(8);
+                        if (!reader.IsDBNull(4)) r_0.ExcellentOptionsAddChance = reader.GetFloat(4);
+                        if (!reader.IsDBNull(5)) r_0.ExcellentOptionsMaximumOptionsPerItem = reader.GetInt32(5);
+                        if (!reader.IsDBNull(7)) r_0.ItemLevel = (byte)reader.GetInt16(7);
+                        r_0.ItemType = (SpecialItemType)reader.GetInt32(8);
                         r_0.MaximumLevel = (byte)reader.GetInt16(9);
-                        if (!reader.IsDBNull(10)) ((DropItemGroup)r_0).MaximumMonsterLevel = (byte)reader.GetInt16(10);
+                        if (!reader.IsDBNull(10)) r_0.MaximumMonsterLevel = (byte)reader.GetInt16(10);
                         r_0.MinimumLevel = (byte)reader.GetInt16(11);
-                        if (!reader.IsDBNull(12)) ((DropItemGroup)r_0).MinimumMonsterLevel = (byte)reader.GetInt16(12);
+                        if (!reader.IsDBNull(12)) r_0.MinimumMonsterLevel = (byte)reader.GetInt16(12);
                         r_0.MoneyAmount = reader.GetInt32(13);
                         if (!reader.IsDBNull(14)) r_0.MonsterId = reader.GetGuid(14);
                         r_0.RequiredCharacterLevel = reader.GetInt16(15);
                         r_0.SourceItemLevel = (byte)reader.GetInt16(16);
             _ItemDropItemGroup[r_0.Id] = r_0;
-            _ItemDropItemGroupRows.Add(((ItemDropItemGroup)r_0, reader.IsDBNull(14) ? default : (Guid?)reader.GetGuid(14), reader.IsDBNull(6) ? default : (Guid?)reader.GetGuid(6)));
+            _ItemDropItemGroupRows.Add((r_0, reader.IsDBNull(14) ? default : (Guid?)reader.GetGuid(14), reader.IsDBNull(6) ? default : (Guid?)reader.GetGuid(6)));
         }
     }
     /// <summary>
@@ -158,7 +158,7 @@ internal sealed partial class GameConfigurationLoader
                         r_0.Description = reader.IsDBNull(1) ? default : new LocalizedString(reader.GetString(1));
                         r_0.Name = reader.IsDBNull(3) ? default : new LocalizedString(reader.GetString(3));
             _ItemLevelBonusTable[r_0.Id] = r_0;
-            _ItemLevelBonusTableRows.Add(((ItemLevelBonusTable)r_0, reader.IsDBNull(2) ? default : (Guid?)reader.GetGuid(2)));
+            _ItemLevelBonusTableRows.Add((r_0, reader.IsDBNull(2) ? default : (Guid?)reader.GetGuid(2)));
         }
     }
     /// <summary>
@@ -177,7 +177,7 @@ internal sealed partial class GameConfigurationLoader
                         r_0.Description = reader.IsDBNull(3) ? default : new LocalizedString(reader.GetString(3));
                         r_0.Number = reader.GetInt32(5);
             _ItemOptionCombinationBonus[r_0.Id] = r_0;
-            _ItemOptionCombinationBonusRows.Add(((ItemOptionCombinationBonus)r_0, reader.IsDBNull(2) ? default : (Guid?)reader.GetGuid(2), reader.IsDBNull(4) ? default : (Guid?)reader.GetGuid(4)));
+            _ItemOptionCombinationBonusRows.Add((r_0, reader.IsDBNull(2) ? default : (Guid?)reader.GetGuid(2), reader.IsDBNull(4) ? default : (Guid?)reader.GetGuid(4)));
         }
     }
 }

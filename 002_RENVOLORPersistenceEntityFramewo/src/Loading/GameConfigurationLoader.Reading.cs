@@ -38,8 +38,8 @@ internal sealed partial class GameConfigurationLoader
                 PowerUpDefinitionId = reader.IsDBNull(5) ? null : reader.GetGuid(5),
                 Weight = (byte)reader.GetInt16(7),
             };
-            ((RENVOLOR.DataModel.Configuration.Items.ItemOption)entity).Number = reader.GetInt32(3);
-            ((RENVOLOR.DataModel.Configuration.Items.ItemOption)entity).SubOptionType = reader.GetInt32(6);
+            entity.Number = reader.GetInt32(3);
+            entity.SubOptionType = reader.GetInt32(6);
 
             // Number and SubOptionType above are assigned through the ItemOption type, so they
             // bind to ItemOption's members. A duplicate id overwrites the earlier cache entry,

@@ -180,7 +180,7 @@ internal sealed partial class GameConfigurationLoader
             entity.Id = reader.GetGuid(0);
             if (!reader.IsDBNull(2))
                 entity.FirstPlayerGateId = reader.GetGuid(2);
-            entity.Index = (short)reader.GetInt16(3);
+            entity.Index = reader.GetInt16(3);
             if (!reader.IsDBNull(4))
                 entity.SecondPlayerGateId = reader.GetGuid(4);
             if (!reader.IsDBNull(5))

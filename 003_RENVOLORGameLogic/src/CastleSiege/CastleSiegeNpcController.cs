@@ -42,7 +42,7 @@ public sealed class CastleSiegeNpcController
         this.npcs.Clear();
         foreach (var definition in this.context.Configuration.NpcDefinitions ?? [])
         {
-            var number = (short)(definition.MonsterDefinition?.Number ?? 0);
+            var number = definition.MonsterDefinition?.Number ?? 0;
             CastleSiegeNpcState? state = null;
             if (definition.IsPersistedToDatabase)
             {
@@ -180,7 +180,7 @@ public sealed class CastleSiegeNpcController
         spawnArea.MaximumHealthOverride = maximumHealth;
         var health = runtime.PersistedState is { CurrentHp: > 0 } state ? state.CurrentHp : maximumHealth;
         var plugInManager = this.context.Server.PlugInManager;
-        NonPlayerCharacter npc = (short)monster.Number switch
+        NonPlayerCharacter npc = monster.Number switch
         {
             CastleSiegeGate.MonsterNumber => new CastleSiegeGate(spawnArea, monster, map, maximumHealth, health, plugInManager),
             CastleSiegeStatue.MonsterNumber => new CastleSiegeStatue(spawnArea, monster, map, maximumHealth, health, this.GetRegeneration(runtime.PersistedState), plugInManager),
@@ -234,7 +234,7 @@ public sealed class CastleSiegeNpcController
 
     private int GetMaximumHealth(CastleSiegeNpcDefinition definition, CastleSiegeNpcState? state)
     {
-        var number = (short)(definition.MonsterDefinition?.Number ?? 0);
+        var number = definition.MonsterDefinition?.Number ?? 0;
         var upgraded = this.context.Configuration.GetUpgrades(number, CastleSiegeUpgradeType.MaxLife)?.GetValue(state?.LifeLevel ?? 0);
         return upgraded ?? (int)(definition.MonsterDefinition?.Attributes?.FirstOrDefault(a => a.AttributeDefinition == Stats.MaximumHealth)?.Value ?? 0);
     }

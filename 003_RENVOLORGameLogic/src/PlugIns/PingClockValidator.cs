@@ -36,7 +36,7 @@ namespace RENVOLOR.GameLogic.PlugIns
     {
       // One unchecked subtraction: a counter that wrapped past uint.MaxValue still yields the
       // elapsed ticks, while a counter that went back yields a huge advance.
-      var clientElapsedMs = unchecked((uint)(currentTickCount - previousTickCount));
+      var clientElapsedMs = unchecked(currentTickCount - previousTickCount);
 
       // Checked first, so a reset is never also flagged as ahead. 3600000 ms is one hour. Example:
       // 4294967000 to 296 wraps to 592 ms, while going back 1000 gives 4294966296, a reset.

@@ -30,7 +30,7 @@ public sealed class SymbolOfKundunStackedPlugIn : IItemStackedPlugIn
 
         // Converts only once the stack reaches the definition's maximum; a null maximum makes the
         // comparison false and does not block conversion.
-        if (targetItem.Durability < (int?)targetItem.Definition?.Durability)
+        if (targetItem.Durability < targetItem.Definition?.Durability)
         {
             return;
         }

@@ -560,7 +560,7 @@ public static class LegacyFileParsers
                 var groupsById = document.Descendants()
                     .Where(e => e.Name.LocalName.Equals("DropGroup", StringComparison.OrdinalIgnoreCase))
                     .GroupBy(e => ReadInt(e, "ID", -1))
-                    .ToDictionary(g => g.Key, g => g.First(), (IEqualityComparer<int>?)null);
+                    .ToDictionary(g => g.Key, g => g.First(), null);
                 foreach (var monster in document.Descendants().Where(e => e.Name.LocalName.Equals("Monster", StringComparison.OrdinalIgnoreCase)))
                 {
                     // A Monster without an ID, or whose DropGroup does not match a group ID,
@@ -681,7 +681,7 @@ public static class LegacyFileParsers
             "imported-devil-square" => ("DevilSquare.dat", 4),
             "imported-chaos-castle" => ("ChaosCastle.dat", 2),
             "imported-blood-castle" => ("BloodCastle.dat", 4),
-            _ => ((string?)null, -1),
+            _ => (null, -1),
         };
         if (fileName is null) return null;
         var file = EnumerateDatasetFiles(rootFolder, fileName).FirstOrDefault();

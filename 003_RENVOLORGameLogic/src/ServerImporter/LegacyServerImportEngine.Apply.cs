@@ -493,7 +493,7 @@ public static partial class LegacyServerImportEngine
             var craftingByNumber = config.Monsters
                 .SelectMany(monster => monster.ItemCraftings)
                 .Where(crafting => crafting.SimpleCraftingSettings is not null)
-                .GroupBy(crafting => (byte)crafting.Number)
+                .GroupBy(crafting => crafting.Number)
                 .ToDictionary(group => group.Key, group => group.First());
 
             var applied = 0;
@@ -680,11 +680,11 @@ public static partial class LegacyServerImportEngine
                 var area = persistenceContext.CreateNew<MonsterSpawnArea>();
                 area.GameMap = map;
                 area.MonsterDefinition = monster;
-                area.X1 = (byte)spawn.X1;
-                area.Y1 = (byte)spawn.Y1;
+                area.X1 = spawn.X1;
+                area.Y1 = spawn.Y1;
                 // The far corner is never below the near one, so the area is never inverted.
-                area.X2 = (byte)Math.Max(spawn.X1, spawn.X2);
-                area.Y2 = (byte)Math.Max(spawn.Y1, spawn.Y2);
+                area.X2 = Math.Max(spawn.X1, spawn.X2);
+                area.Y2 = Math.Max(spawn.Y1, spawn.Y2);
                 // Quantity is kept within 1..500.
                 area.Quantity = (short)Math.Clamp(spawn.Quantity, 1, 500);
                 area.SpawnTrigger = SpawnTrigger.Automatic;

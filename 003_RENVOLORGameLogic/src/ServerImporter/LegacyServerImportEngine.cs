@@ -315,7 +315,7 @@ public static partial class LegacyServerImportEngine
             CharacterInitialization.InitializeNewCharacter(context, entity, definition);
             entity.LevelUpPoints = character.LevelUpPoints;
             entity.Experience = character.Experience;
-            entity.CurrentMap = maps.GetValueOrDefault((int)character.MapNumber) ?? defaultMap!;
+            entity.CurrentMap = maps.GetValueOrDefault(character.MapNumber) ?? defaultMap!;
             entity.PositionX = character.MapPosX;
             entity.PositionY = character.MapPosY;
             // The level is clamped to 1..400. The base stats and level-up points are copied

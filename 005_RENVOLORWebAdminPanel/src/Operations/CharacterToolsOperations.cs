@@ -464,7 +464,7 @@ public sealed class CharacterToolsOperations
 
         // Returned only when the terrain has no walkable cell at all; this cell is not checked for
         // walkability.
-        return ((byte)125, (byte)125);
+        return (125, 125);
     }
 
     private IGameServerAdministration ResolveLiveServer(int serverId)

@@ -193,7 +193,7 @@ public sealed class CharacterWriteOperations(
         // changes items tracked by the edit context.
         var solver = new PreviewStorage(storage);
         var inventory = vault
-          ? new Storage((int)InventoryConstants.WarehouseSize, 0, 0, solver)
+          ? new Storage(InventoryConstants.WarehouseSize, 0, 0, solver)
           : new Storage(InventoryConstants.GetInventorySize(0) - InventoryConstants.EquippableSlotsCount, 0,
             InventoryConstants.EquippableSlotsCount, new ItemStorageAdapter(solver, 0, InventoryConstants.GetInventorySize(0)));
         // The slot is chosen during preview and reused unchanged when the change is applied.

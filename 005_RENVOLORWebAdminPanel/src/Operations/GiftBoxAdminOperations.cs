@@ -123,7 +123,7 @@ public sealed class GiftBoxAdminOperations(IPersistenceContextProvider persisten
 	{
 		// Resolve the signed-in population once; attempting to look up a session for every account would be quadratic.
 		var online = draft.ActiveDays is null ? new Dictionary<string, byte>() : await login.GetSnapshotAsync().AsTask().WaitAsync(token).ConfigureAwait(false);
-		var observed = draft.ActiveDays is null ? (IReadOnlyDictionary<Guid, DateTime>)new Dictionary<Guid, DateTime>() : new GiftBoxActivity(Rows).Read();
+		var observed = draft.ActiveDays is null ? new Dictionary<Guid, DateTime>() : new GiftBoxActivity(Rows).Read();
 		var accounts = new List<GiftBoxRecipient>();
 		void Add(RENVOLOR.DataModel.Entities.Account account) =>
 			accounts.Add(new(account.GetId(), account.LoginName, observed.TryGetValue(account.GetId(), out var active) ? active : null, online.ContainsKey(account.LoginName)));

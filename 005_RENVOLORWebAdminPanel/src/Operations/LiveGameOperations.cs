@@ -191,7 +191,7 @@ public sealed class LiveGameOperations
                 level = operation == "players_set_level"
                     ? (requestNode["master"]?.GetValue<bool>() ?? false ? player.MasterLevel : player.Level)
                     : (int?)null,
-                map = operation == "players_teleport" ? player.Map : (ushort?)null
+                map = operation == "players_teleport" ? player.Map : null
             }),
             ["after"] = requestNode
         };

@@ -204,7 +204,7 @@ public sealed class WebsiteAccountController : ControllerBase
     /// </summary>
     private static int SumBalanceWithPending(int baseBalance, IReadOnlyList<CashShopCoinGrant> pending,
         CashShopCoinType coinType) => (int)Math.Clamp(
-        (long)baseBalance + pending.Where(g => g.CoinType == coinType).Sum(g => (long)g.Amount),
+        baseBalance + pending.Where(g => g.CoinType == coinType).Sum(g => (long)g.Amount),
         0, int.MaxValue);
     /// <summary>Lists the items in the characters' inventories and in the vault, each list capped for preview.</summary>
     internal static object StoredItemRows(Account account)

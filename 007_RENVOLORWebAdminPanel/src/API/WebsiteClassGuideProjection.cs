@@ -158,7 +158,7 @@ public static class WebsiteClassGuideProjection
         name = Name(skill.Name),
         range = skill.Range,
         attackDamage = skill.AttackDamage,
-        masterRank = (byte?)skill.MasterDefinition?.Rank,
+        masterRank = skill.MasterDefinition?.Rank,
         master = skill.MasterDefinition is { } master ? new
         {
             minimumLevel = master.MinimumLevel,

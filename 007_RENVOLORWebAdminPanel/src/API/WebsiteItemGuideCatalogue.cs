@@ -96,7 +96,7 @@ public sealed class WebsiteItemGuideCatalogue
 
         // With no group requested, the lowest group is used. An empty catalogue gives no group and
         // empty lists.
-        var selectedGroup = group ?? (groups.Length == 0 ? (int?)null : groups[0]);
+        var selectedGroup = group ?? (groups.Length == 0 ? null : groups[0]);
         var selected = selectedGroup is { } groupNumber
             ? _groups[groupNumber].ToArray()
             : Array.Empty<Items.ItemDefinition>();

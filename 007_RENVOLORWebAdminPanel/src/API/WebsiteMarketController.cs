@@ -299,7 +299,7 @@ public sealed class WebsiteMarketController : ControllerBase
 
             // checked throws OverflowException if the result leaves the int range. Nothing has
             // been saved at that point, and the finally returns the listing to sale.
-            var newCoins = checked((int)(currentCoins + pendingGrants.Sum(g => g.Amount) - listing.Price));
+            var newCoins = checked(currentCoins + pendingGrants.Sum(g => g.Amount) - listing.Price);
             SetAccountCoins(account, coinType, newCoins);
             foreach (var grant in pendingGrants)
             {

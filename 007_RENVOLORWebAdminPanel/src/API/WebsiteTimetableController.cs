@@ -164,7 +164,7 @@ public sealed class WebsiteTimetableController(
                 var source = TimetableSourceCollector.FromInvasion(invasion.Type, configuration, gameConfiguration);
                 // FromInvasion gets neither the clock nor a zone, so the next start is computed
                 // here in the schedule zone.
-                source.ExplicitNextStartUtc = ((PeriodicTaskConfiguration)configuration).GetNextStartUtc(utcNow, scheduleTimeZone);
+                source.ExplicitNextStartUtc = configuration.GetNextStartUtc(utcNow, scheduleTimeZone);
 
                 target.Add(source);
             }
@@ -201,7 +201,7 @@ public sealed class WebsiteTimetableController(
 
         var source = TimetableSourceCollector.FromInvasion(plugInType, configuration, gameConfiguration);
         // GetNextStartUtc is reached through the PeriodicTaskConfiguration base.
-        source.ExplicitNextStartUtc = ((PeriodicTaskConfiguration)configuration).GetNextStartUtc(utcNow, scheduleTimeZone);
+        source.ExplicitNextStartUtc = configuration.GetNextStartUtc(utcNow, scheduleTimeZone);
 
         target.Add(source);
     }

@@ -548,7 +548,7 @@ namespace RENVOLOR.Web.AdminPanel.Pages
             // Formatted and parsed with the invariant culture, so the number does not depend on
             // the UI language.
             builder.AddAttribute(207, "value", BindConverter.FormatValue(_retentionDays, CultureInfo.InvariantCulture));
-            builder.AddAttribute(208, "onchange", EventCallback.Factory.CreateBinder(this, (Action<int>)(value => _retentionDays = value), _retentionDays, CultureInfo.InvariantCulture));
+            builder.AddAttribute(208, "onchange", EventCallback.Factory.CreateBinder(this, value => _retentionDays = value, _retentionDays, CultureInfo.InvariantCulture));
             builder.SetUpdatesAttributeName("value");
             builder.CloseElement();
             builder.AddMarkupContent(209, "\n");

@@ -151,28 +151,28 @@ public class AuditHistory: ComponentBase
 			builder.OpenElement(36, "td");
 			// Each JSON node renders through ToString: string values appear without quotes and
 			// missing fields as empty cells.
-			builder.AddContent(37, (object?)item?["startedAt"]);
+			builder.AddContent(37, item?["startedAt"]);
 			builder.CloseElement();
 			builder.OpenElement(38, "td");
-			builder.AddContent(39, (object?)item?["principalName"]);
+			builder.AddContent(39, item?["principalName"]);
 			builder.CloseElement();
 			builder.OpenElement(40, "td");
-			builder.AddContent(41, (object?)item?["frontend"]);
+			builder.AddContent(41, item?["frontend"]);
 			builder.CloseElement();
 			builder.AddMarkupContent(42, "\n                ");
 			builder.OpenElement(43, "td");
-			builder.AddContent(44, (object?)item?["operation"]);
+			builder.AddContent(44, item?["operation"]);
 			builder.CloseElement();
 			builder.OpenElement(45, "td");
 			builder.OpenElement(46, "pre");
-			builder.AddContent(47, (object?)item?["argumentsJson"]);
+			builder.AddContent(47, item?["argumentsJson"]);
 			builder.CloseElement();
 			builder.CloseElement();
 			builder.AddMarkupContent(48, "\n                ");
 			builder.OpenElement(49, "td");
-			builder.AddContent(50, (object?)item?["outcome"]);
+			builder.AddContent(50, item?["outcome"]);
 			builder.OpenElement(51, "pre");
-			builder.AddContent(52, (object?)item?["resultJson"]);
+			builder.AddContent(52, item?["resultJson"]);
 			builder.CloseElement();
 			builder.CloseElement();
 			builder.CloseElement();

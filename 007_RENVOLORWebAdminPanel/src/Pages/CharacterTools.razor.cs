@@ -238,7 +238,7 @@ public class CharacterTools : ComponentBase, IDisposable
             // non-numeric text is also sent as null.
             ushort? mapNumber = ushort.TryParse(_selectedTownMap, NumberStyles.Integer, CultureInfo.InvariantCulture, out ushort parsed)
                 ? parsed
-                : (ushort?)null;
+                : null;
 
             System.Text.Json.Nodes.JsonObject result = await Operations.MoveToTownAsync(
                 _snapshot.CharacterName,
@@ -353,7 +353,7 @@ public class CharacterTools : ComponentBase, IDisposable
             // class id. This mutates _edit in place before it is sent.
             _edit.CharacterClassId = Guid.TryParse(_selectedClassIdText, out Guid classId) && classId != Guid.Empty
                 ? classId
-                : (Guid?)null;
+                : null;
 
             // After a successful save the snapshot is reloaded and rebound, so the form shows what
             // was stored. If the reload throws, only its error is shown even though the save

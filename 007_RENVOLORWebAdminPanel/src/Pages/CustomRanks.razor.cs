@@ -487,7 +487,7 @@ public class CustomRanks : ComponentBase
                 builder.AddContent(57, holder.CharacterName);
                 builder.CloseElement();
                 builder.OpenElement(58, "td");
-                builder.AddContent(59, string.Join(", ", (IEnumerable<string>)holder.AchievementKeys));
+                builder.AddContent(59, string.Join(", ", holder.AchievementKeys));
                 builder.CloseElement();
                 builder.CloseElement();
             }

@@ -127,7 +127,7 @@ public partial class GiftBox : ComponentBase
             label,
             new RENVOLOR.GameLogic.PlugIns.GiftCodes.GiftCodeItem
             {
-                Group = (short)definition.Group,
+                Group = definition.Group,
                 Number = definition.Number,
                 Level = 0,
                 Count = 1,

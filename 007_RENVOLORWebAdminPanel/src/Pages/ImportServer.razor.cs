@@ -433,11 +433,11 @@ public class ImportServer : ComponentBase
         builder.AddAttribute(9, "onchange", EventCallback.Factory.CreateBinder<LegacyPasswordMigrationMode>(this, value => _options.PasswordMode = value, _options.PasswordMode));
         builder.SetUpdatesAttributeName("value");
         builder.OpenElement(10, "option");
-        builder.AddAttribute(11, "value", (object)LegacyPasswordMigrationMode.RandomResetToken);
+        builder.AddAttribute(11, "value", LegacyPasswordMigrationMode.RandomResetToken);
         builder.AddContent(12, L("Force random BCrypt reset token (Recommended)", "Tạo token BCrypt ngẫu nhiên buộc đặt lại (Khuyên dùng)"));
         builder.CloseElement();
         builder.OpenElement(13, "option");
-        builder.AddAttribute(14, "value", (object)LegacyPasswordMigrationMode.TemporaryPassphrase);
+        builder.AddAttribute(14, "value", LegacyPasswordMigrationMode.TemporaryPassphrase);
         builder.AddContent(15, L("Re-hash a temporary migration passphrase with BCrypt", "Băm mật khẩu tạm thời bằng BCrypt"));
         builder.CloseElement();
         builder.CloseElement();

@@ -442,7 +442,7 @@ public partial class Index : ComponentBase, IDisposable
 
         foreach (var server in _servers)
         {
-            ((INotifyPropertyChanged)server).PropertyChanged += OnServerPropertyChanged;
+            server.PropertyChanged += OnServerPropertyChanged;
         }
     }
 
@@ -450,7 +450,7 @@ public partial class Index : ComponentBase, IDisposable
     {
         foreach (var server in _servers)
         {
-            ((INotifyPropertyChanged)server).PropertyChanged -= OnServerPropertyChanged;
+            server.PropertyChanged -= OnServerPropertyChanged;
         }
     }
 }

@@ -88,7 +88,7 @@ public partial class S9Systems : ComponentBase
 
             // The second Select copies each entry, whether stored or from the catalog, so edits
             // here leave both sources unchanged.
-            _pentagramGrades = (_configuration.PentagramGrades is { Count: > 0 } ? (IEnumerable<PentagramGradeSetting>)_configuration.PentagramGrades
+            _pentagramGrades = (_configuration.PentagramGrades is { Count: > 0 } ? _configuration.PentagramGrades
                 : SeasonNineSystemsCatalog.Pentagrams.Select(p => new PentagramGradeSetting { PentagramNumber = p.ItemNumber, Grade = p.Grade })).Select(g => new PentagramGradeSetting { PentagramNumber = g.PentagramNumber, Grade = g.Grade }).ToList();
 
             var opts2 = _configuration.ErrtelOptions is { Count: > 0 } ? _configuration.ErrtelOptions : PentagramData.Options(null);
@@ -96,7 +96,7 @@ public partial class S9Systems : ComponentBase
             // the source options.
             _errtelOptions = opts2.Select(o => new ErrtelOptionSetting { Index = o.Index, ErrtelNumber = o.ErrtelNumber, Rank = o.Rank, Rate = o.Rate, ValueLv0 = o.ValueLv0, ValueLv5 = o.ValueLv5, ValueLv10 = o.ValueLv10, Name = o.Name, Values = o.Values?.ToArray(), MixRates = o.MixRates?.ToArray() }).ToList();
 
-            _errtelExtractionRates = (_configuration.ErrtelExtractionRates is { Count: > 0 } ? (IEnumerable<ErrtelExtractionRateSetting>)_configuration.ErrtelExtractionRates
+            _errtelExtractionRates = (_configuration.ErrtelExtractionRates is { Count: > 0 } ? _configuration.ErrtelExtractionRates
                 : SeasonNineSystemsCatalog.ErrtelExtractionRates.Select(r => new ErrtelExtractionRateSetting { Rank = r.Rank, Level = r.Level, Rate = r.RateOutOf10000 })).Select(r => new ErrtelExtractionRateSetting { Rank = r.Rank, Level = r.Level, Rate = r.Rate }).ToList();
         }
         catch (Exception ex)

@@ -945,7 +945,7 @@ public class TopRaces : ComponentBase
         foreach (var option in Enum.GetValues<TEnum>())
         {
             builder.OpenElement(10, "option");
-            builder.AddAttribute(11, "value", (object)option);
+            builder.AddAttribute(11, "value", option);
             builder.AddContent(12, optionCaption(option));
             builder.CloseElement();
         }
@@ -987,7 +987,7 @@ public class TopRaces : ComponentBase
         foreach (var coinType in Enum.GetValues<CashShopCoinType>().Distinct())
         {
             builder.OpenElement(12, "option");
-            builder.AddAttribute(13, "value", (object)coinType);
+            builder.AddAttribute(13, "value", coinType);
             builder.AddContent(14, CashShopCoinCaption.Get(coinType));
             builder.CloseElement();
         }

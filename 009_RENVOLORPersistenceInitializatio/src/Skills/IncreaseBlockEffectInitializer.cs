@@ -25,7 +25,7 @@ public class IncreaseBlockEffectInitializer : InitializerBase
 		GameConfiguration.MagicEffects.Add(effect);
 		// Effect 153 copies its values from this number, so this effect must exist before
 		// IncreaseBlockPowerUpEffectInitializer runs.
-		effect.Number = (byte)0x83;
+		effect.Number = 0x83;
 		effect.Name = LocalizedStringResourceExtensions.FromResource(() => MagicEffectNames.IncreaseBlockSkillEffect);
 		effect.InformObservers = true;
 		effect.SubType = 0x4A;

@@ -23,7 +23,7 @@ public class IncreaseBlockMasteryEffectInitializer : InitializerBase
 		var effect = Context.CreateNew<MagicEffectDefinition>();
 
 		GameConfiguration.MagicEffects.Add(effect);
-		effect.Number = (byte)0x9A;
+		effect.Number = 0x9A;
 		effect.Name = LocalizedStringResourceExtensions.FromResource(() => MagicEffectNames.IncreaseBlockMasterySkillEffect);
 		// Copies from effect 153, so IncreaseBlockPowerUpEffectInitializer must run first.
 		CopyMagicEffectValues(effect, 0x99);

@@ -20,7 +20,7 @@ public class IncreaseBlockPowerUpEffectInitializer : InitializerBase
 		var effect = Context.CreateNew<MagicEffectDefinition>();
 
 		GameConfiguration.MagicEffects.Add(effect);
-		effect.Number = (byte)0x99;
+		effect.Number = 0x99;
 		effect.Name = LocalizedStringResourceExtensions.FromResource(() => MagicEffectNames.IncreaseBlockPowerUpSkillEffect);
 		// Effect 131 must already exist. Effect 154 copies from this one, so this must run before
 		// it.

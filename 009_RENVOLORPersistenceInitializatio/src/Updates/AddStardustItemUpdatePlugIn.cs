@@ -57,7 +57,7 @@ public class AddStardustItemUpdatePlugIn : UpdatePlugInBase
 
         // The Guid is derived from group and number, so this call has to come after both are
         // assigned.
-        item.SetGuid((short)item.Group, item.Number);
+        item.SetGuid(item.Group, item.Number);
         gameConfiguration.Items.Add(item);
 
         return ValueTask.CompletedTask;

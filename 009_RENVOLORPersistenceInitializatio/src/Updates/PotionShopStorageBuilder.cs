@@ -53,7 +53,7 @@ internal static class PotionShopStorageBuilder
     public static ItemStorage Build(IContext context, GameConfiguration gameConfiguration, short npcNumber)
     {
         var storage = context.CreateNew<ItemStorage>();
-        storage.SetGuid(checked((short)npcNumber));
+        storage.SetGuid(checked(npcNumber));
 
         var helper = new ItemHelper(context, gameConfiguration);
         // Every entry has its own slot. Items 0-3 each fill four slots (n, n+8, 16+n, 20+n), so

@@ -101,9 +101,9 @@ public sealed class RenvolorArenaHeraldInitializer
     /// </summary>
     internal static IReadOnlyList<(short Map, byte X, byte Y)> Spots { get; } =
     [
-        ((short)0, (byte)133, (byte)117),
-        ((short)2, (byte)199, (byte)34),
-        ((short)3, (byte)170, (byte)108),
-        ((short)Maps.Elvenland.Number, (byte)48, (byte)222)
+        (0, 133, 117),
+        (2, 199, 34),
+        (3, 170, 108),
+        (Maps.Elvenland.Number, 48, 222)
     ];
 }

@@ -188,7 +188,7 @@ public class ChaosCardCrafting : SimpleItemCraftingHandler
         // The cap is the smallest of the entry limit, the definition's per-item maximum and the
         // pool size. For example, an entry limit of 2, a maximum of 3 and 6 options give a cap of
         // 2, so count is 1 or 2.
-        var cap = System.Math.Min((int)maxOptions, (int)System.Math.Min(
+        var cap = System.Math.Min(maxOptions, System.Math.Min(
             excellentDef.MaximumOptionsPerItem, bitPool.Count));
         if (cap <= 0)
         {

@@ -62,7 +62,7 @@ public class PollutionSkillPlugIn : IAreaSkillPlugIn
             for (var i = 0; i < moreThenOneStep; i++)
             {
                 Pathfinding.Point nextStep = currentPosition.CalculateTargetPoint(moveDirection);
-                if (!target.CurrentMap.Terrain.WalkMap[(int)nextStep.X,  (int)nextStep.Y] || target is RENVOLOR.GameLogic.NPC.NonPlayerCharacter && target.CurrentMap.Terrain.SafezoneMap[(int)nextStep.X, (int)nextStep.Y])
+                if (!target.CurrentMap.Terrain.WalkMap[nextStep.X, nextStep.Y] || target is RENVOLOR.GameLogic.NPC.NonPlayerCharacter && target.CurrentMap.Terrain.SafezoneMap[nextStep.X, nextStep.Y])
                 {
                     break;
                 }

@@ -41,7 +41,7 @@ namespace RENVOLOR.GameLogic.PlayerActions.Skills
             }
 
             // 12 % of the total damage.
-            float payout = (float)detail.TotalDamage * DrainedPartOfDamage;
+            float payout = detail.TotalDamage * DrainedPartOfDamage;
 
             // Mana cap: the mana actually taken from the victim, booked at
             // the attacker (only for player victims — mobs have no mana).

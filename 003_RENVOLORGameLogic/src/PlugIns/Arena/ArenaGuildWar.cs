@@ -493,7 +493,7 @@ public sealed class ArenaGuildWar
 		{
 			if (d.ChampionPaidWeek == lastWeek || d.ChampionPaidWeek == thisWeek)
 			{
-				return (false, (ArenaGuildRecord?)null);
+				return (false, null);
 			}
 
 			// The week is marked before the winner is chosen, so a week without any winner is

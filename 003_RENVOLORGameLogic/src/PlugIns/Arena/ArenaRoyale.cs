@@ -492,7 +492,7 @@ public sealed class ArenaRoyale
     /// </summary>
     private ArenaRoyaleEngine.Zone ZoneAt(Match match, DateTime nowUtc)
         => ArenaRoyaleEngine.ZoneAt(nowUtc - match.StartUtc, _configuration.RoyaleSettings(),
-            ((double)_configuration.RoyaleCentreX, (double)_configuration.RoyaleCentreY), match.FinalCentre);
+            (_configuration.RoyaleCentreX, _configuration.RoyaleCentreY), match.FinalCentre);
 
     /// <summary>
     /// Takes the signed-up players into the field and starts the match.

@@ -394,7 +394,7 @@ public sealed class ArenaTeams
 
     private static void Refill(Player player)
     {
-        var attrs = player.Attributes as ItemAwareAttributeSystem;
+        var attrs = player.Attributes;
         if (attrs == null)
             return;
         attrs[Stats.CurrentHealth] = attrs[Stats.MaximumHealth];

@@ -134,7 +134,7 @@ public sealed class DuplicateItemsPlugIn : IPeriodicTaskPlugIn, IPlayerStateChan
         var touched = store.Mutate(data => {
             var found = DuplicateItemsEngine.Record(data, rows, DateTime.UtcNow);
             data.LastScanSerialsGiven = given;
-            return (true, (IReadOnlyList<DuplicateItemCase>)found);
+            return (true, found);
         });
         // Reloaded here so new cases freeze at once instead of waiting up to the refresh period;
         // the freeze flag is left as it was.

@@ -99,7 +99,7 @@ public class GameEventPublisherPlugIn : IMiniGameEntranceOpenedPlugIn, IMiniGame
         if (this.Configuration is not { PublishBossKills: true } configuration
             || killed is not NonPlayerCharacter boss
             || killer is not Player player
-            || !configuration.BossMonsterNumbers.Contains((short)boss.Definition.Number))
+            || !configuration.BossMonsterNumbers.Contains(boss.Definition.Number))
         {
             return ValueTask.CompletedTask;
         }

@@ -46,7 +46,7 @@ namespace RENVOLOR.GameLogic.PlugIns.GiftCodes
                 else
                     return GiftCodeCoinsResult.NoAccount;
 
-                var grant = ((IContext)context).CreateNew<CashShopCoinGrant>();
+                var grant = context.CreateNew<CashShopCoinGrant>();
                 grant.AccountId = accountId;
                 grant.CoinType = coins.CoinType;
                 grant.Amount = coins.Amount;
@@ -57,7 +57,7 @@ namespace RENVOLOR.GameLogic.PlugIns.GiftCodes
 
                 // A failed save returns Failed, not Given, so the coins stay pending and can be
                 // retried with the same reference.
-                if (!await ((IContext)context).SaveChangesAsync().ConfigureAwait(false))
+                if (!await context.SaveChangesAsync().ConfigureAwait(false))
                 {
                     logger.LogWarning("Gift codes: the coins {Reference} for {Login} weren't saved yet.",
                         coins.Reference, coins.Login);
@@ -112,7 +112,7 @@ namespace RENVOLOR.GameLogic.PlugIns.GiftCodes
 
                 // The requested level is capped at the item's maximum, e.g. 15 requested on a
                 // maximum of 13 gives 13.
-                var level = (byte)Math.Min(entry.Level, definition.MaximumItemLevel);
+                var level = Math.Min(entry.Level, definition.MaximumItemLevel);
                 var specification = new ItemSpecification(
                     (byte)entry.Group, entry.Number, level,
                     entry.Skill, entry.Luck, entry.OptionLevel, entry.ExcellentOptions,
@@ -126,7 +126,7 @@ namespace RENVOLOR.GameLogic.PlugIns.GiftCodes
                     specification = new ItemSpecification(
                         (byte)entry.Group, entry.Number, level,
                         entry.Skill && definition.Skill is not null, Luck: false, OptionLevel: 0,
-                        (byte)0, AncientSet: 0, AncientBonusLevel: 1);
+                        0, AncientSet: 0, AncientBonusLevel: 1);
                 }
 
                 // At most 50 copies per entry: a count of 80 gives 50.

@@ -75,12 +75,12 @@ public sealed class GmPermissionStore
             // Locks the shared state file's SyncRoot when there is one, so access is serialized
             // with anything else using that file. Without a file, the private gate is locked
             // instead.
-            lock (_stateStore?.SyncRoot ?? (object)_gate)
+            lock (_stateStore?.SyncRoot ?? _gate)
                 return _state.RequireListedForGmCommands;
         }
         set
         {
-            lock (_stateStore?.SyncRoot ?? (object)_gate)
+            lock (_stateStore?.SyncRoot ?? _gate)
             {
                 _state.RequireListedForGmCommands = value;
                 PersistSettingsLocked();
@@ -91,7 +91,7 @@ public sealed class GmPermissionStore
     /// <summary>Lists all assignments sorted by <see cref="GmAssignment.CharacterName" />.</summary>
     public IReadOnlyList<GmAssignment> ListAssignments()
     {
-        lock (_stateStore?.SyncRoot ?? (object)_gate)
+        lock (_stateStore?.SyncRoot ?? _gate)
             return _state.Assignments.Values.OrderBy(a => a.CharacterName, StringComparer.OrdinalIgnoreCase).ToList();
     }
 
@@ -101,7 +101,7 @@ public sealed class GmPermissionStore
         if (string.IsNullOrEmpty(key))
             return null;
 
-        lock (_stateStore?.SyncRoot ?? (object)_gate)
+        lock (_stateStore?.SyncRoot ?? _gate)
             return _state.Assignments.TryGetValue(key, out GmAssignment? assignment) ? assignment : null;
     }
 
@@ -116,7 +116,7 @@ public sealed class GmPermissionStore
         if (string.IsNullOrEmpty(key))
             throw new ArgumentException("Character name is required.", nameof(assignment));
 
-        lock (_stateStore?.SyncRoot ?? (object)_gate)
+        lock (_stateStore?.SyncRoot ?? _gate)
         {
             // The caller's instance is stored as-is and its UpdatedAtUtc is overwritten.
             assignment.UpdatedAtUtc = DateTime.UtcNow;
@@ -137,7 +137,7 @@ public sealed class GmPermissionStore
         if (string.IsNullOrEmpty(key))
             return false;
 
-        lock (_stateStore?.SyncRoot ?? (object)_gate)
+        lock (_stateStore?.SyncRoot ?? _gate)
         {
             // Nothing is marked or persisted when the name was not present.
             bool removed = _state.Assignments.Remove(key);
@@ -156,7 +156,7 @@ public sealed class GmPermissionStore
     /// <summary>Recent GM command audit entries, newest first.</summary>
     public IReadOnlyList<GmCommandAuditEntry> ListAuditEntries(int limit = 100)
     {
-        lock (_stateStore?.SyncRoot ?? (object)_gate)
+        lock (_stateStore?.SyncRoot ?? _gate)
             return _state.Audits.OrderByDescending(a => a.TimestampUtc).Take(Math.Clamp(limit, 1, MaxAuditEntries)).ToList();
     }
 
@@ -177,7 +177,7 @@ public sealed class GmPermissionStore
         bool allowed;
         string outcome;
 
-        lock (_stateStore?.SyncRoot ?? (object)_gate)
+        lock (_stateStore?.SyncRoot ?? _gate)
         {
             if (_state.Assignments.TryGetValue(accountKey, out GmAssignment? assignment))
             {
@@ -216,7 +216,7 @@ public sealed class GmPermissionStore
         // Refusals are always recorded as not allowed. The required permission is still recorded
         // for context.
         GmPermission required = GmCommandPermissionCatalog.Resolve(commandKey);
-        lock (_stateStore?.SyncRoot ?? (object)_gate)
+        lock (_stateStore?.SyncRoot ?? _gate)
             AddAuditLocked(characterName, accountLogin, commandKey, fullCommandText, required, false, outcome);
 
         WriteActivityLog(characterName, accountLogin, commandKey, required, false, outcome, fullCommandText);

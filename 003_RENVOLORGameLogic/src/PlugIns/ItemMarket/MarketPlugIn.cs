@@ -702,7 +702,7 @@ public sealed class MarketPlugIn : IPeriodicTaskPlugIn, IPlayerStateChangedPlugI
 
         // The position is truncated to whole cells to index the safe-zone map. When the option is
         // off or there is no map, the check passes.
-        if (player.CurrentMap.Terrain.SafezoneMap[(int)player.Position.X, (int)player.Position.Y])
+        if (player.CurrentMap.Terrain.SafezoneMap[player.Position.X, player.Position.Y])
         {
             return true;
         }

@@ -174,7 +174,7 @@ public static class ItemStackRules
         {
             // Example: limit 50 and definition durability 100 give 100. The durability is
             // truncated to an int.
-            return Math.Max(limit, (int)definition.Durability);
+            return Math.Max(limit, definition.Durability);
         }
 
         string? login = CurrentPlayer?.Account?.LoginName;
@@ -185,7 +185,7 @@ public static class ItemStackRules
             return null;
         }
 
-        return Math.Max(limit, (int)definition.Durability);
+        return Math.Max(limit, definition.Durability);
     }
 
     /// <summary>

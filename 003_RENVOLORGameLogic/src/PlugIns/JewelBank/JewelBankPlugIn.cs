@@ -609,7 +609,7 @@ public sealed class JewelBankPlugIn : IPlayerStateChangedPlugIn, ISupportCustomC
         if (!engine.Configuration.SafeZoneOnly || player.CurrentMap == null)
             return true;
         // The position is truncated to whole cells to index the safe-zone map.
-        if (player.CurrentMap.Terrain.SafezoneMap[(int)player.Position.X, (int)player.Position.Y])
+        if (player.CurrentMap.Terrain.SafezoneMap[player.Position.X, player.Position.Y])
             return true;
         await NotifyAsync(player, "NotInSafeZone", "Enter a town safe zone to deposit or withdraw jewels.", "Hãy vào vùng an toàn trong thành để gửi/rút ngọc.").ConfigureAwait(false);
         return false;

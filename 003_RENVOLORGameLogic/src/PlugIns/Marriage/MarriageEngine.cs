@@ -219,14 +219,14 @@ public sealed class MarriageEngine
         {
             if (FindCoupleLocked(data, accepterName) != null)
             {
-                return (false, (MarriageActionResult.AlreadyMarried, (MarriageCoupleEntry?)null));
+                return (false, (MarriageActionResult.AlreadyMarried, null));
             }
 
             // The proposer may have married someone else since proposing, so both names are
             // checked under the same call that inserts the couple.
             if (FindCoupleLocked(data, pending!.ProposerName) != null)
             {
-                return (false, (MarriageActionResult.AlreadyMarried, (MarriageCoupleEntry?)null));
+                return (false, (MarriageActionResult.AlreadyMarried, null));
             }
 
             var created = new MarriageCoupleEntry
@@ -240,7 +240,7 @@ public sealed class MarriageEngine
                 MarriedAtUtc = DateTime.SpecifyKind(utcNow, DateTimeKind.Utc),
             };
             data.Couples.Add(created);
-            return (true, (MarriageActionResult.Success, (MarriageCoupleEntry?)created));
+            return (true, (MarriageActionResult.Success, created));
         });
 
         if (result == MarriageActionResult.Success)
@@ -332,7 +332,7 @@ public sealed class MarriageEngine
             MarriageCoupleEntry? couple = FindCoupleLocked(data, name);
             if (couple == null)
             {
-                return (cooldownRemoved, (string?)null);
+                return (cooldownRemoved, null);
             }
 
             data.Couples.Remove(couple);
@@ -377,7 +377,7 @@ public sealed class MarriageEngine
                 data.RemarryCooldownUntilUtc[couple.PartnerAName] = until;
                 data.RemarryCooldownUntilUtc[couple.PartnerBName] = until;
             }
-            return (true, (MarriageActionResult.Success, (string?)other));
+            return (true, (MarriageActionResult.Success, other));
         });
 
         exSpouseName = exName;

@@ -274,7 +274,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
             return ValueTask.CompletedTask;
         short number = monster.Definition.Number;
         // Without a current map the map is -1. That matches only steps that accept any map.
-        short map = (short)(monster.CurrentMap?.Definition.Number ?? -1);
+        short map = monster.CurrentMap?.Definition.Number ?? -1;
         return ReportAsync(player, OnboardingStepKind.KillMonsters, 1,
             s => (s.MonsterNumber <= 0 || s.MonsterNumber == number) && (s.MapNumber < 0 || s.MapNumber == map));
     }
@@ -344,7 +344,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
         int stats = (int)(attributes[Stats.BaseStrength] + attributes[Stats.BaseAgility] + attributes[Stats.BaseVitality]
                           + attributes[Stats.BaseEnergy] + attributes[Stats.BaseLeadership]);
         return new OnboardingFacts(
-            player.Level, player.CurrentMap?.Definition.Number ?? -1, (int)player.Position.X, (int)player.Position.Y,
+            player.Level, player.CurrentMap?.Definition.Number ?? -1, player.Position.X, player.Position.Y,
             player.Party is not null, stats, character.LearnedSkills.Count, player.IsCashShopOpen, character.LevelUpPoints);
     }
 
@@ -369,7 +369,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
             // The level is capped at the item's maximum. For example, an entry of level 15 on an
             // item whose maximum is 13 gives level 13.
             ItemSpecification specification = new((byte)entry.Group, entry.Number,
-                (byte)Math.Min(entry.Level, definition.MaximumItemLevel), entry.Skill, entry.Luck, entry.OptionLevel,
+                Math.Min(entry.Level, definition.MaximumItemLevel), entry.Skill, entry.Luck, entry.OptionLevel,
                 entry.ExcellentOptions, 0, 1);
             // The fallback keeps the level and keeps the skill only when the item has one. Luck
             // and all options are dropped.
@@ -377,7 +377,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
             {
                 // Options that don't fit the item are dropped; the item comes without them.
                 player.Logger.LogWarning("Onboarding: the options of the item {Group} {Number} don't fit it; it's given without them.", entry.Group, entry.Number);
-                specification = new((byte)entry.Group, entry.Number, (byte)Math.Min(entry.Level, definition.MaximumItemLevel),
+                specification = new((byte)entry.Group, entry.Number, Math.Min(entry.Level, definition.MaximumItemLevel),
                     entry.Skill && definition.Skill is not null, false, 0, 0, 0, 1);
             }
             // At most 50 copies are made per entry, whatever the count says.
@@ -407,7 +407,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
                 }
                 Item persistent = temporaryItem.MakePersistent(player.PersistenceContext);
                 // A failed add leaves this copy in the context; it is detached before everything is taken back.
-                if (!await ((IStorage)inventory).AddItemAsync(slot.Value, persistent).ConfigureAwait(false))
+                if (!await inventory.AddItemAsync(slot.Value, persistent).ConfigureAwait(false))
                 {
                     player.PersistenceContext.Detach(persistent);
                     await TakeBackAsync().ConfigureAwait(false);
@@ -615,7 +615,7 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
                 // and Y distance to the spawn's centre. For example, a centre of (15, 35) with the
                 // player at (12, 50) gives max(3, 15) = 15.
                 MonsterSpawnArea spawn = spawns.OrderBy(s => s.GameMap == here ? 0 : 1)
-                    .ThenBy(s => Math.Max(Math.Abs((s.X1 + s.X2) / 2 - (int)position.X), Math.Abs((s.Y1 + s.Y2) / 2 - (int)position.Y))).FirstOrDefault();
+                    .ThenBy(s => Math.Max(Math.Abs((s.X1 + s.X2) / 2 - position.X), Math.Abs((s.Y1 + s.Y2) / 2 - position.Y))).FirstOrDefault();
                 return spawn is null ? null
                     : new OnboardingTarget(spawn.GameMap.Number, (spawn.X1 + spawn.X2) / 2, (spawn.Y1 + spawn.Y2) / 2,
                         spawn.MonsterDefinition?.Designation.ValueInNeutralLanguage);

@@ -194,7 +194,7 @@ public class ResetOptionsPlugIn : IPeriodicTaskPlugIn, IPlayerStateChangedPlugIn
         var now = DateTime.UtcNow;
         // The context is recorded on every call, before the throttle, so KnownContexts lists every
         // server that runs the task. A context that isn't a game server is stored under 0.
-        Contexts[(gameContext as IGameServerContext)?.Id ?? (byte)0] = gameContext;
+        Contexts[(gameContext as IGameServerContext)?.Id ?? 0] = gameContext;
         // The time check comes first so the flag is only taken when a tick is due.
         // Interlocked.Exchange returning 1 means another tick still holds the flag, so this call
         // leaves without touching it; only the call that got 0 clears it in finally.

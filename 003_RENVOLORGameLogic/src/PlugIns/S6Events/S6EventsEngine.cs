@@ -159,7 +159,7 @@ public static class S6EventsEngine
 
         // Money is added after the items so that a money failure can undo them. Zen above
         // int.MaxValue is capped, so 3,000,000,000 becomes 2,147,483,647.
-        if (reward.Zen > 0 && !player.TryAddMoney((int)System.Math.Min((uint)int.MaxValue, reward.Zen)))
+        if (reward.Zen > 0 && !player.TryAddMoney((int)System.Math.Min(int.MaxValue, reward.Zen)))
         {
             foreach (var back in added)
             {

@@ -662,7 +662,7 @@ public sealed class S6EventsPlugIn :
         // If the game configuration has no effect with this number, a stand-alone definition is
         // built so the buff can still be applied.
         var definition = player.GameContext.Configuration.MagicEffects?.FirstOrDefault(e => e.Number == (byte)kind)
-            ?? new MagicEffectDefinition { Number = (short)(byte)kind, Name = kind.ToString(), StopByDeath = true, SendDuration = true };
+            ?? new MagicEffectDefinition { Number = (byte)kind, Name = kind.ToString(), StopByDeath = true, SendDuration = true };
 
         var powerUps = XMasSantaEngine.BuildBuffPowerUps(kind, level);
         await player.MagicEffectList.AddEffectAsync(new MagicEffect(duration, definition, powerUps)).ConfigureAwait(false);

@@ -169,7 +169,7 @@ public static class SeasonNineEventsEngine
             if (definition != null)
             {
                 // The requested level is capped at the definition's maximum level.
-                var level = (byte)Math.Min(reward.ItemLevel, definition.MaximumItemLevel);
+                var level = Math.Min(reward.ItemLevel, definition.MaximumItemLevel);
                 // At most 20 separate Item instances are created per reward, and at least one
                 // whenever ItemCount is positive.
                 var count = Math.Clamp(reward.ItemCount, 1, 20);

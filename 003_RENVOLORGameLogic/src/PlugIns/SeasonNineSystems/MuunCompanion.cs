@@ -584,7 +584,7 @@ public sealed partial class MuunCompanion
         item.Definition = definition;
         item.Level = level;
         item.Durability = 1;
-        var placement = inventory.GetItem(slot) is null ? (byte?)slot : inventory.CheckInvSpace(item);
+        var placement = inventory.GetItem(slot) is null ? slot : inventory.CheckInvSpace(item);
         if (placement is not { } position
             || !await inventory.AddItemAsync(position, item).ConfigureAwait(false))
         {
@@ -1292,7 +1292,7 @@ public sealed partial class MuunCompanion
             return;
         }
 
-        ((IContext)player.PersistenceContext).RestoreDeleted(item);
+        player.PersistenceContext.RestoreDeleted(item);
         if (!await inventory.AddItemAsync(slot, item).ConfigureAwait(false)
             && inventory.CheckInvSpace(item) is { } alternative)
         {

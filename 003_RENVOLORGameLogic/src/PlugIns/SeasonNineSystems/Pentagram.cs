@@ -35,7 +35,7 @@ public static class Pentagram
 
     /// <summary>Reads one errtel item's own element + options.</summary>
     public static ErrtelInfo ReadErrtel(Item errtel)
-        => new((short)(errtel.Definition?.Number ?? 0),
+        => new(errtel.Definition?.Number ?? 0,
             (PentagramElement)errtel.PentagramElement,
             ParseOptions(errtel.PentagramErrtels));
 

@@ -415,7 +415,7 @@ public static class PentagramActions
 
                 Pentagram.WriteErrtel(errtel, info with
                 {
-                    Options = [.. info.Options, ((int Index, byte Level))(chosen.Index, (byte)0)],
+                    Options = [.. info.Options, (chosen.Index, 0)],
                 });
             }
 
@@ -468,7 +468,7 @@ public static class PentagramActions
 
         // The position is truncated to a cell of the safezone map. A player on no map counts as
         // being at the mix place.
-        return player.CurrentMap?.Terrain.SafezoneMap[(int)player.Position.X, (int)player.Position.Y] ?? true;
+        return player.CurrentMap?.Terrain.SafezoneMap[player.Position.X, player.Position.Y] ?? true;
     }
 
     private static async ValueTask<bool> SaveAsync(Player player)

@@ -80,7 +80,7 @@ public static class TimetableSourceCollector
             Duration = configuration.TaskDuration > TimeSpan.Zero ? configuration.TaskDuration : TimeSpan.FromMinutes(20),
             IsLiveNow = isActiveNow,
             InvasionConfiguration = configuration,
-            WinnerReward = foundTheGmConfiguration is null ? null : (foundTheGmConfiguration.RewardCoins, foundTheGmConfiguration.RewardCoinType, (long)foundTheGmConfiguration.RewardZen),
+            WinnerReward = foundTheGmConfiguration is null ? null : (foundTheGmConfiguration.RewardCoins, foundTheGmConfiguration.RewardCoinType, foundTheGmConfiguration.RewardZen),
         };
     }
 
@@ -199,7 +199,7 @@ public static class TimetableSourceCollector
                     DailyTimes = ParseTimes(s6Cfg.LmsDailyTimes),
                     Duration = TimeSpan.FromMinutes(Math.Max(1, s6Cfg.LmsRegistrationMinutes + s6Cfg.LmsDurationMinutes)),
                     IsLiveNow = s6Plugin.IsLmsActive,
-                    WinnerReward = (s6Cfg.LmsRewardCoins, s6Cfg.LmsRewardCoinType, (long)s6Cfg.LmsRewardZen),
+                    WinnerReward = (s6Cfg.LmsRewardCoins, s6Cfg.LmsRewardCoinType, s6Cfg.LmsRewardZen),
                 });
             }
         }
@@ -226,7 +226,7 @@ public static class TimetableSourceCollector
                         DailyTimes = ParseTimes(s9Cfg.AcheronGuardianDailyTimes),
                         Duration = TimeSpan.FromMinutes(Math.Max(1, s9Cfg.AcheronGuardianDurationMinutes)),
                         IsLiveNow = seasonNine.IsEventLive("acheron"),
-                        WinnerReward = (s9Cfg.AcheronGuardianRewardCoins, s9Cfg.AcheronGuardianRewardCoinType, (long)s9Cfg.AcheronGuardianRewardZen),
+                        WinnerReward = (s9Cfg.AcheronGuardianRewardCoins, s9Cfg.AcheronGuardianRewardCoinType, s9Cfg.AcheronGuardianRewardZen),
                     });
                 }
                 if (s9Cfg.ArcaBattleEnabled)
@@ -244,7 +244,7 @@ public static class TimetableSourceCollector
                         DailyTimes = ParseTimes(s9Cfg.ArcaBattleDailyTimes),
                         Duration = TimeSpan.FromMinutes(Math.Max(1, s9Cfg.ArcaBattleDurationMinutes)),
                         IsLiveNow = seasonNine.IsEventLive("arca"),
-                        WinnerReward = (s9Cfg.ArcaBattleWinnerCoins, s9Cfg.ArcaBattleWinnerCoinType, (long)s9Cfg.ArcaBattleWinnerZen),
+                        WinnerReward = (s9Cfg.ArcaBattleWinnerCoins, s9Cfg.ArcaBattleWinnerCoinType, s9Cfg.ArcaBattleWinnerZen),
                     });
                 }
                 if (s9Cfg.ChaosCastleSurvivalEnabled)
@@ -262,7 +262,7 @@ public static class TimetableSourceCollector
                         DailyTimes = ParseTimes(s9Cfg.ChaosCastleSurvivalDailyTimes),
                         Duration = TimeSpan.FromMinutes(Math.Max(1, s9Cfg.ChaosCastleSurvivalDurationMinutes)),
                         IsLiveNow = seasonNine.IsEventLive("ccs"),
-                        WinnerReward = (s9Cfg.ChaosCastleSurvivalWinnerCoins, s9Cfg.ChaosCastleSurvivalWinnerCoinType, (long)s9Cfg.ChaosCastleSurvivalWinnerZen),
+                        WinnerReward = (s9Cfg.ChaosCastleSurvivalWinnerCoins, s9Cfg.ChaosCastleSurvivalWinnerCoinType, s9Cfg.ChaosCastleSurvivalWinnerZen),
                     });
                 }
                 if (s9Cfg.TormentedSquareEnabled)
@@ -283,7 +283,7 @@ public static class TimetableSourceCollector
                         DailyTimes = ParseTimes(s9Cfg.TormentedSquareDailyTimes),
                         Duration = TimeSpan.FromMinutes(Math.Max(5, s9Cfg.TormentedSquareRoundMinutes * Math.Max(1, s9Cfg.TormentedSquareRoundsCount))),
                         IsLiveNow = seasonNine.IsEventLive("tsquare"),
-                        WinnerReward = (s9Cfg.TormentedSquareWinnerCoins, s9Cfg.TormentedSquareWinnerCoinType, (long)s9Cfg.TormentedSquareWinnerZen),
+                        WinnerReward = (s9Cfg.TormentedSquareWinnerCoins, s9Cfg.TormentedSquareWinnerCoinType, s9Cfg.TormentedSquareWinnerZen),
                     });
                 }
             }
@@ -615,7 +615,7 @@ public static class TimetableSourceCollector
         // Coin texts are deduplicated as strings and capped at three. Example: 100, 50 and 100 of
         // the same coin type give "100 … / 50 …".
         var coinParts = rewards.Where(t => t is not null && t.Coins > 0)
-            .Select(t => (string)$"{t.Coins} {t.CoinType}").Distinct().Take(3).ToList();
+            .Select(t => $"{t.Coins} {t.CoinType}").Distinct().Take(3).ToList();
         var itemParts = new List<string>();
         foreach (var item in rewards.Where(t => t is not null).SelectMany(t => t.Items ?? new List<MissionItemReward>()))
         {
@@ -630,7 +630,7 @@ public static class TimetableSourceCollector
             {
                 // Items missing from the game configuration are shown by group and number, e.g.
                 // "Item 12:15".
-                itemParts.Add((string)$"Item {item.Group}:{item.Number}");
+                itemParts.Add($"Item {item.Group}:{item.Number}");
             }
         }
 

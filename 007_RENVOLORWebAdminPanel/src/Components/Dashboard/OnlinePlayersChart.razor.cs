@@ -105,9 +105,9 @@ public class OnlinePlayersChart : ComponentBase, IDisposable
                 builder.OpenElement(26, "line");
                 builder.AddAttribute(27, "class", "online-chart-grid");
                 builder.AddAttribute(28, "x1", "0");
-                builder.AddAttribute(29, "y1", (object)y);
-                builder.AddAttribute(30, "x2", (object)ChartWidth);
-                builder.AddAttribute(31, "y2", (object)y);
+                builder.AddAttribute(29, "y1", y);
+                builder.AddAttribute(30, "x2", ChartWidth);
+                builder.AddAttribute(31, "y2", y);
                 builder.AddAttribute(32, "vector-effect", "non-scaling-stroke");
                 builder.AddAttribute(33, CssScope);
                 builder.CloseElement();
@@ -163,7 +163,7 @@ public class OnlinePlayersChart : ComponentBase, IDisposable
             builder.OpenElement(63, "strong");
             builder.AddAttribute(64, "class", "text-body");
             builder.AddAttribute(65, CssScope);
-            builder.AddContent(66, (object)chart.Current);
+            builder.AddContent(66, chart.Current);
             builder.CloseElement();
             builder.CloseElement();
 
@@ -175,7 +175,7 @@ public class OnlinePlayersChart : ComponentBase, IDisposable
             builder.OpenElement(72, "strong");
             builder.AddAttribute(73, "class", "text-body");
             builder.AddAttribute(74, CssScope);
-            builder.AddContent(75, (object)chart.Peak);
+            builder.AddContent(75, chart.Peak);
             builder.CloseElement();
             builder.CloseElement();
 
@@ -187,7 +187,7 @@ public class OnlinePlayersChart : ComponentBase, IDisposable
             builder.OpenElement(81, "strong");
             builder.AddAttribute(82, "class", "text-body");
             builder.AddAttribute(83, CssScope);
-            builder.AddContent(84, (object)chart.Low);
+            builder.AddContent(84, chart.Low);
             builder.CloseElement();
             builder.CloseElement();
 
