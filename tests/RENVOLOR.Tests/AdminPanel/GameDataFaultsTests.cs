@@ -22,7 +22,7 @@ using RENVOLOR.Web.AdminPanel.Operations;
 /// that reach the balance of a player in the world at once and of an offline one when it enters the game.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
-public sealed class GameDataIssueTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
+public sealed class GameDataFaultsTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
 {
     private readonly GameOverTheWireTests _wire = new(server);
 

@@ -21,7 +21,7 @@ namespace RENVOLOR.Tests.AdminPanel;
 /// a content restriction to Season 6 keeping the older versions, and the server's loggers following appsettings.json.
 /// </summary>
 [Collection(nameof(ServerStartTests))]
-public sealed class AdminOperationsIssueTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
+public sealed class AdminOperationsFaultsTests(GameOverTheWireTests.Server server) : IClassFixture<GameOverTheWireTests.Server>
 {
     [DatabaseFact]
     public async Task AnOperatorSetsTheLevelOfANormalPlayerAndIsRefusedForAGameMaster()

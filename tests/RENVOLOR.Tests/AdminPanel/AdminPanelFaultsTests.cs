@@ -28,7 +28,7 @@ namespace RENVOLOR.Tests.AdminPanel;
 
 /// <summary>The admin panel's faults found when tried as a new user: creations, the cash shop, item names, two-factor set-up, the log viewer and log downloads.</summary>
 [Collection(nameof(Server.ServerStartTests))]
-public class AdminPanelIssueTests
+public class AdminPanelFaultsTests
 {
     [DatabaseFact]
     public Task AViewersAccountCreateIsRefusedWithItsMessage() => AdminPanelHostTests.WithServerAsync(async (_, host) =>

@@ -22,7 +22,7 @@ namespace RENVOLOR.Tests.Launcher;
 /// the game ports and a server that went down is not ready; the server's hub requests and the season panels' sign-in.
 /// </summary>
 [Collection(nameof(Server.ServerStartTests))]
-public class LauncherHostIssueTests
+public class LauncherHostFaultsTests
 {
     [Fact]
     public Task ARestoreStartsTheServerAndTheSeasonServersThatRanAgain() => WithFakeServerAsync(true, async (launcher, folder) =>
