@@ -5,7 +5,7 @@
 # then guards only what still fails. Usage: guard_registry.py [path of RENVOLOR.GameLogic.csproj]
 import os, re, subprocess, sys
 
-project = os.path.abspath(sys.argv[1] if len(sys.argv) > 1 else os.path.join(os.path.dirname(__file__), '../../003_RENVOLORGameLogic/RENVOLOR.GameLogic.csproj'))
+project = os.path.abspath(sys.argv[1] if len(sys.argv) > 1 else os.path.join(os.path.dirname(__file__), '../../RENVOLOR.GameLogic/RENVOLOR.GameLogic.csproj'))
 registry = os.path.join(os.path.dirname(project), 'src', 'GeneratedPlugInRegistry.cs')
 IF, ENDIF = '#if LEFT_OUT_OF_THE_BUILD // not compiling yet\n', '#endif // LEFT_OUT_OF_THE_BUILD\n'
 START = 'new global::RENVOLOR.PlugIns.PlugInRegistration('
