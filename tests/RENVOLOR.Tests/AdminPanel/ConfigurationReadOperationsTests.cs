@@ -25,8 +25,8 @@ public class ConfigurationReadOperationsTests
         var configuration = new BasicModel.GameConfiguration();
         configuration.Items.Add(new BasicModel.ItemDefinition { Id = Guid.NewGuid(), Name = "Test Blade", Group = 0, Number = 1 });
         configuration.Items.Add(new BasicModel.ItemDefinition { Id = Guid.NewGuid(), Name = "Kris", Group = 0, Number = 2 });
-        var source = DispatchProxy.Create<IDataSource<GameConfiguration>, Source>();
-        ((Source)(object)source).Configuration = configuration;
+        var source = DispatchProxy.Create<IDataSource<GameConfiguration>, MapEditorPageTests.Persistence>();
+        ((MapEditorPageTests.Persistence)(object)source).Configuration = configuration;
         var operations = new ConfigurationReadOperations(source, null!, null!);
 
         async Task<string[]> NamesAsync(string field, string op, string value)
@@ -38,18 +38,5 @@ public class ConfigurationReadOperationsTests
         Assert.Equal(["Test Blade"], await NamesAsync("Name", "eq", "test blade"));
         Assert.Equal(["Kris"], await NamesAsync("Name", "ne", "Test Blade"));
         Assert.Equal(["Kris"], await NamesAsync("Number", "gt", "1"));
-    }
-
-    /// <summary>A configuration source whose owner is loaded in no context.</summary>
-    public class Source : DispatchProxy
-    {
-        public GameConfiguration Configuration { get; set; } = null!;
-
-        protected override object? Invoke(MethodInfo? targetMethod, object?[]? args) => targetMethod?.Name switch
-        {
-            nameof(IDataSource<GameConfiguration>.GetOwnerAsync) => ValueTask.FromResult(this.Configuration),
-            nameof(IDataSource.GetContextAsync) => ValueTask.FromResult<IContext>(null!),
-            _ => throw new NotSupportedException(targetMethod?.Name),
-        };
     }
 }

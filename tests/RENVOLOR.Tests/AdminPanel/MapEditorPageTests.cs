@@ -68,6 +68,7 @@ public class MapEditorPageTests : BunitContext
             nameof(IDataSource<GameConfiguration>.GetOwnerAsync) => ValueTask.FromResult(this.Configuration),
             nameof(IDataSource.GetContextAsync) => ValueTask.FromResult(this.CreateContext()),
             nameof(IContext.SaveChangesAsync) => ValueTask.FromResult(++this.Owner!.Saves > 0),
+            "get_" + nameof(IContext.HasChanges) => false,
             nameof(IDisposable.Dispose) => null,
             _ => throw new NotSupportedException(targetMethod?.Name),
         };
