@@ -10,7 +10,7 @@ public abstract class FieldMonsterSpawnsUpdatePlugInBase : UpdatePlugInBase
     internal const string PlugInDescription = "Removes the monster spawns which are defined twice: 254 in Dungeon, which therefore had twice the intended monsters, and 2 in Lost Tower. Other spawns are kept.";
 
     private const short FirstDungeonDuplicateNumber = 361;
-    private const short LastDungeonDuplicateNumber = 616;
+    private const short LastDungeonDuplicateNumber = 614;
     private static readonly short[] LostTowerDuplicateNumbers = [338, 536];
 
     /// <summary>Gets the name of the plug-in.</summary>
@@ -32,7 +32,7 @@ public abstract class FieldMonsterSpawnsUpdatePlugInBase : UpdatePlugInBase
     protected override ValueTask ApplyAsync(IContext context, GameConfiguration gameConfiguration)
     {
         // Range takes a start and a count, so the count is last − first + 1 to include both ends:
-        // 616 − 361 + 1 = 256 numbers, 361 through 616.
+        // 614 − 361 + 1 = 254 numbers, 361 through 614.
         var dungeonDuplicateNumbers = Enumerable.Range(FirstDungeonDuplicateNumber, LastDungeonDuplicateNumber - FirstDungeonDuplicateNumber + 1)
             .Select(number => (short)number);
         RemoveSpawns(gameConfiguration, 1, dungeonDuplicateNumbers);

@@ -89,6 +89,27 @@ public class DataInitializationTests
     }
 
     [Fact]
+    public async Task DuplicateSpawnsUpdateRemovesThe254DungeonDuplicatesAndKeepsTheOtherSpawns()
+    {
+        using var context = new Context([]);
+        var gameConfiguration = context.CreateNew<GameConfiguration>();
+        var dungeon = context.CreateNew<GameMapDefinition>();
+        dungeon.Number = 1;
+        gameConfiguration.Maps.Add(dungeon);
+        for (short number = 360; number <= 616; number++)
+        {
+            var spawn = context.CreateNew<MonsterSpawnArea>();
+            RENVOLOR.Persistence.Initialization.GuidHelper.SetGuid(spawn, 1, number);
+            dungeon.MonsterSpawns.Add(spawn);
+        }
+
+        await new FieldMonsterSpawnsUpdatePlugIn075().ApplyUpdateAsync(context, gameConfiguration);
+
+        var kept = new short[] { 360, 615, 616 }.Select(number => RENVOLOR.Persistence.Initialization.GuidHelper.CreateGuid<MonsterSpawnArea>(1, number));
+        Assert.Equal(kept, dungeon.MonsterSpawns.Select(s => s.GetId()));
+    }
+
+    [Fact]
     public async Task JewelOfLifeUpdateContinuesTheOptionLevelsUpToSeven()
     {
         using var context = new Context([]);
