@@ -357,81 +357,95 @@ public class OnboardingPlugIn : IPeriodicTaskPlugIn, IAttackableGotKilledPlugIn,
         // Every item placed for this reward is tracked here, so a later failure can take all of
         // them back and the reward stays all-or-nothing.
         List<Item> added = [];
-        foreach (StarterKitItem entry in reward.Items.Where(i => i.Count > 0))
+        // The money is noted once it is in, so that a throw after it takes it back too.
+        int zenAdded = 0;
+        try
         {
-            ItemDefinition definition = player.GameContext.Configuration.Items
-                .FirstOrDefault(d => d.Group == entry.Group && d.Number == entry.Number);
-            if (definition is null)
+            foreach (StarterKitItem entry in reward.Items.Where(i => i.Count > 0))
             {
-                player.Logger.LogWarning("Onboarding: the reward item {Group} {Number} doesn't exist; it's left out.", entry.Group, entry.Number);
-                continue;
-            }
-            // The level is capped at the item's maximum. For example, an entry of level 15 on an
-            // item whose maximum is 13 gives level 13.
-            ItemSpecification specification = new((byte)entry.Group, entry.Number,
-                Math.Min(entry.Level, definition.MaximumItemLevel), entry.Skill, entry.Luck, entry.OptionLevel,
-                entry.ExcellentOptions, 0, 1);
-            // The fallback keeps the level and keeps the skill only when the item has one. Luck
-            // and all options are dropped.
-            if (!GameMasterItemFactory.IsValid(definition, specification))
-            {
-                // Options that don't fit the item are dropped; the item comes without them.
-                player.Logger.LogWarning("Onboarding: the options of the item {Group} {Number} don't fit it; it's given without them.", entry.Group, entry.Number);
-                specification = new((byte)entry.Group, entry.Number, Math.Min(entry.Level, definition.MaximumItemLevel),
-                    entry.Skill && definition.Skill is not null, false, 0, 0, 0, 1);
-            }
-            // At most 50 copies are made per entry, whatever the count says.
-            for (int i = 0; i < Math.Min(entry.Count, 50); i++)
-            {
-                TemporaryItem temporaryItem = GameMasterItemFactory.CreateItem(definition, specification);
+                ItemDefinition definition = player.GameContext.Configuration.Items
+                    .FirstOrDefault(d => d.Group == entry.Group && d.Number == entry.Number);
+                if (definition is null)
+                {
+                    player.Logger.LogWarning("Onboarding: the reward item {Group} {Number} doesn't exist; it's left out.", entry.Group, entry.Number);
+                    continue;
+                }
+                // The level is capped at the item's maximum. For example, an entry of level 15 on an
+                // item whose maximum is 13 gives level 13.
+                ItemSpecification specification = new((byte)entry.Group, entry.Number,
+                    Math.Min(entry.Level, definition.MaximumItemLevel), entry.Skill, entry.Luck, entry.OptionLevel,
+                    entry.ExcellentOptions, 0, 1);
+                // The fallback keeps the level and keeps the skill only when the item has one. Luck
+                // and all options are dropped.
+                if (!GameMasterItemFactory.IsValid(definition, specification))
+                {
+                    // Options that don't fit the item are dropped; the item comes without them.
+                    player.Logger.LogWarning("Onboarding: the options of the item {Group} {Number} don't fit it; it's given without them.", entry.Group, entry.Number);
+                    specification = new((byte)entry.Group, entry.Number, Math.Min(entry.Level, definition.MaximumItemLevel),
+                        entry.Skill && definition.Skill is not null, false, 0, 0, 0, 1);
+                }
+                // At most 50 copies are made per entry, whatever the count says.
+                for (int i = 0; i < Math.Min(entry.Count, 50); i++)
+                {
+                    TemporaryItem temporaryItem = GameMasterItemFactory.CreateItem(definition, specification);
 
-                // For a stackable item the durability is the stack size. A zero takes the
-                // definition's value, and the result stays between 1 and that value (at least 1).
-                if (temporaryItem.IsStackable())
-                    temporaryItem.Durability = Math.Clamp(entry.Durability == 0 ? definition.Durability : entry.Durability,
-                        1, Math.Max(1, (int)definition.Durability));
-                else
-                {
-                    byte maximum = temporaryItem.GetMaximumDurabilityOfOnePiece();
-                    // A zero durability means a full piece. Otherwise the value is capped at the
-                    // piece's maximum.
-                    temporaryItem.Durability = entry.Durability == 0 ? maximum : Math.Min(entry.Durability, maximum);
+                    // For a stackable item the durability is the stack size. A zero takes the
+                    // definition's value, and the result stays between 1 and that value (at least 1).
+                    if (temporaryItem.IsStackable())
+                        temporaryItem.Durability = Math.Clamp(entry.Durability == 0 ? definition.Durability : entry.Durability,
+                            1, Math.Max(1, (int)definition.Durability));
+                    else
+                    {
+                        byte maximum = temporaryItem.GetMaximumDurabilityOfOnePiece();
+                        // A zero durability means a full piece. Otherwise the value is capped at the
+                        // piece's maximum.
+                        temporaryItem.Durability = entry.Durability == 0 ? maximum : Math.Min(entry.Durability, maximum);
+                    }
+                    // A null slot means no room. The copies of this reward already placed are taken
+                    // back and the whole reward waits.
+                    byte? slot = inventory.CheckInvSpace(temporaryItem);
+                    if (slot is null)
+                    {
+                        await TakeBackAsync().ConfigureAwait(false);
+                        return false;
+                    }
+                    Item persistent = temporaryItem.MakePersistent(player.PersistenceContext);
+                    // A failed add leaves this copy in the context; it is detached before everything is taken back.
+                    if (!await inventory.AddItemAsync(slot.Value, persistent).ConfigureAwait(false))
+                    {
+                        player.PersistenceContext.Detach(persistent);
+                        await TakeBackAsync().ConfigureAwait(false);
+                        return false;
+                    }
+                    added.Add(persistent);
                 }
-                // A null slot means no room. The copies of this reward already placed are taken
-                // back and the whole reward waits.
-                byte? slot = inventory.CheckInvSpace(temporaryItem);
-                if (slot is null)
-                {
-                    await TakeBackAsync().ConfigureAwait(false);
-                    return false;
-                }
-                Item persistent = temporaryItem.MakePersistent(player.PersistenceContext);
-                // A failed add leaves this copy in the context; it is detached before everything is taken back.
-                if (!await inventory.AddItemAsync(slot.Value, persistent).ConfigureAwait(false))
-                {
-                    player.PersistenceContext.Detach(persistent);
-                    await TakeBackAsync().ConfigureAwait(false);
-                    return false;
-                }
-                added.Add(persistent);
             }
+            // Money is added only after every item found room. If adding it fails, the placed items
+            // are taken back.
+            if (reward.Zen > 0 && !player.TryAddMoney(reward.Zen))
+            {
+                await TakeBackAsync().ConfigureAwait(false);
+                return false;
+            }
+            zenAdded = reward.Zen;
+            // The placed items are shown to the player…
+            foreach (RENVOLOR.DataModel.Entities.Item item in added)
+                await player.InvokeViewPlugInAsync<IItemAppearPlugIn>(p => p.ItemAppearAsync(item)).ConfigureAwait(false);
+            // …and so is the money.
+            if (reward.Zen > 0)
+                await player.InvokeViewPlugInAsync<IUpdateMoneyPlugIn>(p => p.UpdateMoneyAsync()).ConfigureAwait(false);
+            if (reward.BuffMinutes > 0)
+                await ApplyBuffAsync(player, reward).ConfigureAwait(false);
+            return true;
         }
-        // Money is added only after every item found room. If adding it fails, the placed items
-        // are taken back.
-        if (reward.Zen > 0 && !player.TryAddMoney(reward.Zen))
+        catch
         {
+            // A throw after some goods were placed hands them back as well, so the reward that
+            // waits isn't paid twice.
             await TakeBackAsync().ConfigureAwait(false);
-            return false;
+            player.TryRemoveMoney(zenAdded);
+            throw;
         }
-        // The placed items are shown to the player…
-        foreach (RENVOLOR.DataModel.Entities.Item item in added)
-            await player.InvokeViewPlugInAsync<IItemAppearPlugIn>(p => p.ItemAppearAsync(item)).ConfigureAwait(false);
-        // …and so is the money.
-        if (reward.Zen > 0)
-            await player.InvokeViewPlugInAsync<IUpdateMoneyPlugIn>(p => p.UpdateMoneyAsync()).ConfigureAwait(false);
-        if (reward.BuffMinutes > 0)
-            await ApplyBuffAsync(player, reward).ConfigureAwait(false);
-        return true;
 
         async ValueTask TakeBackAsync()
         {
