@@ -1,6 +1,8 @@
 namespace RENVOLOR.Tests.GameLogicFeatures;
 
+using RENVOLOR.GameLogic.PlayerActions.Vault;
 using RENVOLOR.GameLogic.PlugIns.AccountSafety;
+using RENVOLOR.Tests.GameLogic;
 
 public class AccountSafetyTests
 {
@@ -18,5 +20,19 @@ public class AccountSafetyTests
         Assert.Equal((PinCheckResult.Wrong, 1), (first.Result, first.TriesLeft));
         Assert.Equal((PinCheckResult.LockedOut, now.AddMinutes(15)), (second.Result, second.LockedOutUntilUtc));
         Assert.Equal(PinCheckResult.LockedOut, correctDuringLockout.Result);
+    }
+
+    [Fact]
+    public async Task ANonNumericVaultPinIsStoredHashedAndStillUnlocksTheVault()
+    {
+        var (player, _) = await new GameLogicTestContext().CreatePlayerAsync("player");
+        player.Account!.PasswordHash = AccountSafetyEngine.HashPin("password");
+
+        await new SetVaultPinAction().SetPinAsync(player, "ab1d", "password");
+        player.IsVaultLocked = true;
+        await new UnlockVaultAction().UnlockVaultAsync(player, "ab1d");
+
+        Assert.StartsWith("$2", player.Account.VaultPassword);
+        Assert.False(player.IsVaultLocked);
     }
 }

@@ -20,11 +20,11 @@ public class SetVaultPinAction
 		if (BCrypt.Net.BCrypt.Verify(accountPassword, account.PasswordHash))
 		{
 			// A numeric PIN is normalized and stored hashed; any other input
-			// is stored as given.
+			// is stored hashed as trimmed, a blank one as given (no PIN).
 			account.VaultPassword = int.TryParse(newPin, out var pinNumber) is true
 				&& AccountSafetyEngine.PinOf(pinNumber) is { } pin
 				? AccountSafetyEngine.HashPin(pin)
-				: newPin;
+				: AccountSafetyEngine.HasPin(newPin) ? AccountSafetyEngine.HashPin(newPin.Trim()) : newPin;
 
 			AccountSafetyPlugIn.Get(player.GameContext)?.PinSetInGame(player);
 			await player.InvokeViewPlugInAsync<IShowVaultLockChangeResponse>(p => p.ShowResponseAsync(VaultLockChangeResult.Unlocked)).ConfigureAwait(false);
