@@ -33,6 +33,21 @@ public class PartyAndDuelTests
     }
 
     [Fact]
+    public async Task ALeaderWithoutAPartyTypingHisPasswordAgainKeepsHisAdvertisement()
+    {
+        var context = new GameLogicTestContext();
+        context.GameContext.Configuration.MaximumPartySize = 5;
+        var (leader, _) = await context.CreatePlayerAsync("Leader");
+        leader.Attributes![RENVOLOR.GameLogic.Attributes.Stats.Level] = 10;
+        var plugIn = new PartyOptionsPlugIn { Configuration = new PartyOptionsConfiguration { FileName = string.Empty } };
+
+        await plugIn.HandlePartyPassCommandAsync(leader, "secret");
+        await plugIn.HandlePartyPassCommandAsync(leader, "secret");
+
+        Assert.Equal("secret", plugIn.GetEngine().GetAdvertisement("Leader")?.Password);
+    }
+
+    [Fact]
     public async Task ADuelistKilledByTheOtherCountsForTheKillerUntilTheMaximumScoreEndsTheDuel()
     {
         var context = new GameLogicTestContext();

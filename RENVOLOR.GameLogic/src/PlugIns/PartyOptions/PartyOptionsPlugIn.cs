@@ -167,7 +167,7 @@ public sealed class PartyOptionsPlugIn :
             var level = (int)(player.Attributes?[Stats.Level] ?? 1f);
             // The player has no party inside this branch, so false is passed.
             var result = engine.FindByPassword(arg, level, hasParty: false, out var ad);
-            if (result == PartyJoinCheckResult.Ok && ad is not null)
+            if (result == PartyJoinCheckResult.Ok && ad is not null && !ad.LeaderName.Equals(playerName, StringComparison.OrdinalIgnoreCase))
             {
                 await JoinLeaderPartyAsync(player, ad.LeaderName, arg).ConfigureAwait(false);
                 return;
@@ -184,7 +184,7 @@ public sealed class PartyOptionsPlugIn :
             return;
         }
 
-        // A player with no party whose password matched no advertisement falls through to here, so
+        // A player with no party whose password matched no other leader's advertisement falls through to here, so
         // the text they typed becomes the password of their own new advertisement.
         var mapName = player.CurrentMap?.Definition.Name.ValueInNeutralLanguage ?? "Hunting spot";
         // The spot passed here is the map name, and the levels are 1 and 0. With no current map,
