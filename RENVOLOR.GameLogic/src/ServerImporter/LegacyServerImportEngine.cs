@@ -361,9 +361,9 @@ public static partial class LegacyServerImportEngine
                 var guildMember = context.CreateNew<GuildMember>();
                 guildMember.GetType().GetProperty("Id")?.SetValue(guildMember, character.Id);
                 guildMember.GetType().GetProperty("GuildId")?.SetValue(guildMember, entity.GetId());
-                // Status 0x40 maps to master, 0x20 to assistant and 0x80 to battle master. Any
+                // Status 0x80 maps to master, 0x40 to assistant and 0x20 to battle master. Any
                 // other value becomes a plain member.
-                guildMember.Status = member.Status == 0x40 ? RENVOLOR.Interfaces.GuildPosition.GuildMaster : member.Status == 0x20 ? RENVOLOR.Interfaces.GuildPosition.AssistantMaster : member.Status == 0x80 ? RENVOLOR.Interfaces.GuildPosition.BattleMaster : RENVOLOR.Interfaces.GuildPosition.NormalMember;
+                guildMember.Status = member.Status == 0x80 ? RENVOLOR.Interfaces.GuildPosition.GuildMaster : member.Status == 0x40 ? RENVOLOR.Interfaces.GuildPosition.AssistantMaster : member.Status == 0x20 ? RENVOLOR.Interfaces.GuildPosition.BattleMaster : RENVOLOR.Interfaces.GuildPosition.NormalMember;
                 entity.Members.Add(guildMember);
             }
 
