@@ -239,6 +239,14 @@ public static partial class LegacyServerImportEngine
                 await persistenceContext.DeleteAsync(guild).ConfigureAwait(false);
         }
 
+        if (backup.CreatedCharacterNames.Count > 0)
+        {
+            var create = new HashSet<string>(backup.CreatedCharacterNames, StringComparer.OrdinalIgnoreCase);
+            var allCharacters = (await persistenceContext.GetAsync<Character>(cancellationToken).ConfigureAwait(false)).ToList();
+            foreach (var character in allCharacters.Where(c => create.Contains(c.Name)))
+                await persistenceContext.DeleteAsync(character).ConfigureAwait(false);
+        }
+
         if (backup.CreatedAccountLogins.Count > 0)
         {
             var create = new HashSet<string>(backup.CreatedAccountLogins, StringComparer.OrdinalIgnoreCase);

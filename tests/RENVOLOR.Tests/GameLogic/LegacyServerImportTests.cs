@@ -97,6 +97,20 @@ public class LegacyServerImportTests : IDisposable
         Assert.Equal([GuildPosition.GuildMaster, GuildPosition.AssistantMaster, GuildPosition.BattleMaster], guild.Members.Select(member => member.Status));
     }
 
+    [Fact]
+    public async Task UndoingAnImportDeletesTheCharacterItCreatedOnALiveAccount()
+    {
+        var config = new BasicModel.GameConfiguration();
+        config.CharacterClasses.Add(new BasicModel.CharacterClass());
+        var snapshot = new LegacyDatabaseSnapshot { Characters = [new LegacyCharacterRow { AccountId = "old", Name = "hero" }] };
+
+        var (context, backupId) = await ImportAsync(config, snapshot, new BasicModel.Account { LoginName = "old" });
+        Assert.Equal("hero", Assert.Single(context.Store.OfType<Character>()).Name);
+
+        Assert.True(await LegacyServerImportEngine.ImportIntoDatabaseAsync((IContext)(object)context, config, this._folder, backupId));
+        Assert.Empty(context.Store.OfType<Character>());
+    }
+
     /// <summary>Imports the snapshot's rows into a list context which holds the given live rows; the backup goes to the test's folder.</summary>
     private async Task<(ListContext Context, string BackupId)> ImportAsync(BasicModel.GameConfiguration config, LegacyDatabaseSnapshot snapshot, params object[] live)
     {
