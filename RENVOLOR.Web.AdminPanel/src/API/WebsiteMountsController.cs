@@ -15,7 +15,7 @@ namespace RENVOLOR.Web.AdminPanel.API;
 [ApiController]
 [AllowAnonymous]
 [Route("api/website/mounts")]
-public sealed class WebsiteMountsController(IPersistenceContextProvider persistence) : ControllerBase
+public sealed class WebsiteMountsController(IPersistenceContextProvider persistence, IAuthorizationService authorization) : ControllerBase
 {
 	[HttpGet]
 	public async Task<IActionResult> GetAsync([FromQuery] string? login = null)
@@ -42,8 +42,10 @@ public sealed class WebsiteMountsController(IPersistenceContextProvider persiste
 		MountChainEngine engine = new(configuration, store, true);
 
 		// Per-account progress (the shard thresholds reached) when a ?login= account is given and known (the account may be unknown
-		// to the store, so Read is guarded).
-		if (!string.IsNullOrWhiteSpace(login))
+		// to the store, so Read is guarded), and only to a caller the website's account endpoints let in (an operator's cookie or
+		// an API key); anyone else gets the public catalogue.
+		if (!string.IsNullOrWhiteSpace(login)
+			&& (await authorization.AuthorizeAsync(User, "Admin.AuthenticatedOperator").ConfigureAwait(false)).Succeeded)
 		{
 			string trimmed = login.Trim();
 			var progress = store.Read(d => d.Accounts.TryGetValue(trimmed, out var acc)

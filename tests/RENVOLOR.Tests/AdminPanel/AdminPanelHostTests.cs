@@ -8,7 +8,9 @@ using System.Text.Json;
 using Microsoft.Extensions.Logging.Abstractions;
 using Npgsql;
 using RENVOLOR.DataModel.Configuration;
+using RENVOLOR.GameLogic;
 using RENVOLOR.GameLogic.CashShop;
+using RENVOLOR.GameLogic.PlugIns.MountChain;
 using RENVOLOR.Interfaces;
 using RENVOLOR.Persistence;
 using RENVOLOR.PlugIns;
@@ -127,6 +129,28 @@ public class AdminPanelHostTests
         Assert.Equal(HttpStatusCode.OK, (await http.GetAsync("/api/website/timetable")).StatusCode);
         Assert.Equal(HttpStatusCode.OK, (await http.GetAsync("/api/website/item-guide")).StatusCode);
         Assert.Equal(HttpStatusCode.Unauthorized, (await http.PostAsync("/api/players/nobody/disconnect", null)).StatusCode);
+    });
+
+    [DatabaseFact]
+    public Task TheWebsiteMountsShowAnAccountsProgressOnlyToTheWebsitesKey() => WithServerAsync(async (http, host) =>
+    {
+        var configurationContext = await host.ConfigurationSource!.GetContextAsync();
+        var plugIn = (await host.ConfigurationSource.GetOwnerAsync(Guid.Empty)).PlugInConfigurations.Single(c => c.TypeId == typeof(MountChainPlugIn).GUID);
+        var file = Path.Combine(Path.GetTempPath(), $"renvolor-mounts-{Guid.NewGuid():N}.json");
+        plugIn.IsActive = true;
+        plugIn.SetConfiguration(new MountChainConfiguration { FileName = file });
+        await configurationContext.SaveChangesAsync();
+        MountChainStore.Open(file).Update(d => d.Accounts["rider"] = new MountAccountState { Shards = 7 });
+        var key = ApiKeyGenerator.GenerateKey();
+        var keys = new ApiKeyRepository();
+        await keys.EnsureStorageAsync();
+        await keys.AddAsync(new ApiKey { Id = Guid.NewGuid(), Name = "website", KeyHash = ApiKeyGenerator.Hash(key), KeyPrefix = ApiKeyGenerator.GetVisiblePrefix(key), Roles = AdminRoles.Operator });
+
+        Assert.DoesNotContain("\"shards\":7", await http.GetStringAsync("/api/website/mounts?login=rider"), StringComparison.Ordinal);
+        http.DefaultRequestHeaders.Add(ApiKeyAuthenticationDefaults.HeaderName, key);
+        Assert.Contains("\"shards\":7", await http.GetStringAsync("/api/website/mounts?login=rider"), StringComparison.Ordinal);
+        File.Delete(RenvolorStateStore.ResolveStateFilePath(file)!);
+        File.Delete(RenvolorStateStore.ResolveStateFilePath(file) + ".bak");
     });
 
     private static Task<HttpResponseMessage> PostMcpAsync(HttpClient http, string? key, string method, string parameters)
