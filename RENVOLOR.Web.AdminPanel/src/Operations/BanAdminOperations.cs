@@ -199,11 +199,20 @@ public sealed class BanAdminOperations
                             {
                                 if (account.State is AccountState.Banned or AccountState.TemporaryBlocked)
                                 {
-                                    // A soft-deleted account is not reactivated here. The throw
-                                    // happens inside the mutation, so the finally block still
-                                    // releases the reservation.
-                                    if (AccountDeletionStore.FindByLogin(account.LoginName) is not null)
-                                        throw new AdminOperationException("This account is soft-deleted. Use Restore instead.", AdminOperationErrorKind.InvalidInput);
+                                    // A soft-deleted account is not reactivated here: it stays
+                                    // banned as deleted, and a Restore gives it back unbanned, as
+                                    // the lifted record says.
+                                    if (AccountDeletionStore.FindByLogin(account.LoginName) is { } deletion)
+                                    {
+                                        if (deletion.PreviousState is AccountState.Banned or AccountState.TemporaryBlocked)
+                                        {
+                                            deletion.PreviousState = AccountState.Active;
+                                            AccountDeletionStore.Upsert(deletion);
+                                        }
+
+                                        return;
+                                    }
+
                                     account.State = AccountState.Active;
                                     await context.SaveChangesAsync(cancellationToken).ConfigureAwait(false);
                                 }

@@ -173,6 +173,35 @@ public class PanelPageFaultsTests
     });
 
     [DatabaseFact]
+    public Task LiftingTheBanOfASoftDeletedAccountLetsARestoreGiveItBackUnbanned() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    {
+        var configuration = await host.ConfigurationSource!.GetOwnerAsync();
+        using (var context = host.PersistenceContextProvider!.CreateNewPlayerContext(configuration))
+        {
+            context.CreateNew<Account>().LoginName = "deleted1";
+            await context.SaveChangesAsync();
+        }
+
+        await using var services = new ServiceCollection()
+            .AddLogging()
+            .AddSingleton<ILoginServer>(host.LoginServer)
+            .AddSingleton<IPersistenceContextProvider>(host.PersistenceContextProvider!)
+            .AddSingleton<IDataSource<GameConfiguration>>(host.ConfigurationSource!)
+            .AddSingleton<IAdminOperationContext, Operator>()
+            .AddAdminUserRepository()
+            .AddAdminReadOperations()
+            .BuildServiceProvider();
+        using var scope = services.CreateScope();
+        var bans = scope.ServiceProvider.GetRequiredService<BanAdminOperations>();
+        var ban = await bans.IssueAsync(BanTargetKind.AccountBan, "deleted1", "Cheating", null, null, "Cheating seen", default);
+        AccountDeletionStore.Upsert(new AccountDeletionStore.DeletedAccountRecord { LoginName = "deleted1", PreviousState = AccountState.Banned, DeletedAtUtc = DateTime.UtcNow, PurgeAfterUtc = DateTime.UtcNow.AddDays(30) });
+
+        Assert.False((await bans.LiftAsync(ban.Id, "Appeal granted", default)).Active);
+        Assert.Equal(AccountState.Normal, AccountDeletionStore.FindByLogin("deleted1")!.PreviousState);
+        AccountDeletionStore.Remove("deleted1");
+    });
+
+    [DatabaseFact]
     public Task AnAccountPageLeftWhileItLoadsLeavesTheNextPageWorking() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
     {
         Guid accountId;
