@@ -232,10 +232,12 @@ public sealed class BanAdminOperations
                         }).ConfigureAwait(false);
                     }
                     else if (updated.Kind == BanTargetKind.Character &&
+                             Service.FindActiveCharacterBan(updated.TargetDisplay, now) is null &&
                              await context.GetAccountByCharacterNameAsync(updated.TargetDisplay, cancellationToken).ConfigureAwait(false) is { } account &&
                              account.Characters.FirstOrDefault(c => c.Name.Equals(updated.TargetDisplay, StringComparison.OrdinalIgnoreCase)) is { CharacterStatus: CharacterStatus.Blocked } character)
                     {
-                        // The status is restored only when the character is currently Blocked.
+                        // The status is restored only when the character is currently Blocked
+                        // and no other ban of it is still active.
                         await TryMutateOfflineAccountAsync(login, account.LoginName, cancellationToken, async () =>
                         {
                             character.CharacterStatus = CharacterStatus.Normal;

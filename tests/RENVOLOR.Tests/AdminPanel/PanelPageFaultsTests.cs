@@ -173,12 +173,17 @@ public class PanelPageFaultsTests
     });
 
     [DatabaseFact]
-    public Task LiftingTheBanOfASoftDeletedAccountLetsARestoreGiveItBackUnbanned() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
+    public Task ALiftedBanLetsARestoreGiveASoftDeletedAccountBackUnbannedAndLeavesACharacterBlockedByItsOtherBan() => AdminPanelHostTests.WithServerAsync(async (_, host) =>
     {
         var configuration = await host.ConfigurationSource!.GetOwnerAsync();
         using (var context = host.PersistenceContextProvider!.CreateNewPlayerContext(configuration))
         {
-            context.CreateNew<Account>().LoginName = "deleted1";
+            var account = context.CreateNew<Account>();
+            account.LoginName = "deleted1";
+            var character = context.CreateNew<Character>();
+            character.Name = "Twice";
+            character.Inventory = context.CreateNew<ItemStorage>();
+            account.Characters.Add(character);
             await context.SaveChangesAsync();
         }
 
@@ -199,6 +204,13 @@ public class PanelPageFaultsTests
         Assert.False((await bans.LiftAsync(ban.Id, "Appeal granted", default)).Active);
         Assert.Equal(AccountState.Normal, AccountDeletionStore.FindByLogin("deleted1")!.PreviousState);
         AccountDeletionStore.Remove("deleted1");
+
+        // Of two bans of one character, lifting the first leaves it blocked by the second.
+        var first = await bans.IssueAsync(BanTargetKind.CharacterBan, "Twice", "Cheating", null, null, "Cheating seen", default);
+        await bans.IssueAsync(BanTargetKind.CharacterBan, "Twice", "Botting", null, null, "Botting seen", default);
+        await bans.LiftAsync(first.Id, "Appeal granted", default);
+        using var check = host.PersistenceContextProvider!.CreateNewPlayerContext(configuration);
+        Assert.Equal(CharacterStatus.Blocked, (await check.GetAccountByLoginNameAsync("deleted1"))!.Characters.Single().CharacterStatus);
     });
 
     [DatabaseFact]
