@@ -4,6 +4,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using RENVOLOR.GameLogic.PlugIns.MountChain;
 using RENVOLOR.Persistence;
+using RENVOLOR.Web.AdminPanel.Auth;
 
 namespace RENVOLOR.Web.AdminPanel.API;
 
@@ -45,7 +46,7 @@ public sealed class WebsiteMountsController(IPersistenceContextProvider persiste
 		// to the store, so Read is guarded), and only to a caller the website's account endpoints let in (an operator's cookie or
 		// an API key); anyone else gets the public catalogue.
 		if (!string.IsNullOrWhiteSpace(login)
-			&& (await authorization.AuthorizeAsync(User, "Admin.AuthenticatedOperator").ConfigureAwait(false)).Succeeded)
+			&& (await authorization.AuthorizeAsync(User, AdminPolicies.AuthenticatedOperator).ConfigureAwait(false)).Succeeded)
 		{
 			string trimmed = login.Trim();
 			var progress = store.Read(d => d.Accounts.TryGetValue(trimmed, out var acc)
