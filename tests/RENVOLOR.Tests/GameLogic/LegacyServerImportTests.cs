@@ -33,7 +33,12 @@ public class LegacyServerImportTests : IDisposable
                 ImportMonsterStats = false,
             };
 
-            var preview = await LegacyServerImportEngine.BuildDryRunPreviewAsync(options, new BasicModel.GameConfiguration(), new TinyReader(), ["OLD"], [], []);
+            var preview = await LegacyServerImportEngine.BuildDryRunPreviewAsync(options, new BasicModel.GameConfiguration(), new SnapshotReader(new LegacyDatabaseSnapshot
+            {
+                Accounts = [new LegacyAccountRow { LoginName = "old" }, new LegacyAccountRow { LoginName = "new" }],
+                Characters = [new LegacyCharacterRow { AccountId = "new", Name = "hero" }],
+                Guilds = [new LegacyGuildRow { Name = "Guild" }],
+            }), ["OLD"], [], []);
 
             var category = Assert.Single(preview.Categories);
             Assert.Equal((3, 1), (category.MappedCount, category.SkippedCount));
@@ -147,15 +152,5 @@ public class LegacyServerImportTests : IDisposable
     private sealed class SnapshotReader(LegacyDatabaseSnapshot snapshot) : ILegacyDatabaseReader
     {
         public Task<LegacyDatabaseSnapshot> ReadAsync(string connectionString, CancellationToken cancellationToken = default) => Task.FromResult(snapshot);
-    }
-
-    private sealed class TinyReader : ILegacyDatabaseReader
-    {
-        public Task<LegacyDatabaseSnapshot> ReadAsync(string connectionString, CancellationToken cancellationToken = default) => Task.FromResult(new LegacyDatabaseSnapshot
-        {
-            Accounts = [new LegacyAccountRow { LoginName = "old" }, new LegacyAccountRow { LoginName = "new" }],
-            Characters = [new LegacyCharacterRow { AccountId = "new", Name = "hero" }],
-            Guilds = [new LegacyGuildRow { Name = "Guild" }],
-        });
     }
 }
